@@ -1,0 +1,7 @@
+using UnityEngine;
+
+internal enum GuildDamageType
+{
+    Once = 0,
+    All,
+}

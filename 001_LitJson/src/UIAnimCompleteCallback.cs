@@ -1,0 +1,4 @@
+/// <summary>
+/// Takes no arguments.
+/// </summary>
+public delegate void UIAnimCompleteCallback();

@@ -1,0 +1,11 @@
+using UnityEngine;
+#region Table
+public class tbl_ArenaScoreReward
+{
+    public int Score;
+
+    public int[] RewardID;
+
+    public int[] RewardNum;
+}
+#endregion
