@@ -1,4 +1,3 @@
-using Proto;
 using System.Collections;
 using System.Collections.Generic;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ClientServerCommon;
 /// <summary>
 /// Battle record data: the members and the combo skill lists for both sides.
 /// </summary>

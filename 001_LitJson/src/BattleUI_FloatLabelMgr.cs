@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using JsonFx.Json;
 
 /// <summary>
 /// Spawns floating damage, heal, block and status labels over fighters; registers itself on

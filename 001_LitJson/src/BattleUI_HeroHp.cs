@@ -1,5 +1,4 @@
 using UnityEngine;
-using JsonFx.Json;
 
 /// <summary>
 /// Health bar for one fighter: a front fill, a trailing fill that eases toward it, and an optional

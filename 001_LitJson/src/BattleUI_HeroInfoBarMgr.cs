@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using JsonFx.Json;
 
 /// <summary>
 /// Tracks the highest and lowest HP seen for one slot; DeltaHp is the drop from that highest value.

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using ClientLib;
 
 public class CampaignMain : MonoBehaviour
 {
@@ -616,7 +615,7 @@ public class CampaignMain : MonoBehaviour
 		BattleProto.ReqBattleStart req = new BattleProto.ReqBattleStart();
 		// The start seed is random in the range 0 to 99999.
 		req.battleseed = (int)(UnityEngine.Random.value * 100000);
-		ClientLib.Client.SendMsg<BattleProto.ReqBattleStart>(ProtoIDDefine.BATTLE_START_REQUEST, req);
+		Client.SendMsg<BattleProto.ReqBattleStart>(ProtoIDDefine.BATTLE_START_REQUEST, req);
 	}
 
 	public void SwitchPart()

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using ProtoBuf;
 
 public class Client : MonoBehaviour

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Messages;
 
 /// <summary>
 /// Plain holder pairing an item id with its count and rarity value.

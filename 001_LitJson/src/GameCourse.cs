@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using velviro;
 /// <summary>
 /// 新手引导系统。
 /// </summary>

@@ -5,8 +5,6 @@ using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 using System.Collections.Generic;
 using System.Linq;
-using Facebook.MiniJSON;
-using Sqlite3Wrapper;
 
 
 public class UI_SetUnionIcon : MonoBehaviour

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using LitJson;
-using proto;
 
 /// <summary>
 /// Splits the rows of one BigID: with several rows, the row whose ID is -1 becomes m_RankInfo and

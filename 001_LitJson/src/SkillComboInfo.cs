@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using proto;
 
 /// <summary>
 /// Links a combo skill table row to its hero and trigger heroes.

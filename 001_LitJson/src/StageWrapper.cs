@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using Game;
-using Cyrivan;
 
 public class StageWrapper
 {

@@ -2,11 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using com.game.module.test;
-using com.game.module.boss;
-using com.game.Public.Message;
-using Holoville.HOTween;
-using Holoville.HOTween.Core;
 
 public class UI_Activity : MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using MM;
 
 /// <summary>
 /// Dialog for awakening an equipment's attributes. Awakening returns a preview of changes per

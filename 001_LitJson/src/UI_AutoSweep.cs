@@ -2,9 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using Rain.Core;
-using Rain.Console;
-using Game;
 
 /// <summary>
 /// Results screen for a tower sweep. It builds one row per cleared floor, reveals the rows and

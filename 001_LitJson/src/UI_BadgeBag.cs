@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using protocol;
 
 public class UI_BadgeBag : MonoBehaviour
 {
@@ -825,8 +824,8 @@ public class UI_BadgeBag : MonoBehaviour
 
 	void EquipBadge(int index)
 	{		
-		NTM_Hero hero = protocol.HeroWrapper.GetHeroByID (UI_BadgeSet.GetBadgeHeroID());
-		NTM_Badge badge = protocol.SkillWrapper.GetBadgeByIndex (index);
+		NTM_Hero hero = HeroWrapper.GetHeroByID (UI_BadgeSet.GetBadgeHeroID());
+		NTM_Badge badge = SkillWrapper.GetBadgeByIndex (index);
 		// Equipping is refused if a badge with the same id already sits in another slot of this
 		// hero. Reusing the slot being edited is allowed.
 		for (int i = 0; i < hero.Badge [1].Length; i++) 
@@ -869,7 +868,7 @@ public class UI_BadgeBag : MonoBehaviour
 
 	void UnequipBadge(int index)
 	{
-		NTM_Hero hero = protocol.HeroWrapper.GetHeroByID (UI_BadgeSet.GetBadgeHeroID());
+		NTM_Hero hero = HeroWrapper.GetHeroByID (UI_BadgeSet.GetBadgeHeroID());
 		Debug.Log ("UnequipBadge:   pos:"+UI_BadgeSet.GetBadgePosIndex ()+"  HeroIndex:"+hero.index);
 		HttpCmd cmd = HttpCmd.CmdUnequipBadge (index, UI_BadgeSet.GetBadgePosIndex (), hero.index);
 		StartCoroutine(HttpBase.SendMsg(cmd, (ret, strJson) =>

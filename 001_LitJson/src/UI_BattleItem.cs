@@ -5,7 +5,6 @@ using System.Collections;
 using ProtoBuf;
 using ProtoBuf.Meta;
 
-using BattleDisp;
 
 using UnityEngine;
 

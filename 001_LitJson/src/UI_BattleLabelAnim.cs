@@ -1,5 +1,4 @@
 using UnityEngine;
-using mytools;
 using System.Collections;
 using System.Collections.Generic;
 

@@ -1,5 +1,3 @@
-using lanlalin;
-using Plugins.PoolSystem;
 using System.Collections.Generic;
 using UnityEngine;
 

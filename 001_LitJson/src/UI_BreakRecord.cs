@@ -1,13 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using msg;
-using team_msg;
-using item_msg;
-using shop_msg;
-using gcloud_msg;
-using map_msg;
-using friend_msg;
 
 /// <summary>
 /// Record-break banner for a level. Init must be called after Awake has cached the labels,

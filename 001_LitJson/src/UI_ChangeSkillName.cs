@@ -1,5 +1,4 @@
 using UnityEngine;
-using Proto;
 using LitJson;
 using System.Collections.Generic;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using TableTool;
 using System.Collections.Generic;
 using System;
 

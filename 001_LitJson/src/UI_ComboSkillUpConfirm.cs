@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using proto;
 
 public class UI_ComboSkillUpConfirm : MonoBehaviour 
 {

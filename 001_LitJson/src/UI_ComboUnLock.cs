@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using proto;
 
 public class UI_ComboUnLock : MonoBehaviour {
 

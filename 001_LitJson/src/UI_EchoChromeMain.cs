@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.Collections;
-using ProtoModel;
-using Protocol;
 
 public class UI_EchoChromeMain : MonoBehaviour
 {
@@ -294,15 +292,15 @@ public class UI_EchoChromeMain : MonoBehaviour
         }
         // Remaining resets: one free reset until one is used, then the purchased count plus one
         // minus the resets used.
-        if (PlayerData.GetVipCountByKey(Protocol.VipConfigType.BuyTowerResetTime) == 0)
+        if (PlayerData.GetVipCountByKey(VipConfigType.BuyTowerResetTime) == 0)
         {
             m_LabRecetNum.text = GameData.GetLocalText("UI_EchoChromeMain", "LeftTimes") +
                                  (1 -
-                                  PlayerData.GetVipCountByKey(Protocol.VipConfigType.BuyTowerResetTime));
+                                  PlayerData.GetVipCountByKey(VipConfigType.BuyTowerResetTime));
         }
         else
         {
-            m_LabRecetNum.text = GameData.GetLocalText("UI_EchoChromeMain", "LeftTimes") + (PlayerData.GetVipCountByKey(Protocol.VipConfigType.BuyTower) + 1- PlayerData.GetVipCountByKey(Protocol.VipConfigType.BuyTowerResetTime));
+            m_LabRecetNum.text = GameData.GetLocalText("UI_EchoChromeMain", "LeftTimes") + (PlayerData.GetVipCountByKey(VipConfigType.BuyTower) + 1- PlayerData.GetVipCountByKey(VipConfigType.BuyTowerResetTime));
         }
         // Below the unlock level the label shows the minimum level needed; otherwise it shows the
         // recommended team level.
@@ -423,7 +421,7 @@ public class UI_EchoChromeMain : MonoBehaviour
     {
         // A reset is free while no reset has been used or every bought reset has been spent; floor
         // 1 has nothing to reset.
-        if ( PlayerData.GetVipCountByKey(Protocol.VipConfigType.BuyTowerResetTime) == 0 || PlayerData.GetVipCountByKey(Protocol.VipConfigType.BuyTower) == PlayerData.GetVipCountByKey(Protocol.VipConfigType.BuyTowerResetTime))
+        if ( PlayerData.GetVipCountByKey(VipConfigType.BuyTowerResetTime) == 0 || PlayerData.GetVipCountByKey(VipConfigType.BuyTower) == PlayerData.GetVipCountByKey(VipConfigType.BuyTowerResetTime))
         {
             if ( s_NowFloor > 1 )
             {
@@ -481,7 +479,7 @@ public class UI_EchoChromeMain : MonoBehaviour
             UI_Tips.MessageHint( gameObject, GameData.GetLocalText( "UI_EchoChromeMain", "FloorOneTips" ) );
             return;
         }
-        if ( PlayerData.GetVipCountByKey(Protocol.VipConfigType.BuyTowerResetTime) == 0 || PlayerData.GetVipCountByKey(Protocol.VipConfigType.BuyTower) == PlayerData.GetVipCountByKey(Protocol.VipConfigType.BuyTowerResetTime))
+        if ( PlayerData.GetVipCountByKey(VipConfigType.BuyTowerResetTime) == 0 || PlayerData.GetVipCountByKey(VipConfigType.BuyTower) == PlayerData.GetVipCountByKey(VipConfigType.BuyTowerResetTime))
         {
             IEnumerator co = UICommon.LoadUIRes( UI_ConfirmDialogModel1.GetResName(), () =>
             {
@@ -498,7 +496,7 @@ public class UI_EchoChromeMain : MonoBehaviour
                             {
                                 // The reset counter goes up and the current layer goes back to 0
                                 // before the tower battle scene is reloaded.
-                                PlayerData.AddVipCountByKey(Protocol.VipConfigType.BuyTowerResetTime);
+                                PlayerData.AddVipCountByKey(VipConfigType.BuyTowerResetTime);
                                 PlayerData.CurTowerLayer = 0;
                                 tbl_StageInfo thisStage = StageWrapper.FindStage(BattleTower_Manager.GetNowTowerID());
                                 string battleMap = thisStage.BattleMap + "_tower";
@@ -515,9 +513,9 @@ public class UI_EchoChromeMain : MonoBehaviour
             }, null );
             StartCoroutine( co );
         }
-        else if ( PlayerData.GetVipCountByKey(Protocol.VipConfigType.BuyTowerResetTime) != 0 && GameData.GetVipTimes(PlayerData.VipLevel,VipConfigType.BuyTowerTimes) > PlayerData.GetVipCountByKey(VipConfigType.BuyTowerResetTime) - 1)
+        else if ( PlayerData.GetVipCountByKey(VipConfigType.BuyTowerResetTime) != 0 && GameData.GetVipTimes(PlayerData.VipLevel,VipConfigType.BuyTowerTimes) > PlayerData.GetVipCountByKey(VipConfigType.BuyTowerResetTime) - 1)
         {
-            int count= PlayerData.GetVipCountByKey(Protocol.VipConfigType.BuyTower);
+            int count= PlayerData.GetVipCountByKey(VipConfigType.BuyTower);
             // The price is looked up for the next purchase, that is the count bought so far plus
             // one.
             int cost = GameData.GetCostByTypeAndTimes(VipConfigType.BuyTower,count+1 );
@@ -531,7 +529,7 @@ public class UI_EchoChromeMain : MonoBehaviour
                         UI_ConfirmDialog.CreateNoDiamondGoRechargeUI ( null );
                         return;
                     }
-                    HttpCmd msg = HttpCmd.CmdBuyItem(Protocol.VipConfigType.BuyTower);
+                    HttpCmd msg = HttpCmd.CmdBuyItem(VipConfigType.BuyTower);
                     StartCoroutine(HttpBase.SendMsg(msg, (ret, strJson) =>
                     {
                         Debug.Log("BuyResetTowerstrJson:" + strJson);
@@ -540,9 +538,9 @@ public class UI_EchoChromeMain : MonoBehaviour
                             var result = GameJson.ToObject<PELVATIA_BuyTowerResetTime>(strJson);
                             if (result.rt == 0)
                             {
-                                PlayerData.AddVipCountByKey(Protocol.VipConfigType.BuyTower);
+                                PlayerData.AddVipCountByKey(VipConfigType.BuyTower);
                                 PlayerData.UpdateItemChange(result.ItemChange, strJson);
-                                m_LabRecetNum.text = GameData.GetLocalText("UI_EchoChromeMain", "LeftTimes") + (PlayerData.GetVipCountByKey(Protocol.VipConfigType.BuyTower) + 1 - PlayerData.GetVipCountByKey(Protocol.VipConfigType.BuyTowerResetTime));
+                                m_LabRecetNum.text = GameData.GetLocalText("UI_EchoChromeMain", "LeftTimes") + (PlayerData.GetVipCountByKey(VipConfigType.BuyTower) + 1 - PlayerData.GetVipCountByKey(VipConfigType.BuyTowerResetTime));
                                 // After a purchase Reset runs again; the bought count now equals
                                 // the used count, so the free-reset branch opens the confirm
                                 // dialog.

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Ranking popup for the tower. Init fetches the rank list from the server and builds one row per

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Proto;
 using System.Collections.Generic;
 
 /// <summary>

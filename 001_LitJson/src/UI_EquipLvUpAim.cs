@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Data;
 
 public class UI_EquipLvUpAim : MonoBehaviour {
     private UILabel m_uiLabelLvUpDes;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using TABLE = NTABLE;
 
 public class UI_Events : MonoBehaviour
 {

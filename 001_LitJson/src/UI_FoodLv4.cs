@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Cfg;
 
 public class UI_FoodLv4 : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Assets.Script.ErrorCodeProto;
 using System.Collections.Generic;
 
 /// <summary>

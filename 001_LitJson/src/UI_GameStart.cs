@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Script.ErrorCodeProto;
 
 /// <summary>
 /// Startup screen: loads base resources, plays the logos, loads login resources, then runs the

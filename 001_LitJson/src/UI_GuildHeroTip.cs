@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using XMLDataclass;
 
 /// <summary>
 /// Pop-up for a chosen guild member. The buttons it builds depend on the local player's GuildPos

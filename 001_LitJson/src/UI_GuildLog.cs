@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using XMLDataclass;
 public class UI_GuildLog : MonoBehaviour
 {
     private GameObject						m_BtnClose;

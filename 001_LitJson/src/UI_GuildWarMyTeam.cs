@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Assets.Script.ErrorCodeProto;
 
 /// <summary>
 /// Read-only hero display data; it can be built only through CreateHeroData.

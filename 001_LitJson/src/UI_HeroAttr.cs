@@ -1,4 +1,3 @@
-using Att;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using pbmsg;
 using System.Linq;
 using System;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GameDataUtils;
 using UnityEngine;
 
 public class UI_HeroSkill : MonoBehaviour

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using LitJson;
-using proto;
 
 /// <summary>
 /// Notice screen: one tab per entry of PlayerData.LoginNotice sorted by ascending priority, a short

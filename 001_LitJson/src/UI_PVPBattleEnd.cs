@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using iEditor.Common;
 
 public class UI_PVPBattleEnd : MonoBehaviour {
 

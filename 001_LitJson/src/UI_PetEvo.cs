@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Messages;
 
 /// <summary>
 /// Screen listing the pet's innate skill in the first row and pool skills in the rows after it,

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using DataModel;
-using GameLogic;
 
 public class UI_PubsItem : MonoBehaviour
 {

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Logic;
-using PRoto;
-using UnityEngine.SocialPlatforms;
 
 public class UI_PubsTenPump : MonoBehaviour 
 {

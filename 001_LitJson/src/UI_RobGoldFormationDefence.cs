@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Pvp.Net;
 
 public partial class UI_RobGoldFormationDefence : UI_RobGoldFormation
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Engine;
-using Engine.Utility;
 
 public class UI_SevenDay : MonoBehaviour 
 {

@@ -1,4 +1,3 @@
-using RCGFSM;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

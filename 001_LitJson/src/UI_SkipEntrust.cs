@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using MM;
 
 /// <summary>
 /// Popup announcing a new commission, shown on the "UI Curtain" object with a 3D model and a

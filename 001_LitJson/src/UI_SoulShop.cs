@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using com.game.module.core;
 
 public class UI_SoulShop : MonoBehaviour
 {

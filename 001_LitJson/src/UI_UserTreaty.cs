@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using protocol;
-using cmd_area;
 using UnityEngine;
 
 public class UI_UserTreaty:MonoBehaviour
