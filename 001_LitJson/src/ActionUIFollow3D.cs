@@ -19,7 +19,7 @@ public class ActionUIFollow3D : ActionInterval
 							Camera camera3D,
 							Camera cameraUI,
 							Vector3 pos3D,
-							Vector3 offsetUI,
+							Vector3 offsetUI = default(Vector3),
                             Transform followTrans = null,
 							float scalePlane = -1  )	
 		: base( duration )

@@ -244,7 +244,7 @@ public class BattleBuff
             // When the state's count drops to zero or below, buffs that end on a lost state are
             // removed as well.
             if (m_Owner.ClearState(m_EffectInfo.EffectParam[0]) <= 0)
-                m_Owner.RemoveBuffWithInterruptFlag((uint)InteruptFlag.LOSTSTATE, RemovedBuffs);
+                m_Owner.RemoveBuffWithInterruptFlag((uint)BuffInterruptType.INTERRUPT_TYPE_STATEREMOVE, RemovedBuffs);
         }
         if (m_EffectInfo.EffectParam[0] == (int)ObjectStates.OBJECT_STATE_TAUNT)
         {
@@ -268,7 +268,7 @@ public class BattleBuff
         {
             // Only interrupt flags below BREAKFOG can be made immune. EffectParam[0] is a bit mask
             // over those flags.
-            for (int i = 0; i < (int)InteruptFlag.BREAKFOG; i++)
+            for (int i = 0; i < (int)BuffInterruptType.INTERRUPT_TYPE_SCENE; i++)
             {
                 if ((m_EffectInfo.EffectParam[0] & (1 << i)) != 0)
                     m_Owner.AddImmune(i, m_EffectInfo.EffectParam[1] + m_Lv * m_EffectInfo.EffectParam[2]);
@@ -276,7 +276,7 @@ public class BattleBuff
         }
         else
         {
-            for (int i = 0; i < (int)InteruptFlag.BREAKFOG; i++)
+            for (int i = 0; i < (int)BuffInterruptType.INTERRUPT_TYPE_SCENE; i++)
             {
                 if ((m_EffectInfo.EffectParam[0] & (1 << i)) != 0)
                     m_Owner.DelImmune(i,m_EffectInfo.EffectParam[1] + m_Lv * m_EffectInfo.EffectParam[2]);
@@ -463,7 +463,7 @@ public class BattleBuff
                     m_Owner.CurSP += (preSP - postSP) * ((m_Owner.Index % 6 < 3 ? GameConfig.DamageSoulValueFront : GameConfig.DamageSoulValueBack)
                                                             + (int)m_Owner.GetValue(ObjectFields.OBJECT_FIELD_EXTRASP));
                     node.CurSP = m_Owner.CurSP;
-                    m_Owner.RemoveBuffWithInterruptFlag((uint)InteruptFlag.WITHATTACK, (List<BattleBuff>)param);
+                    m_Owner.RemoveBuffWithInterruptFlag((uint)BuffInterruptType.INTERRUPT_TYPE_HURT, (List<BattleBuff>)param);
                     // PreHP > 0 means only the tick that moves the owner from alive to dead runs
                     // the death handling. A tick on an owner who was already dead skips it.
                     if (node.PreHP > 0 && m_Owner.IsDead())
@@ -478,7 +478,7 @@ public class BattleBuff
                         m_Owner.CurSP = 0;
                         node.CurSP = 0;
                         if (m_Owner is BattleCreature)
-                            BattleMain.CheckStarCondition((int)BattleStarConditionType.KILL_ENEMY_TARGET_COUNT, 0);
+                            BattleMain.CheckStarCondition((int)StarConditionEnum.KILL, 0);
                         BattleMain.BattleMembers[m_CasterIndex].HandleTrigger((uint)EVENT_TYPE.ON_KILL, null);
                         int start = m_Owner.Index < 6 ? 0 : 6;
                         int aliveCount = 0;
@@ -499,11 +499,11 @@ public class BattleBuff
                         // has already counted the survivors.
                         if (aliveCount == 1)
                         {
-                            last.RemoveBuffWithInterruptFlag((uint)InteruptFlag.WITHTEAMDEAD, (List<BattleBuff>)param);
+                            last.RemoveBuffWithInterruptFlag((uint)BuffInterruptType.INTERRUPT_TYPE_SINGLE, (List<BattleBuff>)param);
                         }
-                        m_Owner.RemoveBuffWithInterruptFlag((uint)InteruptFlag.WITHDEAD, (List<BattleBuff>)param);
+                        m_Owner.RemoveBuffWithInterruptFlag((uint)BuffInterruptType.INTERRUPT_TYPE_DEAD, (List<BattleBuff>)param);
 
-                        if ((int)BattleMain.battleinitInfo.m_BattleType == (int)BattleType.CHANCLLENGE && m_Owner.Index >= 6)
+                        if ((int)BattleMain.battleinitInfo.m_BattleType == (int)BattleType.BATTLE_TYPE_PVE && m_Owner.Index >= 6)
                         {
                             // Challenge kills are encoded as round * 10 + slot on the enemy side
                             // (0-5). Example: round 3, slot 8 gives 32.
@@ -562,7 +562,7 @@ public class BattleBuff
                 tbl_SkillInfo skillinfo = GameData.FindSkillInfo(m_EffectInfo.EffectParam[1]);
                 // A skill aimed at friends gathers every triggering ally. Other skills keep a
                 // single target.
-                if (skillinfo.TargetType == (int)TargetType.M_FRIEND_TARGET)
+                if (skillinfo.TargetType == (int)TargetType.AllFollowup)
                 {
                     info.TargetIds = new List<int>();
                     info.TargetIds.Add(buff.OwnerIndex);
@@ -643,7 +643,7 @@ public class BattleBuff
                         }
                         m_Owner.RemoveBuff(this, deltHpTarget.RemoveBuffs);
                         deltHpTarget.RemoveBuffs.Add(this);
-                        m_Owner.RemoveBuffWithInterruptFlag((uint)InteruptFlag.WITHSHIELD, deltHpTarget.RemoveBuffs);
+                        m_Owner.RemoveBuffWithInterruptFlag((uint)BuffInterruptType.INTERRUPT_TYPE_SHIELDBREAK, deltHpTarget.RemoveBuffs);
                     }
                 }
                 else
@@ -672,7 +672,7 @@ public class BattleBuff
                             triggerNode.RemoveBuffs = new List<BattleBuff>();
                         m_Owner.RemoveBuff(this, triggerNode.RemoveBuffs);
                         triggerNode.RemoveBuffs.Add(this);
-                        m_Owner.RemoveBuffWithInterruptFlag((uint)InteruptFlag.WITHSHIELD, triggerNode.RemoveBuffs);
+                        m_Owner.RemoveBuffWithInterruptFlag((uint)BuffInterruptType.INTERRUPT_TYPE_SHIELDBREAK, triggerNode.RemoveBuffs);
                     }
                 }
                 return true;
@@ -727,13 +727,13 @@ public class BattleBuff
                             ((spell.SpellCaster.Index % 6 < 3 ? GameConfig.DamageSoulValueFront : GameConfig.DamageSoulValueBack)
                                 + (int)spell.SpellCaster.GetValue(ObjectFields.OBJECT_FIELD_EXTRASP));
                         node.CurSP = spell.SpellCaster.CurSP;
-                        spell.SpellCaster.RemoveBuffWithInterruptFlag((uint)InteruptFlag.WITHATTACK, spell.CasterTarget.RemoveBuffs);
+                        spell.SpellCaster.RemoveBuffWithInterruptFlag((uint)BuffInterruptType.INTERRUPT_TYPE_HURT, spell.CasterTarget.RemoveBuffs);
                         if (node.PreHP > 0 && spell.SpellCaster.IsDead())
                         {
                             spell.SpellCaster.CurSP = 0;
                             node.CurSP = 0;
                             if (spell.SpellCaster is BattleCreature)
-                                BattleMain.CheckStarCondition((int)BattleStarConditionType.KILL_ENEMY_TARGET_COUNT, 0);
+                                BattleMain.CheckStarCondition((int)StarConditionEnum.KILL, 0);
                             m_Owner.HandleTrigger((uint)EVENT_TYPE.ON_KILL, null);
                             int start = spell.SpellCaster.Index < 6 ? 0 : 6;
                             int aliveCount = 0;
@@ -751,11 +751,11 @@ public class BattleBuff
                             }
                             if (aliveCount == 1)
                             {
-                                last.RemoveBuffWithInterruptFlag((uint)InteruptFlag.WITHTEAMDEAD, spell.CasterTarget.RemoveBuffs);
+                                last.RemoveBuffWithInterruptFlag((uint)BuffInterruptType.INTERRUPT_TYPE_SINGLE, spell.CasterTarget.RemoveBuffs);
                             }
-                            spell.SpellCaster.RemoveBuffWithInterruptFlag((uint)InteruptFlag.WITHDEAD, spell.CasterTarget.RemoveBuffs);
+                            spell.SpellCaster.RemoveBuffWithInterruptFlag((uint)BuffInterruptType.INTERRUPT_TYPE_DEAD, spell.CasterTarget.RemoveBuffs);
 
-                            if ((int)BattleMain.battleinitInfo.m_BattleType == (int)BattleType.CHANCLLENGE
+                            if ((int)BattleMain.battleinitInfo.m_BattleType == (int)BattleType.BATTLE_TYPE_PVE
                                 && spell.SpellCaster.Index >= 6)
                             {
                                 BattleMain.killlist.Add(BattleMain.battleinitInfo.m_Round * 10 + spell.SpellCaster.Index - 6);

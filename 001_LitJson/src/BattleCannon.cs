@@ -20,8 +20,8 @@ public class BattleCannon : BattleObject
 	{
 		CannonID = cannonid;
 		Level = member.Level;
-		m_ProperyValues = new float[(int)ObjectFields.OBJECT_FIELD_MAX];
-		m_ProperyValues[(int)ObjectFields.OBJECT_FIELD_TYPEID] = (float)ObjectTypeID.TYPEID_CANNON;
+		m_ProperyValues = new float[(int)ObjectFields.OBJECT_FIELD_END];
+		m_ProperyValues[(int)ObjectFields.OBJECT_FIELD_TYPE] = (float)ObjectTypeID.TYPE_CANNON;
 		
 		InitData(member, pets);
 	}
@@ -41,8 +41,8 @@ public class BattleCannon : BattleObject
 		battlemember.Level = lv;
 		battlemember.FoodRare = rare;
 		
-		m_ProperyValues = new float[(int)ObjectFields.OBJECT_FIELD_MAX];
-		m_ProperyValues[(int)ObjectFields.OBJECT_FIELD_TYPEID] = (float)ObjectTypeID.TYPEID_CANNON;
+		m_ProperyValues = new float[(int)ObjectFields.OBJECT_FIELD_END];
+		m_ProperyValues[(int)ObjectFields.OBJECT_FIELD_TYPE] = (float)ObjectTypeID.TYPE_CANNON;
 		
 		// InitBaseData needs Star >= 1 and FoodRare inside the Quality arrays, or the table
 		// lookups throw.
@@ -200,7 +200,7 @@ public class BattleCannon : BattleObject
 			tbl_SkillInfo skill = GameData.FindSkillInfo(skills[0]);
 			// Passive BUFF skills are cast once here at level 1. Other skills whose initial CD is
 			// above 0 start on cooldown. Both kinds are still added to m_Skills.
-			if(skill.SkillType == (int)SkillType.BUFF) {
+			if(skill.SkillType == (int)SkillType.SKILL_TYPE_PASSIVE) {
 				BattleSpell spell = new BattleSpell(this, skill.ID, 1, 0);
 				spell.Cast();
 			}
@@ -266,7 +266,7 @@ public class BattleCannon : BattleObject
 		{
 			// Skills on cooldown are left out only when picking SPELL. Other skill types ignore
 			// m_SkillCD.
-			if(skilltype == (int)SkillType.SPELL && m_SkillCD.ContainsKey(m_Skills[i].SkillID))
+			if(skilltype == (int)SkillType.SKILL_TYPE_AUTO && m_SkillCD.ContainsKey(m_Skills[i].SkillID))
 				continue;
 			
 			tbl_SkillInfo skill = GameData.FindSkillInfo(m_Skills[i].SkillID);
@@ -279,7 +279,7 @@ public class BattleCannon : BattleObject
 
 		// With no weight to draw from, types up to SPELL fall back to the normal attack. Higher
 		// types return an empty list.
-		if(totalweight == 0 && skilltype <= (int)SkillType.SPELL)
+		if(totalweight == 0 && skilltype <= (int)SkillType.SKILL_TYPE_AUTO)
 		{
 			choiceSkills.Add(m_Skills[0]);
 			return choiceSkills;

@@ -23,7 +23,7 @@ public enum RangeType : int
 /// <summary>
 /// 目标类型
 /// </summary>
-public enum TargetType : int
+public enum TargetSide : int
 {
     FRIEND = 1,
     ENEMY = 2,

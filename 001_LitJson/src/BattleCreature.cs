@@ -22,8 +22,8 @@ public class BattleCreature : BattleObject
 	public BattleCreature(int index, int creatureid, BattleMember member=null) : base(index)
 	{
 		CreatureID = creatureid;
-		m_ProperyValues = new float[(int)ObjectFields.OBJECT_FIELD_MAX];
-		m_ProperyValues[(int)ObjectFields.OBJECT_FIELD_TYPEID] = (float)ObjectTypeID.TYPEID_OBJECT;
+		m_ProperyValues = new float[(int)ObjectFields.OBJECT_FIELD_END];
+		m_ProperyValues[(int)ObjectFields.OBJECT_FIELD_TYPE] = (float)ObjectTypeID.TYPE_OBJECT;
 		
 		InitData(member);
 	}
@@ -148,7 +148,7 @@ public class BattleCreature : BattleObject
 		{
 			m_Skills.Add(new OwnSkill(info.Skill0[0], Level, info.Skill0[2], info.Skill0[3]));
 			tbl_SkillInfo skill = GameData.FindSkillInfo(info.Skill0[0]);
-			if(skill.SkillType == (int)SkillType.BUFF) {
+			if(skill.SkillType == (int)SkillType.SKILL_TYPE_PASSIVE) {
 				BattleSpell spell = new BattleSpell(this, skill.ID, Level, 0);
 				spell.Cast();
 			}
@@ -160,7 +160,7 @@ public class BattleCreature : BattleObject
 		{
 			m_Skills.Add(new OwnSkill(info.Skill1[0], Level, info.Skill1[2], info.Skill1[3]));//技能1
 			tbl_SkillInfo skill = GameData.FindSkillInfo(info.Skill1[0]);
-			if(skill.SkillType == (int)SkillType.BUFF) {
+			if(skill.SkillType == (int)SkillType.SKILL_TYPE_PASSIVE) {
 				BattleSpell spell = new BattleSpell(this, skill.ID, Level, 0);
 				spell.Cast();
 			}
@@ -172,7 +172,7 @@ public class BattleCreature : BattleObject
 		{
 			m_Skills.Add(new OwnSkill(info.Skill2[0], Level, info.Skill2[2], info.Skill2[3]));//技能2
 			tbl_SkillInfo skill = GameData.FindSkillInfo(info.Skill2[0]);
-			if(skill.SkillType == (int)SkillType.BUFF) {
+			if(skill.SkillType == (int)SkillType.SKILL_TYPE_PASSIVE) {
 				BattleSpell spell = new BattleSpell(this, skill.ID, Level, 0);
 				spell.Cast();
 			}
@@ -184,7 +184,7 @@ public class BattleCreature : BattleObject
 		{
 			m_Skills.Add(new OwnSkill(info.Skill3[0], Level, info.Skill3[2], info.Skill3[3]));//技能3
 			tbl_SkillInfo skill = GameData.FindSkillInfo(info.Skill3[0]);
-			if(skill.SkillType == (int)SkillType.BUFF) {
+			if(skill.SkillType == (int)SkillType.SKILL_TYPE_PASSIVE) {
 				BattleSpell spell = new BattleSpell(this, skill.ID, Level, 0);
 				spell.Cast();
 			}
@@ -196,7 +196,7 @@ public class BattleCreature : BattleObject
 		{
 			m_Skills.Add(new OwnSkill(info.Skill4[0], Level, info.Skill4[2], info.Skill4[3]));//技能4
 			tbl_SkillInfo skill = GameData.FindSkillInfo(info.Skill4[0]);
-			if(skill.SkillType == (int)SkillType.BUFF) {
+			if(skill.SkillType == (int)SkillType.SKILL_TYPE_PASSIVE) {
 				BattleSpell spell = new BattleSpell(this, skill.ID, Level, 0);
 				spell.Cast();
 			}
@@ -209,7 +209,7 @@ public class BattleCreature : BattleObject
 		{
 			m_Skills.Add(new OwnSkill(info.SkillA0[0], Level, info.SkillA0[2], info.SkillA0[3]));
 			tbl_SkillInfo skill = GameData.FindSkillInfo(info.SkillA0[0]);
-			if(skill.SkillType == (int)SkillType.BUFF) {
+			if(skill.SkillType == (int)SkillType.SKILL_TYPE_PASSIVE) {
 				BattleSpell spell = new BattleSpell(this, skill.ID, Level, 0);
 				spell.Cast();
 			}
@@ -221,7 +221,7 @@ public class BattleCreature : BattleObject
 		{
 			m_Skills.Add(new OwnSkill(info.SkillA1[0], Level, info.SkillA1[2], info.SkillA1[3]));
 			tbl_SkillInfo skill = GameData.FindSkillInfo(info.SkillA1[0]);
-			if(skill.SkillType == (int)SkillType.BUFF) {
+			if(skill.SkillType == (int)SkillType.SKILL_TYPE_PASSIVE) {
 				BattleSpell spell = new BattleSpell(this, skill.ID, Level, 0);
 				spell.Cast();
 			}
@@ -233,7 +233,7 @@ public class BattleCreature : BattleObject
 		{
 			m_Skills.Add(new OwnSkill(info.SkillA2[0], Level, info.SkillA2[2], info.SkillA2[3]));
 			tbl_SkillInfo skill = GameData.FindSkillInfo(info.SkillA2[0]);
-			if(skill.SkillType == (int)SkillType.BUFF) {
+			if(skill.SkillType == (int)SkillType.SKILL_TYPE_PASSIVE) {
 				BattleSpell spell = new BattleSpell(this, skill.ID, Level, 0);
 				spell.Cast();
 			}
@@ -263,7 +263,7 @@ public class BattleCreature : BattleObject
 			newskillA[2] = info.SkillB2;
 			// Buffs flagged with the interrupt flag for this direction are removed first and
 			// collected in RemovedBuffs for the caller.
-			RemoveBuffWithInterruptFlag((uint)(BuffInteruptFlags.BUFF_INTERRUPT_SKILLB), RemovedBuffs);
+			RemoveBuffWithInterruptFlag((uint)(BuffInterruptType.INTERRUPT_TYPE_BURST), RemovedBuffs);
 		}
 		else
 		{
@@ -273,7 +273,7 @@ public class BattleCreature : BattleObject
 			newskillA[0] = info.SkillA0;
 			newskillA[1] = info.SkillA1;
 			newskillA[2] = info.SkillA2;
-			RemoveBuffWithInterruptFlag((uint)(BuffInteruptFlags.BUFF_INTERRUPT_SKILLAB), RemovedBuffs);
+			RemoveBuffWithInterruptFlag((uint)(BuffInterruptType.INTERRUPT_TYPE_BURSTOVER), RemovedBuffs);
 		}
 		
 		for(int i=0; i<m_Skills.Count; ++i)
@@ -297,7 +297,7 @@ public class BattleCreature : BattleObject
 				// creature's Level as in InitSkillData.
 				m_Skills.Add(new OwnSkill(newskillA[i][0], info.Level, newskillA[i][2], newskillA[i][3]));
 				tbl_SkillInfo skill = GameData.FindSkillInfo(newskillA[i][0]);
-				if(skill.SkillType == (int)SkillType.BUFF) {
+				if(skill.SkillType == (int)SkillType.SKILL_TYPE_PASSIVE) {
 					BattleSpell spell = new BattleSpell(this, skill.ID, 1, 0);
 					spell.Cast();
 				}
@@ -313,7 +313,7 @@ public class BattleCreature : BattleObject
 	public override List<OwnSkill> ChoiceSkill(int skilltype, bool bfirst=false)
 	{
 		List<OwnSkill> choiceSkills = new List<OwnSkill>();
-		if(skilltype == (int)SkillType.SPELL && specificskill != null) {
+		if(skilltype == (int)SkillType.SKILL_TYPE_AUTO && specificskill != null) {
 			// A SkillCD of 0 or less at call time fires immediately. Otherwise each SPELL request
 			// lowers it by one until it reaches 0.
 			if(specificskill.SkillCD > 0)
@@ -332,7 +332,7 @@ public class BattleCreature : BattleObject
 		
 		for(int i=1; i<m_Skills.Count; ++i)
 		{
-			if(skilltype == (int)SkillType.SPELL && m_SkillCD.ContainsKey(m_Skills[i].SkillID))
+			if(skilltype == (int)SkillType.SKILL_TYPE_AUTO && m_SkillCD.ContainsKey(m_Skills[i].SkillID))
 				continue;
 				
 			tbl_SkillInfo skill = GameData.FindSkillInfo(m_Skills[i].SkillID);
@@ -343,7 +343,7 @@ public class BattleCreature : BattleObject
 			availSkills.Add(m_Skills[i]);
 		}
 
-		if(totalweight == 0 && skilltype <= (int)SkillType.SPELL)
+		if(totalweight == 0 && skilltype <= (int)SkillType.SKILL_TYPE_AUTO)
 		{
 			choiceSkills.Add(m_Skills[0]);
 			return choiceSkills;

@@ -235,7 +235,7 @@ public class BattleDisp_Manager : MonoBehaviour
                     m_ObjNextAttackerHint = ResourceMgr.CreateGameObject("Prefabs/Effects/Battle/effect_toudingjiantou_1", m_HeroRoot);
                     m_ObjNextAttackerHint.SetActive(false);
                 }
-                Vector3 pos = Battle_Manager.ObjectManager.GetHeroPoint(nextIndex, EffectPointEnum.Top).position;
+                Vector3 pos = Battle_Manager.ObjectManager.GetHeroPoint(nextIndex, (int)EffectPointEnum.Top).position;
                 if (target.HeroInfo.Identity == (int)HeroIdentity.Giant || target.HeroInfo.Identity == (int)HeroIdentity.Boss)
                 {
                     m_ObjNextAttackerHint.transform.position = pos + new Vector3(-3f, -1.5f, 0);
@@ -439,7 +439,7 @@ public class BattleDisp_Manager : MonoBehaviour
             if (heroData != null && !heroData.IsActive())
             {
                 heroData.SetActive(true);
-                m_Heros[i].position = Battle_Manager.ObjectManager.GetGroundPoint(i, EffectPointEnum.Center).position;
+                m_Heros[i].position = Battle_Manager.ObjectManager.GetGroundPoint(i, (int)EffectPointEnum.Center).position;
 
                 int skillID = (heroData.HeroInfo.Identity == (int)HeroIdentity.Doctor) ? (int)GameConfig.BattleSkillID.DOCTOR_BIRTH : (int)GameConfig.BattleSkillID.GOLD_IVORY_TOWER_BIRTH;
                 ActionStep actionStep = m_ActionMgr.StartPlaySkill(i, skillID);
@@ -744,12 +744,12 @@ public class BattleDisp_Manager : MonoBehaviour
         if (m_HeroDatas[heroIndex1] != null && m_Heros[heroIndex1] != null)
         {
             m_HeroDatas[heroIndex1].HeroIndex = heroIndex1;
-            m_Heros[heroIndex1].position = Battle_Manager.ObjectManager.GetGroundPoint(heroIndex1, EffectPointEnum.Center).position;
+            m_Heros[heroIndex1].position = Battle_Manager.ObjectManager.GetGroundPoint(heroIndex1, (int)EffectPointEnum.Center).position;
         }
         if (m_HeroDatas[heroIndex2] != null && m_Heros[heroIndex2] != null)
         {
             m_HeroDatas[heroIndex2].HeroIndex = heroIndex2;
-            m_Heros[heroIndex2].position = Battle_Manager.ObjectManager.GetGroundPoint(heroIndex2, EffectPointEnum.Center).position;
+            m_Heros[heroIndex2].position = Battle_Manager.ObjectManager.GetGroundPoint(heroIndex2, (int)EffectPointEnum.Center).position;
         }
         Battle_Manager.UI_HeroInfoBarMgr.Switch(heroIndex1, heroIndex2);
     }
@@ -782,7 +782,7 @@ public class BattleDisp_Manager : MonoBehaviour
     }
     Transform CreateHero(int heroID, int heroIndex, int posIndex)
     {
-        Transform p = Battle_Manager.ObjectManager.GetGroundPoint(heroIndex, (EffectPointEnum)posIndex);
+        Transform p = Battle_Manager.ObjectManager.GetGroundPoint(heroIndex, posIndex);
         // Expects BattleMain.Members to have an entry for this index. A null model is returned as
         // null, and callers must check for it.
         string modelPath = HeroWrapper.FindHero3DPath(heroID, BattleMain.Members[heroIndex].Star);
@@ -812,7 +812,7 @@ public class BattleDisp_Manager : MonoBehaviour
         Vector3 scale = obj.transform.localScale;
         if (heroIndex >= BattleMain.DEFTEAM)
         {
-            obj.transform.LookAt(Battle_Manager.ObjectManager.GetGroundPoint(heroIndex, EffectPointEnum.Seim));
+            obj.transform.LookAt(Battle_Manager.ObjectManager.GetGroundPoint(heroIndex, (int)EffectPointEnum.Seim));
             float ry = HeroWrapper.FindHeroInfo(heroID).RotationWB;
             obj.transform.eulerAngles += new Vector3(0, ry, 0);
             // Opponents face the target point, are turned by their table rotation, and are
@@ -1463,7 +1463,7 @@ public class BattleDisp_Manager : MonoBehaviour
             {
                 int heroIndex = BattleDisp_Util.GetHeroIndexByTalkerID(dialogList[i], m_HeroDatas);
                 heroIDList.Add(m_HeroDatas[heroIndex].HeroInfo.ID);
-                Vector3 pos = Battle_Manager.ObjectManager.GetHeroPoint(heroIndex, EffectPointEnum.Top).position;
+                Vector3 pos = Battle_Manager.ObjectManager.GetHeroPoint(heroIndex, (int)EffectPointEnum.Top).position;
                 posList.Add(Battle_Manager.Camera3D.WorldToScreenPoint(pos));
             }
 			TalkingGameHelper.OnEvent(String.Format("{0}-对话{1}号", 700000+dialogID, dialogID), "Start");
@@ -1540,7 +1540,7 @@ public class BattleDisp_Manager : MonoBehaviour
                         if (BattleDisp_Util.IsModePve || BattleDisp_Util.IsModePveReplay)
                         {
                             // 掉落金币和宝箱
-                            Transform tf = Battle_Manager.ObjectManager.GetHeroPoint(heroIndex, EffectPointEnum.Bottom);
+                            Transform tf = Battle_Manager.ObjectManager.GetHeroPoint(heroIndex, (int)EffectPointEnum.Bottom);
                             var goldCount = Battle_Manager.GetHeroLootGold(m_CurRound, heroIndex);
                             var boxCount = Battle_Manager.GetHeroLootBox(m_CurRound, heroIndex);
                             // 在最后一轮最后一个人死的时候，发放隐藏宝箱
@@ -1567,7 +1567,7 @@ public class BattleDisp_Manager : MonoBehaviour
                         else if (BattleDisp_Util.IsModePlunderAll)
                         {
                             // 掉落金币和宝箱
-                            Transform tf = Battle_Manager.ObjectManager.GetHeroPoint(heroIndex, EffectPointEnum.Bottom);
+                            Transform tf = Battle_Manager.ObjectManager.GetHeroPoint(heroIndex, (int)EffectPointEnum.Bottom);
 
                             // Divides the round's remaining coin and jade evenly among the
                             // opponents still marked alive, and this hero still counts as one of
@@ -2568,7 +2568,7 @@ public class BattleDisp_Manager : MonoBehaviour
         Vector3 fromScreenPos = UIManager.GetBattleComboSkillItem().GetBtnScreenPos(iconIndex);
         fromScreenPos.z = 60;
         Vector3 end = Battle_Manager.Camera3D.ScreenToWorldPoint(fromScreenPos);
-        Vector3 begin = Battle_Manager.ObjectManager.GetHeroPoint(heroIndex, EffectPointEnum.Bottom).position;
+        Vector3 begin = Battle_Manager.ObjectManager.GetHeroPoint(heroIndex, (int)EffectPointEnum.Bottom).position;
         for (int i = 0; i < soulCount; ++i)
         {
             GameObject soul = ResourceMgr.CreateGameObject("Prefabs/Effects/Battle/Soul", null, false);
@@ -2662,7 +2662,7 @@ public class BattleDisp_Manager : MonoBehaviour
     {
         for (int i = 6; i < 12; ++i)
         {
-            Transform tf = Battle_Manager.ObjectManager.GetGroundPoint(i, EffectPointEnum.TargetTeam);
+            Transform tf = Battle_Manager.ObjectManager.GetGroundPoint(i, (int)EffectPointEnum.TargetTeam);
             if (tf != null)
             {
                 tf.gameObject.SetActive(show);
@@ -2718,7 +2718,7 @@ public class BattleDisp_Manager : MonoBehaviour
             HttpCmd HC = HttpCmd.CmdGethireinfo();
             UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(HC, (HttpResult ret, string strJson) =>
             {
-                if (ret == HttpResult.Result_Code_Success)
+                if (ret == HttpResult.Success)
                 {
                     Debug.Log("GetRentList:" + strJson);
                     PELVATIA_Mercenaries n_RentHeroData = GameJson.ToObject<PELVATIA_Mercenaries>(strJson);

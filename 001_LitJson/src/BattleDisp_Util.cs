@@ -262,37 +262,37 @@ public class BattleDisp_Util {
     public static int Conv2SkillEffect(BattleTarget target, bool fightbackFlag) {
         int result = 0;
         // если нет попадания юнит уворачиваеться
-        if (((HIT_TYPE)target.HitState & HIT_TYPE.MISS) != 0) {
+        if (((SkillHitType)target.HitState & SkillHitType.HIT_MISS) != 0) {
             // если есть решение посчитать урон то не не двигаeться а стоит
             if (fightbackFlag) {
-                result = (int)SkillEffect.NO_DOGE;
+                result = (int)SkillEffect.MissFightBack;
             }
         }
         // критический урон
-        else if (((HIT_TYPE)target.HitState & HIT_TYPE.CRIT) != 0) {
+        else if (((SkillHitType)target.HitState & SkillHitType.HIT_CIRTICAL) != 0) {
             if (target.DeltaHP > 0) {
-                result = (int)SkillEffect.HEAL_CRIT;
+                result = (int)SkillEffect.CriticalAddBlood;
             }
             else if (fightbackFlag) {
-                result = (int)SkillEffect.RETURN_CRIT;
+                result = (int)SkillEffect.CriticalDamageFightBack;
             }
             else {
-                result = (int)SkillEffect.NORMAL_CRIT;
+                result = (int)SkillEffect.CriticalDamage;
             }
         }
         // нормальный урон
-        else if (((HIT_TYPE)target.HitState & HIT_TYPE.HIT) != 0) {
+        else if (((SkillHitType)target.HitState & SkillHitType.HIT_NORMAL) != 0) {
             if (target.DeltaHP > 0) {
-                result = (int)SkillEffect.HEAL;
+                result = (int)SkillEffect.NormalAddBlood;
             } else if (fightbackFlag) {
-                result = (int)SkillEffect.RETURN;
+                result = (int)SkillEffect.NormalDamageFightBack;
             }
             else {
-                result = (int)SkillEffect.NORMAL;
+                result = (int)SkillEffect.NormalDamage;
             }
         }
-        else if (((HIT_TYPE)target.HitState & HIT_TYPE.SHIELDED) != 0) {
-            result = (int)SkillEffect.NORMAL;
+        else if (((SkillHitType)target.HitState & SkillHitType.HIT_SHIELD) != 0) {
+            result = (int)SkillEffect.NormalDamage;
         }
 
         return result;

@@ -251,7 +251,7 @@ public class BattleMain : MonoBehaviour {
             {
                 if (BattleMembers[i] != null)
                 {
-                    if (info.m_BattleType == BattleType.BATTLE_TYPE_NORMAL || info.m_BattleType == BattleType.BATTLE_TYPE_TOWER || 
+                    if (info.m_BattleType == BattleType.BATTLE_TYPE_PVE || info.m_BattleType == BattleType.BATTLE_TYPE_TOWER || 
                         info.m_BattleType == BattleType.BATTLE_TYPE_PVE_REPLAY || info.m_BattleType == BattleType.BATTLE_TYPE_GUILD)
                         BattleMembers[i].CurSP += battleinitInfo.m_StageInfo.InitSP;
                     else
@@ -668,7 +668,7 @@ public class BattleMain : MonoBehaviour {
             {
                 // Reaching MaxRound with both sides alive gives a draw, e.g. MaxRound 30 ends
                 // after the 30th action.
-                return ActionTimes < MaxRound ? BattleState.BATTLE_STATE_UNDERWAY : BattleState.BATTLE_STATE_DRAW;
+                return ActionTimes < MaxRound ? BattleState.BATTLE_STATE_UNDERWAY : BattleState.BATTLE_STATE_OVERTIME;
             }
         }
         return BattleState.BATTLE_STATE_WIN;
@@ -1207,7 +1207,7 @@ public class BattleMain : MonoBehaviour {
         // Special skills are chosen automatically for PVP, plunder and expedition, for the listed
         // PVE types under auto battle, and for plunder replays that have no recording.
         if (battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_PVP || battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_PLUNDER || battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_EXPEDITION ||
-            ((battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_NORMAL || battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_GOBLIN || battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_TOWER || battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_MERCENARY
+            ((battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_PVE || battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_GOBLIN || battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_TOWER || battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_MERCENARY
                     || battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_WORLDBOSS || battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_GUILD) && Battle_Manager.IsAutoBattle || (battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_PLUNDER_REPLAY && battleinitInfo.m_Supers == null)))
 		{
 			if(PlayerData.IsLogined)
@@ -1233,7 +1233,7 @@ public class BattleMain : MonoBehaviour {
 
                         // Automatic special skills are recorded for replay in these types only,
                         // with state 1.
-                        if (battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_PLUNDER || battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_NORMAL ||  
+                        if (battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_PLUNDER || battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_PVE ||  
                             battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_GOBLIN || battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_WORLDBOSS || battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_GUILD)
                             SuperSkills.Add(new SuperSkillNode(SuperPlayer.Index, SubActionTimes, ActionTimes, 1));
                     }
@@ -1247,7 +1247,7 @@ public class BattleMain : MonoBehaviour {
 			}
 		}
 
-		if(!bSuperChecked && (battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_NORMAL || battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_GOBLIN || battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_WORLDBOSS || battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_GUILD) && !Battle_Manager.IsAutoBattle &&  battlenode.SuperIndex != -1)
+		if(!bSuperChecked && (battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_PVE || battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_GOBLIN || battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_WORLDBOSS || battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_GUILD) && !Battle_Manager.IsAutoBattle &&  battlenode.SuperIndex != -1)
 		{
 			SuperSkills.Add(new SuperSkillNode(battlenode.SuperIndex, SubActionTimes, ActionTimes, battlenode.SuperState));
             bSuperChecked = true;
@@ -1739,7 +1739,7 @@ public class BattleMain : MonoBehaviour {
         int start = battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_PLUNDER || battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_EXPEDITION ? 6 : 0;
         if (Battle_Manager.IsAutoBattle)
             start = 0;
-        int end = (battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_NORMAL || battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_GOBLIN ? 6 : 12);
+        int end = (battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_PVE || battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_GOBLIN ? 6 : 12);
         for(int i = start; i < end; ++i)
         {
 			if(BattleMembers[i] == null || BattleMembers[i].IsDead())

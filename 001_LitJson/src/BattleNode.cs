@@ -103,7 +103,7 @@ public class BattleNode
 		else
 		{
 			BattleMain.NextActionEnemy = -1;
-			Battle_Manager.DispManager.SetRoundFastForward(fast: true);
+			Battle_Manager.DispManager.SetRoundFastForward(flag: true);
 		}
 	}
 
@@ -175,7 +175,7 @@ public class BattleNode
 				return false;
 			}
 			BattleMain.NextActionEnemy = -1;
-			Battle_Manager.DispManager.SetRoundFastForward(fast: true);
+			Battle_Manager.DispManager.SetRoundFastForward(flag: true);
 		}
 		return true;
 	}

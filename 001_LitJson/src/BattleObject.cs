@@ -270,7 +270,7 @@ public abstract class BattleObject
 		// An out-of-range mod or modifier type is ignored silently instead of indexing past
 		// arrProps or data.
 		if ((int)unitMod >= (int)ObjectMods.OBJECT_MOD_END ||
-			(int)modifierType >= (int)ModifierType.MODIFIER_TYPE_MAX)
+			(int)modifierType >= (int)ModifierType.MODIFIER_TYPE_END)
 		{
 			return;
 		}
@@ -891,7 +891,7 @@ public class OwnSkill
 public class PropertyData 
 {
 	public short nIndex;
-	public float[] data = new float[(int)ModifierType.MODIFIER_TYPE_MAX];
+	public float[] data = new float[(int)ModifierType.MODIFIER_TYPE_END];
 
 	public PropertyData(short i)
 	{
@@ -902,7 +902,7 @@ public class PropertyData
 	public PropertyData(PropertyData o)
 	{
 		nIndex = o.nIndex;
-		for (int i = 0; i < (int)ModifierType.MODIFIER_TYPE_MAX; i++)
+		for (int i = 0; i < (int)ModifierType.MODIFIER_TYPE_END; i++)
 		{
 			data[i] = o.data[i];
 		}
@@ -910,9 +910,9 @@ public class PropertyData
 
 	private void Reset()
 	{
-		// Slot TOTAL_AURA_PCT is a multiplier in Final, so it starts at 1. If it stayed 0, every
+		// Slot ROBOT_PCT (11) is a multiplier in Final, so it starts at 1. If it stayed 0, every
 		// stat would come out as 0 until some modifier set it.
-		data[(int)ModifierType.TOTAL_AURA_PCT] = 1;
+		data[(int)ModifierType.ROBOT_PCT] = 1;
 	}
 
     //属性值计算方法

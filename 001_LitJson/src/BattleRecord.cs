@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UnityEngine;
 /// <summary>
 /// Battle record data: the members and the combo skill lists for both sides.
 /// </summary>

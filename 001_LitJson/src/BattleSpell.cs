@@ -424,7 +424,7 @@ public class BattleSpell
 		// Hit chance starts at PERCENT_BASE plus the skill bonus. With STATE_CANTMISS it drops
 		// back to just the bonus, and the roll misses when it is >= hitrate.
 		float hitrate = SkillData.HitAddition + ObjectFields.PERCENT_BASE;
-		if (Caster.HasState((uint)BattleStates.STATE_CANTMISS))
+		if (Caster.HasState((uint)UnitSpecialStates.UNIT_STATE_BLIND))
 			hitrate -= ObjectFields.PERCENT_BASE;
 		
 		if (SpellInterface.RandPercent(ObjectFields.PERCENT_BASE) >= hitrate)
@@ -441,7 +441,7 @@ public class BattleSpell
 		// 反击状态
 		if (targetobj.Index / 6 != Caster.Index / 6)
 		{
-			if (targetobj.HasState((uint)BattleStates.STATE_FALLBACK))
+			if (targetobj.HasState((uint)UnitSpecialStates.UNIT_STATE_NODAMAGE))
 			{
 				target.HitState |= 0x20;
 				return false;
@@ -488,7 +488,7 @@ public class BattleSpell
 			// Crit chance is caster CRIT minus target ANTICRIT plus the skill bonus, floored at 0.
 			// At or above PERCENT_BASE the hit always crits.
 			float critvalue = Mathf.Max(0, Caster.GetValue(ObjectFields.OBJECT_FIELD_CRIT) - targetobj.GetValue(ObjectFields.OBJECT_FIELD_ANTICRIT) + SkillData.CriticalAddition);
-			if (targetobj.HasState((uint)BattleStates.STATE_ANTICRIT)
+			if (targetobj.HasState((uint)UnitSpecialStates.UNIT_STATE_ABNORMALCRITAL)
 			|| critvalue >= ObjectFields.PERCENT_BASE
 			|| critrand < critvalue)
 			{

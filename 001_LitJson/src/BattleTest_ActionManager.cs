@@ -209,7 +209,7 @@ public class BattleTest_ActionManager : MonoBehaviour
         }
 
         // Handle team
-        if (skillAction.Mode == SkillStep.ActionMode.Attack || skillAction.Mode == SkillStep.ActionMode.Normal)
+        if (skillAction.Mode == SkillStep.ActionMode.Attack || skillAction.Mode == SkillStep.ActionMode.RunEnd)
         {
             detailData.HandleTargetTeamList(true);
         }
@@ -741,7 +741,7 @@ public class BattleTest_ActionManager : MonoBehaviour
                     //add destroy
                     if (data.ObjectLife > 0)
                     {
-                        tf.gameObject.AddAction(
+                        iAction.AddAction(tf.gameObject,
                             new ActionSequence(
                             new ActionInterval((float) data.ObjectLife), 
                             new ActionCallback(() => { m_DispMgr.DestroyObject(tf.gameObject); })
@@ -786,7 +786,7 @@ public class BattleTest_ActionManager : MonoBehaviour
                     //add destroy
                     if (data.ObjectLife > 0)
                     {
-                        tf.gameObject.AddAction(
+                        iAction.AddAction(tf.gameObject,
                             new ActionSequence(
                             new ActionInterval((float) data.ObjectLife), 
                             new ActionCallback(() => { m_DispMgr.DestroyObject(tf.gameObject); })

@@ -366,7 +366,7 @@ public class BattleTest_DispManager : MonoBehaviour
             BattleStart();
         }
 		
-		yield return StartCoroutine(UIManager.WaitDestroyLoading(isDisplateProgressValue: true));
+		yield return StartCoroutine(UIManager.WaitDestroyLoading(destroyFlag: true));
     }
 
     public IEnumerator StartPlaySkill()

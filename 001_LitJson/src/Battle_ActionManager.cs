@@ -217,7 +217,7 @@ public class Battle_ActionManager: MonoBehaviour
             if (actionDetailData.IsChangeModelSkill)
             {
                 BattleTarget actor = actionDetailData.m_Spell.TargetList(0);
-                List<BattleBuff> powerUpList = BattleBuff.ListClone(actor.Buffs, (int)BattleEffect.TYPE.POWER_UP);
+                List<BattleBuff> powerUpList = BattleBuff.ListClone(actor.Buffs, (int)EffectType.EFFECT_TYPE_CHANGEMODEL);
                 if (powerUpList.Count > 0)
                 {
                     m_DispMgr.HeroDatas[attackerIndex].CallResetHpBarToNormalState();
@@ -1696,7 +1696,7 @@ public class Battle_ActionManager: MonoBehaviour
 
                 //判断是否有 增加或减少Sp值  在显示生命值的时候
                 if (detailData.m_Spell.EffectInfoSelf != null
-                    && detailData.m_Spell.EffectInfoSelf.EffectType == (int)BattleEffect.TYPE.SP)
+                    && detailData.m_Spell.EffectInfoSelf.EffectType == (int)EffectType.EFFECT_TYPE_GETSP)
                 {
                     if (detailData.m_Spell.EffectInfoSelf.EffectParam[0] >= 0)
                     {
@@ -1715,7 +1715,7 @@ public class Battle_ActionManager: MonoBehaviour
                     for (int i = 0; i < detailData.m_Spell.EffectInfoTarget.Length; i++)
                     {
                         if (detailData.m_Spell.EffectInfoTarget[i] != null
-                            && detailData.m_Spell.EffectInfoTarget[i].EffectType == (int)BattleEffect.TYPE.SP)
+                            && detailData.m_Spell.EffectInfoTarget[i].EffectType == (int)EffectType.EFFECT_TYPE_GETSP)
                         {
                             flag = true;
                             if (detailData.m_Spell.EffectInfoTarget[i].EffectParam[0] < 0)

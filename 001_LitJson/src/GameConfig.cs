@@ -175,7 +175,7 @@ public class GameConfig
         // new campaign type gets plunder values unless added here.
         get
         {
-            if (CampaignMain.m_CampaignType == CampaignType.CAMPAIGN_TYPE_MAIN ||
+            if (CampaignMain.m_CampaignType == CampaignType.CAMPAIGN_TYPE_PVE ||
                 CampaignMain.m_CampaignType == CampaignType.CAMPAIGN_TYPE_TOWER)
                 return config.maxSoulValue;
             else if (CampaignMain.m_CampaignType == CampaignType.CAMPAIGN_TYPE_PVP)
@@ -188,7 +188,7 @@ public class GameConfig
     {
         get
         {
-            if (CampaignMain.m_CampaignType == CampaignType.CAMPAIGN_TYPE_MAIN ||
+            if (CampaignMain.m_CampaignType == CampaignType.CAMPAIGN_TYPE_PVE ||
                 CampaignMain.m_CampaignType == CampaignType.CAMPAIGN_TYPE_TOWER)
                 return config.minSoulValue;
             else if (CampaignMain.m_CampaignType == CampaignType.CAMPAIGN_TYPE_PVP)
@@ -205,7 +205,7 @@ public class GameConfig
             if (BattleMain.battleinitInfo == null)
                 return 0;
 
-            if (CampaignMain.m_CampaignType == CampaignType.CAMPAIGN_TYPE_MAIN ||
+            if (CampaignMain.m_CampaignType == CampaignType.CAMPAIGN_TYPE_PVE ||
                 CampaignMain.m_CampaignType == CampaignType.CAMPAIGN_TYPE_TOWER)
                 return config.initSoulValue;
             else if (CampaignMain.m_CampaignType == CampaignType.CAMPAIGN_TYPE_PVP)
@@ -218,7 +218,7 @@ public class GameConfig
     {
         get
         {
-            if (CampaignMain.m_CampaignType == CampaignType.CAMPAIGN_TYPE_MAIN ||
+            if (CampaignMain.m_CampaignType == CampaignType.CAMPAIGN_TYPE_PVE ||
                 CampaignMain.m_CampaignType == CampaignType.CAMPAIGN_TYPE_TOWER)
                 return config.killSoulValue;
             else if (CampaignMain.m_CampaignType == CampaignType.CAMPAIGN_TYPE_PVP)
@@ -231,7 +231,7 @@ public class GameConfig
     {
         get
         {
-            if (CampaignMain.m_CampaignType == CampaignType.CAMPAIGN_TYPE_MAIN ||
+            if (CampaignMain.m_CampaignType == CampaignType.CAMPAIGN_TYPE_PVE ||
                 CampaignMain.m_CampaignType == CampaignType.CAMPAIGN_TYPE_TOWER)
                 return config.attackSoulValueFront;
             else if (CampaignMain.m_CampaignType == CampaignType.CAMPAIGN_TYPE_PVP)
@@ -244,7 +244,7 @@ public class GameConfig
     {
         get
         {
-            if (CampaignMain.m_CampaignType == CampaignType.CAMPAIGN_TYPE_MAIN ||
+            if (CampaignMain.m_CampaignType == CampaignType.CAMPAIGN_TYPE_PVE ||
                 CampaignMain.m_CampaignType == CampaignType.CAMPAIGN_TYPE_TOWER)
                 return config.attackSoulValueBack;
             else if (CampaignMain.m_CampaignType == CampaignType.CAMPAIGN_TYPE_PVP)
@@ -257,7 +257,7 @@ public class GameConfig
     {
         get
         {
-            if (CampaignMain.m_CampaignType == CampaignType.CAMPAIGN_TYPE_MAIN ||
+            if (CampaignMain.m_CampaignType == CampaignType.CAMPAIGN_TYPE_PVE ||
                 CampaignMain.m_CampaignType == CampaignType.CAMPAIGN_TYPE_TOWER)
                 return config.damageSoulValueFront;
             else if (CampaignMain.m_CampaignType == CampaignType.CAMPAIGN_TYPE_PVP)
@@ -270,7 +270,7 @@ public class GameConfig
     {
         get
         {
-            if (CampaignMain.m_CampaignType == CampaignType.CAMPAIGN_TYPE_MAIN ||
+            if (CampaignMain.m_CampaignType == CampaignType.CAMPAIGN_TYPE_PVE ||
                 CampaignMain.m_CampaignType == CampaignType.CAMPAIGN_TYPE_TOWER)
                 return config.damageSoulValueBack;
             else if (CampaignMain.m_CampaignType == CampaignType.CAMPAIGN_TYPE_PVP)

@@ -898,7 +898,7 @@ public class GameCourse : MonoBehaviour
         HttpCmd cmd = HttpCmd.CmdPveBattleStart(1, StageWrapper.StageID);
         StartCoroutine(HttpBase.SendMsg(cmd, delegate (HttpResult ret, string strJson)
         {
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_EnterFight info = GameJson.ToObject<PELVATIA_EnterFight>(strJson);
                 // Only a zero rt enters the battle and clears the running flag. This step never

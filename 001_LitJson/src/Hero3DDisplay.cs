@@ -235,17 +235,17 @@ public class Hero3DDisplay:MonoBehaviour
             List<int> priestEquipIds = new List<int>();
             for (int i = 0; i < equipWeapons.Count; i++)
             {
-                if (equipWeapons[i].Class == (int)HeroClass.Warrior)
+                if (equipWeapons[i].Class == (int)HeroClass.Fighter)
                 {
                     warriorEquipIds.Add(equipWeapons[i].ID);
-                }else if (equipWeapons[i].Class == (int)HeroClass.Assassin)
+                }else if (equipWeapons[i].Class == (int)HeroClass.Archer)
                 {
                     assassinEquipIds.Add(equipWeapons[i].ID);
-                }else if (equipWeapons[i].Class == (int)HeroClass.Magician )
+                }else if (equipWeapons[i].Class == (int)HeroClass.Cannon )
                 {
                     magicianEquipIds.Add(equipWeapons[i].ID);
                 }
-                else if (equipWeapons[i].Class == (int)HeroClass.Priest)
+                else if (equipWeapons[i].Class == (int)HeroClass.Cleric)
                 {
                     priestEquipIds.Add(equipWeapons[i].ID);
                 }

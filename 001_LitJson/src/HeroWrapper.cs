@@ -373,10 +373,10 @@ public class HeroWrapper
             index++;
         }
         float ratio = 1;
-        // index carries on from 4, so the ratio fields from SPEEDRATIO through SUPERRATIO take
+        // index carries on from 4, so the ratio fields from CRIT through DAMAGEDOWNPCT take
         // fightweight[4..11]; each adds weight/100 of its value to a multiplier that starts at 1.
         // Example: one ratio field of 20 with weight 0.015 gives 1 + 20*0.015/100 = 1.003.
-        for (int i = (int)ObjectFields.OBJECT_FIELD_SPEEDRATIO; i <= (int)ObjectFields.OBJECT_FIELD_SUPERRATIO; i++)
+        for (int i = (int)ObjectFields.OBJECT_FIELD_CRIT; i <= (int)ObjectFields.OBJECT_FIELD_DAMAGEDOWNPCT; i++)
         {
             ratio += heroBattleInfo.GetValue((ObjectFields)i) * fightweight[index] / 100;
             index++;

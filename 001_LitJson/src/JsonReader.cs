@@ -122,7 +122,7 @@ public class ActionData_Create
     {
         if (BindType == 0)
         {
-            return IsBind ? ObjectBindType.Bind : ObjectBindType.Default;
+            return IsBind ? ObjectBindType.Bind : ObjectBindType.NotBind;
         }
         else if (BindType == 1)
         {

@@ -6,6 +6,11 @@ using System.Linq;
 public class PlayerData
 {
     static public int DataCheck = 0;
+    // Player flag indexes (GetFlagValue) of this class, after the ones GameFlags and FlagDefine name.
+    public static class EN_Flag
+    {
+        public const int Buy_Pet = 46;
+    }
     private class PlayerInfo
     {
         public bool islogined;

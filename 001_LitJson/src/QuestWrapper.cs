@@ -490,7 +490,7 @@ public class QuestWrapper
         HttpCmd cmd = HttpCmd.CmdQuestAccept(missionId);
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (HttpResult ret, string strJson) =>
         {
-            if (ret == HttpResult.RequestOK)
+            if (ret == HttpResult.Success)
             {
                 Debug.Log("QuestAccept: missionId " + missionId);
                 PELVATIA_CommonQuest retCommonQuest = GameJson.ToObject<PELVATIA_CommonQuest>(strJson);
@@ -522,7 +522,7 @@ public class QuestWrapper
         HttpCmd cmd = HttpCmd.CmdQuestComplete(missionId);
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (HttpResult ret, string strJson) =>
         {
-            if (ret == HttpResult.RequestOK)
+            if (ret == HttpResult.Success)
             {
                 Debug.Log("QuestComplete: missionId " + missionId);
                 PELVATIA_CommonReward retCommonQuest = GameJson.ToObject<PELVATIA_CommonReward>(strJson);

@@ -156,7 +156,7 @@ public class ResWrapper {
 		}
 		else if(59000 <= id && id < 60000) 
 		{
-			tbl_SickItemInfo cs_item = ItemWrapper.FindSickItemInfo(id);
+			tbl_SickSkillInfo cs_item = ItemWrapper.FindSickItemInfo(id);
 			lookId = cs_item.LookID;
 		}
 		else if(70001 <= id && id < 72000)
@@ -167,7 +167,7 @@ public class ResWrapper {
 		}
         else if(8000000 <= id)
         {
-            tbl_CannonItem cannon = GameData.FindCannonInfoByID(id);
+            tbl_CannonInfo cannon = GameData.FindCannonInfoByID(id);
             lookId = cannon.LookID;
         }
 		else if(80001 <= id && id < 90000)
@@ -257,7 +257,7 @@ public class ResWrapper {
 		/// 变色虫
 		else if(59001 <= id && id < 60000)
 		{
-			tbl_SickItemInfo cs_item = ItemWrapper.FindSickItemInfo(id);
+			tbl_SickSkillInfo cs_item = ItemWrapper.FindSickItemInfo(id);
 			name = cs_item.Name;
 		}
 		/// 塔娃

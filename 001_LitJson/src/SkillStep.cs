@@ -318,7 +318,7 @@ public class SkillStep
 
         // A counterattack in the second slot marks a cooperation sequence. The first skill's
         // run-out is then held back until after the counter plays.
-        if (node.ActionNodes.Count >= 2 && node.ActionNodes[1].Spell != null && node.ActionNodes[1].Spell.SkillInfo.SkillType == (int)SkillTypeEnum.SkillFightBack)
+        if (node.ActionNodes.Count >= 2 && node.ActionNodes[1].Spell != null && node.ActionNodes[1].Spell.SkillInfo.SkillType == (int)SkillType.SKILL_TYPE_FIGHTBACK)
         {
             cooperationFlag = true;
         }
@@ -333,7 +333,7 @@ public class SkillStep
             TriggerNode trigger = node.ActionNodes[annIndex].Trigger;
             if (spell != null)
             {
-                if (spell.SkillInfo.SkillType == (int)SkillTypeEnum.SkillFollowUp)
+                if (spell.SkillInfo.SkillType == (int)SkillType.SKILL_TYPE_FOLLOWUP)
                 {
                     subStepIndex = annIndex;
                 }
@@ -490,7 +490,7 @@ public class SkillStep
 
                 if (spell != null)
                 {
-                    if (spell.SkillInfo.SkillType == (int)SkillTypeEnum.SkillBurst)
+                    if (spell.SkillInfo.SkillType == (int)SkillType.SKILL_TYPE_BURST)
                     {
                         step = headSubStep;
                     }
@@ -992,7 +992,7 @@ public class Skill_DetailData
     {
         get
         {
-            return m_SkillInfo.SkillType == (int)SkillTypeEnum.SkillNormal;
+            return m_SkillInfo.SkillType == (int)SkillType.SKILL_TYPE_NORMAL;
         }
     }
 
@@ -1000,7 +1000,7 @@ public class Skill_DetailData
     {
         get
         {
-            return m_SkillInfo.SkillType == (int)SkillTypeEnum.SkillFightBack;
+            return m_SkillInfo.SkillType == (int)SkillType.SKILL_TYPE_FIGHTBACK;
         }
     }
 
@@ -1008,7 +1008,7 @@ public class Skill_DetailData
     {
         get
         {
-            return m_SkillInfo.SkillType == (int)SkillTypeEnum.SkillFollowUp;
+            return m_SkillInfo.SkillType == (int)SkillType.SKILL_TYPE_FOLLOWUP;
         }
     }
 
@@ -1016,7 +1016,7 @@ public class Skill_DetailData
     {
         get
         {
-            return m_SkillInfo.SkillType == (int)SkillTypeEnum.SkillTriggerUp;
+            return m_SkillInfo.SkillType == (int)SkillType.SKILL_TYPE_TRIGGER;
         }
     }
 
@@ -1024,7 +1024,7 @@ public class Skill_DetailData
     {
         get
         {
-            return m_SkillInfo.SkillType == (int)SkillTypeEnum.SkillSuper || m_SkillInfo.SkillType == (int)SkillTypeEnum.SkillChangeModelSuper;
+            return m_SkillInfo.SkillType == (int)SkillType.SKILL_TYPE_SUPER || m_SkillInfo.SkillType == (int)SkillType.SKILL_TYPE_CHANGEMODEL;
         }
     }
 
@@ -1032,7 +1032,7 @@ public class Skill_DetailData
     {
         get
         {
-            return m_SkillInfo.SkillType == (int)SkillTypeEnum.SkillBurst;
+            return m_SkillInfo.SkillType == (int)SkillType.SKILL_TYPE_BURST;
         }
     }
 
@@ -1040,7 +1040,7 @@ public class Skill_DetailData
     {
         get
         {
-            return m_SkillInfo.SkillType == (int)SkillTypeEnum.SkillAuto;
+            return m_SkillInfo.SkillType == (int)SkillType.SKILL_TYPE_AUTO;
         }
     }
 
@@ -1048,7 +1048,7 @@ public class Skill_DetailData
     {
         get
         {
-            return m_SkillInfo.SkillType == (int)SkillTypeEnum.SkillChangeModelSuper;
+            return m_SkillInfo.SkillType == (int)SkillType.SKILL_TYPE_CHANGEMODEL;
         }
     }
 

@@ -673,7 +673,7 @@ public class SpellInterfaceClone
         int side = (actionIndex < 6) ? 0 : 6;
         for (int i = side; i < (side + 6); ++i)
         {
-            if (BattleMain.BattleMembersClone[i] != null && !BattleMain.BattleMembersClone[i].IsDead() && BattleMain.BattleMembersClone[i].GetGender() == (uint)Gender.Male)
+            if (BattleMain.BattleMembersClone[i] != null && !BattleMain.BattleMembersClone[i].IsDead() && BattleMain.BattleMembersClone[i].GetGender() == (uint)Gender.MALE)
             {
                 targetIds.Add(i);
             }
@@ -686,7 +686,7 @@ public class SpellInterfaceClone
         int side = (actionIndex < 6) ? 0 : 6;
         for (int i = side; i < (side + 6); ++i)
         {
-            if (BattleMain.BattleMembersClone[i] != null && !BattleMain.BattleMembersClone[i].IsDead() && BattleMain.BattleMembersClone[i].GetGender() == (uint)Gender.Female)
+            if (BattleMain.BattleMembersClone[i] != null && !BattleMain.BattleMembersClone[i].IsDead() && BattleMain.BattleMembersClone[i].GetGender() == (uint)Gender.FEMALE)
             {
                 targetIds.Add(i);
             }

@@ -285,7 +285,7 @@ public class StageWrapper
         int ret = 0;
 
         List<tbl_StageInfo> stagesNormal = GetDungeonStageInfo((int)(HardLevel.Normal) * 1000 + worldid);
-        List<tbl_StageInfo> stagesElite = GetDungeonStageInfo((int)(HardLevel.Elite) * 1000 + worldid);
+        List<tbl_StageInfo> stagesElite = GetDungeonStageInfo((int)(HardLevel.Hard) * 1000 + worldid);
 
         for (int i = 0; i < stagesNormal.Count; i++)
         {
@@ -1164,7 +1164,7 @@ public class StageWrapper
                 PELVATIA_EnterFight result = GameJson.ToObject<PELVATIA_EnterFight>(strJson);
 
                 
-                if (result.rt == (int)RetType.RT_OK)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     PlayerData.UpdateItemChange(result.ItemChange, strJson);
 
@@ -1913,7 +1913,7 @@ public class StageWrapper
                 if (ret == HttpResult.Success)
                 {
                     PELVATIA_Common result = GameJson.ToObject<PELVATIA_Common>(strJson);
-                    if (result.rt == (int)RetType.RT_OK)
+                    if (result.rt == (int)HttpResult.Success)
                     {
                         PlayerData.SetFlagValue(6, true);
                     }

@@ -13,10 +13,10 @@ public class Town_Exit : MonoBehaviour
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson)
         {
             Debug.Log("SwitchTown: " + strJson);
-            if (HttpResult.SUCCESS == ret)
+            if (HttpResult.Success == ret)
             {
                 PELVATIA_SwitchTown js = GameJson.ToObject<PELVATIA_SwitchTown>(strJson);
-                if (js.rt == (int)HttpRetOp.SUCESS)
+                if (js.rt == (int)HttpResult.Success)
                 {
                     //服务器切换场景成功，进入该场景切片的其它玩家
                     PlayerData.SetLastLoginPlayers(js.Players);

@@ -174,7 +174,7 @@ public class Town_OtherPlayersCtrl : MonoBehaviour
                     }
                     
                     // The chieftain and the local player are left out of the wandering crowd.
-                    if (listSorted[i].GuildPos == (int)GuildPosEnum.Chieftain
+                    if (listSorted[i].GuildPos == (int)GuildIdentity.ChairMan
                         || listSorted[i].id == PlayerData.PID)
                     {
                         continue;

@@ -24,7 +24,7 @@ public class Town_SceneCtrl : MonoBehaviour
     private GameObject     m_TownExit            = null;    //出口传送点
     private List<GameObject> s_TeamMemberCtrl = new List<GameObject>();
     private List<GameObject> s_TeamPetCtrl = new List<GameObject>();
-    public static QuestState m_QuestState = QuestState.NotActive;
+    public static QuestState m_QuestState = QuestState.Started;
     private float m_TargetMarkLastTime = -1.0f;
 
     public static float SCENE_SCALE = 1.9f;
@@ -866,7 +866,7 @@ public class Town_SceneCtrl : MonoBehaviour
             QuestState state = PlayerData.GetQuestStateByID(questInfoList[i].MissionID);
             Debug.Log("QuestState: " + state);
 
-            if (state == QuestState.NotActive)
+            if (state == QuestState.Started)
             {
                 int missionID = questInfoList[i].MissionID;
                 int preMissionDialogID = QuestWrapper.GetQuestDialogID(questInfoList[i], 1);
@@ -1134,7 +1134,7 @@ public class Town_SceneCtrl : MonoBehaviour
             yield return UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson)
             {
                 Debug.Log("UpdatePower: " + strJson);
-                if (HttpResult.OK == ret)
+                if (HttpResult.Success == ret)
                 {
                     PELVATIA_PowerInfo powerInfo = GameJson.ToObject<PELVATIA_PowerInfo>(strJson);
                     // Only a reply with rt 0 updates player state or calls the callback. Other

@@ -483,7 +483,7 @@ public class UIManager {
                                  // The hero, food and rare-up resources are loaded together so all
                                  // three screens can be rebuilt in a single callback. The ComboUI
                                  // case does nothing.
-                                 if (UI_FoodLv4.m_UIType == ComposeUIType.HeroUI)
+                                 if (UI_FoodLv4.m_UIType == ComposeUIType.FoodUI)
                                  {
                                      List<string> resNamesHero = UI_Hero.GetResName();
                                      resNamesHero.AddRange(UI_FoodLv3.GetResName());

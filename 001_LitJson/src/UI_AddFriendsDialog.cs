@@ -289,7 +289,7 @@ public class UI_AddFriendsDialog : MonoBehaviour
         StartCoroutine(HttpBase.SendMsg(cmd, (ret, strJson) =>
         {
             Debug.Log("StarUp: " + strJson);
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_Common rs = GameJson.ToObject<PELVATIA_Common>(strJson);
                 // rt 0 is success and closes the dialog. Codes 1 to 4 each show their own hint,

@@ -171,10 +171,10 @@ public class UI_AddManual : MonoBehaviour
                 {
                     Debug.Log("Use str potion");
                     Debug.Log("CmdUseItem: " + strJson);
-                    if (ret == HttpResult.OK)
+                    if (ret == HttpResult.Success)
                     {
                         PELVATIA_UseStrPotion use_str_potion = GameJson.ToObject<PELVATIA_UseStrPotion>(strJson);
-                        if (use_str_potion.rt == ReturnCode.Success)
+                        if (use_str_potion.rt == (int)HttpResult.Success)
                         {
                             PlayerData.UpdateItemChange(use_str_potion.ItemChange, strJson);
                             PlayerData.PvEPower = use_str_potion.CurPvEPower;

@@ -125,7 +125,7 @@ public class UI_ArenaAttack : UI_RobGoldFormationAttack
         {
             // HEROCLASSMODE values after "all" are hero class + 1, so mode n shows heroes whose
             // Class is n - 1.
-            if (m_HeroClassMode == HEROCLASSMODE.all
+            if (m_HeroClassMode == HeroClassMode.All
              || HeroWrapper.FindHeroInfo(int.Parse(m_HeroBtnList[i].name)).Class == (int)m_HeroClassMode - 1)
             {
                 m_HeroBtnList[i].SetActive(true);
@@ -276,7 +276,7 @@ public class UI_ArenaAttack : UI_RobGoldFormationAttack
         StartCoroutine(HttpBase.SendMsg(cmd, (ret, strJson) =>
         {
             Debug.Log("AddPVPTimes: " + strJson);
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_BuyPVPTimes nWeiBuy = GameJson.ToObject<PELVATIA_BuyPVPTimes>(strJson);
                 if (nWeiBuy.rt == 0)
@@ -306,7 +306,7 @@ public class UI_ArenaAttack : UI_RobGoldFormationAttack
             StartCoroutine(HttpBase.SendMsg(cmd, (ret, strJson) =>
             {
                 Debug.Log("PvpBattleResult: " + strJson);
-                if (ret == HttpResult.OK)
+                if (ret == HttpResult.Success)
                 {
                     PELVATIA_PvpBattleResult nWeiPvPResult = GameJson.ToObject<PELVATIA_PvpBattleResult>(strJson);
                     if (nWeiPvPResult.rt == 0)
@@ -325,7 +325,7 @@ public class UI_ArenaAttack : UI_RobGoldFormationAttack
                         StartCoroutine(HttpBase.SendMsg(cmd, (_ret, _strJson) =>
                         {
                             Debug.Log("PvpTargetList: " + _strJson);
-                            if (_ret == HttpResult.OK)
+                            if (_ret == HttpResult.Success)
                             {
                                 PELVATIA_PvpTargetList nWeiPvPTarget = GameJson.ToObject<PELVATIA_PvpTargetList>(_strJson);
                                 if (nWeiPvPTarget.rt == 0)

@@ -291,7 +291,7 @@ public class UI_ArenaInfo : UI_PlayerInfo {
                                  StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson)
                                  {
                                      Debug.Log("strJson: " + strJson);
-                                     if (ret == HttpResult.OK)
+                                     if (ret == HttpResult.Success)
                                      {
                                          // Only the first friend whose id matches is removed, and
                                          // the array is rebuilt as a new array.
@@ -319,7 +319,7 @@ public class UI_ArenaInfo : UI_PlayerInfo {
                          HttpCmd cmd = HttpCmd.CmdApplyFriend(m_Pid);
                          StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson)
                          {
-                             if (ret == HttpResult.OK)
+                             if (ret == HttpResult.Success)
                              {
                                  UI_Tips.MessageHint(gameObject, string.Format(GameData.GetLocalText("UI_ArenaInfo", "ApplyFriend"), m_TargetName));
                                  // After a request is sent, the robot flag is set. Further clicks
@@ -353,7 +353,7 @@ public class UI_ArenaInfo : UI_PlayerInfo {
                     StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson)
                     {
                         Debug.Log("Worship: " + strJson);
-                        if (ret == HttpResult.OK)
+                        if (ret == HttpResult.Success)
                         {
                             PELVATIA_Worship worship = GameJson.ToObject<PELVATIA_Worship>(strJson);
                             if (worship.rt == 0)
@@ -510,7 +510,7 @@ public class UI_ArenaInfo : UI_PlayerInfo {
             StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson)
             {
                 Debug.Log("strJson: " + strJson);
-                if (ret == HttpResult.OK)
+                if (ret == HttpResult.Success)
                 {
                     PELVATIA_ArenaPlayerInfo info = GameJson.ToObject<PELVATIA_ArenaPlayerInfo>(strJson);
                     if (info.rt == 0)
@@ -569,7 +569,7 @@ public class UI_ArenaInfo : UI_PlayerInfo {
             StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson)
             {
                 Debug.Log("PvpTargetInfo: " + strJson);
-                if (ret == HttpResult.OK)
+                if (ret == HttpResult.Success)
                 {
                     PELVATIA_ArenaPlayerInfo info = GameJson.ToObject<PELVATIA_ArenaPlayerInfo>(strJson);
                     if (info.rt == 0)
@@ -634,7 +634,7 @@ public class UI_ArenaInfo : UI_PlayerInfo {
         StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson)
         {
             Debug.Log("AddPVPTimes: " + strJson);
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_BuyPVPTimes add = GameJson.ToObject<PELVATIA_BuyPVPTimes>(strJson);
                 if (add.rt == 0)
@@ -672,7 +672,7 @@ public class UI_ArenaInfo : UI_PlayerInfo {
         StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson)
         {
             Debug.Log("PvpBattleResult: " + strJson);
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_PvpBattleResult result = GameJson.ToObject<PELVATIA_PvpBattleResult>(strJson);
                 if (result.rt == 0)
@@ -697,7 +697,7 @@ public class UI_ArenaInfo : UI_PlayerInfo {
                     StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult _ret, string _strJson)
                     {
                         Debug.Log("PvpTargetList: " + _strJson);
-                        if (_ret == HttpResult.OK)
+                        if (_ret == HttpResult.Success)
                         {
                             PELVATIA_PvpTargetList targetList = GameJson.ToObject<PELVATIA_PvpTargetList>(_strJson);
                             if (targetList.rt == 0)
@@ -779,7 +779,7 @@ public class UI_ArenaInfo : UI_PlayerInfo {
         StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson)
         {
             Debug.Log("strJson: " + strJson);
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_ArenaPlayerInfo info = GameJson.ToObject<PELVATIA_ArenaPlayerInfo>(strJson);
                 if (info.rt == 0)

@@ -662,7 +662,7 @@ public class UI_ArenaRankReward : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_CommonItem rankReward = GameJson.ToObject<PELVATIA_CommonItem>(strJson);
-                if (rankReward.rt == (int)NET_RET_TYPE.RETURN_SUCCESS)
+                if (rankReward.rt == (int)HttpResult.Success)
                 {
                     // Add Items
                     PlayerData.UpdateItemChange(rankReward.ItemChange, strJson);
@@ -711,7 +711,7 @@ public class UI_ArenaRankReward : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_CommonItem rankReward = GameJson.ToObject<PELVATIA_CommonItem>(strJson);
-                if (rankReward.rt == (int)NET_RET_TYPE.RETURN_SUCCESS)
+                if (rankReward.rt == (int)HttpResult.Success)
                 {
                     // Add Items
                     PlayerData.UpdateItemChange(rankReward.ItemChange, strJson);

@@ -136,7 +136,7 @@ public class UI_AutoSell : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_EquipBadge rt = GameJson.ToObject<PELVATIA_EquipBadge>(strJson);
-                if (rt.rt == ResultType.RT_SUCCESSED)
+                if (rt.rt == (int)HttpResult.Success)
                 {
                     Tools.PlaySoundByObjPath("SellItem");//出售音效
                     // The shop resources are loaded before the item change is applied and the shop

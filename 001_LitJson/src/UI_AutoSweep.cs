@@ -586,11 +586,11 @@ public class UI_AutoSweep: MonoBehaviour
 		UIManager.GetCoroutineHost ().StartCoroutine (HttpBase.SendMsg (cmd, (HttpResult ret, string strJson) => 
 		{
 			Debug.Log("TowerSweepLoot: " + strJson);
-			if (ret == HttpResult.eHttp_OK)
+			if (ret == HttpResult.Success)
 			{
 				PELVATIA_TowerSweepLoot result = GameJson.ToObject<PELVATIA_TowerSweepLoot> (strJson);
 				
-				if(result.rt == (int)ReturnType.eRT_OK)
+				if(result.rt == (int)HttpResult.Success)
 				{
 					StartCoroutine(UICommon.LoadUIRes(GetResName(), delegate()
 					                                  {

@@ -308,7 +308,7 @@ public class UI_BadgeImprovedRight : MonoBehaviour
         StartCoroutine(HttpBase.SendMsg(cmd, (ret, strJson) =>
         {
             Debug.Log("UpgradePropertyBadge: " + strJson);
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_EquipBadge obj = GameJson.ToObject<PELVATIA_EquipBadge>(strJson);
                 if (obj.rt == 0)

@@ -529,7 +529,7 @@ public class UI_BattleChoose_New : MonoBehaviour
             m_ActivetipItems.Add(go);
             UIEventListener.Get(go.transform.FindChild("Loot").gameObject).onPress = (_btn, pressed) =>{
                 long diffTime = limitloot.EndTime - GlobalTools.GetNowTime();
-                int[] time = GlobalTools.GetDayHourMinSec(diffTime);
+                List<int> time = GlobalTools.GetDayHourMinSec(diffTime);
                 List<int> allItems = new List<int>();
                 for(int i = 0; i< limitloot.Param.Length; i++ )
                 {
@@ -578,7 +578,7 @@ public class UI_BattleChoose_New : MonoBehaviour
                         int present = bonus.Bonus[i] - 100;
                         UIEventListener.Get(go.transform.FindChild("money").gameObject).onPress = (_btn, pressed) =>{
                             long diffTime = nEvent.EndTime - GlobalTools.GetNowTime();
-                            int[] time = GlobalTools.GetDayHourMinSec(diffTime);
+                            List<int> time = GlobalTools.GetDayHourMinSec(diffTime);
                             if (pressed)
                             {
                                 UI_CommonTips.ShowTipsWithTitle(go.transform.FindChild("money/Background").gameObject, string.Format(GameData.GetLocalText("UI_BattleChoose_New", "goldup"), present), GameData.GetLocalText("UI_BattleChoose_New", "time")
@@ -598,7 +598,7 @@ public class UI_BattleChoose_New : MonoBehaviour
                         int present = bonus.Bonus[i] - 100;
                         UIEventListener.Get(go.transform.FindChild("EXP").gameObject).onPress = (_btn, pressed) =>{
                             long diffTime = nEvent.EndTime - GlobalTools.GetNowTime();
-                            int[] time = GlobalTools.GetDayHourMinSec(diffTime);
+                            List<int> time = GlobalTools.GetDayHourMinSec(diffTime);
                             if (pressed)
                             {
                                 UI_CommonTips.ShowTipsWithTitle(go.transform.FindChild("EXP/Background").gameObject, string.Format(GameData.GetLocalText("UI_BattleChoose_New", "expup"), present), GameData.GetLocalText("UI_BattleChoose_New", "time")
@@ -618,7 +618,7 @@ public class UI_BattleChoose_New : MonoBehaviour
                         int present = bonus.Bonus[i] - 100;
                         UIEventListener.Get(go.transform.FindChild("baoxiang").gameObject).onPress = (_btn, pressed) =>{
                             long diffTime = nEvent.EndTime - GlobalTools.GetNowTime();
-                            int[] time = GlobalTools.GetDayHourMinSec(diffTime);
+                            List<int> time = GlobalTools.GetDayHourMinSec(diffTime);
                             if (pressed)
                             {
                                 UI_CommonTips.ShowTipsWithTitle(go.transform.FindChild("baoxiang/Background").gameObject, string.Format(GameData.GetLocalText("UI_BattleChoose_New", "itemup"), present), GameData.GetLocalText("UI_BattleChoose_New", "time")
@@ -802,7 +802,7 @@ public class UI_BattleChoose_New : MonoBehaviour
         HttpCmd cmd = HttpCmd.CmdGetStarBoxReward(dungeonID, starBoxIndex);
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (ret, strJson) =>{
             Debug.Log("StarBoxReward:" + strJson);
-            if (ret == HttpResult.Ok)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_StarBoxReward msgData = GameJson.ToObject<PELVATIA_StarBoxReward>(strJson);
                 // rt 0 is taken as success; anything else is left with no change and no message.

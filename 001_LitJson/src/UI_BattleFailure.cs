@@ -164,7 +164,7 @@ public class UI_BattleFailure : MonoBehaviour
                 var rData = GameJson.ToObject<PELVATIA_PvEBattleReplayResult>(strJson);
                 // Any result other than Success is treated as having no record. HTTP failures show
                 // no message here.
-                if (rData.rt == NTResult.Success)
+                if (rData.rt == (int)HttpResult.Success)
                 {
                     StageWrapper.StageEnterPvEReplay(rData);
                 }

@@ -403,7 +403,7 @@ public class UI_BoxShop : MonoBehaviour
 		UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(httpCmd, delegate(HttpResult ret, string strJson)
 		{
 			Debug.Log("PickChest:   type " + type + "  combo " + combo + ":" + strJson);
-			if (ret == HttpResult.OK)
+			if (ret == HttpResult.Success)
 			{
 				PELVATIA_PubsChest pelvaTia_PubsChest = GameJson.ToObject<PELVATIA_PubsChest>(strJson);
 				if (pelvaTia_PubsChest.rt == 0)

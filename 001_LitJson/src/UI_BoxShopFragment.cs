@@ -171,7 +171,7 @@ public class UI_BoxShopFragment : MonoBehaviour
 		base.StartCoroutine(HttpBase.SendMsg(httpCmd, delegate(HttpResult ret, string strJson)
 		{
 			Debug.Log("HeroRareUp: " + strJson);
-			if (ret == HttpResult.OK)
+			if (ret == HttpResult.Success)
 			{
 				PELVATIA_Common pelvaTia_Common = GameJson.ToObject<PELVATIA_Common>(strJson);
 				if (pelvaTia_Common.rt == 0)

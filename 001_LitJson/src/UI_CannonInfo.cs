@@ -958,7 +958,7 @@ public class UI_CannonInfo : MonoBehaviour {
 		UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(httpCmd, (HttpResult ret, string strJson)=>{
 			Debug.Log ("CmdCannonLvUp: " + strJson);
 			
-			if(ret == HttpResult.eRetOK)
+			if(ret == HttpResult.Success)
 			{
             	PELVATIA_Cannon pelvaTiaInfo = GameJson.ToObject<PELVATIA_Cannon>(strJson);
             	
@@ -1188,7 +1188,7 @@ public class UI_CannonInfo : MonoBehaviour {
 		UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(httpCmd, (HttpResult ret, string strJson)=>{
 			Debug.Log ("CmdCannonRareUp: " + strJson);
 			
-			if(ret == HttpResult.eRetOK)
+			if(ret == HttpResult.Success)
 			{
             	PELVATIA_Cannon pelvaTiaInfo = GameJson.ToObject<PELVATIA_Cannon>(strJson);
             	
@@ -1208,7 +1208,7 @@ public class UI_CannonInfo : MonoBehaviour {
 		UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(httpCmd, (HttpResult ret, string strJson)=>{
 			Debug.Log ("CmdCannonLvUp: " + strJson);
 			
-			if(ret == HttpResult.eRetOK)
+			if(ret == HttpResult.Success)
 			{
             	PELVATIA_Cannon pelvaTiaInfo = GameJson.ToObject<PELVATIA_Cannon>(strJson);
             	
@@ -1233,7 +1233,7 @@ public class UI_CannonInfo : MonoBehaviour {
 		UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(httpCmd, (HttpResult ret, string strJson)=>{
 			Debug.Log ("CmdCannonStarUp: " + strJson);
 			
-			if(ret == HttpResult.eRetOK)
+			if(ret == HttpResult.Success)
 			{
             	PELVATIA_Cannon pelvaTiaInfo = GameJson.ToObject<PELVATIA_Cannon>(strJson);
             	

@@ -86,7 +86,7 @@ public class UI_ChangeNameConfirm : MonoBehaviour
             UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, delegate (HttpResult ret, string strJson)
             {
                 Debug.Log("SetFlag: " + strJson);
-                if (ret == HttpResult.SUCESS)
+                if (ret == HttpResult.Success)
                 {
                     PELVATIA_Common baseData = GameJson.ToObject<PELVATIA_Common>(strJson);
                     if (baseData.rt == 0)
@@ -269,7 +269,7 @@ public class UI_ChangeNameConfirm : MonoBehaviour
         StartCoroutine(HttpBase.SendMsg(cmd, delegate (HttpResult ret, string strJson)
         {
             Debug.Log("strJson: " + strJson);
-            if (ret == HttpResult.SUCESS)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_CommonItem baseData = GameJson.ToObject<PELVATIA_CommonItem>(strJson);
                 if (baseData.rt == 0)

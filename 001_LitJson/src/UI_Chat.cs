@@ -1119,7 +1119,7 @@ public class UI_Chat : MonoBehaviour
 		{
 			Debug.Log("GetChat: " + strJson);
 			PELVATIA_GetChat result = GameJson.ToObject<PELVATIA_GetChat>(strJson);
-			if (ret == HttpResult.Ok)
+			if (ret == HttpResult.Success)
 			{
 				// firstlogin 1 replaces the cached lists with a full snapshot and sets unread
 				// counts to the snapshot sizes. Otherwise new messages are appended and only
@@ -1202,7 +1202,7 @@ public class UI_Chat : MonoBehaviour
 			// The line is saved to recent history whether or not the server accepted it.
 			this.ResetOldContent(content);
 			PELVATIA_ChatInfo result = GameJson.ToObject<PELVATIA_ChatInfo>(strJson);
-			if (ret == HttpResult.Ok)
+			if (ret == HttpResult.Success)
 			{
 				PlayerData.UpdateItemChange(result.ItemChange, strJson);
 				PlayerData.AddVipCountByKey(PlayerData.VipFunction.Word);
@@ -1239,7 +1239,7 @@ public class UI_Chat : MonoBehaviour
 			Debug.Log("PrivateChat: " + strJson);
 			this.ResetOldContent(content);
 			PELVATIA_ChatInfo result = GameJson.ToObject<PELVATIA_ChatInfo>(strJson);
-			if (ret == HttpResult.Ok)
+			if (ret == HttpResult.Success)
 			{
 				List<NTM_ChatInfo> chatList = new List<NTM_ChatInfo>(result.chatcontent);
 				this.ResetPrivateContent(chatList);
@@ -1274,7 +1274,7 @@ public class UI_Chat : MonoBehaviour
 			Debug.Log("GuildChat: " + strJson);
 			this.ResetOldContent(content);
 			PELVATIA_ChatInfo result = GameJson.ToObject<PELVATIA_ChatInfo>(strJson);
-			if (ret == HttpResult.Ok)
+			if (ret == HttpResult.Success)
 			{
 				List<NTM_ChatInfo> chatList = new List<NTM_ChatInfo>(result.chatcontent);
 				UI_Chat.m_ChatItemIndex = 0;

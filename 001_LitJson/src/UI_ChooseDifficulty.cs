@@ -339,7 +339,7 @@ public class UI_ChooseDifficulty : MonoBehaviour
         StartCoroutine(HttpBase.SendMsg(http, new HttpCallback((HttpResult ret, string strJson) =>
         {
             Debug.Log("AddActivityTimes: " + strJson);
-            if (ret == HttpResult.Ok)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_BuyPveTime res = GameJson.ToObject<PELVATIA_BuyPveTime>(strJson);
                 // rt == 0 means success. Other codes and failed requests change no local state and

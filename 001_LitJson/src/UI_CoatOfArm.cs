@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 
-public delegate void Confirm_Callback();
-
 public class UI_CoatOfArm : MonoBehaviour
 {
 	private GameObject m_BtnBack;
@@ -501,10 +499,10 @@ public class UI_CoatOfArm : MonoBehaviour
 			StartCoroutine(HttpBase.SendMsg(cmd, (ret, strJson) =>
 			                                {
 				Debug.Log("MakePropertyBadge: " + strJson);
-				if (ret == HttpResult.SUCCESS)
+				if (ret == HttpResult.Success)
 				{
 					PELVATIA_MakePropertyBadge result = GameJson.ToObject<PELVATIA_MakePropertyBadge>(strJson);
-					if (result.rt == (int)Return_Type.RT_SUCCEED)
+					if (result.rt == (int)HttpResult.Success)
 					{
 						MakePropertyBadge_Result(result, strJson);
 						// A single request spends one free use; a ten-pull consumes all remaining
@@ -823,10 +821,10 @@ public class UI_CoatOfArm : MonoBehaviour
 		StartCoroutine(HttpBase.SendMsg(cmd, (ret, strJson) =>
 		                                {
 			Debug.Log("ActiveHeroStone: " + strJson);
-			if (ret == HttpResult.SUCCESS)
+			if (ret == HttpResult.Success)
 			{
 				PELVATIA_CommonItem result = GameJson.ToObject<PELVATIA_CommonItem>(strJson);
-				if (result.rt == (int)Return_Type.RT_SUCCEED)
+				if (result.rt == (int)HttpResult.Success)
 				{
 					PlayerData.UpdateItemChange(result.ItemChange, strJson);
 					PlayerData.AddVipCountByKey(26);

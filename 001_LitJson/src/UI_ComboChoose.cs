@@ -453,7 +453,7 @@ public class UI_ComboChoose : MonoBehaviour {
         StartCoroutine(HttpBase.SendMsg(httpCmd, (ret, strJson) =>
         {
             Debug.Log("EquipBadge: "+strJson);
-            if (ret == HttpResult.kResOk)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_EquipBadge js = GameJson.ToObject<PELVATIA_EquipBadge>(strJson);
                 if (js.rt == 0)

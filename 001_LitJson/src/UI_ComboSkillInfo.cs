@@ -715,10 +715,10 @@ public class UI_ComboSkillInfo : MonoBehaviour
         // The level and item checks above run before any request is sent. A failed check returns
         // early, so the server is only asked when the client expects success.
         StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson) {
-            if (ret == HttpResult.sucess)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_EquipBadge nt = GameJson.ToObject<PELVATIA_EquipBadge>(strJson);
-                if (nt.rt == ReturnType.success)
+                if (nt.rt == (int)HttpResult.Success)
                 {
                     // Inventory changes from the reply are applied before the refresh so the cost
                     // counts and plus buttons reflect them.

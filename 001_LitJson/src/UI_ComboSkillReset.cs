@@ -289,7 +289,7 @@ public class UI_ComboSkillReset : MonoBehaviour
         {
             switch (ret)
             {
-                case HttpResult.SUCCEED:
+                case HttpResult.Success:
                     {
                         PELVATIA_EquipBadge cRet = GameJson.ToObject<PELVATIA_EquipBadge>(strJson);
                         // A nonzero rt means the server refused: the error is logged and nothing

@@ -146,7 +146,7 @@ public class UI_ConfirmDialog
         {
             Debug.Log("BuyPVEPower: " + strJson);
 
-            if (ret == HttpResult.Correct)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_PowerInfo powerInfo = GameJson.ToObject<PELVATIA_PowerInfo>(strJson);
                 if (powerInfo.rt == 0)

@@ -218,11 +218,11 @@ public class UI_CreateCharacter : MonoBehaviour
 
         Transform roleInfo = transform.Find("xuanjuesejiamian");
         UILabel uiLblRoleType = roleInfo.Find("zhiyeshuoming/zhiyemingcheng_wenzi").GetComponent<UILabel>();
-        if (heroInfo.Class == Hero.TYPE_NAME.Warrior)
+        if (heroInfo.Class == (int)HeroClass.Fighter)
         {
             uiLblRoleType.text = GameData.GetLocalText("UI_CreateCharacter", "Zhanshi");
         }
-        else if (heroInfo.Class == Hero.TYPE_NAME.Scout)
+        else if (heroInfo.Class == (int)HeroClass.Archer)
         {
             uiLblRoleType.text = GameData.GetLocalText("UI_CreateCharacter", "Gongjianshou");
         }
@@ -348,7 +348,7 @@ public class UI_CreateCharacter : MonoBehaviour
 
     /// <summary>
     /// This is static so it can be called without this screen. Scene switching happens only when
-    /// the server returns SUCCEEDED; other results only log, with a hint for INIT_PLAYER_ERROR.
+    /// the server returns Success; other results only log, with a hint for InitPlayerError.
     /// </summary>
     public static void InitPlayer(int pid)
     {
@@ -359,7 +359,7 @@ public class UI_CreateCharacter : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_InitPlayer initInfo = GameJson.ToObject<PELVATIA_InitPlayer>(strJson);
-                if (initInfo.rt == (int)ResultType.SUCCEEDED)
+                if (initInfo.rt == (int)HttpResult.Success)
                 {
                     PlayerData.InitPlayer(initInfo, false, strJson);
                     CheckEnterGuideBattle();
@@ -368,7 +368,7 @@ public class UI_CreateCharacter : MonoBehaviour
                 {
                     Debug.Log(initInfo.err);
 
-                    if (initInfo.rt == (int)ResultType.INIT_PLAYER_ERROR)
+                    if (initInfo.rt == (int)HttpResult.InitPlayerError)
                     {
                         UI_Tips.MessageHint(null, GameData.GetLocalText("UI_CreateCharacter", "InitPlayerError"));
                     }
@@ -414,7 +414,7 @@ public class UI_CreateCharacter : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_Common resInfo = GameJson.ToObject<PELVATIA_Common>(strJson);
-                if (resInfo.rt == (int)ResultType.SUCCEEDED)
+                if (resInfo.rt == (int)HttpResult.Success)
                 {
                     Debug.Log("Delete Player:" + m_ChooseIndex);
                     PlayerData.RemovePlayerInfo(m_ChooseIndex);

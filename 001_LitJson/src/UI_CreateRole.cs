@@ -64,7 +64,7 @@ public class UI_CreateRole : MonoBehaviour
                 m_hero.animation.Play(HeroAnims[i]);
                 m_hero.animation.wrapMode = WrapMode.Once;
             }
-            m_hero.AddAction(new ActionForever(new ActionPlayModelAnim(m_hero, HeroAnims)));
+            iAction.AddAction(m_hero, new ActionForever(new ActionPlayModelAnim(m_hero, HeroAnims)));
         }
         else
         {

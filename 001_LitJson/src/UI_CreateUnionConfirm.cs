@@ -98,7 +98,7 @@ public class UI_CreateUnionConfirm : MonoBehaviour
             NTM_CreateGuild rev = GameJson.ToObject<NTM_CreateGuild>(strJson);
             if (ret == HttpResult.Success)
             {
-                if (rev.rt == (int)ResCreateGuild.Success)
+                if (rev.rt == (int)HttpResult.Success)
                 {
                     PlayerData.UpdateItemChange(rev.ItemChange, strJson);
                     // The creator becomes position 1 of a level 1 guild with zero experience and
@@ -128,12 +128,12 @@ public class UI_CreateUnionConfirm : MonoBehaviour
                         UIManager.DestroyCreateUnion();
                     }));
                 }
-                else if (rev.rt == (int)ResCreateGuild.SameName)
+                else if (rev.rt == (int)HttpResult.SameName)
                 {
                     UI_Tips.MessageHint(null, GameData.GetLocalText("UI_CreateUnionConfirm", "NeedANewName"));
                 }
                 //已加入过公会
-                else if ((int)rev.rt == (int)ResCreateGuild.AlreadyJoinGuildErr)
+                else if ((int)rev.rt == (int)HttpResult.AlreadyJoinGuildErr)
                 {
                     UI_Tips.MessageHint(null, GameData.GetLocalText("UI_CreateUnionConfirm", "JoinedOtherGuild"));
                     UI_MainUI.OpenGuildUI(delegate ()

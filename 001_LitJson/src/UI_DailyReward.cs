@@ -896,7 +896,7 @@ public class UI_DailyReward : MonoBehaviour
 		HttpCmd cmd = HttpCmd.CmdSignin();
 		StartCoroutine(HttpBase.SendMsg(cmd, (HttpResult ret, string strJson) =>{
 			Debug.Log("Signin: " + strJson);
-			if(ret == HttpResult.Ok)
+			if(ret == HttpResult.Success)
 			{
 				PELVATIA_CommonItem CommonItem = GameJson.ToObject<PELVATIA_CommonItem>(strJson);
 				if(CommonItem.rt == 0)
@@ -988,7 +988,7 @@ public class UI_DailyReward : MonoBehaviour
 			Debug.Log("Resignin: " + strJson);
 			// The response is parsed before checking ret, and on success rt is not checked.
 			PELVATIA_CommonItem CommonItem = GameJson.ToObject<PELVATIA_CommonItem>(strJson);
-			if(ret == HttpResult.Ok)
+			if(ret == HttpResult.Success)
 			{
 				StartCoroutine(UICommon.LoadUIRes(UI_DailyAwardGet.GetResName(),()=>{
 					UI_DailyAwardGet dilydagGet = UIManager.GetDailyAwardGet();
@@ -1017,7 +1017,7 @@ public class UI_DailyReward : MonoBehaviour
 		HttpCmd cmd = HttpCmd.CmdTotalSignAward(index);
 		StartCoroutine(HttpBase.SendMsg(cmd, (HttpResult ret, string strJson) =>{
 			Debug.Log("TotalSignAward: " + strJson);
-			if(ret == HttpResult.Ok)
+			if(ret == HttpResult.Success)
 			{
 				PELVATIA_CommonItem CommonItem = GameJson.ToObject<PELVATIA_CommonItem>(strJson);
 				if(CommonItem.rt == 0)

@@ -292,15 +292,15 @@ public class UI_EchoChromeMain : MonoBehaviour
         }
         // Remaining resets: one free reset until one is used, then the purchased count plus one
         // minus the resets used.
-        if (PlayerData.GetVipCountByKey(VipConfigType.BuyTowerResetTime) == 0)
+        if (PlayerData.GetVipCountByKey((int)VipConfigType.BuyTowerResetTime) == 0)
         {
             m_LabRecetNum.text = GameData.GetLocalText("UI_EchoChromeMain", "LeftTimes") +
                                  (1 -
-                                  PlayerData.GetVipCountByKey(VipConfigType.BuyTowerResetTime));
+                                  PlayerData.GetVipCountByKey((int)VipConfigType.BuyTowerResetTime));
         }
         else
         {
-            m_LabRecetNum.text = GameData.GetLocalText("UI_EchoChromeMain", "LeftTimes") + (PlayerData.GetVipCountByKey(VipConfigType.BuyTower) + 1- PlayerData.GetVipCountByKey(VipConfigType.BuyTowerResetTime));
+            m_LabRecetNum.text = GameData.GetLocalText("UI_EchoChromeMain", "LeftTimes") + (PlayerData.GetVipCountByKey((int)VipConfigType.BuyTower) + 1- PlayerData.GetVipCountByKey((int)VipConfigType.BuyTowerResetTime));
         }
         // Below the unlock level the label shows the minimum level needed; otherwise it shows the
         // recommended team level.
@@ -421,7 +421,7 @@ public class UI_EchoChromeMain : MonoBehaviour
     {
         // A reset is free while no reset has been used or every bought reset has been spent; floor
         // 1 has nothing to reset.
-        if ( PlayerData.GetVipCountByKey(VipConfigType.BuyTowerResetTime) == 0 || PlayerData.GetVipCountByKey(VipConfigType.BuyTower) == PlayerData.GetVipCountByKey(VipConfigType.BuyTowerResetTime))
+        if ( PlayerData.GetVipCountByKey((int)VipConfigType.BuyTowerResetTime) == 0 || PlayerData.GetVipCountByKey((int)VipConfigType.BuyTower) == PlayerData.GetVipCountByKey((int)VipConfigType.BuyTowerResetTime))
         {
             if ( s_NowFloor > 1 )
             {
@@ -479,7 +479,7 @@ public class UI_EchoChromeMain : MonoBehaviour
             UI_Tips.MessageHint( gameObject, GameData.GetLocalText( "UI_EchoChromeMain", "FloorOneTips" ) );
             return;
         }
-        if ( PlayerData.GetVipCountByKey(VipConfigType.BuyTowerResetTime) == 0 || PlayerData.GetVipCountByKey(VipConfigType.BuyTower) == PlayerData.GetVipCountByKey(VipConfigType.BuyTowerResetTime))
+        if ( PlayerData.GetVipCountByKey((int)VipConfigType.BuyTowerResetTime) == 0 || PlayerData.GetVipCountByKey((int)VipConfigType.BuyTower) == PlayerData.GetVipCountByKey((int)VipConfigType.BuyTowerResetTime))
         {
             IEnumerator co = UICommon.LoadUIRes( UI_ConfirmDialogModel1.GetResName(), () =>
             {
@@ -496,7 +496,7 @@ public class UI_EchoChromeMain : MonoBehaviour
                             {
                                 // The reset counter goes up and the current layer goes back to 0
                                 // before the tower battle scene is reloaded.
-                                PlayerData.AddVipCountByKey(VipConfigType.BuyTowerResetTime);
+                                PlayerData.AddVipCountByKey((int)VipConfigType.BuyTowerResetTime);
                                 PlayerData.CurTowerLayer = 0;
                                 tbl_StageInfo thisStage = StageWrapper.FindStage(BattleTower_Manager.GetNowTowerID());
                                 string battleMap = thisStage.BattleMap + "_tower";
@@ -513,12 +513,12 @@ public class UI_EchoChromeMain : MonoBehaviour
             }, null );
             StartCoroutine( co );
         }
-        else if ( PlayerData.GetVipCountByKey(VipConfigType.BuyTowerResetTime) != 0 && GameData.GetVipTimes(PlayerData.VipLevel,VipConfigType.BuyTowerTimes) > PlayerData.GetVipCountByKey(VipConfigType.BuyTowerResetTime) - 1)
+        else if ( PlayerData.GetVipCountByKey((int)VipConfigType.BuyTowerResetTime) != 0 && GameData.GetVipTimes(PlayerData.VipLevel,VipConfigType.BuyTowerTimes) > PlayerData.GetVipCountByKey((int)VipConfigType.BuyTowerResetTime) - 1)
         {
-            int count= PlayerData.GetVipCountByKey(VipConfigType.BuyTower);
+            int count= PlayerData.GetVipCountByKey((int)VipConfigType.BuyTower);
             // The price is looked up for the next purchase, that is the count bought so far plus
             // one.
-            int cost = GameData.GetCostByTypeAndTimes(VipConfigType.BuyTower,count+1 );
+            int cost = GameData.GetCostByTypeAndTimes((int)VipConfigType.BuyTower,count+1 );
             IEnumerator co3 = UICommon.LoadUIRes(UI_ConfirmDialogModel3.GetResName(), () =>
             {
                 UIManager.GetConfirmDialogModel3().InitUI(GameData.GetLocalText("UI_EchoChromeMain", "ResetTowerLv"), string.Format( GameData.GetLocalText( "UI_EchoChromeMain", "BuyTimesContent" ),cost, count ), GameData.GetLocalText( "UI_Arena", "Buy" ), cost, CoinTypeInfo.diamond, () =>
@@ -529,7 +529,7 @@ public class UI_EchoChromeMain : MonoBehaviour
                         UI_ConfirmDialog.CreateNoDiamondGoRechargeUI ( null );
                         return;
                     }
-                    HttpCmd msg = HttpCmd.CmdBuyItem(VipConfigType.BuyTower);
+                    HttpCmd msg = HttpCmd.CmdBuyItem((int)VipConfigType.BuyTower);
                     StartCoroutine(HttpBase.SendMsg(msg, (ret, strJson) =>
                     {
                         Debug.Log("BuyResetTowerstrJson:" + strJson);
@@ -538,9 +538,9 @@ public class UI_EchoChromeMain : MonoBehaviour
                             var result = GameJson.ToObject<PELVATIA_BuyTowerResetTime>(strJson);
                             if (result.rt == 0)
                             {
-                                PlayerData.AddVipCountByKey(VipConfigType.BuyTower);
+                                PlayerData.AddVipCountByKey((int)VipConfigType.BuyTower);
                                 PlayerData.UpdateItemChange(result.ItemChange, strJson);
-                                m_LabRecetNum.text = GameData.GetLocalText("UI_EchoChromeMain", "LeftTimes") + (PlayerData.GetVipCountByKey(VipConfigType.BuyTower) + 1 - PlayerData.GetVipCountByKey(VipConfigType.BuyTowerResetTime));
+                                m_LabRecetNum.text = GameData.GetLocalText("UI_EchoChromeMain", "LeftTimes") + (PlayerData.GetVipCountByKey((int)VipConfigType.BuyTower) + 1 - PlayerData.GetVipCountByKey((int)VipConfigType.BuyTowerResetTime));
                                 // After a purchase Reset runs again; the bought count now equals
                                 // the used count, so the free-reset branch opens the confirm
                                 // dialog.

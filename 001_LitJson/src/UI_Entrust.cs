@@ -264,7 +264,7 @@ public class UI_Entrust : MonoBehaviour
 
     private string RandomDialogDes()
     {
-        if (PlayerData.GetFlagValue(EnumFlag.CompleteConsignationGuide))
+        if (PlayerData.GetFlagValue((int)GameFlags.EntrustCourse))
         {
             // Picks a random line that differs from the last one shown. The loop never ends if the
             // list has only one line that equals m_DialogIndex, or if the list is empty.
@@ -445,7 +445,7 @@ public class UI_Entrust : MonoBehaviour
         {
             Debug.Log("UnLockEntrust: " + strJson);
 
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_UnLockEntrust unlock = GameJson.ToObject<PELVATIA_UnLockEntrust>(strJson);
                 if (unlock.rt == 0)
@@ -928,7 +928,7 @@ public class UI_Entrust : MonoBehaviour
 							HttpCmd skipCmd = HttpCmd.CmdSkipEntrust(index);
 							UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(skipCmd, (HttpResult ret, string strJson) =>
 							{
-								if (ret == HttpResult.OK)
+								if (ret == HttpResult.Success)
 								{
 									PELVATIA_Common skip = GameJson.ToObject<PELVATIA_Common>(strJson);
 									if (skip.rt == 0)
@@ -970,7 +970,7 @@ public class UI_Entrust : MonoBehaviour
                 UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (HttpResult ret, string strJson) =>
                 {
                     Debug.Log("CmdCompletEntrust: " + strJson);
-                    if (ret == HttpResult.OK)
+                    if (ret == HttpResult.Success)
                     {
                         PELVATIA_ResfreshEntrust result = GameJson.ToObject<PELVATIA_ResfreshEntrust>(strJson);
                         if (result.rt == 0)

@@ -424,7 +424,7 @@ public class UI_EntrustHeroList : MonoBehaviour
         {
             tbl_HeroInfo heroInfo = HeroWrapper.FindHeroInfo(m_HeroItems[i].m_Hero.id);
             //2014-09-01这类武将不显示，包括武将数量也不算进去
-            if (heroInfo.Identity == (int)Identity.XW_EnemyKilled2)
+            if (heroInfo.Identity == (int)HeroIdentity.Mercenary)
             {
                 jumpOver++;
                 // A skipped hero still gets a null slot. This keeps m_HeroItemObjs index-aligned
@@ -924,16 +924,16 @@ public class UI_EntrustHeroList : MonoBehaviour
                     UIManager.GetCoroutineHost().StartCoroutine(
                      HttpBase.SendMsg(httpCmd, delegate(HttpResult ret, string strJson)
                      {
-                         if (ret == HttpResult.HttpResult_Complete)
+                         if (ret == HttpResult.Success)
                          {
                              PELVATIA_ResfreshEntrust refresh = GameJson.ToObject<PELVATIA_ResfreshEntrust>(strJson);
                              // rt 0 means success. Any other value only logs the error and leaves
                              // the screen open.
                              if (refresh.rt == 0)
                              {
-                                 if(!PlayerData.GetFlagValue((int)FlagTypes.ENTRUST_GUIDE))
+                                 if(!PlayerData.GetFlagValue((int)GameFlags.EntrustCourse))
                                  {
-                                     UserData.SetUserData((int)FlagTypes.ENTRUST_GUIDE, true);
+                                     UserData.SetUserData((int)GameFlags.EntrustCourse, true);
                                  }
                                  UI_Entrust uiEntrust = transform.parent.Find("UI_Entrust").GetComponent<UI_Entrust>();
                                  uiEntrust.m_NpcObj.SetActive(false);

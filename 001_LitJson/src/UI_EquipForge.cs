@@ -560,7 +560,7 @@ public class UI_EquipForge : MonoBehaviour {
 		HttpCmd hcmd = HttpCmd.CmdEquipStarUp(m_EquipIndex);
 		StartCoroutine(HttpBase.SendMsg(hcmd, delegate (HttpResult ret, string strJson) {
 			Debug.Log("EquipStarUp: " + strJson);
-			if (ret == HttpResult.eOk) {//发送的http消息成功
+			if (ret == HttpResult.Success) {//发送的http消息成功
 				//解析成功的信息
 				PELVATIA_Common resultInfo = GameJson.ToObject<PELVATIA_Common> (strJson);
 				if(resultInfo.rt == 0)//成功
@@ -672,7 +672,7 @@ public class UI_EquipForge : MonoBehaviour {
 		HttpCmd hcmd = HttpCmd.CmdEquipStarDown(m_EquipIndex);
 		StartCoroutine(HttpBase.SendMsg(hcmd, delegate (HttpResult ret, string strJson) {
 			Debug.Log("EquipStarDown: " + strJson);
-			if (ret == HttpResult.eOk) {//发送的http消息成功
+			if (ret == HttpResult.Success) {//发送的http消息成功
 				//解析成功的信息
 				PELVATIA_Common resultInfo = GameJson.ToObject<PELVATIA_Common> (strJson);
 				if(resultInfo.rt == 0)//成功

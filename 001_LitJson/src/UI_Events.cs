@@ -1728,7 +1728,7 @@ public class UI_Events : MonoBehaviour
 		
 		StartCoroutine(HttpBase.SendMsg(cmd ,  delegate( HttpResult ret , string strJson ){
 			Debug.Log("EventAward: " + strJson);
-			if( ret == HttpResult.RES_OK )
+			if( ret == HttpResult.Success )
 			{
 				PELVATIA_EventAward response = GameJson.ToObject< PELVATIA_EventAward >( strJson );
 				if( response.rt == 0)
@@ -1877,7 +1877,7 @@ public class UI_Events : MonoBehaviour
 		
 			StartCoroutine(HttpBase.SendMsg(cmd ,  delegate( HttpResult ret , string strJson ){
 				Debug.Log("BuyFoundation: " + strJson);
-				if( ret == HttpResult.RES_OK )
+				if( ret == HttpResult.Success )
 				{
 					PELVATIA_EventAward response = GameJson.ToObject< PELVATIA_EventAward >( strJson );
 					if( response.rt == 0)
@@ -1906,7 +1906,7 @@ public class UI_Events : MonoBehaviour
 		
 		StartCoroutine(HttpBase.SendMsg(cmd ,  delegate( HttpResult ret , string strJson ){
 			Debug.Log("FoundationAward: " + strJson);
-			if( ret == HttpResult.RES_OK )
+			if( ret == HttpResult.Success )
 			{
 				PELVATIA_CommonItem response = GameJson.ToObject< PELVATIA_CommonItem >( strJson );
 				if( response.rt == 0)

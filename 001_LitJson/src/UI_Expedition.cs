@@ -3,8 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-public delegate void OpenDriftDelegate(int index, List<int> rewardID, List<int> rewardNum);
-
 public class UI_Expedition : MonoBehaviour {
 
 	GameObject m_RobGoldMap;
@@ -149,7 +147,7 @@ public class UI_Expedition : MonoBehaviour {
         //进入远征奖励排行事件
         UIEventListener.Get(base.transform.Find("youbian/gongxunjl").gameObject).onClick = delegate(GameObject _obj) {
 			List<string> resName = UI_ArenaRankReward.GetResName();
-			Coroutiner.StartCoroutine (UICommon.LoadUIRes (resName, delegate() {
+			UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes (resName, delegate() {
 				UI_ArenaRankReward arenaRankReward = UIManager.GetArenaRankReward ();
                 arenaRankReward.InitData(GameData.GetAllExpeditionRankReward());
 			}));
@@ -160,7 +158,7 @@ public class UI_Expedition : MonoBehaviour {
         };
         //进入混元荣耀事件
         UIEventListener.Get(base.transform.Find("youbian/meiri").gameObject).onClick = delegate(GameObject _obj) {
-            Coroutiner.StartCoroutine(UICommon.LoadUIRes(UI_RobHonor.GetResName(),delegate() {
+            UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(UI_RobHonor.GetResName(),delegate() {
                 UI_RobHonor robHonor = UIManager.GetRobHonor();
                 // The honor view is given current honor plus 8% of total honor, truncated. For
                 // example, 100 current and 1000 total give 180.
@@ -172,7 +170,7 @@ public class UI_Expedition : MonoBehaviour {
         //帮助信息
         UIEventListener.Get(base.transform.Find("shengyu/shuoming_icon").gameObject).onClick = delegate(GameObject _obj) 
         {
-            Coroutiner.StartCoroutine(UICommon.LoadUIRes(UI_GameIntroduction.GetResName(), delegate()
+            UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(UI_GameIntroduction.GetResName(), delegate()
             {
                 UI_GameIntroduction gameIntroduction = UIManager.GetGameIntroduction();
                 gameIntroduction.InitData("UI_Expedition");

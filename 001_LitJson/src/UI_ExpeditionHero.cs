@@ -89,7 +89,7 @@ public class UI_ExpeditionHero : UI_RobGoldFormationAttack
 		{
 			// Class filter: the mode value minus one must equal the hero class id, so modes have
 			// to stay declared in class order right after the All mode.
-			if (m_HeroClassMode == ClassMode.Expedition_Hero_All || HeroWrapper.FindHeroInfo(int.Parse(m_HeroBtnList[btnIndex].name)).Class == (int)(m_HeroClassMode - 1))
+			if (m_HeroClassMode == HeroClassMode.All || HeroWrapper.FindHeroInfo(int.Parse(m_HeroBtnList[btnIndex].name)).Class == (int)(m_HeroClassMode - 1))
 			{
 				m_HeroBtnList[btnIndex].SetActive(true);
 				m_HeroBtnList[btnIndex].transform.Find("mingzi").gameObject.SetActive(false);

@@ -91,7 +91,7 @@ public class UI_ExpeditionRecover : MonoBehaviour
         UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(GetResName(), delegate 
         {
             UI_ExpeditionRecover ui = UIManager.GetExpeditionRecover();
-            NGuiHelper.NGuiPopup(ui.gameObject, delegate
+            NGuiHelper.NGuiPopup(ui.gameObject, delegate()
             {
                 // The counts are passed as recover then repair. initData hands them on to
                 // setRepairAndRecover in the opposite order, which matches that method's

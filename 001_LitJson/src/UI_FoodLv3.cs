@@ -348,10 +348,10 @@ public class UI_FoodLv3 : MonoBehaviour
         StartCoroutine(HttpBase.SendMsg(cmd, (ret, strJson) =>
         {
             Debug.Log("EatFood: " + strJson);
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_Common result = GameJson.ToObject<PELVATIA_Common>(strJson);
-                if (result.rt == (int)ReturnType.OK)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     // Runs on UIManager's coroutine host because heroEatFoodContent destroys this
                     // popup, which would stop any coroutine running on this object.
@@ -362,7 +362,7 @@ public class UI_FoodLv3 : MonoBehaviour
                     Debug.Log(result.err);
                 }
             }
-        }, isStartWaitLoading: true));
+        }, isShowWaiting: true));
     }
 
     /// <summary>
@@ -758,10 +758,10 @@ public class UI_FoodLv3 : MonoBehaviour
         StartCoroutine(HttpBase.SendMsg(cmd, (ret, strJson) =>
         {
             Debug.Log("StarUp: " + strJson);
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_ShopInfo result = GameJson.ToObject<PELVATIA_ShopInfo>(strJson);
-                if (result.rt == (int)ReturnType.OK)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     if (!UI_Shop.m_isBackFromRobShop)
                     {
@@ -827,7 +827,7 @@ public class UI_FoodLv3 : MonoBehaviour
                     Debug.Log(result.err);
                 }
             }
-        }, isStartWaitLoading: true));
+        }, isShowWaiting: true));
     }
 
     /// <summary>
@@ -841,10 +841,10 @@ public class UI_FoodLv3 : MonoBehaviour
         StartCoroutine(HttpBase.SendMsg(cmd, (ret, strJson) =>
         {
             Debug.Log("BuyShopItem: " + strJson);
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_ShopInfo result = GameJson.ToObject<PELVATIA_ShopInfo>(strJson);
-                if (result.rt == (int)ReturnType.OK)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     Tools.PlaySoundByObjPath("BuyItem");
                     if (!UI_Shop.m_isBackFromRobShop)
@@ -888,7 +888,7 @@ public class UI_FoodLv3 : MonoBehaviour
                     Debug.Log(result.err);
                 }
             }
-        }, isStartWaitLoading: true));
+        }, isShowWaiting: true));
     }
 
     /// <summary>

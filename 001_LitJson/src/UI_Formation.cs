@@ -31,7 +31,7 @@ public class UI_Formation:MonoBehaviour
 	protected	bool	m_IsExistFinger	= false;
 	//是否是查看战报对手玩家阵型
 	protected	bool	m_IsPlayerInfo	= false;
-	protected	UI_PlayerInfo.PlayerInfoType	m_PlayerInfoType	= UI_PlayerInfo.PlayerInfoType.Common;
+	protected	UI_PlayerInfo.PlayerInfoType	m_PlayerInfoType	= UI_PlayerInfo.PlayerInfoType.Default;
 	//是否正在设置队长
 	protected	bool	m_IsSetTeamLeader	= false;
 	//是否当前是设置上场阵型状态

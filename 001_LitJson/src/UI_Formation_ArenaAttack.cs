@@ -34,7 +34,7 @@ public class UI_Formation_ArenaAttack : UI_Formation_AttackRobGold
 			if(PlayerData.Team[i] > 0)
 			{
 				tbl_HeroInfo cHero = HeroWrapper.GetHeroInfoByIndex(PlayerData.Team[i]);
-				if(cHero.Identity == Hero_Identity_Type.Hero_Identity_Snatch)
+				if(cHero.Identity == (int)HeroIdentity.Mercenary)
 				{
 					PlayerData.Team[i] = 0;
 				}
@@ -93,7 +93,7 @@ public class UI_Formation_ArenaAttack : UI_Formation_AttackRobGold
 		transform.Find("anniu/tiaozhangannoiu/anniu/jiantou_zuo").gameObject.SetActive(false);
 
 		// Marks the shared attack mode as PvP for this screen.
-		s_AttackMode = (int)ATTACK_TYPE.BATTLE_TYPE_PVP;
+		s_AttackMode = (int)BattleType.BATTLE_TYPE_PVP;
 
 		// Toggles the combo-skill panel. m_BtnLock stays set until the slide-in callback runs,
 		// which blocks double taps during the 0.1s move. Closing brings the enemy lineup back. The

@@ -752,10 +752,10 @@ public class UI_Formation_AttackRobGold : UI_Formation
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson)
         {
             Debug.Log("CmdSetatklineup: " + strJson);
-            if (HttpResult.OK == ret)
+            if (HttpResult.Success == ret)
             {
                 PELVATIA_Common result = GameJson.ToObject<PELVATIA_Common>(strJson);
-                if (result.rt == (int)ServerReturnValue.rt_Success && null != callback)
+                if (result.rt == (int)HttpResult.Success && null != callback)
                 {
                     callback();
                 }

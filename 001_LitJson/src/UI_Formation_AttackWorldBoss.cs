@@ -464,7 +464,7 @@ public class UI_Formation_AttackWorldBoss : UI_Formation_Hero
             HttpCmd reqcmd = HttpCmd.CmdSetBossLineup(array, HeroWrapper.GetHeroByID(PlayerData.WorldBossTeamLeader).index);
             UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(reqcmd, (HttpResult ret, string strJson) => {
                 Debug.Log("BattleOn: " + strJson);
-                if (ret == HttpResult.OK)
+                if (ret == HttpResult.Success)
                 {
                     NTM_HeroOnBattle nTM_HeroOnBattle = GameJson.ToObject<NTM_HeroOnBattle>(strJson);
                     if (nTM_HeroOnBattle.rt == 0)

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Linq;
 using UnityEngine;
 using System;
+using PlayerInfoType = UI_PlayerInfo.PlayerInfoType;
 
 /// <summary>
 /// ui_ Editor of the formation of the hero

@@ -421,9 +421,9 @@ public class UI_Formation_HeroList : UI_Formation_Hero
             int i = int.Parse(obj.name) - 1;
 
             List<int> teamList = HeroWrapper.GetHeroTeamID();
-            NTM_LineUp heroLineupInfo = HeroWrapper.GetHeroLineupInfo(teamList[i], isGetLuck: false);
+            NTM_LineUp heroLineupInfo = HeroWrapper.GetHeroLineupInfo(teamList[i], isSimulateAtt: false);
             GameObject heroObj = m_TouchObj[int.Parse(obj.name) - 1];
-            Vector3 screenPos = UICommon.GetScreenPos(heroObj.transform.position, isModel: true);
+            Vector3 screenPos = UICommon.GetScreenPos(heroObj.transform.position, isChangeRate: true);
             PicTipsBgType bgType;
             // 0-based slots 2 and 5 use the top-anchored tip background; every other slot uses the
             // bottom-anchored one.

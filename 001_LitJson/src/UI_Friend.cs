@@ -553,7 +553,7 @@ public class UI_Friend : MonoBehaviour
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (ret, strJson) =>
         {
             Debug.Log("StarUp: " + strJson);
-            if (ret == HttpResult.RES_SUCC)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_MyFriendListInfo rankInfo = GameJson.ToObject<PELVATIA_MyFriendListInfo>(strJson);
                 if (rankInfo.rt == 0)
@@ -589,7 +589,7 @@ public class UI_Friend : MonoBehaviour
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (ret, strJson) =>
         {            
             Debug.Log("StarUp: " + strJson);
-            if (ret == HttpResult.RES_SUCC)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_MyFriendListInfo rankInfo = GameJson.ToObject<PELVATIA_MyFriendListInfo>(strJson);
                 if (rankInfo.rt == 0)
@@ -1609,7 +1609,7 @@ public class UI_Friend : MonoBehaviour
             UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (ret, strJson) =>
             {
                 Debug.Log("CmdOneKeyGiveFriendGift: " + strJson);
-                if (ret == HttpResult.RES_SUCC)
+                if (ret == HttpResult.Success)
                 {
                     PELVATIA_Common result = GameJson.ToObject<PELVATIA_Common>(strJson);
                     if (result.rt == 0)
@@ -1642,7 +1642,7 @@ public class UI_Friend : MonoBehaviour
             UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (ret, strJson) =>
             {
                 Debug.Log("CmdOneKeyGiveKKFriendGift: " + strJson);
-                if (ret == HttpResult.RES_SUCC)
+                if (ret == HttpResult.Success)
                 {
                     PELVATIA_Common result = GameJson.ToObject<PELVATIA_Common>(strJson);
                     if (result.rt == 0)
@@ -1671,7 +1671,7 @@ public class UI_Friend : MonoBehaviour
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (ret, strJson) =>
         {
             Debug.Log("CmdOneKeyGetFriendGift: " + strJson);
-            if (ret == HttpResult.RES_SUCC)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_Worship rankInfo = GameJson.ToObject<PELVATIA_Worship>(strJson);
                 if (rankInfo.rt == 0)
@@ -1709,7 +1709,7 @@ public class UI_Friend : MonoBehaviour
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (ret, strJson) =>
         {
             Debug.Log("StarUp: " + strJson);
-            if (ret == HttpResult.RES_SUCC)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_AddFriendListInfo rankInfo = GameJson.ToObject<PELVATIA_AddFriendListInfo>(strJson);
                 if (rankInfo.rt == 0)
@@ -1734,7 +1734,7 @@ public class UI_Friend : MonoBehaviour
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (ret, strJson) =>
         {
             Debug.Log("StarUp: " + strJson);
-            if (ret == HttpResult.RES_SUCC)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_FriendApplyListInfo rankInfo = GameJson.ToObject<PELVATIA_FriendApplyListInfo>(strJson);
                 if (rankInfo.rt == 0)
@@ -1781,7 +1781,7 @@ public class UI_Friend : MonoBehaviour
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (ret, strJson) =>
         {
             Debug.Log("StarUp: " + strJson);
-            if (ret == HttpResult.RES_SUCC)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_Common result = GameJson.ToObject<PELVATIA_Common>(strJson);
                 if (result.rt == 0)
@@ -1822,7 +1822,7 @@ public class UI_Friend : MonoBehaviour
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (ret, strJson) =>
         {
             Debug.Log("StarUp: " + strJson);
-            if (ret == HttpResult.RES_SUCC)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_Common rankInfo = GameJson.ToObject<PELVATIA_Common>(strJson);
                 if (rankInfo.rt == 0)
@@ -1863,7 +1863,7 @@ public class UI_Friend : MonoBehaviour
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (ret, strJson) =>
         {
             Debug.Log("updatePlayDataMyFriendList: " + strJson);
-            if (ret == HttpResult.RES_SUCC)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_MyFriendListInfo rankInfo = GameJson.ToObject<PELVATIA_MyFriendListInfo>(strJson);
                 if (rankInfo.rt == 0)
@@ -1890,7 +1890,7 @@ public class UI_Friend : MonoBehaviour
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (ret, strJson) =>
         {
             Debug.Log("StarUp: " + strJson);
-            if (ret == HttpResult.RES_SUCC)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_Common rankInfo = GameJson.ToObject<PELVATIA_Common>(strJson);
                 if (rankInfo.rt == 0)
@@ -1984,7 +1984,7 @@ public class UI_Friend : MonoBehaviour
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (ret, strJson) =>
         {
             Debug.Log("CmdRefuseAllFriend: " + strJson);
-            if (ret == HttpResult.RES_SUCC)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_Common result = GameJson.ToObject<PELVATIA_Common>(strJson);
                 if (result.rt == 0)
@@ -2024,7 +2024,7 @@ public class UI_Friend : MonoBehaviour
             UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (ret, strJson) =>
             {
                 Debug.Log("CmdGetuserinfo: " + strJson);
-                if (ret == HttpResult.RES_SUCC)
+                if (ret == HttpResult.Success)
                 {
                     PELVATIA_KKFriendGameInfo result = GameJson.ToObject<PELVATIA_KKFriendGameInfo>(strJson);
                     if (result.rt == 0)

@@ -262,7 +262,7 @@ public class UI_FriendInfo : UI_PlayerInfo{
 
                             Debug.Log("strJson: " + strJson);
 							
-                            if (ret == HttpResult.RT_SERVER_SUCCESS)
+                            if (ret == HttpResult.Success)
                             {
 								// The local friend list is updated only after the server confirms.
 								// If the pid is not in the list, nothing is removed, but the
@@ -306,7 +306,7 @@ public class UI_FriendInfo : UI_PlayerInfo{
 					
                     Debug.Log("strJson: " + strJson);
 
-                    if (ret == HttpResult.RT_SERVER_SUCCESS)
+                    if (ret == HttpResult.Success)
 					{
                         // Apply for success prompt
                         UI_Tips.MessageHint(gameObject, string.Format(GameData.GetLocalText("UI_FriendInfo", "FriendApply"), m_TargetName));
@@ -429,7 +429,7 @@ public class UI_FriendInfo : UI_PlayerInfo{
 
             Debug.Log("strJson: " + strJson);
 
-            if (ret == HttpResult.RT_SERVER_SUCCESS)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_FriendPlayerInfo pelvaTia_FriendPlayerInfo = GameJson.ToObject<PELVATIA_FriendPlayerInfo>(strJson);
 

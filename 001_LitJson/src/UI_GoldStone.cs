@@ -94,7 +94,7 @@ public class UI_GoldStone : MonoBehaviour
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(http, (HttpResult ret, string strJson) =>
         {
             Debug.Log("DiamondCoin: " + strJson);
-            if (HttpResult.ERR_OK == ret)
+            if (HttpResult.Success == ret)
             {
                 PELVATIA_GoldStoneInfo result = GameJson.ToObject<PELVATIA_GoldStoneInfo>(strJson);
                 if (result.rt == 0)
@@ -337,7 +337,7 @@ public class UI_GoldStone : MonoBehaviour
         StartCoroutine(HttpBase.SendMsg(http, (HttpResult ret, string strJson) =>
         {
             Debug.Log("CmdBuyItem: " + strJson);
-            if (HttpResult.ERR_OK == ret)
+            if (HttpResult.Success == ret)
             {
                 PELVATIA_GoldStoneItem result = GameJson.ToObject<PELVATIA_GoldStoneItem>(strJson);
                 if (result.rt == 0)
@@ -372,7 +372,7 @@ public class UI_GoldStone : MonoBehaviour
         StartCoroutine(HttpBase.SendMsg(http, (HttpResult ret, string strJson) =>
         {
             Debug.Log("CmdOneKeyStone: " + strJson);
-            if (HttpResult.ERR_OK == ret)
+            if (HttpResult.Success == ret)
             {
                 PELVATIA_GoldOneKeyStoneItem result = GameJson.ToObject<PELVATIA_GoldOneKeyStoneItem>(strJson);
                 if (result.rt == 0)
@@ -419,7 +419,7 @@ public class UI_GoldStone : MonoBehaviour
         StartCoroutine(HttpBase.SendMsg(http, (HttpResult ret, string strJson) =>
         {
             Debug.Log("CmdGetGoldStoneInfo: " + strJson);
-            if (HttpResult.ERR_OK == ret)
+            if (HttpResult.Success == ret)
             {
                 PELVATIA_GoldStoneInfo result = GameJson.ToObject<PELVATIA_GoldStoneInfo>(strJson);
                 if (result.rt == 0)

@@ -303,7 +303,7 @@ public class UI_GuildBattle : MonoBehaviour
             obj.transform.Find("jiangli").gameObject.SetActive(false);
             // With no state, the first stage shows as free to non-Elders. A later stage shows its
             // cost only once the previous dungeon is at state 3.
-            if (index == 0 && PlayerData.GuildInfo.GuildPos != (int)GuildPos.Elder)
+            if (index == 0 && PlayerData.GuildInfo.GuildPos != (int)GuildIdentity.Elite)
             {
                 _cost_lbl.transform.parent.gameObject.SetActive(true);
                 _cost_lbl.text = GameData.GetLocalText("UI_GuildBattle", "free");
@@ -318,7 +318,7 @@ public class UI_GuildBattle : MonoBehaviour
                 _cost_lbl.transform.parent.gameObject.SetActive(false);
             }
         }
-        else if (_state.stage_state == 1 && PlayerData.GuildInfo.GuildPos != (int)GuildPos.Elder)
+        else if (_state.stage_state == 1 && PlayerData.GuildInfo.GuildPos != (int)GuildIdentity.Elite)
         {
             m_StageIsOpen[index] = false;
             obj.transform.Find("jiangli").gameObject.SetActive(false);
@@ -732,7 +732,7 @@ public class UI_GuildBattle : MonoBehaviour
                 tbl_GuildStage _info = m_StageList[i];
                 // Elders may not unlock. The activity cost is skipped for the first stage (i ==
                 // 0), matching the "free" label set in SetStageInfo.
-                if (PlayerData.GuildInfo.GuildPos == (int)GuildPos.Elder)
+                if (PlayerData.GuildInfo.GuildPos == (int)GuildIdentity.Elite)
                 {
                     UI_Tips.MessageHint(null, GameData.GetLocalText("UI_GuildBattle", "noRight"));
                 }
@@ -818,7 +818,7 @@ public class UI_GuildBattle : MonoBehaviour
             PELVATIA_OpenGuildStage _info = GameJson.ToObject<PELVATIA_OpenGuildStage>(strJson);
             if (ret == HttpResult.Success)
             {
-				if (_info.rt == (int)PELVATIA_OpenGuildStage.ERT.eRT_SUCCESS) //成功
+				if (_info.rt == (int)HttpResult.Success) //成功
                 {
                     // Builds the new state locally from the reply instead of fetching the list
                     // again. The first sub-stage is StageID + 1 and the start time is the client's
@@ -870,15 +870,15 @@ public class UI_GuildBattle : MonoBehaviour
                     }));
                     
                 }
-                else if (_info.rt == (int)PELVATIA_OpenGuildStage.ERT.eRT_NODOUGH)
+                else if (_info.rt == (int)HttpResult.NoDough)
                 {
                     UI_Tips.MessageHint(null, "ActiveValueNotEnough");
                 }
-                else if (_info.rt == (int)PELVATIA_OpenGuildStage.ERT.eRT_DBERROR)
+                else if (_info.rt == (int)HttpResult.DbError)
                 {
                     UI_Tips.MessageHint(null, "Failed");
                 }
-                else if (_info.rt == (int)PELVATIA_OpenGuildStage.ERT.eRT_LEVELERROR)
+                else if (_info.rt == (int)HttpResult.LevelError)
                 {
                     UI_Tips.MessageHint(null, "NeedGuildLevel");
                 }
@@ -902,7 +902,7 @@ public class UI_GuildBattle : MonoBehaviour
             PELVATIA_GetGuildStage _info = GameJson.ToObject<PELVATIA_GetGuildStage>(strJson);
             if (ret == HttpResult.Success)
             {
-                if (_info.rt == (int)PELVATIA_OpenGuildStage.ERT.eRT_SUCCESS) //成功
+                if (_info.rt == (int)HttpResult.Success) //成功
                 {
                     if(CallBack != null)
                     {

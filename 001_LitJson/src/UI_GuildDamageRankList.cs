@@ -153,7 +153,7 @@ public class UI_GuildDamageRankList : MonoBehaviour {
 			HttpCmd cmd = HttpCmd.CmdGetGuildDamageReward (m_StageID); 
 			UIManager.GetCoroutineHost().StartCoroutine( HttpBase.SendMsg (cmd, delegate(HttpResult ret, string strJson) {
 				Debug.Log("GetGuildDamageReward: " + strJson);
-				if (ret == HttpResult.SUCCESS) {
+				if (ret == HttpResult.Success) {
 					PELVATIA_GuildDamageReward toObject = GameJson.ToObject<PELVATIA_GuildDamageReward>(strJson);
 					if (toObject.rt == 0) {
 						// The server values are stored before SetRewardInfo runs, so the panel
@@ -205,7 +205,7 @@ public class UI_GuildDamageRankList : MonoBehaviour {
 	/// </summary>
 	private void OnGetRewardResponse(HttpResult ret, string strJson) {		
 		Debug.Log("GetGuildDamageReward: " + strJson);
-		if (ret == HttpResult.SUCCESS) {
+		if (ret == HttpResult.Success) {
 			PELVATIA_GuildDamageReward toObject = GameJson.ToObject<PELVATIA_GuildDamageReward>(strJson);
 			if (toObject.rt == 0) {				
 				m_rewardIndex = toObject.reward_point;
@@ -330,7 +330,7 @@ public class UI_GuildDamageRankList : MonoBehaviour {
 		UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson)
 		{
 			Debug.Log("GetGuildDamageList: " + strJson);
-			if(ret == HttpResult.SUCCESS)
+			if(ret == HttpResult.Success)
 			{
 				PELVATIA_GuildDamageList toObject = GameJson.ToObject<PELVATIA_GuildDamageList>(strJson);
 				if (toObject.rt == 0)
@@ -354,7 +354,7 @@ public class UI_GuildDamageRankList : MonoBehaviour {
 		HttpCmd cmd = HttpCmd.CmdOpenGuildDamageList (ID, 0);
 		UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd , delegate(HttpResult ret, string strJson) {
 			Debug.Log ("GetGuildDamageList: " + strJson);
-			if (ret == HttpResult.SUCCESS) {
+			if (ret == HttpResult.Success) {
 				PELVATIA_GuildDamageList toObject = GameJson.ToObject <PELVATIA_GuildDamageList>(strJson);
 				if (toObject.rt == 0) {
 					UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(GetResName(), delegate() {

@@ -62,7 +62,7 @@ public class UI_GuildPlayerKillDamageList : MonoBehaviour
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(msg, delegate(HttpResult ret, string strJson)
         {
             Debug.Log("GetGuildPlayerDamageList: " + strJson);
-            if (ret == HttpResult.kSuccess)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_GuildPlayerDamageRank jd = GameJson.ToObject<PELVATIA_GuildPlayerDamageRank>(strJson);
                 if (jd.rt == 0)

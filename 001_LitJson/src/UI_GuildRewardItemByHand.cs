@@ -86,7 +86,7 @@ public class UI_GuildRewardItemByHand : MonoBehaviour
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(msg, delegate(HttpResult ret, string strJson)
         {
             Debug.Log("GetGuildRewardByHand: " + strJson);
-            if (ret == HttpResult.kSuccess)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_GuildRewardHandItems jd = GameJson.ToObject<PELVATIA_GuildRewardHandItems>(strJson);
                 if (jd.rt == 0)
@@ -131,7 +131,7 @@ public class UI_GuildRewardItemByHand : MonoBehaviour
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(msg, delegate(HttpResult ret, string strJson)
         {
             Debug.Log("GetGuildHandReward: " + strJson);
-            if (ret == HttpResult.kSuccess)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_GuildHandReward jd = GameJson.ToObject<PELVATIA_GuildHandReward>(strJson);
                 if (jd.rt == 0)

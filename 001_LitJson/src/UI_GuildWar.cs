@@ -378,7 +378,7 @@ public class UI_GuildWar : MonoBehaviour {
     }
 
     /// <summary>
-    /// Static so it can be called without this screen. CallBack runs only on HttpResult.OK with rt
+    /// Static so it can be called without this screen. CallBack runs only on HttpResult.Success with rt
     /// 0; other rt values show a hint, and codes without a branch do nothing.
     /// </summary>
     public static void GuildWarSignup(Action CallBack = null)
@@ -390,7 +390,7 @@ public class UI_GuildWar : MonoBehaviour {
             // Parsed before the result check so the error text can be logged when the request
             // fails.
             PELVATIA_OpenGuildBattleUI result = GameJson.ToObject<PELVATIA_OpenGuildBattleUI>(strJson);
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 if(result.rt == 0)
                 {
@@ -433,7 +433,7 @@ public class UI_GuildWar : MonoBehaviour {
         {
             UnityEngine.Debug.Log("GetMyLineup: " + strJson);          
             PELVATIA_OpenGuildBattleUI result = GameJson.ToObject<PELVATIA_OpenGuildBattleUI>(strJson);
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 if(result.rt == 0)
                 {

@@ -56,12 +56,12 @@ public class UI_GuildWarDispatch : MonoBehaviour
     private void dispatchTeam(int sitepoint)
     {
         // The request carries the leader, the source point and the target point. The window closes
-        // only on HttpResult.OK and stays open on failure.
+        // only on HttpResult.Success and stays open on failure.
         HttpCmd cmd = HttpCmd.CmdChangeSitePoint(PlayerData.PID,m_Leader,m_CurPoint,sitepoint);
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (HttpResult ret, string strJson) =>
         {
             Debug.Log((object)("Login: " + strJson));
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 //更换界面
                 UIManager.DestroyGuildWarDispatch();

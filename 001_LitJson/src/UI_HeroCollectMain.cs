@@ -165,7 +165,7 @@ public class UI_HeroCollectMain : MonoBehaviour
 	public static Dictionary<int,List<int>> ConvertNetDataToLocalData(Dictionary<string,int> netData)
 	{
 		Dictionary<int,List<int>> localData = new  Dictionary<int, List<int>>();
-		List<KeyValuePair<int,int>> resolveData = GlobalTools.ConvDicToDic<int>(netData);
+		Dictionary<int,int> resolveData = GlobalTools.ConvDicToDic<int>(netData);
 		foreach(KeyValuePair<int,int> data in resolveData)
 		{
 			int eight = data.Value;
@@ -1035,7 +1035,7 @@ public class UI_HeroCollectMain : MonoBehaviour
 			}
 			if(infos[i].ID < 19000)
 			{
-				HeroInfo hinfo = HeroWrapper.FindHeroInfo(infos[i].ID);
+				tbl_HeroInfo hinfo = HeroWrapper.FindHeroInfo(infos[i].ID);
 				if(hinfo.handbook > 0)
 				{
 					num ++;

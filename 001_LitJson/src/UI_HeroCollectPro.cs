@@ -303,7 +303,7 @@ public class UI_HeroCollectPro : MonoBehaviour {
 		// Nothing happens when the request fails or rt is non-zero. The local state changes only
 		// after the server accepts the purchase.
 		UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult res, string strJson) {
-			if (res == HttpResult.SUCCESS)
+			if (res == HttpResult.Success)
 			{
 				Debug.Log("BuyMedal:" + strJson);
 				PELVATIA_Medal ret = GameJson.ToObject<PELVATIA_Medal>(strJson);
@@ -332,7 +332,7 @@ public class UI_HeroCollectPro : MonoBehaviour {
 		m_ChooseIndex = index;
 		HttpCmd cmd = HttpCmd.CmdSetMedal(m_MedalInfo.collectinfo.ID,m_MedalInfo.index,index);
 		UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult res, string strJson) {
-			if (res == HttpResult.SUCCESS)
+			if (res == HttpResult.Success)
 			{
 				Debug.Log("SetMedal:" + strJson);
 				PELVATIA_Medal ret = GameJson.ToObject<PELVATIA_Medal>(strJson);

@@ -466,7 +466,7 @@ public partial class UI_HeroEquip : UnityEngine.MonoBehaviour
         StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson)
         {
             Debug.Log("EquipLvup: " + strJson);
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_EquipLvUp pelvatia = GameJson.ToObject<PELVATIA_EquipLvUp>(strJson);
                 if (pelvatia.rt == 0)

@@ -299,7 +299,7 @@ public class UI_HeroFormation : UI_RobGoldFormation
             m_HeroBtnList[i].SetActive(true);
             // m_HeroClassMode is offset by one from the hero Class value because ALL takes the
             // first enum slot. ALL shows every hero.
-            if (m_HeroClassMode == HeroCharacter.ALL ||
+            if (m_HeroClassMode == HeroClassMode.All ||
                 HeroWrapper.FindHeroInfo(int.Parse(m_HeroBtnList[i].name)).Class == (int)m_HeroClassMode - 1)
             {
                 m_HeroBtnList[i].SetActive(true);

@@ -377,7 +377,7 @@ public class UI_HeroGetPath : MonoBehaviour
 					// The stage ID divided by 100000 gives its HardLevel, so a stage ID such as
 					// 400123 gives 4. Double stages are limited by weekday and use a different
 					// layout with no stage number.
-					if (recipe.LootStage[i] / 100000 == (int)HardLevel.Double)
+					if (recipe.LootStage[i] / 100000 == (int)HardLevel.Activity)
 					{
 						number.gameObject.SetActive(false);
 						stageName.transform.localPosition += new Vector3(0, 28f, 0);
@@ -561,7 +561,7 @@ public class UI_HeroGetPath : MonoBehaviour
 				{
 					// Limited stages that are closed today show their opening days and do not open
 					// the battle setup.
-					if(m_StageIDList[i] / 100000 == (int)HardLevel.Double)
+					if(m_StageIDList[i] / 100000 == (int)HardLevel.Activity)
 					{
 						tbl_LimitedInfo limitInfo = GameData.GetLimitedInfoByStageID(m_StageIDList[i]);
 						if(!SetStageOpenDay(limitInfo))

@@ -137,7 +137,7 @@ public class UI_HeroMorph : MonoBehaviour
 		{
 			Debug.Log("HeroStarUpgrade: " + strJson);
 
-			if (ret == HttpResult.SUCCESS)
+			if (ret == HttpResult.Success)
 			{
 				PELVATIA_Common r = GameJson.ToObject<PELVATIA_Common>(strJson);
 

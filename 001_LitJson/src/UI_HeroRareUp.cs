@@ -267,7 +267,7 @@ public class UI_HeroRareUp : MonoBehaviour
 		{
 			Debug.Log("HeroRareUp: " + strJson);
 
-			if (ret == HttpResult.SUCCESS)
+			if (ret == HttpResult.Success)
 			{
 				PELVATIA_Common r = GameJson.ToObject<PELVATIA_Common>(strJson);
 

@@ -118,7 +118,7 @@ public class UI_HeroSkill : MonoBehaviour
 		StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson)
 		{
 			Debug.Log("HeroSkillUpgrade: " + strJson);
-			if (ret == HttpResult.OK)
+			if (ret == HttpResult.Success)
 			{
 				PELVATIA_SkillUp pelvaTia_SkillUp = GameJson.ToObject<PELVATIA_SkillUp>(strJson);
 				switch (pelvaTia_SkillUp.rt)
@@ -171,7 +171,7 @@ public class UI_HeroSkill : MonoBehaviour
 		StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson)
 		{
 			Debug.Log("SellEquip: " + strJson);
-			if (ret == HttpResult.OK)
+			if (ret == HttpResult.Success)
 			{
 				PELVATIA_BuySkillPoint pelvaTia_BuySkillPoint = GameJson.ToObject<PELVATIA_BuySkillPoint>(strJson);
 				if (pelvaTia_BuySkillPoint.rt == 0)
@@ -266,7 +266,7 @@ public class UI_HeroSkill : MonoBehaviour
 					StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson)
 					{
 						Debug.Log("ChangeSkillName: " + strJson);
-						if (ret == HttpResult.OK)
+						if (ret == HttpResult.Success)
 						{
 							PELVATIA_CommonItem pelvaTia_CommonItem = GameJson.ToObject<PELVATIA_CommonItem>(strJson);
 							if (pelvaTia_CommonItem.rt == 0)
@@ -313,7 +313,7 @@ public class UI_HeroSkill : MonoBehaviour
 								// even if this screen is closed while the alert is open.
 								UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd2, delegate(HttpResult ret, string strJson)
 								{
-									if (ret == HttpResult.OK)
+									if (ret == HttpResult.Success)
 									{
 										PELVATIA_BuySkillPoint pelvaTia_BuySkillPoint = GameJson.ToObject<PELVATIA_BuySkillPoint>(strJson);
 										if (pelvaTia_BuySkillPoint.rt == 0)

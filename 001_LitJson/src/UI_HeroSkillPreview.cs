@@ -294,7 +294,7 @@ public class UI_HeroSkillPreview : MonoBehaviour
 			HttpCmd cmd = HttpCmd.CmdGethireinfo();
             UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (ret, strJson) =>
             {
-                if (ret == HttpResult.NET_OK)
+                if (ret == HttpResult.Success)
                 {
                     Debug.Log("GetRentList:" + strJson);
                     PELVATIA_Mercenaries request = GameJson.ToObject<PELVATIA_Mercenaries>(strJson);

@@ -187,7 +187,7 @@ public class UI_HeroUpanishads : MonoBehaviour
 			StartCoroutine(HttpBase.SendMsg(cmd,delegate(HttpResult ret, string strJson)
 			{
 				Debug.Log("UpanishadsReward: "+strJson);
-				if(ret == HttpResult.OK)
+				if(ret == HttpResult.Success)
 				{
 					PELVATIA_EquipBadge json = GameJson.ToObject<PELVATIA_EquipBadge>(strJson);
 					// rt of 0 means success; the item change is applied, the dialog shown, flag

@@ -364,7 +364,7 @@ public class UI_InviteKKFriend : MonoBehaviour
             HttpCmd cmd = HttpCmd.CmdInvitefriend();
             UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (HttpResult ret, string strJson) => {
                 Debug.Log("CmdInvitefriend: " + strJson);
-                if (ret == HttpResult.OK)
+                if (ret == HttpResult.Success)
                 {
                     // Counters rise only after the server answers OK. PlayerData is updated too,
                     // because setRewardObj reads PlayerData.MyFriendList.KKInviteNum to decide
@@ -473,7 +473,7 @@ public class UI_InviteKKFriend : MonoBehaviour
         HttpCmd cmd = HttpCmd.CmdInviteaward(index);
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (HttpResult ret, string strJson) => {
             Debug.Log("CmdInviteaward: " + strJson);
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_InviteFriendReward rsp = GameJson.ToObject<PELVATIA_InviteFriendReward>(strJson);
                 // Only rt 0 counts as a successful claim. Any other reply leaves the row

@@ -87,7 +87,7 @@ public class UI_ItemRewardList : MonoBehaviour
         {
             UnityEngine.Debug.Log("GetGuildRewardItemList: " + strJson);
             
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_GuildRewardItems result = GameJson.ToObject<PELVATIA_GuildRewardItems>(strJson);
                 if(result.rt == 0)
@@ -286,7 +286,7 @@ public class UI_ItemRewardList : MonoBehaviour
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(httpCmd, (HttpResult ret, string strJson) =>
         {
             UnityEngine.Debug.Log("GetGuildApplyItem: " + strJson);
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_GuildApplyItem result = GameJson.ToObject<PELVATIA_GuildApplyItem>(strJson);
                 if (result.rt == 0)
@@ -314,7 +314,7 @@ public class UI_ItemRewardList : MonoBehaviour
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(httpCmd, (HttpResult ret, string strJson) =>
         {
             UnityEngine.Debug.Log("GetGuildCancelItem: " + strJson);
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_GuildCanceItem result = GameJson.ToObject<PELVATIA_GuildCanceItem>(strJson);
                 if (result.rt == 0)

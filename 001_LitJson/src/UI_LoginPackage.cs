@@ -59,7 +59,7 @@ public class UI_LoginPackage : MonoBehaviour {
         StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson)
         {
             Debug.Log("EventAward: " + strJson);
-            if (ret == HttpResult.Suc)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_EventAward r = GameJson.ToObject<PELVATIA_EventAward>(strJson);
                 if (r.rt == 0)

@@ -262,7 +262,7 @@ public class UI_LuckeyCat : MonoBehaviour
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson)
         {
             Debug.Log("LuckeyCat: " + strJson);
-            if (ret == HttpResult.Suc)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_LuckeyCat r = GameJson.ToObject<PELVATIA_LuckeyCat>(strJson);
                 if (r.rt == 0)
@@ -354,7 +354,7 @@ public class UI_LuckeyCat : MonoBehaviour
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson)
         {
             Debug.Log("LuckeyCatNotice: " + strJson);
-            if (ret == HttpResult.Suc)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_LuckeyCatNotice r = GameJson.ToObject<PELVATIA_LuckeyCatNotice>(strJson);
                 if (r.rt == 0)

@@ -146,7 +146,7 @@ public class UI_MailBox : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_GetAllMail result = GameJson.ToObject<PELVATIA_GetAllMail>(strJson);
-                if (result.rt == (byte)PELVATIA_RESULT_TYPE.NRT_OK)
+                if (result.rt == (byte)HttpResult.Success)
                 {
                     // 因为奖励条数无限,所以防止刷新出现问题,特殊处理
                     PlayerData.UpdateItemChange(result.ItemChange, strJson);
@@ -177,7 +177,7 @@ public class UI_MailBox : MonoBehaviour
                 if (ret == HttpResult.Success)
                 {
                     PELVATIA_MailList result = GameJson.ToObject<PELVATIA_MailList>(strJson);
-                    if (result.rt == (byte)PELVATIA_RESULT_TYPE.NRT_OK)
+                    if (result.rt == (byte)HttpResult.Success)
                     {
                         // PlayerData is only updated after the UI resource has loaded, so a failed
                         // request leaves the cached list and timestamp unchanged.

@@ -336,7 +336,7 @@ public class UI_MainUI : MonoBehaviour
 		}
 		else if (CalTiptime() && PlayerData.GetPlayerLv() <= 20 
 			&& !m_Tip.activeInHierarchy 
-			&& Town_Manager.PlayerCtrl.PlayerState == PlayerState.Null && !GameCourse.GetCourseObj().IsDoingCourse())
+			&& Town_Manager.PlayerCtrl.PlayerState == Town_PlayerCtrl.State.Normal && !GameCourse.GetCourseObj().IsDoingCourse())
 		{
 			m_Tip.SetActive(true);
 			m_Tip.transform.Find("dafubentips_lbl2").GetComponent<UILabel>().text = GameData.GetRandomMainUITip();

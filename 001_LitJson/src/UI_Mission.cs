@@ -1238,7 +1238,7 @@ public class UI_Mission : MonoBehaviour
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (HttpResult ret, string strJson) =>
         {
             Debug.Log("CmdQuestComplete: " + strJson);
-            if (ret == HttpResult.HTTP_NO_ERROR)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_CommonReward content = GameJson.ToObject<PELVATIA_CommonReward>(strJson);
                 if (content.rt == 0)
@@ -1326,7 +1326,7 @@ public class UI_Mission : MonoBehaviour
         HttpCmd cmd = HttpCmd.CmdGetMonthReward(info.m_MonthID);
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (HttpResult ret, string strJson) =>
         {
-            if (ret == HttpResult.HTTP_NO_ERROR)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_GetPowerInfo content = GameJson.ToObject<PELVATIA_GetPowerInfo>(strJson);
                 if (content.rt == 0)
@@ -1391,7 +1391,7 @@ public class UI_Mission : MonoBehaviour
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (HttpResult ret, string strJson) =>
         {
             Debug.Log("CmdGetPower: " + strJson);
-            if (ret == HttpResult.HTTP_NO_ERROR)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_GetPowerInfo content = GameJson.ToObject<PELVATIA_GetPowerInfo>(strJson);
                 if (content.rt == 0)
@@ -1443,7 +1443,7 @@ public class UI_Mission : MonoBehaviour
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (HttpResult ret, string strJson) =>
         {
             Debug.Log("CmdGetPower: " + strJson);
-            if (ret == HttpResult.HTTP_NO_ERROR)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_GetPowerInfo content = GameJson.ToObject<PELVATIA_GetPowerInfo>(strJson);
                 if (content.rt == 0)
@@ -1495,7 +1495,7 @@ public class UI_Mission : MonoBehaviour
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (HttpResult ret, string strJson) =>
         {
             Debug.Log("GetVipReward: " + strJson);
-            if (ret == HttpResult.HTTP_NO_ERROR)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_GetPowerInfo content = GameJson.ToObject<PELVATIA_GetPowerInfo>(strJson);
                 if (content.rt == 0)

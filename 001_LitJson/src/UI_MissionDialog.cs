@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-public delegate void ItemRewardCallBack();
 public class UI_MissionDialog : MonoBehaviour {
 	private GameObject m_BtnGet;
 	private GameObject m_ItemObj;

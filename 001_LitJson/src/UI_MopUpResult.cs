@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-public delegate void PlayMopUp_Callback();
-
 public class UI_MopUpResult : MonoBehaviour
 {
 	private GameObject m_MoveObj;
@@ -473,7 +471,7 @@ public class UI_MopUpResult : MonoBehaviour
 			int num = ItemWrapper.GetItemCount(m_fromID);
 			int Neednum = 0;
 			string des = string.Empty;
-			if(GameData.FindItemInfo(m_fromID).Type == ItemType.Proge)
+			if(GameData.FindItemInfo(m_fromID).Type == (int)ITEM_TYPE.FORGE)
 			{
 				List<tbl_Recipe> dataAll = GameDataBase.GetData<tbl_Recipe>();
 				for(int i = 0; i < dataAll.Count; ++i)

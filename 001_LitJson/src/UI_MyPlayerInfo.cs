@@ -786,7 +786,7 @@ public class UI_MyPlayerInfo : UI_PlayerInfo
                 {
                     PELVATIA_Common __common = GameJson.ToObject<PELVATIA_Common>(__strJson);
 
-                    if (__common.rt == (int)ReturnType.Success)
+                    if (__common.rt == (int)HttpResult.Success)
                     {
                         PlayerData.NickName = nickName;
                         m_PlayerName.text = nickName;
@@ -816,7 +816,7 @@ public class UI_MyPlayerInfo : UI_PlayerInfo
                 {
                     PELVATIA_Common __common = GameJson.ToObject<PELVATIA_Common>(__strJson);
 
-                    if (__common.rt == (int)ReturnType.Success)
+                    if (__common.rt == (int)HttpResult.Success)
                     {
                         m_PlayerTitle.text = title;
                     }

@@ -175,11 +175,11 @@ public class UI_Notice : MonoBehaviour
             HttpCmd cmd = HttpCmd.CmdNoticeAward(notice.id);
             UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (HttpResult ret, string strJson) =>
             {
-                if (ret == HttpResult.OK)
+                if (ret == HttpResult.Success)
                 {
                     PELVATIA_EquipBadge jsonRes = GameJson.ToObject<PELVATIA_EquipBadge>(strJson);
                     // The reply is parsed as PELVATIA_EquipBadge for its rt, err and ItemChange fields.
-                    if (jsonRes.rt == (uint)Result.SUCCESS)
+                    if (jsonRes.rt == (uint)HttpResult.Success)
                     {
                         PlayerData.UpdateItemChange(jsonRes.ItemChange, strJson);
                         StartCoroutine(UICommon.LoadUIRes(UI_MissionDialog.GetResName(), () =>
@@ -292,10 +292,10 @@ public class UI_Notice : MonoBehaviour
             UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (HttpResult ret, string strJson) =>
             {
                 Debug.Log("SetFlag: " + strJson);
-                if (ret == HttpResult.OK)
+                if (ret == HttpResult.Success)
                 {
                     PELVATIA_Common jsonRes = GameJson.ToObject<PELVATIA_Common>(strJson);
-                    if (jsonRes.rt == (uint)Result.SUCCESS)
+                    if (jsonRes.rt == (uint)HttpResult.Success)
                     {
                         PlayerData.SetFlagValue(33, true);
                     }

@@ -44,7 +44,7 @@ public class UI_PVPBattleEnd : MonoBehaviour {
 		yield return UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson) {
 			
 			Debug.Log ("CmdPlunderresult: " + strJson);
-			if(ret == HttpResult.ok) 
+			if(ret == HttpResult.Success) 
 			{
 				PELVATIA_RobGoldBattleResult nb = GameJson.ToObject<PELVATIA_RobGoldBattleResult>(strJson);
 				if(nb.rt == 0) 

@@ -828,7 +828,7 @@ public class UI_Pet : MonoBehaviour
                 {
                     if (!PlayerData.GetFlagValue(PlayerData.EN_Flag.Buy_Pet))
                     {
-                        UserData.SetUserData(UserDataType.Buy_Pet, false);
+                        UserData.SetUserData(PlayerData.EN_Flag.Buy_Pet, false);
                     }
                     PlayerData.UpdateItemChange(jo.ItemChange, strJson);
                     StartCoroutine(UICommon.LoadUIRes(UI_PubsBg.GetResName(), delegate ()

@@ -483,7 +483,7 @@ public class UI_PetDetail : MonoBehaviour
                     // The pet-battle user flag is set only while player flag 27 is still false.
                     if (!PlayerData.GetFlagValue(27))
                     {
-                        UserData.SetUserData(UserData.ENUM_UserDataFlag.PET_BATTLE, true);
+                        UserData.SetUserData((int)GameFlags.Pet3, true);
                     }
                 }
                 else

@@ -223,7 +223,7 @@ public class UI_PetPage : MonoBehaviour
         HttpCmd cmd = HttpCmd.CmdCulturePetShure(0);       
         StartCoroutine(HttpBase.SendMsg(cmd, (HttpResult ret, string strJson) =>
         {
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_CulturePet pelvatia = GameJson.ToObject<PELVATIA_CulturePet>(strJson);
                 Debug.Log("CulturePetSave: "+ strJson);
@@ -264,7 +264,7 @@ public class UI_PetPage : MonoBehaviour
         StartCoroutine(HttpBase.SendMsg(cmd, (HttpResult ret, string strJson) =>
         {
             Debug.Log("CulturePet: " + strJson);
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_CulturePet pelvatia = GameJson.ToObject<PELVATIA_CulturePet>(strJson);
                 if (pelvatia.rt == 0)

@@ -63,7 +63,7 @@ public class UI_Pubs3D : MonoBehaviour
 			list.Add(GameData.FindNpcInfo(16).Prefab);
 			list.Add(GameData.FindNpcInfo(17).Prefab);
 		}
-		else if (_type == PubType.ResetHero)
+		else if (_type == PubType.Korea)
 		{
 			list.Add(GameData.FindNpcInfo(60).Prefab);
 			list.Add(GameData.FindNpcInfo(17).Prefab);
@@ -89,7 +89,7 @@ public class UI_Pubs3D : MonoBehaviour
                 CreateHeroMod(17, 1, 180);
 				CreateHeroMod(16, 2, 180);
 			}
-			else if (_type == PubType.ResetHero)
+			else if (_type == PubType.Korea)
 			{
 				CreateHeroMod(60, 1, 180);
 				CreateHeroMod(17, 2, 180);

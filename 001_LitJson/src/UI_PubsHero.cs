@@ -687,7 +687,7 @@ public class UI_PubsHero : MonoBehaviour
                     Debug.Log(result.err);
                 }
             }
-        , timeOutSeconds: 6.0f
+        , timeOutTime: 6.0f
         ));
     }
     /// <summary>
@@ -755,7 +755,7 @@ public class UI_PubsHero : MonoBehaviour
                           }
                       }
                   }
-                  , timeOutSeconds: 6.0f
+                  , timeOutTime: 6.0f
                 ));
     }
 

@@ -640,7 +640,7 @@ public class UI_PubsTenPump : MonoBehaviour
         StartCoroutine(HttpBase.SendMsg(cmd, (HttpResult ret, string strJson) =>
         {
             Debug.Log("StarUp: " + strJson);
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_PubsChest netZPC = GameJson.ToObject<PELVATIA_PubsChest>(strJson);
                 if (netZPC.rt == 0)
@@ -685,7 +685,7 @@ public class UI_PubsTenPump : MonoBehaviour
         StartCoroutine(HttpBase.SendMsg(cmd, (HttpResult ret, string strJson) =>
         {
             Debug.Log("PickSoulBox: " + strJson);
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_PubsChest netZPC = GameJson.ToObject<PELVATIA_PubsChest>(strJson);
                 if (netZPC.rt == 0)

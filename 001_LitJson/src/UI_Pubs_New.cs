@@ -431,7 +431,7 @@ public class UI_Pubs_New : MonoBehaviour
             cmd, delegate(HttpResult ret, string strJson)
             {
                 Debug.Log("EnterBar: " + strJson);
-                if (ret == HttpResult.OK)
+                if (ret == HttpResult.Success)
                 {
                     PELVATIA_PubsInfo pubsInfo = GameJson.ToObject<PELVATIA_PubsInfo>(strJson);
                     if (pubsInfo.rt == 0)
@@ -2287,7 +2287,7 @@ public class UI_Pubs_New : MonoBehaviour
             cmd, delegate(HttpResult ret, string strJson)
         {
             Debug.Log("PickChest:   type " + type + "  combo " + combo + ":" + strJson);
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_PubsChest pubsChest = GameJson.ToObject<PELVATIA_PubsChest>(strJson);
                 if (pubsChest.rt == 0)
@@ -2493,7 +2493,7 @@ public class UI_Pubs_New : MonoBehaviour
             cmd, delegate(HttpResult res, string strJson)
             {
 
-                if (res == HttpResult.OK)
+                if (res == HttpResult.Success)
                 {
                     Debug.Log("ranklist:" + strJson);
                     PELVATIA_Ranklist rankList = GameJson.ToObject<PELVATIA_Ranklist>(strJson);
@@ -2598,7 +2598,7 @@ public class UI_Pubs_New : MonoBehaviour
             cmd, delegate(HttpResult ret, string strJson)
                 {
                     Debug.Log("PickSoulBox: " + strJson);
-                    if (ret == HttpResult.OK)
+                    if (ret == HttpResult.Success)
                     {
                         PELVATIA_PubsChest pubsChest = GameJson.ToObject<PELVATIA_PubsChest>(strJson);
                         if (pubsChest.rt == 0)

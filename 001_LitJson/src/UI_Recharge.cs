@@ -1047,7 +1047,7 @@ public class UI_Recharge : MonoBehaviour
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (ret, strJson) =>
         {
             Debug.Log("Recharge: " + strJson);
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_Recharge result = GameJson.ToObject<PELVATIA_Recharge>(strJson);
                 if (result.rt == 0)
@@ -1281,7 +1281,7 @@ public class UI_Recharge : MonoBehaviour
         StartCoroutine(HttpBase.SendMsg(cmd, (ret, strJson) =>
         {
             Debug.Log("BuyVipItem: " + strJson);
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_CommonItem result = GameJson.ToObject<PELVATIA_CommonItem>(strJson);
                 if (result.rt == 0)

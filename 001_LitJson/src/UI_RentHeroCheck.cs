@@ -639,7 +639,7 @@ public class UI_RentHeroCheck : MonoBehaviour
          cmd,
          delegate(HttpResult ret, string strJson)
          {
-             if (ret == HttpResult.OK)
+             if (ret == HttpResult.Success)
              {
                  Debug.Log("CmdHire:" + strJson);
                  PELVATIA_RentHero res = GameJson.ToObject<PELVATIA_RentHero>(strJson);
@@ -691,7 +691,7 @@ public class UI_RentHeroCheck : MonoBehaviour
                  // The food popup is parented to this screen, so it closes together with it.
                  ui.transform.parent = transform;
                  
-                 tbl_FoodShop food = GameData.FindFoodInfo(info.cost[0]);
+                 tbl_FoodInfo food = GameData.FindFoodInfo(info.cost[0]);
                  ui.InitCookData(food, 1);
                  NGuiHelper.NGuiPopup(ui.gameObject, null);
 
@@ -722,7 +722,7 @@ public class UI_RentHeroCheck : MonoBehaviour
          cmd,
          delegate(HttpResult ret, string strJson)
          {
-             if (ret == HttpResult.OK)
+             if (ret == HttpResult.Success)
              {
                  Debug.Log("CmdHire:" + strJson);
                  PELVATIA_RentHero res = GameJson.ToObject<PELVATIA_RentHero>(strJson);
@@ -853,7 +853,7 @@ public class UI_RentHeroCheck : MonoBehaviour
            cmd,
            delegate(HttpResult ret, string strJson)
            {
-               if (ret == HttpResult.OK)
+               if (ret == HttpResult.Success)
                {
                    Debug.Log("GetRentList:" + strJson);
                    PELVATIA_Mercenaries res = GameJson.ToObject<PELVATIA_Mercenaries>(strJson);
@@ -909,7 +909,7 @@ public class UI_RentHeroCheck : MonoBehaviour
                                               cmd,
                                               delegate(HttpResult ret, string strJson)
                                               {
-                                                  if (ret == HttpResult.OK)
+                                                  if (ret == HttpResult.Success)
                                                   {
                                                       Debug.Log("changeRentHero:" + strJson);
                                                       PELVATIA_ChangeRentHero res = GameJson.ToObject<PELVATIA_ChangeRentHero>(strJson);
@@ -966,7 +966,7 @@ public class UI_RentHeroCheck : MonoBehaviour
                                               cmd,
                                               delegate(HttpResult ret, string strJson)
                                               {
-                                                  if (ret == HttpResult.OK)
+                                                  if (ret == HttpResult.Success)
                                                   {
                                                       Debug.Log("changeRentHero:" + strJson);
                                                       PELVATIA_ChangeRentHero res = GameJson.ToObject<PELVATIA_ChangeRentHero>(strJson);

@@ -124,7 +124,7 @@ public class UI_RentHeroMain : MonoBehaviour
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(
             ms, (HttpResult ret, string strJson) =>
             {
-                if (ret == HttpResult.SUCCEED)
+                if (ret == HttpResult.Success)
                 {
                     Debug.Log("GetRentList:" + strJson);
                     PELVATIA_Mercenaries _PELVATIA_Mercenaries = GameJson.ToObject<PELVATIA_Mercenaries>(strJson);
@@ -148,7 +148,7 @@ public class UI_RentHeroMain : MonoBehaviour
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(
             ms, (HttpResult ret, string strJson) =>
             {
-                if (ret == HttpResult.SUCCEED)
+                if (ret == HttpResult.Success)
                 {
                     Debug.Log("GetRentList:" + strJson);
                     PELVATIA_Mercenaries _PELVATIA_Mercenaries = GameJson.ToObject<PELVATIA_Mercenaries>(strJson);
@@ -813,7 +813,7 @@ public class UI_RentHeroMain : MonoBehaviour
                                     StartCoroutine(HttpBase.SendMsg(
                                         ms, (HttpResult res, string strJson) =>
                                         {
-                                            if (res == HttpResult.SUCCEED)
+                                            if (res == HttpResult.Success)
                                             {
                                                 Debug.Log("changeRentHero:" + strJson);
                                                 PELVATIA_ChangeRentHero _PELVATIA_ChangeRentHero = GameJson.ToObject<PELVATIA_ChangeRentHero>(strJson);
@@ -869,7 +869,7 @@ public class UI_RentHeroMain : MonoBehaviour
                             StartCoroutine(HttpBase.SendMsg(
                                 ms, (HttpResult res, string strJson) =>
                                 {
-                                    if (res == HttpResult.SUCCEED)
+                                    if (res == HttpResult.Success)
                                     {
                                         Debug.Log("changeRentHero:" + strJson);
                                         PELVATIA_ChangeRentHero _PELVATIA_ChangeRentHero = GameJson.ToObject<PELVATIA_ChangeRentHero>(strJson);

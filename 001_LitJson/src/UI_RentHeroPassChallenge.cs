@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections.Generic;
 
 
-public delegate void RentHeroPassCallBack();
 /// <summary>
 /// Popup shown after a challenge is won. Callers may call OtherInit to replace the default title
 /// and text, otherwise Start fills them in.

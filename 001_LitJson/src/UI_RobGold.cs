@@ -224,7 +224,7 @@ public class UI_RobGold : MonoBehaviour
 			UI_Shop.GetShopUI(ShopTypeInfo.Expedition, delegate
 			{
 				showUI(isShow: false);
-			}, null, needCameraOffset: true);
+			}, null, isBackFromRobShop: true);
 		};
 		UIEventListener.Get(transform.Find("fanhui/btn_fanhui").gameObject).onClick = delegate
 		{
@@ -278,7 +278,7 @@ public class UI_RobGold : MonoBehaviour
 						StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson)
 						{
 							UnityEngine.Debug.Log("Getplundertarget: " + strJson);
-							if (ret == HttpResult.OK)
+							if (ret == HttpResult.Success)
 							{
 								PELVATIA_RobGoldTargetInfo targetInfo = GameJson.ToObject<PELVATIA_RobGoldTargetInfo>(strJson);
 								s_RobGoldInfo.Targets = targetInfo.Targets;
@@ -376,7 +376,7 @@ public class UI_RobGold : MonoBehaviour
 		StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson)
 		{
 			UnityEngine.Debug.Log("CmdBuyItem: " + strJson);
-			if (ret == HttpResult.OK)
+			if (ret == HttpResult.Success)
 			{
 				PELVATIA_BuyRobRefreshTime result = GameJson.ToObject<PELVATIA_BuyRobRefreshTime>(strJson);
 				if (result.rt == 0)
@@ -1136,14 +1136,14 @@ public class UI_RobGold : MonoBehaviour
 			// are just shown in place with no animation.
 			if (GameSetting.GetValue("DriftBottle", dayKey) != "1" && PlayerData.GetFlagValue(11) && PlayerData.GetFlagValue(12) && PlayerData.GetFlagValue(21))
 			{
-				GameSetting.SetValue("DriftBottle", "Sunday", "0", needSave: true);
-				GameSetting.SetValue("DriftBottle", "Monday", "0", needSave: true);
-				GameSetting.SetValue("DriftBottle", "Tuesday", "0", needSave: true);
-				GameSetting.SetValue("DriftBottle", "Wednesday", "0", needSave: true);
-				GameSetting.SetValue("DriftBottle", "Thursday", "0", needSave: true);
-				GameSetting.SetValue("DriftBottle", "Friday", "0", needSave: true);
-				GameSetting.SetValue("DriftBottle", "Saturday", "0", needSave: true);
-				GameSetting.SetValue("DriftBottle", dayKey, "1", needSave: true);
+				GameSetting.SetValue("DriftBottle", "Sunday", "0", saveFlag: true);
+				GameSetting.SetValue("DriftBottle", "Monday", "0", saveFlag: true);
+				GameSetting.SetValue("DriftBottle", "Tuesday", "0", saveFlag: true);
+				GameSetting.SetValue("DriftBottle", "Wednesday", "0", saveFlag: true);
+				GameSetting.SetValue("DriftBottle", "Thursday", "0", saveFlag: true);
+				GameSetting.SetValue("DriftBottle", "Friday", "0", saveFlag: true);
+				GameSetting.SetValue("DriftBottle", "Saturday", "0", saveFlag: true);
+				GameSetting.SetValue("DriftBottle", dayKey, "1", saveFlag: true);
 				yield return StartCoroutine(PlayNewDriftBottle());
 			}
 			else
@@ -1357,12 +1357,12 @@ public class UI_RobGold : MonoBehaviour
 	/// </summary>
 	private void SetFlag(int index)
 	{
-		PlayerData.SetFlagValue(index, flagState: true);
+		PlayerData.SetFlagValue(index, flag: true);
 		HttpCmd cmd = HttpCmd.CmdSetFlag(index);
 		UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson)
 		{
 			UnityEngine.Debug.Log("SetFlag: " + strJson);
-			if (ret == HttpResult.OK)
+			if (ret == HttpResult.Success)
 			{
 				PELVATIA_Common result = GameJson.ToObject<PELVATIA_Common>(strJson);
 				if (result.rt == 0)
@@ -1392,7 +1392,7 @@ public class UI_RobGold : MonoBehaviour
 		UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson)
 		{
 			UnityEngine.Debug.Log("CmdGetplundertargetinfo: " + strJson);
-			if (ret == HttpResult.OK)
+			if (ret == HttpResult.Success)
 			{
 				PELVATIA_GetRobGoldTargetInfo s_Target_ = GameJson.ToObject<PELVATIA_GetRobGoldTargetInfo>(strJson);
 				if (s_Target_.rt == 0)
@@ -1563,7 +1563,7 @@ public class UI_RobGold : MonoBehaviour
 		UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson)
 		{
 			UnityEngine.Debug.Log("RefreshTarget: " + strJson);
-			if (ret == HttpResult.OK)
+			if (ret == HttpResult.Success)
 			{
 				PELVATIA_RobRefreshTarget result = GameJson.ToObject<PELVATIA_RobRefreshTarget>(strJson);
 				if (result.rt == 0)
@@ -1664,7 +1664,7 @@ public class UI_RobGold : MonoBehaviour
 			UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson)
 			{
 				UnityEngine.Debug.Log("Getplundertarget: " + strJson);
-				if (ret == HttpResult.OK)
+				if (ret == HttpResult.Success)
 				{
 					s_RobGoldInfo = GameJson.ToObject<PELVATIA_RobGoldInfo>(strJson);
 					// The refresh count used comes from the per-tier counter under key 100, not

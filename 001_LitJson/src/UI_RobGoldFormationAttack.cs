@@ -305,7 +305,7 @@ public class UI_RobGoldFormationAttack : UI_RobGoldFormation
                                 HttpCmd cmd = HttpCmd.CmdGiveupplunder();
                                 UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (HttpResult ret, string strJson) =>
                                 {
-                                    if (ret == HttpResult.OK)
+                                    if (ret == HttpResult.Success)
                                     {
                                         PELVATIA_RobGoldBattleResult back = GameJson.ToObject<PELVATIA_RobGoldBattleResult>(strJson);
                                         if (back.rt == 0)
@@ -591,7 +591,7 @@ public class UI_RobGoldFormationAttack : UI_RobGoldFormation
             UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (HttpResult ret, string strJson) =>
             {
                 Debug.Log("CmdPlunderrequest: " + strJson);
-                if (ret == HttpResult.OK)
+                if (ret == HttpResult.Success)
                 {
                     PELVATIA_RobGoldAttack robGoldAttack = GameJson.ToObject<PELVATIA_RobGoldAttack>(strJson);
 
@@ -1179,7 +1179,7 @@ public class UI_RobGoldFormationAttack : UI_RobGoldFormation
         {
             // Class filter: the mode value is one higher than the hero Class it matches, with ALL
             // showing every hero.
-            if (m_HeroClassMode == HeroClassModeType.ALL || (int)HeroWrapper.FindHeroInfo(int.Parse(m_HeroBtnList[i].name)).Class == (int)m_HeroClassMode - 1)
+            if (m_HeroClassMode == HeroClassMode.All || (int)HeroWrapper.FindHeroInfo(int.Parse(m_HeroBtnList[i].name)).Class == (int)m_HeroClassMode - 1)
             {
                 m_HeroBtnList[i].SetActive(true);
                 m_HeroBtnList[i].transform.Find("shoushang").gameObject.SetActive(false);
@@ -1436,7 +1436,7 @@ public class UI_RobGoldFormationAttack : UI_RobGoldFormation
         HttpCmd cmd = HttpCmd.CmdTreatHero(28, hero.index);
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (HttpResult res, string strJson) =>
         {
-            if (res == HttpResult.OK)
+            if (res == HttpResult.Success)
             {
                 PELVATIA_TreatHero back = GameJson.ToObject<PELVATIA_TreatHero>(strJson);
                 Debug.Log("treathero" + strJson);
@@ -1481,7 +1481,7 @@ public class UI_RobGoldFormationAttack : UI_RobGoldFormation
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (HttpResult ret, string strJson) =>
         {
             Debug.Log("CmdReviveAllHero: " + strJson);
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_RobGoldRecover back = GameJson.ToObject<PELVATIA_RobGoldRecover>(strJson);
                 if (back.rt == 0)
@@ -1541,7 +1541,7 @@ public class UI_RobGoldFormationAttack : UI_RobGoldFormation
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (HttpResult ret, string strJson) =>
         {
             Debug.Log("CmdRevivehero: " + strJson);
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_RobGoldRecover back = GameJson.ToObject<PELVATIA_RobGoldRecover>(strJson);
                 if (back.rt == 0)

@@ -540,7 +540,7 @@ public partial class UI_RobGoldFormationDefence : UI_RobGoldFormation
             {
                 // Unlocking needs both thresholds unmet to block. Reaching either the level or the
                 // VIP level is enough.
-                tbl_HeroInfo heroInfo = HeroWrapper.GetHeroByIndex(1);
+                NTM_Hero heroInfo = HeroWrapper.GetHeroByIndex(1);
                 if (heroInfo.level < GameData.GetRobGoldConfigure().Formation2_Open[0] && PlayerData.VipLevel < GameData.GetRobGoldConfigure().Formation2_Open[1])
                 {
                     return false;
@@ -548,7 +548,7 @@ public partial class UI_RobGoldFormationDefence : UI_RobGoldFormation
             }
             else if (i == 1)
             {
-                tbl_HeroInfo heroInfo = HeroWrapper.GetHeroByIndex(1);
+                NTM_Hero heroInfo = HeroWrapper.GetHeroByIndex(1);
                 if (heroInfo.level < GameData.GetRobGoldConfigure().Formation3_Open[0] && PlayerData.VipLevel < GameData.GetRobGoldConfigure().Formation3_Open[1])
                 {
                     return false;
@@ -613,7 +613,7 @@ public partial class UI_RobGoldFormationDefence : UI_RobGoldFormation
 			{
 				if(i == 0)
 				{
-                    tbl_HeroInfo heroInfo = HeroWrapper.GetHeroByIndex(1);
+                    NTM_Hero heroInfo = HeroWrapper.GetHeroByIndex(1);
                     if (heroInfo.level < GameData.GetRobGoldConfigure().Formation2_Open[0] && PlayerData.VipLevel < GameData.GetRobGoldConfigure().Formation2_Open[1])
 					{
 						UI_Tips.MessageHint(this.gameObject, GameData.GetLocalText ("UI_RobGoldFormationDefence", "MessageHint2"));
@@ -622,7 +622,7 @@ public partial class UI_RobGoldFormationDefence : UI_RobGoldFormation
 				}
                 else if (i == 1)
                 {
-                    tbl_HeroInfo heroInfo = HeroWrapper.GetHeroByIndex(1);
+                    NTM_Hero heroInfo = HeroWrapper.GetHeroByIndex(1);
                     if (heroInfo.level < GameData.GetRobGoldConfigure().Formation3_Open[0] && PlayerData.VipLevel < GameData.GetRobGoldConfigure().Formation3_Open[1])
                     {
                         UI_Tips.MessageHint(this.gameObject, GameData.GetLocalText("UI_RobGoldFormationDefence", "MessageHint3"));

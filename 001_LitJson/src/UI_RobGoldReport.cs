@@ -79,10 +79,10 @@ public partial class UI_RobGoldReport : MonoBehaviour
             UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (HttpResult ret, string strJson) =>
             {
                 Debug.Log("StarUp: " + strJson);
-                if (ret == HttpResult.OK)
+                if (ret == HttpResult.Success)
                 {
                     PELVATIA_MailList info = GameJson.ToObject<PELVATIA_MailList>(strJson);
-                    if (info.rt == (int)HTTP_RET_VALUE.OK && info.Mails != null)
+                    if (info.rt == (int)HttpResult.Success && info.Mails != null)
                     {
                         PlayerData.LastGetPlunderMailListTime = Time.realtimeSinceStartup;
                         PlayerData.PlunderMailList = info.Mails.ToList();

@@ -53,7 +53,7 @@ public class UI_ShoppingGuide : MonoBehaviour
 			UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson)
 			{
 				UnityEngine.Debug.Log("SetFlag: " + strJson);
-				if (ret == HttpResult.SUCCESS)
+				if (ret == HttpResult.Success)
 				{
 					PELVATIA_Common pelvaTia_Common = GameJson.ToObject<PELVATIA_Common>(strJson);
 					if (pelvaTia_Common.rt == 0)
@@ -70,7 +70,7 @@ public class UI_ShoppingGuide : MonoBehaviour
 			UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd2, delegate(HttpResult ret, string strJson)
 			{
 				UnityEngine.Debug.Log("SetFlag: " + strJson);
-				if (ret == HttpResult.SUCCESS)
+				if (ret == HttpResult.Success)
 				{
 					PELVATIA_Common pelvaTia_Common = GameJson.ToObject<PELVATIA_Common>(strJson);
 					if (pelvaTia_Common.rt == 0)

@@ -501,9 +501,9 @@ public class UI_StarPanel : MonoBehaviour
                 // rt 0 means accepted. The ActiveStar user flag is written only the first time.
                 if (result.rt == 0)
                 {
-                    if (!PlayerData.GetFlagValue(UserFlag.ActiveStar))
+                    if (!PlayerData.GetFlagValue((int)GameFlags.StarPanelFunc_Open))
                     {
-                        UserData.SetUserData(UserFlag.ActiveStar, true);
+                        UserData.SetUserData((int)GameFlags.StarPanelFunc_Open, true);
                     }
                 }
                 else if (result.rt == 1 || result.rt == 2 || result.rt == 3)

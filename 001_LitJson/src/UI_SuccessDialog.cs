@@ -307,15 +307,15 @@ public class UI_SuccessDialog : MonoBehaviour
 		else
 		{
 			m_uiLabelPro2Name.text = curBaseProGrow[1] + ":";
-			// Weapons and one other type store this value in hundredths of a percent, for example
+			// Rings and necklaces (types 2 and 4) store this value in hundredths of a percent, for example
 			// 1250 shows as 12.5%; other types show the value truncated to an integer.
-			m_uiLabelPro2.text = (curStaticInfo.Type == (int)EquipType.EquipType_WuQi || curStaticInfo.Type == (int)EquipType.EquipType_HuanYao) ? (equipPro[1] / 100f).ToString() + "%" : ((int)equipPro[1]).ToString();
-			m_uiLabelToPro2.text = (curStaticInfo.Type == (int)EquipType.EquipType_WuQi || curStaticInfo.Type == (int)EquipType.EquipType_HuanYao) ? (toBaseProGrow[1] / 100f).ToString() + "%" : ((int)toBaseProGrow[1]).ToString();
+			m_uiLabelPro2.text = (curStaticInfo.Type == (int)EquipType.Ring || curStaticInfo.Type == (int)EquipType.Necklace) ? (equipPro[1] / 100f).ToString() + "%" : ((int)equipPro[1]).ToString();
+			m_uiLabelToPro2.text = (curStaticInfo.Type == (int)EquipType.Ring || curStaticInfo.Type == (int)EquipType.Necklace) ? (toBaseProGrow[1] / 100f).ToString() + "%" : ((int)toBaseProGrow[1]).ToString();
 
 			transform.Find("zhuangbei1/suxing4/xiaojiantou").gameObject.SetActive(true);
 		}
-		m_uiLabelPro1.text = (curStaticInfo.Type == (int)EquipType.EquipType_WuQi || curStaticInfo.Type == (int)EquipType.EquipType_HuanYao) ? (equipPro[0] / 100f).ToString() + "%" : ((int)equipPro[0]).ToString();
-		m_uiLabelToPro1.text = (curStaticInfo.Type == (int)EquipType.EquipType_WuQi || curStaticInfo.Type == (int)EquipType.EquipType_HuanYao) ? (toBaseProGrow[0] / 100f).ToString() + "%" : ((int)toBaseProGrow[0]).ToString();
+		m_uiLabelPro1.text = (curStaticInfo.Type == (int)EquipType.Ring || curStaticInfo.Type == (int)EquipType.Necklace) ? (equipPro[0] / 100f).ToString() + "%" : ((int)equipPro[0]).ToString();
+		m_uiLabelToPro1.text = (curStaticInfo.Type == (int)EquipType.Ring || curStaticInfo.Type == (int)EquipType.Necklace) ? (toBaseProGrow[0] / 100f).ToString() + "%" : ((int)toBaseProGrow[0]).ToString();
 		m_uiLabelEquipCombat.text = string.Empty;
 		m_uiLabelToEquipCombat.text = string.Empty;
 		//装备図标
@@ -381,13 +381,13 @@ public class UI_SuccessDialog : MonoBehaviour
 		else
 		{
 			m_uiLabelPro2Name.text = curBaseProGrow[1] + ":";
-			m_uiLabelPro2.text = (curStaticInfo.Type == (int) EquipType.EquipType_WuQi || curStaticInfo.Type == (int) EquipType.EquipType_HuanYao) ? (equipPro[1] / 100f).ToString() + "%" : ((int)equipPro[1]).ToString();
-            m_uiLabelToPro2.text = (curStaticInfo.Type == (int) EquipType.EquipType_WuQi || curStaticInfo.Type == (int) EquipType.EquipType_HuanYao) ? (toBaseProGrow [1] / 100f).ToString() + "%" : ((int) toBaseProGrow [1]).ToString();
+			m_uiLabelPro2.text = (curStaticInfo.Type == (int) EquipType.Ring || curStaticInfo.Type == (int) EquipType.Necklace) ? (equipPro[1] / 100f).ToString() + "%" : ((int)equipPro[1]).ToString();
+            m_uiLabelToPro2.text = (curStaticInfo.Type == (int) EquipType.Ring || curStaticInfo.Type == (int) EquipType.Necklace) ? (toBaseProGrow [1] / 100f).ToString() + "%" : ((int) toBaseProGrow [1]).ToString();
 			transform.Find("zhuangbei1/suxing4/xiaojiantou").gameObject.SetActive(true);
             
 		}
-		m_uiLabelPro1.text = (curStaticInfo.Type == (int)EquipType.EquipType_WuQi || curStaticInfo.Type == (int)EquipType.EquipType_HuanYao) ? (equipPro[0] / 100f).ToString() + "%" : ((int)equipPro[0]).ToString();
-        m_uiLabelToPro1.text = (curStaticInfo.Type == (int)EquipType.EquipType_WuQi || curStaticInfo.Type == (int)EquipType.EquipType_HuanYao)  ? (toBaseProGrow[0] / 100f).ToString() + "%" : ((int)toBaseProGrow[0]).ToString();
+		m_uiLabelPro1.text = (curStaticInfo.Type == (int)EquipType.Ring || curStaticInfo.Type == (int)EquipType.Necklace) ? (equipPro[0] / 100f).ToString() + "%" : ((int)equipPro[0]).ToString();
+        m_uiLabelToPro1.text = (curStaticInfo.Type == (int)EquipType.Ring || curStaticInfo.Type == (int)EquipType.Necklace)  ? (toBaseProGrow[0] / 100f).ToString() + "%" : ((int)toBaseProGrow[0]).ToString();
 		m_uiLabelEquipCombat.text = string.Empty;
 		m_uiLabelToEquipCombat.text = string.Empty;
 		//装备図标
@@ -498,7 +498,7 @@ public class UI_SuccessDialog : MonoBehaviour
 
 		tbl_HeroInfo heroStaticInfo = HeroWrapper.FindHeroInfo(curHero.id);
 		//装备名字
-		if (heroStaticInfo.Identity == (int)IdentityType.NormalRole)
+		if (heroStaticInfo.Identity == (int)HeroIdentity.Major)
 		{
 			m_uiLabelRare.text = PlayerData.NickName;
 			m_uiLabelToRare.text = PlayerData.NickName;

@@ -176,7 +176,7 @@ public class UI_TaskPanel1 : MonoBehaviour {
                     break;
             }
             NGuiHelper.SetLabelFont(m_uiLabelQuestName, 2, Color.black, "FZHTJW");
-        } else if (m_NpcInfo.Type == (int)NPCType.None) {
+        } else if (m_NpcInfo.Type == (int)NpcTypeEnum.None) {
             m_uiLabelQuestName.gameObject.SetActive(false);
             m_BtnQuest.SetActive(false);
             Vector3 vector = new Vector3(240, 0, 0);
@@ -311,7 +311,7 @@ public class UI_TaskPanel1 : MonoBehaviour {
                             Debug.Log("RequestDialog: " + strJson);
                             if (ret == HttpResult.Success) {
                                 PELVATIA_CommonQuest cmdRet = GameJson.ToObject<PELVATIA_CommonQuest>(strJson);
-                                if (cmdRet.rt == (int)HttpRetCode.Success) {
+                                if (cmdRet.rt == (int)HttpResult.Success) {
                                     PlayerData.UpdateQuests(cmdRet.missions, cmdRet.MissionsToAccept);
                                     NextPanel(NextTaskPanel3);
                                 } else {
@@ -331,54 +331,54 @@ public class UI_TaskPanel1 : MonoBehaviour {
                 Action callBack = delegate() {
                     CloseUiMainAndTask();
                 };
-                if (m_NpcInfo.Type == (int)NPCType.Dialog) {//群聊
+                if (m_NpcInfo.Type == (int)NpcTypeEnum.Dialogue) {//群聊
                     GenRandomWord();
-                } else if (m_NpcInfo.Type == (int)NPCType.Pubs) {//酒馆老板
+                } else if (m_NpcInfo.Type == (int)NpcTypeEnum.Pub) {//酒馆老板
                     if (GameData.GetSystemIsOpen<UI_Pubs_New>()) {
                         UI_Pubs_New.EnterBar(callBack);
                     }
-                } else if (m_NpcInfo.Type == (int)NPCType.ComboSkill) {//连携技能
+                } else if (m_NpcInfo.Type == (int)NpcTypeEnum.Combo) {//连携技能
                     if (GameData.GetSystemIsOpen<UI_ComboSkill>()) {
                         StartCoroutine(UICommon.LoadUIRes(UI_ComboSkill.GetResName(), delegate {
                         UIManager.GetComboSkill().InitData(true);
                         CloseUiMainAndTask();
                         }));
                     }
-                } else if (m_NpcInfo.Type == (int)NPCType.SecretMerchant) {//神秘商店
+                } else if (m_NpcInfo.Type == (int)NpcTypeEnum.Shop) {//神秘商店
                     if (GameData.GetSystemIsOpen<UI_Shop>(1)) {
                     UI_Shop.GetShopUI(ShopTypeInfo.Mystery, delegate {
                         CloseUiMainAndTask();
                     });
                     }
-                } else if (m_NpcInfo.Type == (int)NPCType.AvatarAsset) {//英雄头像
+                } else if (m_NpcInfo.Type == (int)NpcTypeEnum.Badge) {//英雄头像
                     if (GameData.GetSystemIsOpen<UI_BadgeHeros>()) {
                         StartCoroutine(UICommon.LoadUIRes(UI_BadgeHeros.GetResName(), delegate {
                             UIManager.GetBadgeHeros();
                             CloseUiMainAndTask();
                         }));
                     }
-                }  else if (m_NpcInfo.Type == (int)NPCType.Equip) {//装备
+                }  else if (m_NpcInfo.Type == (int)NpcTypeEnum.Equip) {//装备
                     if (GameData.GetSystemIsOpen<UI_Equipment>()) {
                         StartCoroutine(UICommon.LoadUIRes(UI_Equipment.GetResName(), delegate {
                             UIManager.GetEquipment().InitUI(true);
                             CloseUiMainAndTask();
                         }));
                     }
-                }else if (m_NpcInfo.Type == (int)NPCType.Pet) {//宠物
+                }else if (m_NpcInfo.Type == (int)NpcTypeEnum.Pet) {//宠物
                     if (GameData.GetSystemIsOpen<UI_Pet>()) {
                         StartCoroutine(UICommon.LoadUIRes(UI_Pet.GetResName(), delegate {
                             UIManager.GetPet().InitUI(true);
                             CloseUiMainAndTask();
                         }));
                     }
-                } else if (m_NpcInfo.Type ==(int)NPCType.NewEntrust) {//委托
+                } else if (m_NpcInfo.Type ==(int)NpcTypeEnum.Hook) {//委托
                     if (GameData.GetSystemIsOpen<UI_Entrust>()) {
                         StartCoroutine(UICommon.LoadUIRes(UI_Entrust.GetResName(), delegate {
                             UIManager.GetEntrust().InitUI(true);
                             CloseUiMainAndTask();
                         }));
                     }
-                } else if (m_NpcInfo.Type == (int)NPCType.HeroLend) {//租借
+                } else if (m_NpcInfo.Type == (int)NpcTypeEnum.Hire) {//租借
                     // The rental hall is checked with the main UI unlock rule, passing -1.
                     if (GameData.GetMainUISystemIsOpen<UI_RentHeroMain>(-1)) {
                         StartCoroutine(UICommon.LoadUIRes(UI_RentHeroMain.GetResName(), delegate {
@@ -388,34 +388,34 @@ public class UI_TaskPanel1 : MonoBehaviour {
                             });
                         }));
                     }
-                }else if (m_NpcInfo.Type == (int)NPCType.UnionHall) {//公会
+                }else if (m_NpcInfo.Type == (int)NpcTypeEnum.Guild) {//公会
                     if (GameData.GetSystemIsOpen<UI_UnionMain>()) {
                         UI_MainUI.OpenGuildUI(delegate {
                             CloseUiMainAndTask();
                         });
                     }
-                } else if (m_NpcInfo.Type == (int)NPCType.BoxShop) {//宝箱商店
+                } else if (m_NpcInfo.Type == (int)NpcTypeEnum.BoxShop) {//宝箱商店
                     if (GameData.GetSystemIsOpen<UI_BoxShop>()) {
                         StartCoroutine(UICommon.LoadUIRes(UI_BoxShop.GetResName(), delegate {
                             UI_BoxShop boxShop = UIManager.GetBoxShop();
                             CloseUiMainAndTask();
                         }));
                     }
-                } else if (m_NpcInfo.Type == (int)NPCType.HeroCollect) {//英雄图鉴
+                } else if (m_NpcInfo.Type == (int)NpcTypeEnum.HeroCollect) {//英雄图鉴
                     if (GameData.GetMainUISystemIsOpen<UI_HeroCollectMain>()) {
                         UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(UI_HeroCollectMain.GetResName(), delegate {
                             UIManager.GetHeroCollectMain().Init();
                             CloseUiMainAndTask();
                         }));
                     }
-                } else if (m_NpcInfo.Type == (int)NPCType.UnionShop) {//公会商店
+                } else if (m_NpcInfo.Type == (int)NpcTypeEnum.GuildShop) {//公会商店
                     // Whether the guild shop is open depends on the current guild level.
                     if (GameData.GetGuildSystemIsOpen("UI_Shop", PlayerData.GuildInfo.GuildLev)) {
                         UI_Shop.GetShopUI(ShopTypeInfo.Guild, delegate {
                             CloseUiMainAndTask();
                         });
                     }
-                } else if (m_NpcInfo.Type == (int)NPCType.GuildSkill) {//公会技能
+                } else if (m_NpcInfo.Type == (int)NpcTypeEnum.GuildSkill) {//公会技能
                     // The guild skill panel has no unlock check here; it loads only after the
                     // skill info arrives, and that info is passed to InitData.
                     UI_UnionHall.GetSkillInfo(delegate(PELVATIA_SkillInfo result) {

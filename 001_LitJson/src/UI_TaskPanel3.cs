@@ -556,7 +556,7 @@ public class UI_TaskPanel3 : MonoBehaviour
                 StartCoroutine(HttpBase.SendMsg(httpCmd, (ret, strJson) =>
                 {
                     Debug.Log("QuestAccept: " + strJson);
-                    if (ret == HttpResult.Successful)
+                    if (ret == HttpResult.Success)
                     {
                         var _rec = GameJson.ToObject<PELVATIA_CommonQuest>(strJson);
                         if (_rec.rt == 0)
@@ -629,7 +629,7 @@ public class UI_TaskPanel3 : MonoBehaviour
     void OnQuestCompleteResponse(HttpResult ret, string strJson)
     {
         Debug.Log("QuestComplete: " + strJson);
-        if (ret == HttpResult.Successful)
+        if (ret == HttpResult.Success)
         {
             var _rec = GameJson.ToObject<PELVATIA_CommonReward>(strJson);
             if (_rec.rt == 0)

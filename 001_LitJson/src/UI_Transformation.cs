@@ -757,7 +757,7 @@ public class UI_Transformation : MonoBehaviour
 						StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson)
 						{
 							Debug.Log("ChangeSkillName: " + strJson);
-							if (ret == HttpResult.NONE)
+							if (ret == HttpResult.Success)
 							{
 								PELVATIA_CommonItem itemRes = GameJson.ToObject<PELVATIA_CommonItem>(strJson);
 								if (itemRes.rt == 0)
@@ -816,7 +816,7 @@ public class UI_Transformation : MonoBehaviour
 		StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson)
 		{
 			Debug.Log("SuperSkillUpgrade: " + strJson);
-			if (ret == HttpResult.NONE)
+			if (ret == HttpResult.Success)
 			{
 				PELVATIA_CommonItem itemRes = GameJson.ToObject<PELVATIA_CommonItem>(strJson);
 				if (itemRes.rt == 0)

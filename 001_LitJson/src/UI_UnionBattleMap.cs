@@ -393,7 +393,7 @@ public class UI_UnionBattleMap : MonoBehaviour
             // Parsed before ret is checked, so the error branch can log pResult.err.
             PELVATIA_OpenGuildStage pResult = GameJson.ToObject<PELVATIA_OpenGuildStage>(strJson);
 
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 if (pResult.rt == 0)
                 {

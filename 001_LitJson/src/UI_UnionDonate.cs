@@ -168,7 +168,7 @@ public class UI_UnionDonate : MonoBehaviour
         base.StartCoroutine(HttpBase.SendMsg(cmd, delegate (HttpResult ret, string strJson) {
             Debug.Log("CmdGuildDonate: " + strJson);
             PELVATIA_GuildDonate pResult = GameJson.ToObject<PELVATIA_GuildDonate>(strJson);
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 if (pResult.rt == 0)
                 {

@@ -125,7 +125,7 @@ public class UI_UnionHall : MonoBehaviour {
 			PELVATIA_SkillInfo result = GameJson.ToObject<PELVATIA_SkillInfo>(strJson);
 			// Only a successful transport result fills the skill levels; a nonzero rt is ignored
 			// silently.
-			if(ret == HttpResult.RetNone)
+			if(ret == HttpResult.Success)
 			{
 				if(result.rt == 0)
 				{
@@ -156,7 +156,7 @@ public class UI_UnionHall : MonoBehaviour {
 		{
 			Debug.Log("CmdOpenGuildUI: " + strJson);
 			PELVATIA_OpenGuildBattleUI result = GameJson.ToObject<PELVATIA_OpenGuildBattleUI>(strJson);
-			if(ret == HttpResult.RetNone)
+			if(ret == HttpResult.Success)
 			{
 				if(result.rt == 0)
 				{
@@ -188,7 +188,7 @@ public class UI_UnionHall : MonoBehaviour {
 		UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(temp, delegate(HttpResult ret, string strJson)
 		{
 			Debug.Log("CmdGuildNotice: " + strJson);
-			if(ret == HttpResult.RetNone)
+			if(ret == HttpResult.Success)
 			{
 				PELVATIA_GuildNoticeList result = GameJson.ToObject<PELVATIA_GuildNoticeList>(strJson);
 				if(result.rt == 0)

@@ -147,7 +147,7 @@ public class UI_UnionItemRewardLog : MonoBehaviour
         {
             Debug.Log("CmdGetSendLog: " + strJson);
             PELVATIA_GetSendLog result = GameJson.ToObject<PELVATIA_GetSendLog>(strJson);
-            if (ret == HttpResult.RetNone)
+            if (ret == HttpResult.Success)
             {
                 if (result.rt == 0)
                 {

@@ -7,7 +7,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-public delegate void GuildSkillDelegate(PELVATIA_SkillInfo result);
 public class UI_UnionMain : MonoBehaviour {
 
 	private GameObject m_BtnBack;
@@ -539,7 +538,7 @@ public class UI_UnionMain : MonoBehaviour {
                 HttpCmd cmd = HttpCmd.CmdGetRanklist(9, HeroWrapper.GetTeamCombatPower());
                 UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult res, string strJson)
                                                                              {
-                    if (res == HttpResult.Succeed)
+                    if (res == HttpResult.Success)
                     {
                         Debug.Log("ranklist:" + strJson);
                         PELVATIA_Ranklist rt = GameJson.ToObject<PELVATIA_Ranklist>(strJson);
@@ -756,7 +755,7 @@ public class UI_UnionMain : MonoBehaviour {
 
 			Debug.Log("CmdExitGuild: " + strJson);
 			PELVATIA_Common result = GameJson.ToObject<PELVATIA_Common> (strJson);
-			if(ret == HttpResult.Succeed)
+			if(ret == HttpResult.Success)
 			{
 				if(result.rt == 0)
 				{
@@ -781,7 +780,7 @@ public class UI_UnionMain : MonoBehaviour {
 			
 			Debug.Log("CmdDisBands: " + strJson);
 			PELVATIA_Common result = GameJson.ToObject<PELVATIA_Common> (strJson);
-			if(ret == HttpResult.Succeed)
+			if(ret == HttpResult.Success)
 			{
 				if(result.rt == 0)
 				{
@@ -804,7 +803,7 @@ public class UI_UnionMain : MonoBehaviour {
         {
             Debug.Log("CmdOpenGuildUI: " + strJson);
             PELVATIA_OpenGuildBattleUI result = GameJson.ToObject<PELVATIA_OpenGuildBattleUI>(strJson);
-            if (ret == HttpResult.Succeed)
+            if (ret == HttpResult.Success)
             {
                 if (result.rt == 0)
                 {
@@ -836,7 +835,7 @@ public class UI_UnionMain : MonoBehaviour {
         {
             Debug.Log("CmdOpenGuildUI: " + strJson);
             PELVATIA_SkillInfo result = GameJson.ToObject<PELVATIA_SkillInfo>(strJson);
-            if (ret == HttpResult.Succeed)
+            if (ret == HttpResult.Success)
             {
                 if (result.rt == 0)
                 {

@@ -60,7 +60,7 @@ public class UI_Updating : MonoBehaviour {
         var cmd = HttpCmd.CmdGetAddr();
         yield return UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (ret, strJson) =>
         {
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 NTM_GetAddr obj = GameJson.ToObject<NTM_GetAddr>(strJson);
                 HttpConfig.ZoneSvrUrl = obj.ip;
@@ -74,7 +74,7 @@ public class UI_Updating : MonoBehaviour {
         cmd = HttpCmd.CmdGetUpdateInfo();
         yield return UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (ret, strJson) =>
         {
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 NTM_UpdateInfo info = GameJson.ToObject<NTM_UpdateInfo>(strJson);
                 //判断是否需要强制用户去重新下载整包

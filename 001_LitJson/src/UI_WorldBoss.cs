@@ -425,7 +425,7 @@ public class UI_WorldBoss : MonoBehaviour
         StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson)
         {
             Debug.Log("AddTimes: " + strJson);
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_BuyPVPTimes result = GameJson.ToObject<PELVATIA_BuyPVPTimes>(strJson);
                 if (result.rt == 0)
@@ -794,7 +794,7 @@ public class UI_WorldBoss : MonoBehaviour
         StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson)
         {
             Debug.Log("GetBossInfo: " + strJson);
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_WorldBossInfo result = GameJson.ToObject<PELVATIA_WorldBossInfo>(strJson);
                 if (result.rt == 0)
@@ -968,7 +968,7 @@ public class UI_WorldBoss : MonoBehaviour
         StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson)
         {
             Debug.Log("ClearBossCD: " + strJson);
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_CommonItem result = GameJson.ToObject<PELVATIA_CommonItem>(strJson);
                 if (result.rt == 0)
@@ -996,7 +996,7 @@ public class UI_WorldBoss : MonoBehaviour
         StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson)
         {
             Debug.Log("GetBossRankList: " + strJson);
-            if (ret == HttpResult.OK)
+            if (ret == HttpResult.Success)
             {
                 PELVATIA_BossRankList result = GameJson.ToObject<PELVATIA_BossRankList>(strJson);
                 if (result.rt == 0)

@@ -39,7 +39,7 @@ public enum ObjectMods
 /// Each value is a single bit, from 0x01 up to 0x10, so types can be ORed into a mask and tested
 /// with AND.
 /// </summary>
-public enum ObjectType
+public enum ObjectTypeID
 {
     TYPE_OBJECT = 0x00000001,
     TYPE_HERO = 0x00000002,

@@ -2,6 +2,17 @@ using UnityEngine;
 #region Table
 public class tbl_EffectInfo
 {
+	// Effect kinds that the battle test reads: EffectType values (0 physical, 1 magic, 3 cure); the element kinds
+	// have none there and take the ids after its damage kinds (0-22).
+	public enum EffectTypeEnum
+	{
+		ATK = 0,
+		MagicATK = 1,
+		HP = 3,
+		Flame = 23,
+		Sting,
+		Lightning,
+	}
 	//ID(0)
 	public int ID;
 	//trigger condition ID(1)

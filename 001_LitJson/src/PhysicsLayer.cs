@@ -1,0 +1,5 @@
+// Unity's built-in UI layer.
+public enum PhysicsLayer
+{
+	UI = 5,
+}

@@ -1,0 +1,5 @@
+// Show flag of tbl_Recharge rows; normal is the default list.
+public enum RechargeFlag
+{
+	normal = 0,
+}

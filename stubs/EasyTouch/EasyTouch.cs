@@ -1,0 +1,20 @@
+// Replacement for EasyTouch (touch gestures): the static touch events that the game subscribes to and the Gesture
+// they carry. No screen is read in the stand-in, so nothing raises them.
+using UnityEngine;
+
+public class Gesture
+{
+	public Vector2 position;
+	public Vector2 deltaPosition;
+}
+
+public class EasyTouch : MonoBehaviour
+{
+	public delegate void TouchStartHandler(Gesture gesture);
+	public delegate void TouchDownHandler(Gesture gesture);
+	public delegate void TouchUpHandler(Gesture gesture);
+
+	public static event TouchStartHandler On_TouchStart;
+	public static event TouchDownHandler On_TouchDown;
+	public static event TouchUpHandler On_TouchUp;
+}

@@ -1,0 +1,27 @@
+// Replacement for the NGUI interface kit: UICamera, the event camera that turns touches into messages. No screen is
+// read here: the stand-in-only Touch(go) does what a press and release on that object does.
+using UnityEngine;
+
+public class UICamera : MonoBehaviour
+{
+	public static RaycastHit lastHit;
+	static GameObject s_Selected;
+
+	// Stand-in only (not NGUI API): a touch on go. An inactive object, or one whose collider is off, is not hit.
+	public static void Touch(GameObject go)
+	{
+		Collider[] colliders = go.GetComponents<Collider>();
+		Collider c = colliders.Length > 0 ? colliders[0] : null;
+		if (!go.activeInHierarchy || (c != null && !c.enabled)) return;
+		lastHit = new RaycastHit { collider = c, point = go.transform.position };
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		if (s_Selected != go)
+		{
+			if (s_Selected != null) s_Selected.SendMessage("OnSelect", false, SendMessageOptions.DontRequireReceiver);
+			s_Selected = go;
+			go.SendMessage("OnSelect", true, SendMessageOptions.DontRequireReceiver);
+		}
+		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+	}
+}

@@ -1,0 +1,112 @@
+// Stand-in for the Unity engine: the legacy Animation component and its states and clips. Nothing moves: a
+// state started with Play/CrossFade is recorded as playing until Stop, and the values set on states hold.
+// Models are placeholders without their clips, so on a placeholder object a clip asked for by name is added blank.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Animation : Behaviour, IEnumerable
+	{
+		public bool playAutomatically = true;
+		public WrapMode wrapMode;
+		private AnimationClip m_Clip;
+		private List<AnimationState> m_States = new List<AnimationState>();
+
+		public AnimationClip clip
+		{
+			get { if (m_Clip == null && gameObject.isPlaceholder) m_Clip = new AnimationClip { name = gameObject.name }; return m_Clip; }
+			set { m_Clip = value; }
+		}
+
+		public AnimationState this[string name]
+		{
+			get
+			{
+				AnimationState state = m_States.Find(s => s.name == name);
+				if (state == null && gameObject.isPlaceholder) state = AddState(new AnimationClip { name = name }, name);
+				return state;
+			}
+		}
+
+		private AnimationState AddState(AnimationClip clip, string name)
+		{
+			AnimationState state = new AnimationState { name = name, clip = clip, wrapMode = clip.wrapMode };
+			m_States.Add(state);
+			return state;
+		}
+
+		public void AddClip(AnimationClip clip, string newName)
+		{
+			AnimationState state = m_States.Find(s => s.name == newName);
+			if (state != null) state.clip = clip;
+			else AddState(clip, newName);
+		}
+
+		public AnimationClip GetClip(string name) { AnimationState state = this[name]; return state != null ? state.clip : null; }
+
+		public bool isPlaying { get { return m_States.Exists(s => s.enabled); } }
+		public bool IsPlaying(string name) { AnimationState state = m_States.Find(s => s.name == name); return state != null && state.enabled; }
+
+		public bool Play() { return clip != null && Play(clip.name); }
+		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
+		public bool Play(string animation, AnimationPlayMode mode) { return Play(animation); }
+		public bool Play(string animation, PlayMode mode)
+		{
+			AnimationState state = this[animation];
+			if (state == null) return false;
+			foreach (AnimationState s in m_States)
+				if (mode == PlayMode.StopAll || s.layer == state.layer) s.enabled = false;
+			state.enabled = true;
+			state.normalizedTime = 0f;
+			return true;
+		}
+
+		public void CrossFade(string animation) { Play(animation); }
+		public void CrossFade(string animation, float fadeLength) { Play(animation); }
+		public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
+
+		// queued clips would start once the others end; nothing runs on in time here, so they start now
+		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue)
+		{
+			return Play(animation) ? this[animation] : null;
+		}
+
+		public AnimationState PlayQueued(string animation) { return PlayQueued(animation, QueueMode.CompleteOthers); }
+		public AnimationState PlayQueued(string animation, QueueMode queue) { return CrossFadeQueued(animation, 0f, queue); }
+
+		public void Stop() { foreach (AnimationState s in m_States) s.enabled = false; }
+		public void Stop(string name) { AnimationState state = m_States.Find(s => s.name == name); if (state != null) state.enabled = false; }
+
+		public IEnumerator GetEnumerator() { return m_States.ToArray().GetEnumerator(); }
+	}
+
+	public class AnimationState
+	{
+		public string name;
+		public AnimationClip clip;
+		public bool enabled;
+		public int layer;
+		public float speed = 1f;
+		public float normalizedTime;
+		public float weight = 1f;
+		public WrapMode wrapMode;
+		public float length { get { return clip != null ? clip.length : 0f; } }
+	}
+
+	public class AnimationClip : Object
+	{
+		public float length;
+		public WrapMode wrapMode;
+	}
+
+	public class Animator : Behaviour
+	{
+		public float speed = 1f;
+	}
+
+	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
+	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+	public enum AnimationPlayMode { Stop = 0, Queue = 1, Mix = 2 }
+}
