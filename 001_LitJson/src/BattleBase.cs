@@ -93,6 +93,7 @@ public enum CampaignType
     CAMPAIGN_TYPE_WORLDBOSS,
     CAMPAIGN_TYPE_GUILD,
     CAMPAIGN_TYPE_EXPEDITION,
+    CAMPAIGN_TYPE_UNKONWN,
 }
 
 /// <summary>
@@ -119,6 +120,7 @@ public enum BattleCourseType
 [System.Flags]
 public enum BattleUIMode
 {
+    None = 0,
     GoldAndBtn = 1,
     GoblinRun = 2,
     BloodBar = 4,

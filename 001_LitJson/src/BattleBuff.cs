@@ -623,8 +623,8 @@ public class BattleBuff
                     // shield and no HP is lost.
                     if (m_Owner.CurShield + deltHpTarget.DeltaHP > 0)
                     {
-                        deltHpTarget.HitState &= (~(uint)HitStateType.HPDAMAGETYPE);
-                        deltHpTarget.HitState |= (uint)HitStateType.SHIELDTYPE;
+                        deltHpTarget.HitState &= (~(int)HitStateType.HPDAMAGETYPE);
+                        deltHpTarget.HitState |= (int)HitStateType.SHIELDTYPE;
                         m_Owner.CurShield += deltHpTarget.DeltaHP;
                         deltHpTarget.DeltaHP = 0;
                         deltHpTarget.CurShield = m_Owner.CurShield;
@@ -638,8 +638,8 @@ public class BattleBuff
                         deltHpTarget.CurShield = m_Owner.CurShield;
                         if (deltHpTarget.DeltaHP == 0)
                         {
-                            deltHpTarget.HitState &= (~(uint)HitStateType.HPDAMAGETYPE);
-                            deltHpTarget.HitState |= (uint)HitStateType.SHIELDTYPE;
+                            deltHpTarget.HitState &= (~(int)HitStateType.HPDAMAGETYPE);
+                            deltHpTarget.HitState |= (int)HitStateType.SHIELDTYPE;
                         }
                         m_Owner.RemoveBuff(this, deltHpTarget.RemoveBuffs);
                         deltHpTarget.RemoveBuffs.Add(this);
@@ -651,8 +651,8 @@ public class BattleBuff
                     TriggerNode triggerNode = (TriggerNode)param;
                     if (m_Owner.CurShield + triggerNode.DeltaHP > 0)
                     {
-                        triggerNode.HitState &= (~(uint)HitStateType.HPDAMAGETYPE);
-                        triggerNode.HitState |= (uint)HitStateType.SHIELDTYPE;
+                        triggerNode.HitState &= (~(int)HitStateType.HPDAMAGETYPE);
+                        triggerNode.HitState |= (int)HitStateType.SHIELDTYPE;
                         m_Owner.CurShield += triggerNode.DeltaHP;
                         triggerNode.DeltaHP = 0;
                         triggerNode.CurShield = m_Owner.CurShield;
@@ -664,8 +664,8 @@ public class BattleBuff
                         triggerNode.CurShield = m_Owner.CurShield;
                         if (triggerNode.DeltaHP == 0)
                         {
-                            triggerNode.HitState &= (~(uint)HitStateType.HPDAMAGETYPE);
-                            triggerNode.HitState |= (uint)HitStateType.SHIELDTYPE;
+                            triggerNode.HitState &= (~(int)HitStateType.HPDAMAGETYPE);
+                            triggerNode.HitState |= (int)HitStateType.SHIELDTYPE;
                         }
                         // A TriggerNode may arrive without a removal list.
                         if (triggerNode.RemoveBuffs == null)

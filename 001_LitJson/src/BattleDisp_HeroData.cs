@@ -390,7 +390,7 @@ public class BattleDisp_HeroData {
 		m_LastColor = color;
 	}
 
-	public void BlinkShininess(float fadeTime, float whiteTime) {
+	public void BlinkShininess(float fadeTime = 0.1f, float whiteTime = 0f) {
 		SkinnedMeshRenderer[] skins = transform.GetComponentsInChildren<SkinnedMeshRenderer>();
 		for (int i = 0; i < skins.Length; ++i) {
 			iAction.ClearAction(skins[i].gameObject, false);

@@ -706,7 +706,7 @@ public class BattleDisp_Util {
     }
 
     /// <summary>
-    /// Returns EffectParam[0] from every RECALL effect reachable from the heroes' skills. Only
+    /// Returns EffectParam[0] from every SUMMONS effect reachable from the heroes' skills. Only
     /// effects directly on those skills are checked here, so a recall effect on a skill that is
     /// itself the result of a trigger is not found through that trigger. Duplicates are possible
     /// when different effects name the same hero.
@@ -735,7 +735,7 @@ public class BattleDisp_Util {
         for (int i = 0; i < effects.Count; i++) {
             var effectInfo = GameData.FindEffectInfo(effects[i]);
             if (effectInfo != null
-                && (int)EffectType.EFFECT_TYPE_RECALL == effectInfo.EffectType)
+                && (int)EffectType.EFFECT_TYPE_SUMMONS == effectInfo.EffectType)
             {
                 result.Add(effectInfo.EffectParam[0]);
             }

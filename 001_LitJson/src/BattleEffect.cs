@@ -219,10 +219,10 @@ public class BattleEffect
       switch (index)
       {
         case 7:
-          Target.Buffs.Add(new BattleBuff(caster.Index, 0U, BattleMain.BattleMembers[Target.Index], GameData.FindEffectInfo(90001), 1));
+          Target.Buffs.Add(new BattleBuff(caster.Index, 0, BattleMain.BattleMembers[Target.Index], GameData.FindEffectInfo(90001), 1));
           break;
         case 12:
-          Target.Buffs.Add(new BattleBuff(caster.Index, 0U, BattleMain.BattleMembers[Target.Index], GameData.FindEffectInfo(90002), 1));
+          Target.Buffs.Add(new BattleBuff(caster.Index, 0, BattleMain.BattleMembers[Target.Index], GameData.FindEffectInfo(90002), 1));
           break;
       }
     }
@@ -238,7 +238,7 @@ public class BattleEffect
         case 2:
         case 7:
         case 12:
-          Target.Buffs.Add(new BattleBuff(caster.Index, 0U, BattleMain.BattleMembers[Target.Index], GameData.FindEffectInfo(90003), 1));
+          Target.Buffs.Add(new BattleBuff(caster.Index, 0, BattleMain.BattleMembers[Target.Index], GameData.FindEffectInfo(90003), 1));
           break;
       }
     }
@@ -446,7 +446,7 @@ public class BattleEffect
       {
         if (caster.Skills[index].SkillLv > 0)
         {
-          tbl_EffectInfo effectInfo = GameData.FindEffectInfo((uint) effect.EffectParam[1]);
+          tbl_EffectInfo effectInfo = GameData.FindEffectInfo(effect.EffectParam[1]);
           if (effectInfo.EffectType < 100)
           {
             // Effect types below 100 run through the effect table with the owned skill's level in
@@ -503,7 +503,7 @@ public class BattleEffect
           }
           // Type 101 buffs that pass the checks, and any type of 100 or above other than 101, are
           // queued on Target.Buffs rather than applied to the member directly.
-          Target.Buffs.Add(new BattleBuff(caster.Index, (uint) effect.EffectParam[0], BattleMain.BattleMembers[Target.Index], effectInfo, caster.Skills[index].SkillLv));
+          Target.Buffs.Add(new BattleBuff(caster.Index, effect.EffectParam[0], BattleMain.BattleMembers[Target.Index], effectInfo, caster.Skills[index].SkillLv));
           break;
         }
         break;

@@ -17,6 +17,7 @@ public class BattleMain : MonoBehaviour {
         bGuild = 3,
 	}
 
+    public const int DEFTEAM = 6;
     public static int Combo = 0;
     public static int ComboClone = 0;
     public static int ComboMax = 0;

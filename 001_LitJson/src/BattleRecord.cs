@@ -50,6 +50,8 @@ public class VirtualMember
 
 public class BattleMember
 {
+    public const int PetNum = 3;
+    public const int TagNum = 5;
     /// <summary>
     /// Defaults to an empty array, so WeaponStar returns -1 until six equipment entries are
     /// present.

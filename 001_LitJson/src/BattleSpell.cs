@@ -423,11 +423,11 @@ public class BattleSpell
 		
 		// Hit chance starts at PERCENT_BASE plus the skill bonus. With STATE_CANTMISS it drops
 		// back to just the bonus, and the roll misses when it is >= hitrate.
-		float hitrate = SkillData.HitAddition + ObjectFields.PERCENT_BASE;
+		float hitrate = SkillData.HitAddition + (int)ObjectFields.PERCENT_BASE;
 		if (Caster.HasState((uint)UnitSpecialStates.UNIT_STATE_BLIND))
-			hitrate -= ObjectFields.PERCENT_BASE;
+			hitrate -= (int)ObjectFields.PERCENT_BASE;
 		
-		if (SpellInterface.RandPercent(ObjectFields.PERCENT_BASE) >= hitrate)
+		if (SpellInterface.RandPercent((int)ObjectFields.PERCENT_BASE) >= hitrate)
 		{
 			// 闪避
 			targetobj.HandleTrigger(TriggerFlag.TRIGGER_FIELD_DODGE, Caster);
@@ -484,12 +484,12 @@ public class BattleSpell
 		{
 			// 普通技能伤害判定
 			BattleMain.DebugLog("CritRand");
-			int critrand = SpellInterface.RandPercent(ObjectFields.PERCENT_BASE);
+			int critrand = SpellInterface.RandPercent((int)ObjectFields.PERCENT_BASE);
 			// Crit chance is caster CRIT minus target ANTICRIT plus the skill bonus, floored at 0.
 			// At or above PERCENT_BASE the hit always crits.
 			float critvalue = Mathf.Max(0, Caster.GetValue(ObjectFields.OBJECT_FIELD_CRIT) - targetobj.GetValue(ObjectFields.OBJECT_FIELD_ANTICRIT) + SkillData.CriticalAddition);
 			if (targetobj.HasState((uint)UnitSpecialStates.UNIT_STATE_ABNORMALCRITAL)
-			|| critvalue >= ObjectFields.PERCENT_BASE
+			|| critvalue >= (int)ObjectFields.PERCENT_BASE
 			|| critrand < critvalue)
 			{
 				if (!bCirtical)
@@ -504,7 +504,7 @@ public class BattleSpell
 				float blockvalue = Mathf.Max(0, targetobj.GetValue(ObjectFields.OBJECT_FIELD_BLOCK) - Caster.GetValue(ObjectFields.OBJECT_FIELD_ANTIBLOCK));
 				// Block reuses the same roll as crit, so crit and block share one range. If crit +
 				// block covers the whole base, every non-crit is a block.
-				if ((critvalue + blockvalue >= ObjectFields.PERCENT_BASE) || critrand < blockvalue)
+				if ((critvalue + blockvalue >= (int)ObjectFields.PERCENT_BASE) || critrand < blockvalue)
 				{
 					target.HitState = 8;
 				}

@@ -188,9 +188,9 @@ public class BattleUI_FloatLabelMgr : MonoBehaviour
                 label.SetLabelLife(param.existTime);
             }
 
-            // Checks the whole mask, so every label from a combo hit gets the extra marker 60
+            // Checks the whole mask, so every label from a hit that countered a tag gets the marker 60
             // units above Label1.
-            if ((param.hitTypes & (int)(SkillHitType.HIT_COMBO)) != 0)
+            if ((param.hitTypes & (int)(SkillHitType.HIT_TAG)) != 0)
             {
                 var comboText = obj.transform.Find("Label1").gameObject;
                 if (comboText != null)

@@ -83,7 +83,7 @@ public class EffectHelper
     /// An instance must be returned with the same prefabPath it was applied with, or it lands in
     /// another path's pool.
     /// </summary>
-    public static GameObject ApplyPrefab(string prefabPath, Transform parent, bool retainTF, bool fixTF)
+    public static GameObject ApplyPrefab(string prefabPath, Transform parent = null, bool retainTF = false, bool fixTF = false)
     {
         GameObject effectObj = null; //特效实例
         if (s_EffectPool.ContainsKey(prefabPath))

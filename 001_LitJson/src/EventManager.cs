@@ -439,13 +439,16 @@ public enum DamageTypeEnum
     Back_Miss = 10,
     Back_DamageN = 11,
     Back_DamageC = 12,
+    Hit_Separate = 0x40,// a HitState bit, the one that SkillHitType leaves free
 }
 
 public enum EffectType
 {
     // 伤害类
     EFFECT_TYPE_PHYSICATTACK = 0,//物理攻击
+    PhysicalEnhance = EFFECT_TYPE_PHYSICATTACK,
     EFFECT_TYPE_MAGICATTACK = 1,//魔法攻击
+    MagicalEnhance = EFFECT_TYPE_MAGICATTACK,
     EFFECT_TYPE_NORMALATTACK = 2,//普通攻击
     EFFECT_TYPE_CURE = 3,//治疗
     EFFECT_TYPE_SUMMONS = 4,//召唤
@@ -473,11 +476,13 @@ public enum EffectType
     EFFECT_TYPE_IMMUNE = 102,// 免疫
     EFFECT_TYPE_CHANGEMODEL = 103,// 变模型
     EFFECT_TYPE_PROPERTY_EX = 104,// Buff属性扩展
+    EFFECT_TYPE_IDENTITY = 106,// 105 is EffectTypeEnum.NOCRIT_TO_CRIT
 
     // 触发类
     EFFECT_TYPE_TRIGGER_HP = 200,// 生命值触发
     EFFECT_TYPE_TRIGGER_FIGHTBACK = 201,// 反击触发
     EFFECT_TYPE_TRIGGER_FOLLOWBACK = 202,// 反击触发
+    RondomActiveSkill202 = EFFECT_TYPE_TRIGGER_FOLLOWBACK,
     EFFECT_TYPE_TRIGGER_KILL_SKILL = 203,// 击杀技能
     EFFECT_TYPE_TRIGGER_ALIVE_SKILL = 204,// 存活技能
     EFFECT_TYPE_TRIGGER_HP_SKILL = 205,// 生命值技能
@@ -491,7 +496,23 @@ public enum EffectType
     EFFECT_TYPE_TRIGGER_SPECIFIC_SKILL = 212,// 技能Buff【冰弹带冻结】
     EFFECT_TYPE_TRIGGER_DAMAGE_BUFF = 213,// 添加技能伤害【受到XXBUFF时，概率触发常量伤害】
     EFFECT_TYPE_TRIGGER_PROPERTY = 214,
+    EFFECT_TYPE_TRIGGER_TURN = 215,
+    EFFECT_TYPE_TRIGGER_DAMAGE = 216,
+    EFFECT_TYPE_TRIGGER_SKILL = 217,
+    EFFECT_TYPE_TRIGGER_EP = 218,
+    EFFECT_TYPE_TRIGGER_HEAL = 219,
     EFFECT_TYPE_TRIGGER_SHOW_END = 300,// 战斗结束事件
+    // Kinds that only the skill descriptions name.
+    PhysicalEnhanceAll = 301,
+    MagicalEnhanceAll,
+    HPPercent,
+    SpecialPower,
+    TeamAttrEnhance,
+    TeamAttrEnhance2,
+    RandomTeamPhyAndMagEnhance,
+    DeBuffOnDamage,
+    ScorpionCardChilie,
+    DelayHp,
 }
 
 public enum Story_BeinJumpType

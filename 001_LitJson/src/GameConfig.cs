@@ -9,6 +9,20 @@ public class GameConfig
 {
     public int[] CommentGift;
     public const int MaxBattleRole = 12;
+    public const int OneDayTicks = 86400000;
+    public enum SpecHeroID { PLAYER = 10001 }
+    public enum BattleSkillID
+    {
+        DIE = (int)SpecialSkillID.Die,
+        DEFEATED = (int)SpecialSkillID.Die2,
+        BIRTH_WALK = (int)SpecialSkillID.Birth,
+        GOLD_IVORY_TOWER_BIRTH = (int)SpecialSkillID.BirthHelp,
+        PET_DISP = (int)SpecialSkillID.PetRecall,
+        RECOVER_BOW = (int)SpecialSkillID.ArthasBack,
+        RECOVER_CANNON = (int)SpecialSkillID.TyraelBack,
+        DOCTOR_BIRTH = 60027,
+        DOCTOR_DIE = 60028,
+    }
     public string URL_K;
     public string URL_G;
     public string URL_N;

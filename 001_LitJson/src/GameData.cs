@@ -1416,6 +1416,26 @@ public class GameData : GameDataBase {
     }
 
     /// <summary>
+    /// The cannon table (cannon_ui_info) by ID: the fast lookup of tbl_CannonInfo, filled on first use.
+    /// </summary>
+    public static SortedDictionary<int, tbl_CannonInfo> CannonDict
+    {
+        get
+        {
+            SortedDictionary<int, tbl_CannonInfo> dict = CreateGetFastData<tbl_CannonInfo>();
+            if (dict.Count == 0)
+            {
+                List<tbl_CannonInfo> list = GetData<tbl_CannonInfo>();
+                for (int i = 0; i < list.Count; ++i)
+                {
+                    dict[list[i].ID] = list[i];
+                }
+            }
+            return dict;
+        }
+    }
+
+    /// <summary>
     /// Returns the distinct SiegeWeaponID values. Their order comes from the hash set, not from the
     /// table.
     /// </summary>
@@ -2928,7 +2948,7 @@ public class GameData : GameDataBase {
 
     }
 
-    public static bool GetMainUISystemIsOpen<T>(int param, bool isShowTips = false) where T : MonoBehaviour
+    public static bool GetMainUISystemIsOpen<T>(int param = -1, bool isShowTips = false) where T : MonoBehaviour
     {
         string function = typeof(T).ToString();
         List<tbl_MainUIControl> list = GetData<tbl_MainUIControl>();

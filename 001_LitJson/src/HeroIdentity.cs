@@ -46,5 +46,9 @@ public enum HeroIdentity
     /// <summary>
     /// 世界Boss
     /// </summary>
-    WorldBoss
+    WorldBoss,
+    // 11 and 12 are the bug kinds of CreatureIdentity, so these take the next numbers.
+    Doctor = 13,
+    Giant,
+    Trap,
 }

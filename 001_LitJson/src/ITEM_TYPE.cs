@@ -10,4 +10,5 @@ public enum ITEM_TYPE
     FORGE = 0x03,//材料
     GEM = 0x04,//保留
     MAX = 0x05,
+    NORMAL = 0x06,//不属背包分类的物品（徽章等），在MAX之后
 }

@@ -316,7 +316,7 @@ public class ModelHelper
         return CreateModelByLookID(lookID, parent, release);
     }
 
-    public static GameObject CreateModelByLookID(int lookID, Transform parent, bool release = false)
+    public static GameObject CreateModelByLookID(int lookID, Transform parent = null, bool release = false)
     {
         tbl_ResInfo res = GameData.FindResInfo(lookID);
 

@@ -7,4 +7,5 @@ public enum MoveAnimMode
     SkillMove = 1,
     Attack = 2,
     Boss = 3,
+    HeroInEffect = 4,
 }

@@ -11,6 +11,16 @@ public class PlayerData
     {
         public const int Buy_Pet = 46;
     }
+    // Player flag indexes (GetFlagValue) of the morph rank-up, after EN_Flag and UserData.UserKey
+    public enum PlayerFlagType
+    {
+        NHLunrareupgrate = 48,
+    }
+    // VIP count keys (GetVipCountByKey) by function: world chat counts under VipConfigType.WorldChat
+    public static class VipFunction
+    {
+        public const int Word = (int)VipConfigType.WorldChat;
+    }
     private class PlayerInfo
     {
         public bool islogined;

@@ -218,6 +218,28 @@ public class QuestWrapper
         return FindQuestInfo(MainQuestID);
     }
 
+    // 获取当前的副本挑战任务：带推图关卡的主线任务，没有时为null
+    public static tbl_QuestInfo GetLimitBattleQusetInfo()
+    {
+        if (MainQuestID == -1 || MainQuestID == 99999)
+        {
+            return null;
+        }
+        tbl_QuestInfo questInfo = FindQuestInfo(MainQuestID);
+        if (null == questInfo || questInfo.StageID <= 0)
+        {
+            return null;
+        }
+        return questInfo;
+    }
+
+    // 副本挑战任务的关卡是否已通关，num为该关卡的星数
+    public static bool IsCompleteBattleQuest(tbl_QuestInfo quest, out int num)
+    {
+        num = StageWrapper.GetStageStar(quest.StageID);
+        return num > 0;
+    }
+
     /// <summary>
     /// NPC the main quest auto-navigation should head for, or -1 when there is none. Both -1 and
     /// 99999 count as "no main quest".
@@ -483,7 +505,7 @@ public class QuestWrapper
     #region 任务接取完成相关数据操作
 
     // 接取任务
-    public static void QuestAccept(int missionId, System.Action nextFunc)
+    public static void QuestAccept(int missionId, System.Action nextFunc = null)
     {
         // The response handler only acts on RequestOK with rt == 0. Any other rt is logged and
         // nextFunc is not called.

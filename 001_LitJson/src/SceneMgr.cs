@@ -22,6 +22,8 @@ public class SceneMgr {
     public static string m_LastSceneName = string.Empty;
     public static string m_LastTownSceneName = string.Empty;
     public static string m_NextSceneName = string.Empty;
+    // Loading bar time between the two character creation screens (UI_CreateCharacter2 takes 0.7s back)
+    public static float s_LoadingBarTime2 = 0.7f;
 
     public static void InitData() {
         m_LastTownSceneName = string.Empty;

@@ -371,7 +371,7 @@ public class SkillStep
                         else
                         {
                             int targetIndex = spell.TargetList(0).Index;
-                            if (BattleDisp_Util.IsModePveAll || targetIndex < (int)BattleBase.c_tHeroID.Enemy1)
+                            if (BattleDisp_Util.IsModePveAll || targetIndex < BattleMain.DEFTEAM)
                             {
                                 if (!Battle_Manager.IsAutoBattle)
                                 {
@@ -1066,7 +1066,7 @@ public class Skill_DetailData
         {
             // This reads m_HeroDetails[0] directly, so it needs at least one hero detail, unlike
             // AttackerIndex.
-            return m_HeroDetails[0].heroIndex < (int)BattleBase.c_tHeroID.Enemy1 && IsSuperSkill;
+            return m_HeroDetails[0].heroIndex < BattleMain.DEFTEAM && IsSuperSkill;
         }
     }
 

@@ -501,7 +501,7 @@ public class StageWrapper
 	/// -1 means the current stage. The stage's dungeon ID (stageID / 100) is compared with
 	/// Param.WorldID. When several active events match, the last one wins.
 	/// </summary>
-	public static float GetExpMultiple(int stageID)
+	public static float GetExpMultiple(int stageID = -1)
 	{
 		if (stageID == -1)
 			stageID = StageID;
@@ -518,7 +518,7 @@ public class StageWrapper
 					{
 						// Bonus[1] is the experience rate in percent, e.g. 150 means 1.5 on float
 						// arithmetic. Bonus[0] is the gold rate in the next method.
-						ret = PlayerData.EventsB[i].Param[j].Bonus[1] / 100;
+						ret = PlayerData.EventsB[i].Param[j].Bonus[1] / 100f;
 					}
 				}
 			}
@@ -541,7 +541,7 @@ public class StageWrapper
 				{
 					if (PlayerData.EventsB[i].Param[j].WorldID == w)
 					{
-						ret = PlayerData.EventsB[i].Param[j].Bonus[0] / 100;
+						ret = PlayerData.EventsB[i].Param[j].Bonus[0] / 100f;
 					}
 				}
 			}
@@ -1112,7 +1112,7 @@ public class StageWrapper
     /// A name containing "_tower" is stored without that suffix and loads the tower scene. Other
     /// names load the generic battle scene. The stored name is read later through BattleSceneName.
     /// </summary>
-    public static void LoadBattleScene(string sceneName, bool loadingUI)
+    public static void LoadBattleScene(string sceneName, bool loadingUI = false)
     {
         m_BattleSceneName = sceneName;
         //触发对应的scene

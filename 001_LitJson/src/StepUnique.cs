@@ -37,7 +37,7 @@ public class StepUnique
     /// Locked while more than cmp keys are held; cmp lets callers ignore locks they hold
     /// themselves.
     /// </summary>
-    public bool IsLock(int cmp)
+    public bool IsLock(int cmp = 0)
     {
         return m_KeyMap.Count > cmp;
     }
@@ -66,7 +66,7 @@ public class StepUnique
         return m_KeyMap.Count;
     }
 
-    public bool IsLockAssist(int cmp)
+    public bool IsLockAssist(int cmp = 0)
     {
         return m_LockAssist > cmp;
     }

@@ -24,11 +24,10 @@ public enum StoryLifeAttr
     UseExist,
 }
 //随机时间轴的类
-public struct STM_Pack
+public class STM_Pack
 {
     /// <summary>
-    /// Holds one timeline pack. Being a struct it copies on assignment, but the arrays inside it
-    /// stay shared.
+    /// Holds one timeline pack.
     /// </summary>
     public STM_Main[] Main;
     public STM_Object[] Object;

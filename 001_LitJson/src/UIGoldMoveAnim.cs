@@ -9,7 +9,7 @@ public class UIGoldMoveAnim : MonoBehaviour
     /// Spawns objCount coins or gems and splits totalCount across them so the parts add up to the
     /// total. Each arrival adds its share as gold or as boxes.
     /// </summary>
-    public static void PlayAnim(Vector3 originPos, Vector3 targetPos, int objCount, int totalCount, bool isGold)
+    public static void PlayAnim(Vector3 originPos, Vector3 targetPos, int objCount, int totalCount, bool isGold = true)
     {
         float deltaHeight = originPos.y - 100f - 0.7f;
 

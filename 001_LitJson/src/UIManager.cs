@@ -12,6 +12,15 @@ using System;
 /// </summary>
 public class UIManager {
 
+    // Label effect levels for NGuiHelper.SetLabelFont (its effect number): 2 is the outline most labels take
+    public enum LabelFontSize { Font_20 = 2 }
+    // Fonts under Fonts/ by name
+    public enum FontName { FZHTJW }
+    // Camera depths of the interface layers: the model cameras ("CameraMain") sit one above, at 4
+    public enum UIZ { UI_3DEffect = 3 }
+    // Screens that open a loading bar; the number is the first loading tip row they show
+    public enum SCENE_MODULE { UI_CREATECHARACTER = 0 }
+
     //全局返回钮调用方法
     private static Escape_Callback m_Escape_Callback = null;
     /// <summary>
@@ -318,7 +327,7 @@ public class UIManager {
     /// <summary>
     /// 返回最后跳转的界面
     /// </summary>
-	public static void ReturnLastUI(MonoBehaviour behaviour, LoadAssetBundle_Callback callback = null, bool isDestroyImmediatly = true)
+	public static void ReturnLastUI(MonoBehaviour behaviour = null, LoadAssetBundle_Callback callback = null, bool isDestroyImmediatly = true)
     {
         MonoBehaviour coroutineHost = GetCoroutineHost();
         List<string> resName = new List<string>();

@@ -3,6 +3,15 @@ using System.Collections.Generic;
 
 public class UIPoint
 {
+	// Kinds of notices (PELVATIA_Notice.type), by the numbers of NoticePanelType that HeroWrapper reads
+	public enum HintType
+	{
+		HINT_CHATBOX = 1,
+		HINT_ANOUCEMENT,
+		HINT_NOTICE,
+		HINT_EVENT,
+	}
+
 	private static int m_CheckFps = 0;
 	private static float[] m_FuncTime = new float[60];
 	

@@ -52,7 +52,7 @@ public class AlertParam
         this.cancelFunc = cancel;
     }
 
-    public AlertParam(string t, string m, int id, AlertParam.VoidDelegate ok, AlertParam.VoidDelegate cancel)
+    public AlertParam(string t, string m, int id, AlertParam.VoidDelegate ok, AlertParam.VoidDelegate cancel = null)
     {
         this._title = t;
         this._message = m;

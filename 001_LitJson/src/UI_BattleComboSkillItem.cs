@@ -472,7 +472,7 @@ public class UI_BattleComboSkillItem : MonoBehaviour {
         return Ob;
     }
 
-    public void setMorphHeroPic(int RoleIndex, int HeroID, int SuperClass)
+    public void setMorphHeroPic(int RoleIndex, int HeroID, int SuperClass = 0)
     {
         if (m_HeroItemList.ContainsKey(RoleIndex))
         {
@@ -971,7 +971,7 @@ public class UI_BattleComboSkillItem : MonoBehaviour {
                                 }
                             }
                         }
-                        , false);
+                        );
 
                     s_isAnimPlaying = true;
                 }

@@ -893,7 +893,7 @@ public class UI_Chat : MonoBehaviour
 							pId = UI_Chat.m_CurChatList[k].Id,
 							id = UI_Chat.m_CurChatList[k].Leader,
 							name = UI_Chat.m_CurChatList[k].Name,
-							rare = 0u,
+							rare = 0,
 							level = UI_Chat.m_CurChatList[k].Lv,
 							vipLv = UI_Chat.m_CurChatList[k].Viplv,
 							GuildName = UI_Chat.m_CurChatList[k].GuildName

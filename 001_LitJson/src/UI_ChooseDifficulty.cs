@@ -390,7 +390,7 @@ public class EventParam
     public bool _HaveReceive;
     public GameObject _Item;
     public List<GameObject> RewardList = new List<GameObject>();
-    public EventParam(NTM_EventParam Event, bool HaveReceive, GameObject Item, NTM_EventParamE eparam = null)
+    public EventParam(NTM_EventParam Event, bool HaveReceive, GameObject Item = null, NTM_EventParamE eparam = null)
     {
         _Event = Event;
         _HaveReceive = HaveReceive;

@@ -645,7 +645,7 @@ public class UI_EchoChromePass : MonoBehaviour
 		tbl_StageInfo stageInfo = StageWrapper.FindStage(BattleTower_Manager.GetNowTowerID());
 		string sceneName = string.Empty;
 		sceneName = stageInfo.BattleMap + "_tower";
-		StageWrapper.LoadBattleScene(sceneName);
+		StageWrapper.LoadBattleScene(sceneName, false);
 	}
 
 	void returnback()

@@ -846,7 +846,7 @@ public class UI_Entrust : MonoBehaviour
         }
     }
 
-    public void SetUIActive(bool active)
+    public void SetUIActive(bool active = true)
     {
         transform.Find("info").gameObject.SetActive(active);
         transform.Find("tag").gameObject.SetActive(active);

@@ -67,7 +67,7 @@ public class UI_EntrustHeroList : MonoBehaviour
 
 
         List<UILabel> uiLabel = new List<UILabel>();
-        string[] classNameList = ResWrapper.GetClassNameList().ToArray();
+        string[] classNameList = ResWrapper.GetClassNameList(true).ToArray();
         for (int i = 0; i < 4; i++)
         {
             GameObject obj = Instantiate(btn) as GameObject;

@@ -298,7 +298,7 @@ public class UI_ExpeditionHero : UI_RobGoldFormationAttack
 				}
 				member.ActiveStar = atkActiveStar;
 				members[i] = member;
-				InitBattleMember(member, lineup);
+				InitBattleMember(member, lineup, false);
 				aliveCount++;
 			}
 			else
@@ -309,7 +309,7 @@ public class UI_ExpeditionHero : UI_RobGoldFormationAttack
 				}
 				member.ActiveStar = defActiveStar;
 				members[i] = member;
-				InitBattleMember(member, lineup, b_IsPlayer: true);
+				InitBattleMember(member, lineup, IsDefer: true);
 			}
 		}
 		// Aborts before any server command or scene load when no attacker is alive.
@@ -350,7 +350,7 @@ public class UI_ExpeditionHero : UI_RobGoldFormationAttack
 		// Registers UI_Expedition as the screen to return to after the battle.
 		UIManager.AddLastUI<UI_Expedition>();
 		StageWrapper.Difficulty = HardLevel.None;
-		StageWrapper.LoadBattleScene("LV_Battle_siege");
+		StageWrapper.LoadBattleScene("LV_Battle_siege", true);
 	}
 
 	protected override void clickStartAttack(GameObject _obj)

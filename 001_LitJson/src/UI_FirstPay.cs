@@ -299,6 +299,38 @@ public partial class UI_FirstPay : MonoBehaviour
             m_ModelParent = _obj.transform.parent.gameObject;
         });        
     }
+    /// <summary>
+    /// Lays out the reward icons from the "jiangli/item" template, one step of the "jiangli/pos"
+    /// marker apart, each named by its slot for IconPress: 0 the featured hero, then RewardID
+    /// with RewardNum, then RewardID2 with RewardNum2. Only the hero's slot keeps its star and
+    /// gets the looping effect.
+    /// </summary>
+    void Init(tbl_FirstPay info)
+    {
+        GameObject item = transform.Find("jiangli/item").gameObject;
+        item.SetActive(false);
+        Vector3 offset = transform.Find("jiangli/pos").localPosition - item.transform.localPosition;
+        List<int> ids = new List<int> { info.HeroID };
+        List<int> nums = new List<int> { 1 };
+        ids.AddRange(info.RewardID);
+        nums.AddRange(info.RewardNum);
+        ids.AddRange(info.RewardID2);
+        nums.AddRange(info.RewardNum2);
+        for (int i = 0; i < ids.Count; i++)
+        {
+            GameObject obj = NGuiHelper.CopyObj(item, i.ToString());
+            obj.transform.localPosition = item.transform.localPosition + i * offset;
+            obj.SetActive(true);
+            NGuiHelper.ChangeIconByID(obj.transform.Find("touxiang_icon").GetComponent<UISprite>(), ids[i]);
+            obj.transform.Find("num").GetComponent<UILabel>().text = nums[i].ToString();
+            obj.transform.Find("star").gameObject.SetActive(i == 0);
+            UIEventListener.Get(obj).onPress = IconPress;
+            if (i == 0)
+            {
+                CreateEffect(obj);
+            }
+        }
+    }
     void Start()
     {
     }

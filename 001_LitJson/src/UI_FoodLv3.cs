@@ -1048,7 +1048,7 @@ public class UI_FoodLv3 : MonoBehaviour
                             //此处进入宝石升级界面
                             StartCoroutine(UICommon.LoadUIRes(UI_GemLevelUp.GetResName(), () =>
                                 {
-                                    UIManager.GetGemLevelUp().InitData(m_ItemId);
+                                    UIManager.GetGemLevelUp().InitData(m_ItemId, true);
                                     UIManager.DestroyFoodLv3();
                                     if (UIManager.CheckUITop<UI_HeroRareTip>())
                                     {

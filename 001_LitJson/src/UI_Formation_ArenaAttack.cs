@@ -395,7 +395,7 @@ public class UI_Formation_ArenaAttack : UI_Formation_AttackRobGold
 
 
 		tempHero[index] = m_CurHeroId;
-		m_ArenaAttack.SetHeroOnOrOff(m_CurHeroId);
+		m_ArenaAttack.SetHeroOnOrOff(m_CurHeroId, true);
 
 
 		// The new hero becomes leader when it replaces the leader or when no leader is set.

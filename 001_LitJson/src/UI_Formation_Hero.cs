@@ -655,7 +655,7 @@ public class UI_Formation_Hero : UI_Formation {
 	    }
     }
 
-    public void PlayerInfoMode(List<PELVATIA_OtherPlayerHeroInfo> heroIdList, int leaderId, PlayerInfoType type, int lv)
+    public void PlayerInfoMode(List<PELVATIA_OtherPlayerHeroInfo> heroIdList, int leaderId, PlayerInfoType type, int lv = 0)
     {
         m_FormatPanel.SetActive(false);
         m_HeroIDList = heroIdList;

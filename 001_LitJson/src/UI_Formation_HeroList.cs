@@ -860,7 +860,7 @@ public class UI_Formation_HeroList : UI_Formation_Hero
             }
             else
             {
-                m_HeroPanel.ClickOpenAndClose();
+                m_HeroPanel.ClickOpenAndClose(null);
                 m_FormatButton.transform.Find("jiantou_you").gameObject.SetActive(true);
                 m_FormatButton.transform.Find("jiantou_zuo").gameObject.SetActive(false);
                 moveBtnBattleChoose(false);

@@ -608,7 +608,7 @@ public class UI_Formation_Mercenary : UI_Formation_AttackRobGold
         s_EnemyLineup = lineup;
         s_EnemyLeader = leader;
 
-        int fp = HeroWrapper.GetTargetCombatPower(s_EnemyLineup);
+        int fp = HeroWrapper.GetTargetCombatPower(s_EnemyLineup, pets);
 
         int id = 0;
         for (int i = 0; i < s_EnemyLineup.Length; ++i)

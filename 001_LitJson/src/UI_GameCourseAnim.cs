@@ -55,7 +55,7 @@ public class UI_GameCourseAnim : MonoBehaviour {
     /// index must exist in the guide NPC table; info and offsetPos (at least two entries) are read
     /// with no null or length check.
     /// </summary>
-    public void InitData(int index, ActionCallback callback, bool isShowTriangle)
+    public void InitData(int index, ActionCallback callback, bool isShowTriangle = true)
     {
         m_ActionCallback = callback;
         tbl_PlayerGuideNpc info = GameData.FindPlayerGuideNpc(index);

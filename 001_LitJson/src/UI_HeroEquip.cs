@@ -565,6 +565,20 @@ public partial class UI_HeroEquip : UnityEngine.MonoBehaviour
     #endregion
 
     #region 按钮事件
+    // A slot's icon and gem sit on the curtain, apart from the pressed button, so they take the
+    // pressed look themselves while it is held.
+    private void OnPress(GameObject button, bool state)
+    {
+        for (int i = 0; i < 7; i++)
+        {
+            if (button == m_BtnEquips[i] || button == m_BtnEquipTypes[i])
+            {
+                m_uiSprEquipIcons[i].color = state ? Color.gray : Color.white;
+                m_EquipGem[i].color = state ? Color.gray : Color.white;
+            }
+        }
+    }
+
     private void BtnClick(UnityEngine.GameObject button)
     {
         if (button == m_BtnAutoEquip)//一键强化
@@ -652,7 +666,7 @@ public class HeroInfo
     public int m_IsInSprite;
     public float m_SpriteRatio;
 
-    public HeroInfo(tbl_HeroInfo Tbl_Hero, int IsLineUp, int Combat, NTM_Hero NTM_Hero, int IsInSprite, float SpriteRatio)
+    public HeroInfo(tbl_HeroInfo Tbl_Hero, int IsLineUp, int Combat, NTM_Hero NTM_Hero, int IsInSprite = 0, float SpriteRatio = 0)
     {
         m_Tbl_Hero = Tbl_Hero;
         m_IsLineUp = IsLineUp;

@@ -140,7 +140,7 @@ public class UI_HeroSkill : MonoBehaviour
 					// open panels.
 					confirmDialogModel.GetComponent<UIPanel>().depth += 902;
 					confirmDialogModel.DiffHandle();
-					confirmDialogModel.InitUIWithOneButton(GameData.GetLocalText("UI_HeroSkill", "DataError"), GameData.GetLocalText("UI_HeroSkill", "DataErrorContent"), GameData.GetLocalText("UI_PvPDailyReward", "Confirm"), isShowCountingTime: false, delegate
+					confirmDialogModel.InitUIWithOneButton(GameData.GetLocalText("UI_HeroSkill", "DataError"), GameData.GetLocalText("UI_HeroSkill", "DataErrorContent"), GameData.GetLocalText("UI_PvPDailyReward", "Confirm"), isClickGray: false, delegate
 					{
 						SDKScript.logout();
 					});
@@ -159,7 +159,7 @@ public class UI_HeroSkill : MonoBehaviour
 		if (SkillWrapper.HeroSkillLevelUp(m_HeroId, m_HeroSkill[index].ID))
 		{
 			UI_Hero component = base.transform.parent.gameObject.GetComponent<UI_Hero>();
-			component.ResetData(m_HeroId, showCharacterAndName: true);
+			component.ResetData(m_HeroId, isUpdate3D: true);
 			GameObject go = component.transform.Find("info/aim_pos").gameObject;
 			UI_UpTips.CreateBuoyAim(go, m_SkillGrowDes[index]);
 		}
@@ -644,7 +644,7 @@ public class UI_HeroSkill : MonoBehaviour
 				{
 					m_Level[i] = SkillWrapper.GetHeroSkillLevel(id, m_HeroSkill[i].ID);
 				}
-				m_SkillDes[i] = SkillWrapper.GetSkillDes(m_HeroId, m_HeroSkill[i], isPlayerID: true, m_Level[i]);
+				m_SkillDes[i] = SkillWrapper.GetSkillDes(m_HeroId, m_HeroSkill[i], isAcitive: true, m_Level[i]);
 				// Same row-to-slot mapping as HeroSkillUpgrade. Row 4 passes 6 and row 5 passes 7
 				// as the cost table index.
 				int num = (i <= 3) ? i : (i + 2);

@@ -1013,7 +1013,7 @@ public class UI_Pet : MonoBehaviour
                     }
                     m_CurItemObj = m_ItemObjs[i];
                     m_CurSpriteNum = ItemWrapper.GetItemCount(m_Items[i].m_Tbl_Pet.SpiritID);
-                    m_CurNeedSpriteNum = HeroWrapper.FindHeroEvoCost(m_Items[i].m_Tbl_Pet.ID);
+                    m_CurNeedSpriteNum = HeroWrapper.FindHeroEvoCost(m_Items[i].m_Tbl_Pet.ID, 0);
 
                     info = m_Items[i];
                     if (info.m_IsInSprite == 0)

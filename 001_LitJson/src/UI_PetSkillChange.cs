@@ -98,7 +98,7 @@ public class UI_PetSkillChange : MonoBehaviour
     {
         // Re-registered every frame so escape stays bound to this dialog while it is the active
         // one.
-        UIManager.SetEscapeCallback<UI_PetSkillChange>((var) =>
+        UIManager.SetEscapeCallback<UI_PetSkillChange>(() =>
             {
                 returnBack();
             });

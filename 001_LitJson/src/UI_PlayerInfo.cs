@@ -26,6 +26,12 @@ public class UI_PlayerInfo : MonoBehaviour
         Default,
 
     }
+    // Values of m_State: 0 the team view, 1 one hero looked at closely
+    public enum StateIndex
+    {
+        MyPlayerInfo = 0,
+        TeamPlayerInfo = 1,
+    }
     public float speed = 0;
 
     protected List<PELVATIA_OtherPlayerHeroInfo> m_ListOtherPlayerHeroInfo = new List<PELVATIA_OtherPlayerHeroInfo>();

@@ -333,7 +333,7 @@ public class UI_PubsBg : MonoBehaviour
 		}
 	}
 
-	public static void PlayAnim2(int itemId, int starNum, bool isChangeToSprite, int _type, Queue<int> Dis3DHeroPlayingQueue = null, bool combo = false, bool issetlayer = false)
+	public static void PlayAnim2(int itemId, int starNum, bool isChangeToSprite, int _type = 0, Queue<int> Dis3DHeroPlayingQueue = null, bool combo = false, bool issetlayer = false)
 	{
 		//资源加载完成后回调
 		Action calback = delegate()

@@ -148,7 +148,7 @@ public class UI_Recharge : MonoBehaviour
         }
     }
 
-    public void InitData(int mod)
+    public void InitData(int mod = 1)
     {
         m_RechargeList = GameData.GetRecharge(s_ShowFlag);
         m_RechargeList.Sort(SortRecharge);

@@ -345,7 +345,7 @@ public class UI_RobGold : MonoBehaviour
 		showUI(isShow: false);
 	}
 
-	public void OpenRobMail(GameObject _obj)
+	public void OpenRobMail(GameObject _obj = null)
 	{
 		base.StartCoroutine(UICommon.LoadUIRes(UI_RobGoldReport.GetResName(), delegate
 		{
@@ -1523,7 +1523,7 @@ public class UI_RobGold : MonoBehaviour
 						UI_Formation_AttackRobGold.s_IsAttacking = false;
 						UI_Formation_AttackRobGold formation_AttackRobGold = UIManager.GetFormation_AttackRobGold();
 						s_nowTarget = s_Target_;
-						formation_AttackRobGold.SetEnemyAllFormation(s_Target_.targetinfo.lineup, s_Target_.targetinfo.Leader, s_Target_.targetinfo.Pets);
+						formation_AttackRobGold.SetEnemyAllFormation(s_Target_.targetinfo.lineup, s_Target_.targetinfo.Leader, s_Target_.targetinfo.Pets, null);
 						formation_AttackRobGold.SetTargetIndex(index);
 						formation_AttackRobGold.SetVsInfoNum(PlayerData.NickName, s_RobGoldInfo.Targets[index].Name, s_RobGoldInfo.Targets[index].Coins, s_RobGoldInfo.Targets[index].Jade, s_RobGoldInfo.Exploit, s_RobGoldInfo.Targets[index].Exploit, s_RobGoldInfo.Targets[index].Award[0]);
 						m_UiParent.gameObject.SetActive(value: false);
@@ -1619,6 +1619,12 @@ public class UI_RobGold : MonoBehaviour
 			UI_SkipComboSkill.s_FromType = FromType.RobDef;
 			UI_Formation_DefenseRobGold formation_DefenseRobGold = UIManager.GetFormation_DefenseRobGold();
 		}));
+	}
+
+	// Called on the way back from the defence line-up: my island shows the new defence team power
+	public void RefreshUI()
+	{
+		m_MyIslandObj.transform.Find("pathFinding/zdcost").GetComponent<UILabel>().text = HeroWrapper.GetRobGoldDefTeamCombatPower().ToString();
 	}
 
 	public void ShowObjectUI()

@@ -1713,6 +1713,47 @@ public partial class UI_RobGoldFormationDefence : UI_RobGoldFormation
     #region 武器详情
     
     /// <summary>
+    /// Fills one cannon info row (named by SiegeWeaponID): icon and name from the cannon's hero
+    /// row, fight power and stars of the owned cannon (none and 0 when it is not owned). Stars are
+    /// copies of the row's star templates, lit or dim for the first 5 and red for 6 to 10, kept in
+    /// m_starObjDic against the row so that a refresh can remove them. The name font is set on
+    /// the first fill only.
+    /// </summary>
+    private void InitCannonObjInfo(GameObject obj, NTM_Hero ntmCannon, bool isRefresh = false)
+    {
+        tbl_HeroInfo heroInfo = GameData.FindCharacterInfo(int.Parse(obj.name));
+        int starNum = (ntmCannon == null) ? 0 : ntmCannon.Star;
+        NGuiHelper.ChangeIconByLookID(obj.transform.Find("touxiang2/duizhangtouxiang_icon").GetComponent<UISprite>(), heroInfo.LookID);
+        obj.transform.Find("mingzi").GetComponent<UILabel>().text = heroInfo.Name;
+        if (!isRefresh)
+        {
+            NGuiHelper.SetLabelFont(obj.transform.Find("mingzi").GetComponent<UILabel>(), 1, Color.black, "FZHTJW");
+        }
+        obj.transform.Find("info/Lv").GetComponent<UILabel>().text = ((ntmCannon == null) ? 0 : ntmCannon.FightPower).ToString();
+        GameObject star1 = obj.transform.Find("xingxing/xingxing1/xingxing_liang").gameObject;
+        GameObject star2 = obj.transform.Find("xingxing/xingxing1/xingxing_an").gameObject;
+        GameObject star3 = obj.transform.Find("xingxing/xingxing1/red_star_pic").gameObject;
+        star1.SetActive(false);
+        star2.SetActive(false);
+        star3.SetActive(false);
+        obj.transform.Find("xingxing/xingxing_weizhi").gameObject.SetActive(false);
+        Vector3 Length = obj.transform.Find("xingxing/xingxing_weizhi").localPosition - star1.transform.localPosition;
+        for (int k = 0; k < 10; k++)
+        {
+            if (k >= 5 && k >= starNum)
+            {
+                break;
+            }
+            GameObject star = Instantiate(k >= 5 ? star3 : (k < starNum ? star1 : star2)) as GameObject;
+            star.transform.parent = star1.transform.parent;
+            star.transform.localScale = new Vector3(1f, 1f, 1f);
+            star.transform.localPosition = star1.transform.localPosition + (k % 5) * Length;
+            star.SetActive(true);
+            m_starObjDic[star] = obj;
+        }
+    }
+
+    /// <summary>
     /// Builds one info row for each cannon in CannonDict, named by SiegeWeaponID and skipping ID 0.
     /// When IsVersionG is set, only the three listed weapon IDs are shown.
     /// </summary>

@@ -17,7 +17,7 @@ public class UI_SmallNotice : MonoBehaviour
 	}
 	public static void LoadUINoticeRes(LoadAssetBundle_Callback callback)
 	{
-		UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(GetResName(),callback,(object)null));
+		UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(GetResName(),callback,null));
 	}
 	public static GameObject GetUINoticeObj()
 	{

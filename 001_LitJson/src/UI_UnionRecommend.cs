@@ -341,7 +341,7 @@ public class UI_UnionRecommend : MonoBehaviour
                 }
                 else
                 {
-                    UI_Tips.MessageHint("", GameData.GetLocalText("UI_UnionRecommend", "ApplyNumMax"));
+                    UI_Tips.MessageHint(null, GameData.GetLocalText("UI_UnionRecommend", "ApplyNumMax"));
                 }
                 return;
             }

@@ -5,6 +5,8 @@ using UnityEngine;
 
 public class UI_WorldBoss : MonoBehaviour
 {
+    // No table of the first commit names the ghost's look; the ghost model is looked up under this id.
+    const int GhostLookID = 0;
     public static List<string> GetResName()
     {
         List<string> res = new List<string>
@@ -677,7 +679,7 @@ public class UI_WorldBoss : MonoBehaviour
                                                       // Clearing the label stops Update from writing the
                                                       // revive countdown over the restored player.
                                                       Town_Manager.PlayerCtrl.WorldBossTimeLabel = null;
-                                                      Town_Manager.PlayerCtrl.UpdatePlayerModel();
+                                                      Town_Manager.PlayerCtrl.UpdatePlayerModel(true);
                                                       Town_Manager.PlayerCtrl.SetPlayerSpeed(8.0f);
                                                   });
                 }
@@ -845,7 +847,7 @@ public class UI_WorldBoss : MonoBehaviour
                         if (PlayerData.SystemTime < s_WorldBossInfo.CD)
                         {
                             SetBtnFightAndBtnClearCD(false);
-                            Town_Manager.PlayerCtrl.ChangeLeaderModToGhost();
+                            Town_Manager.PlayerCtrl.ChangeLeaderModToGhost(GhostLookID);
                             Town_Manager.PlayerCtrl.SetPlayerSpeed(11f);
                         }
                         else

@@ -2,6 +2,11 @@
 /// Process-wide key-value store shared by all callers; entries last until removed or the app exits.
 /// </summary>
 public class UserData {
+	// Player flag indexes (SetUserData, PlayerData.GetFlagValue), after PlayerData.EN_Flag
+	public static class UserKey {
+		public const int HeroRareUp = 47;
+	}
+
 	static System.Collections.Generic.Dictionary<string, object> mDicData=new System.Collections.Generic.Dictionary<string, object>();
 	
 	public static void removeData(string key) {

@@ -147,7 +147,7 @@ public class VersionUpdate
     /// </summary>
     /// <param name="callback"></param>
     /// <returns></returns>
-    public IEnumerator GetUpdateList(UpdateAssetBundle_Callback callback, int retryTimes = 0)
+    public IEnumerator GetUpdateList(UpdateAssetBundle_Callback callback = null, int retryTimes = 0)
     {
         string url = UpdateUrl;
         string localPath = AssetBundleManage.s_ABLocalPath;

@@ -709,6 +709,7 @@ public class tbl_KK_InviteReward
 /// </summary>
 public class GameSetting
 {
+    public static bool IsVersionG = false;                                             // G版：掠夺火炮只显示三种，默认完整版
     public static string ABSavePath = string.Empty;                                    // ab包存储路径，默认为空
     private static ShadowTypeEnum m_ShadowType = ShadowTypeEnum.Simple;                 // 阴影类型
     private static GraphicsTypeEnum m_GraphicsType = GraphicsTypeEnum.Medium;           // 画质类型

@@ -87,4 +87,5 @@ public enum ObjectFields
     /// END (30) is the field count, so it can size a field array; new fields go before it.
     /// </summary>
     OBJECT_FIELD_END = 30,
+    PERCENT_BASE = 10000,   // 万分比基数
 }

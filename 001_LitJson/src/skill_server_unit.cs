@@ -1,5 +1,5 @@
 /// <summary>
-/// These are plain sequential values from 0 to 0x0D, not bit flags, so they cannot be ORed
+/// These are plain sequential values from 0 to 0x0E, not bit flags, so they cannot be ORed
 /// together. SKILL_TYPE_NORMAL is 0.
 /// </summary>
 public enum SkillType
@@ -18,6 +18,7 @@ public enum SkillType
     SKILL_TYPE_PET = 0x0000000B,  // 宠物技能
     SKILL_TYPE_PETEX = 0x0000000C,  // 宠物主动技能
     SKILL_TYPE_GUILD = 0x0000000D,//公会技能
+    All = 0x0000000E,
 }
 // 特殊的UAI_ID
 public enum SpecialSkillID
