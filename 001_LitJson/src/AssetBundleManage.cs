@@ -15,7 +15,8 @@ public class AssetBundleManage
     {
         // Init must run first; until then s_ABLocalPath is empty and every update path comes out
         // relative.
-        s_MemPath = "/data/data/" + ChannelHelper.PluginOnGetBundleName() + "/files";
+        // The app's own files folder (on the device /data/data/<bundle name>/files).
+        s_MemPath = Application.persistentDataPath;
 
         s_ABLocalPath = s_MemPath + "/UpdateRes/";
         Debug.Log("AssetBundleManage.s_MemPath: " + s_MemPath);

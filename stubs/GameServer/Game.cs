@@ -1,0 +1,294 @@
+// Stand-in for the game's server: battles and their results (campaign stages and sweeps, star boxes, the tower, the
+// world boss, the arena, plunder, the expedition, hired heroes). The client fights the battles itself and reports
+// the outcome; where the server decides one (arena, plunder), the side with the higher fight point wins.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+public static class Game
+{
+	static readonly Random s_Random = new Random();
+	static readonly Dictionary<int, J> s_Replays = new Dictionary<int, J>();
+	static readonly List<int> s_Arena = new List<int>();
+	static readonly List<J> s_WarReports = new List<J>();
+	static readonly Dictionary<int, int> s_BossDamage = new Dictionary<int, int>();
+	static readonly Dictionary<int, List<int>> s_Targets = new Dictionary<int, List<int>>();
+
+	public static void Register()
+	{
+		Dictionary<string, Func<Req, J>> r = Program.Routes;
+		r["/game/battle/pvebattlestart"] = q =>
+		{
+			q.P.CurStage = q.Int("id");
+			return Program.Ok(new J { ["LootInfo"] = new J { ["stageLoots"] = new object[0], ["EnemyLoots"] = new J(), ["GoblinLoot"] = new object[0], ["stagebonus"] = new int[0] }, ["GoblinRound"] = 0, ["Code"] = (long)s_Random.Next() });
+		};
+		r["/game/battle/pvebattleresult"] = q =>
+		{
+			int stars = q.Int("result");
+			Player p = q.P;
+			if (stars > 0)
+			{
+				StageWin(p, p.CurStage, 1);
+				p.Stars[p.CurStage] = Math.Max(stars, p.Stars.TryGetValue(p.CurStage, out int old) ? old : 0);
+				p.StageStar = p.Stars.Values.Sum() - p.ActiveStar;
+				s_Replays[p.CurStage] = new J { ["Attacker"] = TargetInfo(p, p.Lineup, p.Leader), ["AttackerName"] = p.Name, ["AttackerID"] = p.Pid, ["GoblinRound"] = 0, ["StageID"] = p.CurStage, ["Time"] = Program.Now, ["Star"] = stars, ["Supers"] = new object[0] };
+			}
+			return Program.Ok(new J { ["StageStar"] = p.StageStar, ["Loots"] = new object[0], ["CurPvEPower"] = p.CurPower(), ["NewMail"] = p.Mails.Count(m => m.bOpened == 0), ["FirstComboName"] = "" });
+		};
+		r["/game/battle/pvebattleseckill"] = q =>
+		{
+			int stage = q.Int("id"), times = Math.Max(1, q.Int("type"));
+			if (!q.P.Stars.ContainsKey(stage))
+				return Program.Err(1, "stage not cleared");
+			List<object> loots = new List<object>();
+			for (int i = 0; i < times && StageWin(q.P, stage, 0); i++)
+				loots.Add(new J { ["stageLoots"] = new object[0], ["EnemyLoots"] = new J(), ["GoblinLoot"] = new object[0], ["stagebonus"] = new int[0] });
+			if (loots.Count == 0)
+				return Program.Err(1, "no stamina");
+			return Program.Ok(new J { ["Loots"] = loots, ["CurPvEPower"] = q.P.CurPower(), ["StageStar"] = q.P.StageStar });
+		};
+		r["/game/battle/stagereplay"] = q => s_Replays.TryGetValue(q.Int("stageid"), out J rep) ? Program.Ok(new J { ["Replay"] = rep }) : Program.Err(1, "no replay");
+		r["/game/hero/activestar"] = q =>
+		{
+			int n = Math.Min(q.Int("count"), q.P.StageStar);
+			q.P.ActiveStar += n;
+			q.P.StageStar -= n;
+			return Program.Ok(new J { ["ActiveStar"] = q.P.ActiveStar, ["StageStar"] = q.P.StageStar });
+		};
+		r["/game/reward/worldaward"] = q => Once(q, "worldaward" + q.Int("id") + "_" + q.Int("type"));
+		r["/game/reward/advcancedstagebox"] = q => Once(q, "stagebox" + q.Int("chestid"));
+		r["/game/shop/buyitem"] = BuyItem;
+
+		// tower
+		r["/game/battle/resettower"] = q => Program.Ok();
+		r["/game/battle/towerseckill"] = q => Program.Ok(new J { ["Loots"] = new object[0] });
+		r["/game/town/gettowerrank"] = q => Program.Ok(new J { ["RankList"] = new object[0] });
+
+		// world boss
+		r["/game/battle/getbossinfo"] = q =>
+		{
+			JsonObject boss = Tables.Rows("worldboss_info").FirstOrDefault();
+			return Program.Ok(new J
+			{
+				["BossInfo"] = new J { ["BossID"] = Tables.Int(boss, "BossID"), ["OpenWeek"] = 0, ["OpenTime"] = new int[0], ["Buffs"] = new int[0], ["FreeBuff"] = 0, ["Tag"] = 0, ["StageID"] = Tables.Int(boss, "StageID") },
+				["CurBuff"] = new int[0], ["Damage"] = Damage(q.P), ["TotalDamage"] = Damage(q.P), ["WeeklyDamage"] = Damage(q.P), ["CD"] = 0, ["Rank"] = BossRank(q.P), ["RankList"] = BossRanks(),
+			});
+		};
+		r["/game/battle/bossbattleresult"] = q =>
+		{
+			s_BossDamage[q.P.Pid] = Damage(q.P) + q.Int("damage");
+			return Program.Ok(new J { ["BossCD"] = 0, ["Damage"] = q.Int("damage"), ["TotalDamage"] = Damage(q.P), ["DamageWeek"] = Damage(q.P), ["Rank"] = BossRank(q.P) });
+		};
+		r["/game/battle/getbossranklist"] = q => Program.Ok(new J { ["RankList"] = BossRanks() });
+		r["/game/battle/buybossbuff"] = q => Program.Ok();
+		r["/game/battle/clearbosscd"] = q => Program.Ok();
+		r["/game/hero/setbosslineup"] = q => { q.P.BossLineup = q.Ints("lineup"); q.P.BossLeader = q.Int("leader"); return Program.Ok(new J { ["Leader"] = q.P.BossLeader }); };
+
+		// arena: the ranks are the players in the order they came, a win takes the rank of the one beaten
+		r["/game/battle/pvptargetlist"] = q =>
+		{
+			int rank = ArenaRank(q.P);
+			List<int> targets = s_Arena.Take(rank - 1).Reverse().Take(5).Reverse().ToList();
+			s_Targets[q.P.Pid] = targets;
+			return Program.Ok(new J
+			{
+				["Rank"] = rank, ["TopRank"] = rank, ["WorshipCount"] = 0, ["PvPCD"] = 0,
+				["TargetList"] = targets.Select(pid => Target(World.FindPlayer(pid))).ToArray(), ["Top10List"] = s_Arena.Take(10).Select(pid => Target(World.FindPlayer(pid))).ToArray(),
+			});
+		};
+		r["/game/battle/pvpbattleresult"] = q =>
+		{
+			Player me = q.P;
+			List<int> targets = s_Targets.TryGetValue(me.Pid, out List<int> t) ? t : new List<int>();
+			Player foe = q.Int("index") >= 0 && q.Int("index") < targets.Count ? World.FindPlayer(targets[q.Int("index")]) : null;
+			if (foe == null)
+				return Program.Err(1, "no such target");
+			if (me.PvPPower <= 0)
+				return Program.Err(1, "no arena tries");
+			me.PvPPower--;
+			int myRank = ArenaRank(me), foeRank = ArenaRank(foe);
+			bool win = me.FightPoint >= foe.FightPoint;
+			if (win && foeRank < myRank)
+			{
+				s_Arena[foeRank - 1] = me.Pid;
+				s_Arena[myRank - 1] = foe.Pid;
+			}
+			me.ArenaPoint += win ? 2 : 1;
+			J replay = new J
+			{
+				["Result"] = win ? 1 : 0, ["BattleNodes"] = new object[0], ["Attacker"] = TargetInfo(me, me.Lineup, me.Leader), ["Defender"] = TargetInfo(foe, foe.PvPLineup, foe.PvPLeader),
+				["AttackerName"] = me.Name, ["DefenderName"] = foe.Name, ["AttackerID"] = me.Pid, ["DefenderID"] = foe.Pid, ["Time"] = Program.Now,
+				["AttackerRank"] = ArenaRank(me), ["DefenderRank"] = ArenaRank(foe), ["FightBack"] = 0, ["AttackerFightPoint"] = me.FightPoint, ["DefenderFightPoint"] = foe.FightPoint,
+			};
+			s_WarReports.Add(replay);
+			return Program.Ok(new J { ["Rank"] = ArenaRank(me), ["TopRank"] = ArenaRank(me), ["PvPCD"] = 0, ["ArenaPoint"] = me.ArenaPoint, ["replay"] = replay });
+		};
+		r["/game/battle/getwarreport"] = q => Program.Ok(new J { ["WarReports"] = s_WarReports.Where(w => (int)w["AttackerID"] == q.P.Pid || (int)w["DefenderID"] == q.P.Pid).ToArray() });
+		r["/game/battle/pvptargetinfo"] = q => PlayerInfo(q, World.FindPlayer(q.Int("index")));
+		r["/game/battle/getplayerinfo"] = q => PlayerInfo(q, World.FindPlayer(q.Int("id")));
+		r["/game/battle/worship"] = q => Program.Ok(new J { ["CurPvEPower"] = q.P.CurPower() });
+		r["/game/reward/rankreward"] = q => Program.Ok(new J { ["RankReward"] = new object[0] });
+		r["/game/reward/getrankreward"] = q => q.Has("index") ? Once(q, "rankreward" + q.Int("index")) : Program.Ok(new J { ["CurPvEPower"] = q.P.CurPower() });
+		r["/game/reward/arenapointaward"] = q => Once(q, "arenapoint" + q.Int("index"));
+		r["/game/reward/getexpeditionreward"] = q => Once(q, "honor" + q.Int("index"));
+		r["/game/hero/setpvplineup"] = q => { q.P.PvPLineup = q.Ints("lineup"); q.P.PvPLeader = q.Int("leader"); return Program.Ok(new J { ["Leader"] = q.P.PvPLeader }); };
+		r["/game/hero/setpvpleader"] = q => { q.P.PvPLeader = q.Int("heroindex"); return Program.Ok(); };
+
+		// plunder: the targets are the other players
+		r["/game/battle/getplundertarget"] = q => Program.Ok(new J { ["Exploit"] = q.P.Exploit, ["PlunderTimes"] = 0, ["NoFightTime"] = 0, ["Targets"] = RobTargets(q.P) });
+		r["/game/battle/resetplundertarget"] = q => Program.Ok(new J { ["Targets"] = RobTargets(q.P) });
+		r["/game/battle/refreshplundertarget"] = q => Program.Ok(new J { ["Target"] = RobTargets(q.P).ElementAtOrDefault(q.Int("index")), ["Index"] = q.Int("index") });
+		r["/game/battle/getplundertargetinfo"] = q =>
+		{
+			Player foe = RobTarget(q);
+			if (foe == null)
+				return Program.Err(1, "no such target");
+			return Program.Ok(new J { ["Name"] = foe.Name, ["Leader"] = foe.Main.id, ["FightPoint"] = foe.FightPoint, ["Round"] = 0, ["targetinfo"] = DefInfo(foe) });
+		};
+		r["/game/battle/plunderrequest"] = q =>
+		{
+			Player foe = RobTarget(q);
+			if (foe == null)
+				return Program.Err(1, "no such target");
+			return Program.Ok(new J { ["lineupattacker"] = TargetInfo(q.P, q.P.AtkLineup, q.P.AtkLeader), ["lineupdefender"] = DefInfo(foe), ["BattleSeed"] = (long)s_Random.Next() });
+		};
+		r["/game/battle/plunderresult"] = q => Program.Ok(new J { ["Exploit"] = q.P.Exploit, ["result"] = q.Int("result") });
+		r["/game/battle/giveupplunder"] = q => Program.Ok(new J { ["Exploit"] = q.P.Exploit, ["result"] = 0 });
+		r["/game/battle/revivehero"] = q => Program.Ok();
+		r["/game/battle/reviveallhero"] = q => Program.Ok();
+		r["/game/battle/getexploitlist"] = q => Program.Ok();
+		r["/game/battle/revenge"] = q => Program.Ok();
+		r["/game/shop/buyshieldtime"] = q => Program.Ok(new J { ["NoFightTime"] = 0 });
+		r["/game/hero/setdeflineup"] = q => { q.P.DefLineup = new[] { q.Ints("lineup") }; q.P.DefLeader = new[] { q.Int("leader") }; q.P.DefAura = q.Ints("aura"); return Program.Ok(); };
+		r["/game/hero/setatklineup"] = q => { q.P.AtkLineup = q.Ints("lineup"); q.P.AtkLeader = q.Int("leader"); return Program.Ok(); };
+
+		// expedition: its targets are the other players too
+		r["/game/battle/getexpeditioninfo"] = Expedition;
+		r["/game/battle/refreshexpedition"] = Expedition;
+		r["/game/battle/expeditionrequest"] = q =>
+		{
+			Player foe = World.Players.FirstOrDefault(p => p != q.P && p.Main != null);
+			return foe == null ? Program.Err(1, "no target") : Program.Ok(new J { ["Leader"] = foe.Leader, ["Lineup"] = LineUps(foe, foe.Lineup) });
+		};
+		r["/game/battle/expeditionresult"] = q => Program.Ok(new J { ["Honor"] = q.P.Honor });
+		r["/game/battle/expeditionrecover"] = q => Program.Ok();
+		r["/game/shop/openbottle"] = q => Program.Ok(new J { ["Reward"] = new object[0] });
+
+		// hired heroes: none on offer here
+		r["/game/shop/gethireinfo"] = q => Program.Ok(new J { ["Mercenaries"] = new object[0] });
+		r["/game/shop/hire"] = q => Program.Err(1, "no such hero");
+		r["/game/battle/getlengendlineup"] = q => Program.Ok(new J { ["Lineup"] = new object[0], ["Leader"] = 0 });
+		r["/game/shop/setlengend"] = q => Program.Ok();
+	}
+
+	// a stage won (or swept): its stamina spent, its gold and experience (stage_info) given, its first-time loot once
+	static bool StageWin(Player p, int stage, int first)
+	{
+		JsonObject row = Tables.Row("stage_info", "StageID", stage);
+		if (!p.SpendPower(Tables.Int(row, "CostPower")))
+			return false;
+		p.Give(Player.Coin, Tables.Int(row, "Show_Gold"));
+		foreach (int i in p.Lineup.Where(i => i > 0))
+			p.AddExp(p.Hero(i), Tables.Int(row, "Show_Exp"));
+		if (first == 1 && !p.Stars.ContainsKey(stage))
+			for (int i = 1; i <= 4; i++)
+				p.GiveAll(new[] { Tables.Ints(row, "FirstTimeLoot" + i) });
+		p.StageCount[stage] = (p.StageCount.TryGetValue(stage, out int n) ? n : 0) + 1;
+		p.LastStage = stage;
+		Start.StageWon(p, stage);
+		return true;
+	}
+
+	// a reward that can be taken once; the reward lists themselves are not in the client's tables
+	public static J Once(Req q, string key)
+	{
+		if (!q.P.Taken.Add(key))
+			return Program.Err(1, "already taken");
+		return Program.Ok();
+	}
+
+	// purchases of times and stamina (VipConfigType), their diamond price from consumer_info by the times bought
+	static J BuyItem(Req q)
+	{
+		int type = q.Int("itemtype");
+		Player p = q.P;
+		int times = p.VipCounts.TryGetValue(type, out int t) ? t : 0;
+		int[] prices = Tables.Ints(Tables.Row("consumer_info", "Index", type), "Value");
+		int price = prices.Length == 0 ? 0 : prices[Math.Min(times, prices.Length - 1)];
+		if (!p.Spend(Player.Diamond, price))
+			return Program.Err(1, "not enough diamonds");
+		p.VipCounts[type] = times + 1;
+		if (type == 1)
+			p.Power = p.CurPower() + p.PowerLimit;
+		else if (type == 2)
+			p.SkillPoint += 10;
+		else if (type == 3)
+			p.PvPPower += 5;
+		return Program.Ok(new J { ["CurPvEPower"] = p.CurPower(), ["CurPvPPower"] = p.PvPPower, ["SkillPoint"] = p.SkillPoint, ["LastPowerUpdate"] = p.PowerTime });
+	}
+
+	static int Damage(Player p) => s_BossDamage.TryGetValue(p.Pid, out int d) ? d : 0;
+	static int BossRank(Player p) => s_BossDamage.OrderByDescending(kv => kv.Value).Select(kv => kv.Key).ToList().IndexOf(p.Pid) + 1;
+	static object[] BossRanks() => s_BossDamage.OrderByDescending(kv => kv.Value).Select(kv => World.FindPlayer(kv.Key)).Where(p => p != null)
+		.Select(p => new J { ["id"] = p.Pid, ["Damage"] = s_BossDamage[p.Pid], ["Leader"] = p.Main.id, ["Rare"] = p.Main.Rare, ["Lv"] = p.Level, ["VipLv"] = p.VipLv, ["Name"] = p.Name }).ToArray();
+
+	static int ArenaRank(Player p)
+	{
+		if (!s_Arena.Contains(p.Pid))
+			s_Arena.Add(p.Pid);
+		return s_Arena.IndexOf(p.Pid) + 1;
+	}
+
+	static J Target(Player p) => new J { ["Leader"] = p.Main.id, ["Name"] = p.Name, ["WeaponStar"] = p.Other()["weaponstar"], ["Rank"] = ArenaRank(p), ["WorshipCount"] = 0, ["Pid"] = p.Pid, ["SkillBadge"] = 0, ["SkillBadgeRare"] = 0 };
+
+	// a hero as another player's lineup shows it: its equipment in full, Equipids as the equipment's ids
+	public static J LineUp(Player p, Hero h)
+	{
+		if (h == null)
+			return null;
+		Equip[] equips = h.Equipids.Select(i => p.Equip(i)).ToArray();
+		return new J
+		{
+			["index"] = h.index, ["id"] = h.id, ["level"] = h.level, ["exp"] = h.exp, ["Equips"] = equips, ["Equipids"] = equips.Select(e => e?.id ?? 0).ToArray(),
+			["Food"] = h.Food, ["Rare"] = h.Rare, ["Star"] = h.Star, ["SkillLevel"] = h.SkillLevel, ["Badge"] = h.Badge, ["Quality"] = h.Quality, ["SkillName"] = h.SkillName ?? "",
+			["SkillNameEx"] = h.SkillNameEx ?? "", ["SuperClass"] = h.SuperClass, ["DeadCD"] = h.DeadCD, ["HP"] = h.HP, ["SP"] = h.SP, ["Flag"] = h.Flag,
+		};
+	}
+
+	public static J[] LineUps(Player p, int[] lineup) => lineup.Select(i => LineUp(p, p.Hero(i))).ToArray();
+
+	public static J TargetInfo(Player p, int[] lineup, int leader) => new J
+	{
+		["lineup"] = LineUps(p, lineup), ["Pets"] = new object[0], ["ActiveStar"] = p.ActiveStar, ["Leader"] = p.Hero(leader)?.id ?? p.Main.id,
+		["Tags"] = new J(), ["TagStar"] = new J(), ["CombineSet"] = new int[0],
+	};
+
+	static J DefInfo(Player p) => new J
+	{
+		["lineup"] = p.DefLineup.Select(l => LineUps(p, l)).ToArray(), ["Pets"] = new object[0], ["ActiveStar"] = p.ActiveStar,
+		["Leader"] = p.DefLeader.Select(i => p.Hero(i)?.id ?? 0).ToArray(), ["Tags"] = new J(), ["TagStar"] = p.DefLineup.Select(l => new J()).ToArray(),
+	};
+
+	public static J PlayerInfo(Req q, Player p)
+	{
+		if (p == null || p.Main == null)
+			return Program.Err(1, "no such player");
+		return Program.Ok(new J
+		{
+			["id"] = p.Pid, ["Lv"] = p.Level, ["Viplv"] = p.VipLv, ["Leader"] = p.Main.id, ["Rare"] = p.Main.Rare, ["Title"] = p.Title, ["Name"] = p.Name, ["Guild"] = "",
+			["GuildName"] = "", ["GuildIcon"] = "", ["Rank"] = ArenaRank(p), ["Win"] = 0, ["Worship"] = 0, ["Exploit"] = p.Exploit,
+			["targetinfo"] = TargetInfo(p, p.PvPLineup, p.PvPLeader), ["FightPoint"] = p.FightPoint,
+		});
+	}
+
+	static List<Player> Others(Player me) => World.Players.Where(p => p != me && p.Main != null).Take(4).ToList();
+	static object[] RobTargets(Player me) => Others(me).Select(p => new J { ["rt"] = 0, ["Leader"] = p.Main.id, ["Name"] = p.Name, ["Lv"] = p.Level, ["Coins"] = 0, ["Jade"] = 0, ["Exploit"] = p.Exploit, ["Award"] = new int[0] }).ToArray();
+	static Player RobTarget(Req q) => Others(q.P).ElementAtOrDefault(q.Int("index"));
+
+	static J Expedition(Req q)
+	{
+		Player foe = World.Players.FirstOrDefault(p => p != q.P && p.Main != null);
+		return Program.Ok(new J { ["Schedule"] = 0, ["LockPos"] = 0, ["Target"] = foe == null ? null : new J { ["Name"] = foe.Name, ["Leader"] = foe.Main.id, ["Weapon"] = 0, ["SkillBadge"] = 0, ["Lv"] = foe.Level } });
+	}
+}

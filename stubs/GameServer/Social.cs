@@ -1,0 +1,284 @@
+// Stand-in for the game's server: mail, friends (requests, gifts of stamina), chat (world and private, kept in
+// memory) and guilds (create, list, join, members, donations; guild stages and guild war have no opponents here).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+public static class Social
+{
+	// applyfriend's codes as UI_Friend/UI_AddFriendsDialog show them; searchfriend's 1 (UI_SearchId)
+	public const int FriendsFull = 1, NoSuchPlayer = 2, AlreadyFriend = 3;
+	// createguild's codes (UI_CreateUnionConfirm): HttpResult.SameName, HttpResult.AlreadyJoinGuildErr
+	public const int GuildNameUsed = 1, InGuild = 7;
+	static readonly List<Guild> s_Guilds = new List<Guild>();
+	static readonly Dictionary<int, List<int>> s_Gifts = new Dictionary<int, List<int>>();
+	static int s_NextGuild = 1;
+
+	class Guild
+	{
+		public int Id, JoinType, MinLev, Lev = 1, Exp;
+		public string Name, Icon, Notice = "";
+		public Dictionary<int, int> Members = new Dictionary<int, int>();
+		public List<int> Applies = new List<int>();
+	}
+
+	public static void Register()
+	{
+		Dictionary<string, Func<Req, J>> r = Program.Routes;
+		// mail
+		r["/game/message/getmaillist"] = q => Program.Ok(new J { ["Mails"] = q.P.Mails.Where(m => m.MailType == q.Int("type")).Select(MailInfo).ToArray() });
+		r["/game/message/openmail"] = q => WithMail(q, m => { m.bOpened = Math.Max(m.bOpened, 1); return true; });
+		r["/game/message/getmailreport"] = q => WithMail(q, m => true, new J { ["Param"] = "" });
+		r["/game/message/getmailitem"] = q => WithMail(q, m => Take(q.P, m));
+		r["/game/message/onekeymailitem"] = q => { q.P.Mails.ForEach(m => Take(q.P, m)); return Program.Ok(); };
+		r["/game/message/delmail"] = q => { q.P.Mails.RemoveAll(m => m.Id == q.Int("id")); return Program.Ok(); };
+
+		// friends
+		r["/game/friend/getfriend"] = q => Program.Ok(new J
+		{
+			["Friends"] = q.P.Friends.Select(World.FindPlayer).Where(p => p != null).Select(p => p.FriendInfo()).ToArray(),
+			["GiftList"] = Gifts(q.P).ToArray(), ["GiftCount"] = Gifts(q.P).Count, ["ApplyCount"] = q.P.FriendApplies.Count,
+		});
+		r["/game/friend/getfriendrecommand"] = q => Program.Ok(new J { ["RecommandFriends"] = World.Players.Where(p => p != q.P && p.Main != null && !q.P.Friends.Contains(p.Pid)).Take(10).Select(p => p.FriendInfo()).ToArray() });
+		r["/game/friend/getapplylist"] = q => Program.Ok(new J { ["ApplyList"] = q.P.FriendApplies.Select(World.FindPlayer).Where(p => p != null).Select(p => p.FriendInfo()).ToArray(), ["RejectList"] = new object[0] });
+		r["/game/friend/searchfriend"] = q =>
+		{
+			Player p = World.FindPlayer(q.Str("name"));
+			return p == null || p.Main == null ? Program.Err(1, "no such player") : Program.Ok(new J { ["Friend"] = p.FriendInfo() });
+		};
+		r["/game/friend/applyfriend"] = q =>
+		{
+			Player p = World.FindPlayer(q.Int("id"));
+			if (p == null || p == q.P)
+				return Program.Err(NoSuchPlayer, "no such player");
+			if (q.P.Friends.Contains(p.Pid))
+				return Program.Err(AlreadyFriend, "already a friend");
+			int max = Tables.Int(Tables.Row("player_info", "Lv", q.P.Level), "FriendMax");
+			if (max > 0 && q.P.Friends.Count >= max)
+				return Program.Err(FriendsFull, "too many friends");
+			if (!p.FriendApplies.Contains(q.P.Pid))
+				p.FriendApplies.Add(q.P.Pid);
+			return Program.Ok();
+		};
+		r["/game/friend/replyfriend"] = q =>
+		{
+			Player p = World.FindPlayer(q.Int("id"));
+			q.P.FriendApplies.Remove(q.Int("id"));
+			if (p != null && q.Int("result") == 1 && !q.P.Friends.Contains(p.Pid))
+			{
+				q.P.Friends.Add(p.Pid);
+				p.Friends.Add(q.P.Pid);
+			}
+			return Program.Ok();
+		};
+		r["/game/friend/rejectall"] = q => { q.P.FriendApplies.Clear(); return Program.Ok(); };
+		r["/game/friend/delfriend"] = q =>
+		{
+			q.P.Friends.Remove(q.Int("id"));
+			World.FindPlayer(q.Int("id"))?.Friends.Remove(q.P.Pid);
+			return Program.Ok();
+		};
+		// a gift is a point of stamina for the friend, taken with getfriendgift
+		r["/game/friend/friendgift"] = q => { Gift(q.P, q.Int("id")); return Program.Ok(); };
+		r["/game/friend/friendgiftall"] = q => { q.P.Friends.ForEach(f => Gift(q.P, f)); return Program.Ok(); };
+		r["/game/friend/friendgiftallkakao"] = q => Program.Ok();
+		r["/game/friend/getfriendgift"] = q =>
+		{
+			q.P.Power = q.P.CurPower() + Gifts(q.P).Count;
+			Gifts(q.P).Clear();
+			return Program.Ok(new J { ["CurPvEPower"] = q.P.Power });
+		};
+		r["/game/friend/getfriendinfo"] = q => Game.PlayerInfo(q, World.FindPlayer(q.Int("id")));
+		r["/game/friend/invitefriend"] = q => Program.Ok();
+		r["/game/reward/inviteaward"] = q => Game.Once(q, "invite" + q.Int("index"));
+
+		// chat
+		r["/game/chat/worldchat"] = q => Say(q, 0);
+		r["/game/chat/privatechat"] = q => World.FindPlayer(q.Int("id")) == null ? Program.Err(1, "no such player") : Say(q, q.Int("id"));
+		r["/game/chat/getchat"] = q =>
+		{
+			int seen = q.Int("firstlogin") == 1 ? 0 : q.S.ChatSeen;
+			List<Chat> chats = World.Chats.Where(c => c.Seq > seen).ToList();
+			q.S.ChatSeen = World.NextChat - 1;
+			return Program.Ok(new J
+			{
+				["WorldChat"] = chats.Where(c => c.To == 0).Select(ChatInfo).ToArray(),
+				["PrivateChat"] = chats.Where(c => c.To != 0 && (c.To == q.P.Pid || c.From == q.P.Pid)).Select(ChatInfo).ToArray(),
+				["GuildChat"] = new object[0],
+			});
+		};
+		r["/game/chat/guildchat"] = q => GuildOf(q.P) == null ? Program.Err(1, "no guild") : Program.Ok(new J { ["chatcontent"] = new object[0] });
+
+		// guilds
+		r["/game/guild/createguild"] = q =>
+		{
+			if (GuildOf(q.P) != null)
+				return Program.Err(InGuild, "in a guild already");
+			if (q.Str("guild_name").Trim().Length == 0 || s_Guilds.Any(g => g.Name == q.Str("guild_name")))
+				return Program.Err(GuildNameUsed, "guild name used");
+			Guild g = new Guild { Id = s_NextGuild++, Name = q.Str("guild_name"), Icon = q.Str("guild_icon"), JoinType = q.Int("join_type"), MinLev = q.Int("min_lev") };
+			g.Members[q.P.Pid] = 1;
+			s_Guilds.Add(g);
+			return Program.Ok(new J { ["guildid"] = g.Id, ["GuildMaxExp"] = MaxExp(g), ["GuildMember"] = Members(g) });
+		};
+		r["/game/guild/openguildui"] = q => OpenGuildUI(q.P);
+		r["/game/guild/getguildlist"] = q => OpenGuildUI(q.P);
+		r["/game/guild/findguild"] = q =>
+		{
+			Guild g = s_Guilds.FirstOrDefault(x => x.Name == q.Str("guild_name"));
+			return g == null ? Program.Err(1, "no such guild") : Program.Ok(new J { ["FindResult"] = GuildList(g, q.P) });
+		};
+		r["/game/guild/applyguild"] = q =>
+		{
+			Guild g = s_Guilds.FirstOrDefault(x => x.Id == q.Int("guild_id"));
+			if (g == null)
+				return Program.Err(1, "no such guild");
+			if (GuildOf(q.P) != null)
+				return Program.Err(InGuild, "in a guild already");
+			if (g.JoinType == 0)
+				g.Members[q.P.Pid] = 3;
+			else if (!g.Applies.Contains(q.P.Pid))
+				g.Applies.Add(q.P.Pid);
+			return Program.Ok(new J { ["remain"] = 0 });
+		};
+		r["/game/guild/getapplylist"] = q => WithGuild(q, g => Program.Ok(new J { ["ApplyList"] = g.Applies.Select(World.FindPlayer).Where(p => p != null).Select(p => Member(p, 3)).ToArray() }));
+		r["/game/guild/procapply"] = q => WithGuild(q, g =>
+		{
+			int pid = q.Int("player_id");
+			if (g.Applies.Remove(pid) && q.Int("proc_type") == 1 && GuildOf(World.FindPlayer(pid)) == null)
+				g.Members[pid] = 3;
+			return Program.Ok();
+		});
+		r["/game/guild/modifyguildinfo"] = q => WithGuild(q, g =>
+		{
+			g.Icon = q.Str("guild_icon");
+			g.JoinType = q.Int("join_type");
+			g.MinLev = q.Int("min_lev");
+			g.Notice = q.Str("notice");
+			return Program.Ok();
+		});
+		r["/game/guild/adjustguildpos"] = q => WithGuild(q, g => { if (g.Members.ContainsKey(q.Int("player_id"))) g.Members[q.Int("player_id")] = q.Int("new_pos"); return Program.Ok(); });
+		r["/game/guild/kickout"] = q => WithGuild(q, g => { g.Members.Remove(q.Int("player_id")); return Program.Ok(); });
+		r["/game/guild/exitguild"] = q => WithGuild(q, g => { g.Members.Remove(q.P.Pid); if (g.Members.Count == 0) s_Guilds.Remove(g); return Program.Ok(); });
+		r["/game/guild/disbands"] = q => WithGuild(q, g => { s_Guilds.Remove(g); return Program.Ok(); });
+		r["/game/guild/guilddonate"] = q => WithGuild(q, g =>
+		{
+			g.Exp += 10;
+			while (g.Exp >= MaxExp(g))
+			{
+				g.Exp -= MaxExp(g);
+				g.Lev++;
+			}
+			return Program.Ok(new J { ["GuildLev"] = g.Lev, ["GuildExp"] = g.Exp, ["GuildMaxExp"] = MaxExp(g) });
+		});
+		r["/game/guild/getguildnotice"] = q => Program.Ok(new J { ["LogNotice"] = new object[0] });
+		r["/game/guild/getguildlog"] = q => Program.Ok(new J { ["log"] = new object[0] });
+		r["/game/guild/getsendlog"] = q => Program.Ok(new J { ["log"] = new object[0] });
+		r["/game/guild/getskillinfo"] = q => Program.Ok(new J { ["all_points"] = 0, ["used_point"] = 0, ["skill_levs"] = new object[0] });
+		r["/game/guild/setguildskill"] = r["/game/guild/getskillinfo"];
+		r["/game/guild/resetguildskill"] = r["/game/guild/getskillinfo"];
+		// guild stages and guild war: none open (openguildstage: HttpResult.LevelError)
+		r["/game/guild/getguildstage"] = q => Program.Ok(new J { ["StageList"] = new object[0] });
+		r["/game/guild/holdguildstage"] = q => Program.Ok(new J { ["StageList"] = new object[0] });
+		r["/game/guild/openguildstage"] = q => Program.Err(2, "guild level too low");
+		r["/game/guild/resetstage"] = q => Program.Err(2, "guild level too low");
+		r["/game/guild/enterguildstage"] = q => Program.Err(2, "guild level too low");
+		r["/game/battle/guildstagebattleresult"] = q => Program.Err(4, "no guild stage");
+		r["/game/guild/openguildbattleui"] = q => WithGuild(q, g => Program.Ok(new J { ["battle_phase"] = 0, ["rest_sec"] = 0, ["battle_result"] = 0, ["guild_info"] = GuildList(g, q.P), ["battle_count"] = 0, ["blood_bag_count"] = 0 }));
+		r["/game/guild/signup"] = q => Program.Err(1, "no guild war");
+		r["/game/guild/getmylineup"] = q => Program.Err(1, "no guild war");
+		r[""] = q => Program.Err(1, "no guild war");
+		foreach (string path in new[] { "guildstagerank", "receivereward", "getapplyqueue", "applyitem", "cancelitem", "applyplayerlist", "applyitemex", "getfirstguildrank", "getfirstplayerrank", "getdropitemlist", "forcesenditem" })
+			r["/game/guild/" + path] = q => Program.Ok(new J { ["apply_queue"] = new object[0], ["apply_player_list"] = new object[0], ["fastest"] = new object[0], ["first"] = new object[0], ["damage"] = new object[0], ["lineup_list"] = new object[0], ["all_list"] = new object[0], ["member_list"] = new object[0], ["rank_list"] = new object[0] });
+	}
+
+	static J MailInfo(Mail m) => new J
+	{
+		["Id"] = m.Id, ["GetTime"] = m.GetTime, ["MailType"] = m.MailType, ["item"] = m.Items.Select(i => new J { ["id"] = i[0], ["count"] = i[1] }).ToArray(),
+		["bOpened"] = m.bOpened, ["Content"] = m.Content, ["Time"] = m.GetTime, ["Deads"] = new object[0],
+	};
+
+	static bool Take(Player p, Mail m)
+	{
+		if (m.bOpened == 2)
+			return false;
+		p.GiveAll(m.Items);
+		m.bOpened = 2;
+		return true;
+	}
+
+	static J WithMail(Req q, Func<Mail, bool> change, J more = null)
+	{
+		Mail m = q.P.Mails.FirstOrDefault(x => x.Id == q.Int("id"));
+		if (m == null || !change(m))
+			return Program.Err(1, "no such mail");
+		return Program.Ok(more);
+	}
+
+	static List<int> Gifts(Player p) => s_Gifts.TryGetValue(p.Pid, out List<int> g) ? g : s_Gifts[p.Pid] = new List<int>();
+
+	static void Gift(Player from, int to)
+	{
+		Player p = World.FindPlayer(to);
+		if (p != null && from.Friends.Contains(to) && !Gifts(p).Contains(from.Pid))
+			Gifts(p).Add(from.Pid);
+	}
+
+	static J Say(Req q, int to)
+	{
+		Chat c = new Chat { Seq = World.NextChat++, From = q.P.Pid, To = to, Content = q.Str("content"), Time = Program.Now };
+		World.Chats.Add(c);
+		return Program.Ok(new J { ["chatcontent"] = new[] { ChatInfo(c) } });
+	}
+
+	static J ChatInfo(Chat c)
+	{
+		Player from = World.FindPlayer(c.From), to = World.FindPlayer(c.To);
+		return new J
+		{
+			["Content"] = c.Content, ["Name"] = from?.Name ?? "", ["Time"] = c.Time, ["Leader"] = from?.Main?.id ?? 0, ["Viplv"] = from?.VipLv ?? 0, ["Id"] = c.From,
+			["Lv"] = from?.Level ?? 0, ["TargetID"] = c.To, ["TargetLv"] = to?.Level ?? 0, ["TargetName"] = to?.Name ?? "", ["GuildName"] = "", ["GuildIcon"] = "",
+		};
+	}
+
+	static Guild GuildOf(Player p) => p == null ? null : s_Guilds.FirstOrDefault(g => g.Members.ContainsKey(p.Pid));
+	static int MaxExp(Guild g) => 100 * g.Lev;
+
+	static J WithGuild(Req q, Func<Guild, J> act)
+	{
+		Guild g = GuildOf(q.P);
+		return g == null ? Program.Err(1, "no guild") : act(g);
+	}
+
+	static J Member(Player p, int pos) => new J
+	{
+		["id"] = p.Pid, ["Name"] = p.Name, ["Leader"] = p.Main?.id ?? 0, ["Lv"] = p.Level, ["Viplv"] = p.VipLv, ["GuildPos"] = pos, ["ActiveValue"] = 0,
+		["FightPoint"] = p.FightPoint, ["LoginTime"] = Program.Now, ["WeaponStar"] = 0, ["EntrustTime"] = 0, ["LeaderLv"] = p.Level, ["Star"] = p.Main?.Star ?? 1,
+		["Rare"] = p.Main?.Rare ?? 1, ["PetID"] = 0, ["Exploit"] = p.Exploit,
+	};
+
+	static object[] Members(Guild g) => g.Members.Select(kv => World.FindPlayer(kv.Key)).Where(p => p != null).Select(p => (object)Member(p, g.Members[p.Pid])).ToArray();
+
+	static J GuildList(Guild g, Player me) => new J
+	{
+		["GuildId"] = g.Id, ["GuildName"] = g.Name, ["GuildIcon"] = g.Icon, ["JoinType"] = g.JoinType, ["MinLev"] = g.MinLev, ["MemberNum"] = g.Members.Count,
+		["Notice"] = g.Notice, ["GuildPos"] = g.Members.TryGetValue(me.Pid, out int pos) ? pos : 0, ["ActiveValue"] = 0, ["GuildApplyNum"] = g.Applies.Count,
+		["GuildLev"] = g.Lev, ["GuildExp"] = g.Exp, ["GuildMaxExp"] = MaxExp(g),
+	};
+
+	static J OpenGuildUI(Player p)
+	{
+		Guild g = GuildOf(p);
+		J r = Program.Ok(new J
+		{
+			["GuildList"] = s_Guilds.Select(x => GuildList(x, p)).ToArray(), ["ApplyList"] = s_Guilds.Where(x => x.Applies.Contains(p.Pid)).Select(x => x.Id).ToArray(),
+			["GuildId"] = 0, ["GuildName"] = "", ["GuildIcon"] = "", ["Notice"] = "", ["GuildMember"] = new object[0],
+		});
+		if (g != null)
+			foreach (KeyValuePair<string, object> kv in GuildList(g, p))
+				r[kv.Key] = kv.Value;
+		if (g != null)
+			r["GuildMember"] = Members(g);
+		return r;
+	}
+}
