@@ -10,7 +10,7 @@ using UnityEngine;
 public static class Program
 {
 	const float Frame = 1f / 30f;
-	static TextWriter s_Out;
+	public static TextWriter s_Out;
 
 	public static void Main(string[] args)
 	{
@@ -32,7 +32,7 @@ public static class Program
 	}
 
 	// what the scene of that name holds: the login scene, the start object; the loading and opening scenes, their script
-	static void LoadScene(string name)
+	public static void LoadScene(string name)
 	{
 		if (name == "LV_Login")
 		{
@@ -50,7 +50,7 @@ public static class Program
 		if (name == "LV_Opening") new GameObject(name).AddComponent<LV_Opening>();
 	}
 
-	static void Command(string line)
+	public static void Command(string line)
 	{
 		string verb = line.Split(' ')[0];
 		string rest = line.Substring(verb.Length).Trim();

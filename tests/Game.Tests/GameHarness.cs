@@ -1,0 +1,80 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Runs the game as a user does: the server stand-in in its own process on a free port of 127.0.0.1, and the
+// Player's scene and touch commands in this process. The game's statics live for the whole test run, so the
+// game is started once and every job test goes on from where the previous one left it.
+public static class GameHarness
+{
+	public static readonly string Root = FindRoot();
+	static Process s_Server;
+	static bool s_Started;
+
+	static string FindRoot()
+	{
+		string dir = AppContext.BaseDirectory;
+		while (!File.Exists(Path.Combine(dir, "Game.sln"))) dir = Path.GetDirectoryName(dir);
+		return dir;
+	}
+
+	// the game from UI_GameStart, pointed at the server stand-in; a fresh data folder for its saved settings
+	public static void Start()
+	{
+		if (s_Started) return;
+		s_Started = true;
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		string server = AppContext.BaseDirectory.Replace(Path.Combine("tests", "Game.Tests"), Path.Combine("stubs", "GameServer"));
+		s_Server = Process.Start(new ProcessStartInfo("dotnet", "\"" + Path.Combine(server, "GameServer.dll") + "\" " + port) { RedirectStandardOutput = true, RedirectStandardError = true });
+		s_Server.ErrorDataReceived += (o, e) => { };
+		s_Server.BeginErrorReadLine();
+		AppDomain.CurrentDomain.ProcessExit += (o, e) => { try { s_Server.Kill(); } catch (Exception) { } };
+		for (int i = 0; i < 100; i++)
+		{
+			try { new TcpClient("127.0.0.1", port).Close(); break; }
+			catch (SocketException) { System.Threading.Thread.Sleep(100); }
+		}
+		string data = Path.Combine(Path.GetTempPath(), "game-tests-" + port);
+		Directory.CreateDirectory(data);
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", data);
+		FrameLoop.Reset();
+		FrameLoop.ResourcesPath = Path.Combine(Root, "Resources");
+		HttpConfig.ZoneSvrUrl = "http://127.0.0.1:" + port;
+		FrameLoop.SceneLoaded = Program.LoadScene;
+		Program.LoadScene(Application.loadedLevelName);
+	}
+
+	// the Player's commands, one after the other, each followed by a few frames; what they printed
+	public static string Run(params string[] commands)
+	{
+		StringWriter output = new StringWriter();
+		Program.s_Out = output;
+		foreach (string command in commands)
+		{
+			Program.Command(command);
+			FrameLoop.Run(0.1f);
+		}
+		return output.ToString();
+	}
+
+	// runs frames until the screen shows the text (a name, a label text), or the game time runs out
+	public static string WaitFor(string text, float seconds = 30f)
+	{
+		string tree = Run("tree");
+		for (float t = 0; t < seconds && !tree.Contains(text); t += 0.5f)
+		{
+			FrameLoop.Run(0.5f);
+			tree = Run("tree");
+		}
+		return tree;
+	}
+}
