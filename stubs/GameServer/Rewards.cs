@@ -14,7 +14,13 @@ public static class Rewards
 		r["/game/reward/totalsignaward"] = q => Game.Once(q, "totalsign" + q.Int("index"));
 		r["/game/reward/signex"] = q => Program.Err(1, "not available without a purchase");
 		r["/game/reward/noticeaward"] = q => Game.Once(q, "notice" + q.Int("id"));
-		r["/game/reward/eventaward"] = q => Game.Once(q, "event" + q.Int("index") + "_" + q.Int("param"));
+		r["/game/reward/eventaward"] = q =>
+		{
+			J taken = Game.Once(q, "event" + q.Int("index") + "_" + q.Int("param"));
+			if ((int)taken["rt"] == 0)
+				Shops.TakeGift(q.P, q.Int("index"));
+			return taken;
+		};
 		r["/game/reward/evaluateaward"] = q => Game.Once(q, "evaluate");
 		r["/game/reward/upanishadsaward"] = q => Game.Once(q, "upanishads" + q.Int("id"));
 		r["/game/reward/cdkeyaward"] = q => Program.Err(1, "no such gift code");

@@ -1,7 +1,9 @@
-// Stand-in for the game's server: shops (goods from item_info at their Price, in the shop's currency), selling, the
-// tavern draws (prices and free draws as GameData's config names them), the alchemist, and the store: every
-// purchase for money is answered unpaid (rt 100, nothing given); VIP packages, funds, the lucky cat and the month
-// card, which hang on paid diamonds or VIP, are refused.
+// Stand-in for the game's server: shops (goods from item_info at their Price, in the shop's currency; grids from
+// shop_info; refreshes priced by consumer_info), selling, the soul merchant (soul_merchant), the box fragments
+// (gem_fragment_info), the tavern draws and the box shop (prices and free draws as GameData's config names them), the
+// lucky cat (diamond_cat) and the big wheel, which are events this server runs, and the store: every purchase for
+// money is answered unpaid (rt 100, nothing given). VIP gifts and packages, bought with diamonds, ask for the VIP
+// level, which only money brings.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,15 +12,40 @@ using System.Text.Json.Nodes;
 public static class Shops
 {
 	public const int Unpaid = 100;
+	// the coin types of the goods (NTM_ShopItem.Cointype, as UI_FoodLv3 counts them): gold, diamonds, fame, guild
+	// coins, skulls, box fragments
+	public static readonly int[] CoinItems = { Player.Coin, Player.Diamond, 50004, 50010, 50009, 50011 };
+	// the events this server runs: the login gift bag (13), the big wheel (15), the lucky cat (19)
+	public const int LoginGift = 13, BigWheel = 15, LuckyCat = 19;
 	static readonly Random s_Random = new Random();
+	static readonly long s_Start = Program.Now;
 	static readonly Dictionary<(int, int), List<J>> s_Stock = new Dictionary<(int, int), List<J>>();
 	static readonly Dictionary<(int, int), long> s_Next = new Dictionary<(int, int), long>();
+	static readonly Dictionary<(int, int), int> s_Opened = new Dictionary<(int, int), int>();
+	static readonly List<J> s_CatWins = new List<J>();
+	static readonly List<J> s_WheelNews = new List<J>();
+	static readonly Dictionary<(int, DateTime), int> s_TopPrizes = new Dictionary<(int, DateTime), int>();
 
 	public static void Register()
 	{
 		Dictionary<string, Func<Req, J>> r = Program.Routes;
 		r["/game/shop/getshopitem"] = q => ShopInfo(q.P, q.Int("shoptype"), false);
-		r["/game/shop/refreshshop"] = q => ShopInfo(q.P, q.Int("shoptype"), true);
+		r["/game/shop/refreshshop"] = q =>
+		{
+			// shop 1 takes a refresh ticket (55005) first; else the price of consumer_info's row (UI_Shop's
+			// m_CostGrowIndex) for the refreshes bought so far, in its ConsumerType's coin
+			int type = q.Int("shoptype"), index = type >= 0 && type < 5 ? new[] { 4, 5, 6, 7, 29 }[type] : -1;
+			JsonObject cost = Tables.Row("consumer_info", "Index", index);
+			int[] prices = Tables.Ints(cost, "Value");
+			int times = q.P.VipCounts.TryGetValue(index, out int t) ? t : 0;
+			if (!(type == 1 && q.P.Spend(55005, 1)))
+			{
+				if (prices.Length == 0 || !q.P.Spend(CoinItems[Tables.Int(cost, "ConsumerType")], prices[Math.Min(times, prices.Length - 1)]))
+					return Program.Err(1, "not enough money");
+				q.P.VipCounts[index] = times + 1;
+			}
+			return ShopInfo(q.P, type, true);
+		};
 		r["/game/shop/buyshopitem"] = q =>
 		{
 			int type = q.Int("shoptype");
@@ -26,7 +53,7 @@ public static class Shops
 			J g = goods.ElementAtOrDefault(q.Int("grididx"));
 			if (g == null || (int)g["BuyFlag"] != 0)
 				return Program.Err(1, "sold out");
-			if (!q.P.Spend((int)g["Cointype"], (int)g["Price"]))
+			if (!q.P.Spend(CoinItems[(int)g["Cointype"]], (int)g["Price"]))
 				return Program.Err(1, "not enough money");
 			g["BuyFlag"] = 1;
 			q.P.Give((int)g["RewardID"], (int)g["RewardNum"]);
@@ -34,17 +61,26 @@ public static class Shops
 		};
 		r["/game/shop/unlockgrid"] = q =>
 		{
+			// the next grid of the shop (shop_info's GridID counts from 0, as UI_Shop asks its price), for its diamonds
 			int type = q.Int("shoptype");
 			List<J> goods = Stock(q.P, type, false);
-			JsonObject grid = Tables.Rows("shop_info").FirstOrDefault(g => Tables.Int(g, "ShopID") == type && Tables.Int(g, "GridID") == goods.Count + 1);
+			JsonObject grid = Tables.Rows("shop_info").FirstOrDefault(g => Tables.Int(g, "ShopID") == type && Tables.Int(g, "GridID") == goods.Count);
 			if (grid == null || !q.P.Spend(Player.Diamond, Tables.Int(grid, "DiamondCost")))
 				return Program.Err(1, "no grid to open");
 			J item = Goods(type, goods.Count);
-			if (item != null)
-				goods.Add(item);
-			return Program.Ok(new J { ["NewItem"] = item });
+			goods.Add(item);
+			s_Opened[(q.P.Pid, type)] = Opened(q.P, type) + 1;
+			return Program.Ok(new J { ["NewItem"] = Shown(item) });
 		};
-		r["/game/shop/tradeshopitem"] = q => Program.Ok();
+		// the box fragments' goods: gem_fragment_info's rows in order, for box fragments (50011)
+		r["/game/shop/tradeshopitem"] = q =>
+		{
+			JsonObject row = Tables.Rows("gem_fragment_info").ElementAtOrDefault(q.Int("grididx"));
+			if (row == null || !q.P.Spend(50011, Tables.Int(row, "Price")))
+				return Program.Err(1, "not enough fragments");
+			q.P.Give(Tables.Int(row, "ItemID"), Tables.Int(row, "ItemNum"));
+			return Program.Ok();
+		};
 		r["/game/shop/sellitem"] = q =>
 		{
 			List<int[]> sold = q.Objs("sellitems").Select(o => new[] { Tables.Int(o, "id"), Tables.Int(o, "count") }).ToList();
@@ -53,51 +89,94 @@ public static class Shops
 			q.P.Give(Player.Coin, sold.Sum(s => s[1] * Tables.Int(Tables.Row("item_info", "ID", s[0]), "Price")));
 			return Program.Ok();
 		};
-		r["/game/shop/soultrade"] = q => Program.Ok();
+		// the soul merchant: as many soul stones as soul_merchant's row of this exchange asks, and its diamonds
+		r["/game/shop/soultrade"] = q =>
+		{
+			List<int[]> souls = q.Objs("souls").Select(o => new[] { Tables.Int(o, "id"), Tables.Int(o, "count") }).ToList();
+			int times = (q.P.VipCounts.TryGetValue(111, out int t) ? t : 0) + 1;
+			List<JsonObject> rows = Tables.Rows("soul_merchant");
+			JsonObject row = rows.FirstOrDefault(x => Tables.Int(x, "Times") == times) ?? rows.LastOrDefault();
+			if (row == null || souls.Any(s => s[0] <= 52001 || s[0] >= 52499) || souls.Sum(s => s[1]) < Tables.Int(row, "SoulCost"))
+				return Program.Err(1, "not enough souls");
+			if (q.P.Count(Player.Diamond) < Tables.Int(row, "GoldCost") || !q.P.SpendAll(souls))
+				return Program.Err(1, "not enough");
+			q.P.Spend(Player.Diamond, Tables.Int(row, "GoldCost"));
+			q.P.VipCounts[111] = times;
+			q.P.Give(Tables.Int(row, "RewardID"), Tables.Int(row, "RewardNum"));
+			return Program.Ok();
+		};
 		r["/game/shop/buymedal"] = q => Program.Ok();
 		r["/game/shop/setmedal"] = q => Program.Ok();
 		r["/game/shop/diamondcoin"] = q => Program.Ok(new J { ["Coin"] = q.P.Count(Player.Coin), ["Count"] = q.P.VipCounts.TryGetValue(8, out int n) ? n : 0 });
 		r["/game/shop/onekeydiamondcoin"] = q => Program.Ok(new J { ["Results"] = new object[0], ["Crits"] = new int[0], ["Count"] = q.P.VipCounts.TryGetValue(8, out int n) ? n : 0 });
 
 		// the tavern
-		r["/game/lottery/enterbar"] = q => Program.Ok(new J { ["NextFreeTime"] = q.P.NextFreeTime, ["FreeTimes"] = q.P.FreeTimes, ["SoulBox"] = new object[0], ["ProgressBar"] = 0, ["ProgressBarMax"] = 10, ["countremian"] = 0 });
+		r["/game/lottery/enterbar"] = q => Program.Ok(new J { ["NextFreeTime"] = q.P.NextFreeTime, ["FreeTimes"] = q.P.FreeTimes, ["SoulBox"] = SoulBox(), ["ProgressBar"] = 0, ["ProgressBarMax"] = -1, ["countremian"] = 0 });
 		r["/game/lottery/lottery"] = Draw;
-		r["/game/lottery/soulbox"] = q => Program.Err(1, "no soul box");
-		r["/game/lottery/soulboxkr"] = q => Program.Err(1, "no soul box");
-		r["/game/lottery/turntable"] = q => Program.Err(1, "wheel closed");
-		r["/game/chat/turntablemsg"] = q => Program.Ok(new J { ["turntablemsg"] = new object[0], ["TopPrize"] = 0 });
+		r["/game/lottery/soulbox"] = SoulBoxDraw;
+		r["/game/lottery/soulboxkr"] = SoulBoxDraw;
+
+		// the events: the big wheel and its news, the lucky cat and its winners
+		r["/game/lottery/turntable"] = Wheel;
+		r["/game/chat/turntablemsg"] = q => Program.Ok(new J { ["turntablemsg"] = s_WheelNews.ToArray(), ["TopPrize"] = TopPrizes(q.P) });
+		r["/game/reward/fortunecat"] = Cat;
+		r["/game/reward/fortunecatinfo"] = q => Program.Ok(new J { ["FortuneInfos"] = s_CatWins.ToArray() });
 
 		// paid goods: never given
 		foreach (string path in new[] { "/game/recharge/recharge", "/game/recharge/googlepurchase", "/game/recharge/rechargeonestore", "/game/recharge/rechargenaver" })
 			r[path] = q => Program.Err(Unpaid, "not paid");
-		foreach (string path in new[] { "/game/shop/buyvipitem", "/game/shop/buyvipitemex", "/game/reward/buyfoundation", "/game/reward/foundationaward", "/game/recharge/dailyreward", "/game/reward/fortunecat" })
+		foreach (string path in new[] { "/game/reward/buyfoundation", "/game/reward/foundationaward", "/game/recharge/dailyreward" })
 			r[path] = q => Program.Err(1, "not available without a purchase");
-		r["/game/reward/fortunecatinfo"] = q => Program.Ok(new J { ["FortuneInfos"] = new object[0] });
+		// a VIP level's gift (vip_info's RewardID for its Cost[1] diamonds) and its time-limited package (RewardID2 for
+		// Cost2[1]), once each, from that VIP level on
+		r["/game/shop/buyvipitem"] = q => VipGift(q, "RewardID", "RewardNum", "Cost", "vipgift");
+		r["/game/shop/buyvipitemex"] = q => VipGift(q, "RewardID2", "RewardNum2", "Cost2", "vippackage");
 	}
 
-	static int Currency(int shop) => shop == 2 ? 50009 : shop == 3 ? 50004 : shop == 4 ? 50010 : Player.Coin;
+	static JsonObject Vip(int level) => Tables.Row("vip_info", "VIPLv", level);
+
+	static J VipGift(Req q, string rewards, string counts, string cost, string key)
+	{
+		int level = q.Int("viplv");
+		JsonObject row = Vip(level);
+		int[] price = Tables.Ints(row, cost);
+		if (row == null || q.P.VipLv < level)
+			return Program.Err(1, "VIP level too low");
+		if (q.P.Taken.Contains(key + level) || price.Length < 2 || !q.P.Spend(Player.Diamond, price[1]))
+			return Program.Err(1, "not enough diamonds");
+		q.P.Taken.Add(key + level);
+		q.P.GiveAll(Tables.Ints(row, rewards).Zip(Tables.Ints(row, counts), (id, n) => new[] { id, n }));
+		return Program.Ok();
+	}
+
+	// the goods' coin type of a shop: gold in the gnome's and the mystery shop, skulls in the expedition's, fame in
+	// the arena's, guild coins in the guild's (the money each UI_Shop shows)
+	static int CoinType(int shop) => shop == 2 ? 4 : shop == 3 ? 2 : shop == 4 ? 3 : 0;
 
 	static J Goods(int shop, int i)
 	{
 		List<JsonObject> items = Tables.Rows("item_info").Where(it => Tables.Int(it, "Price") > 0).ToList();
-		if (items.Count == 0)
-			return null;
 		JsonObject it = items[s_Random.Next(items.Count)];
 		return new J
 		{
-			["Cointype"] = Currency(shop), ["Description"] = it["Description"]?.ToString() ?? "", ["ItemName"] = it["Name"]?.ToString() ?? "",
+			["Cointype"] = CoinType(shop), ["Description"] = it["Description"]?.ToString() ?? "", ["ItemName"] = it["Name"]?.ToString() ?? "",
 			["RewardID"] = Tables.Int(it, "ID"), ["RewardNum"] = 1, ["Price"] = Tables.Int(it, "Price"), ["BuyFlag"] = 0, ["RewardIndex"] = i,
 		};
 	}
 
-	// a shop's goods: as many as its open grids (shop_info rows of the shop, 6 without them), new every day
+	static J Shown(J g) => g.Where(kv => kv.Key != "BuyFlag").Aggregate(new J(), (j, kv) => { j[kv.Key] = kv.Value; return j; });
+
+	static int Opened(Player p, int shop) => s_Opened.TryGetValue((p.Pid, shop), out int n) ? n : 0;
+
+	// a shop's goods: as many as its free grids (shop_info rows of the shop without DiamondCost) and the grids
+	// opened, new every day and at a refresh
 	static List<J> Stock(Player p, int shop, bool refresh)
 	{
 		long next = s_Next.TryGetValue((p.Pid, shop), out long n) ? n : 0;
 		if (refresh || next < Program.Now)
 		{
-			int grids = Tables.Rows("shop_info").Count(g => Tables.Int(g, "ShopID") == shop && Tables.Int(g, "DiamondCost") == 0);
-			s_Stock[(p.Pid, shop)] = Enumerable.Range(0, grids > 0 ? grids : 6).Select(i => Goods(shop, i)).Where(g => g != null).ToList();
+			int grids = Tables.Rows("shop_info").Count(g => Tables.Int(g, "ShopID") == shop && Tables.Int(g, "DiamondCost") == 0) + Opened(p, shop);
+			s_Stock[(p.Pid, shop)] = Tables.Rows("item_info").Any(it => Tables.Int(it, "Price") > 0) ? Enumerable.Range(0, grids).Select(i => Goods(shop, i)).ToList() : new List<J>();
 			s_Next[(p.Pid, shop)] = Program.Now + 86400000L;
 		}
 		return s_Stock[(p.Pid, shop)];
@@ -108,14 +187,58 @@ public static class Shops
 		List<J> goods = Stock(p, shop, refresh);
 		return Program.Ok(new J
 		{
-			["ShopItems"] = goods.Select(g => g.Where(kv => kv.Key != "BuyFlag").ToDictionary(kv => kv.Key, kv => kv.Value)).ToArray(),
+			["ShopItems"] = goods.Select(Shown).ToArray(),
 			["ShopItemsState"] = goods.Select(g => new J { ["RewardIndex"] = g["RewardIndex"], ["BuyFlag"] = g["BuyFlag"] }).ToArray(),
 			["NextRefreshTime"] = s_Next[(p.Pid, shop)],
 		});
 	}
 
+	// the heroes one may draw: hero_info's heroes (ID 10001-19999) that are no one's first hero (Identity not 0)
+	static List<JsonObject> Heroes() => Tables.Rows("hero_info").Where(h => Tables.Int(h, "Identity") != 0 && Tables.Int(h, "ID") > 10000 && Tables.Int(h, "ID") < 20000).ToList();
+
+	// the soul box: three heroes whose soul stones it holds, and the one shown on top
+	static int[][] SoulBox()
+	{
+		List<int> ids = Heroes().Select(h => Tables.Int(h, "ID")).ToList();
+		int Id(int i) => ids.Count == 0 ? 0 : ids[i % ids.Count];
+		return new[] { new[] { Id(0), Id(1), Id(2) }, new[] { Id(3) } };
+	}
+
+	// one thing drawn, given, as the client reads a row of lotteryresult: [index, id, count, 0, star]; a hero had
+	// already comes as its soul stones (hero_info's SpiritID, TransNum of them)
+	static int[] Take(Player p, int i, int id, int count)
+	{
+		JsonObject hero = Tables.Row("hero_info", "ID", id);
+		if (id > 10000 && id < 20000 && p.Heros.Any(h => h.id == id))
+			p.Give(Tables.Int(hero, "SpiritID"), Tables.Int(hero, "TransNum"));
+		else
+			p.Give(id, count);
+		return new[] { i, id, count, 0, Math.Max(1, Tables.Int(hero, "InitStar")) };
+	}
+
+	// n things: a hero now and then, else an item of item_info
+	static List<int[]> Lot(Player p, int n)
+	{
+		List<JsonObject> heroes = Heroes(), items = Tables.Rows("item_info");
+		List<int[]> result = new List<int[]>();
+		for (int i = 0; i < n && heroes.Count + items.Count > 0; i++)
+		{
+			JsonObject row = heroes.Count > 0 && (items.Count == 0 || s_Random.Next(5) == 0) ? heroes[s_Random.Next(heroes.Count)] : items[s_Random.Next(items.Count)];
+			result.Add(Take(p, i, Tables.Int(row, "ID"), 1));
+		}
+		return result;
+	}
+
+	static J Drawn(Player p, List<int[]> result) => Program.Ok(new J
+	{
+		["lotteryresult"] = result, ["NextFreeTime"] = p.NextFreeTime, ["FreeTimes"] = p.FreeTimes, ["FlagValueEx"] = p.FlagValueEx,
+		["ProgressBar"] = 0, ["ProgressBarMax"] = -1, ["countremian"] = 0,
+	});
+
 	// a draw: type 0 for coins (5 free a day, one every 10 minutes, or a 55007 ticket), 1 for diamonds (one free a
-	// day, or a 55008 ticket), 3 the VIP one; combo 1 is ten at once. Prices are config's DrawCardPrice.
+	// day, or a 55008 ticket), 3 the VIP one (5 single draws for coins, then diamonds), 4 the box shop (one free a
+	// day, or a 55027 key, or diamonds as UI_BoxShop prices them; its boxes hold config's EquipBoxReward); combo 1 is
+	// ten at once. Prices are config's DrawCardPrice.
 	static J Draw(Req q)
 	{
 		Player p = q.P;
@@ -145,44 +268,143 @@ public static class Shops
 			else
 				paid = combo == 0 && p.Spend(55008, 1) || p.Spend(Player.Diamond, Price(combo == 1 ? 3 : 2));
 		}
-		else
-			paid = p.Spend(Player.Diamond, Price(type == 3 ? (combo == 1 ? 6 : 7) : (combo == 1 ? 8 : 4)));
-		if (!paid)
-			return Program.Err(1, "not enough money");
-		// a hero now and then (soul stones of one already had), else an item
-		List<JsonObject> heroes = Tables.Rows("hero_info").Where(h => Tables.Int(h, "Identity") != 0 && Tables.Int(h, "ID") > 10000 && Tables.Int(h, "ID") < 20000).ToList();
-		List<JsonObject> items = Tables.Rows("item_info");
-		List<int[]> result = new List<int[]>();
-		for (int i = 0; i < n; i++)
+		else if (type == 3)
 		{
-			int id, count = 1;
-			if (heroes.Count > 0 && (items.Count == 0 || s_Random.Next(5) == 0))
+			int coinDraws = p.VipCounts.TryGetValue(109, out int c) ? c : 0;
+			paid = combo == 0 && coinDraws < 5 ? p.Spend(Player.Coin, Price(5)) : p.Spend(Player.Diamond, Price(combo == 1 ? 6 : 7));
+			if (paid && combo == 0)
+				p.VipCounts[109] = coinDraws + 1;
+		}
+		else if (type == 4)
+		{
+			if (combo == 0 && p.NextFreeTime[2] <= now)
 			{
-				id = Tables.Int(heroes[s_Random.Next(heroes.Count)], "ID");
-				if (p.Heros.Any(h => h.id == id))
-				{
-					count = 10;
-					p.Give(Tables.Int(Tables.Row("hero_info", "ID", id), "SpiritID"), count);
-				}
-				else
-					p.Give(id, 1);
-			}
-			else if (items.Count > 0)
-			{
-				id = Tables.Int(items[s_Random.Next(items.Count)], "ID");
-				p.Give(id, 1);
+				p.NextFreeTime[2] = now + 86400000;
+				paid = true;
 			}
 			else
-				break;
-			result.Add(new[] { i, id, count, 0, 1 });
+				paid = combo == 0 && p.Spend(55027, 1) || p.Spend(Player.Diamond, combo == 1 ? 680 : 80);
+			if (!paid)
+				return Program.Err(1, "not enough money");
+			int[] box = Tables.Ints(ConfigRow(), "EquipBoxReward");
+			return Drawn(p, Enumerable.Range(0, box.Length > 0 ? n : 0).Select(i => Take(p, i, box[s_Random.Next(box.Length)], 1)).ToList());
 		}
-		return Program.Ok(new J
+		else
+			paid = false;
+		if (!paid)
+			return Program.Err(1, "not enough money");
+		return Drawn(p, Lot(p, n));
+	}
+
+	// the soul box (open from the VIP level whose vip_info SoulBoxOpen is 0 or more): soul stones of its heroes, for
+	// DrawCardPrice[4] diamonds, ten for [8]
+	static J SoulBoxDraw(Req q)
+	{
+		Player p = q.P;
+		int combo = q.Int("combo");
+		int[] price = Tables.Ints(ConfigRow(), "DrawCardPrice");
+		if (Tables.Int(Vip(p.VipLv), "SoulBoxOpen") < 0 || price.Length < 9)
+			return Program.Err(1, "soul box closed");
+		if (!p.Spend(Player.Diamond, price[combo == 1 ? 8 : 4]))
+			return Program.Err(1, "not enough money");
+		int[] heroes = SoulBox()[0];
+		return Drawn(p, Enumerable.Range(0, combo == 1 ? 10 : 1).Select(i =>
 		{
-			["lotteryresult"] = result, ["NextFreeTime"] = p.NextFreeTime, ["FreeTimes"] = p.FreeTimes, ["FlagValueEx"] = p.FlagValueEx,
-			["ProgressBar"] = 0, ["ProgressBarMax"] = 10, ["countremian"] = 0,
-		});
+			int spirit = Tables.Int(Tables.Row("hero_info", "ID", heroes[s_Random.Next(heroes.Length)]), "SpiritID");
+			return Take(p, i, spirit, 1);
+		}).ToList());
 	}
 
 	// GameData's config (Json/GameData/config), one object
 	static JsonObject ConfigRow() => Tables.Load("config") as JsonObject;
+
+	// the goods of the events: item_info's rows with a Price
+	static List<JsonObject> Wares() => Tables.Rows("item_info").Where(it => Tables.Int(it, "Price") > 0).ToList();
+
+	static J Reward(List<JsonObject> items, int i, int count) => new J { ["id"] = Tables.Int(items[i % items.Count], "ID"), ["count"] = count };
+
+	// the big wheel's 16 slots, slot 0 the top prize (Param: slot, top prize, the keeper speaks)
+	static J[] Slots()
+	{
+		List<JsonObject> items = Wares();
+		return items.Count == 0 ? new J[0] : Enumerable.Range(0, 16).Select(i => new J { ["Param"] = new[] { i, i == 0 ? 1 : 0, i == 0 ? 1 : 0 }, ["Desc"] = "", ["Reward"] = new[] { Reward(items, i, i == 0 ? 5 : 1) } }).ToArray();
+	}
+
+	// the events this server runs, as InitPlayer sends them in Events: from a day before it started to a week after
+	public static List<J> Events()
+	{
+		long start = s_Start - 86400000L, end = s_Start + 7 * 86400000L;
+		J Event(int id) => new J { ["EventIndex"] = 1000 + id, ["EventID"] = id, ["StartTime"] = start, ["EndTime"] = end, ["Priority"] = 0, ["Name"] = "", ["Icon"] = "", ["Desc"] = "" };
+		List<JsonObject> items = Wares();
+		if (items.Count == 0)
+			return new List<J>();
+		J gift = Event(LoginGift), wheel = Event(BigWheel);
+		// the login gift bag: three of the goods
+		gift["Param"] = new[] { new J { ["Param"] = 0, ["Desc"] = "", ["Reward"] = Enumerable.Range(0, 3).Select(i => Reward(items, i, 1)).ToArray() } };
+		wheel["Param"] = Slots();
+		return new List<J> { gift, wheel, Event(LuckyCat) };
+	}
+
+	// what the login gift bag gives, once it is taken (Rewards' eventaward)
+	public static void TakeGift(Player p, int index)
+	{
+		J gift = Events().FirstOrDefault(e => (int)e["EventIndex"] == index && (int)e["EventID"] == LoginGift);
+		if (gift != null)
+			foreach (J r in (J[])((J[])gift["Param"])[0]["Reward"])
+				p.Give((int)r["id"], (int)r["count"]);
+	}
+
+	// top prizes left to the player today: 3 a day
+	static int TopPrizes(Player p) => 3 - (s_TopPrizes.TryGetValue((p.Pid, DateTime.Now.Date), out int n) ? n : 0);
+
+	// the big wheel: type 0 one turn (the first free, then a 55022 ticket, then BigWheelPrice[0] diamonds), 1 ten
+	// turns for BigWheelPrice[1]; any slot but the top prize while none is left today
+	static J Wheel(Req q)
+	{
+		Player p = q.P;
+		int[] price = Tables.Ints(ConfigRow(), "BigWheelPrice");
+		J[] slots = Slots();
+		bool free = (p.FlagValueEx & (1L << 63)) == 0;
+		if (price.Length < 2 || slots.Length == 0)
+			return Program.Err(1, "wheel closed");
+		if (q.Int("type") == 1 ? !p.Spend(Player.Diamond, price[1]) : !(free || p.Spend(55022, 1) || p.Spend(Player.Diamond, price[0])))
+			return Program.Err(1, "not enough money");
+		if (q.Int("type") == 0)
+			p.FlagValueEx |= 1L << 63;
+		List<J> result = new List<J>();
+		for (int i = 0; i < (q.Int("type") == 1 ? 10 : 1); i++)
+		{
+			int grid = s_Random.Next(TopPrizes(p) > 0 ? slots.Length : slots.Length - 1) + (TopPrizes(p) > 0 ? 0 : 1);
+			J item = ((J[])slots[grid]["Reward"])[0];
+			if (grid == 0)
+			{
+				s_TopPrizes[(p.Pid, DateTime.Now.Date)] = 3 - TopPrizes(p) + 1;
+				s_WheelNews.Add(new J { ["name"] = p.Name, ["grid"] = grid, ["itemid"] = item["id"], ["star"] = 0 });
+			}
+			p.Give((int)item["id"], (int)item["count"]);
+			result.Add(new J { ["grid"] = grid, ["item"] = item, ["combo"] = 0 });
+		}
+		return Program.Ok(new J { ["lotteryresult"] = result, ["TopPrize"] = TopPrizes(p), ["turntablemsg"] = new object[0] });
+	}
+
+	// the lucky cat: diamond_cat's row of this turn (Index, counted in FlagMap under the event's index) takes its Cost in
+	// diamonds and gives back diamonds within its GetRange, from its VIP level on
+	static J Cat(Req q)
+	{
+		Player p = q.P;
+		int key = 1000 + LuckyCat, times = (p.FlagMap.TryGetValue(key, out int t) ? t : 0) + 1;
+		JsonObject row = Tables.Row("diamond_cat", "Index", times);
+		int[] range = Tables.Ints(row, "GetRange");
+		if (row == null || range.Length < 2)
+			return Program.Err(1, "no more turns");
+		if (p.VipLv < Tables.Int(row, "VipLimit"))
+			return Program.Err(1, "VIP level too low");
+		if (!p.Spend(Player.Diamond, Tables.Int(row, "Cost")))
+			return Program.Err(1, "not enough diamonds");
+		int won = s_Random.Next(range[0], range[1] + 1);
+		p.FlagMap[key] = times;
+		p.Give(Player.Diamond, won);
+		s_CatWins.Add(new J { ["name"] = p.Name, ["diamond"] = won });
+		return Program.Ok(new J { ["Diamond"] = won, ["FortuneInfos"] = new[] { s_CatWins.Last() } });
+	}
 }

@@ -195,6 +195,7 @@ public static class Start
 			["SignFlag"] = p.Taken.Contains("sign" + DateTime.Now.ToString("yyyyMMdd")) ? 1 : 0, ["SignTimes"] = p.SignTimes, ["TotalSignTimes"] = p.TotalSignTimes, ["Award"] = new object[0], ["AwardEx"] = new object[0],
 			["LoginNotice"] = new object[0], ["CurrEntrusts"] = new object[0], ["Bottles"] = new object[0], ["Marquees"] = new object[0],
 			["CreateTime"] = p.CreateTime, ["GuildName"] = "", ["GuildIcon"] = "",
+			["Events"] = Shops.Events(),
 		});
 	}
 
