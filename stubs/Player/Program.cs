@@ -31,23 +31,36 @@ public static class Program
 		}
 	}
 
-	// what the scene of that name holds: the login scene, the start object; the loading and opening scenes, their script
+	// what the scene of that name holds: the login scene, the start object; the loading and opening scenes, their script;
+	// a town, its main camera and its scene script under the interface root
 	public static void LoadScene(string name)
 	{
 		if (name == "LV_Login")
 		{
-			GameObject root = new GameObject("UI Root");
-			GameObject camera = new GameObject("Camera");
-			camera.transform.parent = root.transform;
-			camera.AddComponent<Camera>();
-			camera.AddComponent<UICamera>();
 			GameObject start = new GameObject("UI_GameStart");
-			start.transform.parent = root.transform;
+			start.transform.parent = UIRoot().transform;
 			start.AddComponent<UI_GameStart>();
 			return;
 		}
 		if (name == "LV_Loading") new GameObject(name).AddComponent<LV_Loading>();
 		if (name == "LV_Opening") new GameObject(name).AddComponent<LV_Opening>();
+		if (name.StartsWith("LV_Town"))
+		{
+			UIRoot();
+			new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+			new GameObject(name).AddComponent<Town_SceneCtrl>();
+		}
+	}
+
+	// the interface root that a scene holds, with its UI camera
+	static GameObject UIRoot()
+	{
+		GameObject root = new GameObject("UI Root");
+		GameObject camera = new GameObject("Camera");
+		camera.transform.parent = root.transform;
+		camera.AddComponent<Camera>();
+		camera.AddComponent<UICamera>();
+		return root;
 	}
 
 	public static void Command(string line)

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: Resources (text assets read from FrameLoop.ResourcesPath; a prefab path that is not
-// shipped gives a blank placeholder GameObject, kept per path like a loaded asset).
+// shipped gives a blank placeholder GameObject, kept per path like a loaded asset, with the children that its
+// PATH.prefab file names).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -28,8 +29,11 @@ namespace UnityEngine
 		}
 		internal static GameObject Placeholder(string path)
 		{
-			if (!s_Placeholders.TryGetValue(path, out GameObject go) || !go)
-				s_Placeholders[path] = go = new GameObject(Path.GetFileName(path), true) { isPlaceholder = true };
+			if (s_Placeholders.TryGetValue(path, out GameObject go) && go) return go;
+			s_Placeholders[path] = go = new GameObject(Path.GetFileName(path), true) { isPlaceholder = true };
+			// the prefab's own tree, where the game finds its children by name alone: their paths, one a line, in PATH.prefab
+			string tree = Path.Combine(FrameLoop.ResourcesPath, path + ".prefab");
+			if (File.Exists(tree)) foreach (string child in File.ReadAllLines(tree)) if (child.Trim().Length > 0) go.transform.Find(child.Trim());
 			return go;
 		}
 
