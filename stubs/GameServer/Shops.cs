@@ -216,10 +216,10 @@ public static class Shops
 		return new[] { i, id, count, 0, Math.Max(1, Tables.Int(hero, "InitStar")) };
 	}
 
-	// n things: a hero now and then, else an item of item_info
+	// n things: a hero now and then, else one of the goods
 	static List<int[]> Lot(Player p, int n)
 	{
-		List<JsonObject> heroes = Heroes(), items = Tables.Rows("item_info");
+		List<JsonObject> heroes = Heroes(), items = Wares();
 		List<int[]> result = new List<int[]>();
 		for (int i = 0; i < n && heroes.Count + items.Count > 0; i++)
 		{

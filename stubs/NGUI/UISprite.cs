@@ -30,8 +30,14 @@ public class UISprite : UIBasicSprite
 
 public class UITexture : UIBasicSprite
 {
+	Material m_Material;
 	public Texture mainTexture;
-	public Material material;
+	// a placeholder's texture has the material its prefab gives it
+	public Material material
+	{
+		get { if (m_Material == null && gameObject.isPlaceholder) m_Material = new Material((Shader)null); return m_Material; }
+		set { m_Material = value; }
+	}
 	public Rect uvRect = new Rect(0f, 0f, 1f, 1f);
 }
 

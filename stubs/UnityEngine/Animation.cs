@@ -78,7 +78,8 @@ namespace UnityEngine
 		public void Stop() { foreach (AnimationState s in m_States) s.enabled = false; }
 		public void Stop(string name) { AnimationState state = m_States.Find(s => s.name == name); if (state != null) state.enabled = false; }
 
-		public IEnumerator GetEnumerator() { return m_States.ToArray().GetEnumerator(); }
+		// a placeholder's animation lists its default clip among its states, as its prefab's would
+		public IEnumerator GetEnumerator() { if (gameObject.isPlaceholder) _ = this[clip.name]; return m_States.ToArray().GetEnumerator(); }
 	}
 
 	public class AnimationState

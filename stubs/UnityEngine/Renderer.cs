@@ -1,10 +1,16 @@
-// Stand-in for the Unity engine: Renderer and its mesh kinds. Nothing is drawn; they keep their materials.
+// Stand-in for the Unity engine: Renderer and its mesh kinds. Nothing is drawn; they keep their materials (a placeholder's
+// renderer has one, as its prefab's would).
 namespace UnityEngine
 {
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		public Material sharedMaterial;
+		private Material m_SharedMaterial;
+		public Material sharedMaterial
+		{
+			get { if (m_SharedMaterial == null && gameObject.isPlaceholder) m_SharedMaterial = new Material((Shader)null); return m_SharedMaterial; }
+			set { m_SharedMaterial = value; }
+		}
 		public Material material
 		{
 			get { return sharedMaterial ?? (sharedMaterial = new Material((Shader)null)); }
