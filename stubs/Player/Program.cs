@@ -18,6 +18,7 @@ public static class Program
 		Console.SetOut(Console.Error);
 		if (args.Length > 0) FrameLoop.ResourcesPath = Path.GetFullPath(args[0]);
 		FrameLoop.SceneLoaded = LoadScene;
+		FrameLoop.PrefabLoaded = LoadPrefab;
 		LoadScene(Application.loadedLevelName);
 
 		BlockingCollection<string> lines = new BlockingCollection<string>();
@@ -31,23 +32,90 @@ public static class Program
 		}
 	}
 
-	// what the scene of that name holds: the login scene, the start object; the loading and opening scenes, their script
+	// what the scene of that name holds: the login scene, the start object; the loading, opening and battle scenes, their script
 	public static void LoadScene(string name)
 	{
 		if (name == "LV_Login")
 		{
-			GameObject root = new GameObject("UI Root");
-			GameObject camera = new GameObject("Camera");
-			camera.transform.parent = root.transform;
-			camera.AddComponent<Camera>();
-			camera.AddComponent<UICamera>();
 			GameObject start = new GameObject("UI_GameStart");
-			start.transform.parent = root.transform;
+			start.transform.parent = UIRoot().transform;
 			start.AddComponent<UI_GameStart>();
 			return;
 		}
 		if (name == "LV_Loading") new GameObject(name).AddComponent<LV_Loading>();
 		if (name == "LV_Opening") new GameObject(name).AddComponent<LV_Opening>();
+		if (name == "LV_Battle")
+		{
+			// the battle scene: the interface root with the heroes' info bars and floating numbers; the battle's root (found
+			// by name) with its ground points and heroes, carrying the campaign, which starts the fight
+			GameObject ui = new GameObject("BattleUI");
+			ui.transform.parent = UIRoot().transform;
+			ui.AddComponent<BattleUI_HeroInfoBarMgr>();
+			ui.AddComponent<BattleUI_FloatLabelMgr>();
+			GameObject battle = new GameObject("Battle_Local_326");
+			new GameObject("GroundPoints").transform.parent = battle.transform;
+			new GameObject("Heros").transform.parent = battle.transform;
+			battle.AddComponent<CampaignMain>();
+		}
+	}
+
+	// the interface root that a scene holds, with its UI camera
+	static GameObject UIRoot()
+	{
+		GameObject root = new GameObject("UI Root");
+		GameObject camera = new GameObject("Camera");
+		camera.transform.parent = root.transform;
+		camera.AddComponent<Camera>();
+		camera.AddComponent<UICamera>();
+		return root;
+	}
+
+	// what the prefab of that path holds where the game reads it: the battle ground, its battle camera looking across the
+	// line (own side at +z, the left of the screen) and twelve places (own 0-5, opponents 6-11, front rows first) with
+	// their points; a fighter's model, its points (top, centre, ...) and its clips (not shipped); a floating number, its label
+	public static void LoadPrefab(string path, GameObject prefab)
+	{
+		if (path.StartsWith("Prefabs/Scenes/Battle/GroundPoints"))
+		{
+			Transform camera = prefab.transform.Find("CameraMain");
+			camera.gameObject.tag = "MainCamera";
+			camera.GetComponent<Camera>().fieldOfView = 30f;
+			camera.localPosition = new Vector3(-80f, 30f, 30f);
+			camera.localEulerAngles = new Vector3(25.5f, 90f, 0f);
+			prefab.transform.Find("CameraTarget").localPosition = new Vector3(0f, 0f, 7f);
+			BattleGround_PointsMgr ground = prefab.GetComponent<BattleGround_PointsMgr>();
+			ground.CsPositionsInfo = new Battle_PositionsInfo[12];
+			for (int i = 0; i < 12; i++)
+			{
+				Transform place = prefab.transform.Find("Place" + i);
+				place.localPosition = new Vector3((i % 3 - 1) * 8f, 0f, (i < 6 ? 40f : 20f) + (i % 6 < 3 ? 0f : 10f) * (i < 6 ? 1 : -1));
+				ground.CsPositionsInfo[i] = place.GetComponent<Battle_PositionsInfo>();
+				ground.CsPositionsInfo[i].Positions = Points(place, 15);
+			}
+		}
+		if (path.StartsWith("Prefabs/Characters/"))
+		{
+			prefab.GetComponent<BattleHero_PointsInfo>().PointsArray = Points(prefab.transform, 8);
+			prefab.GetComponent<Animation>().clipsNotShipped = true;
+			prefab.isPlaceholder = false;
+		}
+		if (path.StartsWith("Prefabs/UI/Battle/FloatLabel_"))
+			prefab.GetComponent<BattleUI_FloatLabel>().CsUiLabels = new[] { prefab.transform.Find("Label1").GetComponent<UILabel>() };
+		// an effect is its particles, which are not shipped: an empty object that has nothing more
+		if (path.StartsWith("Prefabs/Effects/"))
+			prefab.isPlaceholder = false;
+	}
+
+	// points named Point0, Point1, ... under a place, the first above it
+	static Transform[] Points(Transform parent, int count)
+	{
+		Transform[] points = new Transform[count];
+		for (int i = 0; i < count; i++)
+		{
+			points[i] = parent.Find("Point" + i);
+			points[i].localPosition = new Vector3(0f, i == 0 ? 6f : 3f, 0f);
+		}
+		return points;
 	}
 
 	public static void Command(string line)

@@ -8,6 +8,8 @@ namespace UnityEngine
 {
 	public class Animation : Behaviour, IEnumerable
 	{
+		// stand-in only: the model's clips are not shipped, so a clip asked for by name is added blank (as on a placeholder)
+		public bool clipsNotShipped;
 		public bool playAutomatically = true;
 		public WrapMode wrapMode;
 		private AnimationClip m_Clip;
@@ -24,7 +26,7 @@ namespace UnityEngine
 			get
 			{
 				AnimationState state = m_States.Find(s => s.name == name);
-				if (state == null && gameObject.isPlaceholder) state = AddState(new AnimationClip { name = name }, name);
+				if (state == null && (gameObject.isPlaceholder || clipsNotShipped)) state = AddState(new AnimationClip { name = name }, name);
 				return state;
 			}
 		}
@@ -66,10 +68,16 @@ namespace UnityEngine
 		public void CrossFade(string animation, float fadeLength) { Play(animation); }
 		public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
 
-		// queued clips would start once the others end; nothing runs on in time here, so they start now
+		// queued clips would start once the others end; nothing runs on in time here, so they start now. What is given back is
+		// a copy of the clip's state that plays once through (a looping one until stopped) and is then gone: it compares
+		// equal to null.
 		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue)
 		{
-			return Play(animation) ? this[animation] : null;
+			if (!Play(animation)) return null;
+			AnimationState state = this[animation];
+			AnimationState copy = new AnimationState { name = state.name, clip = state.clip, layer = state.layer, wrapMode = state.wrapMode, speed = state.speed, enabled = true, m_Queued = true, m_Start = Time.time };
+			m_States.Add(copy);
+			return copy;
 		}
 
 		public AnimationState PlayQueued(string animation) { return PlayQueued(animation, QueueMode.CompleteOthers); }
@@ -83,6 +91,18 @@ namespace UnityEngine
 
 	public class AnimationState
 	{
+		internal bool m_Queued;
+		internal float m_Start;
+		// a queued copy is gone once stopped, or once its clip has played through
+		bool Gone => m_Queued && (!enabled || wrapMode != WrapMode.Loop && (Time.time - m_Start) * speed >= length);
+		public static bool operator ==(AnimationState a, AnimationState b)
+		{
+			bool aNull = a is null || a.Gone, bNull = b is null || b.Gone;
+			return aNull || bNull ? aNull && bNull : ReferenceEquals(a, b);
+		}
+		public static bool operator !=(AnimationState a, AnimationState b) => !(a == b);
+		public override bool Equals(object o) => o is AnimationState other ? this == other : o == null && Gone;
+		public override int GetHashCode() => base.GetHashCode();
 		public string name;
 		public AnimationClip clip;
 		public bool enabled;

@@ -16,6 +16,8 @@ namespace UnityEngine
 		public static bool QuitRequested;
 		// called after Application.LoadLevel has loaded a level, with its name: the host puts in what that scene holds
 		public static Action<string> SceneLoaded;
+		// called when a prefab path is first loaded, with the path and its blank placeholder: the host puts in what that prefab holds
+		public static Action<string, GameObject> PrefabLoaded;
 		internal static string s_PendingLevel;
 		internal static AsyncOperation s_PendingLevelOp;
 		static string s_ResourcesPath;

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: Resources (text assets read from FrameLoop.ResourcesPath; a prefab path that is not
-// shipped gives a blank placeholder GameObject, kept per path like a loaded asset).
+// shipped gives a blank placeholder GameObject, kept per path like a loaded asset, which the host may fill: PrefabLoaded).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,7 +29,10 @@ namespace UnityEngine
 		internal static GameObject Placeholder(string path)
 		{
 			if (!s_Placeholders.TryGetValue(path, out GameObject go) || !go)
+			{
 				s_Placeholders[path] = go = new GameObject(Path.GetFileName(path), true) { isPlaceholder = true };
+				FrameLoop.PrefabLoaded?.Invoke(path, go);
+			}
 			return go;
 		}
 

@@ -50,6 +50,7 @@ public static class GameHarness
 		FrameLoop.ResourcesPath = Path.Combine(Root, "Resources");
 		HttpConfig.ZoneSvrUrl = "http://127.0.0.1:" + port;
 		FrameLoop.SceneLoaded = Program.LoadScene;
+		FrameLoop.PrefabLoaded = Program.LoadPrefab;
 		Program.LoadScene(Application.loadedLevelName);
 	}
 
