@@ -181,7 +181,8 @@ public class UI_GameServer : MonoBehaviour
 
 	public static void Login(string user, string pwd, Action<int> callback = null)
 	{
-		HttpCmd httpCmd = HttpCmd.CmdLoginKK(PlayerData.Channel, PlayerData.ClientID);
+		// by the account name and password typed (UI_GameLogin, UI_GameRegister), else by the sign-in service's user id
+		HttpCmd httpCmd = user != string.Empty ? HttpCmd.CmdLogin(user, pwd) : HttpCmd.CmdLoginKK(PlayerData.Channel, PlayerData.ClientID);
 		UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(httpCmd, delegate (HttpResult ret, string strJson)
 		{
 			Debug.Log("Login: " + strJson);
