@@ -32,7 +32,8 @@ public static class Program
 		}
 	}
 
-	// what the scene of that name holds: the login scene, the start object; the loading, opening and battle scenes, their script
+	// what the scene of that name holds: the login scene, the start object; the loading, opening and battle scenes, their script;
+	// a town, its main camera and its scene script under the interface root
 	public static void LoadScene(string name)
 	{
 		if (name == "LV_Login")
@@ -56,6 +57,12 @@ public static class Program
 			new GameObject("GroundPoints").transform.parent = battle.transform;
 			new GameObject("Heros").transform.parent = battle.transform;
 			battle.AddComponent<CampaignMain>();
+		}
+		if (name.StartsWith("LV_Town"))
+		{
+			UIRoot();
+			new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+			new GameObject(name).AddComponent<Town_SceneCtrl>();
 		}
 	}
 
