@@ -1,5 +1,5 @@
 // Replacement for EasyTouch (touch gestures): the static touch events that the game subscribes to and the Gesture
-// they carry. No screen is read in the stand-in, so nothing raises them.
+// they carry. No screen is read in the stand-in: the host raises them for a touch at a screen point (Touch).
 using UnityEngine;
 
 public class Gesture
@@ -17,4 +17,13 @@ public class EasyTouch : MonoBehaviour
 	public static event TouchStartHandler On_TouchStart;
 	public static event TouchDownHandler On_TouchDown;
 	public static event TouchUpHandler On_TouchUp;
+
+	// stand-in only: a finger put down at that screen point and lifted there
+	public static void Touch(Vector2 position)
+	{
+		Gesture gesture = new Gesture { position = position };
+		On_TouchStart?.Invoke(gesture);
+		On_TouchDown?.Invoke(gesture);
+		On_TouchUp?.Invoke(gesture);
+	}
 }

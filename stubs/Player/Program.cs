@@ -79,7 +79,8 @@ public static class Program
 
 	// what the prefab of that path holds where the game reads it: the battle ground, its battle camera looking across the
 	// line (own side at +z, the left of the screen) and twelve places (own 0-5, opponents 6-11, front rows first) with
-	// their points; a fighter's model, its points (top, centre, ...) and its clips (not shipped); a floating number, its label
+	// their points; a fighter's model, its points (top, centre, ...) and its clips (not shipped); a floating number, its label;
+	// the world map's places
 	public static void LoadPrefab(string path, GameObject prefab)
 	{
 		if (path.StartsWith("Prefabs/Scenes/Battle/GroundPoints"))
@@ -98,6 +99,18 @@ public static class Program
 				place.localPosition = new Vector3((i % 3 - 1) * 8f, 0f, (i < 6 ? 40f : 20f) + (i % 6 < 3 ? 0f : 10f) * (i < 6 ? 1 : -1));
 				ground.CsPositionsInfo[i] = place.GetComponent<Battle_PositionsInfo>();
 				ground.CsPositionsInfo[i].Positions = Points(place, 15);
+			}
+		}
+		if (path == "Prefabs/Cutscenes/worldmap/worldmap")
+		{
+			// the world map, away from the interface: its camera looking at the places of map_01, each a box to touch
+			prefab.transform.localPosition = new Vector3(0f, 5000f, 0f);
+			prefab.transform.Find("Camera").localPosition = new Vector3(0f, 0f, -60f);
+			Transform map = prefab.transform.Find("map_01");
+			for (int i = 0; i < map.childCount; i++)
+			{
+				map.GetChild(i).localPosition = new Vector3((i - (map.childCount - 1) / 2f) * 15f, 0f, 0f);
+				map.GetChild(i).GetComponent<BoxCollider>().size = new Vector3(10f, 10f, 10f);
 			}
 		}
 		if (path.StartsWith("Prefabs/Characters/"))
@@ -137,7 +150,8 @@ public static class Program
 				break;
 			case "click":
 				GameObject target = Find(rest);
-				if (target != null) UICamera.Touch(target);
+				if (target != null && !InUI(target.transform) && target.GetComponents<Collider>().Length > 0) TouchScene(target);
+				else if (target != null) UICamera.Touch(target);
 				break;
 			case "input":
 				// the text is the last word (the path may hold spaces: "UI Root/...")
@@ -158,6 +172,31 @@ public static class Program
 				s_Out.WriteLine("commands: tree | click PATH | input PATH TEXT | wait SECONDS | quit");
 				break;
 		}
+	}
+
+	// a touch on an object of the 3D scene: at its point on the screen, through the camera that shows it; the interface's
+	// full-screen surface (the gray shade, 2048 wide) under the finger is pressed and released around it
+	static void TouchScene(GameObject target)
+	{
+		GameObject cover = null;
+		foreach (BoxCollider box in UnityEngine.Object.FindObjectsOfType<BoxCollider>())
+			if (box.enabled && box.size.x >= 2048f && InUI(box.transform)) cover = box.gameObject;
+		foreach (Camera camera in UnityEngine.Object.FindObjectsOfType<Camera>())
+		{
+			Vector3 p = camera.WorldToScreenPoint(target.transform.position);
+			if (!camera.enabled || camera.GetComponents<UICamera>().Length > 0 || (camera.cullingMask & (1 << target.layer)) == 0 || p.z <= 0f || p.x < 0f || p.y < 0f || p.x > Screen.width || p.y > Screen.height) continue;
+			if (cover != null) cover.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			EasyTouch.Touch(new Vector2(p.x, p.y));
+			if (cover != null) { cover.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver); cover.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); }
+			return;
+		}
+		s_Out.WriteLine("not on screen: " + target.name);
+	}
+
+	static bool InUI(Transform t)
+	{
+		while (t.parent != null) t = t.parent;
+		return t.name == "UI Root";
 	}
 
 	// an active object by its path from a root, as tree prints it (children are looked at, never made)
