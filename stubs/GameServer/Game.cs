@@ -21,7 +21,7 @@ public static class Game
 		r["/game/battle/pvebattlestart"] = q =>
 		{
 			q.P.CurStage = q.Int("id");
-			return Program.Ok(new J { ["LootInfo"] = new J { ["stageLoots"] = new object[0], ["EnemyLoots"] = new J(), ["GoblinLoot"] = new object[0], ["stagebonus"] = new int[0] }, ["GoblinRound"] = 0, ["Code"] = (long)s_Random.Next() });
+			return Program.Ok(new J { ["LootInfo"] = new J { ["stageLoots"] = new object[0], ["EnemyLoots"] = new J(), ["GoblinLoot"] = new object[0], ["stagebonus"] = new int[0] }, ["GoblinRound"] = -1, ["Code"] = (long)s_Random.Next() });
 		};
 		r["/game/battle/pvebattleresult"] = q =>
 		{

@@ -80,7 +80,7 @@ public static class Program
 	// what the prefab of that path holds where the game reads it: the battle ground, its battle camera looking across the
 	// line (own side at +z, the left of the screen) and twelve places (own 0-5, opponents 6-11, front rows first) with
 	// their points; a fighter's model, its points (top, centre, ...) and its clips (not shipped); a floating number, its label;
-	// the world map's places
+	// the world map's places; the background texture's material
 	public static void LoadPrefab(string path, GameObject prefab)
 	{
 		if (path.StartsWith("Prefabs/Scenes/Battle/GroundPoints"))
@@ -115,24 +115,27 @@ public static class Program
 		}
 		if (path.StartsWith("Prefabs/Characters/"))
 		{
-			prefab.GetComponent<BattleHero_PointsInfo>().PointsArray = Points(prefab.transform, 8);
+			prefab.GetComponent<BattleHero_PointsInfo>().PointsArray = Points(prefab.transform, 8, "Point_HP");
 			prefab.GetComponent<Animation>().clipsNotShipped = true;
 			prefab.isPlaceholder = false;
 		}
 		if (path.StartsWith("Prefabs/UI/Battle/FloatLabel_"))
 			prefab.GetComponent<BattleUI_FloatLabel>().CsUiLabels = new[] { prefab.transform.Find("Label1").GetComponent<UILabel>() };
+		// the interface's full-screen background texture, its material
+		if (path == "Prefabs/Scenes/Common/TextureAlpha")
+			prefab.GetComponent<UITexture>().material = new Material((Shader)null);
 		// an effect is its particles, which are not shipped: an empty object that has nothing more
 		if (path.StartsWith("Prefabs/Effects/"))
 			prefab.isPlaceholder = false;
 	}
 
-	// points named Point0, Point1, ... under a place, the first above it
-	static Transform[] Points(Transform parent, int count)
+	// points named Point0 (or the name given), Point1, ... under a place or a model, the first above it
+	static Transform[] Points(Transform parent, int count, string first = "Point0")
 	{
 		Transform[] points = new Transform[count];
 		for (int i = 0; i < count; i++)
 		{
-			points[i] = parent.Find("Point" + i);
+			points[i] = parent.Find(i == 0 ? first : "Point" + i);
 			points[i].localPosition = new Vector3(0f, i == 0 ? 6f : 3f, 0f);
 		}
 		return points;
