@@ -21,7 +21,7 @@ public static class Game
 		r["/game/battle/pvebattlestart"] = q =>
 		{
 			q.P.CurStage = q.Int("id");
-			return Program.Ok(new J { ["LootInfo"] = new J { ["stageLoots"] = new object[0], ["EnemyLoots"] = new J(), ["GoblinLoot"] = new object[0], ["stagebonus"] = new int[0] }, ["GoblinRound"] = -1, ["Code"] = (long)s_Random.Next() });
+			return Program.Ok(new J { ["LootInfo"] = Loot(q.P.CurStage), ["GoblinRound"] = -1, ["Code"] = (long)s_Random.Next() });
 		};
 		r["/game/battle/pvebattleresult"] = q =>
 		{
@@ -38,12 +38,17 @@ public static class Game
 		};
 		r["/game/battle/pvebattleseckill"] = q =>
 		{
-			int stage = q.Int("id"), times = Math.Max(1, q.Int("type"));
+			// type 0 sweeps once; type 1 up to three times on a stage with a daily limit, else ten times: a ticket (55002) each
+			int stage = q.Int("id"), limit = Tables.Int(Tables.Row("stage_info", "StageID", stage), "DailyTimeLimit");
+			int times = q.Int("type") == 0 ? 1 : limit > 0 ? 3 : 10;
 			if (!q.P.Stars.ContainsKey(stage))
 				return Program.Err(1, "stage not cleared");
 			List<object> loots = new List<object>();
-			for (int i = 0; i < times && StageWin(q.P, stage, 0); i++)
-				loots.Add(new J { ["stageLoots"] = new object[0], ["EnemyLoots"] = new J(), ["GoblinLoot"] = new object[0], ["stagebonus"] = new int[0] });
+			for (int i = 0; i < times && q.P.Count(Ticket) > 0 && StageWin(q.P, stage, 0); i++)
+			{
+				q.P.Spend(Ticket, 1);
+				loots.Add(Loot(stage));
+			}
 			if (loots.Count == 0)
 				return Program.Err(1, "no stamina");
 			return Program.Ok(new J { ["Loots"] = loots, ["CurPvEPower"] = q.P.CurPower(), ["StageStar"] = q.P.StageStar });
@@ -56,8 +61,24 @@ public static class Game
 			q.P.StageStar -= n;
 			return Program.Ok(new J { ["ActiveStar"] = q.P.ActiveStar, ["StageStar"] = q.P.StageStar });
 		};
-		r["/game/reward/worldaward"] = q => Once(q, "worldaward" + q.Int("id") + "_" + q.Int("type"));
 		r["/game/reward/advcancedstagebox"] = q => Once(q, "stagebox" + q.Int("chestid"));
+		// a dungeon's star chest (id: the dungeon, type: the chest 0-2) once its stages' stars reach the chest's count
+		r["/game/reward/worldaward"] = q =>
+		{
+			int dungeon = q.Int("id"), chest = q.Int("type");
+			JsonObject row = Tables.Row("dungeonchest_info", "ID", dungeon);
+			int[] need = Tables.Ints(row, "ChestStar");
+			if (chest < 0 || chest >= need.Length || q.P.Stars.Where(kv => kv.Key / 100000 == 1 && kv.Key / 100 % 100 == dungeon).Sum(kv => kv.Value) < need[chest])
+				return Program.Err(1, "not enough stars");
+			J reply = Once(q, "worldaward" + dungeon + "_" + chest);
+			if ((int)reply["rt"] != 0)
+				return reply;
+			int[] items = Tables.Ints(row, "Chest" + (chest + 1) + "Rew"), counts = Tables.Ints(row, "Chest" + (chest + 1) + "Num");
+			for (int i = 0; i < items.Length && i < counts.Length; i++)
+				q.P.Give(items[i], counts[i]);
+			q.P.FlagSet(1002, dungeon * 10 + chest);
+			return reply;
+		};
 		r["/game/shop/buyitem"] = BuyItem;
 
 		// tower
@@ -180,6 +201,25 @@ public static class Game
 		r["/game/shop/hire"] = q => Program.Err(1, "no such hero");
 		r["/game/battle/getlengendlineup"] = q => Program.Ok(new J { ["Lineup"] = new object[0], ["Leader"] = 0 });
 		r["/game/shop/setlengend"] = q => Program.Ok();
+	}
+
+	public const int Ticket = 55002;
+
+	// what a stage's enemies drop, shown as they fall: the gold of the stage's row shared out among them, by round and place
+	static J Loot(int stage)
+	{
+		List<JsonObject> rounds = Tables.Rows("world_level_round").Where(r => Tables.Int(r, "ID") == stage).ToList();
+		int count = rounds.Sum(r => Tables.Ints(r, "EnemyID").Count(e => e > 0));
+		int gold = count == 0 ? 0 : Tables.Int(Tables.Row("stage_info", "StageID", stage), "Show_Gold") / count;
+		J enemies = new J();
+		foreach (JsonObject r in rounds)
+		{
+			int[] ids = Tables.Ints(r, "EnemyID");
+			for (int i = 0; i < ids.Length; i++)
+				if (ids[i] > 0)
+					enemies[(Tables.Int(r, "RoundNum") * 10 + i).ToString()] = new[] { new[] { Player.Coin, gold } };
+		}
+		return new J { ["stageLoots"] = new object[0], ["EnemyLoots"] = enemies, ["GoblinLoot"] = new object[0], ["stagebonus"] = new[] { 100, 100, 100 } };
 	}
 
 	// a stage won (or swept): its stamina spent, its gold and experience (stage_info) given, its first-time loot once

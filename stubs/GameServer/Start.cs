@@ -188,7 +188,7 @@ public static class Start
 			["StagesCount"] = p.StageCount.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value), ["StageCD"] = new J(), ["BuyLimitCount"] = new J(),
 			["SystemTime"] = Program.Now, ["TimeOffset"] = (int)TimeZoneInfo.Local.GetUtcOffset(DateTime.UtcNow).TotalMilliseconds,
 			["StageStar"] = p.StageStar, ["ActiveStar"] = p.ActiveStar, ["FlagValue"] = p.FlagValue, ["FlagValueEx"] = p.FlagValueEx,
-			["FlagMap"] = p.FlagMap.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value), ["FlagSetMap"] = new J(),
+			["FlagMap"] = p.FlagMap.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value), ["FlagSetMap"] = p.FlagSets.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value.ToArray()),
 			["SkillBadges"] = p.Combos.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value), ["VipCounts"] = p.VipCounts.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value), ["PetSkillTimer"] = new J(), ["PetPoolInfo"] = new J(), ["TagBuffs"] = new J(),
 			["LastStage"] = p.LastStage, ["NewMailCount"] = p.Mails.Count(m => m.bOpened == 0), ["FriendIDs"] = p.Friends,
 			["ActiveInfo"] = new int[0], ["ArenaPoint"] = p.ArenaPoint, ["NextFreeTime"] = p.NextFreeTime, ["Exploit"] = p.Exploit, ["Honor"] = p.Honor, ["TotalHonor"] = p.Honor,

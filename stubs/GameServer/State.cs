@@ -106,6 +106,15 @@ public class Player
 	public Dictionary<int, int> FlagMap = new Dictionary<int, int>(), VipCounts = new Dictionary<int, int>();
 	public Dictionary<int, J> Combos = new Dictionary<int, J>();
 	public HashSet<string> Taken = new HashSet<string>();
+	// the client's FlagSetMap: ids under a key (1002: the star chests taken, dungeon * 10 + chest)
+	public Dictionary<int, List<int>> FlagSets = new Dictionary<int, List<int>>();
+
+	public void FlagSet(int key, int id)
+	{
+		if (!FlagSets.ContainsKey(key))
+			FlagSets[key] = new List<int>();
+		FlagSets[key].Add(id);
+	}
 
 	// what changed while answering one request, sent back with the reply
 	readonly SortedSet<int> m_Items = new SortedSet<int>();
