@@ -192,7 +192,7 @@ public class UI_GuildWar : MonoBehaviour {
             transform.Find("swbm/blswbm_lbl").gameObject.SetActive(false);
             UILabel leftTimeLabel =  transform.Find("swbm/jssj_lbl").GetComponent<UILabel>();
             leftTimeLabel.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
-            leftTimeLabel.text = string.Format(GameData.GetLocalText("UI_GuildWar", "firstGuildOpen"), GlobalTools.FormatTime3(m_OpenGuildBattleUIInfo.rest_sec));
+            leftTimeLabel.text = string.Format(GameData.GetLocalText("UI_GuildWar", "firstGuildOpen"), GlobalTools.FormatTime3(m_OpenGuildBattleUIInfo.rest_sec * 1000L));
         }
         else if(m_OpenGuildBattleUIInfo.battle_phase == 5)
         {
@@ -228,8 +228,7 @@ public class UI_GuildWar : MonoBehaviour {
         if(time > 0)
         {
             lab.gameObject.SetActive(true);
-            // FormatTime3 is given ms here but rest_sec (seconds) in phase 0; both units pass
-            // through the same formatter.
+            // FormatTime3 takes milliseconds.
             lab.text = string.Format(GameData.GetLocalText("UI_GuildWar", "prepareEnd"), GlobalTools.FormatTime3(time));
         }
         else

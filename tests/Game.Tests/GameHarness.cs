@@ -7,7 +7,18 @@ using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: TestCollectionOrderer("GameLastOrderer", "Game.Tests")]
 
+// The collection "Game" runs after the others: the game it starts loads the real tables once and keeps them.
+public class GameLastOrderer : ITestCollectionOrderer
+{
+	public System.Collections.Generic.IEnumerable<Xunit.Abstractions.ITestCollection> OrderTestCollections(System.Collections.Generic.IEnumerable<Xunit.Abstractions.ITestCollection> collections)
+	{
+		return System.Linq.Enumerable.OrderBy(collections, c => c.DisplayName == "Game" ? 1 : 0);
+	}
+}
+
+// Tests that use it belong to the collection "Game", so that no other test resets the engine between them.
 // Runs the game as a user does: the server stand-in in its own process on a free port of 127.0.0.1, and the
 // Player's scene and touch commands in this process. The game's statics live for the whole test run, so the
 // game is started once and every job test goes on from where the previous one left it.
@@ -64,6 +75,21 @@ public static class GameHarness
 			FrameLoop.Run(0.1f);
 		}
 		return output.ToString();
+	}
+
+	// the start as a first-time user goes through it, once: the logo, the agreement, the login, the sign-in and the
+	// server choice; the screens seen on the way are kept for the start test
+	public static readonly System.Collections.Generic.List<string> StartScreens = new System.Collections.Generic.List<string>();
+	public static void ToServerChoice()
+	{
+		Start();
+		if (StartScreens.Count > 0) return;
+		StartScreens.Add(WaitFor("UI_CompanyLogoGI"));
+		StartScreens.Add(WaitFor("UI_UserTreaty"));
+		Run("click UI Root/UI_UserTreaty/zu1/arrow/arrow_bg", "click UI Root/UI_UserTreaty/zu2/arrow/arrow_bg", "click UI Root/UI_UserTreaty/ok/OK");
+		StartScreens.Add(WaitFor("huangse"));
+		Run("click UI Root/UI_QQLogin/huangse");
+		StartScreens.Add(WaitFor("\"Local\""));
 	}
 
 	// runs frames until the screen shows the text (a name, a label text), or the game time runs out

@@ -1,17 +1,16 @@
 using Xunit;
 
+[Collection("Game")]
 public class StartTests
 {
 	// the start: logo, the agreement on a first start, the login screen, then the sign-in brings the server choice
 	[Fact]
 	public void StartReachesTheLoginAndTheServerChoice()
 	{
-		GameHarness.Start();
-		Assert.Contains("UI_CompanyLogoGI", GameHarness.WaitFor("UI_CompanyLogoGI"));
-		Assert.Contains("UI_UserTreaty", GameHarness.WaitFor("UI_UserTreaty"));
-		GameHarness.Run("click UI Root/UI_UserTreaty/zu1/arrow/arrow_bg", "click UI Root/UI_UserTreaty/zu2/arrow/arrow_bg", "click UI Root/UI_UserTreaty/ok/OK");
-		Assert.Contains("huangse", GameHarness.WaitFor("huangse"));
-		GameHarness.Run("click UI Root/UI_QQLogin/huangse");
-		Assert.Contains("\"Local\"", GameHarness.WaitFor("\"Local\""));
+		GameHarness.ToServerChoice();
+		Assert.Contains("UI_CompanyLogoGI", GameHarness.StartScreens[0]);
+		Assert.Contains("UI_UserTreaty", GameHarness.StartScreens[1]);
+		Assert.Contains("huangse", GameHarness.StartScreens[2]);
+		Assert.Contains("\"Local\"", GameHarness.StartScreens[3]);
 	}
 }

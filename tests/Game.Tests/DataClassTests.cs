@@ -1,0 +1,48 @@
+using UnityEngine;
+using Xunit;
+
+// EquipWrapper's rules from table rows and the player's equipment; rich text through RTData.
+public class DataClassTests
+{
+	[Fact]
+	public void EquipCanLevelUpOnlyWithTheCoinsOfItsWearersTierColumn()
+	{
+		GameTestEnv.Start(("hero_info", "[{\"ID\":10002,\"Tier\":2}]"),
+			("equip_info", "[{\"ID\":30001,\"Type\":1,\"LvLimit\":10}]"),
+			// level 3 costs 100 coins for an armour (slot 1) of a tier 0 hero, 500 for a tier 2 hero
+			("equip_lvup_cost", "[{\"Lv\":3,\"Equip_Tier0\":[0,100,0,0,0,0],\"Equip_Tier2\":[0,500,0,0,0,0]}]"));
+		GameData.HeroListToDict();
+		GameData.EquipListToDict();
+		HeroWrapper.AddHero(GameJson.ToObject<NTM_Hero>("{\"index\":2,\"id\":10002,\"Equipids\":[7]}"));
+		EquipWrapper.AddEquip(GameJson.ToObject<NTM_Equipment>("{\"index\":7,\"id\":30001,\"level\":3}"));
+
+		PlayerData.Coin = 499;
+		Assert.False(EquipWrapper.IsEquipLvup(7));
+		PlayerData.Coin = 500;
+		Assert.True(EquipWrapper.IsEquipLvup(7));
+		Assert.True(EquipWrapper.IsHaveEquipCanLvUp(10002, (int)EquipWrapper.EquipOperateType.LV));
+	}
+
+	[Fact]
+	public void RichTextRoundTripsThroughRTDataAndBuildsItsPieces()
+	{
+		GameTestEnv.Start();
+		string json = "{\"info\":{\"x\":10,\"y\":20,\"w\":100000},\"nodes\":["
+			+ "{\"type\":\"text\",\"text\":\"Gold \",\"fontSize\":22,\"color\":\"ff8000\",\"scale\":1},"
+			+ "{\"type\":\"sprite\",\"atlas\":\"Prefabs/UI/Icons/Common/Common_Atlas\",\"sprName\":\"coin\",\"scale\":2}]}";
+
+		RTData data = RichTextHelper.ToData(RichTextHelper.ToJson(RichTextHelper.ToData(json)));
+		Assert.Equal(20f, data.info.y);
+		Assert.Equal("ff8000", data.nodes[0].color);
+		Assert.Equal("coin", data.nodes[1].sprName);
+
+		GameObject root = RichTextHelper.CreateRichText(new GameObject("panel").transform, data);
+		UILabel label = root.transform.Find("lab_0_0").GetComponent<UILabel>();
+		Assert.Equal("Gold ", label.text);
+		Assert.Equal(22, label.fontSize);
+		Assert.Equal(new Color(1f, 128 / 255f, 0f), label.color);
+		Transform spr = root.transform.Find("spr_0_1");
+		Assert.Equal("coin", spr.GetComponent<UISprite>().spriteName);
+		Assert.Equal(Vector3.one * 2, spr.localScale);
+	}
+}
