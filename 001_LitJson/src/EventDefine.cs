@@ -10,6 +10,6 @@ public static class EventDefine
 		public const int WeekCard = 7;
 		public const int DailyMarsterEvents = 8;
 		public const int TimeLimitedCharge = 11;
-		public const int ChildMayDayMission = 65;
+		public const int ChildMayDayMission = 60;
 	}
 }
