@@ -24,6 +24,7 @@ public static class Shops
 	static readonly Dictionary<(int, int), int> s_Opened = new Dictionary<(int, int), int>();
 	static readonly List<J> s_CatWins = new List<J>();
 	static readonly List<J> s_WheelNews = new List<J>();
+	static readonly Dictionary<int, int> s_GoldCalls = new Dictionary<int, int>();
 	static readonly Dictionary<(int, DateTime), int> s_TopPrizes = new Dictionary<(int, DateTime), int>();
 
 	public static void Register()
@@ -111,7 +112,7 @@ public static class Shops
 		r["/game/shop/onekeydiamondcoin"] = q => Program.Ok(new J { ["Results"] = new object[0], ["Crits"] = new int[0], ["Count"] = q.P.VipCounts.TryGetValue(8, out int n) ? n : 0 });
 
 		// the tavern
-		r["/game/lottery/enterbar"] = q => Program.Ok(new J { ["NextFreeTime"] = q.P.NextFreeTime, ["FreeTimes"] = q.P.FreeTimes, ["SoulBox"] = SoulBox(), ["ProgressBar"] = 0, ["ProgressBarMax"] = -1, ["countremian"] = 0 });
+		r["/game/lottery/enterbar"] = q => Program.Ok(new J { ["NextFreeTime"] = q.P.NextFreeTime, ["FreeTimes"] = q.P.FreeTimes, ["SoulBox"] = SoulBox(), ["ProgressBar"] = 0, ["ProgressBarMax"] = -1, ["countremian"] = HeroIn(q.P) });
 		r["/game/lottery/lottery"] = Draw;
 		r["/game/lottery/soulbox"] = SoulBoxDraw;
 		r["/game/lottery/soulboxkr"] = SoulBoxDraw;
@@ -216,23 +217,31 @@ public static class Shops
 		return new[] { i, id, count, 0, Math.Max(1, Tables.Int(hero, "InitStar")) };
 	}
 
-	// n things: a hero now and then, else one of the goods
-	static List<int[]> Lot(Player p, int n)
+	// n things: a hero now and then (and on every tenth gold call, from the first on), else one of the goods
+	static List<int[]> Lot(Player p, int n, bool gold)
 	{
 		List<JsonObject> heroes = Heroes(), items = Wares();
 		List<int[]> result = new List<int[]>();
 		for (int i = 0; i < n && heroes.Count + items.Count > 0; i++)
 		{
-			JsonObject row = heroes.Count > 0 && (items.Count == 0 || s_Random.Next(5) == 0) ? heroes[s_Random.Next(heroes.Count)] : items[s_Random.Next(items.Count)];
+			bool hero = gold && GoldCalls(p) % 10 == 0 || s_Random.Next(5) == 0;
+			if (gold)
+				s_GoldCalls[p.Pid] = GoldCalls(p) + 1;
+			JsonObject row = heroes.Count > 0 && (items.Count == 0 || hero) ? heroes[s_Random.Next(heroes.Count)] : items[s_Random.Next(items.Count)];
 			result.Add(Take(p, i, Tables.Int(row, "ID"), 1));
 		}
 		return result;
 	}
 
+	static int GoldCalls(Player p) => s_GoldCalls.TryGetValue(p.Pid, out int n) ? n : 0;
+
+	// the gold calls to the next one that brings a hero, this one counted
+	static int HeroIn(Player p) => (10 - GoldCalls(p) % 10) % 10 + 1;
+
 	static J Drawn(Player p, List<int[]> result) => Program.Ok(new J
 	{
 		["lotteryresult"] = result, ["NextFreeTime"] = p.NextFreeTime, ["FreeTimes"] = p.FreeTimes, ["FlagValueEx"] = p.FlagValueEx,
-		["ProgressBar"] = 0, ["ProgressBarMax"] = -1, ["countremian"] = 0,
+		["ProgressBar"] = 0, ["ProgressBarMax"] = -1, ["countremian"] = HeroIn(p),
 	});
 
 	// a draw: type 0 for coins (5 free a day, one every 10 minutes, or a 55007 ticket), 1 for diamonds (one free a
@@ -293,7 +302,7 @@ public static class Shops
 			paid = false;
 		if (!paid)
 			return Program.Err(1, "not enough money");
-		return Drawn(p, Lot(p, n));
+		return Drawn(p, Lot(p, n, type == 1));
 	}
 
 	// the soul box (open from the VIP level whose vip_info SoulBoxOpen is 0 or more): soul stones of its heroes, for
