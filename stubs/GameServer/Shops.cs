@@ -295,7 +295,9 @@ public static class Shops
 				paid = combo == 0 && p.Spend(55027, 1) || p.Spend(Player.Diamond, combo == 1 ? 680 : 80);
 			if (!paid)
 				return Program.Err(1, "not enough money");
+			// each box leaves a box fragment (50011) too, which the fragments' goods cost
 			int[] box = Tables.Ints(ConfigRow(), "EquipBoxReward");
+			p.Give(50011, n);
 			return Drawn(p, Enumerable.Range(0, box.Length > 0 ? n : 0).Select(i => Take(p, i, box[s_Random.Next(box.Length)], 1)).ToList());
 		}
 		else
