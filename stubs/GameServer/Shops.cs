@@ -131,7 +131,7 @@ public static class Shops
 		// a VIP level's gift (vip_info's RewardID for its Cost[1] diamonds) and its time-limited package (RewardID2 for
 		// Cost2[1]), once each, from that VIP level on
 		r["/game/shop/buyvipitem"] = q => VipGift(q, "RewardID", "RewardNum", "Cost", "vipgift");
-		r["/game/shop/buyvipitemex"] = q => VipGift(q, "RewardID2", "RewardNum2", "Cost2", "vippackage");
+		r["/game/shop/buyvipitemex"] = q => VipGift(q, "RewardID2", "RewardNum2", "Cost2", "vippackage" + System.Globalization.ISOWeek.GetWeekOfYear(DateTime.Now.AddHours(-5)) + "_");
 	}
 
 	static JsonObject Vip(int level) => Tables.Row("vip_info", "VIPLv", level);

@@ -79,6 +79,9 @@ namespace UnityEngine
 		internal void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (ReferenceEquals(p, m_Parent)) return;
+			// a transform under itself would close a circle in the tree: the engine keeps its parent then
+			for (Transform t = p; !(t is null); t = t.m_Parent)
+				if (ReferenceEquals(t, this)) { Debug.LogError("Cannot set the parent of " + m_GameObject.name + " to itself or its child"); return; }
 			Vector3 pos = position, scale = lossyScale;
 			Quaternion rot = rotation;
 			m_Parent?.m_Children.Remove(this);
