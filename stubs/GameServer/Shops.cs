@@ -131,8 +131,11 @@ public static class Shops
 		// a VIP level's gift (vip_info's RewardID for its Cost[1] diamonds) and its time-limited package (RewardID2 for
 		// Cost2[1]), once each, from that VIP level on
 		r["/game/shop/buyvipitem"] = q => VipGift(q, "RewardID", "RewardNum", "Cost", "vipgift");
-		r["/game/shop/buyvipitemex"] = q => VipGift(q, "RewardID2", "RewardNum2", "Cost2", "vippackage" + System.Globalization.ISOWeek.GetWeekOfYear(DateTime.Now.AddHours(-5)) + "_");
+		r["/game/shop/buyvipitemex"] = q => VipGift(q, "RewardID2", "RewardNum2", "Cost2", "vippackage" + Week() + "_");
 	}
+
+	// the week, from Monday 5:00 on
+	static int Week() => System.Globalization.ISOWeek.GetYear(DateTime.Now.AddHours(-5)) * 100 + System.Globalization.ISOWeek.GetWeekOfYear(DateTime.Now.AddHours(-5));
 
 	static JsonObject Vip(int level) => Tables.Row("vip_info", "VIPLv", level);
 
