@@ -78,6 +78,7 @@ public static class Game
 		r["/game/battle/bossbattleresult"] = q =>
 		{
 			s_BossDamage[q.P.Pid] = Damage(q.P) + q.Int("damage");
+			q.P.VipCounts[108] = (q.P.VipCounts.TryGetValue(108, out int fights) ? fights : 0) + 1;
 			return Program.Ok(new J { ["BossCD"] = 0, ["Damage"] = q.Int("damage"), ["TotalDamage"] = Damage(q.P), ["DamageWeek"] = Damage(q.P), ["Rank"] = BossRank(q.P) });
 		};
 		r["/game/battle/getbossranklist"] = q => Program.Ok(new J { ["RankList"] = BossRanks() });
@@ -130,7 +131,6 @@ public static class Game
 		r["/game/battle/worship"] = q => Program.Ok(new J { ["CurPvEPower"] = q.P.CurPower() });
 		r["/game/reward/rankreward"] = q => Program.Ok(new J { ["RankReward"] = new object[0] });
 		r["/game/reward/getrankreward"] = q => q.Has("index") ? Once(q, "rankreward" + q.Int("index")) : Program.Ok(new J { ["CurPvEPower"] = q.P.CurPower() });
-		r["/game/reward/arenapointaward"] = q => Once(q, "arenapoint" + q.Int("index"));
 		r["/game/reward/getexpeditionreward"] = q => Once(q, "honor" + q.Int("index"));
 		r["/game/hero/setpvplineup"] = q => { q.P.PvPLineup = q.Ints("lineup"); q.P.PvPLeader = q.Int("leader"); return Program.Ok(new J { ["Leader"] = q.P.PvPLeader }); };
 		r["/game/hero/setpvpleader"] = q => { q.P.PvPLeader = q.Int("heroindex"); return Program.Ok(); };

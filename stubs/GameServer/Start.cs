@@ -158,6 +158,7 @@ public static class Start
 		JsonObject first = Tables.Rows("quest_info").Where(q => Tables.Int(q, "Genre") == 3 && !next.Contains(Tables.Int(q, "MissionID"))).OrderBy(q => Tables.Int(q, "MissionID")).FirstOrDefault();
 		if (first != null)
 			p.Offer(Tables.Int(first, "MissionID"));
+		Rewards.NewPlayer(p);
 		r.A.Players.Add(p);
 		p.Flush(new J());
 		return Enter(r, p);
@@ -168,6 +169,7 @@ public static class Start
 		r.S.Player = p;
 		r.A.LastServer = ServerID;
 		p.CurPower();
+		J sign = Rewards.SignInfo(p);
 		return Program.Ok(new J
 		{
 			["uid"] = p.Uid, ["zid"] = ServerID, ["pid"] = p.Pid, ["ConsumeMoney"] = 0,
@@ -188,11 +190,12 @@ public static class Start
 			["StagesCount"] = p.StageCount.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value), ["StageCD"] = new J(), ["BuyLimitCount"] = new J(),
 			["SystemTime"] = Program.Now, ["TimeOffset"] = (int)TimeZoneInfo.Local.GetUtcOffset(DateTime.UtcNow).TotalMilliseconds,
 			["StageStar"] = p.StageStar, ["ActiveStar"] = p.ActiveStar, ["FlagValue"] = p.FlagValue, ["FlagValueEx"] = p.FlagValueEx,
-			["FlagMap"] = p.FlagMap.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value), ["FlagSetMap"] = new J(),
+			["FlagMap"] = p.FlagMap.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value), ["FlagSetMap"] = p.FlagSets.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value),
 			["SkillBadges"] = p.Combos.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value), ["VipCounts"] = p.VipCounts.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value), ["PetSkillTimer"] = new J(), ["PetPoolInfo"] = new J(), ["TagBuffs"] = new J(),
 			["LastStage"] = p.LastStage, ["NewMailCount"] = p.Mails.Count(m => m.bOpened == 0), ["FriendIDs"] = p.Friends,
 			["ActiveInfo"] = new int[0], ["ArenaPoint"] = p.ArenaPoint, ["NextFreeTime"] = p.NextFreeTime, ["Exploit"] = p.Exploit, ["Honor"] = p.Honor, ["TotalHonor"] = p.Honor,
-			["SignFlag"] = p.Taken.Contains("sign" + DateTime.Now.ToString("yyyyMMdd")) ? 1 : 0, ["SignTimes"] = p.SignTimes, ["TotalSignTimes"] = p.TotalSignTimes, ["Award"] = new object[0], ["AwardEx"] = new object[0],
+			["SignFlag"] = sign["SignFlag"], ["SignTimes"] = p.SignTimes, ["DoubleFlag"] = p.DoubleFlag, ["TotalSignTimes"] = p.TotalSignTimes, ["Award"] = sign["Award"], ["AwardEx"] = new object[0],
+			["Events"] = Rewards.Events(p),
 			["LoginNotice"] = new object[0], ["CurrEntrusts"] = new object[0], ["Bottles"] = new object[0], ["Marquees"] = new object[0],
 			["CreateTime"] = p.CreateTime, ["GuildName"] = "", ["GuildIcon"] = "",
 		});
@@ -237,21 +240,22 @@ public static class Start
 		if (!r.P.Missions.TryGetValue(id, out Mission m) || m.State != 2)
 			return Program.Err(1, "mission not done");
 		JsonObject q = Quest(id);
-		int[] gold = Tables.Ints(q, "Gold");
-		if (gold.Length > 0)
-			r.P.Give(Player.Coin, gold[0]);
-		r.P.AddExp(r.P.Main, Tables.Int(q, "EXP"));
-		for (int i = 1; i <= 8; i++)
-			r.P.GiveAll(new[] { Tables.Ints(q, "Reward" + i) });
+		if (!Rewards.QuestReward(r.P, q))
+			return Program.Err(1, "not due yet");
 		r.P.SetMission(id, 3, m.Schedule);
+		// the main line offers its next quest; the other quests go on at once
 		foreach (int next in Tables.Ints(q, "NextID"))
-			r.P.Offer(next);
-		return Program.Ok();
+			if (Tables.Int(Quest(next), "Genre") == 3)
+				r.P.Offer(next);
+			else
+				Rewards.Accept(r.P, next);
+		return Program.Ok(new J { ["CurPvEPower"] = r.P.CurPower() });
 	}
 
 	// a won stage finishes the accepted quests that ask for it
 	public static void StageWon(Player p, int stage)
 	{
+		Rewards.StageWon(p, stage);
 		foreach (Mission m in p.Missions.Values.Where(m => m.State == 1).ToList())
 			if (Tables.Int(Quest(m.MissionID), "Type") == 0 && Tables.Int(Quest(m.MissionID), "StageID") == stage)
 				p.SetMission(m.MissionID, 2, 1);

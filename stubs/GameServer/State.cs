@@ -101,11 +101,14 @@ public class Player
 	public List<int> ToAccept = new List<int>();
 	public List<Mail> Mails = new List<Mail>();
 	public List<int> Friends = new List<int>(), FriendApplies = new List<int>();
-	public int SignTimes, TotalSignTimes, FreeTimes;
+	public int SignTimes, TotalSignTimes, FreeTimes, DoubleFlag;
+	public string Day = "";
 	public long[] NextFreeTime;
 	public Dictionary<int, int> FlagMap = new Dictionary<int, int>(), VipCounts = new Dictionary<int, int>();
 	public Dictionary<int, J> Combos = new Dictionary<int, J>();
 	public HashSet<string> Taken = new HashSet<string>();
+	// the rewards taken by key and id (PlayerData.GetFlagByKeyAndId): event tiers by EventIndex, arena score tiers (104), sign-in tiers (105)
+	public Dictionary<int, List<int>> FlagSets = new Dictionary<int, List<int>>();
 
 	// what changed while answering one request, sent back with the reply
 	readonly SortedSet<int> m_Items = new SortedSet<int>();
@@ -258,6 +261,16 @@ public class Player
 	}
 
 	public bool Flag(int index) => index < 64 && (FlagValue & (1L << index)) != 0;
+	public bool FlagEx(int index) => (FlagValueEx & (1L << index)) != 0;
+
+	public bool HasFlagSet(int key, int id) => FlagSets.TryGetValue(key, out List<int> ids) && ids.Contains(id);
+
+	public void SetFlagSet(int key, int id)
+	{
+		if (!FlagSets.ContainsKey(key))
+			FlagSets[key] = new List<int>();
+		FlagSets[key].Add(id);
+	}
 
 	public void SetMission(int id, int state, int schedule = 0)
 	{
