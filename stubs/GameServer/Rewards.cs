@@ -202,7 +202,7 @@ public static class Rewards
 	{
 		Player p = q.P;
 		NewDay(p);
-		int hour = DateTime.Now.Hour;
+		double hour = DateTime.Now.TimeOfDay.TotalHours;
 		int meal = hour >= 12 && hour <= 14 ? Lunch : hour >= 18 && hour <= 20 ? Dinner : 0;
 		if (meal == 0 || p.FlagEx(meal))
 			return Program.Err(1, "no meal now");

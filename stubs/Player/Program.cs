@@ -98,24 +98,30 @@ public static class Program
 		}
 	}
 
-	// an active object by its path from a root, as tree prints it (children are looked at, never made)
+	// an active object by its path from a root, as tree prints it (children are looked at, never made); where siblings
+	// share a name, the first whose subtree holds the rest of the path
 	static GameObject Find(string path)
 	{
 		string[] names = path.Split('/');
 		foreach (GameObject root in FrameLoop.AllRoots)
 		{
 			if (root.name != names[0] || !root.activeInHierarchy) continue;
-			Transform t = root.transform;
-			for (int i = 1; i < names.Length && t != null; i++)
-			{
-				Transform next = null;
-				for (int c = 0; c < t.childCount && next == null; c++)
-					if (t.GetChild(c).name == names[i] && t.GetChild(c).gameObject.activeInHierarchy) next = t.GetChild(c);
-				t = next;
-			}
+			Transform t = Find(root.transform, names, 1);
 			if (t != null) return t.gameObject;
 		}
 		s_Out.WriteLine("not found: " + path);
+		return null;
+	}
+
+	static Transform Find(Transform t, string[] names, int i)
+	{
+		if (i == names.Length) return t;
+		for (int c = 0; c < t.childCount; c++)
+		{
+			Transform child = t.GetChild(c);
+			Transform found = child.name == names[i] && child.gameObject.activeInHierarchy ? Find(child, names, i + 1) : null;
+			if (found != null) return found;
+		}
 		return null;
 	}
 

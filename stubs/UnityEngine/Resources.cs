@@ -3,6 +3,7 @@
 // PATH.prefab file names).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -31,9 +32,22 @@ namespace UnityEngine
 		{
 			if (s_Placeholders.TryGetValue(path, out GameObject go) && go) return go;
 			s_Placeholders[path] = go = new GameObject(Path.GetFileName(path), true) { isPlaceholder = true };
-			// the prefab's own tree, where the game finds its children by name alone: their paths, one a line, in PATH.prefab
+			// the prefab's own tree, where the game finds its children by name alone: their paths, one a line, in PATH.prefab;
+			// a path may end with the child's local position ("items/item 0 159 0") where the game lays rows out from it
 			string tree = Path.Combine(FrameLoop.ResourcesPath, path + ".prefab");
-			if (File.Exists(tree)) foreach (string child in File.ReadAllLines(tree)) if (child.Trim().Length > 0) go.transform.Find(child.Trim());
+			if (File.Exists(tree))
+				foreach (string line in File.ReadAllLines(tree))
+				{
+					string[] w = line.Trim().Split(' ');
+					float x = 0, y = 0, z = 0;
+					bool at = w.Length >= 4 && float.TryParse(w[w.Length - 3], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+						&& float.TryParse(w[w.Length - 2], NumberStyles.Float, CultureInfo.InvariantCulture, out y)
+						&& float.TryParse(w[w.Length - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out z);
+					string child = at ? string.Join(" ", w, 0, w.Length - 3) : line.Trim();
+					if (child.Length == 0) continue;
+					Transform t = go.transform.Find(child);
+					if (at) t.localPosition = new Vector3(x, y, z);
+				}
 			return go;
 		}
 
