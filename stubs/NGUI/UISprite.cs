@@ -31,7 +31,8 @@ public class UISprite : UIBasicSprite
 public class UITexture : UIBasicSprite
 {
 	public Texture mainTexture;
-	public Material material;
+	// a blank material, as a texture of a prefab carries one (the game copies it and sets its properties)
+	public Material material = new Material((Shader)null);
 	public Rect uvRect = new Rect(0f, 0f, 1f, 1f);
 }
 
