@@ -191,7 +191,7 @@ public static class Rewards
 		JsonObject tier = Tables.Row("sign_accumulation", "Index", index);
 		if (tier == null || p.TotalSignTimes < Tables.Int(tier, "Days") || p.HasFlagSet(SignKey, index))
 			return Program.Err(1, "not signed in enough");
-		p.SetFlagSet(SignKey, index);
+		p.FlagSet(SignKey, index);
 		for (int i = 1; i <= 3; i++)
 			p.GiveAll(new[] { Tables.Ints(tier, "Reward" + i) });
 		return Program.Ok();
@@ -247,7 +247,7 @@ public static class Rewards
 		for (int i = 0; i < tiers.Count; i++)
 			if ((index == -1 || index == i) && p.ArenaPoint >= Tables.Int(tiers[i], "Score") && !p.HasFlagSet(ArenaScoreKey, i))
 			{
-				p.SetFlagSet(ArenaScoreKey, i);
+				p.FlagSet(ArenaScoreKey, i);
 				int[] ids = Tables.Ints(tiers[i], "RewardID"), nums = Tables.Ints(tiers[i], "RewardNum");
 				for (int k = 0; k < ids.Length && k < nums.Length; k++)
 					p.Give(ids[k], nums[k]);
@@ -303,7 +303,7 @@ public static class Rewards
 		int[] tier = e?.Tiers.FirstOrDefault(t => t[0] == q.Int("param"));
 		if (tier == null || !e.Reached(p, tier[0]) || p.HasFlagSet(e.Index, tier[0]))
 			return Program.Err(1, "not reached");
-		p.SetFlagSet(e.Index, tier[0]);
+		p.FlagSet(e.Index, tier[0]);
 		int heroes = p.Heros.Count;
 		foreach (int[] it in Items(tier))
 			p.Give(it[0], it[1]);

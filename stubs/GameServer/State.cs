@@ -107,8 +107,16 @@ public class Player
 	public Dictionary<int, int> FlagMap = new Dictionary<int, int>(), VipCounts = new Dictionary<int, int>();
 	public Dictionary<int, J> Combos = new Dictionary<int, J>();
 	public HashSet<string> Taken = new HashSet<string>();
-	// the rewards taken by key and id (PlayerData.GetFlagByKeyAndId): event tiers by EventIndex, arena score tiers (104), sign-in tiers (105)
+	// the client's FlagSetMap: ids under a key (1002: the star chests taken, dungeon * 10 + chest; an event's EventIndex:
+	// its tiers taken; 104: the arena score tiers taken; 105: the sign-in tiers taken)
 	public Dictionary<int, List<int>> FlagSets = new Dictionary<int, List<int>>();
+
+	public void FlagSet(int key, int id)
+	{
+		if (!FlagSets.ContainsKey(key))
+			FlagSets[key] = new List<int>();
+		FlagSets[key].Add(id);
+	}
 
 	// what changed while answering one request, sent back with the reply
 	readonly SortedSet<int> m_Items = new SortedSet<int>();
@@ -264,13 +272,6 @@ public class Player
 	public bool FlagEx(int index) => (FlagValueEx & (1L << index)) != 0;
 
 	public bool HasFlagSet(int key, int id) => FlagSets.TryGetValue(key, out List<int> ids) && ids.Contains(id);
-
-	public void SetFlagSet(int key, int id)
-	{
-		if (!FlagSets.ContainsKey(key))
-			FlagSets[key] = new List<int>();
-		FlagSets[key].Add(id);
-	}
 
 	public void SetMission(int id, int state, int schedule = 0)
 	{

@@ -18,6 +18,7 @@ public static class Program
 		Console.SetOut(Console.Error);
 		if (args.Length > 0) FrameLoop.ResourcesPath = Path.GetFullPath(args[0]);
 		FrameLoop.SceneLoaded = LoadScene;
+		FrameLoop.PrefabLoaded = LoadPrefab;
 		LoadScene(Application.loadedLevelName);
 
 		BlockingCollection<string> lines = new BlockingCollection<string>();
@@ -31,7 +32,7 @@ public static class Program
 		}
 	}
 
-	// what the scene of that name holds: the login scene, the start object; the loading and opening scenes, their script;
+	// what the scene of that name holds: the login scene, the start object; the loading, opening and battle scenes, their script;
 	// a town, its main camera and its scene script under the interface root
 	public static void LoadScene(string name)
 	{
@@ -44,6 +45,19 @@ public static class Program
 		}
 		if (name == "LV_Loading") new GameObject(name).AddComponent<LV_Loading>();
 		if (name == "LV_Opening") new GameObject(name).AddComponent<LV_Opening>();
+		if (name == "LV_Battle")
+		{
+			// the battle scene: the interface root with the heroes' info bars and floating numbers; the battle's root (found
+			// by name) with its ground points and heroes, carrying the campaign, which starts the fight
+			GameObject ui = new GameObject("BattleUI");
+			ui.transform.parent = UIRoot().transform;
+			ui.AddComponent<BattleUI_HeroInfoBarMgr>();
+			ui.AddComponent<BattleUI_FloatLabelMgr>();
+			GameObject battle = new GameObject("Battle_Local_326");
+			new GameObject("GroundPoints").transform.parent = battle.transform;
+			new GameObject("Heros").transform.parent = battle.transform;
+			battle.AddComponent<CampaignMain>();
+		}
 		if (name.StartsWith("LV_Town"))
 		{
 			UIRoot();
@@ -63,6 +77,76 @@ public static class Program
 		return root;
 	}
 
+	// what the prefab of that path holds where the game reads it: the battle ground, its battle camera looking across the
+	// line (own side at +z, the left of the screen) and twelve places (own 0-5, opponents 6-11, front rows first) with
+	// their points; a fighter's model, its points (top, centre, ...) and its clips (not shipped); a floating number, its label;
+	// the world map's places; the background texture's material
+	public static void LoadPrefab(string path, GameObject prefab)
+	{
+		if (path.StartsWith("Prefabs/Scenes/Battle/GroundPoints"))
+		{
+			Transform camera = prefab.transform.Find("CameraMain");
+			camera.gameObject.tag = "MainCamera";
+			camera.GetComponent<Camera>().fieldOfView = 30f;
+			camera.localPosition = new Vector3(-80f, 30f, 30f);
+			camera.localEulerAngles = new Vector3(25.5f, 90f, 0f);
+			prefab.transform.Find("CameraTarget").localPosition = new Vector3(0f, 0f, 7f);
+			BattleGround_PointsMgr ground = prefab.GetComponent<BattleGround_PointsMgr>();
+			ground.CsPositionsInfo = new Battle_PositionsInfo[12];
+			for (int i = 0; i < 12; i++)
+			{
+				Transform place = prefab.transform.Find("Place" + i);
+				place.localPosition = new Vector3((i % 3 - 1) * 8f, 0f, (i < 6 ? 40f : 20f) + (i % 6 < 3 ? 0f : 10f) * (i < 6 ? 1 : -1));
+				ground.CsPositionsInfo[i] = place.GetComponent<Battle_PositionsInfo>();
+				ground.CsPositionsInfo[i].Positions = Points(place, 15);
+			}
+		}
+		if (path == "Prefabs/Cutscenes/worldmap/worldmap")
+		{
+			// the world map, away from the interface: its camera looking at the places of map_01, each a box to touch
+			prefab.transform.localPosition = new Vector3(0f, 5000f, 0f);
+			prefab.transform.Find("Camera").localPosition = new Vector3(0f, 0f, -60f);
+			Transform map = prefab.transform.Find("map_01");
+			for (int i = 0; i < map.childCount; i++)
+			{
+				map.GetChild(i).localPosition = new Vector3((i - (map.childCount - 1) / 2f) * 15f, 0f, 0f);
+				map.GetChild(i).GetComponent<BoxCollider>().size = new Vector3(10f, 10f, 10f);
+			}
+		}
+		if (path.StartsWith("Prefabs/Characters/"))
+		{
+			prefab.GetComponent<BattleHero_PointsInfo>().PointsArray = Points(prefab.transform, 8, "Point_HP");
+			prefab.GetComponent<Animation>().clipsNotShipped = true;
+			prefab.isPlaceholder = false;
+		}
+		if (path.StartsWith("Prefabs/UI/Battle/FloatLabel_"))
+			prefab.GetComponent<BattleUI_FloatLabel>().CsUiLabels = new[] { prefab.transform.Find("Label1").GetComponent<UILabel>() };
+		// the interface's full-screen background texture, its material
+		if (path == "Prefabs/Scenes/Common/TextureAlpha")
+			prefab.GetComponent<UITexture>().material = new Material((Shader)null);
+		// the missions' row and the place of the next row: the game tells a row's mission from where it lies
+		if (path == "Prefabs/UI/Task/UI_Mission")
+		{
+			prefab.transform.Find("items/ScrollView/item").localPosition = new Vector3(0f, 159f, 0f);
+			prefab.transform.Find("items/ScrollView/item_pos").localPosition = new Vector3(0f, 59f, 0f);
+		}
+		// an effect is its particles, which are not shipped: an empty object that has nothing more
+		if (path.StartsWith("Prefabs/Effects/"))
+			prefab.isPlaceholder = false;
+	}
+
+	// points named Point0 (or the name given), Point1, ... under a place or a model, the first above it
+	static Transform[] Points(Transform parent, int count, string first = "Point0")
+	{
+		Transform[] points = new Transform[count];
+		for (int i = 0; i < count; i++)
+		{
+			points[i] = parent.Find(i == 0 ? first : "Point" + i);
+			points[i].localPosition = new Vector3(0f, i == 0 ? 6f : 3f, 0f);
+		}
+		return points;
+	}
+
 	public static void Command(string line)
 	{
 		string verb = line.Split(' ')[0];
@@ -75,7 +159,8 @@ public static class Program
 				break;
 			case "click":
 				GameObject target = Find(rest);
-				if (target != null) UICamera.Touch(target);
+				if (target != null && !InUI(target.transform) && target.GetComponents<Collider>().Length > 0) TouchScene(target);
+				else if (target != null) UICamera.Touch(target);
 				break;
 			case "input":
 				// the text is the last word (the path may hold spaces: "UI Root/...")
@@ -96,6 +181,31 @@ public static class Program
 				s_Out.WriteLine("commands: tree | click PATH | input PATH TEXT | wait SECONDS | quit");
 				break;
 		}
+	}
+
+	// a touch on an object of the 3D scene: at its point on the screen, through the camera that shows it; the interface's
+	// full-screen surface (the gray shade, 2048 wide) under the finger is pressed and released around it
+	static void TouchScene(GameObject target)
+	{
+		GameObject cover = null;
+		foreach (BoxCollider box in UnityEngine.Object.FindObjectsOfType<BoxCollider>())
+			if (box.enabled && box.size.x >= 2048f && InUI(box.transform)) cover = box.gameObject;
+		foreach (Camera camera in UnityEngine.Object.FindObjectsOfType<Camera>())
+		{
+			Vector3 p = camera.WorldToScreenPoint(target.transform.position);
+			if (!camera.enabled || camera.GetComponents<UICamera>().Length > 0 || (camera.cullingMask & (1 << target.layer)) == 0 || p.z <= 0f || p.x < 0f || p.y < 0f || p.x > Screen.width || p.y > Screen.height) continue;
+			if (cover != null) cover.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			EasyTouch.Touch(new Vector2(p.x, p.y));
+			if (cover != null) { cover.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver); cover.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); }
+			return;
+		}
+		s_Out.WriteLine("not on screen: " + target.name);
+	}
+
+	static bool InUI(Transform t)
+	{
+		while (t.parent != null) t = t.parent;
+		return t.name == "UI Root";
 	}
 
 	// an active object by its path from a root, as tree prints it (children are looked at, never made); where siblings
