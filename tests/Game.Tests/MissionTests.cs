@@ -1,3 +1,5 @@
+using System;
+using UnityEngine;
 using Xunit;
 
 // The quest-progress rule that every reply goes through (PlayerData.UpdateQuests, QuestWrapper.GetQuestInfoList).
@@ -39,5 +41,200 @@ public class MissionRuleTests
 		Assert.Equal(QuestState.Error, PlayerData.GetQuestStateByID(20001));
 		Assert.Equal(QuestState.Rewarded, PlayerData.GetQuestStateByID(40101));
 		Assert.Equal(10002, QuestWrapper.MainQuestID);
+	}
+}
+
+// Missions, daily rewards, events and activities, each from the town's main screen with the Player's commands.
+[Collection("Game")]
+public class MissionJobTests
+{
+	const string Top = "UI Root/UI_MainUI/top/";
+
+	// the town's main screen: reached from the server choice with a new character where the game is not there yet
+	static void ToMainScreen()
+	{
+		GameHarness.ToServerChoice();
+		if (Tree().Contains("UI_MainUI")) return;
+		const string Create = "UI Root/UI_CreateCharacter2/";
+		GameHarness.Run("click UI Root/UI_QQLogin/kaishi/kaishimaoxiang_button/kaishi");
+		GameHarness.WaitFor("icon_skip");
+		GameHarness.Run("click " + Create + "tiaoguo/icon_skip", "click " + Create + "xuanzuyingxiong/renwuanniu3/anniu2", "wait 3",
+			"click " + Create + "yixuanze/wanjiamingzi/name", "input " + Create + "yixuanze/wanjiamingzi/name Quester", "click " + Create + "yixuanze/kaishimaoxiang_button/anniu1i");
+		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI", 120));
+	}
+
+	static string Tree() => GameHarness.Run("tree");
+	static string Run(params string[] commands) { GameHarness.Run(commands); return GameHarness.Run("wait 1", "tree"); }
+
+	// a stage won, as the campaign reports it to the server and pays its loot (the battle itself is the campaign's job)
+	static void Won(int stage)
+	{
+		bool done = false;
+		UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(HttpCmd.CmdPveBattleStart(1, stage), (r, j) =>
+			UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(HttpCmd.CmdPveBattleResult(3, 0, 0, new System.Collections.Generic.List<int>(), new System.Collections.Generic.List<SuperSkillNode>()),
+				(r2, j2) => { PlayerData.UpdateItemChange(GameJson.ToObject<PELVATIA_CommonReward>(j2).ItemChange, j2); done = true; }))));
+		for (int i = 0; i < 50 && !done; i++) FrameLoop.Run(0.1f);
+	}
+
+	// the main quest: taken on the main screen and handed in to the captain (rewards paid), his report told in the
+	// dialogue panel, the next quest's detail panel; each step a command of the quest
+	[Fact]
+	public void MainQuestIsTakenAndHandedInToTheCaptain()
+	{
+		ToMainScreen();
+		Run("click UI Root/UI_MainUI/taskInfo/task_frame", "wait 3");
+		Assert.Contains("\"The forest road\"", Run("click UI Root/UI_TaskPanel1/back/back_btn"));
+		Won(110101);
+		int coins = PlayerData.Coin, diamonds = PlayerData.Diamond;
+		Run("click UI Root/UI_MainUI/taskInfo/task_frame", "wait 3");
+		Assert.Equal(10002, QuestWrapper.MainQuestID);
+		Assert.Equal(coins + 100, PlayerData.Coin);
+
+		string tree = Run("click UI Root/UI_MainUI/taskInfo/task_frame", "wait 2");
+		Assert.Contains("\"You are back! Is the forest road clear?\"", tree);
+		Run("click UI Root/UI_TaskPanel2/heipian/tiaoguo/icon_skip", "wait 3");
+		Assert.Equal(10003, QuestWrapper.MainQuestID);
+		Assert.Equal(diamonds + 20, PlayerData.Diamond);
+
+		Run("click UI Root/UI_MainUI/taskInfo/task_frame", "wait 3");
+		Assert.Equal(QuestState.Accepted, QuestWrapper.MainQuestState);
+		tree = Run("click UI Root/UI_TaskPanel1/group1_button/anniu_di", "wait 2");
+		Assert.Contains("\"Win stage 1-2.\"", tree);
+		Assert.Contains("\"2000\"", tree);
+		Assert.Contains("UI_MainUI", Run("click UI Root/UI_TaskPanel3/group2_button/lingqujiangli_button/jiehsourenwu2", "wait 2"));
+	}
+
+	// the missions: the achievements with their progress; a finished one is taken, its reward paid and the next of its
+	// chain shown
+	[Fact]
+	public void MissionsShowProgressAndPayAFinishedOne()
+	{
+		ToMainScreen();
+		Won(110101);
+		Run("click " + Top + "1801/obj_btn", "wait 1");
+		string tree = Run("click UI Root/UI_Mission/btn/achievement/weixuanzhong_but/btn");
+		Assert.Contains("\"Clear stage 1-1\"", tree);
+		Assert.Contains("\"Win 20 stages\"", tree);
+		int diamonds = PlayerData.Diamond, coins = PlayerData.Coin;
+		tree = Run("click UI Root/UI_Mission/items/ScrollView/30001/get/get_btn", "wait 1");
+		Assert.Equal(diamonds + 20, PlayerData.Diamond);
+		Assert.Equal(coins + 2000, PlayerData.Coin);
+		Assert.Contains("\"Clear stage 1-2\"", tree);
+		Assert.Contains("UI_MainUI", Run("click UI Root/UI_MissionDialog/get/get_btn", "click UI Root/UI_Mission/back"));
+	}
+
+	// the power reward and the VIP gift among the daily missions: the meal is taken in its hours (stamina rises), out
+	// of them it shows its waiting tip and no button; the VIP gift is taken once (sweep tickets)
+	[Fact]
+	public void PowerRewardInItsHoursAndTheVipGift()
+	{
+		ToMainScreen();
+		Run("click " + Top + "1801/obj_btn", "wait 1");
+		Run("click UI Root/UI_Mission/btn/daily/weixuanzhong_but/btn");
+		float hour = (PlayerData.SystemTime + PlayerData.SystemTimeArea) % 86400000L / 3600000f;
+		int power = PlayerData.PvEPower, tickets = ItemWrapper.GetItemCount(55002);
+		if (hour >= 12 && hour <= 14 || hour >= 18 && hour <= 20)
+		{
+			Run("click UI Root/UI_Mission/items/ScrollView/0/get/get_btn", "wait 1", "click UI Root/UI_MissionDialog/get/get_btn");
+			Assert.Equal(power + 120, PlayerData.PvEPower);
+		}
+		else
+			Assert.Contains("\"" + GameData.GetLocalText("UI_Mission", hour < 12 ? "dailyGetHp1" : hour < 18 ? "dailyGetHp2" : "dailyGetHp1Next") + "\"", Tree());
+		Run("click UI Root/UI_Mission/items/ScrollView/0/get/get_btn", "wait 1");
+		Assert.Equal(tickets + 5, ItemWrapper.GetItemCount(55002));
+		Assert.Contains("UI_MainUI", Run("click UI Root/UI_MissionDialog/get/get_btn", "click UI Root/UI_Mission/back"));
+	}
+
+	// the daily sign-in: this month's list, today's reward taken (its popup), and a sign-in tier not yet due refused
+	// with the client's message
+	[Fact]
+	public void SignInPaysTodayAndRefusesATierNotDue()
+	{
+		ToMainScreen();
+		string tree = Run("click " + Top + "1802/obj_btn", "wait 1");
+		Assert.Contains("\"Hero of the month\"", tree);
+		Assert.Contains("\"0/3\"", tree);
+		int coins = PlayerData.Coin;
+		tree = Run("click UI Root/UI_DailyReward/meiriqiandao/lingqu", "wait 1");
+		Assert.Equal(coins + 1000, PlayerData.Coin);
+		Assert.Contains("\"Signed in 1 days\"", tree);
+		Assert.Contains("\"X1000\"", tree);
+		tree = Run("click UI Root/UI_DailyAwardGet/ok_btn", "click UI Root/UI_DailyReward/libaomokuai/btn/cz_but");
+		Assert.Contains("\"/game/reward/totalsignaward: 1\"", tree);
+		Assert.Contains("UI_MainUI", Run("click UI Root/UI_DailyReward/back"));
+	}
+
+	// the seven days: the first day's gift taken; a later day is not open yet (the client's message)
+	[Fact]
+	public void SevenDaysPayTheFirstDayAndKeepLaterDaysShut()
+	{
+		ToMainScreen();
+		string tree = Run("click " + Top + "1804/obj_btn", "wait 1");
+		Assert.Contains("\"Day 1 gift\"", tree);
+		int coins = PlayerData.Coin, diamonds = PlayerData.Diamond;
+		Run("click UI Root/UI_SevenDay/items/ScrollView/item0/get/get_btn", "wait 1", "click UI Root/UI_MissionDialog/get/get_btn");
+		Assert.Equal(coins + 5000, PlayerData.Coin);
+		Assert.Equal(diamonds + 10, PlayerData.Diamond);
+		Assert.Contains("\"This day has not started yet.\"", GameHarness.Run("click UI Curtain/SevenDayItem/rili/7/bai_bg", "tree"));
+		Assert.Contains("UI_MainUI", Run("click UI Root/UI_SevenDay/fanhui/liaolifanhui", "wait 1"));
+	}
+
+	// the events: the level gifts not reached yet, the login days' first tier taken
+	[Fact]
+	public void EventsPayAReachedTier()
+	{
+		ToMainScreen();
+		string tree = Run("click " + Top + "1803/obj_btn", "wait 1");
+		Assert.Contains("\"Level gifts 5\"", tree);
+		tree = Run("click UI Root/UI_Events/items/ScrollView/12/weixuanzhong_but/btn");
+		Assert.Contains("\"Login days 7\"", tree);
+		int coins = PlayerData.Coin;
+		Run("click UI Root/UI_Events/items1/ScrollView/tongguoditu/0/get/get_btn", "wait 1");
+		Assert.Equal(coins + 2000, PlayerData.Coin);
+		Assert.Contains("UI_MainUI", Run("click UI Root/UI_MissionDialog/get/get_btn", "click UI Root/UI_Events/back"));
+	}
+
+	// the activities and kingdom missions list their stages and days (one needs a higher level: the client's message);
+	// the big event shows its gift
+	[Fact]
+	public void ActivitiesKingdomMissionsAndTheBigEvent()
+	{
+		ToMainScreen();
+		string tree = Run("click " + Top + "1806/obj_btn", "wait 1");
+		Assert.Contains("\"Gold cave\"", tree);
+		Assert.Contains("\"Open every day\"", tree);
+		Assert.Contains("\"Needs level 10.\"", GameHarness.Run("click UI Root/UI_Activity/fuben/ScrollView/item0", "tree"));
+		Run("click UI Root/UI_Activity/back");
+		tree = Run("click " + Top + "1807/obj_btn", "wait 1");
+		Assert.Contains("\"Border patrol\"", tree);
+		Run("click UI Root/UI_KingdomMission/back");
+		tree = Run("click " + Top + "1805/obj_btn", "wait 1");
+		Assert.Contains("\"x50000\"", tree);
+		Assert.Contains("UI_MainUI", Run("click UI Root/UI_BigEvent/X"));
+	}
+
+	// the arena score tiers (opened as the arena screen opens them): none reached, so taking them all brings the
+	// client's message
+	[Fact]
+	public void ArenaScoreRewardsNotDue()
+	{
+		ToMainScreen();
+		UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(UI_ArenaScoreReward.GetResName(), () => UIManager.GetArenaScoreReward().InitData()));
+		string tree = Run("wait 1");
+		Assert.Contains("mingci_shuzi  \"60\"", tree);
+		Assert.Contains("\"No reward to take yet.\"", GameHarness.Run("click UI Root/UI_ArenaScoreReward/items/ScrollView/First/lbl/yjlq_zu/yjlq", "wait 0.5", "tree"));
+		Assert.DoesNotContain("UI_ArenaScoreReward", Run("click UI Root/UI_ArenaScoreReward/back"));
+	}
+
+	// a hero's strategy (opened as the hero screens open it): his part, skills, states and story
+	[Fact]
+	public void StrategyOfTheMonthsHero()
+	{
+		ToMainScreen();
+		UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(UI_Strategy.GetResName(), () => UIManager.GetStrategy().InitData(10064)));
+		string tree = Run("wait 1");
+		Assert.Contains("\"[ee0000][Slash][-]Strikes the enemy in front.\"", tree);
+		Assert.Contains("state_tag  \"Stun\"", tree);
+		Assert.DoesNotContain("UI_Strategy", Run("click UI Root/UI_Strategy/back"));
 	}
 }
