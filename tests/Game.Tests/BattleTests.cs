@@ -1,0 +1,77 @@
+using UnityEngine;
+using Xunit;
+
+// The battle rules the campaign rests on, through the game's own battle classes: a hit's damage, a buff, a side
+// wiped out ending the fight.
+public class BattleRuleTests
+{
+	// two fighters (creatures: their stats straight from the table), a strike (100% of the attack), a war cry (the
+	// strike, and +20% attack on oneself for two turns), a blow that kills
+	static void Tables()
+	{
+		GameTestEnv.Start(
+			("enemy_info", "[{\"ID\": 20901, \"Level\": 1, \"NAtk0\": 29001, \"Tag\": [], \"ATK\": 100, \"DEF\": 10, \"HP\": 500, \"SPD\": 100, \"Skill0\": [29002, 0, 0, 0]},"
+				+ "{\"ID\": 20902, \"Level\": 1, \"NAtk0\": 29001, \"Tag\": [], \"ATK\": 30, \"DEF\": 20, \"HP\": 200, \"SPD\": 50}]"),
+			("skill_info", "[{\"ID\": 29001, \"SkillType\": 0, \"TargetType\": 0, \"EffectTarget\": [1901], \"EffectTargetCondtion\": [0], \"AttackPhase\": [100]},"
+				+ "{\"ID\": 29002, \"SkillType\": 1, \"TargetType\": 0, \"EffectSelf\": 1902, \"EffectTarget\": [1901], \"EffectTargetCondtion\": [0], \"AttackPhase\": [100]}]"),
+			("effect_info", "[{\"ID\": 1901, \"EffectType\": 0, \"EffectParam\": [10000, 0, 0, 0, 0]},"
+				+ "{\"ID\": 1902, \"EffectType\": 100, \"EffectParam\": [0, 1, 2000, 0], \"Duration\": 2}]"));
+		GameData.HeroListToDict();
+		GameData.SkillListToDict();
+		GameData.EffectListToDict();
+		CampaignMain.m_CampaignType = CampaignType.CAMPAIGN_TYPE_PVP;
+		BattleMain.battleinitInfo = new BattleInitInfo(1, BattleType.BATTLE_TYPE_PVP, null, true);
+	}
+
+	// fighter a in the first place of one side, b in the first place of the other
+	static void Sides(int a, int b)
+	{
+		BattleMember[] members = new BattleMember[12];
+		members[0] = new BattleMember { RoleID = a };
+		members[6] = new BattleMember { RoleID = b };
+		BattleMain.CreatePlayerMember(members, null, CampaignType.CAMPAIGN_TYPE_PVP);
+		BattleMain.MaxRound = 80;
+	}
+
+	[Fact]
+	public void AHitTakesTheAttackLessTheDefenceTimesTheSkillsShare()
+	{
+		Tables();
+		Sides(20901, 20902);
+		new BattleSpell(BattleMain.BattleMembers[0], 29001, 1).Cast();
+		Assert.Equal(200 - (100 - 20), BattleMain.BattleMembers[6].CurHP);
+		Assert.Equal(500, BattleMain.BattleMembers[0].CurHP);
+	}
+
+	[Fact]
+	public void AWarCryRaisesTheAttackOfTheNextHits()
+	{
+		Tables();
+		Sides(20901, 20902);
+		new BattleSpell(BattleMain.BattleMembers[0], 29002, 1).Cast();
+		Assert.Equal(120f, BattleMain.BattleMembers[0].GetValue(ObjectFields.OBJECT_FIELD_ATK));
+		Assert.Single(BattleMain.BattleMembers[0].CurBuffs);
+		int before = BattleMain.BattleMembers[6].CurHP;
+		new BattleSpell(BattleMain.BattleMembers[0], 29001, 1).Cast();
+		Assert.Equal(120 - 20, before - BattleMain.BattleMembers[6].CurHP);
+	}
+
+	[Fact]
+	public void TheFightEndsWhenOneSideHasFallen()
+	{
+		Tables();
+		Sides(20901, 20902);
+		BattleMain battle = new GameObject("battle").AddComponent<BattleMain>();
+		battle.StartCoroutine(battle.BattleStart(new BattleInitInfo(1, BattleType.BATTLE_TYPE_PVP, null, true)));
+		FrameLoop.Run(1f);
+		Assert.Equal(BattleState.BATTLE_STATE_WIN, BattleMain.Battlestate);
+		Assert.True(BattleMain.BattleMembers[6].IsDead());
+		Assert.False(BattleMain.BattleMembers[0].IsDead());
+
+		Sides(20902, 20901);
+		battle.StartCoroutine(battle.BattleStart(new BattleInitInfo(1, BattleType.BATTLE_TYPE_PVP, null, true)));
+		FrameLoop.Run(1f);
+		Assert.Equal(BattleState.BATTLE_STATE_LOST, BattleMain.Battlestate);
+		Assert.True(BattleMain.BattleMembers[0].IsDead());
+	}
+}
