@@ -75,3 +75,64 @@ public class BattleRuleTests
 		Assert.True(BattleMain.BattleMembers[0].IsDead());
 	}
 }
+
+// The campaign as a player goes through it with the Player's commands, from the main screen and back.
+[Collection("Game")]
+public class CampaignTests
+{
+	const string Choose = "UI Root/UI_BattleChoose_New/", Stage = Choose + "secondPanel/UI_BattleChooseLv2_New/map/110101";
+
+	// the main screen: a new character (the warrior) after the opening story battle, if no job test has made one yet
+	static void ToMainScreen()
+	{
+		GameHarness.ToServerChoice();
+		if (GameHarness.Run("tree").Contains("UI_MainUI"))
+			return;
+		GameHarness.Run("click UI Root/UI_QQLogin/kaishi/kaishimaoxiang_button/kaishi");
+		GameHarness.WaitFor("UI_CreateCharacter2");
+		GameHarness.Run("click UI Root/UI_CreateCharacter2/tiaoguo/icon_skip", "click UI Root/UI_CreateCharacter2/xuanzuyingxiong/renwuanniu3/anniu2");
+		GameHarness.WaitFor("kaishimaoxiang_button");
+		GameHarness.Run("click UI Root/UI_CreateCharacter2/yixuanze/wanjiamingzi/name", "input UI Root/UI_CreateCharacter2/yixuanze/wanjiamingzi/name Campaigner",
+			"click UI Root/UI_CreateCharacter2/yixuanze/kaishimaoxiang_button/anniu1i");
+		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI", 300));
+	}
+
+	// the world map from the main screen, the forest road's stages, stage 1-1 with the formation (the leader set on the
+	// first place), the fight to the win screen with its stars and gold, the first star chest, then a sweep of 1-1
+	[Fact]
+	public void FirstStageIsFoughtWonSweptAndItsStarChestTaken()
+	{
+		ToMainScreen();
+		GameHarness.Run("click UI Root/UI_MainUI/bottom/flex/flex_btn");
+		GameHarness.WaitFor("map_01");
+		GameHarness.Run("click worldmap/map_01/Forest");
+		Assert.Contains("\"Forest road\"", GameHarness.WaitFor("110101"));
+		GameHarness.Run("click " + Stage);
+		string detail = GameHarness.WaitFor("chuji_button");
+		Assert.Contains("\"+120\"", detail);
+		Assert.DoesNotContain("not found", GameHarness.Run("wait 2", "click UI Curtain/UI_Formation_Hero/zhengxiing/duizhangbutton/zhenzhiduizhangi",
+			"click UI Curtain/UI_Formation_Hero/zhengxiing/touchPanel/1", "click UI Curtain/UI_BattleChooseLv3/chuji_button"));
+		string win = GameHarness.WaitFor("zhizuoyici", 300);
+		Assert.Contains("dian2", win);
+		Assert.Contains("goldNum  \"+120\"", win);
+
+		GameHarness.Run("click UI Root/UI_BattleWin/jixumaoxian/zhizuoyici");
+		Assert.Contains("\"X3\"", GameHarness.WaitFor("xingshu"));
+		GameHarness.Run("click " + Choose + "xingshu/0/xiang_b");
+		Assert.Contains("num  \"X500\"", GameHarness.WaitFor("UI_MissionDialog"));
+		GameHarness.Run("wait 1", "click UI Root/UI_MissionDialog/get/get_btn");
+
+		GameHarness.Run("click " + Stage);
+		GameHarness.WaitFor("saodang1ci");
+		GameHarness.Run("click UI Curtain/UI_BattleChooseLv3/shaodang/saodang1ci");
+		Assert.Contains("jingbi_shuzi  \"+120\"", GameHarness.WaitFor("UI_MopUpResult"));
+
+		// back to the main screen: the gold of the fight, the chest and the sweep on it
+		GameHarness.Run("wait 2", "click UI Curtain/UI_MopUpResult/close", "wait 1", "click UI Curtain/UI_BattleChooseLv3/guanbi", "wait 1", "click " + Choose + "fanhui/btn_fanhui");
+		GameHarness.WaitFor("liaolifanhui");
+		GameHarness.Run("click UI Root/UI_WorldMap/fanhui/liaolifanhui");
+		string main = GameHarness.WaitFor("UI_MainUI");
+		System.IO.File.WriteAllText("/tmp/job13_main.txt", main);
+		Assert.Contains("lbl  \"740\"", main);
+	}
+}
