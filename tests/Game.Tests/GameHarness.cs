@@ -59,6 +59,8 @@ public static class GameHarness
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", data);
 		FrameLoop.Reset();
 		FrameLoop.ResourcesPath = Path.Combine(Root, "Resources");
+		// the tables that tests of other collections loaded (GameTestEnv) are dropped: the game reads the real ones
+		ResourceMgr.ReleaseAllRes();
 		HttpConfig.ZoneSvrUrl = "http://127.0.0.1:" + port;
 		FrameLoop.SceneLoaded = Program.LoadScene;
 		FrameLoop.PrefabLoaded = Program.LoadPrefab;
