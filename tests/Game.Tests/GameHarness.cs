@@ -9,12 +9,13 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 [assembly: TestCollectionOrderer("GameLastOrderer", "Game.Tests")]
 
-// The collection "Game" runs after the others: the game it starts loads the real tables once and keeps them.
+// The collection "Game" runs after the others: the game it starts loads the real tables once and keeps them. The
+// collection "Game jobs" comes last: its tests go on with the character that the account and campaign tests made.
 public class GameLastOrderer : ITestCollectionOrderer
 {
 	public System.Collections.Generic.IEnumerable<Xunit.Abstractions.ITestCollection> OrderTestCollections(System.Collections.Generic.IEnumerable<Xunit.Abstractions.ITestCollection> collections)
 	{
-		return System.Linq.Enumerable.OrderBy(collections, c => c.DisplayName == "Game" ? 1 : 0);
+		return System.Linq.Enumerable.OrderBy(collections, c => c.DisplayName == "Game" ? 1 : c.DisplayName == "Game jobs" ? 2 : 0);
 	}
 }
 

@@ -45,7 +45,7 @@ public class MissionRuleTests
 }
 
 // Missions, daily rewards, events and activities, each from the town's main screen with the Player's commands.
-[Collection("Game")]
+[Collection("Game jobs")]
 public class MissionJobTests
 {
 	const string Top = "UI Root/UI_MainUI/top/";
