@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-[Collection("Game")]
+[Collection("Game 2 account")]
 public class AccountTests
 {
 	const string Register = "UI Root/UI_GameRegister/zucezhanghao/";

@@ -77,7 +77,7 @@ public class BattleRuleTests
 }
 
 // The campaign as a player goes through it with the Player's commands, from the main screen and back.
-[Collection("Game")]
+[Collection("Game jobs campaign")]
 public class CampaignTests
 {
 	const string Choose = "UI Root/UI_BattleChoose_New/", Stage = Choose + "secondPanel/UI_BattleChooseLv2_New/map/110101";
@@ -103,6 +103,7 @@ public class CampaignTests
 	public void FirstStageIsFoughtWonSweptAndItsStarChestTaken()
 	{
 		ToMainScreen();
+		int coins = PlayerData.Coin;
 		GameHarness.Run("click UI Root/UI_MainUI/bottom/flex/flex_btn");
 		GameHarness.WaitFor("map_01");
 		GameHarness.Run("click worldmap/map_01/Forest");
@@ -132,7 +133,6 @@ public class CampaignTests
 		GameHarness.WaitFor("liaolifanhui");
 		GameHarness.Run("click UI Root/UI_WorldMap/fanhui/liaolifanhui");
 		string main = GameHarness.WaitFor("UI_MainUI");
-		System.IO.File.WriteAllText("/tmp/job13_main.txt", main);
-		Assert.Contains("lbl  \"740\"", main);
+		Assert.Contains("lbl  \"" + (coins + 740) + "\"", main);
 	}
 }

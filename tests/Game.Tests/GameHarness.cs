@@ -9,17 +9,18 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 [assembly: TestCollectionOrderer("GameLastOrderer", "Game.Tests")]
 
-// The collection "Game" runs after the others: the game it starts loads the real tables once and keeps them. The
-// collection "Game jobs" comes last: its tests go on with the character that the account and campaign tests made.
+// The collections of the game ("Game ...") run after the others, as their names order them: the game they start loads
+// the real tables once and keeps them, and each goes on from where the one before left it (the start, the account
+// that creates the character, then the jobs from the main screen).
 public class GameLastOrderer : ITestCollectionOrderer
 {
 	public System.Collections.Generic.IEnumerable<Xunit.Abstractions.ITestCollection> OrderTestCollections(System.Collections.Generic.IEnumerable<Xunit.Abstractions.ITestCollection> collections)
 	{
-		return System.Linq.Enumerable.OrderBy(collections, c => c.DisplayName == "Game" ? 1 : c.DisplayName == "Game jobs" ? 2 : 0);
+		return System.Linq.Enumerable.OrderBy(collections, c => c.DisplayName.StartsWith("Game ") ? c.DisplayName : "");
 	}
 }
 
-// Tests that use it belong to the collection "Game", so that no other test resets the engine between them.
+// Tests that use it belong to a collection "Game ...", so that no other test resets the engine between them.
 // Runs the game as a user does: the server stand-in in its own process on a free port of 127.0.0.1, and the
 // Player's scene and touch commands in this process. The game's statics live for the whole test run, so the
 // game is started once and every job test goes on from where the previous one left it.

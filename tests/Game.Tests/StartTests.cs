@@ -1,6 +1,6 @@
 using Xunit;
 
-[Collection("Game")]
+[Collection("Game 1 start")]
 public class StartTests
 {
 	// the start: logo, the agreement on a first start, the login screen, then the sign-in brings the server choice
