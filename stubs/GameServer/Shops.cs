@@ -359,13 +359,16 @@ public static class Shops
 		return new List<J> { gift, wheel, Event(LuckyCat) };
 	}
 
-	// what the login gift bag gives, once it is taken (Rewards' eventaward)
-	public static void TakeGift(Player p, int index)
+	// the login gift bag (Rewards' eventaward of its index), taken once: its rewards
+	public static J TakeGift(Req q)
 	{
-		J gift = Events().FirstOrDefault(e => (int)e["EventIndex"] == index && (int)e["EventID"] == LoginGift);
-		if (gift != null)
-			foreach (J r in (J[])((J[])gift["Param"])[0]["Reward"])
-				p.Give((int)r["id"], (int)r["count"]);
+		J gift = Events().FirstOrDefault(e => (int)e["EventIndex"] == q.Int("index") && (int)e["EventID"] == LoginGift);
+		if (gift == null || q.P.HasFlagSet(q.Int("index"), 0))
+			return Program.Err(1, "not reached");
+		q.P.FlagSet(q.Int("index"), 0);
+		foreach (J r in (J[])((J[])gift["Param"])[0]["Reward"])
+			q.P.Give((int)r["id"], (int)r["count"]);
+		return Program.Ok();
 	}
 
 	// top prizes left to the player today: 3 a day
