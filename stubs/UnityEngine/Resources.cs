@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: Resources (text assets read from FrameLoop.ResourcesPath; a prefab path that is not
 // shipped gives a blank placeholder GameObject, kept per path like a loaded asset, with the children that its
-// PATH.prefab file names).
+// PATH.prefab file names, which the host may fill further: PrefabLoaded).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -34,6 +34,7 @@ namespace UnityEngine
 			// the prefab's own tree, where the game finds its children by name alone: their paths, one a line, in PATH.prefab
 			string tree = Path.Combine(FrameLoop.ResourcesPath, path + ".prefab");
 			if (File.Exists(tree)) foreach (string child in File.ReadAllLines(tree)) if (child.Trim().Length > 0) go.transform.Find(child.Trim());
+			FrameLoop.PrefabLoaded?.Invoke(path, go);
 			return go;
 		}
 
