@@ -91,6 +91,7 @@ public static class Program
 		Heroes.Register();
 		Shops.Register();
 		Social.Register();
+		Guilds.Register();
 		Rewards.Register();
 		HttpListener listener = new HttpListener();
 		listener.Prefixes.Add(Url + "/");

@@ -1,5 +1,5 @@
-// Stand-in for the game's server: mail, friends (requests, gifts of stamina), chat (world and private, kept in
-// memory) and guilds (create, list, join, members, donations; guild stages and guild war have no opponents here).
+// Stand-in for the game's server: mail, friends (requests, gifts of stamina) and chat (world and private, kept in
+// memory; the guilds are in Guilds.cs).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,19 +8,7 @@ public static class Social
 {
 	// applyfriend's codes as UI_Friend/UI_AddFriendsDialog show them; searchfriend's 1 (UI_SearchId)
 	public const int FriendsFull = 1, NoSuchPlayer = 2, AlreadyFriend = 3;
-	// createguild's codes (UI_CreateUnionConfirm): HttpResult.SameName, HttpResult.AlreadyJoinGuildErr
-	public const int GuildNameUsed = 1, InGuild = 7;
-	static readonly List<Guild> s_Guilds = new List<Guild>();
 	static readonly Dictionary<int, List<int>> s_Gifts = new Dictionary<int, List<int>>();
-	static int s_NextGuild = 1;
-
-	class Guild
-	{
-		public int Id, JoinType, MinLev, Lev = 1, Exp;
-		public string Name, Icon, Notice = "";
-		public Dictionary<int, int> Members = new Dictionary<int, int>();
-		public List<int> Applies = new List<int>();
-	}
 
 	public static void Register()
 	{
@@ -108,88 +96,6 @@ public static class Social
 			});
 		};
 		r["/game/chat/guildchat"] = q => GuildOf(q.P) == null ? Program.Err(1, "no guild") : Program.Ok(new J { ["chatcontent"] = new object[0] });
-
-		// guilds
-		r["/game/guild/createguild"] = q =>
-		{
-			if (GuildOf(q.P) != null)
-				return Program.Err(InGuild, "in a guild already");
-			if (q.Str("guild_name").Trim().Length == 0 || s_Guilds.Any(g => g.Name == q.Str("guild_name")))
-				return Program.Err(GuildNameUsed, "guild name used");
-			Guild g = new Guild { Id = s_NextGuild++, Name = q.Str("guild_name"), Icon = q.Str("guild_icon"), JoinType = q.Int("join_type"), MinLev = q.Int("min_lev") };
-			g.Members[q.P.Pid] = 1;
-			s_Guilds.Add(g);
-			return Program.Ok(new J { ["guildid"] = g.Id, ["GuildMaxExp"] = MaxExp(g), ["GuildMember"] = Members(g) });
-		};
-		r["/game/guild/openguildui"] = q => OpenGuildUI(q.P);
-		r["/game/guild/getguildlist"] = q => OpenGuildUI(q.P);
-		r["/game/guild/findguild"] = q =>
-		{
-			Guild g = s_Guilds.FirstOrDefault(x => x.Name == q.Str("guild_name"));
-			return g == null ? Program.Err(1, "no such guild") : Program.Ok(new J { ["FindResult"] = GuildList(g, q.P) });
-		};
-		r["/game/guild/applyguild"] = q =>
-		{
-			Guild g = s_Guilds.FirstOrDefault(x => x.Id == q.Int("guild_id"));
-			if (g == null)
-				return Program.Err(1, "no such guild");
-			if (GuildOf(q.P) != null)
-				return Program.Err(InGuild, "in a guild already");
-			if (g.JoinType == 0)
-				g.Members[q.P.Pid] = 3;
-			else if (!g.Applies.Contains(q.P.Pid))
-				g.Applies.Add(q.P.Pid);
-			return Program.Ok(new J { ["remain"] = 0 });
-		};
-		r["/game/guild/getapplylist"] = q => WithGuild(q, g => Program.Ok(new J { ["ApplyList"] = g.Applies.Select(World.FindPlayer).Where(p => p != null).Select(p => Member(p, 3)).ToArray() }));
-		r["/game/guild/procapply"] = q => WithGuild(q, g =>
-		{
-			int pid = q.Int("player_id");
-			if (g.Applies.Remove(pid) && q.Int("proc_type") == 1 && GuildOf(World.FindPlayer(pid)) == null)
-				g.Members[pid] = 3;
-			return Program.Ok();
-		});
-		r["/game/guild/modifyguildinfo"] = q => WithGuild(q, g =>
-		{
-			g.Icon = q.Str("guild_icon");
-			g.JoinType = q.Int("join_type");
-			g.MinLev = q.Int("min_lev");
-			g.Notice = q.Str("notice");
-			return Program.Ok();
-		});
-		r["/game/guild/adjustguildpos"] = q => WithGuild(q, g => { if (g.Members.ContainsKey(q.Int("player_id"))) g.Members[q.Int("player_id")] = q.Int("new_pos"); return Program.Ok(); });
-		r["/game/guild/kickout"] = q => WithGuild(q, g => { g.Members.Remove(q.Int("player_id")); return Program.Ok(); });
-		r["/game/guild/exitguild"] = q => WithGuild(q, g => { g.Members.Remove(q.P.Pid); if (g.Members.Count == 0) s_Guilds.Remove(g); return Program.Ok(); });
-		r["/game/guild/disbands"] = q => WithGuild(q, g => { s_Guilds.Remove(g); return Program.Ok(); });
-		r["/game/guild/guilddonate"] = q => WithGuild(q, g =>
-		{
-			g.Exp += 10;
-			while (g.Exp >= MaxExp(g))
-			{
-				g.Exp -= MaxExp(g);
-				g.Lev++;
-			}
-			return Program.Ok(new J { ["GuildLev"] = g.Lev, ["GuildExp"] = g.Exp, ["GuildMaxExp"] = MaxExp(g) });
-		});
-		r["/game/guild/getguildnotice"] = q => Program.Ok(new J { ["LogNotice"] = new object[0] });
-		r["/game/guild/getguildlog"] = q => Program.Ok(new J { ["log"] = new object[0] });
-		r["/game/guild/getsendlog"] = q => Program.Ok(new J { ["log"] = new object[0] });
-		r["/game/guild/getskillinfo"] = q => Program.Ok(new J { ["all_points"] = 0, ["used_point"] = 0, ["skill_levs"] = new object[0] });
-		r["/game/guild/setguildskill"] = r["/game/guild/getskillinfo"];
-		r["/game/guild/resetguildskill"] = r["/game/guild/getskillinfo"];
-		// guild stages and guild war: none open (openguildstage: HttpResult.LevelError)
-		r["/game/guild/getguildstage"] = q => Program.Ok(new J { ["StageList"] = new object[0] });
-		r["/game/guild/holdguildstage"] = q => Program.Ok(new J { ["StageList"] = new object[0] });
-		r["/game/guild/openguildstage"] = q => Program.Err(2, "guild level too low");
-		r["/game/guild/resetstage"] = q => Program.Err(2, "guild level too low");
-		r["/game/guild/enterguildstage"] = q => Program.Err(2, "guild level too low");
-		r["/game/battle/guildstagebattleresult"] = q => Program.Err(4, "no guild stage");
-		r["/game/guild/openguildbattleui"] = q => WithGuild(q, g => Program.Ok(new J { ["battle_phase"] = 0, ["rest_sec"] = 0, ["battle_result"] = 0, ["guild_info"] = GuildList(g, q.P), ["battle_count"] = 0, ["blood_bag_count"] = 0 }));
-		r["/game/guild/signup"] = q => Program.Err(1, "no guild war");
-		r["/game/guild/getmylineup"] = q => Program.Err(1, "no guild war");
-		r[""] = q => Program.Err(1, "no guild war");
-		foreach (string path in new[] { "guildstagerank", "receivereward", "getapplyqueue", "applyitem", "cancelitem", "applyplayerlist", "applyitemex", "getfirstguildrank", "getfirstplayerrank", "getdropitemlist", "forcesenditem" })
-			r["/game/guild/" + path] = q => Program.Ok(new J { ["apply_queue"] = new object[0], ["apply_player_list"] = new object[0], ["fastest"] = new object[0], ["first"] = new object[0], ["damage"] = new object[0], ["lineup_list"] = new object[0], ["all_list"] = new object[0], ["member_list"] = new object[0], ["rank_list"] = new object[0] });
 	}
 
 	static J MailInfo(Mail m) => new J
@@ -241,44 +147,5 @@ public static class Social
 		};
 	}
 
-	static Guild GuildOf(Player p) => p == null ? null : s_Guilds.FirstOrDefault(g => g.Members.ContainsKey(p.Pid));
-	static int MaxExp(Guild g) => 100 * g.Lev;
-
-	static J WithGuild(Req q, Func<Guild, J> act)
-	{
-		Guild g = GuildOf(q.P);
-		return g == null ? Program.Err(1, "no guild") : act(g);
-	}
-
-	static J Member(Player p, int pos) => new J
-	{
-		["id"] = p.Pid, ["Name"] = p.Name, ["Leader"] = p.Main?.id ?? 0, ["Lv"] = p.Level, ["Viplv"] = p.VipLv, ["GuildPos"] = pos, ["ActiveValue"] = 0,
-		["FightPoint"] = p.FightPoint, ["LoginTime"] = Program.Now, ["WeaponStar"] = 0, ["EntrustTime"] = 0, ["LeaderLv"] = p.Level, ["Star"] = p.Main?.Star ?? 1,
-		["Rare"] = p.Main?.Rare ?? 1, ["PetID"] = 0, ["Exploit"] = p.Exploit,
-	};
-
-	static object[] Members(Guild g) => g.Members.Select(kv => World.FindPlayer(kv.Key)).Where(p => p != null).Select(p => (object)Member(p, g.Members[p.Pid])).ToArray();
-
-	static J GuildList(Guild g, Player me) => new J
-	{
-		["GuildId"] = g.Id, ["GuildName"] = g.Name, ["GuildIcon"] = g.Icon, ["JoinType"] = g.JoinType, ["MinLev"] = g.MinLev, ["MemberNum"] = g.Members.Count,
-		["Notice"] = g.Notice, ["GuildPos"] = g.Members.TryGetValue(me.Pid, out int pos) ? pos : 0, ["ActiveValue"] = 0, ["GuildApplyNum"] = g.Applies.Count,
-		["GuildLev"] = g.Lev, ["GuildExp"] = g.Exp, ["GuildMaxExp"] = MaxExp(g),
-	};
-
-	static J OpenGuildUI(Player p)
-	{
-		Guild g = GuildOf(p);
-		J r = Program.Ok(new J
-		{
-			["GuildList"] = s_Guilds.Select(x => GuildList(x, p)).ToArray(), ["ApplyList"] = s_Guilds.Where(x => x.Applies.Contains(p.Pid)).Select(x => x.Id).ToArray(),
-			["GuildId"] = 0, ["GuildName"] = "", ["GuildIcon"] = "", ["Notice"] = "", ["GuildMember"] = new object[0],
-		});
-		if (g != null)
-			foreach (KeyValuePair<string, object> kv in GuildList(g, p))
-				r[kv.Key] = kv.Value;
-		if (g != null)
-			r["GuildMember"] = Members(g);
-		return r;
-	}
+	static Guilds.Guild GuildOf(Player p) => Guilds.Of(p);
 }

@@ -194,7 +194,8 @@ public static class Start
 			["ActiveInfo"] = new int[0], ["ArenaPoint"] = p.ArenaPoint, ["NextFreeTime"] = p.NextFreeTime, ["Exploit"] = p.Exploit, ["Honor"] = p.Honor, ["TotalHonor"] = p.Honor,
 			["SignFlag"] = p.Taken.Contains("sign" + DateTime.Now.ToString("yyyyMMdd")) ? 1 : 0, ["SignTimes"] = p.SignTimes, ["TotalSignTimes"] = p.TotalSignTimes, ["Award"] = new object[0], ["AwardEx"] = new object[0],
 			["LoginNotice"] = new object[0], ["CurrEntrusts"] = new object[0], ["Bottles"] = new object[0], ["Marquees"] = new object[0],
-			["CreateTime"] = p.CreateTime, ["GuildName"] = "", ["GuildIcon"] = "",
+			["CreateTime"] = p.CreateTime, ["gid"] = Guilds.Of(p)?.Id ?? 0, ["GuildName"] = Guilds.Of(p)?.Name ?? "", ["GuildIcon"] = Guilds.Of(p)?.Icon ?? "",
+			["GuildPos"] = Guilds.Of(p)?.Members[p.Pid] ?? 0, ["GuildLev"] = Guilds.Of(p)?.Lev ?? 0, ["GuildApplyNum"] = Guilds.Of(p)?.Applies.Count ?? 0,
 		});
 	}
 
