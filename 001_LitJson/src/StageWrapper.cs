@@ -1920,6 +1920,7 @@ public class StageWrapper
 
                     TalkingGameHelper.OnEvent("400005-进入主城载入页", "type");
                     UIManager.GetCoroutineHost().StartCoroutine(SceneMgr.SceneSwitch("LV_Town01", true));
+                    PlayerData.CurTown = "LV_Town01";
                 }
             }));
         

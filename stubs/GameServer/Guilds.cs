@@ -408,8 +408,7 @@ public static class Guilds
 
 	// the fight's end: the enemies keep the health left (remainhp of the health they had, the health they had being
 	// remainhp + deltahp); the damage counts for the ranks; when every enemy is down the next sub-stage opens, after the
-	// last the stage is cleared (its first and fastest clearance kept, its Loot left for the chairman to hand out, and
-	// RapidClearanceLoot to the one who cleared it within RapidClearanceTime hours of its opening)
+	// last the stage is cleared (its first and fastest clearance kept, its Loot left for the chairman to hand out)
 	static J StageResult(Req q) => InGuildDo(q, g =>
 	{
 		int sub = q.Int("stage_id");
@@ -453,9 +452,6 @@ public static class Guilds
 				}
 				foreach (int item in Tables.Ints(row, "Loot").Where(i => i > 0))
 					s.Drops[item] = s.Drops.GetValueOrDefault(item) + 1;
-				int[] rapid = Tables.Ints(row, "RapidClearanceLoot");
-				if (rapid.Length > 1 && secs <= Tables.Int(row, "RapidClearanceTime") * 3600)
-					q.P.Give(rapid[0], rapid[1]);
 			}
 		}
 		return Program.Ok(new J { ["StageList"] = StageList(g, q.P), ["old_rank"] = oldRank, ["new_rank"] = Rank(s, q.P), ["AddGuildExp"] = 0 });

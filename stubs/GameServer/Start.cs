@@ -153,6 +153,8 @@ public static class Start
 		// the class chosen: 0 the warrior (hero 10001), else the archer (hero 10003), as UI_CreateCharacter2 shows them
 		p.NewHero(p.Type == 0 ? 10001 : 10003);
 		p.Power = p.PowerLimit;
+		// the diamonds a new character starts with: enough to found a guild (UI_CreateUnion.CreateUnionCost) and give to it
+		p.Give(Player.Diamond, 300);
 		// the first main quest: the lowest genre-3 quest that no quest leads to
 		HashSet<int> next = new HashSet<int>(Tables.Rows("quest_info").SelectMany(q => Tables.Ints(q, "NextID")));
 		JsonObject first = Tables.Rows("quest_info").Where(q => Tables.Int(q, "Genre") == 3 && !next.Contains(Tables.Int(q, "MissionID"))).OrderBy(q => Tables.Int(q, "MissionID")).FirstOrDefault();

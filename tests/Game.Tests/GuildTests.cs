@@ -1,0 +1,343 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+using Xunit.Sdk;
+
+// The tests of a class in the order they are written: each job goes on from where the one before left the guild.
+public class WrittenOrder : ITestCaseOrderer
+{
+	public IEnumerable<T> OrderTestCases<T>(IEnumerable<T> cases) where T : ITestCase => cases.OrderBy(c => c.TestMethod.Method.ToRuntimeMethod().MetadataToken);
+}
+
+// Guilds and their stages, each job from the town's main screen with the Player's commands and back to it; the other
+// members are second clients of the server stand-in.
+[Collection("Game")]
+[TestCaseOrderer("WrittenOrder", "Game.Tests")]
+public class GuildTests
+{
+	const string Union = "UI Root/UI_UnionMain/", Dialog = "UI Curtain/UI_ConfirmDialogModel1/ok_btn/ok";
+
+	// another player, as a second client makes one: its account signs in and creates its character
+	class Other
+	{
+		readonly HttpClient m_Client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(HttpConfig.ZoneSvrUrl) };
+
+		public Other(string name)
+		{
+			Post("/login/login", "userid=" + name);
+			Post("/game/startgame/newplayer", "name=" + name + "&type=1");
+		}
+
+		public string Post(string path, string form = "") =>
+			m_Client.PostAsync(path, new StringContent(form, Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result;
+		public int Rt(string path, string form = "") => GameJson.ToObject<PELVATIA_Common>(Post(path, form)).rt;
+	}
+
+	static string Run(params string[] commands) { GameHarness.Run(commands); return GameHarness.Run("wait 1", "tree"); }
+	static string Text(string file, string key) => "\"" + GameData.GetLocalText(file, key) + "\"";
+
+	// the town's main screen: reached from the server choice with a new character where the game is not there yet
+	static void ToMainScreen()
+	{
+		GameHarness.ToServerChoice();
+		if (GameHarness.Run("tree").Contains("UI_MainUI")) return;
+		const string Create = "UI Root/UI_CreateCharacter2/";
+		GameHarness.Run("click UI Root/UI_QQLogin/kaishi/kaishimaoxiang_button/kaishi");
+		GameHarness.WaitFor("icon_skip");
+		GameHarness.Run("click " + Create + "tiaoguo/icon_skip", "click " + Create + "xuanzuyingxiong/renwuanniu3/anniu2", "wait 3",
+			"click " + Create + "yixuanze/wanjiamingzi/name", "input " + Create + "yixuanze/wanjiamingzi/name Guilder", "click " + Create + "yixuanze/kaishimaoxiang_button/anniu1i");
+		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI", 300));
+	}
+
+	static string OpenGuild() => Run("click UI Root/UI_MainUI/bottom/bottom1/2001/obj_btn", "wait 1");
+	static void Back() => Assert.Contains("UI_MainUI", Run("click " + Union + "fanhui/btn_fanhui", "wait 2"));
+
+	// join: the guild of another player is in the list; a free guild takes the player at once, whose guild screen then
+	// shows it; leaving it brings the list back
+	[Fact]
+	public void AGuildIsJoinedFromTheListAndLeft()
+	{
+		ToMainScreen();
+		new Other("Bear").Post("/game/guild/createguild", "guild_name=Bears&guild_icon=&join_type=0&min_lev=1");
+		Assert.Contains("name_lbl  \"Bears\"", OpenGuild());
+		string joined = Run("click UI Root/UI_UnionRecommend/items/ScrollView/Guild0/zhangbeoianniu/quqianghua", "wait 2");
+		Assert.Contains("gonghuiming_lbl  \"Bears\"", joined);
+		Assert.Contains("name_lbl  \"Bear\"", joined);
+		Assert.Contains("UI_UnionRecommend", Run("click " + Union + "gonghui_but/cancel_btn", "wait 1", "click " + Dialog, "wait 2"));
+		Assert.Equal(0, PlayerData.GuildInfo.GuildId);
+		Assert.Contains("UI_MainUI", Run("click UI Root/UI_UnionRecommend/fanhui/btn_fanhui", "wait 2"));
+	}
+
+	// create: a name already taken gives the client's message; a new one founds the guild for 200 diamonds, with its
+	// emblem chosen, the player its chairman
+	[Fact]
+	public void AGuildIsCreatedWhereItsNameIsFree()
+	{
+		ToMainScreen();
+		const string Create = "UI Root/UI_CreateUnion/", Icon = "UI Root/UI_SetUnionIcon/";
+		int diamonds = PlayerData.Diamond;
+		OpenGuild();
+		Run("click UI Root/UI_UnionRecommend/tag/Tag1/anniu", "wait 1", "click " + Create + "content/ok_btn", "wait 1");
+		Run("click " + Icon + "myfriend/items/ScrollView/2", "click " + Icon + "myfriend2/items/ScrollView/11", "click " + Icon + "myfriend3/items/ScrollView/22",
+			"click " + Icon + "chuangjian_icon/search_btn");
+		Run("click " + Create + "content/disframe1", "input " + Create + "content/disframe1 Bears", "click " + Create + "chuangjian_icon/search_btn");
+		Assert.Contains(Text("UI_CreateUnionConfirm", "NeedANewName"), Run("click UI Root/UI_CreateUnionConfirm/but/ok_btn"));
+		Run("click UI Root/UI_CreateUnionConfirm/but/cancel_btn", "input " + Create + "content/disframe1 Wolves", "click " + Create + "chuangjian_icon/search_btn");
+		string guild = Run("click UI Root/UI_CreateUnionConfirm/but/ok_btn", "wait 1");
+		Assert.Contains("gonghuiming_lbl  \"Wolves\"", guild);
+		Assert.Contains("zhiwei_lbl  " + Text("UI_UnionMain", "ChairMan"), guild);
+		Assert.Equal("badge_bg2|badge_frame1|badge_sign2", PlayerData.GuildInfo.GuildIcon);
+		Assert.Equal(diamonds - 200, PlayerData.Diamond);
+		Back();
+	}
+
+	// donate: the smaller diamond gift gives its dragon coins and the guild its experience and activity
+	[Fact]
+	public void ADonationRaisesTheGuild()
+	{
+		ToMainScreen();
+		OpenGuild();
+		int diamonds = PlayerData.Diamond;
+		string guild = Run("click " + Union + "gonghui_but/ok_btn", "wait 1", "click UI Root/UI_UnionDonate/result/item2/item1_bg", "click UI Root/UI_UnionDonate/stone/stone_btn", "wait 1");
+		Assert.Contains("exp  \"20/100\"", guild);
+		Assert.Contains("jinglongbi_shuzi  \"20\"", guild);
+		Assert.Contains("jrjx_sz  \"1/1\"", guild);
+		Assert.Equal(diamonds - 20, PlayerData.Diamond);
+		Back();
+		Assert.Contains(Text("UI_UnionMain", "LabelActiveValue").Replace("{0}", "20"), OpenGuild());
+		Back();
+	}
+
+	// the notice and the settings: the chairman's notice shows on the guild screen; the guild then takes applications
+	[Fact]
+	public void TheNoticeAndTheSettingsAreSaved()
+	{
+		ToMainScreen();
+		OpenGuild();
+		Run("click " + Union + "fanhui/gonghuiguanli_btn", "wait 1", "click UI Root/UI_UnionManage/but/item2/ok_btn", "wait 1");
+		string guild = Run("click UI Root/UI_UnionSetNotice/content/bg2", "input UI Root/UI_UnionSetNotice/content/bg2 Welcome!", "click UI Root/UI_UnionSetNotice/ok_btn/ok", "wait 1");
+		Assert.Contains("gonggao_lbl  \"Welcome!\"", guild);
+		Run("click UI Root/UI_UnionManage/but/item3/ok_btn", "wait 1", "click UI Root/UI_UnionSet/content/item1/arrow_bg", "click UI Root/UI_UnionSet/ok_btn", "wait 1");
+		Assert.Equal((int)UnionJoinType.Limit, PlayerData.GuildInfo.JoinType);
+		Assert.Contains("\"Welcome!\"", new Other("Cub").Post("/game/guild/findguild", "guild_name=Wolves"));
+		Run("click UI Root/UI_UnionManage/back");
+		Back();
+	}
+
+	// an application: the chairman takes it, the new member is made an elite on the member's card
+	[Fact]
+	public void AnApplicationIsTakenAndTheMemberMadeAnElite()
+	{
+		ToMainScreen();
+		Other cub = new Other("Cub2");
+		Assert.Equal(0, cub.Rt("/game/guild/applyguild", "guild_id=" + PlayerData.GuildInfo.GuildId));
+		OpenGuild();
+		Run("click " + Union + "fanhui/gonghuiguanli_btn", "wait 1", "click UI Root/UI_UnionManage/but/item/ok_btn", "wait 1");
+		Run("click UI Root/UI_UnionApply/items/ScrollView/Player0/but/ok_btn", "wait 1", "click UI Root/UI_UnionApply/close", "wait 1", "click UI Root/UI_UnionManage/back");
+		string member = Run("click " + Union + "items/ScrollView/Player1", "wait 1");
+		Assert.Contains("name_lbl  \"Cub2\"", member);
+		string button = GameData.GetLocalText("UI_GuildHeroTip", "BtnLabel3");
+		Assert.Contains("zhiwei_lbl  " + Text("UI_UnionMain", "Elite"), Run("click UI Root/UI_GuildHeroTip/but/btn3/" + button, "wait 1", "click " + Dialog, "wait 2"));
+		Back();
+	}
+
+	// the log: the founding of the guild, by day
+	[Fact]
+	public void TheLogTellsTheGuildsDays()
+	{
+		ToMainScreen();
+		OpenGuild();
+		string log = Run("click " + Union + "tag/myfriend1/anniu", "wait 1");
+		Assert.Contains("\"" + string.Format(GameData.GetGuildLogDesByType(10), PlayerData.NickName, "Wolves") + "\"", log);
+		Run("click UI Root/UI_GuildLog/close");
+		Back();
+	}
+
+	// the hall: the guild's own town; a skill learnt there with the guild's points and saved
+	[Fact]
+	public void ASkillIsLearntInTheHall()
+	{
+		ToMainScreen();
+		OpenGuild();
+		Run("click " + Union + "ghdt/ghdt");
+		Assert.Contains("title  \"Wolves hall\"", GameHarness.WaitFor("UI_UnionHall"));
+		Run("click UI Root/UI_UnionHall/xiamian/obj6/jineng", "wait 1");
+		string skills = Run("click UI Root/UI_GuildSkill/skills/skill(Clone)", "click UI Root/UI_GuildSkill/save_btn", "wait 1");
+		Assert.Contains("point  \"0/1\"", skills);
+		Assert.Equal(1, UI_GuildSkill.s_GuildSkillLv[1]);
+		Run("click UI Root/UI_GuildSkill/back");
+		GameHarness.WaitFor("btn_fanhui");
+		Run("click UI Root/UI_UnionHall/fanhui/btn_fanhui", "wait 1", "click " + Dialog);
+		Assert.Contains("UI_UnionMain", GameHarness.WaitFor("gonghuiming_lbl"));
+		Back();
+	}
+
+	// the game's guild stage hours (9:00 to midnight of its server's day): outside them the test opens and enters the stage
+	// map by the calls its buttons make
+	static bool StageHours => GlobalTools.GetDayHour(PlayerData.SystemTime) >= 9;
+
+	// a stage: the first opens free from the world map's guild place; its sub-stage fought with a hero put in the guild
+	// team clears it, the fight's damage on the end screen
+	[Fact]
+	public void AStageIsOpenedAndFought()
+	{
+		ToMainScreen();
+		GameHarness.Run("click UI Root/UI_MainUI/bottom/flex/flex_btn");
+		GameHarness.WaitFor("map_01");
+		Assert.Contains("fubenming_wenzi  \"Goblin den\"", Run("click worldmap/map_01/GuildStage", "wait 2"));
+		if (StageHours) Run("click UI Root/UI_GuildBattle/fuben/ScrollView/item0/kaiqifuben/cancel_btn");
+		else UI_GuildBattle.OpenGuildStage(600100);
+		Assert.Contains("sycs  \"Tries left: 3\"", GameHarness.WaitFor("UI_UnionBattleMap"));
+		Run("click UI Root/UI_UnionBattleMap/secondPanel/UI_BattleChooseLv2_New/map/600101", "wait 2",
+			"click UI Curtain/UI_Formation_Hero/zhengxiing/touchPanel/1/jiahao", "wait 1",
+			"click UI Curtain/UI_Formation_Hero/UI_HeroFormation/fang/xingxi/ScrollView/" + HeroWrapper.GetHeroByIndex(1).id, "wait 1",
+			"click UI Curtain/UI_BattleChooseLv3/gonghui/chuji/chuji_button2");
+		string end = GameHarness.WaitFor("UI_UnionBattleEnd", 120);
+		Assert.Contains("shsz  \"420\"", end);
+		Assert.Equal(3, UI_GuildBattle.GetStageState(6001).stage_state);
+		Run("click UI Root/UI_UnionBattleEnd/jixumaoxian/zhizuoyici");
+		Assert.Contains("UI_GuildBattle", GameHarness.WaitFor("UI_GuildBattle"));
+		Run("click UI Root/UI_GuildBattle/back", "wait 1", "click UI Root/UI_WorldMap/fanhui/liaolifanhui");
+		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
+	}
+
+	// the stage's ranks: damage (its first reward taken), the fastest clearances, the sub-stage's best fights
+	[Fact]
+	public void TheStagesRanksAreShown()
+	{
+		ToMainScreen();
+		UI_GuildDamageRankList.OpenGuildDamageRanklist(600100);
+		Assert.Contains("zuanshi_wenzi2  \"420\"", Run("wait 1"));
+		int coins = ItemWrapper.GetItemCount(50010);
+		Run("click UI Curtain/UI_GuildDamageRankList/chongwu/chongwu4", "wait 1", "click UI Curtain/UI_GuildDamageRankList/wodepaiming/zhuangbei1/zhuangbei4_icon", "wait 1");
+		Assert.Equal(coins + 20, ItemWrapper.GetItemCount(50010));
+		Run("click UI Curtain/UI_GuildDamageRankList/back");
+		UI_GuildPassTimeRankList.OpenGuildPassTimeRankList(600100);
+		Assert.Contains("gonghuiming  \"Wolves\"", Run("wait 1"));
+		Run("click UI Curtain/UI_GuildPassTimeRankList/back");
+		UI_GuildPlayerKillDamageList.OpenGuildPlayerDamageRankList(600101);
+		Assert.Contains("tongguanshijian_shuzi  \"420\"", Run("wait 1"));
+		Assert.Contains("UI_MainUI", Run("click UI Curtain/UI_GuildPlayerKillDamageList/back"));
+	}
+
+	// the stage's drop: handed by the chairman to a member, then in the hand-out log of the guild stages' screen
+	[Fact]
+	public void TheDropIsHandedOutAndLogged()
+	{
+		ToMainScreen();
+		OpenGuild();
+		Run("click " + Union + "fanhui/gonghuiguanli_btn", "wait 1", "click UI Root/UI_UnionManage/but/item4/ok_btn", "wait 1");
+		Run("click UI Root/UI_GuildRewardItemByHand/zlpfp/items/ScrollView/item(Clone)/xiangqing/xiangqing_btn");
+		Assert.Contains("name_lbl  \"Cub2\"", Run("wait 1"));
+		Run("click UI Root/UI_GuildRewardItemByHand/fph/items1/ScrollView/1/xiangqing/xiangqing_btn", "wait 1", "click " + Dialog, "wait 1");
+		Assert.DoesNotContain("UI_GuildRewardItemByHand", Run("click UI Root/UI_UnionManage/back"));
+		Back();
+		GameHarness.Run("click UI Root/UI_MainUI/bottom/flex/flex_btn");
+		GameHarness.WaitFor("map_01");
+		Assert.Contains("level_lbl  \"Cub2", Run("click worldmap/map_01/GuildStage", "wait 2", "click UI Root/UI_GuildBattle/gonghui/fenpei", "wait 1"));
+		Run("click UI Root/UI_UnionItemRewardLog/close", "wait 1", "click UI Root/UI_GuildBattle/back", "wait 1", "click UI Root/UI_WorldMap/fanhui/liaolifanhui");
+		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
+	}
+
+	// the guild war (its entry is the guild town's war gate, walked into: here by the call the gate makes): the chairman
+	// signs the guild up with its activity; a team is sent to another point of the war map (no screen of the game opens
+	// the dispatch yet: by its own class)
+	[Fact]
+	public void TheGuildSignsUpForTheWarAndATeamIsDispatched()
+	{
+		ToMainScreen();
+		OpenGuild();
+		UI_UnionHall.OpenGuildBattleUI();
+		Assert.Contains("ref_btn", Run("wait 1"));
+		Assert.DoesNotContain("bhbs", Run("click UI Root/UI_GuildWar/bhbs/ref_btn", "wait 1"));
+		UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(new List<string> { "GuildWar/UI_GuildWarDispatch" }, () => UIManager.GetGuildWarDispatch().InitUI(0, HeroWrapper.GetHeroByIndex(1).id)));
+		Assert.Contains("UI_GuildWarDispatch", Run("wait 1"));
+		Assert.DoesNotContain("UI_GuildWarDispatch", Run("click UI Root/UI_GuildWarDispatch/apply/apply_btn", "wait 1"));
+		Assert.Contains("UI_UnionMain", Run("click UI Root/UI_GuildWar/fanhui/liaolifanhui", "wait 1"));
+		Back();
+	}
+
+	// the server's joining rules: a free guild takes a player at once (the client's code 9), a level-bound one keeps the
+	// application for its chairman, a closed one takes no one (4); a member applies nowhere and founds no guild (7)
+	[Fact]
+	public void JoiningRules()
+	{
+		GameHarness.Start();
+		Other chair = new Other("Elm"), gum = new Other("Gum");
+		int Found(string name, int join) => GameJson.ToObject<NTM_CreateGuild>(new Other(name + "1").Post("/game/guild/createguild", "guild_name=" + name + "&guild_icon=&join_type=" + join + "&min_lev=1")).guildid;
+		int elms = GameJson.ToObject<NTM_CreateGuild>(chair.Post("/game/guild/createguild", "guild_name=Elms&guild_icon=&join_type=1&min_lev=1")).guildid;
+		Assert.Equal(4, gum.Rt("/game/guild/applyguild", "guild_id=" + Found("Firs", 2)));
+		Assert.Equal(0, gum.Rt("/game/guild/applyguild", "guild_id=" + elms));
+		Assert.Equal(1, gum.Rt("/game/guild/openguildui"));
+		Assert.Contains("\"Gum\"", chair.Post("/game/guild/getapplylist"));
+		Assert.Equal(9, gum.Rt("/game/guild/applyguild", "guild_id=" + Found("Pines", 0)));
+		Assert.Equal(0, gum.Rt("/game/guild/openguildui"));
+		Assert.DoesNotContain("\"Gum\"", chair.Post("/game/guild/getapplylist"));
+		Assert.Equal(7, gum.Rt("/game/guild/applyguild", "guild_id=" + elms));
+		Assert.Equal(7, gum.Rt("/game/guild/createguild", "guild_name=Gums&guild_icon=&join_type=0&min_lev=1"));
+	}
+
+	// the server's stage rules: the first stage opens free, the next only once the one before is cleared and with the
+	// guild's level; one member fights a sub-stage at a time; the enemies keep the health the fight left them (in
+	// ten-thousandths of the health they had before it), and with none left the stage is cleared
+	[Fact]
+	public void StageRules()
+	{
+		GameHarness.Start();
+		Other ash = new Other("Ash"), birch = new Other("Birch");
+		int oaks = GameJson.ToObject<NTM_CreateGuild>(ash.Post("/game/guild/createguild", "guild_name=Oaks&guild_icon=&join_type=0&min_lev=1")).guildid;
+		birch.Post("/game/guild/applyguild", "guild_id=" + oaks);
+		Assert.Equal(4, ash.Rt("/game/guild/openguildstage", "stage_id=600200"));
+		Assert.Equal(0, ash.Rt("/game/guild/openguildstage", "stage_id=600100"));
+		Assert.Equal(0, ash.Rt("/game/guild/enterguildstage", "stage_id=600101"));
+		Assert.Equal(2, birch.Rt("/game/guild/enterguildstage", "stage_id=600101"));
+		string Result(string delta, string remain) => ash.Post("/game/battle/guildstagebattleresult", "stage_id=600101&supers=[]&deltahp=[" + delta + "]&remainhp=[" + remain + "]");
+		NTM_GetGuildStage stage = GameJson.ToObject<PELVATIA_GetGuildStage>(Result("100,0,0,0,0,0", "50,150,0,120,0,0")).StageList[0];
+		Assert.Equal(new[] { 3333, 10000, 0, 10000, 0, 0 }, stage.hp_list.Select(h => h.enemy_hp));
+		Assert.Equal(2, stage.attack_count);
+		Assert.Equal(0, ash.Rt("/game/guild/enterguildstage", "stage_id=600101"));
+		Assert.Equal(3, GameJson.ToObject<PELVATIA_GetGuildStage>(Result("50,150,0,120,0,0", "0,0,0,0,0,0")).StageList[0].stage_state);
+		Assert.Equal(2, ash.Rt("/game/guild/openguildstage", "stage_id=600200"));
+	}
+
+	// guild skills: a point for each guild level, each level of a skill its cost, none past the skill's texts or below
+	// its guild level
+	[Fact]
+	public void SkillPointsRule()
+	{
+		GameHarness.Start();
+		Other oak = new Other("Oak");
+		oak.Post("/game/guild/createguild", "guild_name=Yews&guild_icon=&join_type=0&min_lev=1");
+		string Set(int id, int lev, int used) => "used_point=" + used + "&skill_levs=[{\"skill_id\":" + id + ",\"skill_lev\":" + lev + "}]";
+		Assert.Equal(4, oak.Rt("/game/guild/setguildskill", Set(1, 2, 2)));
+		Assert.Equal(4, oak.Rt("/game/guild/setguildskill", Set(3, 1, 2)));
+		Assert.Equal(4, oak.Rt("/game/guild/setguildskill", Set(1, 1, 0)));
+		Assert.Equal(1, GameJson.ToObject<PELVATIA_SkillInfo>(oak.Post("/game/guild/setguildskill", Set(1, 1, 1))).used_point);
+	}
+
+	// the client's reading of a stage's state: an opened stage (as OpenGuildStage marks it) shows and opens its current
+	// sub-stage and its dungeon
+	[Fact]
+	public void AnOpenedStageIsOpenToFight()
+	{
+		List<NTM_GetGuildStage> saved = UI_GuildBattle.s_StageStateList;
+		UI_GuildBattle.s_StageStateList = new List<NTM_GetGuildStage> { new NTM_GetGuildStage { stage_id = 600100, stage_state = (int)EGuildStageState.eGS_OPENED, sub_stage_id = 600101, hp_list = new NTM_GuildStageState[0] } };
+		try
+		{
+			Assert.True(UI_GuildBattle.GuildStageIsOpen(600101));
+			Assert.True(UI_GuildBattle.GuildStageIsShow(600101));
+			Assert.False(UI_GuildBattle.GuildStageIsShow(600102));
+			Assert.True(StageWrapper.CheckGuildDungeonIsOpen(6001, false));
+		}
+		finally
+		{
+			UI_GuildBattle.s_StageStateList = saved;
+		}
+	}
+}
