@@ -10,6 +10,7 @@ public static class Social
 	public const int FriendsFull = 1, NoSuchPlayer = 2, AlreadyFriend = 3;
 	// createguild's codes (UI_CreateUnionConfirm): HttpResult.SameName, HttpResult.AlreadyJoinGuildErr
 	public const int GuildNameUsed = 1, InGuild = 7;
+	public const int WelcomeMail = 3;
 	static readonly List<Guild> s_Guilds = new List<Guild>();
 	static readonly Dictionary<int, List<int>> s_Gifts = new Dictionary<int, List<int>>();
 	static int s_NextGuild = 1;
@@ -26,11 +27,19 @@ public static class Social
 	{
 		Dictionary<string, Func<Req, J>> r = Program.Routes;
 		// mail
-		r["/game/message/getmaillist"] = q => Program.Ok(new J { ["Mails"] = q.P.Mails.Where(m => m.MailType == q.Int("type")).Select(MailInfo).ToArray() });
+		r["/game/message/getmaillist"] = q => Program.Ok(new J { ["Mails"] = q.P.Mails.Select(MailInfo).ToArray() });
 		r["/game/message/openmail"] = q => WithMail(q, m => { m.bOpened = Math.Max(m.bOpened, 1); return true; });
 		r["/game/message/getmailreport"] = q => WithMail(q, m => true, new J { ["Param"] = "" });
 		r["/game/message/getmailitem"] = q => WithMail(q, m => Take(q.P, m));
-		r["/game/message/onekeymailitem"] = q => { q.P.Mails.ForEach(m => Take(q.P, m)); return Program.Ok(); };
+		r["/game/message/onekeymailitem"] = q =>
+		{
+			foreach (Mail m in q.P.Mails.ToList())
+				if (m.Items.Count == 0)
+					m.bOpened = Math.Max(m.bOpened, 1);
+				else
+					Take(q.P, m);
+			return Program.Ok();
+		};
 		r["/game/message/delmail"] = q => { q.P.Mails.RemoveAll(m => m.Id == q.Int("id")); return Program.Ok(); };
 
 		// friends
@@ -198,13 +207,22 @@ public static class Social
 		["bOpened"] = m.bOpened, ["Content"] = m.Content, ["Time"] = m.GetTime, ["Deads"] = new object[0],
 	};
 
+	// a mail's items taken: the mail is gone then, but a mail of type 1 stays, marked taken (as UI_MailBox shows them)
 	static bool Take(Player p, Mail m)
 	{
 		if (m.bOpened == 2)
 			return false;
 		p.GiveAll(m.Items);
 		m.bOpened = 2;
+		if (m.MailType != 1)
+			p.Mails.Remove(m);
 		return true;
+	}
+
+	// the mail a new player finds: the welcome of system_mail_info row 3, with gold and diamonds to start with
+	public static void Welcome(Player p)
+	{
+		p.Mails.Add(new Mail { Id = World.NextMail++, MailType = WelcomeMail, GetTime = Program.Now, Items = { new[] { Player.Coin, 1000 }, new[] { Player.Diamond, 50 } } });
 	}
 
 	static J WithMail(Req q, Func<Mail, bool> change, J more = null)

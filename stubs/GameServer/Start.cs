@@ -159,6 +159,7 @@ public static class Start
 		if (first != null)
 			p.Offer(Tables.Int(first, "MissionID"));
 		r.A.Players.Add(p);
+		Social.Welcome(p);
 		p.Flush(new J());
 		return Enter(r, p);
 	}

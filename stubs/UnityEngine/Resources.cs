@@ -1,7 +1,9 @@
 // Stand-in for the Unity engine: Resources (text assets read from FrameLoop.ResourcesPath; a prefab path that is not
-// shipped gives a blank placeholder GameObject, kept per path like a loaded asset).
+// shipped gives a blank placeholder GameObject, kept per path like a loaded asset; where the code computes with the
+// prefab's layout, PATH.layout.txt gives its children's local positions, a line "child/path x y z" each).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -28,8 +30,14 @@ namespace UnityEngine
 		}
 		internal static GameObject Placeholder(string path)
 		{
-			if (!s_Placeholders.TryGetValue(path, out GameObject go) || !go)
-				s_Placeholders[path] = go = new GameObject(Path.GetFileName(path), true) { isPlaceholder = true };
+			if (s_Placeholders.TryGetValue(path, out GameObject go) && go) return go;
+			s_Placeholders[path] = go = new GameObject(Path.GetFileName(path), true) { isPlaceholder = true };
+			TextAsset layout = LoadText(FrameLoop.ResourcesPath, path + ".layout");
+			foreach (string line in layout == null ? new string[0] : layout.text.Split('\n', StringSplitOptions.RemoveEmptyEntries))
+			{
+				string[] v = line.Trim().Split(' ');
+				go.transform.Find(v[0]).localPosition = new Vector3(float.Parse(v[1], CultureInfo.InvariantCulture), float.Parse(v[2], CultureInfo.InvariantCulture), float.Parse(v[3], CultureInfo.InvariantCulture));
+			}
 			return go;
 		}
 
