@@ -1,4 +1,4 @@
-// Stand-in for the game's server: daily sign-in, the rewards taken once (notices, events, stamina meals, VIP and boss
+// Stand-in for the game's server: daily sign-in, the rewards taken once (events, stamina meals, VIP and boss
 // rewards, collections), gift codes (none valid here: rt 1 "WrongGiftNum") and entrusts (none handed out here).
 using System;
 using System.Collections.Generic;
@@ -13,7 +13,7 @@ public static class Rewards
 		r["/game/reward/resignin"] = q => SignIn(q.P);
 		r["/game/reward/totalsignaward"] = q => Game.Once(q, "totalsign" + q.Int("index"));
 		r["/game/reward/signex"] = q => Program.Err(1, "not available without a purchase");
-		r["/game/reward/noticeaward"] = q => Game.Once(q, "notice" + q.Int("id"));
+		r["/game/reward/noticeaward"] = Social.NoticeAward;
 		r["/game/reward/eventaward"] = q => Game.Once(q, "event" + q.Int("index") + "_" + q.Int("param"));
 		r["/game/reward/evaluateaward"] = q => Game.Once(q, "evaluate");
 		r["/game/reward/upanishadsaward"] = q => Game.Once(q, "upanishads" + q.Int("id"));

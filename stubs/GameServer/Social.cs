@@ -1,5 +1,6 @@
-// Stand-in for the game's server: mail, friends (requests, gifts of stamina), chat (world and private, kept in
-// memory) and guilds (create, list, join, members, donations; guild stages and guild war have no opponents here).
+// Stand-in for the game's server: mail, friends (requests, gifts of stamina), chat (world, private and guild, kept in
+// memory), the notices and the marquee that the server holds, and guilds (create, list, join, members, donations;
+// guild stages and guild war have no opponents here).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,6 +12,14 @@ public static class Social
 	// createguild's codes (UI_CreateUnionConfirm): HttpResult.SameName, HttpResult.AlreadyJoinGuildErr
 	public const int GuildNameUsed = 1, InGuild = 7;
 	public const int WelcomeMail = 3;
+	// what the server announces: the notices of UI_Notice (type 2 an announcement, 3 a notice with a gift, as
+	// UIPoint.HintType counts them) and the lines of the marquee (type 0, plain text)
+	public static readonly J[] Notices =
+	{
+		new J { ["id"] = 1, ["type"] = 2, ["priority"] = 1, ["title"] = "Welcome", ["tab"] = "", ["pic"] = "", ["content"] = "Welcome to the local server. Have a good game.", ["starttime"] = 0L, ["endtime"] = long.MaxValue, ["param"] = 0, ["items"] = new object[0] },
+		new J { ["id"] = 2, ["type"] = 3, ["priority"] = 2, ["title"] = "A gift", ["tab"] = "", ["pic"] = "", ["content"] = "A gift of gold for every player.", ["starttime"] = 0L, ["endtime"] = long.MaxValue, ["param"] = 0, ["items"] = new[] { new J { ["id"] = Player.Coin, ["count"] = 500 } } },
+	};
+	public static readonly J[] Marquees = { new J { ["start"] = 0L, ["end"] = long.MaxValue, ["content"] = "Welcome to the local server.", ["priority"] = 1, ["period"] = 5, ["createtime"] = 0L, ["type"] = 0 } };
 	static readonly List<Guild> s_Guilds = new List<Guild>();
 	static readonly Dictionary<int, List<int>> s_Gifts = new Dictionary<int, List<int>>();
 	static int s_NextGuild = 1;
@@ -52,7 +61,8 @@ public static class Social
 		r["/game/friend/getapplylist"] = q => Program.Ok(new J { ["ApplyList"] = q.P.FriendApplies.Select(World.FindPlayer).Where(p => p != null).Select(p => p.FriendInfo()).ToArray(), ["RejectList"] = new object[0] });
 		r["/game/friend/searchfriend"] = q =>
 		{
-			Player p = World.FindPlayer(q.Str("name"));
+			// the client sends the player id typed in (UI_SearchId), in the field "name"
+			Player p = World.FindPlayer(q.Int("name")) ?? World.FindPlayer(q.Str("name"));
 			return p == null || p.Main == null ? Program.Err(1, "no such player") : Program.Ok(new J { ["Friend"] = p.FriendInfo() });
 		};
 		r["/game/friend/applyfriend"] = q =>
@@ -87,13 +97,13 @@ public static class Social
 			World.FindPlayer(q.Int("id"))?.Friends.Remove(q.P.Pid);
 			return Program.Ok();
 		};
-		// a gift is a point of stamina for the friend, taken with getfriendgift
+		// a gift is two points of stamina for the friend (UI_Friend counts them so), taken with getfriendgift
 		r["/game/friend/friendgift"] = q => { Gift(q.P, q.Int("id")); return Program.Ok(); };
 		r["/game/friend/friendgiftall"] = q => { q.P.Friends.ForEach(f => Gift(q.P, f)); return Program.Ok(); };
 		r["/game/friend/friendgiftallkakao"] = q => Program.Ok();
 		r["/game/friend/getfriendgift"] = q =>
 		{
-			q.P.Power = q.P.CurPower() + Gifts(q.P).Count;
+			q.P.Power = q.P.CurPower() + 2 * Gifts(q.P).Count;
 			Gifts(q.P).Clear();
 			return Program.Ok(new J { ["CurPvEPower"] = q.P.Power });
 		};
@@ -111,12 +121,12 @@ public static class Social
 			q.S.ChatSeen = World.NextChat - 1;
 			return Program.Ok(new J
 			{
-				["WorldChat"] = chats.Where(c => c.To == 0).Select(ChatInfo).ToArray(),
+				["WorldChat"] = chats.Where(c => c.To == 0 && c.Guild == 0).Select(ChatInfo).ToArray(),
 				["PrivateChat"] = chats.Where(c => c.To != 0 && (c.To == q.P.Pid || c.From == q.P.Pid)).Select(ChatInfo).ToArray(),
-				["GuildChat"] = new object[0],
+				["GuildChat"] = chats.Where(c => c.Guild != 0 && c.Guild == GuildOf(q.P)?.Id).Select(ChatInfo).ToArray(),
 			});
 		};
-		r["/game/chat/guildchat"] = q => GuildOf(q.P) == null ? Program.Err(1, "no guild") : Program.Ok(new J { ["chatcontent"] = new object[0] });
+		r["/game/chat/guildchat"] = q => GuildOf(q.P) == null ? Program.Err(1, "no guild") : Say(q, 0, GuildOf(q.P).Id);
 
 		// guilds
 		r["/game/guild/createguild"] = q =>
@@ -201,6 +211,20 @@ public static class Social
 			r["/game/guild/" + path] = q => Program.Ok(new J { ["apply_queue"] = new object[0], ["apply_player_list"] = new object[0], ["fastest"] = new object[0], ["first"] = new object[0], ["damage"] = new object[0], ["lineup_list"] = new object[0], ["all_list"] = new object[0], ["member_list"] = new object[0], ["rank_list"] = new object[0] });
 	}
 
+	// a notice's gift, taken once: its items, and the notice marked taken in the flag set of its type (type - 2)
+	public static J NoticeAward(Req q)
+	{
+		J n = Notices.FirstOrDefault(x => (int)x["id"] == q.Int("id"));
+		if (n == null || (int)n["type"] != 3 || Game.Once(q, "notice" + q.Int("id"))["rt"] is not 0)
+			return Program.Err(1, "no such gift");
+		foreach (J it in (J[])n["items"])
+			q.P.Give((int)it["id"], (int)it["count"]);
+		if (!q.P.FlagSets.ContainsKey(1))
+			q.P.FlagSets[1] = new List<int>();
+		q.P.FlagSets[1].Add(q.Int("id"));
+		return Program.Ok();
+	}
+
 	static J MailInfo(Mail m) => new J
 	{
 		["Id"] = m.Id, ["GetTime"] = m.GetTime, ["MailType"] = m.MailType, ["item"] = m.Items.Select(i => new J { ["id"] = i[0], ["count"] = i[1] }).ToArray(),
@@ -222,7 +246,7 @@ public static class Social
 	// the mail a new player finds: the welcome of system_mail_info row 3, with gold and diamonds to start with
 	public static void Welcome(Player p)
 	{
-		p.Mails.Add(new Mail { Id = World.NextMail++, MailType = WelcomeMail, GetTime = Program.Now, Items = { new[] { Player.Coin, 1000 }, new[] { Player.Diamond, 50 } } });
+		p.Mails.Add(new Mail { Id = World.NextMail++, MailType = WelcomeMail, GetTime = Program.Now, Items = { new[] { Player.Coin, 1000 }, new[] { Player.Diamond, 100 } } });
 	}
 
 	static J WithMail(Req q, Func<Mail, bool> change, J more = null)
@@ -242,9 +266,9 @@ public static class Social
 			Gifts(p).Add(from.Pid);
 	}
 
-	static J Say(Req q, int to)
+	static J Say(Req q, int to, int guild = 0)
 	{
-		Chat c = new Chat { Seq = World.NextChat++, From = q.P.Pid, To = to, Content = q.Str("content"), Time = Program.Now };
+		Chat c = new Chat { Seq = World.NextChat++, From = q.P.Pid, To = to, Guild = guild, Content = q.Str("content"), Time = Program.Now };
 		World.Chats.Add(c);
 		return Program.Ok(new J { ["chatcontent"] = new[] { ChatInfo(c) } });
 	}
@@ -255,7 +279,7 @@ public static class Social
 		return new J
 		{
 			["Content"] = c.Content, ["Name"] = from?.Name ?? "", ["Time"] = c.Time, ["Leader"] = from?.Main?.id ?? 0, ["Viplv"] = from?.VipLv ?? 0, ["Id"] = c.From,
-			["Lv"] = from?.Level ?? 0, ["TargetID"] = c.To, ["TargetLv"] = to?.Level ?? 0, ["TargetName"] = to?.Name ?? "", ["GuildName"] = "", ["GuildIcon"] = "",
+			["Lv"] = from?.Level ?? 0, ["TargetID"] = c.To, ["TargetLv"] = to?.Level ?? 0, ["TargetName"] = to?.Name ?? "", ["GuildName"] = GuildOf(from)?.Name ?? "", ["GuildIcon"] = GuildOf(from)?.Icon ?? "",
 		};
 	}
 

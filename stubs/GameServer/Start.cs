@@ -54,18 +54,24 @@ public static class Start
 		Program.Routes["/game/town/synchronous"] = r =>
 		{
 			r.P.FightPoint = r.Int("fightpoint");
+			r.P.TotalFightPoint = r.Int("totalfightpoint");
 			return Program.Ok(PowerInfo(r));
 		};
 		Program.Routes["/game/town/getranklist"] = Ranks;
 		Program.Routes["/game/town/hangon"] = r => Program.Ok();
 		Program.Routes["/game/town/activemodule"] = r => Program.Ok();
-		Program.Routes["/game/town/seticon"] = r => { r.P.Icon = r.Int("index"); return Program.Ok(); };
+		// the head is the chosen hero's id (the client sends the hero's index and reads Icon back as a hero id)
+		Program.Routes["/game/town/seticon"] = r => { r.P.Icon = r.P.Hero(r.Int("index"))?.id ?? r.P.Icon; return Program.Ok(); };
 		Program.Routes["/game/town/settitle"] = r => { r.P.Title = r.Str("title"); return Program.Ok(); };
 		Program.Routes["/game/town/setnickname"] = r =>
 		{
+			// the first change is free, later ones cost 100 diamonds (UI_ChangeNameConfirm; extra flag 44 marks it made)
 			string name = r.Str("name").Trim();
 			if (name.Length == 0 || World.FindPlayer(name) != null)
 				return Program.Err(NameUsed, "name used");
+			if ((r.P.FlagValueEx & (1L << 44)) != 0 && !r.P.Spend(Player.Diamond, 100))
+				return Program.Err(1, "not enough diamonds");
+			r.P.FlagValueEx |= 1L << 44;
 			r.P.Name = name;
 			return Program.Ok();
 		};
@@ -189,12 +195,12 @@ public static class Start
 			["StagesCount"] = p.StageCount.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value), ["StageCD"] = new J(), ["BuyLimitCount"] = new J(),
 			["SystemTime"] = Program.Now, ["TimeOffset"] = (int)TimeZoneInfo.Local.GetUtcOffset(DateTime.UtcNow).TotalMilliseconds,
 			["StageStar"] = p.StageStar, ["ActiveStar"] = p.ActiveStar, ["FlagValue"] = p.FlagValue, ["FlagValueEx"] = p.FlagValueEx,
-			["FlagMap"] = p.FlagMap.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value), ["FlagSetMap"] = new J(),
+			["FlagMap"] = p.FlagMap.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value), ["FlagSetMap"] = p.FlagSets.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value),
 			["SkillBadges"] = p.Combos.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value), ["VipCounts"] = p.VipCounts.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value), ["PetSkillTimer"] = new J(), ["PetPoolInfo"] = new J(), ["TagBuffs"] = new J(),
 			["LastStage"] = p.LastStage, ["NewMailCount"] = p.Mails.Count(m => m.bOpened == 0), ["FriendIDs"] = p.Friends,
 			["ActiveInfo"] = new int[0], ["ArenaPoint"] = p.ArenaPoint, ["NextFreeTime"] = p.NextFreeTime, ["Exploit"] = p.Exploit, ["Honor"] = p.Honor, ["TotalHonor"] = p.Honor,
 			["SignFlag"] = p.Taken.Contains("sign" + DateTime.Now.ToString("yyyyMMdd")) ? 1 : 0, ["SignTimes"] = p.SignTimes, ["TotalSignTimes"] = p.TotalSignTimes, ["Award"] = new object[0], ["AwardEx"] = new object[0],
-			["LoginNotice"] = new object[0], ["CurrEntrusts"] = new object[0], ["Bottles"] = new object[0], ["Marquees"] = new object[0],
+			["LoginNotice"] = Social.Notices, ["CurrEntrusts"] = new object[0], ["Bottles"] = new object[0], ["Marquees"] = Social.Marquees,
 			["CreateTime"] = p.CreateTime, ["GuildName"] = "", ["GuildIcon"] = "",
 		});
 	}
@@ -215,18 +221,23 @@ public static class Start
 	{
 		["CurPvEPower"] = r.P.CurPower(), ["LastPowerUpdate"] = r.P.PowerTime, ["Gift"] = 0, ["NewMail"] = r.P.Mails.Count(m => m.bOpened == 0),
 		["Apply"] = r.P.FriendApplies.Count, ["FreeTimes"] = r.P.FreeTimes, ["PM"] = World.Chats.Count(c => c.To == r.P.Pid && c.Seq > r.S.ChatSeen), ["GM"] = 0,
-		["NextFreeTime"] = r.P.NextFreeTime, ["Marquees"] = new object[0], ["Time"] = Program.Now,
+		["NextFreeTime"] = r.P.NextFreeTime, ["Marquees"] = Social.Marquees, ["Time"] = Program.Now,
 	};
 
+	// the power lists of rank_info (type 0 the team's power, 10 all heroes' power, each as the client sends its own);
+	// UI_RankList reverses the list it gets, so the strongest come last here
 	static J Ranks(Req r)
 	{
-		if (r.Int("fightpoint") > 0 && r.Int("type") == 0)
+		bool all = r.Int("type") == 10;
+		if (r.Int("fightpoint") > 0 && all)
+			r.P.TotalFightPoint = r.Int("fightpoint");
+		else if (r.Int("fightpoint") > 0 && r.Int("type") == 0)
 			r.P.FightPoint = r.Int("fightpoint");
-		List<Player> all = World.Players.Where(p => p.Main != null).OrderByDescending(p => p.FightPoint).ToList();
+		List<Player> ranked = World.Players.Where(p => p.Main != null).OrderBy(p => all ? p.TotalFightPoint : p.FightPoint).ToList();
 		return Program.Ok(new J
 		{
-			["RankList"] = all.Select(p => new J { ["id"] = p.Pid, ["Name"] = p.Name, ["Leader"] = p.Main.id, ["Rare"] = p.Main.Rare, ["Lv"] = p.Level, ["Point"] = p.FightPoint, ["VipLv"] = p.VipLv, ["Exploit"] = p.Exploit, ["GuildName"] = "", ["GuildIcon"] = "" }).ToArray(),
-			["LastRank"] = all.IndexOf(r.P) + 1, ["Point"] = r.P.FightPoint,
+			["RankList"] = ranked.Select(p => new J { ["id"] = p.Pid, ["Name"] = p.Name, ["Leader"] = p.Main.id, ["Rare"] = p.Main.Rare, ["Lv"] = p.Level, ["Point"] = all ? p.TotalFightPoint : p.FightPoint, ["VipLv"] = p.VipLv, ["Exploit"] = p.Exploit, ["GuildName"] = "", ["GuildIcon"] = "" }).ToArray(),
+			["LastRank"] = ranked.Count - ranked.IndexOf(r.P), ["Point"] = all ? r.P.TotalFightPoint : r.P.FightPoint,
 		});
 	}
 

@@ -60,7 +60,7 @@ public class Mail
 public class Chat
 {
 	public int Seq;
-	public int From, To;
+	public int From, To, Guild;
 	public string Content;
 	public long Time;
 }
@@ -79,7 +79,7 @@ public static class World
 public class Player
 {
 	public const int Coin = 50002, Diamond = 50003;
-	public int Pid, Uid, Type, VipLv, Icon, Power, FightPoint, PvPPower = 5, SkillPoint = 10, Exploit = 1000, Honor, ArenaPoint;
+	public int Pid, Uid, Type, VipLv, Icon, Power, FightPoint, TotalFightPoint, PvPPower = 5, SkillPoint = 10, Exploit = 1000, Honor, ArenaPoint;
 	public string Name, Title = "";
 	public long FlagValue, FlagValueEx, PowerTime, SkillPointTime, CreateTime;
 	public Dictionary<int, int> Items = new Dictionary<int, int>();
@@ -104,6 +104,7 @@ public class Player
 	public int SignTimes, TotalSignTimes, FreeTimes;
 	public long[] NextFreeTime;
 	public Dictionary<int, int> FlagMap = new Dictionary<int, int>(), VipCounts = new Dictionary<int, int>();
+	public Dictionary<int, List<int>> FlagSets = new Dictionary<int, List<int>>();
 	public Dictionary<int, J> Combos = new Dictionary<int, J>();
 	public HashSet<string> Taken = new HashSet<string>();
 
