@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: Resources (text assets read from FrameLoop.ResourcesPath; a prefab path that is not
-// shipped gives a blank placeholder GameObject, kept per path like a loaded asset; where the code computes with the
-// prefab's layout, PATH.layout.txt gives its children's local positions, a line "child/path x y z" each).
+// shipped gives a blank placeholder GameObject, kept per path like a loaded asset, with the children that its
+// PATH.prefab file names, each with its local position where the code computes with it).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -32,11 +32,15 @@ namespace UnityEngine
 		{
 			if (s_Placeholders.TryGetValue(path, out GameObject go) && go) return go;
 			s_Placeholders[path] = go = new GameObject(Path.GetFileName(path), true) { isPlaceholder = true };
-			TextAsset layout = LoadText(FrameLoop.ResourcesPath, path + ".layout");
-			foreach (string line in layout == null ? new string[0] : layout.text.Split('\n', StringSplitOptions.RemoveEmptyEntries))
+			// the prefab's own tree, where the game finds its children by name alone or computes with their places: their
+			// paths, one a line, in PATH.prefab, a path followed by "x y z" where its local position matters
+			string tree = Path.Combine(FrameLoop.ResourcesPath, path + ".prefab");
+			if (File.Exists(tree)) foreach (string line in File.ReadAllLines(tree))
 			{
 				string[] v = line.Trim().Split(' ');
-				go.transform.Find(v[0]).localPosition = new Vector3(float.Parse(v[1], CultureInfo.InvariantCulture), float.Parse(v[2], CultureInfo.InvariantCulture), float.Parse(v[3], CultureInfo.InvariantCulture));
+				if (v[0].Length == 0) continue;
+				Transform child = go.transform.Find(v[0]);
+				if (v.Length == 4) child.localPosition = new Vector3(float.Parse(v[1], CultureInfo.InvariantCulture), float.Parse(v[2], CultureInfo.InvariantCulture), float.Parse(v[3], CultureInfo.InvariantCulture));
 			}
 			return go;
 		}
