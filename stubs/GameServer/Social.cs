@@ -82,8 +82,7 @@ public static class Social
 		r["/game/friend/replyfriend"] = q =>
 		{
 			Player p = World.FindPlayer(q.Int("id"));
-			q.P.FriendApplies.Remove(q.Int("id"));
-			if (p != null && q.Int("result") == 1 && !q.P.Friends.Contains(p.Pid))
+			if (q.P.FriendApplies.Remove(q.Int("id")) && p != null && q.Int("result") == 1 && !q.P.Friends.Contains(p.Pid))
 			{
 				q.P.Friends.Add(p.Pid);
 				p.Friends.Add(q.P.Pid);

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: Resources (text assets read from FrameLoop.ResourcesPath; a prefab path that is not
 // shipped gives a blank placeholder GameObject, kept per path like a loaded asset, with the children that its
-// PATH.prefab file names, each with its local position where the code computes with it).
+// PATH.prefab file names).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -32,16 +32,22 @@ namespace UnityEngine
 		{
 			if (s_Placeholders.TryGetValue(path, out GameObject go) && go) return go;
 			s_Placeholders[path] = go = new GameObject(Path.GetFileName(path), true) { isPlaceholder = true };
-			// the prefab's own tree, where the game finds its children by name alone or computes with their places: their
-			// paths, one a line, in PATH.prefab, a path followed by "x y z" where its local position matters
+			// the prefab's own tree, where the game finds its children by name alone: their paths, one a line, in PATH.prefab;
+			// a path may end with the child's local position ("items/item 0 159 0") where the game lays rows out from it
 			string tree = Path.Combine(FrameLoop.ResourcesPath, path + ".prefab");
-			if (File.Exists(tree)) foreach (string line in File.ReadAllLines(tree))
-			{
-				string[] v = line.Trim().Split(' ');
-				if (v[0].Length == 0) continue;
-				Transform child = go.transform.Find(v[0]);
-				if (v.Length == 4) child.localPosition = new Vector3(float.Parse(v[1], CultureInfo.InvariantCulture), float.Parse(v[2], CultureInfo.InvariantCulture), float.Parse(v[3], CultureInfo.InvariantCulture));
-			}
+			if (File.Exists(tree))
+				foreach (string line in File.ReadAllLines(tree))
+				{
+					string[] w = line.Trim().Split(' ');
+					float x = 0, y = 0, z = 0;
+					bool at = w.Length >= 4 && float.TryParse(w[w.Length - 3], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+						&& float.TryParse(w[w.Length - 2], NumberStyles.Float, CultureInfo.InvariantCulture, out y)
+						&& float.TryParse(w[w.Length - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out z);
+					string child = at ? string.Join(" ", w, 0, w.Length - 3) : line.Trim();
+					if (child.Length == 0) continue;
+					Transform t = go.transform.Find(child);
+					if (at) t.localPosition = new Vector3(x, y, z);
+				}
 			return go;
 		}
 
