@@ -19,7 +19,7 @@ public static class Social
 		new J { ["id"] = 1, ["type"] = 2, ["priority"] = 1, ["title"] = "Welcome", ["tab"] = "", ["pic"] = "", ["content"] = "Welcome to the local server. Have a good game.", ["starttime"] = 0L, ["endtime"] = long.MaxValue, ["param"] = 0, ["items"] = new object[0] },
 		new J { ["id"] = 2, ["type"] = 3, ["priority"] = 2, ["title"] = "A gift", ["tab"] = "", ["pic"] = "", ["content"] = "A gift of gold for every player.", ["starttime"] = 0L, ["endtime"] = long.MaxValue, ["param"] = 0, ["items"] = new[] { new J { ["id"] = Player.Coin, ["count"] = 500 } } },
 	};
-	public static readonly J[] Marquees = { new J { ["start"] = 0L, ["end"] = long.MaxValue, ["content"] = "Welcome to the local server.", ["priority"] = 1, ["period"] = 5, ["createtime"] = 0L, ["type"] = 0 } };
+	public static readonly J[] Marquees = { new J { ["start"] = 0L, ["end"] = long.MaxValue, ["content"] = "Welcome to the local server.", ["priority"] = 1, ["period"] = 1, ["createtime"] = 0L, ["type"] = 0 } };
 	static readonly List<Guild> s_Guilds = new List<Guild>();
 	static readonly Dictionary<int, List<int>> s_Gifts = new Dictionary<int, List<int>>();
 	static int s_NextGuild = 1;

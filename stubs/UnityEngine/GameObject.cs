@@ -88,7 +88,7 @@ namespace UnityEngine
 		public Component GetComponentInChildren(Type type)
 		{
 			List<Component> l = Collect<Component>(type, true, false);
-			return l.Count > 0 ? l[0] : null;
+			return l.Count > 0 ? l[0] : isPlaceholder ? GetComponent(type) : null;
 		}
 		public T GetComponentInChildren<T>() => (T)(object)GetComponentInChildren(typeof(T));
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => Collect<Component>(type, true, includeInactive).ToArray();

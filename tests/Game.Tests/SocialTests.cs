@@ -113,4 +113,70 @@ public class SocialTests
 		GameHarness.Run("click " + Friend + "back/back_btn", "wait 1");
 		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
 	}
+
+	// chat: the world channel shows what another player said; an empty line is refused; a line sent shows and reaches
+	// the other player; the private channel without a partner asks for one
+	[Fact]
+	public void ChatLinesSentAndSeen()
+	{
+		MainScreen();
+		Other other = new Other("Talker17");
+		other.Post("/game/chat/worldchat", "content=Hi there");
+		const string Chat = Main + "UI_Chat/liaotian/";
+		Assert.Contains("content  \"Hi there\"", GameHarness.Run("click " + Main + "UI_Chat/flex/btn_notice_flex", "wait 2", "tree"));
+		Assert.Contains(Text("UI_Chat", "NeedContent"), GameHarness.Run("click " + Chat + "shijie/send_btn", "tree"));
+		string sent = GameHarness.Run("wait 3", "input " + Chat + "shurulan/disframe Hello", "click " + Chat + "shijie/send_btn", "wait 1", "tree");
+		Assert.Contains("content  \"Hello\"", sent);
+		Assert.Contains("\"Content\":\"Hello\"", other.Post("/game/chat/getchat", "firstlogin=1"));
+		GameHarness.Run("click " + Chat + "guild1/anniu", "wait 1");
+		Assert.Contains(Text("UI_Chat", "ChoosePrivate"), GameHarness.Run("tree"));
+		GameHarness.Run("click " + Main + "UI_Chat/flex/btn_notice_flex2", "wait 1");
+		Assert.DoesNotContain("btn_notice_flex2", GameHarness.Run("tree"));
+	}
+
+	// notices: the marquee on the main screen, the server's announcement, and its notice with a gift of gold, taken once
+	[Fact]
+	public void NoticesShownAndGiftTaken()
+	{
+		MainScreen();
+		Assert.Contains("content1_lbl  \"Welcome to the local server.\"", GameHarness.WaitFor("Welcome to the local server.", 70));
+		const string Notice = "UI Root/UI_Notice/";
+		Assert.Contains("content  \"Welcome to the local server. Have a good game.\"", GameHarness.Run("click " + Main + "top/1704/obj_btn", "wait 2", "tree"));
+		int coin = PlayerData.Coin;
+		Assert.Contains("gold  \"500\"", GameHarness.Run("click " + Notice + "btns/ScrollView/2", "wait 1", "tree"));
+		Assert.Contains("num  \"X500\"", GameHarness.Run("click " + Notice + "btn/kown_btn", "wait 2", "tree"));
+		Assert.Equal(coin + 500, PlayerData.Coin);
+		Assert.DoesNotContain("kown_btn", GameHarness.Run("click UI Root/UI_MissionDialog/get/get_btn", "wait 1", "tree"));
+		GameHarness.Run("click " + Notice + "back", "wait 1");
+		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
+	}
+
+	// rank lists: the team power list puts the stronger player first
+	[Fact]
+	public void RankListStrongestFirst()
+	{
+		MainScreen();
+		Other other = new Other("Strong17");
+		other.Post("/game/town/synchronous", "fightpoint=99999&totalfightpoint=99999");
+		string ranks = GameHarness.Run("click " + Main + "top/1703/obj_btn", "wait 3", "tree");
+		int strong = ranks.IndexOf("gonghuiming1  \"Strong17\""), mine = ranks.IndexOf("gonghuiming1  \"" + PlayerData.NickName + "\"");
+		Assert.True(strong > 0 && mine > strong);
+		Assert.Contains("tongguanshijian_shuzi  \"99999\"", ranks);
+		GameHarness.Run("click UI Root/UI_RankList/guanbi", "wait 1");
+		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
+	}
+
+	// settings: the lower picture quality chosen is kept in the settings (PlayerPrefs)
+	[Fact]
+	public void SettingsKeepTheQualityChosen()
+	{
+		MainScreen();
+		const string Setting = "UI Root/UI_GameSetting/";
+		GameHarness.Run("click " + Main + "top/1705/obj_btn", "wait 2");
+		Assert.Contains(Text("UI_GameSetting", "Success"), GameHarness.Run("click " + Setting + "item2/arrow_bg", "tree"));
+		Assert.Equal(GraphicsTypeEnum.Low, GameSetting.GraphicsType);
+		GameHarness.Run("click " + Setting + "item/arrow_bg", "click " + Setting + "guanbi", "wait 1");
+		Assert.Equal(GraphicsTypeEnum.High, GameSetting.GraphicsType);
+		Assert.DoesNotContain("UI_GameSetting", GameHarness.Run("tree"));
+	}
 }
