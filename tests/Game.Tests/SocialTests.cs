@@ -1,14 +1,25 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text;
 using UnityEngine;
 using Xunit;
+using Xunit.Abstractions;
+using Xunit.Sdk;
 
 // Mail, friends, chat, notices, rank lists, the player's own page, settings and sharing: each from the main screen
 // with the Player's commands, back to the main screen at its end; the other players are second clients of the server.
+// They run in the order of their names: the mail's diamonds pay for the change of name on the player's page.
+[TestCaseOrderer("SocialTests+ByName", "Game.Tests")]
 public class SocialTests
 {
+	public class ByName : ITestCaseOrderer
+	{
+		public IEnumerable<T> OrderTestCases<T>(IEnumerable<T> testCases) where T : ITestCase => testCases.OrderBy(t => t.TestMethod.Method.Name);
+	}
+
 	const string Main = "UI Root/UI_MainUI/";
 
 	// frames until the screen shows one of the texts
@@ -178,5 +189,24 @@ public class SocialTests
 		GameHarness.Run("click " + Setting + "item/arrow_bg", "click " + Setting + "guanbi", "wait 1");
 		Assert.Equal(GraphicsTypeEnum.High, GameSetting.GraphicsType);
 		Assert.DoesNotContain("UI_GameSetting", GameHarness.Run("tree"));
+	}
+
+	// the player's own page: the head chosen among the heroes, and a new name (the client asks for 100 diamonds in
+	// hand, as the mail gave), on the page and on the main screen
+	[Fact]
+	public void PlayerPageHeadAndName()
+	{
+		MainScreen();
+		if (PlayerData.Diamond < 100)
+			MailItemsAreTaken();
+		const string Page = "UI Root/UI_MyPlayerInfo/gerenxinxi/xingxikuang/shangbu/", Name = "UI Root/UI_ChangeNameConfirm/search/";
+		GameHarness.Run("click " + Main + "playerInfo/iconInfo/icon_bg", "wait 3", "click " + Page + "shezhixingxiang/xiugainicheng", "wait 2");
+		int hero = HeroWrapper.GetHeroByIndex(1).id;
+		GameHarness.Run("click UI Root/UI_PlayerHead/items/ScrollView/" + hero, "click UI Root/UI_PlayerHead/qianghuabutton/anniulv", "wait 1");
+		Assert.Equal(hero, PlayerData.Icon);
+		GameHarness.Run("click " + Page + "xiugainicheng/xiugainicheng", "wait 2", "click " + Name + "search_dialog/name",
+			"input " + Name + "search_dialog/name Renamed17", "click " + Name + "search_btn/search_btn", "wait 1");
+		Assert.Contains("wanjiaming_wenzi  \"Renamed17\"", GameHarness.Run("tree"));
+		Assert.Contains("name_lbl  \"Renamed17\"", GameHarness.Run("click UI Root/UI_MyPlayerInfo/fanhui/back", "wait 2", "tree"));
 	}
 }
