@@ -59,6 +59,7 @@ public static class GameHarness
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", data);
 		FrameLoop.Reset();
 		FrameLoop.ResourcesPath = Path.Combine(Root, "Resources");
+		ResourceMgr.ReleaseAllRes();
 		HttpConfig.ZoneSvrUrl = "http://127.0.0.1:" + port;
 		FrameLoop.SceneLoaded = Program.LoadScene;
 		Program.LoadScene(Application.loadedLevelName);

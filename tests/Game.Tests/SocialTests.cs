@@ -12,6 +12,7 @@ using Xunit.Sdk;
 // Mail, friends, chat, notices, rank lists, the player's own page, settings and sharing: each from the main screen
 // with the Player's commands, back to the main screen at its end; the other players are second clients of the server.
 // They run in the order of their names: the mail's diamonds pay for the change of name on the player's page.
+[Collection("Game")]
 [TestCaseOrderer("SocialTests+ByName", "Game.Tests")]
 public class SocialTests
 {
@@ -34,20 +35,13 @@ public class SocialTests
 		return tree;
 	}
 
-	// the town's main screen, from wherever the start has got to: the agreement, the sign-in, the server; a new
-	// character is made through the game's own classes and set past the opening story (flag 6), as the server would
-	// have it once the opening is played
+	// the town's main screen, from the server choice of the start: a new character is made through the game's own
+	// classes and set past the opening story (flag 6), as the server would have it once the opening is played
 	static string MainScreen()
 	{
-		GameHarness.Start();
-		string tree = WaitForAny("UI_MainUI", "UI_UserTreaty", "huangse");
-		if (tree.Contains("UI_UserTreaty"))
-			tree = GameHarness.Run("click UI Root/UI_UserTreaty/zu1/arrow/arrow_bg", "click UI Root/UI_UserTreaty/zu2/arrow/arrow_bg", "click UI Root/UI_UserTreaty/ok/OK");
-		if (!tree.Contains("UI_MainUI") && !WaitForAny("\"Local\"", "UI_MainUI").Contains("UI_MainUI"))
+		GameHarness.ToServerChoice();
+		if (!WaitForAny("UI_MainUI", "\"Local\"").Contains("UI_MainUI"))
 		{
-			if (!GameHarness.Run("tree").Contains("\"Local\""))
-				GameHarness.Run("click UI Root/UI_QQLogin/huangse");
-			WaitForAny("\"Local\"");
 			GameHarness.Run("click UI Root/UI_QQLogin/kaishi/kaishimaoxiang_button/kaishi");
 			if (WaitForAny("UI_CreateCharacter2", "UI_MainUI").Contains("UI_CreateCharacter2"))
 				UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(HttpCmd.CmdCreatePlayer("Hero17", 0, "", ""), delegate(HttpResult ret, string json)
@@ -56,8 +50,7 @@ public class SocialTests
 					UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(HttpCmd.CmdSetFlag(6), delegate(HttpResult r, string j) { UI_CreateCharacter.InitPlayer(pid); }));
 				}));
 		}
-		tree = WaitForAny("UI_MainUI");
-		Assert.Contains("UI_MainUI", tree);
+		Assert.Contains("UI_MainUI", WaitForAny("UI_MainUI"));
 		return GameHarness.Run("wait 2", "tree");
 	}
 
