@@ -1,7 +1,7 @@
 // Stand-in for the device's sign-in service: the app's Java class com.melrivik.hero.sdk.GameSDK, which the game
 // reaches through AndroidJavaClass. It signs in one local account ($GAME_USER_ID, else "local") without asking, and
 // answers as the Java side does: with UnitySendMessage to the object that carries the SDK script ("CoroutineHost"),
-// delivered on the next frame. A purchase is answered unpaid.
+// delivered on the next frame. A purchase is answered unpaid; the messenger's profile pictures come blank.
 using System;
 using System.Collections;
 
@@ -30,6 +30,10 @@ namespace UnityEngine
 				case "pay": UnitySendMessage("nativePayCallback", "1 0"); break;
 			}
 		}
+
+		// the messenger's profile pictures, which the share screen (UI_ShareFriendSelect) loads from the service's picture
+		// host: a plain stand-in answer, a blank picture
+		internal static bool IsPicture(string url) => url.StartsWith("http://thumbs.example/");
 
 		static void UnitySendMessage(string methodName, string message)
 		{

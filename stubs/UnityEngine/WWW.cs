@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: WWW (an HTTP GET/POST made in the background while frames go on, or a read of a
-// file:// path; "jar:file://...!/assets/NAME", the game's packaged files, reads NAME in FrameLoop.ResourcesPath).
+// file:// path; "jar:file://...!/assets/NAME", the game's packaged files, reads NAME in FrameLoop.ResourcesPath; the
+// sign-in service's pictures come from its stand-in).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -42,6 +43,7 @@ namespace UnityEngine
 			this.url = url;
 			string file = LocalPath(url);
 			if (file != null) { ReadFile(file); return; }
+			if (SignInService.IsPicture(url)) { m_Done = true; return; }
 			HttpRequestMessage req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
 			if (postData != null)
 			{

@@ -202,4 +202,26 @@ public class SocialTests
 		Assert.Contains("wanjiaming_wenzi  \"Renamed17\"", GameHarness.Run("tree"));
 		Assert.Contains("name_lbl  \"Renamed17\"", GameHarness.Run("click UI Root/UI_MyPlayerInfo/fanhui/back", "wait 2", "tree"));
 	}
+
+	// sharing (no screen of the game opens it: through the game's own classes): the stage's share card shows the
+	// player, the share button takes the picture (the game writes aaa.png) and the buttons come back; the friends to
+	// share with come from the messenger service, whose pictures the sign-in stand-in answers blank
+	[Fact]
+	public void ShareCardPictureTaken()
+	{
+		MainScreen();
+		System.IO.File.Delete("aaa.png");
+		UIManager.ShowSharePve(12, 3456);
+		string card = GameHarness.Run("wait 1", "tree");
+		Assert.Contains("shuzi_lbl  \"12\"", card);
+		Assert.Contains("mizi  \"" + PlayerData.NickName + "\"", card);
+		GameHarness.Run("click UI Root/UI_SharePve/btn/but_hua", "wait 1");
+		Assert.True(System.IO.File.Exists("aaa.png"));
+		Assert.Contains("but_hua", GameHarness.Run("tree"));
+		GameHarness.Run("click UI Root/UI_SharePve/back", "wait 1");
+		UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(UI_ShareFriendSelect.GetResName(), () => UIManager.GetShareFriendSelect()));
+		Assert.Contains("btn_4", GameHarness.Run("wait 2", "tree"));
+		GameHarness.Run("click UI Root/UI_ShareFriendSelect/duan/guanbi", "wait 1");
+		Assert.DoesNotContain("UI_Share", GameHarness.Run("tree"));
+	}
 }
