@@ -218,9 +218,7 @@ public static class Social
 			return Program.Err(1, "no such gift");
 		foreach (J it in (J[])n["items"])
 			q.P.Give((int)it["id"], (int)it["count"]);
-		if (!q.P.FlagSets.ContainsKey(1))
-			q.P.FlagSets[1] = new List<int>();
-		q.P.FlagSets[1].Add(q.Int("id"));
+		q.P.FlagSet(1, q.Int("id"));
 		return Program.Ok();
 	}
 

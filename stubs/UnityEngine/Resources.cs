@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: Resources (text assets read from FrameLoop.ResourcesPath; a prefab path that is not
 // shipped gives a blank placeholder GameObject, kept per path like a loaded asset, with the children that its
-// PATH.prefab file names).
+// PATH.prefab file names, which the host may fill further: PrefabLoaded).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -48,6 +48,7 @@ namespace UnityEngine
 					Transform t = go.transform.Find(child);
 					if (at) t.localPosition = new Vector3(x, y, z);
 				}
+			FrameLoop.PrefabLoaded?.Invoke(path, go);
 			return go;
 		}
 
