@@ -35,20 +35,19 @@ public class SocialTests
 		return tree;
 	}
 
-	// the town's main screen, from the server choice of the start: a new character is made through the game's own
-	// classes and set past the opening story (flag 6), as the server would have it once the opening is played
+	// the town's main screen, from the server choice of the start: a new character (class, name), the opening story and
+	// its battle, then the town
 	static string MainScreen()
 	{
+		const string Create = "UI Root/UI_CreateCharacter2/";
 		GameHarness.ToServerChoice();
 		if (!WaitForAny("UI_MainUI", "\"Local\"").Contains("UI_MainUI"))
 		{
 			GameHarness.Run("click UI Root/UI_QQLogin/kaishi/kaishimaoxiang_button/kaishi");
-			if (WaitForAny("UI_CreateCharacter2", "UI_MainUI").Contains("UI_CreateCharacter2"))
-				UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(HttpCmd.CmdCreatePlayer("Hero17", 0, "", ""), delegate(HttpResult ret, string json)
-				{
-					int pid = GameJson.ToObject<PELVATIA_InitPlayer>(json).pid;
-					UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(HttpCmd.CmdSetFlag(6), delegate(HttpResult r, string j) { UI_CreateCharacter.InitPlayer(pid); }));
-				}));
+			if (WaitForAny("icon_skip", "UI_MainUI").Contains("icon_skip"))
+				GameHarness.Run("click " + Create + "tiaoguo/icon_skip", "click " + Create + "xuanzuyingxiong/renwuanniu3/anniu2", "wait 3",
+					"click " + Create + "yixuanze/wanjiamingzi/name", "input " + Create + "yixuanze/wanjiamingzi/name Hero17",
+					"click " + Create + "yixuanze/kaishimaoxiang_button/anniu1i");
 		}
 		Assert.Contains("UI_MainUI", WaitForAny("UI_MainUI"));
 		return GameHarness.Run("wait 2", "tree");
