@@ -194,7 +194,6 @@ public static class Game
 		};
 		r["/game/battle/expeditionresult"] = q => Program.Ok(new J { ["Honor"] = q.P.Honor });
 		r["/game/battle/expeditionrecover"] = q => Program.Ok();
-		r["/game/shop/openbottle"] = q => Program.Ok(new J { ["Reward"] = new object[0] });
 
 		// hired heroes: none on offer here
 		r["/game/shop/gethireinfo"] = q => Program.Ok(new J { ["Mercenaries"] = new object[0] });

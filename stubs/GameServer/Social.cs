@@ -1,9 +1,10 @@
 // Stand-in for the game's server: mail, friends (requests, gifts of stamina), chat (world, private and guild, kept in
-// memory), the notices and the marquee that the server holds, and guilds (create, list, join, members, donations;
+// memory), the notices and the marquee that the server holds, drift bottles, and guilds (create, list, join, members, donations;
 // guild stages and guild war have no opponents here).
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json.Nodes;
 
 public static class Social
 {
@@ -22,6 +23,10 @@ public static class Social
 	public static readonly J[] Marquees = { new J { ["start"] = 0L, ["end"] = long.MaxValue, ["content"] = "Welcome to the local server.", ["priority"] = 1, ["period"] = 1, ["createtime"] = 0L, ["type"] = 0 } };
 	static readonly List<Guild> s_Guilds = new List<Guild>();
 	static readonly Dictionary<int, List<int>> s_Gifts = new Dictionary<int, List<int>>();
+	static readonly Dictionary<int, int> s_PlunderTarget = new Dictionary<int, int>();
+	static readonly Random s_Random = new Random();
+	// the flag map's key of the expedition's first bottle (PlayerFlag.ExpeditionDrift), one key per bottle after it
+	const int ExpeditionDrift = 127;
 	static int s_NextGuild = 1;
 
 	class Guild
@@ -127,6 +132,18 @@ public static class Social
 		};
 		r["/game/chat/guildchat"] = q => GuildOf(q.P) == null ? Program.Err(1, "no guild") : Say(q, 0, GuildOf(q.P).Id);
 
+		// drift bottles: the expedition's, opened with openbottle; those on the plunder map's islands go to the winner of
+		// the plunder there (the target of the plunder asked for before its result)
+		r["/game/shop/openbottle"] = OpenBottle;
+		Func<Req, J> plunder = r["/game/battle/plunderrequest"], plunderResult = r["/game/battle/plunderresult"];
+		r["/game/battle/plunderrequest"] = q => { s_PlunderTarget[q.P.Pid] = q.Int("index"); return plunder(q); };
+		r["/game/battle/plunderresult"] = q =>
+		{
+			if (q.Int("result") > 0 && s_PlunderTarget.TryGetValue(q.P.Pid, out int index))
+				BottleWon(q.P, index);
+			return plunderResult(q);
+		};
+
 		// guilds
 		r["/game/guild/createguild"] = q =>
 		{
@@ -220,6 +237,48 @@ public static class Social
 			q.P.Give((int)it["id"], (int)it["count"]);
 		q.P.FlagSet(1, q.Int("id"));
 		return Program.Ok();
+	}
+
+	// the player's drift bottles: the rows of drift_bottle_info for the player's level, one on each island of the plunder
+	// map (its index the island's place), until a won plunder there takes it
+	static List<JsonObject> BottleRows(Player p) => Tables.Rows("drift_bottle_info").Where(r => Tables.Ints(r, "LvLimit").Length < 2
+		|| Tables.Ints(r, "LvLimit")[0] <= p.Level && p.Level <= Tables.Ints(r, "LvLimit")[1]).ToList();
+
+	public static J[] Bottles(Player p) => BottleRows(p).Select((row, i) => new J { ["id"] = Tables.Int(row, "ID"), ["index"] = i })
+		.Where(b => !p.Taken.Contains("bottle" + b["index"])).ToArray();
+
+	static void BottleWon(Player p, int index)
+	{
+		List<JsonObject> rows = BottleRows(p);
+		if (index < rows.Count && p.Taken.Add("bottle" + index))
+			GiveBottle(p, rows[index]);
+	}
+
+	static int[][] GiveBottle(Player p, JsonObject row)
+	{
+		int[] ids = Tables.Ints(row, "RewardID"), nums = Tables.Ints(row, "RewardNum");
+		int[][] reward = ids.Select((id, i) => new[] { id, i < nums.Length ? nums[i] : 0 }).ToArray();
+		p.GiveAll(reward);
+		return reward;
+	}
+
+	// an expedition bottle opened: the first time free, each next time at consumer_info 30's price for the times (as
+	// UI_OpenDrift asks it); its rewards are a drift_bottle_info row's, picked by the rows' weights
+	static J OpenBottle(Req q)
+	{
+		int key = ExpeditionDrift + q.Int("index");
+		int times = q.P.FlagMap.TryGetValue(key, out int t) ? t : 0;
+		int[] prices = Tables.Ints(Tables.Row("consumer_info", "Index", 30), "Value");
+		int price = times == 0 || prices.Length == 0 ? 0 : prices[Math.Min(times, prices.Length - 1)];
+		List<JsonObject> rows = Tables.Rows("drift_bottle_info");
+		if (rows.Count == 0)
+			return Program.Err(1, "no bottle");
+		if (!q.P.Spend(Player.Diamond, price))
+			return Program.Err(1, "not enough diamonds");
+		q.P.FlagMap[key] = times + 1;
+		int pick = s_Random.Next(Math.Max(1, rows.Sum(r => Tables.Int(r, "Weight"))));
+		JsonObject row = rows.FirstOrDefault(r => (pick -= Tables.Int(r, "Weight")) < 0) ?? rows[0];
+		return Program.Ok(new J { ["Reward"] = GiveBottle(q.P, row) });
 	}
 
 	static J MailInfo(Mail m) => new J

@@ -200,7 +200,7 @@ public static class Start
 			["LastStage"] = p.LastStage, ["NewMailCount"] = p.Mails.Count(m => m.bOpened == 0), ["FriendIDs"] = p.Friends,
 			["ActiveInfo"] = new int[0], ["ArenaPoint"] = p.ArenaPoint, ["NextFreeTime"] = p.NextFreeTime, ["Exploit"] = p.Exploit, ["Honor"] = p.Honor, ["TotalHonor"] = p.Honor,
 			["SignFlag"] = p.Taken.Contains("sign" + DateTime.Now.ToString("yyyyMMdd")) ? 1 : 0, ["SignTimes"] = p.SignTimes, ["TotalSignTimes"] = p.TotalSignTimes, ["Award"] = new object[0], ["AwardEx"] = new object[0],
-			["LoginNotice"] = Social.Notices, ["CurrEntrusts"] = new object[0], ["Bottles"] = new object[0], ["Marquees"] = Social.Marquees,
+			["LoginNotice"] = Social.Notices, ["CurrEntrusts"] = new object[0], ["Bottles"] = Social.Bottles(p), ["Marquees"] = Social.Marquees,
 			["CreateTime"] = p.CreateTime, ["GuildName"] = "", ["GuildIcon"] = "",
 		});
 	}
