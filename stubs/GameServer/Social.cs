@@ -60,7 +60,7 @@ public static class Social
 		r["/game/friend/getfriend"] = q => Program.Ok(new J
 		{
 			["Friends"] = q.P.Friends.Select(World.FindPlayer).Where(p => p != null).Select(p => p.FriendInfo()).ToArray(),
-			["GiftList"] = Gifts(q.P).ToArray(), ["GiftCount"] = Gifts(q.P).Count, ["ApplyCount"] = q.P.FriendApplies.Count,
+			["GiftList"] = Gifts(q.P).ToArray(), ["GiftCount"] = Gifts(q.P).Count, ["ApplyCount"] = q.P.FriendApplies.Count, ["KKInviteNum"] = q.P.Invites,
 		});
 		r["/game/friend/getfriendrecommand"] = q => Program.Ok(new J { ["RecommandFriends"] = World.Players.Where(p => p != q.P && p.Main != null && !q.P.Friends.Contains(p.Pid)).Take(10).Select(p => p.FriendInfo()).ToArray() });
 		r["/game/friend/getapplylist"] = q => Program.Ok(new J { ["ApplyList"] = q.P.FriendApplies.Select(World.FindPlayer).Where(p => p != null).Select(p => p.FriendInfo()).ToArray(), ["RejectList"] = new object[0] });
@@ -112,8 +112,20 @@ public static class Social
 			return Program.Ok(new J { ["CurPvEPower"] = q.P.Power });
 		};
 		r["/game/friend/getfriendinfo"] = q => Game.PlayerInfo(q, World.FindPlayer(q.Int("id")));
-		r["/game/friend/invitefriend"] = q => Program.Ok();
-		r["/game/reward/inviteaward"] = q => Game.Once(q, "invite" + q.Int("index"));
+		// messenger friends invited (the messenger itself is the sign-in service's, which has no friends to invite here):
+		// kakao_friendgift's rewards for so many invites, each taken once (flag set 129, eFlagKey.InviteKKFriendReward)
+		r["/game/friend/invitefriend"] = q => { q.P.Invites++; return Program.Ok(); };
+		r["/game/reward/inviteaward"] = q =>
+		{
+			JsonObject row = Tables.Row("kakao_friendgift", "Index", q.Int("index"));
+			if (row == null || q.P.Invites < Tables.Int(row, "Param") || !q.P.Taken.Add("invite" + q.Int("index")))
+				return Program.Err(1, "not reached");
+			int[] ids = Tables.Ints(row, "RewardID"), nums = Tables.Ints(row, "RewardNum");
+			for (int i = 0; i < ids.Length && i < nums.Length; i++)
+				q.P.Give(ids[i], nums[i]);
+			q.P.FlagSet(129, q.Int("index"));
+			return Program.Ok();
+		};
 
 		// chat
 		r["/game/chat/worldchat"] = q => Say(q, 0);

@@ -101,7 +101,7 @@ public class Player
 	public List<int> ToAccept = new List<int>();
 	public List<Mail> Mails = new List<Mail>();
 	public List<int> Friends = new List<int>(), FriendApplies = new List<int>();
-	public int SignTimes, TotalSignTimes, FreeTimes;
+	public int SignTimes, TotalSignTimes, FreeTimes, Invites;
 	public long[] NextFreeTime;
 	public Dictionary<int, int> FlagMap = new Dictionary<int, int>(), VipCounts = new Dictionary<int, int>();
 	public Dictionary<int, J> Combos = new Dictionary<int, J>();
