@@ -254,4 +254,48 @@ public class SocialTests
 		GameHarness.Run("click UI Curtain/UI_DriftBottleConfirm/huodejiangli/close", "wait 1");
 		Assert.DoesNotContain("UI_DriftBottleConfirm", GameHarness.Run("tree"));
 	}
+
+	// the server's rules the jobs rest on, as a second client meets them
+	[Fact]
+	public void ServerRulesOfMailFriendsNoticesNamesAndBottles()
+	{
+		GameHarness.Start();
+		Other a = new Other("RuleA17"), b = new Other("RuleB17");
+		// a mail's items are taken once, and the mail is gone then
+		Assert.Contains("\"rt\":0", a.Post("/game/message/getmailitem", "id=" + MailId(a)));
+		Assert.Contains("\"rt\":1", a.Post("/game/message/getmailitem", "id=" + MailId(a)));
+		Assert.Contains("\"Mails\":[]", a.Post("/game/message/getmaillist", "type=0"));
+		// a friend is made only by answering their request
+		b.Post("/game/friend/replyfriend", "id=" + a.Pid + "&result=1");
+		Assert.Contains("\"Friends\":[]", b.Post("/game/friend/getfriend", ""));
+		a.Post("/game/friend/applyfriend", "id=" + b.Pid);
+		b.Post("/game/friend/replyfriend", "id=" + a.Pid + "&result=1");
+		Assert.Contains("\"Name\":\"RuleA17\"", b.Post("/game/friend/getfriend", ""));
+		// a notice's gift is taken once; the announcement has none
+		Assert.Contains("\"rt\":0", a.Post("/game/reward/noticeaward", "id=2"));
+		Assert.Contains("\"rt\":1", a.Post("/game/reward/noticeaward", "id=2"));
+		Assert.Contains("\"rt\":1", a.Post("/game/reward/noticeaward", "id=1"));
+		// the first change of name is free, the next costs 100 diamonds (the mail gave 100)
+		Assert.Contains("\"rt\":0", a.Post("/game/town/setnickname", "name=RuleC17"));
+		Assert.Contains("\"50003\":0", a.Post("/game/town/setnickname", "name=RuleD17"));
+		Assert.Contains("\"rt\":1", a.Post("/game/town/setnickname", "name=RuleE17"));
+		// the head is the chosen hero's id
+		a.Post("/game/town/seticon", "index=1");
+		Assert.Contains("\"Icon\":10003", a.Post("/game/startgame/initplayer", "pid=" + a.Pid));
+		// a bottle's first opening is free (b has no diamonds), the next one costs 10 of them
+		string first = b.Post("/game/shop/openbottle", "index=3"), second = b.Post("/game/shop/openbottle", "index=3");
+		Assert.Contains("\"rt\":0", first);
+		Assert.Contains(first.Contains("[50003,20]") ? "\"50003\":" + (second.Contains("[50003,20]") ? 30 : 10) : "\"rt\":1", second);
+		// a guild's chat goes to its members only
+		a.Post("/game/guild/createguild", "guild_name=Rulers17&guild_icon=1&join_type=0&min_lev=1");
+		a.Post("/game/chat/guildchat", "content=Secret17");
+		Assert.Contains("Secret17", a.Post("/game/chat/getchat", "firstlogin=1"));
+		Assert.DoesNotContain("Secret17", b.Post("/game/chat/getchat", "firstlogin=1"));
+		// the invitations' rewards wait for the invitations
+		Assert.Contains("\"rt\":1", a.Post("/game/reward/inviteaward", "index=1"));
+		a.Post("/game/friend/invitefriend", "");
+		Assert.Contains("\"rt\":0", a.Post("/game/reward/inviteaward", "index=1"));
+	}
+
+	static int MailId(Other o) => GameJson.ToObject<PELVATIA_MailList>(o.Post("/game/message/getmaillist", "type=0")).Mails is PELVATIA_MailInfo[] m && m.Length > 0 ? m[0].Id : 0;
 }
