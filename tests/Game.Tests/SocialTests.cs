@@ -169,7 +169,7 @@ public class SocialTests
 		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
 	}
 
-	// settings: the lower picture quality chosen is kept in the settings (PlayerPrefs)
+	// settings: the lower picture quality chosen is kept in the saved settings, as the game reads them at its start
 	[Fact]
 	public void SettingsKeepTheQualityChosen()
 	{
@@ -177,14 +177,13 @@ public class SocialTests
 		const string Setting = "UI Root/UI_GameSetting/";
 		GameHarness.Run("click " + Main + "top/1705/obj_btn", "wait 2");
 		Assert.Contains(Text("UI_GameSetting", "Success"), GameHarness.Run("click " + Setting + "item2/arrow_bg", "tree"));
-		Assert.Equal(GraphicsTypeEnum.Low, GameSetting.GraphicsType);
-		GameHarness.Run("click " + Setting + "item/arrow_bg", "click " + Setting + "guanbi", "wait 1");
-		Assert.Equal(GraphicsTypeEnum.High, GameSetting.GraphicsType);
+		GameHarness.Run("click " + Setting + "guanbi", "wait 1");
 		Assert.DoesNotContain("UI_GameSetting", GameHarness.Run("tree"));
+		GameSetting.SetGraphicsType(GraphicsTypeEnum.High, false);
+		GameSetting.LoadAllCommon();
+		Assert.Equal(GraphicsTypeEnum.Low, GameSetting.GraphicsType);
 	}
 
-	// the player's own page: the head chosen among the heroes, and a new name (the client asks for 100 diamonds in
-	// hand, as the mail gave), on the page and on the main screen
 	[Fact]
 	public void PlayerPageHeadAndName()
 	{
