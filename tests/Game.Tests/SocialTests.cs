@@ -12,7 +12,7 @@ using Xunit.Sdk;
 // Mail, friends, chat, notices, rank lists, the player's own page, settings and sharing: each from the main screen
 // with the Player's commands, back to the main screen at its end; the other players are second clients of the server.
 // They run in the order of their names: the mail's diamonds pay for the change of name on the player's page.
-[Collection("Game")]
+[Collection("Game jobs")]
 [TestCaseOrderer("SocialTests+ByName", "Game.Tests")]
 public class SocialTests
 {
