@@ -57,6 +57,7 @@ public static class GameHarness
 			catch (SocketException) { System.Threading.Thread.Sleep(100); }
 		}
 		string data = Path.Combine(Path.GetTempPath(), "game-tests-" + port);
+		if (Directory.Exists(data)) Directory.Delete(data, true);
 		Directory.CreateDirectory(data);
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", data);
 		FrameLoop.Reset();
