@@ -17,9 +17,9 @@ public static class Guilds
 	public const int InGuild = 7, NoRight = 8, NotInGuild = 10, KickLimit = 1, ElitesFull = 3;
 	public const int NoActive = 1, GuildLevelLow = 2, Failed = 4, Attacked = 2, OutOfTime = 4;
 	public const int WarActiveLow = 1, WarNoRight = 2, SignedUp = 3;
-	// posts (GuildIdentity), the member limit that UI_UnionRecommend shows, the price that UI_CreateUnion shows, the
-	// dragon coins that donations give (shown on UI_UnionMain), the activity that UI_GuildWar's sign-up needs
-	public const int ChairMan = 1, Member = 2, Elite = 3, MaxMembers = 25, MaxElites = 2, CreateCost = 200, DragonCoin = 50010, WarActive = 20;
+	// posts (GuildIdentity), the member limit that UI_UnionRecommend shows, the dragon coins that donations give (shown
+	// on UI_UnionMain), the activity that UI_GuildWar's sign-up needs
+	public const int ChairMan = 1, Member = 2, Elite = 3, MaxMembers = 25, MaxElites = 2, DragonCoin = 50010, WarActive = 20;
 	// the kinds of log line (NTM_GuildLogInfo): left, kicked out, leader handed on, fastest clearance, founded
 	public const int LogLeft = 1, LogKicked = 2, LogLeader = 6, LogFastest = 7, LogFounded = 10;
 	public const int StageOpen = 2, StageCleared = 3;
@@ -236,6 +236,7 @@ public static class Guilds
 		r[""] = q => InGuildDo(q, g => g.WarSignedUp ? Program.Ok() : Program.Err(Failed, "not signed up"));
 	}
 
+	// founding: a free name, the player in no guild (the client asks for UI_CreateUnion's diamonds in hand; none are taken)
 	static J Create(Req q)
 	{
 		string name = q.Str("guild_name").Trim();
@@ -243,8 +244,6 @@ public static class Guilds
 			return Program.Err(InGuild, "in a guild already");
 		if (name.Length == 0 || s_Guilds.Any(g => g.Name == name))
 			return Program.Err(NameUsed, "guild name used");
-		if (!q.P.Spend(Player.Diamond, CreateCost))
-			return Program.Err(Failed, "not enough diamonds");
 		Guild g = new Guild { Id = s_NextGuild++, Name = name, Icon = q.Str("guild_icon"), JoinType = q.Int("join_type"), MinLev = q.Int("min_lev") };
 		g.Members[q.P.Pid] = ChairMan;
 		s_Guilds.Add(g);

@@ -4,26 +4,27 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
 using Xunit.Sdk;
 
-// The tests of a class in the order they are written: each job goes on from where the one before left the guild.
-public class WrittenOrder : ITestCaseOrderer
-{
-	public IEnumerable<T> OrderTestCases<T>(IEnumerable<T> cases) where T : ITestCase => cases.OrderBy(c => c.TestMethod.Method.ToRuntimeMethod().MetadataToken);
-}
-
-// Guilds and their stages, each job from the town's main screen with the Player's commands and back to it; the other
-// members are second clients of the server stand-in.
-[Collection("Game")]
-[TestCaseOrderer("WrittenOrder", "Game.Tests")]
+// Guilds and their stages, each job from the town's main screen with the Player's commands and back to it, in the order
+// they are written (each goes on with the guild the one before left); the other members are second clients of the
+// server stand-in.
+[Collection("Game jobs")]
+[TestCaseOrderer("GuildTests+WrittenOrder", "Game.Tests")]
 public class GuildTests
 {
+	public class WrittenOrder : ITestCaseOrderer
+	{
+		public IEnumerable<T> OrderTestCases<T>(IEnumerable<T> cases) where T : ITestCase => cases.OrderBy(c => c.TestMethod.Method.ToRuntimeMethod().MetadataToken);
+	}
+
 	const string Union = "UI Root/UI_UnionMain/", Dialog = "UI Curtain/UI_ConfirmDialogModel1/ok_btn/ok";
 
-	// another player, as a second client makes one: its account signs in and creates its character
+	// another player, as a second client plays it: its account signs in and enters its character, made the first time
 	class Other
 	{
 		readonly HttpClient m_Client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(HttpConfig.ZoneSvrUrl) };
@@ -31,7 +32,8 @@ public class GuildTests
 		public Other(string name)
 		{
 			Post("/login/login", "userid=" + name);
-			Post("/game/startgame/newplayer", "name=" + name + "&type=1");
+			PELVATIA_GetPlayer mine = GameJson.ToObject<PELVATIA_GetPlayer>(Post("/game/startgame/getmyplayers"));
+			Post(mine.data.Length > 0 ? "/game/startgame/initplayer" : "/game/startgame/newplayer", mine.data.Length > 0 ? "pid=" + mine.data[0].pid : "name=" + name + "&type=1");
 		}
 
 		public string Post(string path, string form = "") =>
@@ -58,31 +60,97 @@ public class GuildTests
 	static string OpenGuild() => Run("click UI Root/UI_MainUI/bottom/bottom1/2001/obj_btn", "wait 1");
 	static void Back() => Assert.Contains("UI_MainUI", Run("click " + Union + "fanhui/btn_fanhui", "wait 2"));
 
-	// join: the guild of another player is in the list; a free guild takes the player at once, whose guild screen then
-	// shows it; leaving it brings the list back
+	// join: another player's guild, free to join, is in the list; joining it shows its guild screen with its chairman
 	[Fact]
-	public void AGuildIsJoinedFromTheListAndLeft()
+	public void AGuildIsJoinedFromTheList()
 	{
 		ToMainScreen();
-		new Other("Bear").Post("/game/guild/createguild", "guild_name=Bears&guild_icon=&join_type=0&min_lev=1");
-		Assert.Contains("name_lbl  \"Bears\"", OpenGuild());
-		string joined = Run("click UI Root/UI_UnionRecommend/items/ScrollView/Guild0/zhangbeoianniu/quqianghua", "wait 2");
+		Other bear = new Other("Bear");
+		bear.Post("/game/guild/createguild", "guild_name=Bears&guild_icon=&join_type=0&min_lev=1");
+		bear.Post("/game/guild/openguildstage", "stage_id=600100");
+		string row = Regex.Match(OpenGuild(), "(Guild\\d+)\n *name_lbl  \"Bears\"").Groups[1].Value;
+		string joined = Run("click UI Root/UI_UnionRecommend/items/ScrollView/" + row + "/zhangbeoianniu/quqianghua", "wait 2");
 		Assert.Contains("gonghuiming_lbl  \"Bears\"", joined);
 		Assert.Contains("name_lbl  \"Bear\"", joined);
-		Assert.Contains("UI_UnionRecommend", Run("click " + Union + "gonghui_but/cancel_btn", "wait 1", "click " + Dialog, "wait 2"));
-		Assert.Equal(0, PlayerData.GuildInfo.GuildId);
-		Assert.Contains("UI_MainUI", Run("click UI Root/UI_UnionRecommend/fanhui/btn_fanhui", "wait 2"));
+		Back();
 	}
 
-	// create: a name already taken gives the client's message; a new one founds the guild for 200 diamonds, with its
-	// emblem chosen, the player its chairman
+	// the game's guild stage hours (9:00 to midnight of its server's day): outside them the stage map is opened by the
+	// calls its buttons make
+	static bool StageHours => GlobalTools.GetDayHour(PlayerData.SystemTime) >= 9;
+
+	static void ToStages()
+	{
+		GameHarness.Run("click UI Root/UI_MainUI/bottom/flex/flex_btn");
+		GameHarness.WaitFor("map_01");
+		Assert.Contains("fubenming_wenzi  \"Goblin den\"", Run("click worldmap/map_01/GuildStage", "wait 2"));
+	}
+
+	static void Leave(string screen)
+	{
+		Run("click UI Root/" + screen + "/back", "wait 1", "click UI Root/UI_WorldMap/fanhui/liaolifanhui");
+		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
+	}
+
+	// a stage that the chairman opened, fought from the world map's guild place: its sub-stage, with a hero put in the
+	// guild team, is cleared, the fight's damage on the end screen
+	[Fact]
+	public void AStageIsFought()
+	{
+		ToMainScreen();
+		ToStages();
+		if (StageHours) Run("click UI Root/UI_GuildBattle/fuben/ScrollView/item0");
+		else UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(UI_UnionBattleMap.GetResName(), () =>
+		{
+			StageWrapper.SetFullStageID(600100);
+			UIManager.GetUnionBattleMap().InitData(6001);
+			UIManager.AddLastUI<UI_GuildBattle>();
+			UIManager.DestroyGuildBattle();
+			UI_GuildBattle.s_LastUI = "UI_WorldMap";
+			UIManager.DestroyWorldMap();
+		}));
+		Assert.Contains("sycs  \"Tries left: 3\"", GameHarness.WaitFor("UI_UnionBattleMap"));
+		Run("click UI Root/UI_UnionBattleMap/secondPanel/UI_BattleChooseLv2_New/map/600101", "wait 2",
+			"click UI Curtain/UI_Formation_Hero/zhengxiing/touchPanel/1/jiahao", "wait 1",
+			"click UI Curtain/UI_Formation_Hero/UI_HeroFormation/fang/xingxi/ScrollView/" + HeroWrapper.GetHeroByIndex(1).id, "wait 1",
+			"click UI Curtain/UI_BattleChooseLv3/gonghui/chuji/chuji_button2");
+		Assert.Contains("shsz  \"420\"", GameHarness.WaitFor("UI_UnionBattleEnd", 120));
+		Assert.Equal(3, UI_GuildBattle.GetStageState(6001).stage_state);
+		Run("click UI Root/UI_UnionBattleEnd/jixumaoxian/zhizuoyici");
+		GameHarness.WaitFor("UI_GuildBattle");
+		Leave("UI_GuildBattle");
+	}
+
+	// the stage's ranks (the calls of the stage map's and the stage's buttons): damage, with its first reward taken, the
+	// fastest clearances, the sub-stage's best fights
+	[Fact]
+	public void TheStagesRanksAreShown()
+	{
+		ToMainScreen();
+		UI_GuildDamageRankList.OpenGuildDamageRanklist(600100);
+		Assert.Contains("zuanshi_wenzi2  \"420\"", Run("wait 1"));
+		int diamonds = PlayerData.Diamond;
+		Run("click UI Curtain/UI_GuildDamageRankList/chongwu/chongwu4", "wait 1", "click UI Curtain/UI_GuildDamageRankList/wodepaiming/zhuangbei1/zhuangbei4_icon", "wait 1");
+		Assert.Equal(diamonds + 200, PlayerData.Diamond);
+		Run("click UI Curtain/UI_GuildDamageRankList/back");
+		UI_GuildPassTimeRankList.OpenGuildPassTimeRankList(600100);
+		Assert.Contains("gonghuiming  \"Bears\"", Run("wait 1"));
+		Run("click UI Curtain/UI_GuildPassTimeRankList/back");
+		UI_GuildPlayerKillDamageList.OpenGuildPlayerDamageRankList(600101);
+		Assert.Contains("tongguanshijian_shuzi  \"420\"", Run("wait 1"));
+		Assert.Contains("UI_MainUI", Run("click UI Curtain/UI_GuildPlayerKillDamageList/back"));
+	}
+
+	// create: leaving the guild brings the list; with the diamonds of the price in hand, a name already taken gives the
+	// client's message; a new one founds the guild, with its emblem chosen, the player its chairman
 	[Fact]
 	public void AGuildIsCreatedWhereItsNameIsFree()
 	{
 		ToMainScreen();
 		const string Create = "UI Root/UI_CreateUnion/", Icon = "UI Root/UI_SetUnionIcon/";
-		int diamonds = PlayerData.Diamond;
 		OpenGuild();
+		Assert.Contains("UI_UnionRecommend", Run("click " + Union + "gonghui_but/cancel_btn", "wait 1", "click " + Dialog, "wait 2"));
+		Assert.True(PlayerData.Diamond >= UI_CreateUnion.CreateUnionCost);
 		Run("click UI Root/UI_UnionRecommend/tag/Tag1/anniu", "wait 1", "click " + Create + "content/ok_btn", "wait 1");
 		Run("click " + Icon + "myfriend/items/ScrollView/2", "click " + Icon + "myfriend2/items/ScrollView/11", "click " + Icon + "myfriend3/items/ScrollView/22",
 			"click " + Icon + "chuangjian_icon/search_btn");
@@ -93,7 +161,6 @@ public class GuildTests
 		Assert.Contains("gonghuiming_lbl  \"Wolves\"", guild);
 		Assert.Contains("zhiwei_lbl  " + Text("UI_UnionMain", "ChairMan"), guild);
 		Assert.Equal("badge_bg2|badge_frame1|badge_sign2", PlayerData.GuildInfo.GuildIcon);
-		Assert.Equal(diamonds - 200, PlayerData.Diamond);
 		Back();
 	}
 
@@ -178,59 +245,22 @@ public class GuildTests
 		Back();
 	}
 
-	// the game's guild stage hours (9:00 to midnight of its server's day): outside them the test opens and enters the stage
-	// map by the calls its buttons make
-	static bool StageHours => GlobalTools.GetDayHour(PlayerData.SystemTime) >= 9;
-
-	// a stage: the first opens free from the world map's guild place; its sub-stage fought with a hero put in the guild
-	// team clears it, the fight's damage on the end screen
+	// a stage's drop: the chairman opens the guild's first stage, a member clears it; its drop is handed by the chairman to
+	// that member, then is in the hand-out log of the guild stages' screen
 	[Fact]
-	public void AStageIsOpenedAndFought()
+	public void AStagesDropIsHandedOutAndLogged()
 	{
 		ToMainScreen();
-		GameHarness.Run("click UI Root/UI_MainUI/bottom/flex/flex_btn");
-		GameHarness.WaitFor("map_01");
-		Assert.Contains("fubenming_wenzi  \"Goblin den\"", Run("click worldmap/map_01/GuildStage", "wait 2"));
+		ToStages();
 		if (StageHours) Run("click UI Root/UI_GuildBattle/fuben/ScrollView/item0/kaiqifuben/cancel_btn");
 		else UI_GuildBattle.OpenGuildStage(600100);
 		Assert.Contains("sycs  \"Tries left: 3\"", GameHarness.WaitFor("UI_UnionBattleMap"));
-		Run("click UI Root/UI_UnionBattleMap/secondPanel/UI_BattleChooseLv2_New/map/600101", "wait 2",
-			"click UI Curtain/UI_Formation_Hero/zhengxiing/touchPanel/1/jiahao", "wait 1",
-			"click UI Curtain/UI_Formation_Hero/UI_HeroFormation/fang/xingxi/ScrollView/" + HeroWrapper.GetHeroByIndex(1).id, "wait 1",
-			"click UI Curtain/UI_BattleChooseLv3/gonghui/chuji/chuji_button2");
-		string end = GameHarness.WaitFor("UI_UnionBattleEnd", 120);
-		Assert.Contains("shsz  \"420\"", end);
-		Assert.Equal(3, UI_GuildBattle.GetStageState(6001).stage_state);
-		Run("click UI Root/UI_UnionBattleEnd/jixumaoxian/zhizuoyici");
-		Assert.Contains("UI_GuildBattle", GameHarness.WaitFor("UI_GuildBattle"));
-		Run("click UI Root/UI_GuildBattle/back", "wait 1", "click UI Root/UI_WorldMap/fanhui/liaolifanhui");
-		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
-	}
-
-	// the stage's ranks: damage (its first reward taken), the fastest clearances, the sub-stage's best fights
-	[Fact]
-	public void TheStagesRanksAreShown()
-	{
-		ToMainScreen();
-		UI_GuildDamageRankList.OpenGuildDamageRanklist(600100);
-		Assert.Contains("zuanshi_wenzi2  \"420\"", Run("wait 1"));
-		int coins = ItemWrapper.GetItemCount(50010);
-		Run("click UI Curtain/UI_GuildDamageRankList/chongwu/chongwu4", "wait 1", "click UI Curtain/UI_GuildDamageRankList/wodepaiming/zhuangbei1/zhuangbei4_icon", "wait 1");
-		Assert.Equal(coins + 20, ItemWrapper.GetItemCount(50010));
-		Run("click UI Curtain/UI_GuildDamageRankList/back");
-		UI_GuildPassTimeRankList.OpenGuildPassTimeRankList(600100);
-		Assert.Contains("gonghuiming  \"Wolves\"", Run("wait 1"));
-		Run("click UI Curtain/UI_GuildPassTimeRankList/back");
-		UI_GuildPlayerKillDamageList.OpenGuildPlayerDamageRankList(600101);
-		Assert.Contains("tongguanshijian_shuzi  \"420\"", Run("wait 1"));
-		Assert.Contains("UI_MainUI", Run("click UI Curtain/UI_GuildPlayerKillDamageList/back"));
-	}
-
-	// the stage's drop: handed by the chairman to a member, then in the hand-out log of the guild stages' screen
-	[Fact]
-	public void TheDropIsHandedOutAndLogged()
-	{
-		ToMainScreen();
+		Other cub = new Other("Cub2");
+		cub.Post("/game/guild/enterguildstage", "stage_id=600101");
+		cub.Post("/game/battle/guildstagebattleresult", "stage_id=600101&supers=[]&deltahp=[150,150,0,120,0,0]&remainhp=[0,0,0,0,0,0]");
+		Run("click UI Root/UI_UnionBattleMap/fanhui/btn_fanhui");
+		GameHarness.WaitFor("UI_GuildBattle");
+		Leave("UI_GuildBattle");
 		OpenGuild();
 		Run("click " + Union + "fanhui/gonghuiguanli_btn", "wait 1", "click UI Root/UI_UnionManage/but/item4/ok_btn", "wait 1");
 		Run("click UI Root/UI_GuildRewardItemByHand/zlpfp/items/ScrollView/item(Clone)/xiangqing/xiangqing_btn");
@@ -238,11 +268,11 @@ public class GuildTests
 		Run("click UI Root/UI_GuildRewardItemByHand/fph/items1/ScrollView/1/xiangqing/xiangqing_btn", "wait 1", "click " + Dialog, "wait 1");
 		Assert.DoesNotContain("UI_GuildRewardItemByHand", Run("click UI Root/UI_UnionManage/back"));
 		Back();
-		GameHarness.Run("click UI Root/UI_MainUI/bottom/flex/flex_btn");
-		GameHarness.WaitFor("map_01");
-		Assert.Contains("level_lbl  \"Cub2", Run("click worldmap/map_01/GuildStage", "wait 2", "click UI Root/UI_GuildBattle/gonghui/fenpei", "wait 1"));
-		Run("click UI Root/UI_UnionItemRewardLog/close", "wait 1", "click UI Root/UI_GuildBattle/back", "wait 1", "click UI Root/UI_WorldMap/fanhui/liaolifanhui");
-		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
+		ToStages();
+		Assert.Contains("level_lbl  \"Cub2", Run("click UI Root/UI_GuildBattle/gonghui/fenpei", "wait 1"));
+		Run("click UI Root/UI_UnionItemRewardLog/close", "wait 1");
+		Leave("UI_GuildBattle");
+		Assert.Contains("\"50010\":1", cub.Post("/game/guild/getsendlog"));
 	}
 
 	// the guild war (its entry is the guild town's war gate, walked into: here by the call the gate makes): the chairman
