@@ -1,49 +1,60 @@
-// Stand-in for the game's server: mail, friends (requests, gifts of stamina), chat (world and private, kept in
-// memory) and guilds (create, list, join, members, donations; guild stages and guild war have no opponents here).
+// Stand-in for the game's server: mail, friends (requests, gifts of stamina), chat (world, private and guild, kept in
+// memory), the notices and the marquee that the server holds, and drift bottles (the guilds are in Guilds.cs).
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json.Nodes;
 
 public static class Social
 {
 	// applyfriend's codes as UI_Friend/UI_AddFriendsDialog show them; searchfriend's 1 (UI_SearchId)
 	public const int FriendsFull = 1, NoSuchPlayer = 2, AlreadyFriend = 3;
-	// createguild's codes (UI_CreateUnionConfirm): HttpResult.SameName, HttpResult.AlreadyJoinGuildErr
-	public const int GuildNameUsed = 1, InGuild = 7;
-	static readonly List<Guild> s_Guilds = new List<Guild>();
-	static readonly Dictionary<int, List<int>> s_Gifts = new Dictionary<int, List<int>>();
-	static int s_NextGuild = 1;
-
-	class Guild
+	public const int WelcomeMail = 3;
+	// what the server announces: the notices of UI_Notice (type 2 an announcement, 3 a notice with a gift, as
+	// UIPoint.HintType counts them) and the lines of the marquee (type 0, plain text)
+	public static readonly J[] Notices =
 	{
-		public int Id, JoinType, MinLev, Lev = 1, Exp;
-		public string Name, Icon, Notice = "";
-		public Dictionary<int, int> Members = new Dictionary<int, int>();
-		public List<int> Applies = new List<int>();
-	}
+		new J { ["id"] = 1, ["type"] = 2, ["priority"] = 1, ["title"] = "Welcome", ["tab"] = "", ["pic"] = "", ["content"] = "Welcome to the local server. Have a good game.", ["starttime"] = 0L, ["endtime"] = long.MaxValue, ["param"] = 0, ["items"] = new object[0] },
+		new J { ["id"] = 2, ["type"] = 3, ["priority"] = 2, ["title"] = "A gift", ["tab"] = "", ["pic"] = "", ["content"] = "A gift of gold for every player.", ["starttime"] = 0L, ["endtime"] = long.MaxValue, ["param"] = 0, ["items"] = new[] { new J { ["id"] = Player.Coin, ["count"] = 500 } } },
+	};
+	public static readonly J[] Marquees = { new J { ["start"] = 0L, ["end"] = long.MaxValue, ["content"] = "Welcome to the local server.", ["priority"] = 1, ["period"] = 1, ["createtime"] = 0L, ["type"] = 0 } };
+	static readonly Dictionary<int, List<int>> s_Gifts = new Dictionary<int, List<int>>();
+	static readonly Dictionary<int, int> s_PlunderTarget = new Dictionary<int, int>();
+	static readonly Random s_Random = new Random();
+	// the flag map's key of the expedition's first bottle (PlayerFlag.ExpeditionDrift), one key per bottle after it
+	const int ExpeditionDrift = 127;
 
 	public static void Register()
 	{
 		Dictionary<string, Func<Req, J>> r = Program.Routes;
 		// mail
-		r["/game/message/getmaillist"] = q => Program.Ok(new J { ["Mails"] = q.P.Mails.Where(m => m.MailType == q.Int("type")).Select(MailInfo).ToArray() });
+		r["/game/message/getmaillist"] = q => Program.Ok(new J { ["Mails"] = q.P.Mails.Select(MailInfo).ToArray() });
 		r["/game/message/openmail"] = q => WithMail(q, m => { m.bOpened = Math.Max(m.bOpened, 1); return true; });
 		r["/game/message/getmailreport"] = q => WithMail(q, m => true, new J { ["Param"] = "" });
 		r["/game/message/getmailitem"] = q => WithMail(q, m => Take(q.P, m));
-		r["/game/message/onekeymailitem"] = q => { q.P.Mails.ForEach(m => Take(q.P, m)); return Program.Ok(); };
+		r["/game/message/onekeymailitem"] = q =>
+		{
+			foreach (Mail m in q.P.Mails.ToList())
+				if (m.Items.Count == 0)
+					m.bOpened = Math.Max(m.bOpened, 1);
+				else
+					Take(q.P, m);
+			return Program.Ok();
+		};
 		r["/game/message/delmail"] = q => { q.P.Mails.RemoveAll(m => m.Id == q.Int("id")); return Program.Ok(); };
 
 		// friends
 		r["/game/friend/getfriend"] = q => Program.Ok(new J
 		{
 			["Friends"] = q.P.Friends.Select(World.FindPlayer).Where(p => p != null).Select(p => p.FriendInfo()).ToArray(),
-			["GiftList"] = Gifts(q.P).ToArray(), ["GiftCount"] = Gifts(q.P).Count, ["ApplyCount"] = q.P.FriendApplies.Count,
+			["GiftList"] = Gifts(q.P).ToArray(), ["GiftCount"] = Gifts(q.P).Count, ["ApplyCount"] = q.P.FriendApplies.Count, ["KKInviteNum"] = q.P.Invites,
 		});
 		r["/game/friend/getfriendrecommand"] = q => Program.Ok(new J { ["RecommandFriends"] = World.Players.Where(p => p != q.P && p.Main != null && !q.P.Friends.Contains(p.Pid)).Take(10).Select(p => p.FriendInfo()).ToArray() });
 		r["/game/friend/getapplylist"] = q => Program.Ok(new J { ["ApplyList"] = q.P.FriendApplies.Select(World.FindPlayer).Where(p => p != null).Select(p => p.FriendInfo()).ToArray(), ["RejectList"] = new object[0] });
 		r["/game/friend/searchfriend"] = q =>
 		{
-			Player p = World.FindPlayer(q.Str("name"));
+			// the client sends the player id typed in (UI_SearchId), in the field "name"
+			Player p = World.FindPlayer(q.Int("name")) ?? World.FindPlayer(q.Str("name"));
 			return p == null || p.Main == null ? Program.Err(1, "no such player") : Program.Ok(new J { ["Friend"] = p.FriendInfo() });
 		};
 		r["/game/friend/applyfriend"] = q =>
@@ -63,8 +74,7 @@ public static class Social
 		r["/game/friend/replyfriend"] = q =>
 		{
 			Player p = World.FindPlayer(q.Int("id"));
-			q.P.FriendApplies.Remove(q.Int("id"));
-			if (p != null && q.Int("result") == 1 && !q.P.Friends.Contains(p.Pid))
+			if (q.P.FriendApplies.Remove(q.Int("id")) && p != null && q.Int("result") == 1 && !q.P.Friends.Contains(p.Pid))
 			{
 				q.P.Friends.Add(p.Pid);
 				p.Friends.Add(q.P.Pid);
@@ -78,19 +88,31 @@ public static class Social
 			World.FindPlayer(q.Int("id"))?.Friends.Remove(q.P.Pid);
 			return Program.Ok();
 		};
-		// a gift is a point of stamina for the friend, taken with getfriendgift
+		// a gift is two points of stamina for the friend (UI_Friend counts them so), taken with getfriendgift
 		r["/game/friend/friendgift"] = q => { Gift(q.P, q.Int("id")); return Program.Ok(); };
 		r["/game/friend/friendgiftall"] = q => { q.P.Friends.ForEach(f => Gift(q.P, f)); return Program.Ok(); };
 		r["/game/friend/friendgiftallkakao"] = q => Program.Ok();
 		r["/game/friend/getfriendgift"] = q =>
 		{
-			q.P.Power = q.P.CurPower() + Gifts(q.P).Count;
+			q.P.Power = q.P.CurPower() + 2 * Gifts(q.P).Count;
 			Gifts(q.P).Clear();
 			return Program.Ok(new J { ["CurPvEPower"] = q.P.Power });
 		};
 		r["/game/friend/getfriendinfo"] = q => Game.PlayerInfo(q, World.FindPlayer(q.Int("id")));
-		r["/game/friend/invitefriend"] = q => Program.Ok();
-		r["/game/reward/inviteaward"] = q => Game.Once(q, "invite" + q.Int("index"));
+		// messenger friends invited (the messenger itself is the sign-in service's, which has no friends to invite here):
+		// kakao_friendgift's rewards for so many invites, each taken once (flag set 129, eFlagKey.InviteKKFriendReward)
+		r["/game/friend/invitefriend"] = q => { q.P.Invites++; return Program.Ok(); };
+		r["/game/reward/inviteaward"] = q =>
+		{
+			JsonObject row = Tables.Row("kakao_friendgift", "Index", q.Int("index"));
+			if (row == null || q.P.Invites < Tables.Int(row, "Param") || !q.P.Taken.Add("invite" + q.Int("index")))
+				return Program.Err(1, "not reached");
+			int[] ids = Tables.Ints(row, "RewardID"), nums = Tables.Ints(row, "RewardNum");
+			for (int i = 0; i < ids.Length && i < nums.Length; i++)
+				q.P.Give(ids[i], nums[i]);
+			q.P.FlagSet(129, q.Int("index"));
+			return Program.Ok();
+		};
 
 		// chat
 		r["/game/chat/worldchat"] = q => Say(q, 0);
@@ -102,94 +124,79 @@ public static class Social
 			q.S.ChatSeen = World.NextChat - 1;
 			return Program.Ok(new J
 			{
-				["WorldChat"] = chats.Where(c => c.To == 0).Select(ChatInfo).ToArray(),
+				["WorldChat"] = chats.Where(c => c.To == 0 && c.Guild == 0).Select(ChatInfo).ToArray(),
 				["PrivateChat"] = chats.Where(c => c.To != 0 && (c.To == q.P.Pid || c.From == q.P.Pid)).Select(ChatInfo).ToArray(),
-				["GuildChat"] = new object[0],
+				["GuildChat"] = chats.Where(c => c.Guild != 0 && c.Guild == GuildOf(q.P)?.Id).Select(ChatInfo).ToArray(),
 			});
 		};
-		r["/game/chat/guildchat"] = q => GuildOf(q.P) == null ? Program.Err(1, "no guild") : Program.Ok(new J { ["chatcontent"] = new object[0] });
+		r["/game/chat/guildchat"] = q => GuildOf(q.P) == null ? Program.Err(1, "no guild") : Say(q, 0, GuildOf(q.P).Id);
 
-		// guilds
-		r["/game/guild/createguild"] = q =>
+		// drift bottles: the expedition's, opened with openbottle; those on the plunder map's islands go to the winner of
+		// the plunder there (the target of the plunder asked for before its result)
+		r["/game/shop/openbottle"] = OpenBottle;
+		Func<Req, J> plunder = r["/game/battle/plunderrequest"], plunderResult = r["/game/battle/plunderresult"];
+		r["/game/battle/plunderrequest"] = q => { s_PlunderTarget[q.P.Pid] = q.Int("index"); return plunder(q); };
+		r["/game/battle/plunderresult"] = q =>
 		{
-			if (GuildOf(q.P) != null)
-				return Program.Err(InGuild, "in a guild already");
-			if (q.Str("guild_name").Trim().Length == 0 || s_Guilds.Any(g => g.Name == q.Str("guild_name")))
-				return Program.Err(GuildNameUsed, "guild name used");
-			Guild g = new Guild { Id = s_NextGuild++, Name = q.Str("guild_name"), Icon = q.Str("guild_icon"), JoinType = q.Int("join_type"), MinLev = q.Int("min_lev") };
-			g.Members[q.P.Pid] = 1;
-			s_Guilds.Add(g);
-			return Program.Ok(new J { ["guildid"] = g.Id, ["GuildMaxExp"] = MaxExp(g), ["GuildMember"] = Members(g) });
+			if (q.Int("result") > 0 && s_PlunderTarget.TryGetValue(q.P.Pid, out int index))
+				BottleWon(q.P, index);
+			return plunderResult(q);
 		};
-		r["/game/guild/openguildui"] = q => OpenGuildUI(q.P);
-		r["/game/guild/getguildlist"] = q => OpenGuildUI(q.P);
-		r["/game/guild/findguild"] = q =>
-		{
-			Guild g = s_Guilds.FirstOrDefault(x => x.Name == q.Str("guild_name"));
-			return g == null ? Program.Err(1, "no such guild") : Program.Ok(new J { ["FindResult"] = GuildList(g, q.P) });
-		};
-		r["/game/guild/applyguild"] = q =>
-		{
-			Guild g = s_Guilds.FirstOrDefault(x => x.Id == q.Int("guild_id"));
-			if (g == null)
-				return Program.Err(1, "no such guild");
-			if (GuildOf(q.P) != null)
-				return Program.Err(InGuild, "in a guild already");
-			if (g.JoinType == 0)
-				g.Members[q.P.Pid] = 3;
-			else if (!g.Applies.Contains(q.P.Pid))
-				g.Applies.Add(q.P.Pid);
-			return Program.Ok(new J { ["remain"] = 0 });
-		};
-		r["/game/guild/getapplylist"] = q => WithGuild(q, g => Program.Ok(new J { ["ApplyList"] = g.Applies.Select(World.FindPlayer).Where(p => p != null).Select(p => Member(p, 3)).ToArray() }));
-		r["/game/guild/procapply"] = q => WithGuild(q, g =>
-		{
-			int pid = q.Int("player_id");
-			if (g.Applies.Remove(pid) && q.Int("proc_type") == 1 && GuildOf(World.FindPlayer(pid)) == null)
-				g.Members[pid] = 3;
-			return Program.Ok();
-		});
-		r["/game/guild/modifyguildinfo"] = q => WithGuild(q, g =>
-		{
-			g.Icon = q.Str("guild_icon");
-			g.JoinType = q.Int("join_type");
-			g.MinLev = q.Int("min_lev");
-			g.Notice = q.Str("notice");
-			return Program.Ok();
-		});
-		r["/game/guild/adjustguildpos"] = q => WithGuild(q, g => { if (g.Members.ContainsKey(q.Int("player_id"))) g.Members[q.Int("player_id")] = q.Int("new_pos"); return Program.Ok(); });
-		r["/game/guild/kickout"] = q => WithGuild(q, g => { g.Members.Remove(q.Int("player_id")); return Program.Ok(); });
-		r["/game/guild/exitguild"] = q => WithGuild(q, g => { g.Members.Remove(q.P.Pid); if (g.Members.Count == 0) s_Guilds.Remove(g); return Program.Ok(); });
-		r["/game/guild/disbands"] = q => WithGuild(q, g => { s_Guilds.Remove(g); return Program.Ok(); });
-		r["/game/guild/guilddonate"] = q => WithGuild(q, g =>
-		{
-			g.Exp += 10;
-			while (g.Exp >= MaxExp(g))
-			{
-				g.Exp -= MaxExp(g);
-				g.Lev++;
-			}
-			return Program.Ok(new J { ["GuildLev"] = g.Lev, ["GuildExp"] = g.Exp, ["GuildMaxExp"] = MaxExp(g) });
-		});
-		r["/game/guild/getguildnotice"] = q => Program.Ok(new J { ["LogNotice"] = new object[0] });
-		r["/game/guild/getguildlog"] = q => Program.Ok(new J { ["log"] = new object[0] });
-		r["/game/guild/getsendlog"] = q => Program.Ok(new J { ["log"] = new object[0] });
-		r["/game/guild/getskillinfo"] = q => Program.Ok(new J { ["all_points"] = 0, ["used_point"] = 0, ["skill_levs"] = new object[0] });
-		r["/game/guild/setguildskill"] = r["/game/guild/getskillinfo"];
-		r["/game/guild/resetguildskill"] = r["/game/guild/getskillinfo"];
-		// guild stages and guild war: none open (openguildstage: HttpResult.LevelError)
-		r["/game/guild/getguildstage"] = q => Program.Ok(new J { ["StageList"] = new object[0] });
-		r["/game/guild/holdguildstage"] = q => Program.Ok(new J { ["StageList"] = new object[0] });
-		r["/game/guild/openguildstage"] = q => Program.Err(2, "guild level too low");
-		r["/game/guild/resetstage"] = q => Program.Err(2, "guild level too low");
-		r["/game/guild/enterguildstage"] = q => Program.Err(2, "guild level too low");
-		r["/game/battle/guildstagebattleresult"] = q => Program.Err(4, "no guild stage");
-		r["/game/guild/openguildbattleui"] = q => WithGuild(q, g => Program.Ok(new J { ["battle_phase"] = 0, ["rest_sec"] = 0, ["battle_result"] = 0, ["guild_info"] = GuildList(g, q.P), ["battle_count"] = 0, ["blood_bag_count"] = 0 }));
-		r["/game/guild/signup"] = q => Program.Err(1, "no guild war");
-		r["/game/guild/getmylineup"] = q => Program.Err(1, "no guild war");
-		r[""] = q => Program.Err(1, "no guild war");
-		foreach (string path in new[] { "guildstagerank", "receivereward", "getapplyqueue", "applyitem", "cancelitem", "applyplayerlist", "applyitemex", "getfirstguildrank", "getfirstplayerrank", "getdropitemlist", "forcesenditem" })
-			r["/game/guild/" + path] = q => Program.Ok(new J { ["apply_queue"] = new object[0], ["apply_player_list"] = new object[0], ["fastest"] = new object[0], ["first"] = new object[0], ["damage"] = new object[0], ["lineup_list"] = new object[0], ["all_list"] = new object[0], ["member_list"] = new object[0], ["rank_list"] = new object[0] });
+
+	}
+
+	// a notice's gift, taken once: its items, and the notice marked taken in the flag set of its type (type - 2)
+	public static J NoticeAward(Req q)
+	{
+		J n = Notices.FirstOrDefault(x => (int)x["id"] == q.Int("id"));
+		if (n == null || (int)n["type"] != 3 || Game.Once(q, "notice" + q.Int("id"))["rt"] is not 0)
+			return Program.Err(1, "no such gift");
+		foreach (J it in (J[])n["items"])
+			q.P.Give((int)it["id"], (int)it["count"]);
+		q.P.FlagSet(1, q.Int("id"));
+		return Program.Ok();
+	}
+
+	// the player's drift bottles: the rows of drift_bottle_info for the player's level, one on each island of the plunder
+	// map (its index the island's place), until a won plunder there takes it
+	static List<JsonObject> BottleRows(Player p) => Tables.Rows("drift_bottle_info").Where(r => Tables.Ints(r, "LvLimit").Length < 2
+		|| Tables.Ints(r, "LvLimit")[0] <= p.Level && p.Level <= Tables.Ints(r, "LvLimit")[1]).ToList();
+
+	public static J[] Bottles(Player p) => BottleRows(p).Select((row, i) => new J { ["id"] = Tables.Int(row, "ID"), ["index"] = i })
+		.Where(b => !p.Taken.Contains("bottle" + b["index"])).ToArray();
+
+	static void BottleWon(Player p, int index)
+	{
+		List<JsonObject> rows = BottleRows(p);
+		if (index < rows.Count && p.Taken.Add("bottle" + index))
+			GiveBottle(p, rows[index]);
+	}
+
+	static int[][] GiveBottle(Player p, JsonObject row)
+	{
+		int[] ids = Tables.Ints(row, "RewardID"), nums = Tables.Ints(row, "RewardNum");
+		int[][] reward = ids.Select((id, i) => new[] { id, i < nums.Length ? nums[i] : 0 }).ToArray();
+		p.GiveAll(reward);
+		return reward;
+	}
+
+	// an expedition bottle opened: the first time free, each next time at consumer_info 30's price for the times (as
+	// UI_OpenDrift asks it); its rewards are a drift_bottle_info row's, picked by the rows' weights
+	static J OpenBottle(Req q)
+	{
+		int key = ExpeditionDrift + q.Int("index");
+		int times = q.P.FlagMap.TryGetValue(key, out int t) ? t : 0;
+		int[] prices = Tables.Ints(Tables.Row("consumer_info", "Index", 30), "Value");
+		int price = times == 0 || prices.Length == 0 ? 0 : prices[Math.Min(times, prices.Length - 1)];
+		List<JsonObject> rows = Tables.Rows("drift_bottle_info");
+		if (rows.Count == 0)
+			return Program.Err(1, "no bottle");
+		if (!q.P.Spend(Player.Diamond, price))
+			return Program.Err(1, "not enough diamonds");
+		q.P.FlagMap[key] = times + 1;
+		int pick = s_Random.Next(Math.Max(1, rows.Sum(r => Tables.Int(r, "Weight"))));
+		JsonObject row = rows.FirstOrDefault(r => (pick -= Tables.Int(r, "Weight")) < 0) ?? rows[0];
+		return Program.Ok(new J { ["Reward"] = GiveBottle(q.P, row) });
 	}
 
 	static J MailInfo(Mail m) => new J
@@ -198,13 +205,22 @@ public static class Social
 		["bOpened"] = m.bOpened, ["Content"] = m.Content, ["Time"] = m.GetTime, ["Deads"] = new object[0],
 	};
 
+	// a mail's items taken: the mail is gone then, but a mail of type 1 stays, marked taken (as UI_MailBox shows them)
 	static bool Take(Player p, Mail m)
 	{
 		if (m.bOpened == 2)
 			return false;
 		p.GiveAll(m.Items);
 		m.bOpened = 2;
+		if (m.MailType != 1)
+			p.Mails.Remove(m);
 		return true;
+	}
+
+	// the mail a new player finds: the welcome of system_mail_info row 3, with gold and diamonds to start with
+	public static void Welcome(Player p)
+	{
+		p.Mails.Add(new Mail { Id = World.NextMail++, MailType = WelcomeMail, GetTime = Program.Now, Items = { new[] { Player.Coin, 1000 }, new[] { Player.Diamond, 100 } } });
 	}
 
 	static J WithMail(Req q, Func<Mail, bool> change, J more = null)
@@ -224,9 +240,9 @@ public static class Social
 			Gifts(p).Add(from.Pid);
 	}
 
-	static J Say(Req q, int to)
+	static J Say(Req q, int to, int guild = 0)
 	{
-		Chat c = new Chat { Seq = World.NextChat++, From = q.P.Pid, To = to, Content = q.Str("content"), Time = Program.Now };
+		Chat c = new Chat { Seq = World.NextChat++, From = q.P.Pid, To = to, Guild = guild, Content = q.Str("content"), Time = Program.Now };
 		World.Chats.Add(c);
 		return Program.Ok(new J { ["chatcontent"] = new[] { ChatInfo(c) } });
 	}
@@ -237,48 +253,9 @@ public static class Social
 		return new J
 		{
 			["Content"] = c.Content, ["Name"] = from?.Name ?? "", ["Time"] = c.Time, ["Leader"] = from?.Main?.id ?? 0, ["Viplv"] = from?.VipLv ?? 0, ["Id"] = c.From,
-			["Lv"] = from?.Level ?? 0, ["TargetID"] = c.To, ["TargetLv"] = to?.Level ?? 0, ["TargetName"] = to?.Name ?? "", ["GuildName"] = "", ["GuildIcon"] = "",
+			["Lv"] = from?.Level ?? 0, ["TargetID"] = c.To, ["TargetLv"] = to?.Level ?? 0, ["TargetName"] = to?.Name ?? "", ["GuildName"] = GuildOf(from)?.Name ?? "", ["GuildIcon"] = GuildOf(from)?.Icon ?? "",
 		};
 	}
 
-	static Guild GuildOf(Player p) => p == null ? null : s_Guilds.FirstOrDefault(g => g.Members.ContainsKey(p.Pid));
-	static int MaxExp(Guild g) => 100 * g.Lev;
-
-	static J WithGuild(Req q, Func<Guild, J> act)
-	{
-		Guild g = GuildOf(q.P);
-		return g == null ? Program.Err(1, "no guild") : act(g);
-	}
-
-	static J Member(Player p, int pos) => new J
-	{
-		["id"] = p.Pid, ["Name"] = p.Name, ["Leader"] = p.Main?.id ?? 0, ["Lv"] = p.Level, ["Viplv"] = p.VipLv, ["GuildPos"] = pos, ["ActiveValue"] = 0,
-		["FightPoint"] = p.FightPoint, ["LoginTime"] = Program.Now, ["WeaponStar"] = 0, ["EntrustTime"] = 0, ["LeaderLv"] = p.Level, ["Star"] = p.Main?.Star ?? 1,
-		["Rare"] = p.Main?.Rare ?? 1, ["PetID"] = 0, ["Exploit"] = p.Exploit,
-	};
-
-	static object[] Members(Guild g) => g.Members.Select(kv => World.FindPlayer(kv.Key)).Where(p => p != null).Select(p => (object)Member(p, g.Members[p.Pid])).ToArray();
-
-	static J GuildList(Guild g, Player me) => new J
-	{
-		["GuildId"] = g.Id, ["GuildName"] = g.Name, ["GuildIcon"] = g.Icon, ["JoinType"] = g.JoinType, ["MinLev"] = g.MinLev, ["MemberNum"] = g.Members.Count,
-		["Notice"] = g.Notice, ["GuildPos"] = g.Members.TryGetValue(me.Pid, out int pos) ? pos : 0, ["ActiveValue"] = 0, ["GuildApplyNum"] = g.Applies.Count,
-		["GuildLev"] = g.Lev, ["GuildExp"] = g.Exp, ["GuildMaxExp"] = MaxExp(g),
-	};
-
-	static J OpenGuildUI(Player p)
-	{
-		Guild g = GuildOf(p);
-		J r = Program.Ok(new J
-		{
-			["GuildList"] = s_Guilds.Select(x => GuildList(x, p)).ToArray(), ["ApplyList"] = s_Guilds.Where(x => x.Applies.Contains(p.Pid)).Select(x => x.Id).ToArray(),
-			["GuildId"] = 0, ["GuildName"] = "", ["GuildIcon"] = "", ["Notice"] = "", ["GuildMember"] = new object[0],
-		});
-		if (g != null)
-			foreach (KeyValuePair<string, object> kv in GuildList(g, p))
-				r[kv.Key] = kv.Value;
-		if (g != null)
-			r["GuildMember"] = Members(g);
-		return r;
-	}
+	static Guilds.Guild GuildOf(Player p) => Guilds.Of(p);
 }

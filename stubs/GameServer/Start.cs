@@ -54,18 +54,24 @@ public static class Start
 		Program.Routes["/game/town/synchronous"] = r =>
 		{
 			r.P.FightPoint = r.Int("fightpoint");
+			r.P.TotalFightPoint = r.Int("totalfightpoint");
 			return Program.Ok(PowerInfo(r));
 		};
 		Program.Routes["/game/town/getranklist"] = Ranks;
 		Program.Routes["/game/town/hangon"] = r => Program.Ok();
 		Program.Routes["/game/town/activemodule"] = r => Program.Ok();
-		Program.Routes["/game/town/seticon"] = r => { r.P.Icon = r.Int("index"); return Program.Ok(); };
+		// the head is the chosen hero's id (the client sends the hero's index and reads Icon back as a hero id)
+		Program.Routes["/game/town/seticon"] = r => { r.P.Icon = r.P.Hero(r.Int("index"))?.id ?? r.P.Icon; return Program.Ok(); };
 		Program.Routes["/game/town/settitle"] = r => { r.P.Title = r.Str("title"); return Program.Ok(); };
 		Program.Routes["/game/town/setnickname"] = r =>
 		{
+			// the first change is free, later ones cost 100 diamonds (UI_ChangeNameConfirm; extra flag 44 marks it made)
 			string name = r.Str("name").Trim();
 			if (name.Length == 0 || World.FindPlayer(name) != null)
 				return Program.Err(NameUsed, "name used");
+			if ((r.P.FlagValueEx & (1L << 44)) != 0 && !r.P.Spend(Player.Diamond, 100))
+				return Program.Err(1, "not enough diamonds");
+			r.P.FlagValueEx |= 1L << 44;
 			r.P.Name = name;
 			return Program.Ok();
 		};
@@ -160,6 +166,7 @@ public static class Start
 			p.Offer(Tables.Int(first, "MissionID"));
 		Rewards.NewPlayer(p);
 		r.A.Players.Add(p);
+		Social.Welcome(p);
 		p.Flush(new J());
 		return Enter(r, p);
 	}
@@ -196,8 +203,9 @@ public static class Start
 			["ActiveInfo"] = new int[0], ["ArenaPoint"] = p.ArenaPoint, ["NextFreeTime"] = p.NextFreeTime, ["Exploit"] = p.Exploit, ["Honor"] = p.Honor, ["TotalHonor"] = p.Honor,
 			["SignFlag"] = sign["SignFlag"], ["SignTimes"] = p.SignTimes, ["DoubleFlag"] = p.DoubleFlag, ["TotalSignTimes"] = p.TotalSignTimes, ["Award"] = sign["Award"], ["AwardEx"] = new object[0],
 			["Events"] = Rewards.Events(p).Concat(Shops.Events()).ToArray(),
-			["LoginNotice"] = new object[0], ["CurrEntrusts"] = new object[0], ["Bottles"] = new object[0], ["Marquees"] = new object[0],
-			["CreateTime"] = p.CreateTime, ["GuildName"] = "", ["GuildIcon"] = "",
+			["LoginNotice"] = Social.Notices, ["CurrEntrusts"] = new object[0], ["Bottles"] = Social.Bottles(p), ["Marquees"] = Social.Marquees,
+			["CreateTime"] = p.CreateTime, ["gid"] = Guilds.Of(p)?.Id ?? 0, ["GuildName"] = Guilds.Of(p)?.Name ?? "", ["GuildIcon"] = Guilds.Of(p)?.Icon ?? "",
+			["GuildPos"] = Guilds.Of(p)?.Members[p.Pid] ?? 0, ["GuildLev"] = Guilds.Of(p)?.Lev ?? 0, ["GuildApplyNum"] = Guilds.Of(p)?.Applies.Count ?? 0,
 		});
 	}
 
@@ -217,18 +225,25 @@ public static class Start
 	{
 		["CurPvEPower"] = r.P.CurPower(), ["LastPowerUpdate"] = r.P.PowerTime, ["Gift"] = 0, ["NewMail"] = r.P.Mails.Count(m => m.bOpened == 0),
 		["Apply"] = r.P.FriendApplies.Count, ["FreeTimes"] = r.P.FreeTimes, ["PM"] = World.Chats.Count(c => c.To == r.P.Pid && c.Seq > r.S.ChatSeen), ["GM"] = 0,
-		["NextFreeTime"] = r.P.NextFreeTime, ["Marquees"] = new object[0], ["Time"] = Program.Now,
+		["NextFreeTime"] = r.P.NextFreeTime, ["Marquees"] = Social.Marquees, ["Time"] = Program.Now,
 	};
 
+	// the power lists of rank_info (type 0 the team's power, 10 all heroes' power, each as the client sends its own; the
+	// other lists are not kept here and come empty); UI_RankList reverses the list it gets, so the strongest come last here
 	static J Ranks(Req r)
 	{
-		if (r.Int("fightpoint") > 0 && r.Int("type") == 0)
+		bool all = r.Int("type") == 10;
+		if (r.Int("type") != 0 && !all)
+			return Program.Ok(new J { ["RankList"] = new object[0], ["LastRank"] = 0, ["Point"] = 0 });
+		if (r.Int("fightpoint") > 0 && all)
+			r.P.TotalFightPoint = r.Int("fightpoint");
+		else if (r.Int("fightpoint") > 0 && r.Int("type") == 0)
 			r.P.FightPoint = r.Int("fightpoint");
-		List<Player> all = World.Players.Where(p => p.Main != null).OrderByDescending(p => p.FightPoint).ToList();
+		List<Player> ranked = World.Players.Where(p => p.Main != null).OrderBy(p => all ? p.TotalFightPoint : p.FightPoint).ToList();
 		return Program.Ok(new J
 		{
-			["RankList"] = all.Select(p => new J { ["id"] = p.Pid, ["Name"] = p.Name, ["Leader"] = p.Main.id, ["Rare"] = p.Main.Rare, ["Lv"] = p.Level, ["Point"] = p.FightPoint, ["VipLv"] = p.VipLv, ["Exploit"] = p.Exploit, ["GuildName"] = "", ["GuildIcon"] = "" }).ToArray(),
-			["LastRank"] = all.IndexOf(r.P) + 1, ["Point"] = r.P.FightPoint,
+			["RankList"] = ranked.Select(p => new J { ["id"] = p.Pid, ["Name"] = p.Name, ["Leader"] = p.Main.id, ["Rare"] = p.Main.Rare, ["Lv"] = p.Level, ["Point"] = all ? p.TotalFightPoint : p.FightPoint, ["VipLv"] = p.VipLv, ["Exploit"] = p.Exploit, ["GuildName"] = "", ["GuildIcon"] = "" }).ToArray(),
+			["LastRank"] = ranked.Count - ranked.IndexOf(r.P), ["Point"] = all ? r.P.TotalFightPoint : r.P.FightPoint,
 		});
 	}
 

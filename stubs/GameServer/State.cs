@@ -60,7 +60,7 @@ public class Mail
 public class Chat
 {
 	public int Seq;
-	public int From, To;
+	public int From, To, Guild;
 	public string Content;
 	public long Time;
 }
@@ -79,7 +79,7 @@ public static class World
 public class Player
 {
 	public const int Coin = 50002, Diamond = 50003;
-	public int Pid, Uid, Type, VipLv, Icon, Power, FightPoint, PvPPower = 5, SkillPoint = 10, Exploit = 1000, Honor, ArenaPoint;
+	public int Pid, Uid, Type, VipLv, Icon, Power, FightPoint, TotalFightPoint, PvPPower = 5, SkillPoint = 10, Exploit = 1000, Honor, ArenaPoint;
 	public string Name, Title = "";
 	public long FlagValue, FlagValueEx, PowerTime, SkillPointTime, CreateTime;
 	public Dictionary<int, int> Items = new Dictionary<int, int>();
@@ -101,7 +101,7 @@ public class Player
 	public List<int> ToAccept = new List<int>();
 	public List<Mail> Mails = new List<Mail>();
 	public List<int> Friends = new List<int>(), FriendApplies = new List<int>();
-	public int SignTimes, TotalSignTimes, FreeTimes, DoubleFlag;
+	public int SignTimes, TotalSignTimes, FreeTimes, DoubleFlag, Invites;
 	public string Day = "";
 	public long[] NextFreeTime;
 	public Dictionary<int, int> FlagMap = new Dictionary<int, int>(), VipCounts = new Dictionary<int, int>();

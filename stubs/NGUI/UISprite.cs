@@ -30,15 +30,16 @@ public class UISprite : UIBasicSprite
 
 public class UITexture : UIBasicSprite
 {
-	Material m_Material;
 	public Texture mainTexture;
-	// a placeholder's texture has the material its prefab gives it
+	Material m_Material;
+	public Rect uvRect = new Rect(0f, 0f, 1f, 1f);
+
+	// the prefab's material is not shipped: a placeholder texture answers a blank one
 	public Material material
 	{
-		get { if (m_Material == null && gameObject.isPlaceholder) m_Material = new Material((Shader)null); return m_Material; }
+		get { if (m_Material == null && gameObject.isPlaceholder) m_Material = new Material((Shader)null) { name = name }; return m_Material; }
 		set { m_Material = value; }
 	}
-	public Rect uvRect = new Rect(0f, 0f, 1f, 1f);
 }
 
 public class UISpriteData
