@@ -21,7 +21,13 @@ public class UIButton : UIButtonColor
 	public bool isEnabled
 	{
 		get { Collider c = FirstCollider(); return enabled && (c == null || c.enabled); }
-		set { Collider c = FirstCollider(); if (c != null) c.enabled = value; state = value ? State.Normal : State.Disabled; }
+		set
+		{
+			// a placeholder's button has the collider its prefab gives it
+			Collider c = FirstCollider() ?? (gameObject.isPlaceholder ? gameObject.AddComponent<BoxCollider>() : null);
+			if (c != null) c.enabled = value;
+			state = value ? State.Normal : State.Disabled;
+		}
 	}
 
 	Collider FirstCollider()

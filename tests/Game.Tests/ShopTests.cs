@@ -1,0 +1,282 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+// The tavern, the shops, recharge and packages, the lucky cat and the big wheel, each from the town's main screen with
+// the Player's commands, back to the main screen at its end. What a purchase costs is the player's own money, as the
+// jobs before left it: where it is too little, the client's message is what the player sees.
+[Collection("Game jobs")]
+public class ShopJobTests
+{
+	const string Main = "UI Root/UI_MainUI/", Pubs = "UI Root/UI_Pubs_New/", Call = Pubs + "jiuguan/yingxiong_da/da_button/";
+
+	static string Tree() => GameHarness.Run("tree");
+	static string Run(params string[] commands) { GameHarness.Run(commands); return GameHarness.Run("wait 1", "tree"); }
+	static string Text(string file, string key) => "\"" + GameData.GetLocalText(file, key) + "\"";
+
+	// frames until the screen shows one of the texts
+	static string WaitForAny(params string[] texts)
+	{
+		string tree = Tree();
+		for (int i = 0; i < 60 && !Array.Exists(texts, tree.Contains); i++)
+		{
+			FrameLoop.Run(0.5f);
+			tree = Tree();
+		}
+		return tree;
+	}
+
+	// the town's main screen: reached from the server choice with a new character where the game is not there yet
+	static void ToMainScreen()
+	{
+		GameHarness.ToServerChoice();
+		if (Tree().Contains("UI_MainUI")) return;
+		const string Create = "UI Root/UI_CreateCharacter2/";
+		GameHarness.Run("click UI Root/UI_QQLogin/kaishi/kaishimaoxiang_button/kaishi");
+		GameHarness.WaitFor("icon_skip");
+		GameHarness.Run("click " + Create + "tiaoguo/icon_skip", "click " + Create + "xuanzuyingxiong/renwuanniu3/anniu2", "wait 3",
+			"click " + Create + "yixuanze/wanjiamingzi/name", "input " + Create + "yixuanze/wanjiamingzi/name Shopper", "click " + Create + "yixuanze/kaishimaoxiang_button/anniu1i");
+		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI", 300));
+	}
+
+	static void BackToMain(string back) => Assert.Contains("UI_MainUI", Run("click " + back, "wait 2"));
+
+	// the "not enough diamonds" dialog, closed: the recharge screen is not taken
+	static void NoDiamonds()
+	{
+		Assert.Contains("title  " + Text("UI_ConfirmDialog", "insufficientDiamon"), WaitForAny("UI_ConfirmDialogModel1"));
+		GameHarness.Run("click UI Root/UI_ConfirmDialogModel1/cancel_btn/cancel", "click UI Curtain/UI_ConfirmDialogModel1/cancel_btn/cancel");
+	}
+
+	// what the last reply brought, one thing: its id (a hero, or an item by its count)
+	static int Came() => PlayerData.BattleRewardData.ItemsAll.Single(kv => kv.Value > 0).Key;
+
+	// the tavern: the bronze call, free five times a day, brings an item or a hero, shown with its name; the first gold
+	// call, free once a day, brings a hero, shown on the hero's screen; no gold or diamonds are spent
+	[Fact]
+	public void TavernCallsBringWhatTheyShow()
+	{
+		ToMainScreen();
+		int coins = PlayerData.Coin, diamonds = PlayerData.Diamond;
+		Run("click " + Main + "bottom/bottom1/1601/obj_btn", "wait 2", "click " + Pubs + "jiuguan/MainItem0/chakananniu/anniu1");
+		Assert.Contains("shuzhi  " + Text("UI_Pubs_New", "Free"), Tree());
+		Run("click " + Call + "yige/putong", "wait 8");
+		string tree = WaitForAny("UI_PubsItem", "UI_PubsHero");
+		int id = Came();
+		Assert.Contains("\"" + ResWrapper.GetName(id) + "\"", tree);
+		Run("click UI Root/UI_PubsItem/btn/back/back_btn", "click UI Root/UI_PubsHero/anniu/fanhui_button/fanhui_skip", "wait 2");
+
+		Run("click " + Pubs + "fanhui/liaolifanhui", "wait 1", "click " + Pubs + "jiuguan/MainItem1/chakananniu/anniu1");
+		Assert.Contains(Text("UI_Pubs_New", "HeroLeftTimes0"), Tree());
+		Run("click " + Call + "yige/huangjin", "wait 8");
+		tree = WaitForAny("UI_PubsHero");
+		string name = tree.Split("redian_wenzi  \"")[1].Split('"')[0];
+		Assert.NotNull(HeroWrapper.GetHeroByID(GameDataBase.GetData<tbl_HeroInfo>().First(h => h.Name == name).ID));
+		Assert.Equal(coins, PlayerData.Coin);
+		Assert.Equal(diamonds, PlayerData.Diamond);
+		Run("click UI Root/UI_PubsHero/anniu/fanhui_button/fanhui_skip", "wait 2", "click " + Pubs + "fanhui/liaolifanhui", "wait 1");
+		BackToMain(Pubs + "fanhui/liaolifanhui");
+	}
+
+	// too little money: ten bronze calls with too little gold open the alchemist (diamonds to gold), ten gold calls with
+	// too few diamonds the "not enough diamonds" dialog; nothing is sent, nothing spent
+	[Fact]
+	public void TooLittleMoneyGivesTheClientsMessage()
+	{
+		ToMainScreen();
+		int coins = PlayerData.Coin, diamonds = PlayerData.Diamond;
+		Assert.True(coins < GameConfig.drawCardPrice[1] && diamonds < GameConfig.drawCardPrice[3]);
+		Run("click " + Main + "bottom/bottom1/1601/obj_btn", "wait 2", "click " + Pubs + "jiuguan/MainItem0/chakananniu/anniu1");
+		Run("click " + Call + "shige/zhizuoshici", "wait 1");
+		Assert.Contains("UI_GoldStone", WaitForAny("UI_GoldStone"));
+		Run("click UI Root/UI_GoldStone/back", "click " + Pubs + "fanhui/liaolifanhui", "wait 1", "click " + Pubs + "jiuguan/MainItem1/chakananniu/anniu1");
+		Run("click " + Call + "shige/zhizuoshici", "wait 1");
+		NoDiamonds();
+		Assert.Equal(coins, PlayerData.Coin);
+		Assert.Equal(diamonds, PlayerData.Diamond);
+		Run("click " + Pubs + "fanhui/liaolifanhui", "wait 1");
+		BackToMain(Pubs + "fanhui/liaolifanhui");
+	}
+
+	// the mystery shop: its goods with their gold prices; the cheapest one is bought, its price paid and the good
+	// marked sold where the gold is enough, else the alchemist opens and nothing is bought
+	[Fact]
+	public void ShopGoodIsBoughtForItsPrice()
+	{
+		ToMainScreen();
+		Run("click " + Main + "bottom/bottom1/1602/obj_btn", "wait 3");
+		NTM_ShopItem[] goods = PlayerData.ShopInfo[1].ShopItems;
+		int i = Array.IndexOf(goods, goods.OrderBy(g => g.Price).First()), coins = PlayerData.Coin, had = ItemWrapper.GetItemCount(goods[i].RewardID);
+		string slot = "UI Root/UI_Shop/items/ScrollView/" + i + "/" + (goods[i].RewardID * 100 + goods[i].RewardNum);
+		Assert.Contains("shuzi  \"" + goods[i].Price + "\"", Run("click " + slot, "wait 1"));
+		string tree = GameHarness.Run("click UI Root/UI_FoodLv3/foodLv3/ok/ok_btn", "wait 0.5", "tree");
+		if (coins >= goods[i].Price)
+		{
+			Assert.Contains(Text("UI_FoodLv3", "buySuccess"), tree);
+			Assert.Equal(coins - goods[i].Price, PlayerData.Coin);
+			Assert.Equal(had + goods[i].RewardNum, ItemWrapper.GetItemCount(goods[i].RewardID));
+			Assert.Equal(1, PlayerData.ShopInfo[1].ShopItemsState[i].BuyFlag);
+		}
+		else
+		{
+			Assert.Contains("UI_GoldStone", WaitForAny("UI_GoldStone"));
+			Run("click UI Root/UI_GoldStone/back", "click UI Root/UI_FoodLv3/foodLv3/back");
+			Assert.Equal(had, ItemWrapper.GetItemCount(goods[i].RewardID));
+		}
+		BackToMain("UI Root/UI_Shop/fanhui/liaolifanhui");
+	}
+
+	// the box shop: the free box of the day shows what came and leaves a box fragment; the fragment buys the cheapest
+	// of the fragments' goods, and is spent; the soul merchant with no soul stones chosen gives the client's message
+	[Fact]
+	public void BoxIsOpenedAndItsFragmentTraded()
+	{
+		ToMainScreen();
+		int fragments = ItemWrapper.GetItemCount(50011);
+		Run("click " + Main + "bottom/bottom1/1604/obj_btn", "wait 3");
+		Run("click UI Root/UI_BoxShop/kaiqiyici_button/again_btn", "wait 5");
+		string tree = WaitForAny("UI_PubsItem");
+		Assert.Contains("\"" + ResWrapper.GetName(PlayerData.BattleRewardData.ItemsAll.Keys.First(id => id != 50011)) + "\"", tree);
+		Assert.Equal(fragments + 1, ItemWrapper.GetItemCount(50011));
+		Run("click UI Root/UI_PubsItem/btn/back/back_btn", "wait 2", "click UI Root/UI_BoxShop/suipian/duihuan_btn", "wait 1");
+		tbl_GemFragmentInfo good = GameData.GetAllGemFragmentInfo().OrderBy(g => g.Price).First();
+		int had = ItemWrapper.GetItemCount(good.ItemID);
+		Run("click UI Curtain/UI_BoxShopFragment/items/ScrollView/" + good.ItemID, "wait 1");
+		Assert.Contains(Text("UI_BoxShopFragment", "BuySuccess"), GameHarness.Run("click UI Root/UI_FoodLv3/foodLv3/ok/ok_btn", "wait 0.5", "tree"));
+		Assert.Equal(fragments + 1 - good.Price, ItemWrapper.GetItemCount(50011));
+		Assert.Equal(had + good.ItemNum, ItemWrapper.GetItemCount(good.ItemID));
+		Run("click UI Curtain/UI_BoxShopFragment/X");
+		BackToMain("UI Root/UI_BoxShop/back/back_btn");
+
+		Run("click " + Main + "bottom/bottom1/1603/obj_btn", "wait 2");
+		Assert.Contains(Text("UI_SoulShop", "noFood"), GameHarness.Run("click UI Root/UI_SoulShop/info/lvup/lvup_btn", "wait 0.3", "tree"));
+		BackToMain("UI Root/UI_SoulShop/back/back_btn");
+	}
+
+	// recharge, from its entry and from the first pay's: the goods for money go to the store, which answers unpaid;
+	// nothing comes, the VIP level stays, the first pay is still offered; the VIP gifts ask the VIP level
+	[Fact]
+	public void RechargeIsAnsweredUnpaid()
+	{
+		ToMainScreen();
+		int diamonds = PlayerData.Diamond;
+		Assert.Contains("\"" + GameData.GetRecharge(0).First(r => r.Grid == 2).Name + "\"", Run("click " + Main + "top/37/obj_btn", "wait 2"));
+		Run("click UI Root/UI_Recharge/chongzhi/items/ScrollView/Recharge1/itmes_bg", "wait 3");
+		Assert.Equal(diamonds, PlayerData.Diamond);
+		Assert.Equal(0, PlayerData.VipLevel);
+		Assert.Equal(0, PlayerData.RechargeMoney);
+		Run("click UI Root/UI_Recharge/shangduan/anniu", "wait 1");
+		Assert.False(GameObject.Find("UI Root/UI_Recharge/tequan/items/ScrollView/1/lijigoumai/ok_btn").GetComponent<UIButton>().isEnabled);
+		BackToMain("UI Root/UI_Recharge/back/back_btn");
+
+		Run("click " + Main + "top/1605/obj_btn", "wait 2", "click UI Root/UI_FirstPay/anniu1/qianwangchongzhi", "wait 2");
+		Run("click UI Root/UI_Recharge/chongzhi/items/ScrollView/Recharge1/itmes_bg", "wait 3");
+		Assert.Equal(diamonds, PlayerData.Diamond);
+		Run("click UI Root/UI_Recharge/back/back_btn", "wait 2");
+		BackToMain("UI Root/UI_FirstPay/fanhui/fanhui");
+		Assert.Contains("1605", Tree());
+	}
+
+	// the packages: VIP 0's package of the week is bought for its diamonds (or the "not enough diamonds" dialog), VIP 1's
+	// asks VIP 1; the login gift bag shows its goods, with nothing to take on the day the character was made
+	[Fact]
+	public void VipPackageIsBoughtAndTheLoginGiftShown()
+	{
+		ToMainScreen();
+		int diamonds = PlayerData.Diamond, price = GameData.GetVipConfig(0).Cost2[1], had = ItemWrapper.GetItemCount(55007);
+		Run("click " + Main + "top/1606/obj_btn", "wait 2");
+		string tree = Run("click UI Root/UI_VipTimelimitPackage/lijigoumai/ok_btn", "wait 2");
+		if (diamonds >= price)
+		{
+			Assert.Contains(Text("UI_Recharge", "GetGift"), tree);
+			Assert.Equal(diamonds - price, PlayerData.Diamond);
+			Assert.Equal(had + GameData.GetVipConfig(0).RewardNum2[0], ItemWrapper.GetItemCount(55007));
+			Run("click UI Root/UI_MissionDialog/get/get_btn");
+			Assert.Contains("\"" + string.Format(GameData.GetLocalText("UI_VipTimelimitPackage", "VipCanBuy"), 1) + "\"",
+				GameHarness.Run("click UI Root/UI_VipTimelimitPackage/lijigoumai/ok_btn", "wait 0.3", "tree"));
+		}
+		else
+			NoDiamonds();
+		BackToMain("UI Root/UI_VipTimelimitPackage/back");
+
+		tree = Run("click " + Main + "top/1607/obj_btn", "wait 2");
+		Assert.Equal(3, tree.Split("item(Clone)").Length - 1);
+		Assert.DoesNotContain("qukankan", tree);
+		BackToMain("UI Root/UI_LoginPackage/grayObj");
+	}
+
+	// the big wheel: the first turn is free and shows what came, the next costs diamonds; the lucky cat takes its
+	// diamonds and gives back diamonds (or, too few, the client's message)
+	[Fact]
+	public void BigWheelTurnsAndLuckyCatPays()
+	{
+		ToMainScreen();
+		int diamonds = PlayerData.Diamond;
+		Run("click " + Main + "top/1608/obj_btn", "wait 2");
+		Assert.Contains("UI_MissionDialog", Run("click UI Root/UI_BigWheel/zhongxinlan/zhuanquan_button/siliao", "wait 10"));
+		Assert.True(ItemWrapper.GetItemCount(Came()) > 0);
+		Assert.Equal(diamonds, PlayerData.Diamond);
+		Assert.Contains("lbl  \"" + GameConfig.Bigwheelprice[0] + "\"", Run("click UI Root/UI_MissionDialog/get/get_btn"));
+		BackToMain("UI Root/UI_BigWheel/back/back_btn");
+
+		tbl_LuckeyCat turn = GameData.GetLuckeyCatCostByTimes(1);
+		Run("click " + Main + "top/1609/obj_btn", "wait 2");
+		GameHarness.Run("click UI Root/UI_LuckeyCat/zhaocai", "wait 0.5");
+		if (diamonds >= turn.Cost)
+		{
+			Run("wait 4");
+			int won = PlayerData.Diamond - diamonds + turn.Cost;
+			Assert.InRange(won, turn.GetRange[0], turn.GetRange[1]);
+			Assert.Contains(string.Format(GameData.GetLocalText("UI_LuckeyCat", "notice"), PlayerData.NickName, won), Tree());
+			Run("click UI Root/UI_MissionDialog/get/get_btn");
+		}
+		else
+			NoDiamonds();
+		BackToMain("UI Root/UI_LuckeyCat/guanbi");
+	}
+}
+
+// The rules the purchases rest on, at the server stand-in as a second client with a new character (no gold, no
+// diamonds): goods for money are answered unpaid (100) with nothing given; goods for gold or diamonds with too little
+// are refused, the shop's good stays unsold; what is free is given.
+[Collection("Game jobs")]
+public class ShopRuleTests
+{
+	HttpClient m_Client;
+
+	PELVATIA_Common Post(string path, string form = "") => GameJson.ToObject<PELVATIA_Common>(Text(path, form));
+	string Text(string path, string form) =>
+		m_Client.PostAsync(path, new StringContent(form, Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result;
+
+	[Fact]
+	public void PurchasesAreAnsweredUnpaidOrRefusedWithTooLittleMoney()
+	{
+		GameHarness.Start();
+		m_Client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(HttpConfig.ZoneSvrUrl) };
+		Post("/login/login", "userid=shoprules");
+		Assert.Equal(0, Post("/game/startgame/newplayer", "name=ShopRules&type=0").rt);
+
+		foreach (string path in new[] { "/game/recharge/googlepurchase", "/game/recharge/recharge" })
+		{
+			PELVATIA_Common paid = Post(path, "purchase={}");
+			Assert.Equal(100, paid.rt);
+			Assert.Null(paid.ItemChange);
+		}
+		Assert.NotEqual(0, Post("/game/shop/buyvipitem", "viplv=1").rt);
+
+		Assert.Equal(0, Post("/game/shop/getshopitem", "shoptype=1").rt);
+		PELVATIA_Common bought = Post("/game/shop/buyshopitem", "shoptype=1&grididx=0");
+		Assert.NotEqual(0, bought.rt);
+		Assert.Null(bought.ItemChange);
+		Assert.Equal(0, GameJson.ToObject<PELVATIA_ShopInfo>(Text("/game/shop/getshopitem", "shoptype=1")).ShopItemsState[0].BuyFlag);
+		Assert.NotEqual(0, Post("/game/lottery/lottery", "type=0&combo=1").rt);
+		Assert.NotEqual(0, Post("/game/reward/fortunecat").rt);
+
+		Assert.Equal(0, Post("/game/lottery/turntable", "type=0").rt);
+		Assert.NotEqual(0, Post("/game/lottery/turntable", "type=0").rt);
+	}
+}
