@@ -359,6 +359,14 @@ public static class Shops
 		return new List<J> { gift, wheel, Event(LuckyCat) };
 	}
 
+	// the luxury sign-in's rewards (InitPlayer's AwardEx, read by the day, 1 to 5): one of the goods a day, as many as the
+	// day's number; they are taken on the days recharged, which only money brings
+	public static J[] LuxuryAwards()
+	{
+		List<JsonObject> items = Wares();
+		return Enumerable.Range(0, 6).Select(day => new J { ["Group"] = 0, ["Index"] = day, ["VipLv"] = 0, ["RewID"] = items.Count == 0 ? new int[0] : new[] { Tables.Int(items[day % items.Count], "ID") }, ["RewNum"] = items.Count == 0 ? new int[0] : new[] { Math.Max(1, day) } }).ToArray();
+	}
+
 	// the login gift bag (Rewards' eventaward of its index), taken once: its rewards
 	public static J TakeGift(Req q)
 	{

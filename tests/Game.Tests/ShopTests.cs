@@ -158,7 +158,8 @@ public class ShopJobTests
 	}
 
 	// recharge, from its entry and from the first pay's: the goods for money go to the store, which answers unpaid;
-	// nothing comes, the VIP level stays, the first pay is still offered; the VIP gifts ask the VIP level
+	// nothing comes, the VIP level stays, the first pay is still offered; the VIP gifts ask the VIP level; the luxury
+	// sign-in's days ask a recharge
 	[Fact]
 	public void RechargeIsAnsweredUnpaid()
 	{
@@ -179,6 +180,12 @@ public class ShopJobTests
 		Run("click UI Root/UI_Recharge/back/back_btn", "wait 2");
 		BackToMain("UI Root/UI_FirstPay/fanhui/fanhui");
 		Assert.Contains("1605", Tree());
+
+		// the luxury sign-in (from the daily sign-in): a day not recharged leads to the recharge screen
+		Run("click " + Main + "top/1802/obj_btn", "wait 2", "click UI Root/UI_DailyReward/meiri/friend_btn", "wait 2");
+		Assert.Contains("UI_Recharge", Run("click UI Root/UI_LuxuryReward/haohuaqiandao/items/ScrollView/1/get/1", "wait 2"));
+		Run("click UI Root/UI_Recharge/back/back_btn");
+		BackToMain("UI Root/UI_LuxuryReward/grayObj");
 	}
 
 	// the packages: VIP 0's package of the week is bought for its diamonds (or the "not enough diamonds" dialog), VIP 1's
