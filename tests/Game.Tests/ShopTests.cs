@@ -68,18 +68,21 @@ public class ShopJobTests
 		string tree = WaitForAny("UI_PubsItem", "UI_PubsHero");
 		int id = Came();
 		Assert.Contains("\"" + ResWrapper.GetName(id) + "\"", tree);
-		Run("click UI Root/UI_PubsItem/btn/back/back_btn", "click UI Root/UI_PubsHero/anniu/fanhui_button/fanhui_skip", "wait 2");
-
-		Run("click " + Pubs + "fanhui/liaolifanhui", "wait 1", "click " + Pubs + "jiuguan/MainItem1/chakananniu/anniu1");
-		Assert.Contains(Text("UI_Pubs_New", "HeroLeftTimes0"), Tree());
+		// back to the tavern: at its tiers after the first hero a player calls, else at the bronze call's
+		if (!Run("click UI Root/UI_PubsItem/btn/back/back_btn", "click UI Root/UI_PubsHero/anniu/fanhui_button/fanhui_skip", "wait 2").Contains("MainItem1"))
+			Run("click " + Pubs + "fanhui/liaolifanhui", "wait 1");
+		Assert.Contains(Text("UI_Pubs_New", "HeroLeftTimes0"), Run("click " + Pubs + "jiuguan/MainItem1/chakananniu/anniu1"));
 		Run("click " + Call + "yige/huangjin", "wait 8");
 		tree = WaitForAny("UI_PubsHero");
 		string name = tree.Split("redian_wenzi  \"")[1].Split('"')[0];
 		Assert.NotNull(HeroWrapper.GetHeroByID(GameDataBase.GetData<tbl_HeroInfo>().First(h => h.Name == name).ID));
 		Assert.Equal(coins, PlayerData.Coin);
 		Assert.Equal(diamonds, PlayerData.Diamond);
-		Run("click UI Root/UI_PubsHero/anniu/fanhui_button/fanhui_skip", "wait 2", "click " + Pubs + "fanhui/liaolifanhui", "wait 1");
-		BackToMain(Pubs + "fanhui/liaolifanhui");
+		// back: to the main screen after the second call a player makes (the game's first calls), else through the tavern
+		Run("click UI Root/UI_PubsHero/anniu/fanhui_button/fanhui_skip", "wait 2");
+		for (int i = 0; i < 2 && !Tree().Contains("UI_MainUI"); i++)
+			Run("click " + Pubs + "fanhui/liaolifanhui", "wait 1");
+		Assert.Contains("UI_MainUI", Tree());
 	}
 
 	// too little money: ten bronze calls with too little gold open the alchemist (diamonds to gold), ten gold calls with
@@ -216,7 +219,7 @@ public class ShopJobTests
 		BackToMain("UI Root/UI_LoginPackage/grayObj");
 	}
 
-	// the big wheel: the first turn is free and shows what came, the next costs diamonds; the lucky cat takes its
+	// the big wheel: the first turn is free and shows what came, the next costs a wheel ticket or diamonds; the lucky cat takes its
 	// diamonds and gives back diamonds (or, too few, the client's message)
 	[Fact]
 	public void BigWheelTurnsAndLuckyCatPays()
@@ -227,7 +230,8 @@ public class ShopJobTests
 		Assert.Contains("UI_MissionDialog", Run("click UI Root/UI_BigWheel/zhongxinlan/zhuanquan_button/siliao", "wait 10"));
 		Assert.True(ItemWrapper.GetItemCount(Came()) > 0);
 		Assert.Equal(diamonds, PlayerData.Diamond);
-		Assert.Contains("lbl  \"" + GameConfig.Bigwheelprice[0] + "\"", Run("click UI Root/UI_MissionDialog/get/get_btn"));
+		int tickets = ItemWrapper.GetItemCount(55022);
+		Assert.Contains("lbl  \"" + (tickets > 0 ? tickets : GameConfig.Bigwheelprice[0]) + "\"", Run("click UI Root/UI_MissionDialog/get/get_btn"));
 		BackToMain("UI Root/UI_BigWheel/back/back_btn");
 
 		tbl_LuckeyCat turn = GameData.GetLuckeyCatCostByTimes(1);
@@ -283,7 +287,11 @@ public class ShopRuleTests
 		Assert.NotEqual(0, Post("/game/lottery/lottery", "type=0&combo=1").rt);
 		Assert.NotEqual(0, Post("/game/reward/fortunecat").rt);
 
-		Assert.Equal(0, Post("/game/lottery/turntable", "type=0").rt);
+		// the free turn, then the turns a wheel ticket won pays, then nothing to pay with
+		PELVATIA_BigWheel turn = GameJson.ToObject<PELVATIA_BigWheel>(Text("/game/lottery/turntable", "type=0"));
+		Assert.Equal(0, turn.rt);
+		for (int i = 0; i < 20 && turn.lotteryresult[0].item.id == 55022; i++)
+			turn = GameJson.ToObject<PELVATIA_BigWheel>(Text("/game/lottery/turntable", "type=0"));
 		Assert.NotEqual(0, Post("/game/lottery/turntable", "type=0").rt);
 	}
 }
