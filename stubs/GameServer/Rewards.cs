@@ -59,6 +59,10 @@ public static class Rewards
 		foreach (int i in new[] { Lunch, Dinner, VipGift, BossReward })
 			p.FlagValueEx &= ~(1L << i);
 		p.VipCounts.Remove(BossFights);
+		// the tavern's free bronze calls and VIP gold calls, and the shops' refreshes, of the day
+		p.FreeTimes = 0;
+		foreach (int k in new[] { 4, 5, 6, 7, 29, 109 })
+			p.VipCounts.Remove(k);
 		p.FlagMap[LoginDays.Index] = (p.FlagMap.TryGetValue(LoginDays.Index, out int n) ? n : 0) + 1;
 	}
 

@@ -2,8 +2,8 @@
 // shop_info; refreshes priced by consumer_info), selling, the soul merchant (soul_merchant), the box fragments
 // (gem_fragment_info), the tavern draws and the box shop (prices and free draws as GameData's config names them), the
 // lucky cat (diamond_cat) and the big wheel, which are events this server runs, and the store: every purchase for
-// money is answered unpaid (rt 100, nothing given). VIP gifts and packages, bought with diamonds, ask for the VIP
-// level, which only money brings.
+// money is answered unpaid (rt 100, nothing given). VIP gifts and packages, bought with diamonds, ask for their VIP
+// level, which above 0 only money brings.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -38,6 +38,7 @@ public static class Shops
 			int type = q.Int("shoptype"), index = type >= 0 && type < 5 ? new[] { 4, 5, 6, 7, 29 }[type] : -1;
 			JsonObject cost = Tables.Row("consumer_info", "Index", index);
 			int[] prices = Tables.Ints(cost, "Value");
+			Rewards.NewDay(q.P);
 			int times = q.P.VipCounts.TryGetValue(index, out int t) ? t : 0;
 			if (!(type == 1 && q.P.Spend(55005, 1)))
 			{
@@ -112,7 +113,7 @@ public static class Shops
 		r["/game/shop/onekeydiamondcoin"] = q => Program.Ok(new J { ["Results"] = new object[0], ["Crits"] = new int[0], ["Count"] = q.P.VipCounts.TryGetValue(8, out int n) ? n : 0 });
 
 		// the tavern
-		r["/game/lottery/enterbar"] = q => Program.Ok(new J { ["NextFreeTime"] = q.P.NextFreeTime, ["FreeTimes"] = q.P.FreeTimes, ["SoulBox"] = SoulBox(), ["ProgressBar"] = 0, ["ProgressBarMax"] = -1, ["countremian"] = HeroIn(q.P) });
+		r["/game/lottery/enterbar"] = q => { Rewards.NewDay(q.P); return Program.Ok(new J { ["NextFreeTime"] = q.P.NextFreeTime, ["FreeTimes"] = q.P.FreeTimes, ["SoulBox"] = SoulBox(), ["ProgressBar"] = 0, ["ProgressBarMax"] = -1, ["countremian"] = HeroIn(q.P) }); };
 		r["/game/lottery/lottery"] = Draw;
 		r["/game/lottery/soulbox"] = SoulBoxDraw;
 		r["/game/lottery/soulboxkr"] = SoulBoxDraw;
@@ -128,8 +129,8 @@ public static class Shops
 			r[path] = q => Program.Err(Unpaid, "not paid");
 		foreach (string path in new[] { "/game/reward/buyfoundation", "/game/reward/foundationaward", "/game/recharge/dailyreward" })
 			r[path] = q => Program.Err(1, "not available without a purchase");
-		// a VIP level's gift (vip_info's RewardID for its Cost[1] diamonds) and its time-limited package (RewardID2 for
-		// Cost2[1]), once each, from that VIP level on
+		// a VIP level's gift (vip_info's RewardID for its Cost[1] diamonds), once, and its time-limited package (RewardID2
+		// for Cost2[1]), once a week (from Monday 5:00), from that VIP level on
 		r["/game/shop/buyvipitem"] = q => VipGift(q, "RewardID", "RewardNum", "Cost", "vipgift");
 		r["/game/shop/buyvipitemex"] = q => VipGift(q, "RewardID2", "RewardNum2", "Cost2", "vippackage" + Week() + "_");
 	}
@@ -159,7 +160,7 @@ public static class Shops
 
 	static J Goods(int shop, int i)
 	{
-		List<JsonObject> items = Tables.Rows("item_info").Where(it => Tables.Int(it, "Price") > 0).ToList();
+		List<JsonObject> items = Wares();
 		JsonObject it = items[s_Random.Next(items.Count)];
 		return new J
 		{
@@ -180,7 +181,7 @@ public static class Shops
 		if (refresh || next < Program.Now)
 		{
 			int grids = Tables.Rows("shop_info").Count(g => Tables.Int(g, "ShopID") == shop && Tables.Int(g, "DiamondCost") == 0) + Opened(p, shop);
-			s_Stock[(p.Pid, shop)] = Tables.Rows("item_info").Any(it => Tables.Int(it, "Price") > 0) ? Enumerable.Range(0, grids).Select(i => Goods(shop, i)).ToList() : new List<J>();
+			s_Stock[(p.Pid, shop)] = Wares().Count > 0 ? Enumerable.Range(0, grids).Select(i => Goods(shop, i)).ToList() : new List<J>();
 			s_Next[(p.Pid, shop)] = Program.Now + 86400000L;
 		}
 		return s_Stock[(p.Pid, shop)];
@@ -254,6 +255,7 @@ public static class Shops
 	static J Draw(Req q)
 	{
 		Player p = q.P;
+		Rewards.NewDay(p);
 		int type = q.Int("type"), combo = q.Int("combo"), n = combo == 1 ? 10 : 1;
 		int[] price = Tables.Ints(ConfigRow(), "DrawCardPrice");
 		long now = Program.Now;
