@@ -1,7 +1,9 @@
 // Stand-in for the game's server: heroes (recruit, rank, star, skills, food, formation), equipment (equip, level,
-// forge, star, sell, arouse, gems), badges, combo skills, pets, cannons and the use of items. Each change goes back
-// as the changed hero, equipment... in the reply's ItemChange.Unique; costs are taken from the game's tables where
-// they name them (hero_info/hero_evo_cost, recipe_info, equip_info, equip_lvup_cost).
+// forge, star, sell, arouse, gems, recast), badges, combo skills, pets, cannons and the use of items. Each change goes
+// back as the changed hero, equipment... in the reply's ItemChange.Unique, except where the client makes the change
+// itself (a hero's rank, star and skill level); costs and limits are those the client counts from the game's tables
+// (hero_info/hero_evo_cost, food_info, hero_exp_info, item_config, equip_info, equip_lvup_cost, equip_star_cost,
+// jewelry_exp_info, gem_info, equip_recast, recipe_info).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,14 +22,25 @@ public static class Heroes
 			q.P.NewHero(id);
 			return Program.Ok();
 		};
+		// the client raises the star and the rank itself (UI_SuccessDialog2), so the hero is not sent back
 		r["/game/hero/starupgrade"] = q => WithHero(q, h =>
 		{
-			if (h != q.P.Main && !q.P.Spend(Spirit(h.id), EvoCost(h.id, h.Star)))
+			if (h.Star >= MaxStar || h != q.P.Main && !q.P.Spend(Spirit(h.id), EvoCost(h.id, h.Star)))
 				return false;
 			h.Star++;
 			return true;
-		});
-		r["/game/hero/heroupgrade"] = q => WithHero(q, h => { h.Rare++; h.Food = 0; return true; });
+		}, false);
+		// a rank rise eats the food of the hero's class and rank (ItemWrapper.GetHeroFoodList) at its level limit
+		r["/game/hero/heroupgrade"] = q => WithHero(q, h =>
+		{
+			JsonObject food = Tables.Rows("food_info").FirstOrDefault(f => Tables.Int(f, "ID") == Hero(h.id, "Class") && Tables.Int(f, "Rare") == Math.Min(h.Rare, MaxRare - 1));
+			int[] items = Tables.Ints(food, "Item"), nums = Tables.Ints(food, "Number");
+			if (food == null || h.Rare >= MaxRare || h.level < Tables.Int(food, "Lvlimit") || !q.P.SpendAll(items.Select((id, i) => new[] { id, i < nums.Length ? nums[i] : 0 })))
+				return false;
+			h.Rare++;
+			h.Food = 0;
+			return true;
+		}, false);
 		r["/game/hero/eatfood"] = q => WithHero(q, h => { h.Food |= 1 << q.Int("position"); return true; });
 		r["/game/hero/onekeyeat"] = q => WithHero(q, h => { h.Food = (1 << 6) - 1; return true; });
 		r["/game/hero/recipemake"] = q =>
@@ -40,15 +53,20 @@ public static class Heroes
 			q.P.Give(q.Int("id"), 1);
 			return Program.Ok();
 		};
+		// a skill point and the gold of the skill's level (its level and SkillPower, below the hero's level), as
+		// UI_HeroSkill counts them; the client raises the level and spends the gold itself
 		r["/game/hero/skillupgrade"] = q =>
 		{
 			Hero h = q.P.Hero(q.Int("heroindex"));
 			int i = q.Int("skillindex");
 			if (h == null || i < 0 || i >= h.SkillLevel.Length)
 				return Program.Err(1, "no such skill");
+			int lv = h.SkillLevel[i] + Tables.Int(Tables.Row("skill_info", "ID", Tables.Ints(Tables.Row("hero_info", "ID", h.id), "Skill" + i).FirstOrDefault()), "SkillPower");
+			int cost = Cost("Skill_Tier", lv, Hero(h.id, "Tier"), i);
+			if (lv >= h.level || SkillPoints(q.P) <= 0 || !q.P.Spend(Player.Coin, cost))
+				return Program.Err(1, "can't raise the skill");
 			h.SkillLevel[i]++;
-			q.P.SkillPoint = Math.Max(0, q.P.SkillPoint - 1);
-			q.P.SkillPointTime = Program.Now;
+			q.P.SkillPoint--;
 			return Program.Ok(new J { ["SkillPoint"] = q.P.SkillPoint, ["LastSkillPointUpdate"] = q.P.SkillPointTime });
 		};
 		r["/game/hero/setskillname"] = q => WithHero(q, h => { h.SkillName = q.Str("skillname"); return true; });
@@ -73,41 +91,149 @@ public static class Heroes
 		});
 		r["/game/hero/onekeyequip"] = q => WithHero(q, h => { int[] e = q.Ints("equips"); for (int i = 0; i < 6 && i < e.Length; i++) h.Equipids[i] = e[i]; return true; });
 		r["/game/hero/unequip"] = q => WithHero(q, h => { h.Equipids[Math.Clamp(q.Int("equippos"), 0, 5)] = 0; return true; });
-		r["/game/hero/equiplvup"] = q => WithEquip(q, e => LevelUp(q.P, e));
+		// type 0 one level, 1 as many as the gold and the level limit allow
+		r["/game/hero/equiplvup"] = q => WithEquip(q, e =>
+		{
+			bool ok = LevelUp(q.P, e);
+			while (ok && q.Int("type") == 1 && LevelUp(q.P, e)) { }
+			return ok;
+		});
 		r["/game/hero/heroequiplvup"] = q => WithHero(q, h => h.Equipids.Where(i => i > 0).Select(i => q.P.Equip(i)).Where(e => e != null).ToList().Select(e => LevelUp(q.P, e)).ToList().Any(ok => ok));
+		// a ring or necklace takes the exp of polish items (item_config Param, one of each id sent) for 50 gold an exp
+		// point, and levels with the exp of jewelry_exp_info up to its limit
 		r["/game/hero/equipaddexp"] = q => WithEquip(q, e =>
 		{
-			int[] used = q.Ints("material");
-			q.P.Equips.RemoveAll(m => used.Contains(m.index) && m != e);
-			e.level += used.Length;
+			JsonObject row = Tables.Row("equip_info", "ID", e.id);
+			List<int[]> used = q.Ints("material").GroupBy(id => id).Select(g => new[] { g.Key, g.Count() }).ToList();
+			int exp = used.Sum(u => u[1] * Tables.Int(Tables.Row("item_config", "ItemID", u[0]), "Param"));
+			if (exp <= 0 || !q.P.SpendAll(used.Append(new[] { Player.Coin, exp * 50 })))
+				return false;
+			e.exp += exp;
+			for (int need; e.level < Tables.Int(row, "LvLimit") && (need = Tables.Int(Tables.Row("jewelry_exp_info", "Lv", e.level), Tables.Int(row, "Type") == 2 ? "Ring_Exp" : "Necklace_Exp")) > 0 && e.exp >= need;)
+			{
+				e.exp -= need;
+				e.level++;
+			}
 			return true;
 		});
+		// forging: at the level limit, the player's level of AdvancedLimit, EvoCost (a ring or necklace its first pair)
+		// and EvoGold[1] gold, into EvoResult
 		r["/game/hero/equipevo"] = q => WithEquip(q, e =>
 		{
 			JsonObject row = Tables.Row("equip_info", "ID", e.id);
 			int[] cost = Tables.Ints(row, "EvoCost");
-			if (Tables.Int(row, "EvoResult") <= 0 || !q.P.SpendAll(Pairs(cost).Append(new[] { Player.Coin, Tables.Ints(row, "EvoGold").FirstOrDefault() })))
+			List<int[]> items = Ornament(row) ? new List<int[]> { cost.Take(2).ToArray() } : Pairs(cost).ToList();
+			int[] gold = Tables.Ints(row, "EvoGold");
+			if (Tables.Int(row, "EvoResult") <= 0 || e.level < Tables.Int(row, "LvLimit") || q.P.Level < Tables.Int(row, "AdvancedLimit") || !q.P.SpendAll(items.Append(new[] { Player.Coin, gold.Length > 1 ? gold[1] : 0 })))
 				return false;
 			e.id = Tables.Int(row, "EvoResult");
 			return true;
 		});
+		// the next star's materials: the wearer's equip_star_cost row for the slot, else the equipment's own (EquipWrapper)
 		r["/game/hero/equipstarupgrade"] = q => WithEquip(q, e =>
 		{
-			if (e.Star >= 5 || !q.P.SpendAll(Pairs(Tables.Ints(Tables.Row("equip_info", "ID", e.id), "StarCost" + (e.Star + 1)))))
+			if (e.Star >= 5 || !q.P.SpendAll(Pairs(Tables.Ints(StarCost(q.P, e) ?? Tables.Row("equip_info", "ID", e.id), "StarCost" + (e.Star + 1)))))
 				return false;
 			e.Star++;
 			return true;
 		});
-		r["/game/hero/equipstardown"] = q => WithEquip(q, e => { if (e.Star <= 0) return false; e.Star--; return true; });
+		// a star back for the diamonds of LowerStar[1]
+		r["/game/hero/equipstardown"] = q => WithEquip(q, e =>
+		{
+			int[] cost = Tables.Ints(StarCost(q.P, e), "LowerStar");
+			if (e.Star <= 0 || cost.Length < 2 || !q.P.Spend(Player.Diamond, cost[1]))
+				return false;
+			e.Star--;
+			return true;
+		});
 		r["/game/hero/sellequip"] = q => { q.P.Equips.RemoveAll(e => e.index == q.Int("equipindex")); return Program.Ok(); };
-		r["/game/hero/equipreset"] = q => Program.Ok();
-		r["/game/hero/activeequip"] = q => Program.Ok(new J { ["ActiveInfo"] = new int[4] });
-		r["/game/hero/confirmactive"] = q => Program.Ok(new J { ["ActiveInfo"] = new int[4] });
-		r["/game/hero/openslot"] = q => WithEquip(q, e => { e.Slot++; return true; }, "index");
-		r["/game/hero/gemon"] = q => Program.Ok();
-		r["/game/hero/gemoff"] = q => Program.Ok();
-		r["/game/hero/gemcompose"] = q => Program.Ok();
-		r["/game/hero/gemcomposeequip"] = q => Program.Ok();
+		// recasting a hero's equipment (not rings and necklaces) back to its born pieces: the diamonds of the levels'
+		// NeedGold and of equip_recast's Cost_P[1]; back come the levels' ReturnCoin gold and the recast's items
+		r["/game/hero/equipreset"] = q =>
+		{
+			Hero h = q.P.Hero(q.Int("heroindex"));
+			if (h == null)
+				return Program.Err(1, "no such hero");
+			int[] born = Tables.Ints(Tables.Row("hero_info", "ID", h.id), "BornEquip");
+			List<(Equip e, int slot)> equips = h.Equipids.Select((i, slot) => (q.P.Equip(i), slot)).Where(x => x.Item1 != null && !Ornament(Tables.Row("equip_info", "ID", x.Item1.id))).ToList();
+			int cost = equips.Sum(x => Tables.Int(Tables.Row("equip_lvup_cost", "Lv", x.e.level), "NeedGold") + Tables.Ints(Tables.Row("equip_recast", "EquipID", x.e.id), "Cost_P").Skip(1).FirstOrDefault());
+			if (cost <= 0 || !q.P.Spend(Player.Diamond, cost))
+				return Program.Err(1, "nothing to recast");
+			foreach ((Equip e, int slot) in equips)
+			{
+				JsonObject recast = Tables.Row("equip_recast", "EquipID", e.id);
+				q.P.Give(Player.Coin, Tables.Int(Tables.Row("equip_lvup_cost", "Lv", e.level), "ReturnCoin"));
+				q.P.GiveAll(Tables.Ints(recast, "ItemID").Zip(Tables.Ints(recast, "ItemNum"), (id, n) => new[] { id, n }));
+				e.id = slot < born.Length ? born[slot] : e.id;
+				e.level = 1;
+				e.exp = e.Star = 0;
+				q.P.Changed(e);
+			}
+			return Program.Ok();
+		};
+		// arousing: type 0 three arouse stones, 1 two and 4500 gold, 2 one and 5 diamonds (UI_ArouseDialog), ten times as
+		// many for combo 1; the draw of each of the four potentials waits for confirmactive (result 0 takes it)
+		r["/game/hero/activeequip"] = q =>
+		{
+			Equip e = q.P.Equip(q.Int("equipindex"));
+			int type = Math.Clamp(q.Int("type"), 0, 2), times = q.Int("combo") == 1 ? 10 : 1;
+			int[][] cost = { new[] { ArouseStone, 3 }, new[] { ArouseStone, 2, Player.Coin, 4500 }, new[] { ArouseStone, 1, Player.Diamond, 5 } };
+			if (e == null || !q.P.SpendAll(Pairs(cost[type]).Select(c => new[] { c[0], c[1] * times })))
+				return Program.Err(1, "not enough");
+			int limit = PotentialLimit(e);
+			q.P.ActiveIndex = e.index;
+			q.P.ActiveInfo = e.PotentialPool.Select(v => Math.Clamp(v + Enumerable.Range(0, times).Sum(_ => s_Random.Next(-1, 4 + type)), 0, limit) - v).ToArray();
+			return Program.Ok(new J { ["ActiveInfo"] = q.P.ActiveInfo });
+		};
+		r["/game/hero/confirmactive"] = q =>
+		{
+			Equip e = q.P.Equip(q.P.ActiveIndex);
+			if (e == null || q.P.ActiveInfo == null)
+				return Program.Err(1, "nothing to confirm");
+			if (q.Int("result") == 0)
+				q.P.Changed(e).PotentialPool = e.PotentialPool.Select((v, i) => v + q.P.ActiveInfo[i]).ToArray();
+			q.P.ActiveIndex = 0;
+			q.P.ActiveInfo = null;
+			return Program.Ok(new J { ["ActiveInfo"] = new int[0] });
+		};
+		// gems: a closed slot (-1) opens for 50 jade (UI_EquipGem); an open one (0) takes a gem (its id); composing makes a
+		// gem of MaterialNum of the one below (FromID) and CostGemNum jade, the one set in the equipment counting as one
+		r["/game/hero/openslot"] = q => WithEquip(q, e =>
+		{
+			if (e.Slot >= 0 || !q.P.Spend(Jade, 50))
+				return false;
+			e.Slot = 0;
+			return true;
+		}, "index");
+		r["/game/hero/gemon"] = q => WithEquip(q, e =>
+		{
+			if (e.Slot != 0 || Tables.Row("gem_info", "ID", q.Int("gem")) == null || !q.P.Spend(q.Int("gem"), 1))
+				return false;
+			e.Slot = q.Int("gem");
+			return true;
+		}, "index");
+		r["/game/hero/gemoff"] = q => WithEquip(q, e =>
+		{
+			if (e.Slot <= 0)
+				return false;
+			q.P.Give(e.Slot, 1);
+			e.Slot = 0;
+			return true;
+		}, "index");
+		r["/game/hero/gemcompose"] = q =>
+		{
+			if (!ComposeGem(q.P, q.Int("id"), 0))
+				return Program.Err(1, "not enough");
+			q.P.Give(q.Int("id"), 1);
+			return Program.Ok();
+		};
+		r["/game/hero/gemcomposeequip"] = q => WithEquip(q, e =>
+		{
+			if (e.Slot != Tables.Int(Tables.Row("gem_info", "ID", q.Int("id")), "FromID") || !ComposeGem(q.P, q.Int("id"), 1))
+				return false;
+			e.Slot = q.Int("id");
+			return true;
+		});
 
 		// badges: a hero's Badge[type][pos] holds the index of the badge put there
 		r["/game/hero/makepropertybadge"] = q => Program.Ok(new J { ["lotteryresult"] = new object[0], ["NextBodgeNPC"] = 0, ["npclist"] = new int[0] });
@@ -165,26 +291,106 @@ public static class Heroes
 		r["/game/hero/cannonstarup"] = q => WithCannon(q, c => c.Star++);
 		r["/game/hero/cannonlvup"] = q => WithCannon(q, c => c.level++);
 
-		// the use of items: experience for a hero (index), boxes, soul stones
+		// the use of items: experience for a hero (index; item_config Param each), skill points (the skill book), boxes,
+		// soul stones
 		r["/game/hero/useitem"] = q =>
 		{
 			int id = q.Int("itemid"), n = Math.Max(1, q.Int("count"));
+			int param = n * Tables.Int(Tables.Row("item_config", "ItemID", id), "Param");
 			if (!q.P.Spend(id, n))
 				return Program.Err(1, "not enough items");
 			if (q.Has("index"))
-				q.P.AddExp(q.P.Hero(q.Int("index")), n * Tables.Int(Tables.Row("item_info", "ID", id), "PetExp"));
-			return Program.Ok(new J { ["BoxItem"] = new int[0], ["CurPvEPower"] = q.P.CurPower(), ["SkillPoint"] = q.P.SkillPoint });
+				EatExp(q.P, q.P.Hero(q.Int("index")), param);
+			if (id == SkillBook)
+				q.P.SkillPoint = SkillPoints(q.P) + param;
+			return Program.Ok(new J { ["BoxItem"] = new int[0], ["CurPvEPower"] = q.P.CurPower(), ["SkillPoint"] = q.P.SkillPoint, ["LastSkillPointUpdate"] = q.P.SkillPointTime });
 		};
 		r["/game/town/openbox"] = q => q.P.Spend(q.Int("id"), Math.Max(1, q.Int("count"))) ? Program.Ok(new J { ["BoxItem"] = new int[0] }) : Program.Err(1, "not enough items");
 	}
 
+	public const int Jade = 50005, ArouseStone = 55003, SkillBook = 55004, MaxStar = 7;
+	static readonly Random s_Random = new Random();
+	// GameConfig.MaxRare unless config.json names another
+	static int MaxRare => (int?)Tables.Load("config")?["MaxRare"] ?? 8;
+
+	// what a new player starts with: gold and diamonds, and a first share of the goods that heroes and equipment grow on
+	public static readonly int[][] StartGoods =
+	{
+		new[] { Player.Coin, 20000 }, new[] { Player.Diamond, 200 }, new[] { Jade, 100 }, new[] { 56001, 5 }, new[] { 56002, 2 },
+		new[] { 51001, 1 }, new[] { 51002, 1 }, new[] { 51003, 1 }, new[] { 51004, 1 }, new[] { 51005, 1 }, new[] { 52002, 10 },
+		new[] { 54001, 4 }, new[] { 54002, 2 }, new[] { 54003, 2 }, new[] { ArouseStone, 6 }, new[] { 56201, 4 }, new[] { 56206, 4 },
+		new[] { 53101, 4 }, new[] { 53201, 1 },
+	};
+
+	static int Hero(int id, string field) => Tables.Int(Tables.Row("hero_info", "ID", id), field);
+	static bool Ornament(JsonObject equip) => Tables.Int(equip, "Type") == 2 || Tables.Int(equip, "Type") == 4;
+	static Hero Wearer(Player p, Equip e) => p.Heros.FirstOrDefault(h => h.Equipids.Contains(e.index));
+	static JsonObject StarCost(Player p, Equip e) => Tables.Rows("equip_star_cost").FirstOrDefault(r => Tables.Int(r, "ID") == (Wearer(p, e)?.id ?? 0) && Tables.Int(r, "EquipType") == Tables.Int(Tables.Row("equip_info", "ID", e.id), "Type"));
+	static int PotentialLimit(Equip e) => Tables.Int(Tables.Row("equip_info", "ID", e.id), "PotentialBase") + Tables.Int(Tables.Row("equip_info", "ID", e.id), "PotentialPerLevel") * e.level;
+
+	// the gold of a level in equip_lvup_cost: column Equip_Tier or Skill_Tier of the tier, at the slot
+	static int Cost(string column, int level, int tier, int slot)
+	{
+		int[] cost = Tables.Ints(Tables.Row("equip_lvup_cost", "Lv", level), column + tier);
+		return slot >= 0 && slot < cost.Length ? cost[slot] : 0;
+	}
+
+	// skill points as the client counts them: one back each SPRecoverTime (ms) of the VIP level, up to its SPMax
+	static int SkillPoints(Player p)
+	{
+		JsonObject vip = Tables.Row("vip_info", "VIPLv", p.VipLv);
+		int recover = Math.Max(1, Tables.Int(vip, "SPRecoverTime")), max = Tables.Int(vip, "SPMax");
+		long now = Program.Now, back = (now - p.SkillPointTime) / recover;
+		if (p.SkillPoint + back >= max)
+		{
+			p.SkillPoint = Math.Max(p.SkillPoint, max);
+			p.SkillPointTime = now;
+		}
+		else
+		{
+			p.SkillPoint += (int)back;
+			p.SkillPointTime += back * recover;
+		}
+		return p.SkillPoint;
+	}
+
+	// a hero's experience as HeroWrapper.HeroEatExpInfo counts it: the levels of its tier's column, up to the player's level
+	static void EatExp(Player p, Hero h, int exp)
+	{
+		if (h == null)
+			return;
+		string column = "Exp_Tier" + Hero(h.id, "Tier");
+		h.exp += exp;
+		for (int need; (need = Tables.Int(Tables.Row("hero_exp_info", "Level", h.level), column)) > 0 && h.exp >= need;)
+		{
+			h.exp -= need;
+			h.level++;
+		}
+		if (h.level > p.Level)
+		{
+			h.level = p.Level;
+			h.exp = Tables.Int(Tables.Row("hero_exp_info", "Level", h.level), column);
+		}
+		p.Changed(h);
+	}
+
+	static bool ComposeGem(Player p, int id, int set)
+	{
+		JsonObject gem = Tables.Row("gem_info", "ID", id);
+		return gem != null && p.SpendAll(new[] { new[] { Tables.Int(gem, "FromID"), Tables.Int(gem, "MaterialNum") - set }, new[] { Jade, Tables.Int(gem, "CostGemNum") } });
+	}
+
 	static int Spirit(int id, string table = "hero_info") => Tables.Int(Tables.Row(table, "ID", id), "SpiritID");
 	static int EvoCost(int id, int star) => Tables.Int(Tables.Rows("hero_evo_cost").FirstOrDefault(r => Tables.Int(r, "ID") == id && Tables.Int(r, "Star") == star), "SpiritNum");
-	static IEnumerable<int[]> Pairs(int[] a) => Enumerable.Range(0, a.Length / 2).Select(i => new[] { a[2 * i], a[2 * i + 1] });
+	// id and count pairs, up to the first negative id
+	static IEnumerable<int[]> Pairs(int[] a) => Enumerable.Range(0, a.Length / 2).Select(i => new[] { a[2 * i], a[2 * i + 1] }).TakeWhile(c => c[0] >= 0);
 
+	// a gold level-up (not rings and necklaces) below the level limit: the wearer's tier's cost at the slot (EquipWrapper)
 	static bool LevelUp(Player p, Equip e)
 	{
-		if (!p.Spend(Player.Coin, Tables.Int(Tables.Row("equip_lvup_cost", "Lv", e.level), "Cost")))
+		JsonObject row = Tables.Row("equip_info", "ID", e.id);
+		Hero wearer = Wearer(p, e);
+		if (wearer == null || Ornament(row) || e.level >= Tables.Int(row, "LvLimit") || !p.Spend(Player.Coin, Cost("Equip_Tier", e.level, Hero(wearer.id, "Tier"), Tables.Int(row, "Type"))))
 			return false;
 		e.level++;
 		p.Changed(e);
@@ -201,13 +407,13 @@ public static class Heroes
 
 	static J Done(bool ok) => ok ? Program.Ok(new J { ["Critical"] = 0 }) : Program.Err(1, "not enough");
 
-	static J WithHero(Req q, Func<Hero, bool> change)
+	static J WithHero(Req q, Func<Hero, bool> change, bool send = true)
 	{
 		Hero h = q.P.Hero(q.Int(q.Has("heroindex") ? "heroindex" : "index"));
 		if (h == null)
 			return Program.Err(1, "no such hero");
 		bool ok = change(h);
-		if (ok)
+		if (ok && send)
 			q.P.Changed(h);
 		return Done(ok);
 	}

@@ -152,6 +152,7 @@ public static class Start
 		Player p = new Player { Pid = World.NextPid++, Uid = r.A.Uid, Name = name, Type = r.Int("type"), CreateTime = now, PowerTime = now, SkillPointTime = now, NextFreeTime = new[] { now, now, now } };
 		// the class chosen: 0 the warrior (hero 10001), else the archer (hero 10003), as UI_CreateCharacter2 shows them
 		p.NewHero(p.Type == 0 ? 10001 : 10003);
+		p.GiveAll(Heroes.StartGoods);
 		p.Power = p.PowerLimit;
 		// the first main quest: the lowest genre-3 quest that no quest leads to
 		HashSet<int> next = new HashSet<int>(Tables.Rows("quest_info").SelectMany(q => Tables.Ints(q, "NextID")));
@@ -191,7 +192,7 @@ public static class Start
 			["FlagMap"] = p.FlagMap.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value), ["FlagSetMap"] = p.FlagSets.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value.ToArray()),
 			["SkillBadges"] = p.Combos.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value), ["VipCounts"] = p.VipCounts.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value), ["PetSkillTimer"] = new J(), ["PetPoolInfo"] = new J(), ["TagBuffs"] = new J(),
 			["LastStage"] = p.LastStage, ["NewMailCount"] = p.Mails.Count(m => m.bOpened == 0), ["FriendIDs"] = p.Friends,
-			["ActiveInfo"] = new int[0], ["ArenaPoint"] = p.ArenaPoint, ["NextFreeTime"] = p.NextFreeTime, ["Exploit"] = p.Exploit, ["Honor"] = p.Honor, ["TotalHonor"] = p.Honor,
+			["ActiveInfo"] = p.ActiveInfo ?? new int[0], ["ActiveIndex"] = p.ActiveIndex, ["ArenaPoint"] = p.ArenaPoint, ["NextFreeTime"] = p.NextFreeTime, ["Exploit"] = p.Exploit, ["Honor"] = p.Honor, ["TotalHonor"] = p.Honor,
 			["SignFlag"] = p.Taken.Contains("sign" + DateTime.Now.ToString("yyyyMMdd")) ? 1 : 0, ["SignTimes"] = p.SignTimes, ["TotalSignTimes"] = p.TotalSignTimes, ["Award"] = new object[0], ["AwardEx"] = new object[0],
 			["LoginNotice"] = new object[0], ["CurrEntrusts"] = new object[0], ["Bottles"] = new object[0], ["Marquees"] = new object[0],
 			["CreateTime"] = p.CreateTime, ["GuildName"] = "", ["GuildIcon"] = "",

@@ -28,7 +28,8 @@ public class Hero
 
 public class Equip
 {
-	public int index, id, Star, exp, level = 1, Slot;
+	// Slot: the gem set in it, 0 an open slot, -1 a slot not opened yet
+	public int index, id, Star, exp, level = 1, Slot = -1;
 	public int[] PotentialPool = new int[4];
 }
 
@@ -105,6 +106,9 @@ public class Player
 	public long[] NextFreeTime;
 	public Dictionary<int, int> FlagMap = new Dictionary<int, int>(), VipCounts = new Dictionary<int, int>();
 	public Dictionary<int, J> Combos = new Dictionary<int, J>();
+	// an equipment's arousal waiting for its confirmation (activeequip, confirmactive)
+	public int ActiveIndex;
+	public int[] ActiveInfo;
 	public HashSet<string> Taken = new HashSet<string>();
 	// the client's FlagSetMap: ids under a key (1002: the star chests taken, dungeon * 10 + chest)
 	public Dictionary<int, List<int>> FlagSets = new Dictionary<int, List<int>>();

@@ -124,6 +124,9 @@ public static class Program
 		// the interface's full-screen background texture, its material
 		if (path == "Prefabs/Scenes/Common/TextureAlpha")
 			prefab.GetComponent<UITexture>().material = new Material((Shader)null);
+		// the hero page's tab (the others are its copies), shown not chosen: the sprite that its clicks compare with
+		if (path == "Prefabs/UI/Hero/UI_Hero")
+			prefab.transform.Find("info/btn/rareup/item/biaoqian2").GetComponent<UISprite>().spriteName = "biaoqian2@button";
 		// an effect is its particles, which are not shipped: an empty object that has nothing more
 		if (path.StartsWith("Prefabs/Effects/"))
 			prefab.isPlaceholder = false;
