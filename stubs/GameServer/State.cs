@@ -61,7 +61,7 @@ public class Mail
 public class Chat
 {
 	public int Seq;
-	public int From, To;
+	public int From, To, Guild;
 	public string Content;
 	public long Time;
 }
@@ -80,7 +80,7 @@ public static class World
 public class Player
 {
 	public const int Coin = 50002, Diamond = 50003;
-	public int Pid, Uid, Type, VipLv, Icon, Power, FightPoint, PvPPower = 5, SkillPoint = 10, Exploit = 1000, Honor, ArenaPoint;
+	public int Pid, Uid, Type, VipLv, Icon, Power, FightPoint, TotalFightPoint, PvPPower = 5, SkillPoint = 10, Exploit = 1000, Honor, ArenaPoint;
 	public string Name, Title = "";
 	public long FlagValue, FlagValueEx, PowerTime, SkillPointTime, CreateTime;
 	public Dictionary<int, int> Items = new Dictionary<int, int>();
@@ -102,7 +102,8 @@ public class Player
 	public List<int> ToAccept = new List<int>();
 	public List<Mail> Mails = new List<Mail>();
 	public List<int> Friends = new List<int>(), FriendApplies = new List<int>();
-	public int SignTimes, TotalSignTimes, FreeTimes;
+	public int SignTimes, TotalSignTimes, FreeTimes, DoubleFlag, Invites;
+	public string Day = "";
 	public long[] NextFreeTime;
 	public Dictionary<int, int> FlagMap = new Dictionary<int, int>(), VipCounts = new Dictionary<int, int>();
 	public Dictionary<int, J> Combos = new Dictionary<int, J>();
@@ -110,7 +111,8 @@ public class Player
 	public int ActiveIndex;
 	public int[] ActiveInfo;
 	public HashSet<string> Taken = new HashSet<string>();
-	// the client's FlagSetMap: ids under a key (1002: the star chests taken, dungeon * 10 + chest)
+	// the client's FlagSetMap: ids under a key (1002: the star chests taken, dungeon * 10 + chest; an event's EventIndex:
+	// its tiers taken; 104: the arena score tiers taken; 105: the sign-in tiers taken)
 	public Dictionary<int, List<int>> FlagSets = new Dictionary<int, List<int>>();
 
 	public void FlagSet(int key, int id)
@@ -271,6 +273,9 @@ public class Player
 	}
 
 	public bool Flag(int index) => index < 64 && (FlagValue & (1L << index)) != 0;
+	public bool FlagEx(int index) => (FlagValueEx & (1L << index)) != 0;
+
+	public bool HasFlagSet(int key, int id) => FlagSets.TryGetValue(key, out List<int> ids) && ids.Contains(id);
 
 	public void SetMission(int id, int state, int schedule = 0)
 	{

@@ -1,0 +1,138 @@
+using UnityEngine;
+using Xunit;
+
+// The battle rules the campaign rests on, through the game's own battle classes: a hit's damage, a buff, a side
+// wiped out ending the fight.
+public class BattleRuleTests
+{
+	// two fighters (creatures: their stats straight from the table), a strike (100% of the attack), a war cry (the
+	// strike, and +20% attack on oneself for two turns), a blow that kills
+	static void Tables()
+	{
+		GameTestEnv.Start(
+			("enemy_info", "[{\"ID\": 20901, \"Level\": 1, \"NAtk0\": 29001, \"Tag\": [], \"ATK\": 100, \"DEF\": 10, \"HP\": 500, \"SPD\": 100, \"Skill0\": [29002, 0, 0, 0]},"
+				+ "{\"ID\": 20902, \"Level\": 1, \"NAtk0\": 29001, \"Tag\": [], \"ATK\": 30, \"DEF\": 20, \"HP\": 200, \"SPD\": 50}]"),
+			("skill_info", "[{\"ID\": 29001, \"SkillType\": 0, \"TargetType\": 0, \"EffectTarget\": [1901], \"EffectTargetCondtion\": [0], \"AttackPhase\": [100]},"
+				+ "{\"ID\": 29002, \"SkillType\": 1, \"TargetType\": 0, \"EffectSelf\": 1902, \"EffectTarget\": [1901], \"EffectTargetCondtion\": [0], \"AttackPhase\": [100]}]"),
+			("effect_info", "[{\"ID\": 1901, \"EffectType\": 0, \"EffectParam\": [10000, 0, 0, 0, 0]},"
+				+ "{\"ID\": 1902, \"EffectType\": 100, \"EffectParam\": [0, 1, 2000, 0], \"Duration\": 2}]"));
+		GameData.HeroListToDict();
+		GameData.SkillListToDict();
+		GameData.EffectListToDict();
+		CampaignMain.m_CampaignType = CampaignType.CAMPAIGN_TYPE_PVP;
+		BattleMain.battleinitInfo = new BattleInitInfo(1, BattleType.BATTLE_TYPE_PVP, null, true);
+	}
+
+	// fighter a in the first place of one side, b in the first place of the other
+	static void Sides(int a, int b)
+	{
+		BattleMember[] members = new BattleMember[12];
+		members[0] = new BattleMember { RoleID = a };
+		members[6] = new BattleMember { RoleID = b };
+		BattleMain.CreatePlayerMember(members, null, CampaignType.CAMPAIGN_TYPE_PVP);
+		BattleMain.MaxRound = 80;
+	}
+
+	[Fact]
+	public void AHitTakesTheAttackLessTheDefenceTimesTheSkillsShare()
+	{
+		Tables();
+		Sides(20901, 20902);
+		new BattleSpell(BattleMain.BattleMembers[0], 29001, 1).Cast();
+		Assert.Equal(200 - (100 - 20), BattleMain.BattleMembers[6].CurHP);
+		Assert.Equal(500, BattleMain.BattleMembers[0].CurHP);
+	}
+
+	[Fact]
+	public void AWarCryRaisesTheAttackOfTheNextHits()
+	{
+		Tables();
+		Sides(20901, 20902);
+		new BattleSpell(BattleMain.BattleMembers[0], 29002, 1).Cast();
+		Assert.Equal(120f, BattleMain.BattleMembers[0].GetValue(ObjectFields.OBJECT_FIELD_ATK));
+		Assert.Single(BattleMain.BattleMembers[0].CurBuffs);
+		int before = BattleMain.BattleMembers[6].CurHP;
+		new BattleSpell(BattleMain.BattleMembers[0], 29001, 1).Cast();
+		Assert.Equal(120 - 20, before - BattleMain.BattleMembers[6].CurHP);
+	}
+
+	[Fact]
+	public void TheFightEndsWhenOneSideHasFallen()
+	{
+		Tables();
+		Sides(20901, 20902);
+		BattleMain battle = new GameObject("battle").AddComponent<BattleMain>();
+		battle.StartCoroutine(battle.BattleStart(new BattleInitInfo(1, BattleType.BATTLE_TYPE_PVP, null, true)));
+		FrameLoop.Run(1f);
+		Assert.Equal(BattleState.BATTLE_STATE_WIN, BattleMain.Battlestate);
+		Assert.True(BattleMain.BattleMembers[6].IsDead());
+		Assert.False(BattleMain.BattleMembers[0].IsDead());
+
+		Sides(20902, 20901);
+		battle.StartCoroutine(battle.BattleStart(new BattleInitInfo(1, BattleType.BATTLE_TYPE_PVP, null, true)));
+		FrameLoop.Run(1f);
+		Assert.Equal(BattleState.BATTLE_STATE_LOST, BattleMain.Battlestate);
+		Assert.True(BattleMain.BattleMembers[0].IsDead());
+	}
+}
+
+// The campaign as a player goes through it with the Player's commands, from the main screen and back.
+[Collection("Game jobs campaign")]
+public class CampaignTests
+{
+	const string Choose = "UI Root/UI_BattleChoose_New/", Stage = Choose + "secondPanel/UI_BattleChooseLv2_New/map/110101";
+
+	// the main screen: a new character (the warrior) after the opening story battle, if no job test has made one yet
+	static void ToMainScreen()
+	{
+		GameHarness.ToServerChoice();
+		if (GameHarness.Run("tree").Contains("UI_MainUI"))
+			return;
+		GameHarness.Run("click UI Root/UI_QQLogin/kaishi/kaishimaoxiang_button/kaishi");
+		GameHarness.WaitFor("UI_CreateCharacter2");
+		GameHarness.Run("click UI Root/UI_CreateCharacter2/tiaoguo/icon_skip", "click UI Root/UI_CreateCharacter2/xuanzuyingxiong/renwuanniu3/anniu2");
+		GameHarness.WaitFor("kaishimaoxiang_button");
+		GameHarness.Run("click UI Root/UI_CreateCharacter2/yixuanze/wanjiamingzi/name", "input UI Root/UI_CreateCharacter2/yixuanze/wanjiamingzi/name Campaigner",
+			"click UI Root/UI_CreateCharacter2/yixuanze/kaishimaoxiang_button/anniu1i");
+		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI", 300));
+	}
+
+	// the world map from the main screen, the forest road's stages, stage 1-1 with the formation (the leader set on the
+	// first place), the fight to the win screen with its stars and gold, the first star chest, then a sweep of 1-1
+	[Fact]
+	public void FirstStageIsFoughtWonSweptAndItsStarChestTaken()
+	{
+		ToMainScreen();
+		int coins = PlayerData.Coin;
+		GameHarness.Run("click UI Root/UI_MainUI/bottom/flex/flex_btn");
+		GameHarness.WaitFor("map_01");
+		GameHarness.Run("click worldmap/map_01/Forest");
+		Assert.Contains("\"Forest road\"", GameHarness.WaitFor("110101"));
+		GameHarness.Run("click " + Stage);
+		string detail = GameHarness.WaitFor("chuji_button");
+		Assert.Contains("\"+120\"", detail);
+		Assert.DoesNotContain("not found", GameHarness.Run("wait 2", "click UI Curtain/UI_Formation_Hero/zhengxiing/duizhangbutton/zhenzhiduizhangi",
+			"click UI Curtain/UI_Formation_Hero/zhengxiing/touchPanel/1", "click UI Curtain/UI_BattleChooseLv3/chuji_button"));
+		string win = GameHarness.WaitFor("zhizuoyici", 300);
+		Assert.Contains("dian2", win);
+		Assert.Contains("goldNum  \"+120\"", win);
+
+		GameHarness.Run("click UI Root/UI_BattleWin/jixumaoxian/zhizuoyici");
+		Assert.Contains("\"X3\"", GameHarness.WaitFor("xingshu"));
+		GameHarness.Run("click " + Choose + "xingshu/0/xiang_b");
+		Assert.Contains("num  \"X500\"", GameHarness.WaitFor("UI_MissionDialog"));
+		GameHarness.Run("wait 1", "click UI Root/UI_MissionDialog/get/get_btn");
+
+		GameHarness.Run("click " + Stage);
+		GameHarness.WaitFor("saodang1ci");
+		GameHarness.Run("click UI Curtain/UI_BattleChooseLv3/shaodang/saodang1ci");
+		Assert.Contains("jingbi_shuzi  \"+120\"", GameHarness.WaitFor("UI_MopUpResult"));
+
+		// back to the main screen: the gold of the fight, the chest and the sweep on it
+		GameHarness.Run("wait 2", "click UI Curtain/UI_MopUpResult/close", "wait 1", "click UI Curtain/UI_BattleChooseLv3/guanbi", "wait 1", "click " + Choose + "fanhui/btn_fanhui");
+		GameHarness.WaitFor("liaolifanhui");
+		GameHarness.Run("click UI Root/UI_WorldMap/fanhui/liaolifanhui");
+		string main = GameHarness.WaitFor("UI_MainUI");
+		Assert.Contains("lbl  \"" + (coins + 740) + "\"", main);
+	}
+}
