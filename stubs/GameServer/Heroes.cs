@@ -22,10 +22,11 @@ public static class Heroes
 			q.P.NewHero(id);
 			return Program.Ok();
 		};
-		// the client raises the star and the rank itself (UI_SuccessDialog2), so the hero is not sent back
+		// the client raises the star and the rank itself (UI_SuccessDialog2), so the hero is not sent back; the main hero's
+		// star (its morph) wants the star panel's activations instead of soul stones
 		r["/game/hero/starupgrade"] = q => WithHero(q, h =>
 		{
-			if (h.Star >= MaxStar || h != q.P.Main && !q.P.Spend(Spirit(h.id), EvoCost(h.id, h.Star)))
+			if (h.Star >= MaxStar || h == q.P.Main && q.P.ActiveStar < StarPanelTimes(h.Star + 1) || h != q.P.Main && !q.P.Spend(Spirit(h.id), EvoCost(h.id, h.Star)))
 				return false;
 			h.Star++;
 			return true;
@@ -71,7 +72,17 @@ public static class Heroes
 		};
 		r["/game/hero/setskillname"] = q => WithHero(q, h => { h.SkillName = q.Str("skillname"); return true; });
 		r["/game/hero/setskillnameex"] = q => { q.P.Main.SkillNameEx = q.Str("skillname"); q.P.Changed(q.P.Main); return Program.Ok(); };
-		r["/game/hero/superskillupgrade"] = q => { q.P.Main.SuperClass++; q.P.Changed(q.P.Main); return Program.Ok(); };
+		// a morph rank: the costs of the rank's morph_info row and its star panel activations (StarLimit), when a next
+		// rank exists (UI_Transformation); the client raises the rank itself
+		r["/game/hero/superskillupgrade"] = q =>
+		{
+			Hero h = q.P.Main;
+			JsonObject morph = Morph(h, h.SuperClass);
+			if (morph == null || Morph(h, h.SuperClass + 1) == null || q.P.ActiveStar < Tables.Int(morph, "StarLimit") || !q.P.SpendAll(new[] { Tables.Ints(morph, "Cost_Info_1"), Tables.Ints(morph, "Cost_Info_2") }.Where(c => c.Length > 1 && c[0] > 0)))
+				return Program.Err(1, "can't morph");
+			h.SuperClass++;
+			return Program.Ok();
+		};
 		r["/game/hero/onbattle"] = q => { q.P.Lineup = q.Ints("lineup"); q.P.Leader = q.Int("leader"); return Program.Ok(new J { ["Leader"] = q.P.Leader }); };
 		r["/game/hero/unbattle"] = q => { q.P.Lineup = q.P.Lineup.Select(i => i == q.Int("heroindex") ? 0 : i).ToArray(); return Program.Ok(); };
 		r["/game/hero/setleader"] = q => { q.P.Leader = q.Int("heroindex"); return Program.Ok(); };
@@ -323,6 +334,9 @@ public static class Heroes
 	};
 
 	static int Hero(int id, string field) => Tables.Int(Tables.Row("hero_info", "ID", id), field);
+	// the star panel's activations that a main hero's star wants (GameData.GetStarPanelTimes), none when no row names it
+	static int StarPanelTimes(int star) => Tables.Rows("hero_potential_info").Where(r => Tables.Int(r, "Star") == star).Select(r => Tables.Int(r, "ID") % 1000).DefaultIfEmpty(int.MaxValue).First();
+	static JsonObject Morph(Hero h, int rank) => Tables.Rows("morph_info").FirstOrDefault(r => Tables.Int(r, "ID") == h.id && Tables.Int(r, "Rare") == rank);
 	static bool Ornament(JsonObject equip) => Tables.Int(equip, "Type") == 2 || Tables.Int(equip, "Type") == 4;
 	static Hero Wearer(Player p, Equip e) => p.Heros.FirstOrDefault(h => h.Equipids.Contains(e.index));
 	static JsonObject StarCost(Player p, Equip e) => Tables.Rows("equip_star_cost").FirstOrDefault(r => Tables.Int(r, "ID") == (Wearer(p, e)?.id ?? 0) && Tables.Int(r, "EquipType") == Tables.Int(Tables.Row("equip_info", "ID", e.id), "Type"));
