@@ -124,9 +124,12 @@ public static class Program
 		// the interface's full-screen background texture, its material
 		if (path == "Prefabs/Scenes/Common/TextureAlpha")
 			prefab.GetComponent<UITexture>().material = new Material((Shader)null);
-		// the hero page's tab (the others are its copies), shown not chosen: the sprite that its clicks compare with
+		// the tab of the hero page and of the equipment power-up (the others are its copies), shown not chosen: the sprite
+		// that their clicks compare with
 		if (path == "Prefabs/UI/Hero/UI_Hero")
 			prefab.transform.Find("info/btn/rareup/item/biaoqian2").GetComponent<UISprite>().spriteName = "biaoqian2@button";
+		if (path == "Prefabs/UI/Equipment/UI_EquipPowerUp")
+			prefab.transform.Find("info/yingxiongzhuangbei/zhuangbeifenye/qianghuabutton/biaoqian2/biaoqian2").GetComponent<UISprite>().spriteName = "biaoqian2@button";
 		// the missions' row and the place of the next row: the game tells a row's mission from where it lies
 		if (path == "Prefabs/UI/Task/UI_Mission")
 		{
