@@ -1,5 +1,5 @@
-// Replacement for the NGUI interface kit: NGUITools (adding a copy of a prefab under a parent, a collider over the
-// widgets) and NGUIMath (the box that the widgets under a transform cover, from their sizes and pivots).
+// Replacement for the NGUI interface kit: NGUITools (adding a copy of a prefab under a parent) and NGUIMath (the box
+// that the widgets under a transform cover, from their sizes and pivots).
 using UnityEngine;
 
 public static class NGUITools
@@ -14,16 +14,6 @@ public static class NGUITools
 		t.localScale = Vector3.one;
 		go.layer = parent.layer;
 		return go;
-	}
-
-	// A box collider over the widgets of go.
-	public static void AddWidgetCollider(GameObject go)
-	{
-		Bounds b = NGUIMath.CalculateRelativeWidgetBounds(go.transform);
-		BoxCollider box = go.GetComponent<BoxCollider>();
-		if (box == null) box = go.AddComponent<BoxCollider>();
-		box.center = b.center;
-		box.size = new Vector3(b.size.x, b.size.y, 0f);
 	}
 }
 

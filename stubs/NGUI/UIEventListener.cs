@@ -12,15 +12,10 @@ public class UIEventListener : MonoBehaviour
 	public BoolDelegate onPress;
 	public BoolDelegate onSelect;
 	public VectorDelegate onDrag;
-	public VoidDelegate onDragStart;
-	public VoidDelegate onDragEnd;
 
 	void OnClick() { if (onClick != null) onClick(gameObject); }
 	void OnPress(bool isPressed) { if (onPress != null) onPress(gameObject, isPressed); }
 	void OnSelect(bool selected) { if (onSelect != null) onSelect(gameObject, selected); }
-	void OnDrag(Vector2 delta) { if (onDrag != null) onDrag(gameObject, delta); }
-	void OnDragStart() { if (onDragStart != null) onDragStart(gameObject); }
-	void OnDragEnd() { if (onDragEnd != null) onDragEnd(gameObject); }
 
 	public static UIEventListener Get(GameObject go)
 	{

@@ -19,13 +19,6 @@ public class UISprite : UIBasicSprite
 {
 	public UIAtlas atlas;
 	public string spriteName = "";
-
-	// Sizes the sprite to its picture in the atlas.
-	public void MakePixelPerfect()
-	{
-		UISpriteData data = atlas != null ? atlas.GetSprite(spriteName) : null;
-		if (data != null) SetDimensions(data.width, data.height);
-	}
 }
 
 public class UITexture : UIBasicSprite

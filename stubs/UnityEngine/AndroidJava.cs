@@ -22,6 +22,5 @@ namespace UnityEngine
 
 		public T GetStatic<T>(string fieldName) { return default(T); }
 		public void CallStatic(string methodName, params object[] args) { if (m_ClassName == SignInService.ClassName) SignInService.CallStatic(methodName); }
-		public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
 	}
 }

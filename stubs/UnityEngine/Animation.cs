@@ -64,9 +64,7 @@ namespace UnityEngine
 			return true;
 		}
 
-		public void CrossFade(string animation) { Play(animation); }
 		public void CrossFade(string animation, float fadeLength) { Play(animation); }
-		public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
 
 		// queued clips would start once the others end; nothing runs on in time here, so they start now. What is given back is
 		// a copy of the clip's state that plays once through (a looping one until stopped) and is then gone: it compares
@@ -125,8 +123,8 @@ namespace UnityEngine
 		public float speed = 1f;
 	}
 
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
 	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-	public enum AnimationPlayMode { Stop = 0, Queue = 1, Mix = 2 }
+	public enum AnimationPlayMode { Stop = 0, Mix = 2 }
 }

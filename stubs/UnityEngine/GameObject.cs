@@ -31,7 +31,6 @@ namespace UnityEngine
 		public GameObject gameObject => this;
 		public Transform transform => m_Transform;
 		public Animation animation => GetComponent<Animation>();
-		public AudioSource audio => GetComponent<AudioSource>();
 		public Camera camera => GetComponent<Camera>();
 		public Collider collider => GetComponent<Collider>();
 		public Light light => GetComponent<Light>();
@@ -83,7 +82,6 @@ namespace UnityEngine
 			return c;
 		}
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-		public Component[] GetComponents(Type type) => Collect<Component>(type, false, false).ToArray();
 		public T[] GetComponents<T>() => Collect<T>(typeof(T), false, false).ToArray();
 		public Component GetComponentInChildren(Type type)
 		{
@@ -91,7 +89,6 @@ namespace UnityEngine
 			return l.Count > 0 ? l[0] : isPlaceholder ? GetComponent(type) : null;
 		}
 		public T GetComponentInChildren<T>() => (T)(object)GetComponentInChildren(typeof(T));
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => Collect<Component>(type, true, includeInactive).ToArray();
 		public T[] GetComponentsInChildren<T>() => Collect<T>(typeof(T), true, false).ToArray();
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => Collect<T>(typeof(T), true, includeInactive).ToArray();
 		List<T> Collect<T>(Type type, bool children, bool includeInactive)

@@ -6,5 +6,5 @@ namespace UnityEngine
 		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode) { return false; }
 	}
 
-	public enum FullScreenMovieControlMode { Full = 0, Minimal = 1, CancelOnInput = 2, Hidden = 3 }
+	public enum FullScreenMovieControlMode { Full = 0, Hidden = 3 }
 }

@@ -3,7 +3,7 @@
 namespace UnityEngine
 {
 	public enum KeyCode { None = 0, Escape = 27 }
-	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+	public enum TouchPhase { Began = 0, Moved = 1 }
 	public struct Touch
 	{
 		public Vector2 position { get; }

@@ -9,7 +9,6 @@ namespace UnityEngine
 		private Dictionary<string, object> m_Props = new Dictionary<string, object>();
 
 		public Material(Shader shader) { this.shader = shader; }
-		public Material(Material source) { shader = source.shader; m_Props = new Dictionary<string, object>(source.m_Props); name = source.name; }
 
 		public Texture mainTexture;
 		public Vector2 mainTextureOffset;

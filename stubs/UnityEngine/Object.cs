@@ -26,7 +26,6 @@ namespace UnityEngine
 		public override bool Equals(object o) => o is Object other ? this == other : (o == null && m_Destroyed);
 		public override int GetHashCode() => m_Id;
 
-		public static Object Instantiate(Object original) => Cloner.Clone(original, false, Vector3.zero, Quaternion.identity);
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, true, position, rotation);
 		public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, false, Vector3.zero, Quaternion.identity);
 

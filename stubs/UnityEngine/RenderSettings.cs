@@ -12,7 +12,7 @@ namespace UnityEngine
 		public static float fogEndDistance = 300f;
 	}
 
-	public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }
+	public enum FogMode { Linear = 1, ExponentialSquared = 3 }
 
 	public static class QualitySettings
 	{

@@ -72,7 +72,6 @@ namespace UnityEngine
 		}
 
 		public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
-		internal Transform root { get { Transform t = this; while (t.m_Parent is not null) t = t.m_Parent; return t; } }
 		public int childCount => m_Children.Count;
 		public int GetChildCount() => m_Children.Count;
 		public Transform GetChild(int index) => m_Children[index];
