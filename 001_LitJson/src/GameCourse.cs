@@ -152,7 +152,7 @@ public class GameCourse : MonoBehaviour
 
             // A guide is a candidate only if its saved setting is neither empty nor "1". DoCourse
             // writes "1" when a non-repeatable guide finishes, so finished guides are skipped. A
-            // guide with no saved value is skipped too.
+            // guide with no saved value (null) is a candidate.
             if (GameSetting.GetValue("GameCourse_ID", glist[i].ID.ToString()) != string.Empty &&
                 GameSetting.GetValue("GameCourse_ID", glist[i].ID.ToString()) != "1")
             {

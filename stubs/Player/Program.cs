@@ -33,7 +33,7 @@ public static class Program
 	}
 
 	// what the scene of that name holds: the login scene, the start object; the loading, opening and battle scenes, their script;
-	// a town, its main camera and its scene script under the interface root
+	// a town, its main camera and its scene script under the interface root, and the curtain
 	public static void LoadScene(string name)
 	{
 		if (name == "LV_Login")
@@ -61,15 +61,16 @@ public static class Program
 		if (name.StartsWith("LV_Town"))
 		{
 			UIRoot();
+			UIRoot("UI Curtain");
 			new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
 			new GameObject(name).AddComponent<Town_SceneCtrl>();
 		}
 	}
 
-	// the interface root that a scene holds, with its UI camera
-	static GameObject UIRoot()
+	// the interface root that a scene holds (or its curtain, the root of what lies over the interface), with its UI camera
+	static GameObject UIRoot(string name = "UI Root")
 	{
-		GameObject root = new GameObject("UI Root");
+		GameObject root = new GameObject(name);
 		GameObject camera = new GameObject("Camera");
 		camera.transform.parent = root.transform;
 		camera.AddComponent<Camera>();
@@ -80,7 +81,7 @@ public static class Program
 	// what the prefab of that path holds where the game reads it: the battle ground, its battle camera looking across the
 	// line (own side at +z, the left of the screen) and twelve places (own 0-5, opponents 6-11, front rows first) with
 	// their points; a fighter's model, its points (top, centre, ...) and its clips (not shipped); a floating number, its label;
-	// the world map's places; the background texture's material
+	// the world map's places; the background texture's material; the story's root
 	public static void LoadPrefab(string path, GameObject prefab)
 	{
 		if (path.StartsWith("Prefabs/Scenes/Battle/GroundPoints"))
@@ -124,6 +125,10 @@ public static class Program
 		// the interface's full-screen background texture, its material
 		if (path == "Prefabs/Scenes/Common/TextureAlpha")
 			prefab.GetComponent<UITexture>().material = new Material((Shader)null);
+		// the story's root: its interface root holds the story's camera, and the story's interface (UI_Story) once the
+		// story makes it
+		if (path == "Prefabs/UI/Story/StoryRoot")
+			prefab.transform.Find("StoryUIRoot/Camera").parent.gameObject.isPlaceholder = false;
 		// an effect is its particles, which are not shipped: an empty object that has nothing more
 		if (path.StartsWith("Prefabs/Effects/"))
 			prefab.isPlaceholder = false;
