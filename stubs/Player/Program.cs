@@ -129,6 +129,12 @@ public static class Program
 		// story makes it
 		if (path == "Prefabs/UI/Story/StoryRoot")
 			prefab.transform.Find("StoryUIRoot/Camera").parent.gameObject.isPlaceholder = false;
+		// the missions' row and the place of the next row: the game tells a row's mission from where it lies
+		if (path == "Prefabs/UI/Task/UI_Mission")
+		{
+			prefab.transform.Find("items/ScrollView/item").localPosition = new Vector3(0f, 159f, 0f);
+			prefab.transform.Find("items/ScrollView/item_pos").localPosition = new Vector3(0f, 59f, 0f);
+		}
 		// an effect is its particles, which are not shipped: an empty object that has nothing more
 		if (path.StartsWith("Prefabs/Effects/"))
 			prefab.isPlaceholder = false;
@@ -207,24 +213,30 @@ public static class Program
 		return t.name == "UI Root";
 	}
 
-	// an active object by its path from a root, as tree prints it (children are looked at, never made)
+	// an active object by its path from a root, as tree prints it (children are looked at, never made); where siblings
+	// share a name, the first whose subtree holds the rest of the path
 	static GameObject Find(string path)
 	{
 		string[] names = path.Split('/');
 		foreach (GameObject root in FrameLoop.AllRoots)
 		{
 			if (root.name != names[0] || !root.activeInHierarchy) continue;
-			Transform t = root.transform;
-			for (int i = 1; i < names.Length && t != null; i++)
-			{
-				Transform next = null;
-				for (int c = 0; c < t.childCount && next == null; c++)
-					if (t.GetChild(c).name == names[i] && t.GetChild(c).gameObject.activeInHierarchy) next = t.GetChild(c);
-				t = next;
-			}
+			Transform t = Find(root.transform, names, 1);
 			if (t != null) return t.gameObject;
 		}
 		s_Out.WriteLine("not found: " + path);
+		return null;
+	}
+
+	static Transform Find(Transform t, string[] names, int i)
+	{
+		if (i == names.Length) return t;
+		for (int c = 0; c < t.childCount; c++)
+		{
+			Transform child = t.GetChild(c);
+			Transform found = child.name == names[i] && child.gameObject.activeInHierarchy ? Find(child, names, i + 1) : null;
+			if (found != null) return found;
+		}
 		return null;
 	}
 

@@ -1,0 +1,300 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+using Xunit.Sdk;
+
+// Mail, friends, chat, notices, rank lists, the player's own page, settings and sharing: each from the main screen
+// with the Player's commands, back to the main screen at its end; the other players are second clients of the server.
+// They run in the order of their names: the mail's diamonds pay for the change of name on the player's page.
+[Collection("Game jobs")]
+[TestCaseOrderer("SocialTests+ByName", "Game.Tests")]
+public class SocialTests
+{
+	public class ByName : ITestCaseOrderer
+	{
+		public IEnumerable<T> OrderTestCases<T>(IEnumerable<T> testCases) where T : ITestCase => testCases.OrderBy(t => t.TestMethod.Method.Name);
+	}
+
+	const string Main = "UI Root/UI_MainUI/";
+
+	// frames until the screen shows one of the texts
+	static string WaitForAny(params string[] texts)
+	{
+		string tree = GameHarness.Run("tree");
+		for (int i = 0; i < 60 && !Array.Exists(texts, tree.Contains); i++)
+		{
+			FrameLoop.Run(0.5f);
+			tree = GameHarness.Run("tree");
+		}
+		return tree;
+	}
+
+	// the town's main screen, from the server choice of the start: a new character (class, name), the opening story and
+	// its battle, then the town
+	static string MainScreen()
+	{
+		const string Create = "UI Root/UI_CreateCharacter2/";
+		GameHarness.ToServerChoice();
+		if (!WaitForAny("UI_MainUI", "\"Local\"").Contains("UI_MainUI"))
+		{
+			GameHarness.Run("click UI Root/UI_QQLogin/kaishi/kaishimaoxiang_button/kaishi");
+			if (WaitForAny("icon_skip", "UI_MainUI").Contains("icon_skip"))
+				GameHarness.Run("click " + Create + "tiaoguo/icon_skip", "click " + Create + "xuanzuyingxiong/renwuanniu3/anniu2", "wait 3",
+					"click " + Create + "yixuanze/wanjiamingzi/name", "input " + Create + "yixuanze/wanjiamingzi/name Hero17",
+					"click " + Create + "yixuanze/kaishimaoxiang_button/anniu1i");
+		}
+		Assert.Contains("UI_MainUI", WaitForAny("UI_MainUI"));
+		return GameHarness.Run("wait 2", "tree");
+	}
+
+	// another player on the server, as a second client makes one: its account signs in and creates its character
+	class Other
+	{
+		readonly HttpClient m_Client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(HttpConfig.ZoneSvrUrl) };
+		public readonly int Pid;
+
+		public Other(string name)
+		{
+			Post("/login/login", "userid=" + name);
+			Pid = GameJson.ToObject<PELVATIA_InitPlayer>(Post("/game/startgame/newplayer", "name=" + name + "&type=1")).pid;
+		}
+
+		public string Post(string path, string form) =>
+			m_Client.PostAsync(path, new StringContent(form, Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result;
+	}
+
+	static string Text(string file, string key) => "\"" + GameData.GetLocalText(file, key) + "\"";
+
+	// mail: the welcome mail is read and its gold and diamonds taken; the mail is gone then
+	[Fact]
+	public void MailItemsAreTaken()
+	{
+		MainScreen();
+		int coin = PlayerData.Coin, diamond = PlayerData.Diamond;
+		GameHarness.Run("click " + Main + "playerInfo/1701/obj_btn", "wait 2");
+		Assert.Contains("theme  \"Welcome\"", GameHarness.Run("tree"));
+		string mail = GameHarness.Run("click UI Root/UI_MailBox/mail/mail_list/ScrollView/" + PlayerData.MailList[0].Id, "wait 2", "tree");
+		Assert.Contains("num  \"1000\"", mail);
+		GameHarness.Run("click UI Root/UI_ReadMail/readmail/withattachment/get/get_btn", "wait 2");
+		Assert.Equal(coin + 1000, PlayerData.Coin);
+		Assert.Equal(diamond + 100, PlayerData.Diamond);
+		Assert.DoesNotContain("theme  \"Welcome\"", GameHarness.Run("tree"));
+		GameHarness.Run("click UI Root/UI_MailBox/mail/back", "wait 1");
+		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
+	}
+
+	// friends: an empty id is refused on the search screen; the other player's id finds them, a request goes to them,
+	// they accept it, and they are on the friend list, where they get a gift of stamina
+	[Fact]
+	public void FriendFoundByIdAddedAndGifted()
+	{
+		MainScreen();
+		Other other = new Other("Friend17");
+		const string Friend = "UI Root/UI_Friend/", Search = "UI Root/UI_SearchId/search/";
+		GameHarness.Run("click " + Main + "playerInfo/1702/obj_btn", "wait 2", "click " + Friend + "uicom/tag/BtnType1/anniu", "wait 2",
+			"click " + Friend + "uicom/refresh_and_search/green_btn", "wait 1");
+		Assert.Contains(Text("UI_SearchId", "playerIdNotNull"), GameHarness.Run("click " + Search + "search_btn/search_btn", "tree"));
+		GameHarness.Run("wait 3", "click " + Search + "search_dialog/name", "input " + Search + "search_dialog/name " + other.Pid,
+			"click " + Search + "search_btn/search_btn", "wait 1");
+		Assert.Contains("haoyouID_lbl  \"ID: " + other.Pid + "\"", GameHarness.Run("tree"));
+		GameHarness.Run("click " + Friend + "items/ScrollView/Item0/get/get_btn", "wait 1");
+		Assert.Contains("\"id\":" + PlayerData.PID + ",", other.Post("/game/friend/getapplylist", ""));
+		other.Post("/game/friend/replyfriend", "id=" + PlayerData.PID + "&result=1");
+
+		string friends = GameHarness.Run("click " + Friend + "uicom/tag/BtnType0/anniu", "wait 1", "click " + Friend + "back/back_btn", "wait 1",
+			"click " + Main + "playerInfo/1702/obj_btn", "wait 2", "tree");
+		Assert.Contains("name_lbl  \"Friend17\"", friends);
+		Assert.Contains("friend_number_lbl  \"1/", friends);
+		GameHarness.Run("click " + Friend + "items/ScrollView/Item0/get/get_btn", "wait 1");
+		Assert.Contains("\"GiftCount\":1", other.Post("/game/friend/getfriend", ""));
+		GameHarness.Run("click " + Friend + "back/back_btn", "wait 1");
+		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
+	}
+
+	// chat: the world channel shows what another player said; an empty line is refused; a line sent shows and reaches
+	// the other player; the private channel without a partner asks for one
+	[Fact]
+	public void ChatLinesSentAndSeen()
+	{
+		MainScreen();
+		Other other = new Other("Talker17");
+		other.Post("/game/chat/worldchat", "content=Hi there");
+		const string Chat = Main + "UI_Chat/liaotian/";
+		Assert.Contains("content  \"Hi there\"", GameHarness.Run("click " + Main + "UI_Chat/flex/btn_notice_flex", "wait 2", "tree"));
+		Assert.Contains(Text("UI_Chat", "NeedContent"), GameHarness.Run("click " + Chat + "shijie/send_btn", "tree"));
+		string sent = GameHarness.Run("wait 3", "input " + Chat + "shurulan/disframe Hello", "click " + Chat + "shijie/send_btn", "wait 1", "tree");
+		Assert.Contains("content  \"Hello\"", sent);
+		Assert.Contains("\"Content\":\"Hello\"", other.Post("/game/chat/getchat", "firstlogin=1"));
+		GameHarness.Run("click " + Chat + "guild1/anniu", "wait 1");
+		Assert.Contains(Text("UI_Chat", "ChoosePrivate"), GameHarness.Run("tree"));
+		GameHarness.Run("click " + Main + "UI_Chat/flex/btn_notice_flex2", "wait 1");
+		Assert.DoesNotContain("btn_notice_flex2", GameHarness.Run("tree"));
+	}
+
+	// notices: the marquee on the main screen, the server's announcement, and its notice with a gift of gold, taken once
+	[Fact]
+	public void NoticesShownAndGiftTaken()
+	{
+		MainScreen();
+		Assert.Contains("content1_lbl  \"Welcome to the local server.\"", GameHarness.WaitFor("Welcome to the local server.", 70));
+		const string Notice = "UI Root/UI_Notice/";
+		Assert.Contains("content  \"Welcome to the local server. Have a good game.\"", GameHarness.Run("click " + Main + "top/1704/obj_btn", "wait 2", "tree"));
+		int coin = PlayerData.Coin;
+		Assert.Contains("gold  \"500\"", GameHarness.Run("click " + Notice + "btns/ScrollView/2", "wait 1", "tree"));
+		Assert.Contains("num  \"X500\"", GameHarness.Run("click " + Notice + "btn/kown_btn", "wait 2", "tree"));
+		Assert.Equal(coin + 500, PlayerData.Coin);
+		Assert.DoesNotContain("kown_btn", GameHarness.Run("click UI Root/UI_MissionDialog/get/get_btn", "wait 1", "tree"));
+		GameHarness.Run("click " + Notice + "back", "wait 1");
+		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
+	}
+
+	// rank lists: the team power list puts the stronger player first
+	[Fact]
+	public void RankListStrongestFirst()
+	{
+		MainScreen();
+		Other other = new Other("Strong17");
+		other.Post("/game/town/synchronous", "fightpoint=99999&totalfightpoint=99999");
+		string ranks = GameHarness.Run("click " + Main + "top/1703/obj_btn", "wait 3", "tree");
+		int strong = ranks.IndexOf("gonghuiming1  \"Strong17\""), mine = ranks.IndexOf("gonghuiming1  \"" + PlayerData.NickName + "\"");
+		Assert.True(strong > 0 && mine > strong);
+		Assert.Contains("tongguanshijian_shuzi  \"99999\"", ranks);
+		GameHarness.Run("click UI Root/UI_RankList/guanbi", "wait 1");
+		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
+	}
+
+	// settings: the lower picture quality chosen is kept in the saved settings, as the game reads them at its start
+	[Fact]
+	public void SettingsKeepTheQualityChosen()
+	{
+		MainScreen();
+		const string Setting = "UI Root/UI_GameSetting/";
+		GameHarness.Run("click " + Main + "top/1705/obj_btn", "wait 2");
+		Assert.Contains(Text("UI_GameSetting", "Success"), GameHarness.Run("click " + Setting + "item2/arrow_bg", "tree"));
+		GameHarness.Run("click " + Setting + "guanbi", "wait 1");
+		Assert.DoesNotContain("UI_GameSetting", GameHarness.Run("tree"));
+		GameSetting.SetGraphicsType(GraphicsTypeEnum.High, false);
+		GameSetting.LoadAllCommon();
+		Assert.Equal(GraphicsTypeEnum.Low, GameSetting.GraphicsType);
+	}
+
+	[Fact]
+	public void PlayerPageHeadAndName()
+	{
+		MainScreen();
+		if (PlayerData.Diamond < 100)
+			MailItemsAreTaken();
+		const string Page = "UI Root/UI_MyPlayerInfo/gerenxinxi/xingxikuang/shangbu/", Name = "UI Root/UI_ChangeNameConfirm/search/";
+		GameHarness.Run("click " + Main + "playerInfo/iconInfo/icon_bg", "wait 3", "click " + Page + "shezhixingxiang/xiugainicheng", "wait 2");
+		int hero = HeroWrapper.GetHeroByIndex(1).id;
+		GameHarness.Run("click UI Root/UI_PlayerHead/items/ScrollView/" + hero, "click UI Root/UI_PlayerHead/qianghuabutton/anniulv", "wait 1");
+		Assert.Equal(hero, PlayerData.Icon);
+		GameHarness.Run("click " + Page + "xiugainicheng/xiugainicheng", "wait 2", "click " + Name + "search_dialog/name",
+			"input " + Name + "search_dialog/name Renamed17", "click " + Name + "search_btn/search_btn", "wait 1");
+		Assert.Contains("wanjiaming_wenzi  \"Renamed17\"", GameHarness.Run("tree"));
+		Assert.Contains("name_lbl  \"Renamed17\"", GameHarness.Run("click UI Root/UI_MyPlayerInfo/fanhui/back", "wait 2", "tree"));
+	}
+
+	// sharing (no screen of the game opens it: through the game's own classes): the stage's share card shows the
+	// player, the share button takes the picture (the game writes aaa.png) and the buttons come back; the friends to
+	// share with come from the messenger service, whose pictures the sign-in stand-in answers blank
+	[Fact]
+	public void ShareCardPictureTaken()
+	{
+		MainScreen();
+		System.IO.File.Delete("aaa.png");
+		UIManager.ShowSharePve(12, 3456);
+		string card = GameHarness.Run("wait 1", "tree");
+		Assert.Contains("shuzi_lbl  \"12\"", card);
+		Assert.Contains("mizi  \"" + PlayerData.NickName + "\"", card);
+		GameHarness.Run("click UI Root/UI_SharePve/btn/but_hua", "wait 1");
+		Assert.True(System.IO.File.Exists("aaa.png"));
+		Assert.Contains("but_hua", GameHarness.Run("tree"));
+		GameHarness.Run("click UI Root/UI_SharePve/back", "wait 1");
+		UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(UI_ShareFriendSelect.GetResName(), () => UIManager.GetShareFriendSelect()));
+		Assert.Contains("btn_4", GameHarness.Run("wait 2", "tree"));
+		GameHarness.Run("click UI Root/UI_ShareFriendSelect/duan/guanbi", "wait 1");
+		Assert.DoesNotContain("UI_Share", GameHarness.Run("tree"));
+	}
+
+	// drift bottles (no screen of this job opens them; through the game's own classes as the expedition and the plunder
+	// map call them): an expedition bottle's first opening is free and gives its rewards; opening it again costs the
+	// diamonds shown and shows the rewards; a bottle on the plunder map tells what it holds
+	[Fact]
+	public void RewardsOfDriftBottles()
+	{
+		MainScreen();
+		if (PlayerData.Diamond < 10)
+			MailItemsAreTaken();
+		int coin = PlayerData.Coin, diamond = PlayerData.Diamond;
+		List<int> got = null;
+		UI_Expedition.DoDrift(0, (index, ids, nums) => got = nums);
+		GameHarness.Run("wait 1");
+		Assert.True(got.Count == 1 && (PlayerData.Coin == coin + 2000 || PlayerData.Diamond == diamond + 20));
+		diamond = PlayerData.Diamond;
+		UI_OpenDrift.CreateOpenDrift(0, 0, 1);
+		string open = GameHarness.Run("wait 1", "tree");
+		Assert.Contains(Text("UI_OpenDrift", "discoverDrift"), open);
+		Assert.Contains("cost_lbl  \"10\"", open);
+		string again = GameHarness.Run("click UI Root/Pobj/UI_OpenDrift/btn/btn4", "wait 2", "tree");
+		Assert.Contains(Text("UI_OpenDrift", "getReward"), again);
+		Assert.True(PlayerData.Diamond == diamond - 10 || PlayerData.Diamond == diamond - 10 + 20);
+		GameHarness.Run("click UI Root/Pobj/UI_OpenDrift/btn/likai_btn", "wait 1");
+
+		UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(UI_DriftBottleConfirm.GetResName(), () => UIManager.GetDriftBottleConfirm().InitData(0, null)));
+		string bottle = GameHarness.Run("wait 1", "tree");
+		Assert.Contains("\"" + GameData.GetDriftBottleInfo(PlayerData.DriftBottle[0].id).Description + "\"", bottle);
+		GameHarness.Run("click UI Curtain/UI_DriftBottleConfirm/huodejiangli/close", "wait 1");
+		Assert.DoesNotContain("UI_DriftBottleConfirm", GameHarness.Run("tree"));
+	}
+
+	// the server's rules the jobs rest on, as a second client meets them
+	[Fact]
+	public void ServerRulesOfMailFriendsNoticesNamesAndBottles()
+	{
+		GameHarness.Start();
+		Other a = new Other("RuleA17"), b = new Other("RuleB17");
+		// a mail's items are taken once, and the mail is gone then
+		Assert.Contains("\"rt\":0", a.Post("/game/message/getmailitem", "id=" + MailId(a)));
+		Assert.Contains("\"rt\":1", a.Post("/game/message/getmailitem", "id=" + MailId(a)));
+		Assert.Contains("\"Mails\":[]", a.Post("/game/message/getmaillist", "type=0"));
+		// a friend is made only by answering their request
+		b.Post("/game/friend/replyfriend", "id=" + a.Pid + "&result=1");
+		Assert.Contains("\"Friends\":[]", b.Post("/game/friend/getfriend", ""));
+		a.Post("/game/friend/applyfriend", "id=" + b.Pid);
+		b.Post("/game/friend/replyfriend", "id=" + a.Pid + "&result=1");
+		Assert.Contains("\"Name\":\"RuleA17\"", b.Post("/game/friend/getfriend", ""));
+		// a notice's gift is taken once; the announcement has none
+		Assert.Contains("\"rt\":0", a.Post("/game/reward/noticeaward", "id=2"));
+		Assert.Contains("\"rt\":1", a.Post("/game/reward/noticeaward", "id=2"));
+		Assert.Contains("\"rt\":1", a.Post("/game/reward/noticeaward", "id=1"));
+		// the first change of name is free, the next costs 100 diamonds (the mail gave 100)
+		Assert.Contains("\"rt\":0", a.Post("/game/town/setnickname", "name=RuleC17"));
+		Assert.Contains("\"50003\":0", a.Post("/game/town/setnickname", "name=RuleD17"));
+		Assert.Contains("\"rt\":1", a.Post("/game/town/setnickname", "name=RuleE17"));
+		// the head is the chosen hero's id
+		a.Post("/game/town/seticon", "index=1");
+		Assert.Contains("\"Icon\":10003", a.Post("/game/startgame/initplayer", "pid=" + a.Pid));
+		// a bottle's first opening is free (b has no diamonds), the next one costs 10 of them
+		string first = b.Post("/game/shop/openbottle", "index=3"), second = b.Post("/game/shop/openbottle", "index=3");
+		Assert.Contains("\"rt\":0", first);
+		Assert.Contains(first.Contains("[50003,20]") ? "\"50003\":" + (second.Contains("[50003,20]") ? 30 : 10) : "\"rt\":1", second);
+		// a guild's chat goes to its members only
+		a.Post("/game/guild/createguild", "guild_name=Rulers17&guild_icon=1&join_type=0&min_lev=1");
+		a.Post("/game/chat/guildchat", "content=Secret17");
+		Assert.Contains("Secret17", a.Post("/game/chat/getchat", "firstlogin=1"));
+		Assert.DoesNotContain("Secret17", b.Post("/game/chat/getchat", "firstlogin=1"));
+		// the invitations' rewards wait for the invitations
+		Assert.Contains("\"rt\":1", a.Post("/game/reward/inviteaward", "index=1"));
+		a.Post("/game/friend/invitefriend", "");
+		Assert.Contains("\"rt\":0", a.Post("/game/reward/inviteaward", "index=1"));
+	}
+
+	static int MailId(Other o) => GameJson.ToObject<PELVATIA_MailList>(o.Post("/game/message/getmaillist", "type=0")).Mails is PELVATIA_MailInfo[] m && m.Length > 0 ? m[0].Id : 0;
+}
