@@ -81,7 +81,7 @@ public static class Program
 	// what the prefab of that path holds where the game reads it: the battle ground, its battle camera looking across the
 	// line (own side at +z, the left of the screen) and twelve places (own 0-5, opponents 6-11, front rows first) with
 	// their points; a fighter's model, its points (top, centre, ...) and its clips (not shipped); a floating number, its label;
-	// the world map's places; the background texture's material; the story's root
+	// the world map's places; the background texture's material; the story's root; the opening animation of a new function
 	public static void LoadPrefab(string path, GameObject prefab)
 	{
 		if (path.StartsWith("Prefabs/Scenes/Battle/GroundPoints"))
@@ -129,6 +129,9 @@ public static class Program
 		// story makes it
 		if (path == "Prefabs/UI/Story/StoryRoot")
 			prefab.transform.Find("StoryUIRoot/Camera").parent.gameObject.isPlaceholder = false;
+		// a new function's opening animation, its script
+		if (path == "Prefabs/UI/Common/UI_NewFuncOpenAnim")
+			prefab.AddComponent<UI_UnlockNewFunc>();
 		// the missions' row and the place of the next row: the game tells a row's mission from where it lies
 		if (path == "Prefabs/UI/Task/UI_Mission")
 		{
