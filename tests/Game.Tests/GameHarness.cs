@@ -64,6 +64,9 @@ public static class GameHarness
 		FrameLoop.ResourcesPath = Path.Combine(Root, "Resources");
 		// the tables that tests before read from their own folder go (ResourceMgr keeps the text assets it read)
 		ResourceMgr.ReleaseAllRes();
+		// the tutorial's guides start with the lessons closed (the game's own switch), so that they wait for the job
+		// tests of the tutorial instead of holding the screens of the others
+		ShowFPS.s_CloseLesson = true;
 		HttpConfig.ZoneSvrUrl = "http://127.0.0.1:" + port;
 		FrameLoop.SceneLoaded = Program.LoadScene;
 		FrameLoop.PrefabLoaded = Program.LoadPrefab;
