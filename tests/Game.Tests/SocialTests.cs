@@ -274,17 +274,19 @@ public class SocialTests
 		Assert.Contains("\"rt\":0", a.Post("/game/reward/noticeaward", "id=2"));
 		Assert.Contains("\"rt\":1", a.Post("/game/reward/noticeaward", "id=2"));
 		Assert.Contains("\"rt\":1", a.Post("/game/reward/noticeaward", "id=1"));
-		// the first change of name is free, the next costs 100 diamonds (the mail gave 100)
+		// the first change of name is free, the next costs 100 diamonds (of a new player's 200 and the mail's 100)
 		Assert.Contains("\"rt\":0", a.Post("/game/town/setnickname", "name=RuleC17"));
-		Assert.Contains("\"50003\":0", a.Post("/game/town/setnickname", "name=RuleD17"));
-		Assert.Contains("\"rt\":1", a.Post("/game/town/setnickname", "name=RuleE17"));
+		Assert.Contains("\"50003\":200", a.Post("/game/town/setnickname", "name=RuleD17"));
+		Assert.Contains("\"50003\":100", a.Post("/game/town/setnickname", "name=RuleE17"));
+		Assert.Contains("\"50003\":0", a.Post("/game/town/setnickname", "name=RuleF17"));
+		Assert.Contains("\"rt\":1", a.Post("/game/town/setnickname", "name=RuleG17"));
 		// the head is the chosen hero's id
 		a.Post("/game/town/seticon", "index=1");
 		Assert.Contains("\"Icon\":10003", a.Post("/game/startgame/initplayer", "pid=" + a.Pid));
-		// a bottle's first opening is free (b has no diamonds), the next one costs 10 of them
+		// a bottle's first opening is free (b holds a new player's 200 diamonds), the next one costs 10 of them
 		string first = b.Post("/game/shop/openbottle", "index=3"), second = b.Post("/game/shop/openbottle", "index=3");
 		Assert.Contains("\"rt\":0", first);
-		Assert.Contains(first.Contains("[50003,20]") ? "\"50003\":" + (second.Contains("[50003,20]") ? 30 : 10) : "\"rt\":1", second);
+		Assert.Contains("\"50003\":" + (200 + (first.Contains("[50003,20]") ? 20 : 0) - 10 + (second.Contains("[50003,20]") ? 20 : 0)), second);
 		// a guild's chat goes to its members only
 		a.Post("/game/guild/createguild", "guild_name=Rulers17&guild_icon=1&join_type=0&min_lev=1");
 		a.Post("/game/chat/guildchat", "content=Secret17");
