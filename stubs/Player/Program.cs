@@ -33,7 +33,7 @@ public static class Program
 	}
 
 	// what the scene of that name holds: the login scene, the start object; the loading, opening and battle scenes, their script;
-	// a town, its main camera and its scene script under the interface root
+	// a town, its main camera and its scene script under the interface root, and the curtain
 	public static void LoadScene(string name)
 	{
 		if (name == "LV_Login")
@@ -61,15 +61,16 @@ public static class Program
 		if (name.StartsWith("LV_Town"))
 		{
 			UIRoot();
+			UIRoot("UI Curtain");
 			new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
 			new GameObject(name).AddComponent<Town_SceneCtrl>();
 		}
 	}
 
-	// the interface root that a scene holds, with its UI camera
-	static GameObject UIRoot()
+	// the interface root that a scene holds (or its curtain, the root of what lies over the interface), with its UI camera
+	static GameObject UIRoot(string name = "UI Root")
 	{
-		GameObject root = new GameObject("UI Root");
+		GameObject root = new GameObject(name);
 		GameObject camera = new GameObject("Camera");
 		camera.transform.parent = root.transform;
 		camera.AddComponent<Camera>();
@@ -80,7 +81,7 @@ public static class Program
 	// what the prefab of that path holds where the game reads it: the battle ground, its battle camera looking across the
 	// line (own side at +z, the left of the screen) and twelve places (own 0-5, opponents 6-11, front rows first) with
 	// their points; a fighter's model, its points (top, centre, ...) and its clips (not shipped); a floating number, its label;
-	// the world map's places; the background texture's material
+	// the world map's places; the background texture's material; the story's root; the opening animation of a new function
 	public static void LoadPrefab(string path, GameObject prefab)
 	{
 		if (path.StartsWith("Prefabs/Scenes/Battle/GroundPoints"))
@@ -124,6 +125,19 @@ public static class Program
 		// the interface's full-screen background texture, its material
 		if (path == "Prefabs/Scenes/Common/TextureAlpha")
 			prefab.GetComponent<UITexture>().material = new Material((Shader)null);
+		// the tab of the hero page and of the equipment power-up (the others are its copies), shown not chosen: the sprite
+		// that their clicks compare with
+		if (path == "Prefabs/UI/Hero/UI_Hero")
+			prefab.transform.Find("info/btn/rareup/item/biaoqian2").GetComponent<UISprite>().spriteName = "biaoqian2@button";
+		if (path == "Prefabs/UI/Equipment/UI_EquipPowerUp")
+			prefab.transform.Find("info/yingxiongzhuangbei/zhuangbeifenye/qianghuabutton/biaoqian2/biaoqian2").GetComponent<UISprite>().spriteName = "biaoqian2@button";
+		// the story's root: its interface root holds the story's camera, and the story's interface (UI_Story) once the
+		// story makes it
+		if (path == "Prefabs/UI/Story/StoryRoot")
+			prefab.transform.Find("StoryUIRoot/Camera").parent.gameObject.isPlaceholder = false;
+		// a new function's opening animation, its script
+		if (path == "Prefabs/UI/Common/UI_NewFuncOpenAnim")
+			prefab.AddComponent<UI_UnlockNewFunc>();
 		// the missions' row and the place of the next row: the game tells a row's mission from where it lies
 		if (path == "Prefabs/UI/Task/UI_Mission")
 		{
