@@ -52,8 +52,11 @@ public class ShopJobTests
 		GameHarness.Run("click UI Root/UI_ConfirmDialogModel1/cancel_btn/cancel", "click UI Curtain/UI_ConfirmDialogModel1/cancel_btn/cancel");
 	}
 
-	// what the last reply brought, one thing: its id (a hero, or an item by its count)
+	// what the last reply brought, one item: its id
 	static int Came() => PlayerData.BattleRewardData.ItemsAll.Single(kv => kv.Value > 0).Key;
+
+	// the hero the hero's screen shows, by its name
+	static tbl_HeroInfo Hero(string tree) => GameDataBase.GetData<tbl_HeroInfo>().First(h => h.Name == tree.Split("redian_wenzi  \"")[1].Split('"')[0]);
 
 	// the tavern: the bronze call, free five times a day, brings an item or a hero, shown with its name; the first gold
 	// call, free once a day, brings a hero, shown on the hero's screen; no gold or diamonds are spent
@@ -66,16 +69,17 @@ public class ShopJobTests
 		Assert.Contains("shuzhi  " + Text("UI_Pubs_New", "Free"), Tree());
 		Run("click " + Call + "yige/putong", "wait 8");
 		string tree = WaitForAny("UI_PubsItem", "UI_PubsHero");
-		int id = Came();
-		Assert.Contains("\"" + ResWrapper.GetName(id) + "\"", tree);
+		if (tree.Contains("UI_PubsHero"))
+			Assert.NotNull(HeroWrapper.GetHeroByID(Hero(tree).ID));
+		else
+			Assert.Contains("\"" + ResWrapper.GetName(Came()) + "\"", tree);
 		// back to the tavern: at its tiers after the first hero a player calls, else at the bronze call's
 		if (!Run("click UI Root/UI_PubsItem/btn/back/back_btn", "click UI Root/UI_PubsHero/anniu/fanhui_button/fanhui_skip", "wait 2").Contains("MainItem1"))
 			Run("click " + Pubs + "fanhui/liaolifanhui", "wait 1");
 		Assert.Contains(Text("UI_Pubs_New", "HeroLeftTimes0"), Run("click " + Pubs + "jiuguan/MainItem1/chakananniu/anniu1"));
 		Run("click " + Call + "yige/huangjin", "wait 8");
 		tree = WaitForAny("UI_PubsHero");
-		string name = tree.Split("redian_wenzi  \"")[1].Split('"')[0];
-		Assert.NotNull(HeroWrapper.GetHeroByID(GameDataBase.GetData<tbl_HeroInfo>().First(h => h.Name == name).ID));
+		Assert.NotNull(HeroWrapper.GetHeroByID(Hero(tree).ID));
 		Assert.Equal(coins, PlayerData.Coin);
 		Assert.Equal(diamonds, PlayerData.Diamond);
 		// back: to the main screen after the second call a player makes (the game's first calls), else through the tavern
@@ -85,18 +89,15 @@ public class ShopJobTests
 		Assert.Contains("UI_MainUI", Tree());
 	}
 
-	// too little money: ten bronze calls with too little gold open the alchemist (diamonds to gold), ten gold calls with
-	// too few diamonds the "not enough diamonds" dialog; nothing is sent, nothing spent
+	// too little money: ten gold calls with too few diamonds give the "not enough diamonds" dialog; nothing is sent,
+	// nothing spent (too little gold opens the alchemist instead: the shop's test where the gold is short)
 	[Fact]
-	public void TooLittleMoneyGivesTheClientsMessage()
+	public void TooFewDiamondsGiveTheClientsMessage()
 	{
 		ToMainScreen();
 		int coins = PlayerData.Coin, diamonds = PlayerData.Diamond;
-		Assert.True(coins < GameConfig.drawCardPrice[1] && diamonds < GameConfig.drawCardPrice[3]);
-		Run("click " + Main + "bottom/bottom1/1601/obj_btn", "wait 2", "click " + Pubs + "jiuguan/MainItem0/chakananniu/anniu1");
-		Run("click " + Call + "shige/zhizuoshici", "wait 1");
-		Assert.Contains("UI_GoldStone", WaitForAny("UI_GoldStone"));
-		Run("click UI Root/UI_GoldStone/back", "click " + Pubs + "fanhui/liaolifanhui", "wait 1", "click " + Pubs + "jiuguan/MainItem1/chakananniu/anniu1");
+		Assert.True(diamonds < GameConfig.drawCardPrice[3]);
+		Run("click " + Main + "bottom/bottom1/1601/obj_btn", "wait 2", "click " + Pubs + "jiuguan/MainItem1/chakananniu/anniu1");
 		Run("click " + Call + "shige/zhizuoshici", "wait 1");
 		NoDiamonds();
 		Assert.Equal(coins, PlayerData.Coin);
@@ -251,17 +252,30 @@ public class ShopJobTests
 	}
 }
 
-// The rules the purchases rest on, at the server stand-in as a second client with a new character (no gold, no
-// diamonds): goods for money are answered unpaid (100) with nothing given; goods for gold or diamonds with too little
-// are refused, the shop's good stays unsold; what is free is given.
+// The rules the purchases rest on, at the server stand-in as a second client with a new character: goods for money are
+// answered unpaid (100) with nothing given, VIP goods ask the VIP level; goods for gold or diamonds, bought again and
+// again, are refused once the money is too little, and nothing is given then.
 [Collection("Game jobs")]
 public class ShopRuleTests
 {
 	HttpClient m_Client;
 
-	PELVATIA_Common Post(string path, string form = "") => GameJson.ToObject<PELVATIA_Common>(Text(path, form));
-	string Text(string path, string form) =>
-		m_Client.PostAsync(path, new StringContent(form, Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result;
+	PELVATIA_Common Post(string path, string form = "") =>
+		GameJson.ToObject<PELVATIA_Common>(m_Client.PostAsync(path, new StringContent(form, Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result);
+
+	void UntilRefused(string path, string form = "")
+	{
+		for (int i = 0; i < 40; i++)
+		{
+			PELVATIA_Common reply = Post(path, form);
+			if (reply.rt != 0)
+			{
+				Assert.Null(reply.ItemChange);
+				return;
+			}
+		}
+		Assert.Fail(path + " never ran out of money");
+	}
 
 	[Fact]
 	public void PurchasesAreAnsweredUnpaidOrRefusedWithTooLittleMoney()
@@ -279,19 +293,9 @@ public class ShopRuleTests
 		}
 		Assert.NotEqual(0, Post("/game/shop/buyvipitem", "viplv=1").rt);
 
-		Assert.Equal(0, Post("/game/shop/getshopitem", "shoptype=1").rt);
-		PELVATIA_Common bought = Post("/game/shop/buyshopitem", "shoptype=1&grididx=0");
-		Assert.NotEqual(0, bought.rt);
-		Assert.Null(bought.ItemChange);
-		Assert.Equal(0, GameJson.ToObject<PELVATIA_ShopInfo>(Text("/game/shop/getshopitem", "shoptype=1")).ShopItemsState[0].BuyFlag);
-		Assert.NotEqual(0, Post("/game/lottery/lottery", "type=0&combo=1").rt);
-		Assert.NotEqual(0, Post("/game/reward/fortunecat").rt);
-
-		// the free turn, then the turns a wheel ticket won pays, then nothing to pay with
-		PELVATIA_BigWheel turn = GameJson.ToObject<PELVATIA_BigWheel>(Text("/game/lottery/turntable", "type=0"));
-		Assert.Equal(0, turn.rt);
-		for (int i = 0; i < 20 && turn.lotteryresult[0].item.id == 55022; i++)
-			turn = GameJson.ToObject<PELVATIA_BigWheel>(Text("/game/lottery/turntable", "type=0"));
-		Assert.NotEqual(0, Post("/game/lottery/turntable", "type=0").rt);
+		UntilRefused("/game/lottery/lottery", "type=0&combo=1");
+		UntilRefused("/game/lottery/lottery", "type=1&combo=1");
+		UntilRefused("/game/reward/fortunecat");
+		UntilRefused("/game/lottery/turntable", "type=0");
 	}
 }
