@@ -752,15 +752,18 @@ public class CampaignMain : MonoBehaviour
 				yield return StartCoroutine(m_BattleProc.BattleStart(new BattleInitInfo(CurRound, BattleType.BATTLE_TYPE_PVP, Replay, true)));
 			}
 			PvPResult = (BattleMain.Battlestate == BattleState.BATTLE_STATE_WIN) ? 1 : 2;
-			// When the local result disagrees with the recorded Replay.Result, the six members on
-			// the side the record says won are flagged bCheat before the replayed battle runs. A
+			// When the local result disagrees with the recorded Replay.Result, the members on the
+			// side the record says won are flagged bCheat before the replayed battle runs. A
 			// recorded result of 1 marks slots 0-5, any other value marks slots 6-11.
 			if (PvPResult != Replay.Result)
 			{
 				int startindex = (Replay.Result == 1) ? 0 : 6;
 				for (int i = startindex; i < startindex + 6; ++i)
 				{
-					PlayerMembers[i].bCheat = true;
+					if (PlayerMembers[i] != null)
+					{
+						PlayerMembers[i].bCheat = true;
+					}
 				}
 			}
 			// Re-initialise after the check battle so the shown battle starts from round and kill

@@ -955,26 +955,32 @@ public class UI_Formation_AttackRobGold : UI_Formation
 
             PELVATIA_OtherPlayerHeroInfo hero1 = new PELVATIA_OtherPlayerHeroInfo();
             hero1.id = team.Hero1;
+            hero1.HeroLineup = s_EnemyLineup[0][0];
             heroIdList.Add(hero1);
 
             PELVATIA_OtherPlayerHeroInfo hero2 = new PELVATIA_OtherPlayerHeroInfo();
             hero2.id = team.Hero2;
+            hero2.HeroLineup = s_EnemyLineup[0][1];
             heroIdList.Add(hero2);
 
             PELVATIA_OtherPlayerHeroInfo hero3 = new PELVATIA_OtherPlayerHeroInfo();
             hero3.id = team.Hero3;
+            hero3.HeroLineup = s_EnemyLineup[0][2];
             heroIdList.Add(hero3);
 
             PELVATIA_OtherPlayerHeroInfo hero4 = new PELVATIA_OtherPlayerHeroInfo();
             hero4.id = team.Hero4;
+            hero4.HeroLineup = s_EnemyLineup[0][3];
             heroIdList.Add(hero4);
 
             PELVATIA_OtherPlayerHeroInfo hero5 = new PELVATIA_OtherPlayerHeroInfo();
             hero5.id = team.Hero5;
+            hero5.HeroLineup = s_EnemyLineup[0][4];
             heroIdList.Add(hero5);
 
             PELVATIA_OtherPlayerHeroInfo hero6 = new PELVATIA_OtherPlayerHeroInfo();
             hero6.id = team.Hero6;
+            hero6.HeroLineup = s_EnemyLineup[0][5];
             heroIdList.Add(hero6);
         }
 

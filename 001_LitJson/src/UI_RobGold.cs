@@ -1421,7 +1421,8 @@ public class UI_RobGold : MonoBehaviour
 							s_Target_.targetinfo.lineup[0][0] = new NTM_LineUp();
 							s_Target_.targetinfo.lineup[0][0].id = storyTeam.Hero1;
 							s_Target_.targetinfo.lineup[0][0].level = storyTeam.LV1;
-							s_Target_.targetinfo.lineup[0][0].SkillLevel = new int[4];
+							s_Target_.targetinfo.lineup[0][0].SkillLevel = new int[8];
+							s_Target_.targetinfo.lineup[0][0].Star = 1;
 							s_Target_.targetinfo.lineup[0][0].Equipids = new int[6];
 							s_Target_.targetinfo.lineup[0][0].Equips = new NTM_Equipment[6];
 							s_Target_.targetinfo.lineup[0][0].Badges = new NTM_Badge[3][];
@@ -1437,7 +1438,8 @@ public class UI_RobGold : MonoBehaviour
 							s_Target_.targetinfo.lineup[0][1] = new NTM_LineUp();
 							s_Target_.targetinfo.lineup[0][1].id = storyTeam.Hero2;
 							s_Target_.targetinfo.lineup[0][1].level = storyTeam.LV2;
-							s_Target_.targetinfo.lineup[0][1].SkillLevel = new int[4];
+							s_Target_.targetinfo.lineup[0][1].SkillLevel = new int[8];
+							s_Target_.targetinfo.lineup[0][1].Star = 1;
 							s_Target_.targetinfo.lineup[0][1].Equipids = new int[6];
 							s_Target_.targetinfo.lineup[0][1].Equips = new NTM_Equipment[6];
 							s_Target_.targetinfo.lineup[0][1].Badges = new NTM_Badge[3][];
@@ -1453,7 +1455,8 @@ public class UI_RobGold : MonoBehaviour
 							s_Target_.targetinfo.lineup[0][2] = new NTM_LineUp();
 							s_Target_.targetinfo.lineup[0][2].id = storyTeam.Hero3;
 							s_Target_.targetinfo.lineup[0][2].level = storyTeam.LV3;
-							s_Target_.targetinfo.lineup[0][2].SkillLevel = new int[4];
+							s_Target_.targetinfo.lineup[0][2].SkillLevel = new int[8];
+							s_Target_.targetinfo.lineup[0][2].Star = 1;
 							s_Target_.targetinfo.lineup[0][2].Equipids = new int[6];
 							s_Target_.targetinfo.lineup[0][2].Equips = new NTM_Equipment[6];
 							s_Target_.targetinfo.lineup[0][2].Badges = new NTM_Badge[3][];
@@ -1469,7 +1472,8 @@ public class UI_RobGold : MonoBehaviour
 							s_Target_.targetinfo.lineup[0][3] = new NTM_LineUp();
 							s_Target_.targetinfo.lineup[0][3].id = storyTeam.Hero4;
 							s_Target_.targetinfo.lineup[0][3].level = storyTeam.LV4;
-							s_Target_.targetinfo.lineup[0][3].SkillLevel = new int[4];
+							s_Target_.targetinfo.lineup[0][3].SkillLevel = new int[8];
+							s_Target_.targetinfo.lineup[0][3].Star = 1;
 							s_Target_.targetinfo.lineup[0][3].Equipids = new int[6];
 							s_Target_.targetinfo.lineup[0][3].Equips = new NTM_Equipment[6];
 							s_Target_.targetinfo.lineup[0][3].Badges = new NTM_Badge[3][];
@@ -1485,7 +1489,8 @@ public class UI_RobGold : MonoBehaviour
 							s_Target_.targetinfo.lineup[0][4] = new NTM_LineUp();
 							s_Target_.targetinfo.lineup[0][4].id = storyTeam.Hero5;
 							s_Target_.targetinfo.lineup[0][4].level = storyTeam.LV5;
-							s_Target_.targetinfo.lineup[0][4].SkillLevel = new int[4];
+							s_Target_.targetinfo.lineup[0][4].SkillLevel = new int[8];
+							s_Target_.targetinfo.lineup[0][4].Star = 1;
 							s_Target_.targetinfo.lineup[0][4].Equipids = new int[6];
 							s_Target_.targetinfo.lineup[0][4].Equips = new NTM_Equipment[6];
 							s_Target_.targetinfo.lineup[0][4].Badges = new NTM_Badge[3][];
@@ -1501,7 +1506,8 @@ public class UI_RobGold : MonoBehaviour
 							s_Target_.targetinfo.lineup[0][5] = new NTM_LineUp();
 							s_Target_.targetinfo.lineup[0][5].id = storyTeam.Hero6;
 							s_Target_.targetinfo.lineup[0][5].level = storyTeam.LV6;
-							s_Target_.targetinfo.lineup[0][5].SkillLevel = new int[4];
+							s_Target_.targetinfo.lineup[0][5].SkillLevel = new int[8];
+							s_Target_.targetinfo.lineup[0][5].Star = 1;
 							s_Target_.targetinfo.lineup[0][5].Equipids = new int[6];
 							s_Target_.targetinfo.lineup[0][5].Equips = new NTM_Equipment[6];
 							s_Target_.targetinfo.lineup[0][5].Badges = new NTM_Badge[3][];

@@ -658,7 +658,8 @@ public class UI_RobGoldFormationAttack : UI_RobGoldFormation
                             courseLineUp.lineup[0][0] = new NTM_LineUp();
                             courseLineUp.lineup[0][0].id = storyFightTeam.Hero1;
                             courseLineUp.lineup[0][0].level = storyFightTeam.LV1;
-                            courseLineUp.lineup[0][0].SkillLevel = new int[4];
+                            courseLineUp.lineup[0][0].SkillLevel = new int[8];
+                            courseLineUp.lineup[0][0].Star = 1;
                             courseLineUp.lineup[0][0].Equipids = new int[6];
                             courseLineUp.lineup[0][0].Equips = new NTM_Equipment[6];
                             courseLineUp.lineup[0][0].Badges = new NTM_Badge[3][];
@@ -674,7 +675,8 @@ public class UI_RobGoldFormationAttack : UI_RobGoldFormation
                             courseLineUp.lineup[0][1] = new NTM_LineUp();
                             courseLineUp.lineup[0][1].id = storyFightTeam.Hero2;
                             courseLineUp.lineup[0][1].level = storyFightTeam.LV2;
-                            courseLineUp.lineup[0][1].SkillLevel = new int[4];
+                            courseLineUp.lineup[0][1].SkillLevel = new int[8];
+                            courseLineUp.lineup[0][1].Star = 1;
                             courseLineUp.lineup[0][1].Equipids = new int[6];
                             courseLineUp.lineup[0][1].Equips = new NTM_Equipment[6];
                             courseLineUp.lineup[0][1].Badges = new NTM_Badge[3][];
@@ -690,7 +692,8 @@ public class UI_RobGoldFormationAttack : UI_RobGoldFormation
                             courseLineUp.lineup[0][2] = new NTM_LineUp();
                             courseLineUp.lineup[0][2].id = storyFightTeam.Hero3;
                             courseLineUp.lineup[0][2].level = storyFightTeam.LV3;
-                            courseLineUp.lineup[0][2].SkillLevel = new int[4];
+                            courseLineUp.lineup[0][2].SkillLevel = new int[8];
+                            courseLineUp.lineup[0][2].Star = 1;
                             courseLineUp.lineup[0][2].Equipids = new int[6];
                             courseLineUp.lineup[0][2].Equips = new NTM_Equipment[6];
                             courseLineUp.lineup[0][2].Badges = new NTM_Badge[3][];
@@ -706,7 +709,8 @@ public class UI_RobGoldFormationAttack : UI_RobGoldFormation
                             courseLineUp.lineup[0][3] = new NTM_LineUp();
                             courseLineUp.lineup[0][3].id = storyFightTeam.Hero4;
                             courseLineUp.lineup[0][3].level = storyFightTeam.LV4;
-                            courseLineUp.lineup[0][3].SkillLevel = new int[4];
+                            courseLineUp.lineup[0][3].SkillLevel = new int[8];
+                            courseLineUp.lineup[0][3].Star = 1;
                             courseLineUp.lineup[0][3].Equipids = new int[6];
                             courseLineUp.lineup[0][3].Equips = new NTM_Equipment[6];
                             courseLineUp.lineup[0][3].Badges = new NTM_Badge[3][];
@@ -722,7 +726,8 @@ public class UI_RobGoldFormationAttack : UI_RobGoldFormation
                             courseLineUp.lineup[0][4] = new NTM_LineUp();
                             courseLineUp.lineup[0][4].id = storyFightTeam.Hero5;
                             courseLineUp.lineup[0][4].level = storyFightTeam.LV5;
-                            courseLineUp.lineup[0][4].SkillLevel = new int[4];
+                            courseLineUp.lineup[0][4].SkillLevel = new int[8];
+                            courseLineUp.lineup[0][4].Star = 1;
                             courseLineUp.lineup[0][4].Equipids = new int[6];
                             courseLineUp.lineup[0][4].Equips = new NTM_Equipment[6];
                             courseLineUp.lineup[0][4].Badges = new NTM_Badge[3][];
@@ -738,7 +743,8 @@ public class UI_RobGoldFormationAttack : UI_RobGoldFormation
                             courseLineUp.lineup[0][5] = new NTM_LineUp();
                             courseLineUp.lineup[0][5].id = storyFightTeam.Hero6;
                             courseLineUp.lineup[0][5].level = storyFightTeam.LV6;
-                            courseLineUp.lineup[0][5].SkillLevel = new int[4];
+                            courseLineUp.lineup[0][5].SkillLevel = new int[8];
+                            courseLineUp.lineup[0][5].Star = 1;
                             courseLineUp.lineup[0][5].Equipids = new int[6];
                             courseLineUp.lineup[0][5].Equips = new NTM_Equipment[6];
                             courseLineUp.lineup[0][5].Badges = new NTM_Badge[3][];

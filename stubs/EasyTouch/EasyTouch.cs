@@ -18,12 +18,14 @@ public class EasyTouch : MonoBehaviour
 	public static event TouchDownHandler On_TouchDown;
 	public static event TouchUpHandler On_TouchUp;
 
-	// stand-in only: a finger put down at that screen point and lifted there
-	public static void Touch(Vector2 position)
+	// stand-in only: a finger put down at that screen point and lifted there; what the interface does as it is lifted
+	// (its release and click) comes before the touch ends
+	public static void Touch(Vector2 position, System.Action lifted = null)
 	{
 		Gesture gesture = new Gesture { position = position };
 		On_TouchStart?.Invoke(gesture);
 		On_TouchDown?.Invoke(gesture);
+		lifted?.Invoke();
 		On_TouchUp?.Invoke(gesture);
 	}
 }

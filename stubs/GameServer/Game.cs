@@ -10,10 +10,8 @@ public static class Game
 {
 	static readonly Random s_Random = new Random();
 	static readonly Dictionary<int, J> s_Replays = new Dictionary<int, J>();
-	static readonly List<int> s_Arena = new List<int>();
 	static readonly List<J> s_WarReports = new List<J>();
 	static readonly Dictionary<int, int> s_BossDamage = new Dictionary<int, int>();
-	static readonly Dictionary<int, List<int>> s_Targets = new Dictionary<int, List<int>>();
 
 	public static void Register()
 	{
@@ -89,10 +87,15 @@ public static class Game
 		// world boss
 		r["/game/battle/getbossinfo"] = q =>
 		{
-			JsonObject boss = Tables.Rows("worldboss_info").FirstOrDefault();
+			// today's boss (worldboss_info's row of the weekday), open in its hours
+			JsonObject boss = Tables.Rows("worldboss_info").FirstOrDefault(b => Tables.Int(b, "OpenWeek") == (int)DateTimeOffset.UtcNow.DayOfWeek);
 			return Program.Ok(new J
 			{
-				["BossInfo"] = new J { ["BossID"] = Tables.Int(boss, "BossID"), ["OpenWeek"] = 0, ["OpenTime"] = new int[0], ["Buffs"] = new int[0], ["FreeBuff"] = 0, ["Tag"] = 0, ["StageID"] = Tables.Int(boss, "StageID") },
+				["BossInfo"] = new J
+				{
+					["BossID"] = Tables.Int(boss, "BossID"), ["OpenWeek"] = Tables.Int(boss, "OpenWeek"), ["OpenTime"] = Tables.Ints(boss, "OpenTime"), ["Buffs"] = new int[0],
+					["FreeBuff"] = 0, ["Tag"] = Tables.Int(boss, "Tag"), ["StageID"] = Tables.Int(boss, "StageID"),
+				},
 				["CurBuff"] = new int[0], ["Damage"] = Damage(q.P), ["TotalDamage"] = Damage(q.P), ["WeeklyDamage"] = Damage(q.P), ["CD"] = 0, ["Rank"] = BossRank(q.P), ["RankList"] = BossRanks(),
 			});
 		};
@@ -107,48 +110,8 @@ public static class Game
 		r["/game/battle/clearbosscd"] = q => Program.Ok();
 		r["/game/hero/setbosslineup"] = q => { q.P.BossLineup = q.Ints("lineup"); q.P.BossLeader = q.Int("leader"); return Program.Ok(new J { ["Leader"] = q.P.BossLeader }); };
 
-		// arena: the ranks are the players in the order they came, a win takes the rank of the one beaten
-		r["/game/battle/pvptargetlist"] = q =>
-		{
-			int rank = ArenaRank(q.P);
-			List<int> targets = s_Arena.Take(rank - 1).Reverse().Take(5).Reverse().ToList();
-			s_Targets[q.P.Pid] = targets;
-			return Program.Ok(new J
-			{
-				["Rank"] = rank, ["TopRank"] = rank, ["WorshipCount"] = 0, ["PvPCD"] = 0,
-				["TargetList"] = targets.Select(pid => Target(World.FindPlayer(pid))).ToArray(), ["Top10List"] = s_Arena.Take(10).Select(pid => Target(World.FindPlayer(pid))).ToArray(),
-			});
-		};
-		r["/game/battle/pvpbattleresult"] = q =>
-		{
-			Player me = q.P;
-			List<int> targets = s_Targets.TryGetValue(me.Pid, out List<int> t) ? t : new List<int>();
-			Player foe = q.Int("index") >= 0 && q.Int("index") < targets.Count ? World.FindPlayer(targets[q.Int("index")]) : null;
-			if (foe == null)
-				return Program.Err(1, "no such target");
-			if (me.PvPPower <= 0)
-				return Program.Err(1, "no arena tries");
-			me.PvPPower--;
-			int myRank = ArenaRank(me), foeRank = ArenaRank(foe);
-			bool win = me.FightPoint >= foe.FightPoint;
-			if (win && foeRank < myRank)
-			{
-				s_Arena[foeRank - 1] = me.Pid;
-				s_Arena[myRank - 1] = foe.Pid;
-			}
-			me.ArenaPoint += win ? 2 : 1;
-			J replay = new J
-			{
-				["Result"] = win ? 1 : 0, ["BattleNodes"] = new object[0], ["Attacker"] = TargetInfo(me, me.Lineup, me.Leader), ["Defender"] = TargetInfo(foe, foe.PvPLineup, foe.PvPLeader),
-				["AttackerName"] = me.Name, ["DefenderName"] = foe.Name, ["AttackerID"] = me.Pid, ["DefenderID"] = foe.Pid, ["Time"] = Program.Now,
-				["AttackerRank"] = ArenaRank(me), ["DefenderRank"] = ArenaRank(foe), ["FightBack"] = 0, ["AttackerFightPoint"] = me.FightPoint, ["DefenderFightPoint"] = foe.FightPoint,
-			};
-			s_WarReports.Add(replay);
-			return Program.Ok(new J { ["Rank"] = ArenaRank(me), ["TopRank"] = ArenaRank(me), ["PvPCD"] = 0, ["ArenaPoint"] = me.ArenaPoint, ["replay"] = replay });
-		};
+		// arena (Pvp.cs): its war reports, salutes and rewards
 		r["/game/battle/getwarreport"] = q => Program.Ok(new J { ["WarReports"] = s_WarReports.Where(w => (int)w["AttackerID"] == q.P.Pid || (int)w["DefenderID"] == q.P.Pid).ToArray() });
-		r["/game/battle/pvptargetinfo"] = q => PlayerInfo(q, World.FindPlayer(q.Int("index")));
-		r["/game/battle/getplayerinfo"] = q => PlayerInfo(q, World.FindPlayer(q.Int("id")));
 		r["/game/battle/worship"] = q => Program.Ok(new J { ["CurPvEPower"] = q.P.CurPower() });
 		r["/game/reward/rankreward"] = q => Program.Ok(new J { ["RankReward"] = new object[0] });
 		r["/game/reward/getrankreward"] = q => q.Has("index") ? Once(q, "rankreward" + q.Int("index")) : Program.Ok(new J { ["CurPvEPower"] = q.P.CurPower() });
@@ -156,26 +119,7 @@ public static class Game
 		r["/game/hero/setpvplineup"] = q => { q.P.PvPLineup = q.Ints("lineup"); q.P.PvPLeader = q.Int("leader"); return Program.Ok(new J { ["Leader"] = q.P.PvPLeader }); };
 		r["/game/hero/setpvpleader"] = q => { q.P.PvPLeader = q.Int("heroindex"); return Program.Ok(); };
 
-		// plunder: the targets are the other players
-		r["/game/battle/getplundertarget"] = q => Program.Ok(new J { ["Exploit"] = q.P.Exploit, ["PlunderTimes"] = 0, ["NoFightTime"] = 0, ["Targets"] = RobTargets(q.P) });
-		r["/game/battle/resetplundertarget"] = q => Program.Ok(new J { ["Targets"] = RobTargets(q.P) });
-		r["/game/battle/refreshplundertarget"] = q => Program.Ok(new J { ["Target"] = RobTargets(q.P).ElementAtOrDefault(q.Int("index")), ["Index"] = q.Int("index") });
-		r["/game/battle/getplundertargetinfo"] = q =>
-		{
-			Player foe = RobTarget(q);
-			if (foe == null)
-				return Program.Err(1, "no such target");
-			return Program.Ok(new J { ["Name"] = foe.Name, ["Leader"] = foe.Main.id, ["FightPoint"] = foe.FightPoint, ["Round"] = 0, ["targetinfo"] = DefInfo(foe) });
-		};
-		r["/game/battle/plunderrequest"] = q =>
-		{
-			Player foe = RobTarget(q);
-			if (foe == null)
-				return Program.Err(1, "no such target");
-			return Program.Ok(new J { ["lineupattacker"] = TargetInfo(q.P, q.P.AtkLineup, q.P.AtkLeader), ["lineupdefender"] = DefInfo(foe), ["BattleSeed"] = (long)s_Random.Next() });
-		};
-		r["/game/battle/plunderresult"] = q => Program.Ok(new J { ["Exploit"] = q.P.Exploit, ["result"] = q.Int("result") });
-		r["/game/battle/giveupplunder"] = q => Program.Ok(new J { ["Exploit"] = q.P.Exploit, ["result"] = 0 });
+		// plunder (Pvp.cs): revivals, exploit lists, revenge, shields and lineups
 		r["/game/battle/revivehero"] = q => Program.Ok();
 		r["/game/battle/reviveallhero"] = q => Program.Ok();
 		r["/game/battle/getexploitlist"] = q => Program.Ok();
@@ -184,20 +128,10 @@ public static class Game
 		r["/game/hero/setdeflineup"] = q => { q.P.DefLineup = new[] { q.Ints("lineup") }; q.P.DefLeader = new[] { q.Int("leader") }; q.P.DefAura = q.Ints("aura"); return Program.Ok(); };
 		r["/game/hero/setatklineup"] = q => { q.P.AtkLineup = q.Ints("lineup"); q.P.AtkLeader = q.Int("leader"); return Program.Ok(); };
 
-		// expedition: its targets are the other players too
-		r["/game/battle/getexpeditioninfo"] = Expedition;
-		r["/game/battle/refreshexpedition"] = Expedition;
-		r["/game/battle/expeditionrequest"] = q =>
-		{
-			Player foe = World.Players.FirstOrDefault(p => p != q.P && p.Main != null);
-			return foe == null ? Program.Err(1, "no target") : Program.Ok(new J { ["Leader"] = foe.Leader, ["Lineup"] = LineUps(foe, foe.Lineup) });
-		};
-		r["/game/battle/expeditionresult"] = q => Program.Ok(new J { ["Honor"] = q.P.Honor });
+		// expedition (Pvp.cs): recovery
 		r["/game/battle/expeditionrecover"] = q => Program.Ok();
 
-		// hired heroes: none on offer here
-		r["/game/shop/gethireinfo"] = q => Program.Ok(new J { ["Mercenaries"] = new object[0] });
-		r["/game/shop/hire"] = q => Program.Err(1, "no such hero");
+		// hired heroes (Pvp.cs): the legend's lineup
 		r["/game/battle/getlengendlineup"] = q => Program.Ok(new J { ["Lineup"] = new object[0], ["Leader"] = 0 });
 		r["/game/shop/setlengend"] = q => Program.Ok();
 	}
@@ -269,17 +203,11 @@ public static class Game
 
 	static int Damage(Player p) => s_BossDamage.TryGetValue(p.Pid, out int d) ? d : 0;
 	static int BossRank(Player p) => s_BossDamage.OrderByDescending(kv => kv.Value).Select(kv => kv.Key).ToList().IndexOf(p.Pid) + 1;
-	static object[] BossRanks() => s_BossDamage.OrderByDescending(kv => kv.Value).Select(kv => World.FindPlayer(kv.Key)).Where(p => p != null)
+	// the damage ranks as the client reads them, from their end: the highest damage last
+	static object[] BossRanks() => s_BossDamage.OrderBy(kv => kv.Value).Select(kv => World.FindPlayer(kv.Key)).Where(p => p != null)
 		.Select(p => new J { ["id"] = p.Pid, ["Damage"] = s_BossDamage[p.Pid], ["Leader"] = p.Main.id, ["Rare"] = p.Main.Rare, ["Lv"] = p.Level, ["VipLv"] = p.VipLv, ["Name"] = p.Name }).ToArray();
 
-	static int ArenaRank(Player p)
-	{
-		if (!s_Arena.Contains(p.Pid))
-			s_Arena.Add(p.Pid);
-		return s_Arena.IndexOf(p.Pid) + 1;
-	}
-
-	static J Target(Player p) => new J { ["Leader"] = p.Main.id, ["Name"] = p.Name, ["WeaponStar"] = p.Other()["weaponstar"], ["Rank"] = ArenaRank(p), ["WorshipCount"] = 0, ["Pid"] = p.Pid, ["SkillBadge"] = 0, ["SkillBadgeRare"] = 0 };
+	public static void Report(J replay) => s_WarReports.Add(replay);
 
 	// a hero as another player's lineup shows it: its equipment in full, Equipids as the equipment's ids
 	public static J LineUp(Player p, Hero h)
@@ -290,8 +218,8 @@ public static class Game
 		return new J
 		{
 			["index"] = h.index, ["id"] = h.id, ["level"] = h.level, ["exp"] = h.exp, ["Equips"] = equips, ["Equipids"] = equips.Select(e => e?.id ?? 0).ToArray(),
-			["Food"] = h.Food, ["Rare"] = h.Rare, ["Star"] = h.Star, ["SkillLevel"] = h.SkillLevel, ["Badge"] = h.Badge, ["Quality"] = h.Quality, ["SkillName"] = h.SkillName ?? "",
-			["SkillNameEx"] = h.SkillNameEx ?? "", ["SuperClass"] = h.SuperClass, ["DeadCD"] = h.DeadCD, ["HP"] = h.HP, ["SP"] = h.SP, ["Flag"] = h.Flag,
+			["Food"] = h.Food, ["Rare"] = h.Rare, ["Star"] = h.Star, ["SkillLevel"] = h.SkillLevel, ["Badge"] = h.Badge, ["Quality"] = h.Quality, ["SkillName"] = h.SkillName,
+			["SkillNameEx"] = h.SkillNameEx, ["SuperClass"] = h.SuperClass, ["DeadCD"] = h.DeadCD, ["HP"] = h.HP, ["SP"] = h.SP, ["Flag"] = h.Flag,
 		};
 	}
 
@@ -299,14 +227,14 @@ public static class Game
 
 	public static J TargetInfo(Player p, int[] lineup, int leader) => new J
 	{
-		["lineup"] = LineUps(p, lineup), ["Pets"] = new object[0], ["ActiveStar"] = p.ActiveStar, ["Leader"] = p.Hero(leader)?.id ?? p.Main.id,
+		["lineup"] = LineUps(p, lineup), ["Pets"] = new object[0], ["ActiveStar"] = p.ActiveStar, ["Leader"] = leader,
 		["Tags"] = new J(), ["TagStar"] = new J(), ["CombineSet"] = new int[0],
 	};
 
-	static J DefInfo(Player p) => new J
+	public static J DefInfo(Player p) => new J
 	{
 		["lineup"] = p.DefLineup.Select(l => LineUps(p, l)).ToArray(), ["Pets"] = new object[0], ["ActiveStar"] = p.ActiveStar,
-		["Leader"] = p.DefLeader.Select(i => p.Hero(i)?.id ?? 0).ToArray(), ["Tags"] = new J(), ["TagStar"] = p.DefLineup.Select(l => new J()).ToArray(),
+		["Leader"] = p.DefLeader, ["Tags"] = new J(), ["TagStar"] = p.DefLineup.Select(l => new J()).ToArray(),
 	};
 
 	public static J PlayerInfo(Req q, Player p)
@@ -315,19 +243,9 @@ public static class Game
 			return Program.Err(1, "no such player");
 		return Program.Ok(new J
 		{
-			["id"] = p.Pid, ["Lv"] = p.Level, ["Viplv"] = p.VipLv, ["Leader"] = p.Main.id, ["Rare"] = p.Main.Rare, ["Title"] = p.Title, ["Name"] = p.Name, ["Guild"] = "",
-			["GuildName"] = "", ["GuildIcon"] = "", ["Rank"] = ArenaRank(p), ["Win"] = 0, ["Worship"] = 0, ["Exploit"] = p.Exploit,
+			["id"] = Pvp.IsRobot(p) ? 0 : p.Pid, ["Lv"] = p.Level, ["Viplv"] = p.VipLv, ["Leader"] = p.Main.id, ["Rare"] = p.Main.Rare, ["Title"] = p.Title, ["Name"] = p.Name, ["Guild"] = "",
+			["GuildName"] = "", ["GuildIcon"] = "", ["Rank"] = Pvp.Rank(p), ["Win"] = 0, ["Worship"] = 0, ["Exploit"] = p.Exploit,
 			["targetinfo"] = TargetInfo(p, p.PvPLineup, p.PvPLeader), ["FightPoint"] = p.FightPoint,
 		});
-	}
-
-	static List<Player> Others(Player me) => World.Players.Where(p => p != me && p.Main != null).Take(4).ToList();
-	static object[] RobTargets(Player me) => Others(me).Select(p => new J { ["rt"] = 0, ["Leader"] = p.Main.id, ["Name"] = p.Name, ["Lv"] = p.Level, ["Coins"] = 0, ["Jade"] = 0, ["Exploit"] = p.Exploit, ["Award"] = new int[0] }).ToArray();
-	static Player RobTarget(Req q) => Others(q.P).ElementAtOrDefault(q.Int("index"));
-
-	static J Expedition(Req q)
-	{
-		Player foe = World.Players.FirstOrDefault(p => p != q.P && p.Main != null);
-		return Program.Ok(new J { ["Schedule"] = 0, ["LockPos"] = 0, ["Target"] = foe == null ? null : new J { ["Name"] = foe.Name, ["Leader"] = foe.Main.id, ["Weapon"] = 0, ["SkillBadge"] = 0, ["Lv"] = foe.Level } });
 	}
 }

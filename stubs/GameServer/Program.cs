@@ -88,6 +88,7 @@ public static class Program
 			Port = int.Parse(args[0]);
 		Start.Register();
 		Game.Register();
+		Pvp.Register();
 		Heroes.Register();
 		Shops.Register();
 		Social.Register();

@@ -17,7 +17,7 @@ public class Account
 
 public class Hero
 {
-	public int index, id, exp, level = 1, Rare = 1, Star = 1, Food, Quality, SuperClass, Flag, limittime, HP, SP, RobGoldSp, FightPower;
+	public int index, id, exp, level = 1, Rare = 1, Star = 1, Food, Quality, SuperClass, Flag, limittime, HP = 100, SP, RobGoldSp, FightPower;
 	public long DeadCD;
 	public bool IsFullExp;
 	public int[] SkillLevel = { 1, 1, 1, 1, 1, 1, 1, 1 };

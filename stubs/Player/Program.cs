@@ -33,7 +33,7 @@ public static class Program
 	}
 
 	// what the scene of that name holds: the login scene, the start object; the loading, opening and battle scenes, their script;
-	// a town, its main camera and its scene script under the interface root, and the curtain
+	// a town (or the world boss's lair, a town too), its main camera and its scene script under the interface root, and the curtain
 	public static void LoadScene(string name)
 	{
 		if (name == "LV_Login")
@@ -45,10 +45,11 @@ public static class Program
 		}
 		if (name == "LV_Loading") new GameObject(name).AddComponent<LV_Loading>();
 		if (name == "LV_Opening") new GameObject(name).AddComponent<LV_Opening>();
-		if (name == "LV_Battle")
+		if (name == "LV_Battle" || name == "LV_Battle_tower")
 		{
 			// the battle scene: the interface root with the heroes' info bars and floating numbers; the battle's root (found
-			// by name) with its ground points and heroes, carrying the campaign, which starts the fight
+			// by name) with its ground points and heroes, carrying the campaign, which starts the fight (in the tower's, the
+			// tower's hall, which starts each floor's campaign)
 			GameObject ui = new GameObject("BattleUI");
 			ui.transform.parent = UIRoot().transform;
 			ui.AddComponent<BattleUI_HeroInfoBarMgr>();
@@ -56,9 +57,10 @@ public static class Program
 			GameObject battle = new GameObject("Battle_Local_326");
 			new GameObject("GroundPoints").transform.parent = battle.transform;
 			new GameObject("Heros").transform.parent = battle.transform;
-			battle.AddComponent<CampaignMain>();
+			if (name == "LV_Battle") battle.AddComponent<CampaignMain>();
+			else battle.AddComponent<BattleTower_Manager>();
 		}
-		if (name.StartsWith("LV_Town"))
+		if (name.StartsWith("LV_Town") || name == "LV_Battle_boss")
 		{
 			UIRoot();
 			UIRoot("UI Curtain");
@@ -117,11 +119,37 @@ public static class Program
 		if (path.StartsWith("Prefabs/Characters/"))
 		{
 			prefab.GetComponent<BattleHero_PointsInfo>().PointsArray = Points(prefab.transform, 8, "Point_HP");
+			BoxCollider body = prefab.GetComponent<BoxCollider>();
+			body.center = new Vector3(0f, 3f, 0f);
+			body.size = new Vector3(3f, 6f, 3f);
 			prefab.GetComponent<Animation>().clipsNotShipped = true;
 			prefab.isPlaceholder = false;
 		}
 		if (path.StartsWith("Prefabs/UI/Battle/FloatLabel_"))
 			prefab.GetComponent<BattleUI_FloatLabel>().CsUiLabels = new[] { prefab.transform.Find("Label1").GetComponent<UILabel>() };
+		// the arena's tower, far above the town, at half size: its camera (placed by the arena's screen) looks at it from the
+		// front; its top holds the first three places (the second and third where the camera stops for them, the first above),
+		// the segment copied down it a place on either side, the three just above a player below the tenth where the camera
+		// stands for them; the player's own figure aside in front of the camera
+		if (path == "Prefabs/Cutscenes/Arena/ArenaItem")
+		{
+			prefab.transform.localPosition = new Vector3(0f, 10000f, 0f);
+			prefab.transform.Find("Main_Camera/Arena_tower/pos").localPosition = new Vector3(-6f, -3f, 100f);
+			Transform tower = prefab.transform.Find("Arena_tower");
+			tower.localPosition = new Vector3(0f, 281.2f, 0f);
+			tower.localScale = new Vector3(0.5f, 0.5f, 0.5f);
+			tower.Find("Arena_tower2/pos0").localPosition = new Vector3(-2.5f, 155.7f, 0f);
+			tower.Find("Arena_tower2/pos1").localPosition = new Vector3(-9.48f, 122.7f, 0f);
+			tower.Find("Arena_tower2/pos2").localPosition = new Vector3(-1.48f, 122.7f, 0f);
+			tower.Find("Arena_tower3/pos1").localPosition = new Vector3(-14.5f, 0f, 0f);
+			tower.Find("Arena_tower3/pos2").localPosition = new Vector3(-6.5f, 0f, 0f);
+		}
+		// a treasure chest of the tower's win: its two clips, the open one's after the one it rests in
+		if (path.StartsWith("Prefabs/Cutscenes/TreasureChests/baoxiang"))
+		{
+			prefab.GetComponent<Animation>().AddClip(new AnimationClip { name = "stand" }, "stand");
+			prefab.GetComponent<Animation>().AddClip(new AnimationClip { name = "open" }, "open");
+		}
 		// the interface's full-screen background texture, its material
 		if (path == "Prefabs/Scenes/Common/TextureAlpha")
 			prefab.GetComponent<UITexture>().material = new Material((Shader)null);
@@ -197,20 +225,34 @@ public static class Program
 		}
 	}
 
-	// a touch on an object of the 3D scene: at its point on the screen, through the camera that shows it; the interface's
-	// full-screen surface (the gray shade, 2048 wide) under the finger is pressed and released around it
+	// a touch on an object of the 3D scene: at its point on the screen (its box's centre), through the camera that shows it;
+	// the widest of the interface's surfaces under the finger (the gray shade, a drag area) is pressed and released around it
 	static void TouchScene(GameObject target)
 	{
-		GameObject cover = null;
-		foreach (BoxCollider box in UnityEngine.Object.FindObjectsOfType<BoxCollider>())
-			if (box.enabled && box.size.x >= 2048f && InUI(box.transform)) cover = box.gameObject;
+		BoxCollider[] boxes = target.GetComponents<BoxCollider>();
+		Vector3 point = boxes.Length > 0 ? target.transform.TransformPoint(boxes[0].center) : target.transform.position;
 		foreach (Camera camera in UnityEngine.Object.FindObjectsOfType<Camera>())
 		{
-			Vector3 p = camera.WorldToScreenPoint(target.transform.position);
+			Vector3 p = camera.WorldToScreenPoint(point);
 			if (!camera.enabled || camera.GetComponents<UICamera>().Length > 0 || (camera.cullingMask & (1 << target.layer)) == 0 || p.z <= 0f || p.x < 0f || p.y < 0f || p.x > Screen.width || p.y > Screen.height) continue;
+			GameObject cover = null;
+			float widest = 0f;
+			foreach (BoxCollider box in UnityEngine.Object.FindObjectsOfType<BoxCollider>())
+			{
+				if (!box.enabled || !box.gameObject.activeInHierarchy || !InUI(box.transform)) continue;
+				Vector3 a = box.transform.TransformPoint(box.center - box.size * 0.5f), b = box.transform.TransformPoint(box.center + box.size * 0.5f);
+				float x = p.x - Screen.width / 2f, y = p.y - Screen.height / 2f;
+				if (x >= Mathf.Min(a.x, b.x) && x <= Mathf.Max(a.x, b.x) && y >= Mathf.Min(a.y, b.y) && y <= Mathf.Max(a.y, b.y) && Mathf.Abs(b.x - a.x) > widest)
+				{
+					cover = box.gameObject;
+					widest = Mathf.Abs(b.x - a.x);
+				}
+			}
 			if (cover != null) cover.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-			EasyTouch.Touch(new Vector2(p.x, p.y));
-			if (cover != null) { cover.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver); cover.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); }
+			EasyTouch.Touch(new Vector2(p.x, p.y), () =>
+			{
+				if (cover != null) { cover.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver); cover.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); }
+			});
 			return;
 		}
 		s_Out.WriteLine("not on screen: " + target.name);

@@ -94,13 +94,16 @@ namespace UnityEngine
 
 		public Transform Find(string name)
 		{
-			Transform t = FindNoCreate(name);
-			if (t is not null || !m_GameObject.isPlaceholder) return t;
-			t = this;
+			// a part of the path not there yet is made blank on a placeholder, or under one the path goes through (the part of
+			// a prefab not shipped)
+			Transform t = this;
+			bool blank = m_GameObject.isPlaceholder;
 			foreach (string part in name.Split('/'))
 			{
 				if (part.Length == 0) continue;
 				Transform next = t.Child(part);
+				blank |= next is not null && next.m_GameObject.isPlaceholder;
+				if (next is null && !blank) return null;
 				if (next is null)
 				{
 					GameObject go = new GameObject(part, m_GameObject.m_IsAsset) { isPlaceholder = true, layer = m_GameObject.layer };

@@ -83,7 +83,7 @@ public class CampaignTests
 	const string Choose = "UI Root/UI_BattleChoose_New/", Stage = Choose + "secondPanel/UI_BattleChooseLv2_New/map/110101";
 
 	// the main screen: a new character (the warrior) after the opening story battle, if no job test has made one yet
-	static void ToMainScreen()
+	internal static void ToMainScreen()
 	{
 		GameHarness.ToServerChoice();
 		if (GameHarness.Run("tree").Contains("UI_MainUI"))

@@ -1,0 +1,371 @@
+// Stand-in for the game's server: the arena's ladder and its fights, the expedition's stops and the gold robbery's
+// islands. The ladder's first ranks are robots built from the tables (names from random_nickname_info, heroes from
+// hero_info, stronger the higher they stand); players join it below them. The server decides an arena fight as Game.cs
+// does: the side with the higher fight point wins. The expedition's stops and the islands around a player are robots at
+// its level; the client fights them and reports the outcome.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+public static class Pvp
+{
+	public const int Robots = 20, Jade = 50005;
+	static List<Player> s_Ladder;
+	static int s_NextRobot = Robots + 1;
+	static readonly Dictionary<Player, List<Player>> s_Islands = new Dictionary<Player, List<Player>>();
+	// the hired heroes each player has taken today (hero id, 0 hired, 1 hired at the rich rate)
+	static readonly Dictionary<Player, Dictionary<int, int>> s_Hired = new Dictionary<Player, Dictionary<int, int>>();
+	// the expedition: how far each player has come, and the one it faces next
+	static readonly Dictionary<Player, int> s_Schedule = new Dictionary<Player, int>();
+	static readonly Dictionary<Player, Player> s_Expedition = new Dictionary<Player, Player>();
+	// the island being robbed, the rounds (its defence lineups) won so far, and the gold and jade taken
+	static readonly Dictionary<Player, int[]> s_Robbing = new Dictionary<Player, int[]>();
+	static readonly Dictionary<Player, int> s_TopRank = new Dictionary<Player, int>();
+
+	// rank r is Ladder[r - 1]
+	public static List<Player> Ladder
+	{
+		get
+		{
+			if (s_Ladder == null)
+			{
+				s_Ladder = new List<Player>();
+				for (int rank = 1; rank <= Robots; rank++)
+					s_Ladder.Add(Robot(rank, Robots + 1 - rank, 1 + (Robots - rank) / 5));
+			}
+			return s_Ladder;
+		}
+	}
+
+	// a player without an account, its name the table's first, middle and last name parts taken in turn, its heroes the
+	// playable hero rows in turn, all at the level given, on the first places of its lineup
+	public static Player Robot(int n, int level, int heroes)
+	{
+		List<JsonObject> names = Tables.Rows("random_nickname_info");
+		string name = "";
+		for (int type = 1; type <= 3; type++)
+		{
+			List<JsonObject> part = names.Where(r => Math.Min(Tables.Int(r, "NameType"), 3) == type).ToList();
+			if (part.Count > 0)
+				name += (string)part[n % part.Count]["Name"];
+		}
+		List<JsonObject> rows = Tables.Rows("hero_info").Where(r => Tables.Int(r, "ID") < 20000).ToList();
+		Player p = new Player { Pid = n, Name = name };
+		p.Lineup = new int[6];
+		for (int i = 0; i < heroes && i < 6 && rows.Count > 0; i++)
+		{
+			Hero h = p.NewHero(Tables.Int(rows[(n + i) % rows.Count], "ID"));
+			h.level = level;
+			p.Lineup[i] = h.index;
+			p.FightPoint += Power(h);
+		}
+		p.PvPLineup = p.Lineup;
+		p.DefLineup = new[] { p.Lineup };
+		p.Flush(new J());
+		return p;
+	}
+
+	// a hero's fight point as the client counts it (HeroWrapper.GetHeroCombatPower): its row's stats at its level,
+	// hit points, attack, defence and speed weighed 0.03, 0.15, 0.3, 0.25, and 8 for each skill level
+	public static int Power(Hero h)
+	{
+		JsonObject row = Tables.Row("hero_info", "ID", h.id);
+		Func<string, float> stat = s => Tables.Int(row, "Base" + s) + Tables.Int(row, "Ratio" + s) * (h.level - 1);
+		return (int)(stat("HP") * 0.03f + stat("ATK") * 0.15f + stat("DEF") * 0.3f + stat("SPD") * 0.25f) + 8 * (h.SkillLevel.Sum() - h.SkillLevel[4] - h.SkillLevel[5]);
+	}
+
+	public static bool IsRobot(Player p) => p.Uid == 0;
+
+	public static int Rank(Player p)
+	{
+		if (!Ladder.Contains(p))
+			Ladder.Add(p);
+		int rank = Ladder.IndexOf(p) + 1;
+		s_TopRank[p] = Math.Min(rank, s_TopRank.TryGetValue(p, out int top) ? top : rank);
+		return rank;
+	}
+
+	public static int TopRank(Player p) => Rank(p) > 0 ? s_TopRank[p] : 0;
+
+	// whom a player may challenge: below the tenth, the three just above (the nearest first, as the client counts
+	// them back); in the top ten, anyone there
+	public static List<Player> Targets(Player p)
+	{
+		int rank = Rank(p);
+		return rank > 10 ? Ladder.GetRange(rank - 4, 3).AsEnumerable().Reverse().ToList() : Ladder.Take(rank - 1).Reverse().Take(3).ToList();
+	}
+
+	// the one a challenge's index names: below the tenth, an index into the targets; in the top ten, the rank
+	public static Player Target(Player p, int index)
+	{
+		if (Rank(p) > 10)
+			return index >= 0 && index < 3 ? Targets(p)[index] : null;
+		return index >= 1 && index <= 10 && index <= Ladder.Count ? Ladder[index - 1] : null;
+	}
+
+	public static void Register()
+	{
+		Dictionary<string, Func<Req, J>> r = Program.Routes;
+		r["/game/battle/pvptargetlist"] = q => Program.Ok(new J
+		{
+			["Rank"] = Rank(q.P), ["TopRank"] = TopRank(q.P), ["WorshipCount"] = 0, ["PvPCD"] = 0,
+			["TargetList"] = Targets(q.P).Select(Entry).ToArray(), ["Top10List"] = Ladder.Take(10).Select(Entry).ToArray(),
+		});
+		r["/game/battle/pvptargetinfo"] = q => Game.PlayerInfo(q, Target(q.P, q.Int("index")));
+		r["/game/battle/getplayerinfo"] = q => Game.PlayerInfo(q, World.FindPlayer(q.Int("id")) ?? Ladder.FirstOrDefault(p => IsRobot(p) && p.Pid == q.Int("id")));
+		r["/game/battle/pvpbattleresult"] = Fight;
+
+		r["/game/battle/getplundertarget"] = q => Program.Ok(new J
+		{
+			["Exploit"] = q.P.Exploit, ["PlunderTimes"] = 0, ["NoFightTime"] = 0, ["Targets"] = Islands(q.P).Select(Island).ToArray(),
+		});
+		r["/game/battle/resetplundertarget"] = q =>
+		{
+			s_Islands.Remove(q.P);
+			return Program.Ok(new J { ["Targets"] = Islands(q.P).Select(Island).ToArray() });
+		};
+		r["/game/battle/refreshplundertarget"] = q =>
+		{
+			int index = q.Int("index");
+			if (index < 0 || index >= Islands(q.P).Count)
+				return Program.Err(1, "no such island");
+			Islands(q.P)[index] = Islander(q.P, index);
+			return Program.Ok(new J { ["Target"] = Island(Islands(q.P)[index]), ["Index"] = index });
+		};
+		r["/game/battle/getplundertargetinfo"] = q =>
+		{
+			Player foe = Islands(q.P).ElementAtOrDefault(q.Int("index"));
+			if (foe == null)
+				return Program.Err(1, "no such island");
+			return Program.Ok(new J { ["Name"] = foe.Name, ["Leader"] = foe.Main.id, ["FightPoint"] = foe.FightPoint, ["Round"] = 0, ["targetinfo"] = Game.DefInfo(foe) });
+		};
+		r["/game/battle/getexpeditioninfo"] = q => Expedition(q.P, Foe(q.P));
+		r["/game/battle/refreshexpedition"] = q =>
+		{
+			s_Expedition.Remove(q.P);
+			return Expedition(q.P, Foe(q.P));
+		};
+		r["/game/battle/expeditionrequest"] = q =>
+		{
+			Player foe = Foe(q.P);
+			return foe == null ? Program.Err(1, "expedition over") : Program.Ok(new J { ["Leader"] = foe.Leader, ["Lineup"] = Game.LineUps(foe, foe.Lineup) });
+		};
+		r["/game/battle/expeditionresult"] = Expedited;
+
+		r["/game/shop/gethireinfo"] = q => Program.Ok(new J { ["Mercenaries"] = Mercenaries(q.P).Select(m => m.Item2).ToArray() });
+		r["/game/shop/hire"] = Hire;
+
+		r["/game/battle/plunderrequest"] = Rob;
+		r["/game/battle/plunderresult"] = Robbed;
+		r["/game/battle/giveupplunder"] = q =>
+		{
+			s_Robbing.Remove(q.P);
+			return Program.Ok(new J { ["Exploit"] = q.P.Exploit, ["result"] = 0 });
+		};
+	}
+
+	// the expedition's fifteen stops: robots at the player's level, one hero more every third stop
+	public const int Stops = 15;
+
+	static int Schedule(Player p) => s_Schedule.TryGetValue(p, out int n) ? n : 0;
+
+	static Player Foe(Player p)
+	{
+		if (!s_Expedition.ContainsKey(p) && Schedule(p) < Stops)
+			s_Expedition[p] = Robot(s_NextRobot++, p.Level, 1 + Schedule(p) / 3);
+		return s_Expedition.TryGetValue(p, out Player foe) ? foe : null;
+	}
+
+	static J Expedition(Player p, Player foe) => Program.Ok(new J
+	{
+		["Schedule"] = Schedule(p), ["LockPos"] = 0,
+		["Target"] = foe == null ? null : new J { ["Name"] = foe.Name, ["Leader"] = foe.Main.id, ["Weapon"] = 0, ["SkillBadge"] = 0, ["Lv"] = foe.Level },
+	});
+
+	// a fight's report: the heroes' hit and skill points (index, hp, sp in hundredths) kept, the foe's too where it held;
+	// stars won move on to the next stop, with ten honor a star
+	static J Expedited(Req q)
+	{
+		Player me = q.P, foe = Foe(me);
+		if (foe == null)
+			return Program.Err(1, "expedition over");
+		foreach (int[] row in Rows(q.Str("heros")))
+			if (row.Length >= 3 && me.Hero(row[0]) != null)
+			{
+				me.Hero(row[0]).HP = row[1];
+				me.Hero(row[0]).SP = row[2];
+			}
+		int stars = q.Int("result");
+		if (stars > 0)
+		{
+			me.Honor += 10 * stars;
+			s_Schedule[me] = Schedule(me) + 1;
+			s_Expedition.Remove(me);
+		}
+		else
+		{
+			int[][] targets = Rows(q.Str("targets"));
+			for (int i = 0; i < targets.Length && i < foe.Lineup.Length; i++)
+				if (targets[i] != null && targets[i].Length >= 2 && foe.Hero(foe.Lineup[i]) != null)
+				{
+					foe.Hero(foe.Lineup[i]).HP = targets[i][0];
+					foe.Hero(foe.Lineup[i]).SP = targets[i][1];
+				}
+		}
+		return Program.Ok(new J { ["Honor"] = me.Honor });
+	}
+
+	// a JSON array of number arrays (a null row stays null)
+	static int[][] Rows(string json)
+	{
+		try
+		{
+			if (JsonNode.Parse(json) is JsonArray a)
+				return a.Select(n => n is JsonArray row ? row.Select(v => v is JsonValue x && x.TryGetValue(out int i) ? i : 0).ToArray() : null).ToArray();
+		}
+		catch (System.Text.Json.JsonException) { }
+		return new int[0][];
+	}
+
+	// the heroes for hire: hero_info's mercenaries (identity 9) at the player's level, for gold (a thousand, a hundred more
+	// a level), five fights each (ten at the rich rate, paid double)
+	static List<(int, J)> Mercenaries(Player p)
+	{
+		Dictionary<int, int> hired = s_Hired.TryGetValue(p, out Dictionary<int, int> h) ? h : new Dictionary<int, int>();
+		return Tables.Rows("hero_info").Where(r => Tables.Int(r, "Identity") == 9).Select(r => (Tables.Int(r, "ID"), new J
+		{
+			["id"] = Tables.Int(r, "ID"), ["lv"] = p.Level, ["star"] = Math.Max(1, Tables.Int(r, "InitStar")), ["rare"] = 1, ["lengend"] = 0,
+			["cost"] = new[] { Player.Coin, 1000, 100 }, ["type"] = hired.TryGetValue(Tables.Int(r, "ID"), out int type) ? type : -1, ["hotpot"] = 0,
+		})).ToList();
+	}
+
+	static J Hire(Req q)
+	{
+		Player me = q.P;
+		int type = q.Int("type");
+		(int id, J info) = Mercenaries(me).ElementAtOrDefault(q.Int("index"));
+		if (info == null)
+			return Program.Err(1, "no such hero");
+		if ((int)info["type"] != -1)
+			return Program.Err(2, "already hired");
+		int[] cost = (int[])info["cost"];
+		if (!me.Spend(cost[0], (type == 1 ? 2 : 1) * (cost[2] * (me.Level - 1) + cost[1])))
+			return Program.Err(4, "not enough");
+		if (!s_Hired.ContainsKey(me))
+			s_Hired[me] = new Dictionary<int, int>();
+		s_Hired[me][id] = type;
+		me.NewHero(id).limittime = type == 1 ? 10 : 5;
+		return Program.Ok();
+	}
+
+	// the islands around a player's: five, and one more for each that its exploit opens (gold_rob_configure's Island_Open)
+	static List<Player> Islands(Player p)
+	{
+		if (!s_Islands.TryGetValue(p, out List<Player> list))
+			s_Islands[p] = list = new List<Player>();
+		int count = 5 + Tables.Ints(Tables.Rows("gold_rob_configure").FirstOrDefault(), "Island_Open").Count(need => p.Exploit >= need);
+		while (list.Count < count)
+			list.Add(Islander(p, list.Count));
+		return list;
+	}
+
+	// a robot at the player's level, one hero more every second island, holding a thousand gold a level
+	static Player Islander(Player p, int index)
+	{
+		Player robot = Robot(s_NextRobot++, p.Level, 1 + index / 2);
+		robot.Items[Player.Coin] = 1000 * p.Level;
+		return robot;
+	}
+
+	// an island as the map shows it: a tenth of its gold and jade to take, and a sweep ticket as its award
+	static J Island(Player p) => new J
+	{
+		["rt"] = 0, ["Leader"] = p.Main.id, ["Name"] = p.Name, ["Lv"] = p.Level, ["Coins"] = p.Count(Player.Coin) / 10, ["Jade"] = p.Count(Jade) / 10,
+		["Exploit"] = p.Exploit, ["Award"] = new[] { Game.Ticket, 1 },
+	};
+
+	// a raid: after the robbery's first (flag 11), it costs gold by the main hero's level (gold_rob_consume)
+	static J Rob(Req q)
+	{
+		Player me = q.P, foe = Islands(me).ElementAtOrDefault(q.Int("index"));
+		if (foe == null)
+			return Program.Err(1, "no such island");
+		if (me.Flag(11) && !me.Spend(Player.Coin, Tables.Int(Tables.Rows("gold_rob_consume").FirstOrDefault(r => Tables.Int(r, "Level") == me.Level), "Gold")))
+			return Program.Err(1, "not enough gold");
+		s_Robbing[me] = new[] { q.Int("index"), 0, 0, 0 };
+		return Program.Ok(new J { ["lineupattacker"] = Game.TargetInfo(me, me.AtkLineup, me.AtkLeader), ["lineupdefender"] = Game.DefInfo(foe), ["BattleSeed"] = (long)Program.Now });
+	}
+
+	// a round fought (the robbery's first one done, flag 11): the attackers' hit points (in hundredths) kept; a round won
+	// takes its share of the island's gold and jade (gold_rob_configure: one lineup keeps DefGiftbox percent back, two or
+	// three share by TwoDefArray or DefArray), the last one the rest and the island itself: its award, exploit of a tenth
+	// of its gold, and a new island in its place
+	static J Robbed(Req q)
+	{
+		Player me = q.P;
+		if (!s_Robbing.TryGetValue(me, out int[] robbing))
+			return Program.Err(1, "no raid");
+		me.FlagValue |= 1L << 11;
+		int[] hp = q.Ints("herohp");
+		for (int i = 0; i < hp.Length && i < me.AtkLineup.Length; i++)
+			if (me.Hero(me.AtkLineup[i]) != null)
+				me.Hero(me.AtkLineup[i]).HP = hp[i];
+		if (q.Int("result") > 0)
+		{
+			Player foe = Islands(me)[robbing[0]];
+			JsonObject config = Tables.Rows("gold_rob_configure").FirstOrDefault();
+			int rounds = foe.DefLineup.Length;
+			int share = rounds == 1 ? 100 - Tables.Int(config, "DefGiftbox") : Tables.Int(config, (rounds == 2 ? "TwoDefArray" : "DefArray") + (robbing[1] + 1));
+			J island = Island(foe);
+			int gold = (int)island["Coins"], jade = (int)island["Jade"];
+			bool last = ++robbing[1] >= rounds;
+			me.Give(Player.Coin, last ? gold - robbing[2] : gold * share / 100);
+			me.Give(Jade, last ? jade - robbing[3] : jade * share / 100);
+			robbing[2] += gold * share / 100;
+			robbing[3] += jade * share / 100;
+			if (last)
+			{
+				me.GiveAll(new[] { (int[])island["Award"] });
+				me.Exploit += gold / 10;
+				Islands(me)[robbing[0]] = Islander(me, robbing[0]);
+				s_Robbing.Remove(me);
+			}
+		}
+		return Program.Ok(new J { ["Exploit"] = me.Exploit, ["result"] = q.Int("result") });
+	}
+
+	static J Entry(Player p) => new J
+	{
+		["Leader"] = p.Main.id, ["Name"] = p.Name, ["WeaponStar"] = p.Other()["weaponstar"], ["Rank"] = Rank(p), ["WorshipCount"] = 0,
+		["Pid"] = p.Pid, ["SkillBadge"] = 0, ["SkillBadgeRare"] = 0,
+	};
+
+	// a challenge: one of the day's tries; a win over a higher rank swaps the two places
+	static J Fight(Req q)
+	{
+		Player me = q.P, foe = Target(me, q.Int("index"));
+		if (foe == null || foe == me)
+			return Program.Err(1, "no such target");
+		if (me.PvPPower <= 0)
+			return Program.Err(1, "no arena tries");
+		me.PvPPower--;
+		int myRank = Rank(me), foeRank = Rank(foe);
+		bool win = me.FightPoint >= foe.FightPoint;
+		J replay = new J
+		{
+			["Result"] = win ? 1 : 2, ["BattleNodes"] = new object[0], ["Attacker"] = Game.TargetInfo(me, me.Lineup, me.Leader),
+			["Defender"] = Game.TargetInfo(foe, foe.PvPLineup, foe.PvPLeader), ["AttackerName"] = me.Name, ["DefenderName"] = foe.Name,
+			["AttackerID"] = me.Pid, ["DefenderID"] = IsRobot(foe) ? 0 : foe.Pid, ["Time"] = Program.Now, ["AttackerRank"] = myRank, ["DefenderRank"] = foeRank,
+			["FightBack"] = 0, ["AttackerFightPoint"] = me.FightPoint, ["DefenderFightPoint"] = foe.FightPoint,
+		};
+		if (win && foeRank < myRank)
+		{
+			Ladder[foeRank - 1] = me;
+			Ladder[myRank - 1] = foe;
+		}
+		me.ArenaPoint += win ? 2 : 1;
+		Game.Report(replay);
+		return Program.Ok(new J { ["Rank"] = Rank(me), ["TopRank"] = TopRank(me), ["PvPCD"] = 0, ["ArenaPoint"] = me.ArenaPoint, ["replay"] = replay });
+	}
+}

@@ -1,0 +1,144 @@
+using Xunit;
+
+// The fights against other players and the server's opponents, as a player goes through them with the Player's commands,
+// each from the main screen and back to it.
+[Collection("Game jobs pvp")]
+public class PvpTests
+{
+	const string Main = "UI Root/UI_MainUI/bottom/bottom1/";
+
+	// the arena: a new player stands below the twenty robots of the ladder, with the three just above on the tower; the
+	// nearest is challenged with the team (its main hero cannot leave it), fought to the end screen, and its rank taken
+	[Fact]
+	public void ArenaChallengeTakesTheRankAbove()
+	{
+		CampaignTests.ToMainScreen();
+		GameHarness.Run("click " + Main + "1901/obj_btn");
+		string arena = GameHarness.WaitFor("three20");
+		Assert.Contains("mingci  \"Rank 21\"", arena);
+		Assert.Contains("cost1  \"5/5\"", arena);
+		GameHarness.Run("click ArenaItem/Arena_tower/Arena_tower3(Clone)/pos2/three20");
+		string attack = GameHarness.WaitFor("ksjg_button");
+		Assert.Contains("difang_wenzi  \"BoldAshFox\"", attack);
+		GameHarness.Run("click UI Root/UI_ArenaAttack/UI_Formation_ArenaAttack/anniu/tiaozhangannoiu/anniu/zhengxinganniu_bg", "wait 1",
+			"click UI Root/UI_ArenaAttack/PanelParen/gong/xingxi/ScrollView/10001");
+		Assert.Contains("\"" + GameData.GetLocalText("UI_Formation_ArenaAttack", "OffLineTips2") + "\"", GameHarness.Run("tree"));
+		GameHarness.Run("wait 1", "click UI Root/UI_ArenaAttack/UI_Formation_ArenaAttack/anniu/tiaozhangannoiu/anniu/zhengxinganniu_bg", "wait 1",
+			"click UI Root/UI_ArenaAttack/ksjg_button/ksjg");
+		// the end screen: won, the rank taken from the one beaten, back in the arena with a try less, then the main screen
+		string end = GameHarness.WaitFor("jingjichang", 300);
+		Assert.Contains("title  \"" + GameData.GetLocalText("UI_PVPBattleEnd", "Win") + "\"", end);
+		Assert.Contains("shuju  \"20\"", end);
+		GameHarness.Run("wait 2", "click UI Root/UI_PVPBattleEnd/jixumaoxian/zhizuoyici");
+		arena = GameHarness.WaitFor("three19");
+		Assert.Contains("mingci  \"Rank 20\"", arena);
+		Assert.Contains("cost1  \"4/5\"", arena);
+		GameHarness.Run("click UI Root/UI_Arena/fanhui/liaolifanhui");
+		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
+	}
+
+	// gold robbery: the islands around the player's, robots at its level; the first spied on and attacked, first with no
+	// hero in the team (the client's message), then with the main hero; the fight's gold, award and exploit on the end
+	// screen and on the robbery's map
+	[Fact]
+	public void RobberyTakesAnIslandsGoldAndAward()
+	{
+		const string Attack = "UI Root/UI_RobGoldFormationAttack/", List = Attack + "UI_Formation_AttackRobGold/anniu/tiaozhangannoiu/anniu/zhengxinganniu_bg";
+		CampaignTests.ToMainScreen();
+		int gold = PlayerData.Coin;
+		GameHarness.Run("click " + Main + "1902/obj_btn");
+		Assert.Contains("zdcost  \"LV.", GameHarness.WaitFor("btn_pf"));
+		GameHarness.Run("click UI Root/UI_RobGold/0/pathFinding/btn_pf", "click UI Curtain/uiParent/uiHeadTip/0/zhenchabutton/zhuangbei");
+		Assert.Contains("dyzl2_shuzi  \"Sweep ticket\"", GameHarness.WaitFor("ksjg_button"));
+		GameHarness.Run("click " + List, "wait 1", "click " + Attack + "PanelParen/gong/xingxi/ScrollView/10001", "click " + List, "wait 1", "click " + Attack + "ksjg_button/ksjg");
+		Assert.Contains("\"" + GameData.GetLocalText("UI_RobGoldFormationAttack", "NoHeroAlive") + "\"", GameHarness.WaitFor(GameData.GetLocalText("UI_RobGoldFormationAttack", "NoHeroAlive")));
+		GameHarness.Run("wait 3", "click " + List, "wait 1", "click " + Attack + "PanelParen/gong/xingxi/ScrollView/10001", "click " + List, "wait 1", "click " + Attack + "ksjg_button/ksjg");
+		string end = GameHarness.WaitFor("qiangduo", 300);
+		Assert.Contains("title  \"" + GameData.GetLocalText("UI_PVPBattleEnd", "Win") + "\"", end);
+		end = GameHarness.Run("wait 10", "tree");
+		Assert.Contains("shuzhi  \"+10\"", end);
+		Assert.Contains("shuzhi  \"+1\"", end);
+		GameHarness.Run("click UI Root/UI_PVPBattleEnd/jixumaoxian/zhizuoyici");
+		string map = GameHarness.WaitFor("btn_pf");
+		Assert.Equal(gold + 100, PlayerData.Coin);
+		Assert.Contains("lbl  \"" + (gold + 100) + "\"", map);
+		GameHarness.Run("wait 2", "click UI Curtain/uiParent/fanhui/btn_fanhui");
+		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
+	}
+
+	// the expedition from the world map: fifteen stops of robots at the player's level; the first spied on, attacked with
+	// no hero (the client's message), then with the main hero; the win's honor on the end screen and the expedition's
+	// own screen one stop further; back through the world map to the main screen
+	[Fact]
+	public void ExpeditionWinMovesOnAndGivesHonor()
+	{
+		const string Hero = "UI Root/UI_ExpeditionHero/", List = Hero + "UI_ExpeditionAtk/anniu/tiaozhangannoiu/anniu/zhengxinganniu_bg";
+		CampaignTests.ToMainScreen();
+		GameHarness.Run("click UI Root/UI_MainUI/bottom/flex/flex_btn");
+		GameHarness.WaitFor("map_01");
+		GameHarness.Run("click worldmap/map_01/Expedition");
+		Assert.Contains("cost3  \"0/15\"", GameHarness.WaitFor("btn_pf"));
+		GameHarness.Run("click UI Root/UI_Expedition/zhongxin/0/pathFinding/btn_pf");
+		GameHarness.WaitFor("UI_ExpeditionAtk");
+		GameHarness.Run("click " + Hero + "ksjg_button/ksjg");
+		Assert.Contains("\"" + GameData.GetLocalText("UI_ExpeditionHero", "Nohero") + "\"", GameHarness.Run("tree"));
+		GameHarness.Run("click " + List, "wait 1", "click " + Hero + "PanelParen/gong/xingxi/ScrollView/10001", "click " + List, "wait 1", "click " + Hero + "ksjg_button/ksjg");
+		Assert.Contains("shuzhi  \"+30\"", GameHarness.WaitFor("UI_ExpeditionWin", 300));
+		GameHarness.Run("wait 3", "click UI Root/UI_ExpeditionWin/jixumaoxian/zhizuoyici");
+		string expedition = GameHarness.WaitFor("btn_pf");
+		Assert.Contains("cost3  \"1/15\"", expedition);
+		Assert.Contains("team_wenzi  \"30\"", expedition);
+		GameHarness.Run("wait 2", "click UI Root/UI_Expedition/fanhui/btn_fanhui");
+		GameHarness.WaitFor("liaolifanhui");
+		GameHarness.Run("wait 2", "click UI Root/UI_WorldMap/fanhui/liaolifanhui");
+		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
+	}
+
+	// the world boss from the world map: its lair, today's boss open with a fight left, the fight against it in the game's
+	// battle until its time runs out, the damage on the end screen and in the lair (its best damage and rank, no fight
+	// left); back to the town through the world map
+	[Fact]
+	public void WorldBossFightCountsItsDamage()
+	{
+		CampaignTests.ToMainScreen();
+		GameHarness.Run("click UI Root/UI_MainUI/bottom/flex/flex_btn");
+		GameHarness.WaitFor("map_01");
+		GameHarness.Run("click worldmap/map_01/WorldBoss");
+		Assert.Contains("cost1  \"1/1\"", GameHarness.WaitFor("cost1  \"1/1\""));
+		GameHarness.Run("click UI Root/UI_WorldBoss/fuhuo_bouttom/chuji/ksjg", "wait 1", "click UI Curtain/UI_ConfirmDialogModel2/ok_btn/ok");
+		string end = GameHarness.WaitFor("UI_WorldBossBattleEnd", 300);
+		int damage = (int)UI_WorldBoss.WorldBossInfo.RecentDamage;
+		Assert.True(damage > 0);
+		Assert.Contains("tiaozhan_shuzi  \"" + damage + "\"", end);
+		GameHarness.Run("wait 3", "click UI Root/UI_WorldBossBattleEnd/get/get_btn");
+		string lair = GameHarness.WaitFor("cost1  \"0/1\"");
+		Assert.Contains(string.Format(GameData.GetLocalText("UI_WorldBoss", "RankNum"), 1), lair);
+		GameHarness.Run("wait 2", "click UI Root/UI_WorldBoss/fanhui/btn_fanhui");
+		GameHarness.WaitFor("liaolifanhui");
+		GameHarness.Run("wait 2", "click worldmap/map_01/LV_Town01");
+		Assert.Contains("LV_Town01", GameHarness.WaitFor("UI_MainUI", 60));
+	}
+
+	// the tower from the world map: its hall at the first floor with the floor's three goals, the floor fought and won,
+	// its reward on the pass screen and in the gold, the hall at the next floor; back to the world map
+	[Fact]
+	public void TowerFloorIsWonAndTheNextOpens()
+	{
+		CampaignTests.ToMainScreen();
+		int gold = PlayerData.Coin;
+		GameHarness.Run("click UI Root/UI_MainUI/bottom/flex/flex_btn");
+		GameHarness.WaitFor("map_01");
+		GameHarness.Run("click worldmap/map_01/Tower");
+		Assert.Contains("\"·Defeat 1 enemies\"", GameHarness.WaitFor("UI_EchoChromeMain"));
+		GameHarness.Run("wait 2", "click UI Root/UI_EchoChromeMain/jiantou");
+		GameHarness.WaitFor("UI_EchoChromePass", 300);
+		Assert.Contains("num  \"×100\"", GameHarness.WaitFor("huodeyaoshi"));
+		Assert.Equal(gold + 100, PlayerData.Coin);
+		GameHarness.Run("wait 2", "click UI Root/UI_EchoChromePass/huodeyaoshi/jixumaoxian/siliao");
+		Assert.Contains("\"·Defeat 2 enemies\"", GameHarness.WaitFor("UI_EchoChromeMain"));
+		GameHarness.Run("wait 2", "click UI Root/UI_EchoChromeMain/fanhui/liaolifanhui");
+		GameHarness.WaitFor("liaolifanhui");
+		GameHarness.Run("wait 2", "click worldmap/map_01/LV_Town01");
+		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI", 60));
+	}
+}
