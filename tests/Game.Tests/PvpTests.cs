@@ -48,6 +48,18 @@ public class PvpTests
 		int gold = PlayerData.Coin;
 		GameHarness.Run("click " + Main + "1902/obj_btn");
 		Assert.Contains("zdcost  \"LV.", GameHarness.WaitFor("btn_pf"));
+		// the first island's gold to take (a hundred a level of the player's, who may have levelled up by now), a tenth of it exploit
+		int take = UI_RobGold.s_RobGoldInfo.Targets[0].Coins;
+		Assert.Equal(100 * PlayerData.GetPlayerLv(), take);
+		// and the drift bottle on that island (if one is left there), which goes to the plunder's winner too
+		int bottle = 0;
+		if (PlayerData.DriftBottle.TryGetValue(0, out NTM_DriftBottle drift))
+		{
+			tbl_DriftBottleInfo info = GameData.GetDriftBottleInfo(drift.id);
+			for (int i = 0; i < info.RewardID.Length && i < info.RewardNum.Length; i++)
+				if (info.RewardID[i] == 50002)
+					bottle += info.RewardNum[i];
+		}
 		GameHarness.Run("click UI Root/UI_RobGold/0/pathFinding/btn_pf", "click UI Curtain/uiParent/uiHeadTip/0/zhenchabutton/zhuangbei");
 		Assert.Contains("dyzl2_shuzi  \"Sweep ticket\"", GameHarness.WaitFor("ksjg_button"));
 		GameHarness.Run("click " + List, "wait 1", "click " + Attack + "PanelParen/gong/xingxi/ScrollView/10001", "click " + List, "wait 1", "click " + Attack + "ksjg_button/ksjg");
@@ -56,12 +68,18 @@ public class PvpTests
 		string end = GameHarness.WaitFor("qiangduo", 300);
 		Assert.Contains("title  \"" + GameData.GetLocalText("UI_PVPBattleEnd", "Win") + "\"", end);
 		end = GameHarness.Run("wait 10", "tree");
-		Assert.Contains("shuzhi  \"+10\"", end);
+		Assert.Contains("shuzhi  \"+" + take / 10 + "\"", end);
 		Assert.Contains("shuzhi  \"+1\"", end);
 		GameHarness.Run("click UI Root/UI_PVPBattleEnd/jixumaoxian/zhizuoyici");
+		// the island's drift bottle, when one was there: the first tap hands it out (its dialog, closed), a second leaves
+		if (bottle > 0)
+		{
+			Assert.Contains("num  \"X" + bottle + "\"", GameHarness.WaitFor("UI_MissionDialog"));
+			GameHarness.Run("click UI Curtain/UI_MissionDialog/get/get_btn", "wait 1", "click UI Root/UI_PVPBattleEnd/jixumaoxian/zhizuoyici");
+		}
 		string map = GameHarness.WaitFor("btn_pf");
-		Assert.Equal(gold + 100, PlayerData.Coin);
-		Assert.Contains("lbl  \"" + (gold + 100) + "\"", map);
+		Assert.Equal(gold + take + bottle, PlayerData.Coin);
+		Assert.Contains("lbl  \"" + (gold + take + bottle) + "\"", map);
 		GameHarness.Run("wait 2", "click UI Curtain/uiParent/fanhui/btn_fanhui");
 		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
 	}
