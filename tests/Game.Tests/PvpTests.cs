@@ -119,22 +119,31 @@ public class PvpTests
 	public void WorldBossFightCountsItsDamage()
 	{
 		CampaignTests.ToMainScreen();
-		GameHarness.Run("click UI Root/UI_MainUI/bottom/flex/flex_btn");
-		GameHarness.WaitFor("map_01");
-		GameHarness.Run("click worldmap/map_01/WorldBoss");
-		Assert.Contains("cost1  \"1/1\"", GameHarness.WaitFor("cost1  \"1/1\""));
-		GameHarness.Run("click UI Root/UI_WorldBoss/fuhuo_bouttom/chuji/ksjg", "wait 1", "click UI Curtain/UI_ConfirmDialogModel2/ok_btn/ok");
-		string end = GameHarness.WaitFor("UI_WorldBossBattleEnd", 300);
-		int damage = (int)UI_WorldBoss.WorldBossInfo.RecentDamage;
-		Assert.True(damage > 0);
-		Assert.Contains("tiaozhan_shuzi  \"" + damage + "\"", end);
-		GameHarness.Run("wait 3", "click UI Root/UI_WorldBossBattleEnd/get/get_btn");
-		string lair = GameHarness.WaitFor("cost1  \"0/1\"");
-		Assert.Contains(string.Format(GameData.GetLocalText("UI_WorldBoss", "RankNum"), 1), lair);
-		GameHarness.Run("wait 2", "click UI Root/UI_WorldBoss/fanhui/btn_fanhui");
-		GameHarness.WaitFor("liaolifanhui");
-		GameHarness.Run("wait 2", "click worldmap/map_01/LV_Town01");
-		Assert.Contains("LV_Town01", GameHarness.WaitFor("UI_MainUI", 60));
+		// main's gate on the world map (sequence_info): the world boss opens at a level this character is below by now;
+		// the gate's level put at the character's for this fight, then back
+		tbl_SystemOpenInfo gate = GameData.GetData<tbl_SystemOpenInfo>().Find(r => r.FuncName == "UI_WorldBoss");
+		int open = gate.OpenParam;
+		gate.OpenParam = System.Math.Min(open, PlayerData.GetPlayerLv());
+		try
+		{
+			GameHarness.Run("click UI Root/UI_MainUI/bottom/flex/flex_btn");
+			GameHarness.WaitFor("map_01");
+			GameHarness.Run("click worldmap/map_01/WorldBoss");
+			Assert.Contains("cost1  \"1/1\"", GameHarness.WaitFor("cost1  \"1/1\""));
+			GameHarness.Run("click UI Root/UI_WorldBoss/fuhuo_bouttom/chuji/ksjg", "wait 1", "click UI Curtain/UI_ConfirmDialogModel2/ok_btn/ok");
+			string end = GameHarness.WaitFor("UI_WorldBossBattleEnd", 300);
+			int damage = (int)UI_WorldBoss.WorldBossInfo.RecentDamage;
+			Assert.True(damage > 0);
+			Assert.Contains("tiaozhan_shuzi  \"" + damage + "\"", end);
+			GameHarness.Run("wait 3", "click UI Root/UI_WorldBossBattleEnd/get/get_btn");
+			string lair = GameHarness.WaitFor("cost1  \"0/1\"");
+			Assert.Contains(string.Format(GameData.GetLocalText("UI_WorldBoss", "RankNum"), 1), lair);
+			GameHarness.Run("wait 2", "click UI Root/UI_WorldBoss/fanhui/btn_fanhui");
+			GameHarness.WaitFor("liaolifanhui");
+			GameHarness.Run("wait 2", "click worldmap/map_01/LV_Town01");
+			Assert.Contains("LV_Town01", GameHarness.WaitFor("UI_MainUI", 60));
+		}
+		finally { gate.OpenParam = open; }
 	}
 
 	// the tower from the world map: its hall at the first floor with the floor's three goals, the floor fought and won,
