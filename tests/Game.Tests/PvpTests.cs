@@ -30,7 +30,8 @@ public class PvpTests
 		Assert.Contains("title  \"" + GameData.GetLocalText("UI_PVPBattleEnd", "Win") + "\"", end);
 		Assert.Contains("shuju  \"20\"", end);
 		GameHarness.Run("wait 2", "click UI Root/UI_PVPBattleEnd/jixumaoxian/zhizuoyici");
-		arena = GameHarness.WaitFor("three19");
+		GameHarness.WaitFor("three19");
+		arena = GameHarness.WaitFor("cost1  \"4/5\"");
 		Assert.Contains("mingci  \"Rank 20\"", arena);
 		Assert.Contains("cost1  \"4/5\"", arena);
 		GameHarness.Run("click UI Root/UI_Arena/fanhui/liaolifanhui");
