@@ -8,8 +8,9 @@ using Xunit;
 
 // The tavern, the shops, recharge and packages, the lucky cat and the big wheel, each from the town's main screen with
 // the Player's commands, back to the main screen at its end. What a purchase costs is the player's own money, as the
-// jobs before left it: where it is too little, the client's message is what the player sees.
-[Collection("Game jobs")]
+// jobs before left it: where it is too little, the client's message is what the player sees. Their collection runs after
+// the jobs that fight with the team as the account made it: the first heroes a player calls join the team.
+[Collection("Game jobs shops")]
 public class ShopJobTests
 {
 	const string Main = "UI Root/UI_MainUI/", Pubs = "UI Root/UI_Pubs_New/", Call = Pubs + "jiuguan/yingxiong_da/da_button/";
@@ -255,7 +256,7 @@ public class ShopJobTests
 // The rules the purchases rest on, at the server stand-in as a second client with a new character: goods for money are
 // answered unpaid (100) with nothing given, VIP goods ask the VIP level; goods for gold or diamonds, bought again and
 // again, are refused once the money is too little, and nothing is given then.
-[Collection("Game jobs")]
+[Collection("Game jobs shops")]
 public class ShopRuleTests
 {
 	HttpClient m_Client;
