@@ -131,6 +131,12 @@ public static class Program
 			prefab.transform.Find("info/btn/rareup/item/biaoqian2").GetComponent<UISprite>().spriteName = "biaoqian2@button";
 		if (path == "Prefabs/UI/Equipment/UI_EquipPowerUp")
 			prefab.transform.Find("info/yingxiongzhuangbei/zhuangbeifenye/qianghuabutton/biaoqian2/biaoqian2").GetComponent<UISprite>().spriteName = "biaoqian2@button";
+		// the equipment list's first row and the place of the next: the game tells a row's hero from where it lies
+		if (path == "Prefabs/UI/Equipment/UI_Equipment")
+		{
+			prefab.transform.Find("items/ScrollView/item").localPosition = new Vector3(0f, 182f, 0f);
+			prefab.transform.Find("items/ScrollView/pos2").localPosition = new Vector3(0f, 62f, 0f);
+		}
 		// the story's root: its interface root holds the story's camera, and the story's interface (UI_Story) once the
 		// story makes it
 		if (path == "Prefabs/UI/Story/StoryRoot")
