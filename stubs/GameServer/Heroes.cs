@@ -246,6 +246,30 @@ public static class Heroes
 			return true;
 		});
 
+		// the collection's medals (tag, medalindex 0-4, lv the tier 0-3): a tier is bought once, at its player level, for
+		// its Medal_money pair, and worn at once; a bought tier can be worn again. Each medal keeps six bits of the tag's
+		// value: four for its bought tiers, two for the tier worn (NTM_MedalData)
+		r["/game/shop/buymedal"] = q =>
+		{
+			JsonObject set = Tables.Row("hero_tag_collection", "ID", q.Int("tag"));
+			int m = q.Int("medalindex"), lv = q.Int("lv"), shift = 6 * m;
+			int[] open = Tables.Ints(set, "MedalOpenLevel" + (m + 1)), cost = Tables.Ints(set, "Medal_money" + (m + 1));
+			int value = q.P.TagBuffs.GetValueOrDefault(q.Int("tag"));
+			if (m < 0 || m > 4 || lv < 0 || lv >= open.Length || 2 * lv + 1 >= cost.Length || (value >> shift & 1 << lv) != 0 || q.P.Level < open[lv] || !q.P.Spend(cost[2 * lv], cost[2 * lv + 1]))
+				return Program.Err(1, "can't buy the medal");
+			q.P.TagBuffs[q.Int("tag")] = value & ~(0x30 << shift) | (1 << lv | lv << 4) << shift;
+			return Program.Ok();
+		};
+		r["/game/shop/setmedal"] = q =>
+		{
+			int m = q.Int("medalindex"), lv = q.Int("lv"), shift = 6 * m;
+			int value = q.P.TagBuffs.GetValueOrDefault(q.Int("tag"));
+			if (m < 0 || m > 4 || lv < 0 || lv > 3 || (value >> shift & 1 << lv) == 0)
+				return Program.Err(1, "medal not bought");
+			q.P.TagBuffs[q.Int("tag")] = value & ~(0x30 << shift) | lv << 4 << shift;
+			return Program.Ok();
+		};
+
 		// badges: a hero's Badge[type][pos] holds the index of the badge put there
 		r["/game/hero/makepropertybadge"] = q => Program.Ok(new J { ["lotteryresult"] = new object[0], ["NextBodgeNPC"] = 0, ["npclist"] = new int[0] });
 		r["/game/hero/equip_badge"] = q => WithHero(q, h => SetBadge(h, q.Int("type"), q.Int("pos"), q.Int("id")));

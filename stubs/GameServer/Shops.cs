@@ -54,8 +54,6 @@ public static class Shops
 			return Program.Ok();
 		};
 		r["/game/shop/soultrade"] = q => Program.Ok();
-		r["/game/shop/buymedal"] = q => Program.Ok();
-		r["/game/shop/setmedal"] = q => Program.Ok();
 		r["/game/shop/diamondcoin"] = q => Program.Ok(new J { ["Coin"] = q.P.Count(Player.Coin), ["Count"] = q.P.VipCounts.TryGetValue(8, out int n) ? n : 0 });
 		r["/game/shop/onekeydiamondcoin"] = q => Program.Ok(new J { ["Results"] = new object[0], ["Crits"] = new int[0], ["Count"] = q.P.VipCounts.TryGetValue(8, out int n) ? n : 0 });
 

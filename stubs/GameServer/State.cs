@@ -107,6 +107,8 @@ public class Player
 	public long[] NextFreeTime;
 	public Dictionary<int, int> FlagMap = new Dictionary<int, int>(), VipCounts = new Dictionary<int, int>();
 	public Dictionary<int, J> Combos = new Dictionary<int, J>();
+	// the collection's medals of each tag, packed as NTM_MedalData reads them
+	public Dictionary<int, int> TagBuffs = new Dictionary<int, int>();
 	// an equipment's arousal waiting for its confirmation (activeequip, confirmactive)
 	public int ActiveIndex;
 	public int[] ActiveInfo;
