@@ -159,7 +159,8 @@ public class UI_HeroSkill : MonoBehaviour
 		if (SkillWrapper.HeroSkillLevelUp(m_HeroId, m_HeroSkill[index].ID))
 		{
 			UI_Hero component = base.transform.parent.gameObject.GetComponent<UI_Hero>();
-			component.ResetData(m_HeroId, isUpdate3D: true);
+			// The hero page stays on this tab, so this page stays active and its request below still goes out.
+			component.ResetData(m_HeroId, isUpdate3D: true, isUpdatePage: false);
 			GameObject go = component.transform.Find("info/aim_pos").gameObject;
 			UI_UpTips.CreateBuoyAim(go, m_SkillGrowDes[index]);
 		}

@@ -29,6 +29,7 @@ public static class Heroes
 			if (h.Star >= MaxStar || h == q.P.Main && q.P.ActiveStar < StarPanelTimes(h.Star + 1) || h != q.P.Main && !q.P.Spend(Spirit(h.id), EvoCost(h.id, h.Star)))
 				return false;
 			h.Star++;
+			OpenSkills(h);
 			return true;
 		}, false);
 		// a rank rise eats the food of the hero's class and rank (ItemWrapper.GetHeroFoodList) at its level limit
@@ -40,6 +41,7 @@ public static class Heroes
 				return false;
 			h.Rare++;
 			h.Food = 0;
+			OpenSkills(h);
 			return true;
 		}, false);
 		r["/game/hero/eatfood"] = q => WithHero(q, h => { h.Food |= 1 << q.Int("position"); return true; });
@@ -64,7 +66,7 @@ public static class Heroes
 				return Program.Err(1, "no such skill");
 			int lv = h.SkillLevel[i] + Tables.Int(Tables.Row("skill_info", "ID", Tables.Ints(Tables.Row("hero_info", "ID", h.id), "Skill" + i).FirstOrDefault()), "SkillPower");
 			int cost = Cost("Skill_Tier", lv, Hero(h.id, "Tier"), i);
-			if (lv >= h.level || SkillPoints(q.P) <= 0 || !q.P.Spend(Player.Coin, cost))
+			if (h.SkillLevel[i] <= 0 || lv >= h.level || SkillPoints(q.P) <= 0 || !q.P.Spend(Player.Coin, cost))
 				return Program.Err(1, "can't raise the skill");
 			h.SkillLevel[i]++;
 			q.P.SkillPoint--;
@@ -410,6 +412,19 @@ public static class Heroes
 			h.exp = Tables.Int(Tables.Row("hero_exp_info", "Level", h.level), column);
 		}
 		p.Changed(h);
+	}
+
+	// the skills a hero's rank and stars open (HeroWrapper.GetActivateSkillCount: two, one more at rank 3 or the stars of
+	// SkillOpen[2], one at rank 7 or SkillOpen[5], one for each further SkillOpen reached), in the order the skill screen
+	// shows them (slots 0-3, 6, 7), at level 1
+	static void OpenSkills(Hero h)
+	{
+		int[] open = Tables.Ints(Tables.Row("hero_info", "ID", h.id), "SkillOpen");
+		int count = 2 + (h.Rare >= 3 || open.Length > 2 && h.Star >= open[2] ? 1 : 0) + (h.Rare >= 7 || open.Length > 5 && h.Star >= open[5] ? 1 : 0);
+		for (int i = 6; i < open.Length && h.Star >= open[i]; i++)
+			count++;
+		foreach (int slot in new[] { 0, 1, 2, 3, 6, 7 }.Take(count))
+			h.SkillLevel[slot] = Math.Max(1, h.SkillLevel[slot]);
 	}
 
 	static bool ComposeGem(Player p, int id, int set)

@@ -20,7 +20,8 @@ public class Hero
 	public int index, id, exp, level = 1, Rare = 1, Star = 1, Food, Quality, SuperClass, Flag, limittime, HP, SP, RobGoldSp, FightPower;
 	public long DeadCD;
 	public bool IsFullExp;
-	public int[] SkillLevel = { 1, 1, 1, 1, 1, 1, 1, 1 };
+	// the first two skills open at level 1, the others at 0 until the rank or stars open them (Heroes.OpenSkills)
+	public int[] SkillLevel = { 1, 1, 0, 0, 0, 0, 0, 0 };
 	public int[] Equipids = new int[6];
 	public int[][] Badge = { new int[1], new int[6], new int[6] };
 	public string SkillName, SkillNameEx;

@@ -1,0 +1,318 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// The rules that heroes and equipment rest on, through the game's own classes with tables of their own.
+public class HeroRuleTests
+{
+	const string Hero = "{\"ID\":10001,\"Class\":0,\"Tier\":1,\"Identity\":0,\"NAtk0\":-1,\"Skill0\":[-1,0,0,0],\"Skill1\":[-1,0,0,0],\"Skill2\":[-1,0,0,0],"
+		+ "\"Skill3\":[-1,0,0,0],\"Skill3B\":[-1,0,0,0],\"Skill4\":[-1,0,0,0],\"Skill5\":[-1,0,0,0],\"Tag\":[],\"SkillOpen\":[0,0,5,0,0,7,7],\"BornEquip\":[31015],"
+		+ "\"BaseATK\":40,\"BaseDEF\":20,\"BaseHP\":400,\"BaseSPD\":100,\"RatioATK\":4,\"RatioDEF\":2,\"RatioHP\":40,\"RatioSPD\":0,"
+		+ "\"StarIncATK\":[1,1.5],\"StarIncDEF\":[1,1.5],\"StarIncHP\":[1,1.5],\"StarIncSPD\":[1,1.5],\"QualityATK\":[0,0.5,1],\"QualityDEF\":[0,0.5,1],\"QualityHP\":[0,0.5,1],\"QualitySPD\":[0,0.5,1]}";
+	const string Sword = "{\"ID\":31015,\"Type\":5,\"LvLimit\":10,\"EvoResult\":-1,\"Property1\":[0,0],\"Base1\":[15,18],\"LvInc1\":[3,3.6],\"Property2\":[-1,0],\"Base2\":[0,0],\"LvInc2\":[0,0]}";
+
+	static void Start(params (string, string)[] tables)
+	{
+		GameTestEnv.Start(tables);
+		PlayerData.Heros.Add(new NTM_Hero { index = 1, id = 10001, level = 3, Rare = 2, Star = 2, SkillLevel = new int[8], Equipids = new[] { 7, 0, 0, 0, 0, 0 } });
+		PlayerData.Equips.Add(new NTM_Equipment { index = 7, id = 31015, level = 4, Star = 1 });
+	}
+
+	// a hero's attributes: the base and its growth (Base + Level * Ratio * (StarInc[star-1] + Quality[rank])), then its
+	// equipment's (Base[star] + level * LvInc[star]) on top
+	[Fact]
+	public void AttributesSumTheHeroAndItsEquipment()
+	{
+		Start(("hero_info", "[" + Hero + "]"), ("equip_info", "[" + Sword + "]"));
+		int[] attr = HeroWrapper.GetHeroRatioAttr(PlayerData.Heros[0]);
+		Assert.Equal(400 + 3 * 40 * (1.5f + 1), attr[0]);
+		Assert.Equal(40 + 3 * 4 * (1.5f + 1) + 18 + 4 * 3.6f, attr[1], 0);
+		Assert.Equal(20 + 3 * 2 * (1.5f + 1), attr[2]);
+	}
+
+	// costs: an equipment level's gold by the wearer's tier column at the slot, a skill level's by the hero's tier at the
+	// skill slot; a star's soul stones by the hero and star; a hero's level by its tier's experience column
+	[Fact]
+	public void CostsComeFromTheirTableColumns()
+	{
+		Start(("hero_info", "[" + Hero + "]"), ("equip_info", "[" + Sword + "]"),
+			("equip_lvup_cost", "[{\"Lv\":4,\"Equip_Tier0\":[1,1,1,1,1,10],\"Equip_Tier1\":[2,2,2,2,2,20],\"Skill_Tier1\":[5,6,7,8,9,10,11,12]}]"),
+			("hero_evo_cost", "[{\"ID\":10001,\"Star\":2,\"SpiritNum\":30},{\"ID\":10002,\"Star\":2,\"SpiritNum\":99}]"),
+			("hero_exp_info", "[{\"Level\":3,\"Exp_Tier0\":50,\"Exp_Tier1\":300}]"));
+		Assert.Equal(20, EquipWrapper.GetEquipLvUpCost(4, GameData.FindEquipInfo(31015), 10001));
+		Assert.Equal(11, EquipWrapper.GetSkillLvUpCost(4, 1, 6));
+		Assert.Equal(0, EquipWrapper.GetSkillLvUpCost(5, 1, 6));
+		Assert.Equal(30, HeroWrapper.FindHeroEvoCost(10001, 2));
+		Assert.Equal(300, HeroWrapper.GetHeroLevelExp(10001, 3));
+	}
+
+	// limits: experience never lifts a hero past the player's level (the bar is left full); a rank rise wants all its
+	// food, and none is counted at the top rank; a hero's skills open with its rank and stars
+	[Fact]
+	public void LevelsRanksAndSkillsStopAtTheirLimits()
+	{
+		Start(("hero_info", "[" + Hero + "," + Hero.Replace("10001", "10002").Replace("\"Identity\":0", "\"Identity\":2") + "]"),
+			("hero_exp_info", "[{\"Level\":1,\"Exp_Tier1\":100},{\"Level\":2,\"Exp_Tier1\":200},{\"Level\":3,\"Exp_Tier1\":300},{\"Level\":4,\"Exp_Tier1\":400}]"),
+			("food_info", "[{\"ID\":0,\"Rare\":1,\"Item\":[51001,50002],\"Number\":[2,100],\"Lvlimit\":1}]"));
+		NTM_Hero priest = new NTM_Hero { index = 2, id = 10002, level = 1, Rare = 1, Star = 1, SkillLevel = new int[8] };
+		PlayerData.Heros.Add(priest);
+		int[] eat = HeroWrapper.HeroEatExpInfo(10002, 1000);
+		Assert.Equal(new[] { 2, 3, 300, 300 }, eat);
+		Assert.Equal(3, priest.level);
+
+		Assert.False(HeroWrapper.IsHeroFoodEnough(10002));
+		ItemWrapper.SetItem(51001, 2);
+		ItemWrapper.SetItem(50002, 100);
+		Assert.True(HeroWrapper.IsHeroFoodEnough(10002));
+		priest.Rare = GameConfig.maxRare;
+		Assert.False(HeroWrapper.IsHeroFoodEnough(10002));
+
+		priest.Rare = 2;
+		Assert.Equal(2, HeroWrapper.GetActivateSkillCount(10002));
+		priest.Rare = 3;
+		Assert.Equal(3, HeroWrapper.GetActivateSkillCount(10002));
+		priest.Star = 7;
+		Assert.Equal(5, HeroWrapper.GetActivateSkillCount(10002));
+	}
+
+	// a tag's medals as the server packs them: six bits a medal, four for the tiers bought, two for the tier worn
+	[Fact]
+	public void MedalsUnpackAsTheServerPacksThem()
+	{
+		int value = (1 << 0 | 1 << 2 | 2 << 4) << 6 * 1 | (1 << 3 | 3 << 4) << 6 * 4;
+		NTM_MedalData medals = new NTM_MedalData(value);
+		Assert.Equal(new List<int> { 0, 3, 0, 0, 4 }, medals.ActiveIndex);
+		Assert.Equal(new List<bool> { true, false, true, false }, medals.Buyed[1]);
+		Assert.True(medals.Buyed[4][3]);
+	}
+}
+
+// Heroes and their equipment, each from the town's main screen with the Player's commands, one after the other.
+[Collection("Game jobs")]
+[TestCaseOrderer("ByNameOrderer", "Game.Tests")]
+public class HeroJobTests
+{
+	const string Main = "UI Root/UI_MainUI/", List = "UI Root/UI_HeroList/", Page = "UI Root/UI_Hero/", Power = "UI Root/UI_EquipPowerUp/";
+
+	static string Tree() => GameHarness.Run("tree");
+	static string Run(params string[] commands) { GameHarness.Run(commands); return GameHarness.Run("wait 1", "tree"); }
+	static string Text(string file, string key) => "\"" + GameData.GetLocalText(file, key) + "\"";
+	static NTM_Hero Main10001 => HeroWrapper.Player;
+
+	// frames until the server's reply has come and done what is asked (replies come in real time)
+	static void Until(System.Func<bool> done)
+	{
+		for (int i = 0; i < 100 && !done(); i++)
+		{
+			System.Threading.Thread.Sleep(20);
+			FrameLoop.Run(0.1f);
+		}
+	}
+
+	// the town's main screen, with a new character where the game is not there yet
+	static void ToMainScreen()
+	{
+		GameHarness.ToServerChoice();
+		if (Tree().Contains("UI_MainUI")) return;
+		const string Create = "UI Root/UI_CreateCharacter2/";
+		GameHarness.Run("click UI Root/UI_QQLogin/kaishi/kaishimaoxiang_button/kaishi");
+		GameHarness.WaitFor("icon_skip");
+		GameHarness.Run("click " + Create + "tiaoguo/icon_skip", "click " + Create + "xuanzuyingxiong/renwuanniu3/anniu2", "wait 3",
+			"click " + Create + "yixuanze/wanjiamingzi/name", "input " + Create + "yixuanze/wanjiamingzi/name Keeper", "click " + Create + "yixuanze/kaishimaoxiang_button/anniu1i");
+		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI", 120));
+	}
+
+	// the main hero's page from the hero list, on the tab given (item: rank, item2 equipment, item3 skills, item4 details)
+	static string ToPage(string tab)
+	{
+		ToMainScreen();
+		Run("click " + Main + "bottom/bottom1/1401/obj_btn");
+		Run("click " + List + "hero_xingxi/hero_pos", "wait 1");
+		return Run("click " + Page + "info/btn/rareup/" + tab + "/biaoqian2", "wait 1");
+	}
+
+	static void Back()
+	{
+		Run("click " + Page + "back/back_btn", "wait 1", "click " + List + "back/back_btn");
+		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
+	}
+
+	// a server command as a screen sends it, its item changes taken (for what another job's screens give: stage wins,
+	// the star panel's activations)
+	static void Send(HttpCmd cmd)
+	{
+		bool done = false;
+		UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (r, j) => { PlayerData.UpdateItemChange(GameJson.ToObject<PELVATIA_CommonReward>(j).ItemChange, j); done = true; }));
+		Until(() => done);
+	}
+
+	// a stage won, as the campaign reports it to the server (the battle itself is the campaign's job)
+	static void Won(int stage)
+	{
+		Send(HttpCmd.CmdPveBattleStart(1, stage));
+		Send(HttpCmd.CmdPveBattleResult(3, 0, 0, new List<int>(), new List<SuperSkillNode>()));
+	}
+
+	// the hero list with the heroes to collect and their soul stones; the main hero's page with its level, its details
+	// with the attributes that its rank, stars and equipment sum to
+	[Fact]
+	public void A_HeroListAndPageShowTheHeroes()
+	{
+		ToMainScreen();
+		string list = Run("click " + Main + "bottom/bottom1/1401/obj_btn");
+		Assert.Contains("hero_name  \"Knight\"", list);
+		Assert.Contains("num  \"" + ItemWrapper.GetItemCount(52004) + "/" + HeroWrapper.FindHeroEvoCost(10004, 0) + "\"", list);
+		Assert.Contains("lv  \"Lv." + Main10001.level + "\"", Run("click " + List + "hero_xingxi/hero_pos", "wait 1"));
+		string details = Run("click " + Page + "info/btn/rareup/item4/biaoqian2", "wait 1");
+		Assert.Contains("sm  \"HP: " + HeroWrapper.GetHeroRatioAttr(Main10001)[0] + "\"", details);
+		Back();
+	}
+
+	// a rank rise eats the food of the hero's class and rank and its gold; without the food, the client's message
+	[Fact]
+	public void B_RankRiseEatsItsFoodElseTheMessage()
+	{
+		ToPage("item");
+		int rare = Main10001.Rare, coins = PlayerData.Coin;
+		Run("click " + Page + "UI_HeroRareUp/liaoli/shengjiebutton/sj_anniu");
+		Assert.Contains("UI_SuccessDialog2", GameHarness.WaitFor("UI_SuccessDialog2"));
+		Run("click UI Root/UI_SuccessDialog2/guanbi", "wait 1");
+		Assert.Equal(rare + 1, Main10001.Rare);
+		Assert.Equal(coins - 1000 * rare, PlayerData.Coin);
+		Assert.Equal(0, ItemWrapper.GetItemCount(51001));
+		Assert.Contains(Text("UI_HeroRareUp", "notEnoughItem"), Run("click " + Page + "UI_HeroRareUp/liaoli/shengjiebutton/sj_anniu"));
+		Back();
+	}
+
+	// a hero called with its soul stones joins; an experience potion on its feeding screen raises it up to the player's level
+	[Fact]
+	public void C_CalledHeroLevelsWithAPotion()
+	{
+		ToMainScreen();
+		Run("click " + Main + "bottom/bottom1/1401/obj_btn", "wait 1", "click " + List + "hero/items/ScrollView/10002", "wait 1");
+		Run("click UI Curtain/UI_ConfirmDialogModel1/ok_btn/ok", "wait 3", "click UI Root/UI_PubsBg/bg/bg_FBarV", "wait 1");
+		Assert.NotNull(HeroWrapper.GetHeroByID(10002));
+		Assert.Equal(0, ItemWrapper.GetItemCount(52002));
+		Assert.Contains("name  \"Priest\"", Run("click " + List + "hero/items/ScrollView/10002", "wait 1"));
+		int potions = ItemWrapper.GetItemCount(56001);
+		Assert.Contains("hero_name  \"Priest\"", Run("click " + Page + "info/btn/et/green_btn", "wait 1"));
+		Run("click UI Root/UI_HeroAddExp/hero/items/ScrollView/hero0", "wait 2", "click UI Root/UI_HeroAddExp/close");
+		NTM_Hero priest = HeroWrapper.GetHeroByID(10002);
+		Assert.Equal(potions - 1, ItemWrapper.GetItemCount(56001));
+		Assert.Equal(System.Math.Min(2, Main10001.level), priest.level);
+		Assert.Equal(priest.level == 2 ? 0 : 100, priest.exp);
+		Back();
+	}
+
+	// a skill wants a hero level above its own, then rises for a skill point and its gold
+	[Fact]
+	public void D_SkillRisesForAPointAndGold()
+	{
+		const string Row = Page + "UI_HeroSkill/jineng/jinengtiao1/items/ScrollView/jinenegneirong1(Clone)/jinengshengji";
+		ToPage("item3");
+		if (Main10001.level == 1)
+			Assert.Contains(Text("UI_HeroSkill", "needHeroLv").Replace("{0}", "2"), Run("click " + Row));
+		Back();
+		for (int i = 0; i < 5 && Main10001.level < 2; i++)
+			Won(110101);
+		ToPage("item3");
+		int level = Main10001.SkillLevel[0], coins = PlayerData.Coin, points = PlayerData.SkillPoint;
+		Run("click " + Row);
+		Until(() => PlayerData.SkillPoint < points);
+		Assert.Equal(level + 1, Main10001.SkillLevel[0]);
+		Assert.Equal(coins - EquipWrapper.GetSkillLvUpCost(level, 1, 0), PlayerData.Coin);
+		Assert.Equal(points - 1, PlayerData.SkillPoint);
+		Back();
+	}
+
+	// the morph (the main hero's star) wants the star panel's activations: the won stages' stars activated, it rises
+	[Fact]
+	public void E_MorphRaisesTheMainHerosStar()
+	{
+		const string Morph = Page + "UI_HeroStarUp/UI_HeroMorph/bianshenzu/qianghuabianshen/qianghuabianshenanniu";
+		if (PlayerData.StageStar == 0)
+			Won(110101);
+		Send(HttpCmd.CmdActiveStar(1));
+		PlayerData.ActiveStar = 1;
+		int star = Main10001.Star;
+		ToPage("item5");
+		Run("click " + Morph, "wait 4");
+		Assert.Contains("UI_SuccessDialog2", GameHarness.WaitFor("UI_SuccessDialog2"));
+		Run("click UI Root/UI_SuccessDialog2/guanbi", "wait 1");
+		Assert.Equal(star + 1, Main10001.Star);
+		Back();
+	}
+
+	// the weapon on the equipment tab: enhanced a level for its gold, then to its limit, forged into the next piece, its
+	// star raised for its ore; recast, it is its born piece again and the forging's steel comes back
+	[Fact]
+	public void F_EquipmentEnhancesForgesRisesAndRecasts()
+	{
+		const string LevelUp = Power + "UI_EquipLevelUp/zhuzhao/qianghua_button/";
+		ToPage("item2");
+		Run("click " + Page + "UI_HeroEquip/yingxiongzhuangbei/zhuangbei/5/zhuangbei_wuqi");
+		Run("click UI Root/UI_EquipDetail/zhuangbeixiangxi/zhangbeoianniu/quqianghua", "wait 2");
+		System.Func<NTM_Equipment> sword = () => EquipWrapper.GetHeroEquipByType(Main10001.id, 5);
+		int index = sword().index, born = sword().id, coins = PlayerData.Coin;
+		tbl_EquipInfo info = EquipWrapper.FindEquipInfo(born);
+		Run("click " + LevelUp + "kaishiqianghua", "wait 3");
+		Assert.Equal(2, sword().level);
+		Assert.Equal(coins - EquipWrapper.GetEquipLvUpCost(1, info, Main10001.id), PlayerData.Coin);
+		Run("click " + LevelUp + "yijianqianghua", "wait 3");
+		Assert.Equal(info.LvLimit, sword().level);
+		Run("click " + LevelUp + index, "wait 3", "click UI Root/UI_SuccessDialog/guanbi", "wait 1");
+		Assert.Equal(info.EvoResult, sword().id);
+		int ore = ItemWrapper.GetItemCount(54001), steel = ItemWrapper.GetItemCount(54002);
+		Run("click " + Power + "info/yingxiongzhuangbei/zhuangbeifenye/2/biaoqian2/biaoqian2", "wait 1");
+		Run("click " + Power + "UI_EquipForge/zhuzhao/duanzhao_button/" + index, "wait 3", "click UI Root/UI_SuccessDialog/guanbi", "wait 1");
+		Assert.Equal(1, sword().Star);
+		Assert.Equal(ore - 2, ItemWrapper.GetItemCount(54001));
+		Run("click " + Power + "info/yingxiongzhuangbei/cz_an/cz_but", "wait 1", "click UI Root/UI_Recast/anniu/biaoqian2/biaoqian2");
+		Run("click UI Curtain/UI_ConfirmDialogModel1/ok_btn/ok", "wait 4");
+		Assert.Equal(born, sword().id);
+		Assert.Equal(steel + 2, ItemWrapper.GetItemCount(54002));
+		Back();
+	}
+
+	// the equipment list from the main screen: a hero's row opens its equipment's power-up
+	[Fact]
+	public void G_EquipmentListOpensAHerosPowerUp()
+	{
+		ToMainScreen();
+		string list = Run("click " + Main + "bottom/bottom1/1402/obj_btn", "wait 2");
+		Assert.Contains("e_icon  <equip_" + EquipWrapper.GetHeroEquipByType(Main10001.id, 5).id + ">", list);
+		Assert.Contains("hero_name  \"" + PlayerData.NickName + GameData.GetLocalText("UI_EquipPowerUp", "equipOf") + "\"", Run("click UI Root/UI_Equipment/items/ScrollView/" + Main10001.id, "wait 2"));
+		Run("click " + Power + "info/guanbi", "wait 1", "click UI Root/UI_Equipment/back/back_btn");
+		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
+	}
+
+	// the collection from the main screen: a tag's set with its heroes; a medal bought for its gold is worn
+	[Fact]
+	public void H_CollectionSellsAMedal()
+	{
+		ToMainScreen();
+		Run("click " + Main + "bottom/bottom1/1403/obj_btn", "wait 1");
+		Assert.Contains("mingzi_lbl  \"Town guard\"", Run("click UI Root/UI_HeroCollectMain/items/ScrollView/101", "wait 1"));
+		Run("click UI Root/UI_HeroCollectInfo/shuxing/jiangpai/0/icon", "wait 1");
+		int coins = PlayerData.Coin;
+		Run("click UI Root/UI_HeroCollectPro/tanchunag/0/btn/b", "wait 2");
+		Assert.Equal(coins - 500, PlayerData.Coin);
+		Assert.Equal(1, PlayerData.GetTagMedalInfo(101).ActiveIndex[0]);
+		Run("click UI Root/UI_HeroCollectPro/grayObj", "click UI Root/UI_HeroCollectInfo/back", "click UI Root/UI_HeroCollectMain/anniu/fanhui/liaolifanhui");
+		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
+	}
+
+	// a hero still to collect: its preview with its six skills, and their preview
+	[Fact]
+	public void I_PreviewOfAHeroToCollect()
+	{
+		ToMainScreen();
+		Run("click " + Main + "bottom/bottom1/1401/obj_btn");
+		string preview = Run("click " + List + "hero/items/ScrollView/10004", "wait 2");
+		Assert.Contains("jinengmingcheng  \"Shield bash\"", preview);
+		Assert.Contains("jinengmingcheng  \"Finisher\"", preview);
+		Assert.Contains("skillname  \"Guard\"", Run("click UI Root/UI_HeroPreview/anniu/huoqutujing_button/jnyl", "wait 2"));
+		Run("click UI Root/UI_HeroSkillPreview/fanhui/liaolifanhui", "wait 1", "click UI Root/UI_HeroPreview/anniu/fanhui/liaolifanhui", "wait 1", "click " + List + "back/back_btn");
+		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
+	}
+}
