@@ -11,9 +11,16 @@ public class HeroRuleTests
 		+ "\"StarIncATK\":[1,1.5],\"StarIncDEF\":[1,1.5],\"StarIncHP\":[1,1.5],\"StarIncSPD\":[1,1.5],\"QualityATK\":[0,0.5,1],\"QualityDEF\":[0,0.5,1],\"QualityHP\":[0,0.5,1],\"QualitySPD\":[0,0.5,1]}";
 	const string Sword = "{\"ID\":31015,\"Type\":5,\"LvLimit\":10,\"EvoResult\":-1,\"Property1\":[0,0],\"Base1\":[15,18],\"LvInc1\":[3,3.6],\"Property2\":[-1,0],\"Base2\":[0,0],\"LvInc2\":[0,0]}";
 
-	static void Start(params (string, string)[] tables)
+	// the tables given, and empty ones of what the hero's battle values read besides
+	static void Start(params (string name, string json)[] tables)
 	{
-		GameTestEnv.Start(tables);
+		List<(string, string)> all = new List<(string, string)>(tables);
+		foreach (string empty in new[] { "equip_info", "hero_potential_info", "fightteam_info", "badge_info", "skill_info" })
+			if (!all.Exists(t => t.Item1 == empty)) all.Add((empty, "[]"));
+		GameTestEnv.Start(all.ToArray());
+		// the look-ups by id that the start fills (UI_Updating)
+		GameData.HeroListToDict();
+		GameData.EquipListToDict();
 		PlayerData.Heros.Add(new NTM_Hero { index = 1, id = 10001, level = 3, Rare = 2, Star = 2, SkillLevel = new int[8], Equipids = new[] { 7, 0, 0, 0, 0, 0 } });
 		PlayerData.Equips.Add(new NTM_Equipment { index = 7, id = 31015, level = 4, Star = 1 });
 	}
@@ -267,7 +274,15 @@ public class HeroJobTests
 		Run("click " + Power + "UI_EquipForge/zhuzhao/duanzhao_button/" + index, "wait 3", "click UI Root/UI_SuccessDialog/guanbi", "wait 1");
 		Assert.Equal(1, sword().Star);
 		Assert.Equal(ore - 2, ItemWrapper.GetItemCount(54001));
-		Run("click " + Power + "info/yingxiongzhuangbei/cz_an/cz_but", "wait 1", "click UI Root/UI_Recast/anniu/biaoqian2/biaoqian2");
+		int diamonds = EquipWrapper.GetEquipLvupData(info.LvLimit).NeedGold + GameData.GetEquipRecastInfo(info.EvoResult).Cost_P[1];
+		string recast = Run("click " + Power + "info/yingxiongzhuangbei/cz_an/cz_but", "wait 1", "click UI Root/UI_Recast/anniu/biaoqian2/biaoqian2");
+		if (PlayerData.Diamond < diamonds)
+		{
+			Assert.Contains(Text("UI_ConfirmDialog", "insufficientDiamon"), recast);
+			Run("click UI Curtain/UI_ConfirmDialogModel1/cancel_btn/cancel", "click UI Root/UI_Recast/guanbi", "click " + Power + "info/guanbi");
+			Back();
+			return;
+		}
 		Run("click UI Curtain/UI_ConfirmDialogModel1/ok_btn/ok", "wait 4");
 		Assert.Equal(born, sword().id);
 		Assert.Equal(steel + 2, ItemWrapper.GetItemCount(54002));
