@@ -94,8 +94,10 @@ public class HeroRuleTests
 	}
 }
 
-// Heroes and their equipment, each from the town's main screen with the Player's commands, one after the other.
-[Collection("Game jobs")]
+// Heroes and their equipment, each from the town's main screen with the Player's commands, one after the other. They
+// run after the other jobs (the collections' names order them): they raise the player's level and call a hero, which the
+// jobs of a new character do not expect.
+[Collection("Game jobs zz heroes")]
 [TestCaseOrderer("ByNameOrderer", "Game.Tests")]
 public class HeroJobTests
 {
