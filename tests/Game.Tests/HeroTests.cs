@@ -332,4 +332,59 @@ public class HeroJobTests
 		Run("click UI Root/UI_HeroSkillPreview/fanhui/liaolifanhui", "wait 1", "click UI Root/UI_HeroPreview/anniu/fanhui/liaolifanhui", "wait 1", "click " + List + "back/back_btn");
 		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
 	}
+
+	// the weapon's power-up, then a page of it that no button opens (the gem page, the arousal): opened as its getter makes it
+	static NTM_Equipment ToPowerUpPage(string page, System.Action open)
+	{
+		ToPage("item2");
+		Run("click " + Page + "UI_HeroEquip/yingxiongzhuangbei/zhuangbei/5/zhuangbei_wuqi");
+		Run("click UI Root/UI_EquipDetail/zhuangbeixiangxi/zhangbeoianniu/quqianghua", "wait 2");
+		UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(page == "gem" ? UI_EquipGem.GetResName() : UI_EquipArouse.GetResName(), () => open()));
+		Run("wait 1");
+		return EquipWrapper.GetHeroEquipByType(Main10001.id, 5);
+	}
+
+	// gems: the weapon's closed slot opened for jade (its button is named by the equipment's index), a gem set from the backpack, raised a level with two more and jade,
+	// taken off back to the backpack
+	[Fact]
+	public void J_GemsOpenSetRiseAndComeOff()
+	{
+		const string Gem = Power + "UI_EquipGem/info/";
+		int index = ToPowerUpPage("gem", () => UIManager.GetEquipGem().InitData(UI_EquipPowerUp.m_EquipIndex)).index;
+		int jade = PlayerData.Jade;
+		Run("click " + Gem + "xiangqian_button/" + index);
+		Until(() => EquipWrapper.GetPlayerEquipByIndex(index).Slot == 0);
+		Assert.Equal(jade - 50, PlayerData.Jade);
+		Run("click " + Gem + "xiangqian_button/" + index, "wait 1", "click UI Root/UI_BackpackList/items/53101");
+		Until(() => EquipWrapper.GetPlayerEquipByIndex(index).Slot == 53101);
+		Assert.Equal(3, ItemWrapper.GetItemCount(53101));
+		UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(UI_EquipGem.GetResName(), () => UIManager.GetEquipGem().InitData(index)));
+		Run("wait 1", "click " + Gem + "shengji_button/shengji", "wait 1", "click UI Root/UI_GemLevelUp/hecheng_button/hecheng");
+		Until(() => EquipWrapper.GetPlayerEquipByIndex(index).Slot == 53102);
+		Assert.Equal(1, ItemWrapper.GetItemCount(53101));
+		Run("click UI Root/UI_GemLevelUp/close", "click " + Gem + "bachu_button/bachu");
+		Until(() => EquipWrapper.GetPlayerEquipByIndex(index).Slot == 0);
+		Assert.Equal(1, ItemWrapper.GetItemCount(53102));
+		Run("click " + Power + "info/guanbi", "wait 1");
+		Back();
+	}
+
+	// arousal: three arouse stones draw the weapon's four potentials; kept, they are the equipment's
+	[Fact]
+	public void K_ArousalDrawsPotentialsKeptOnTheEquipment()
+	{
+		const string Dialog = "UI Root/UI_ArouseDialog/";
+		NTM_Equipment sword = ToPowerUpPage("arouse", () => UIManager.GetEquipArouse().initData(UI_EquipPowerUp.m_EquipIndex));
+		int[] pool = (int[])(sword.PotentialPool ?? new int[4]).Clone();
+		int stones = ItemWrapper.GetItemCount(55003);
+		Run("click " + Power + "UI_EquipArouse/info/btn/arouse_btn", "wait 1", "click " + Dialog + "arouseone/arouseone_btn");
+		Until(() => PlayerData.ActiveInfo != null);
+		int[] drawn = PlayerData.ActiveInfo;
+		Assert.Equal(stones - 3, ItemWrapper.GetItemCount(55003));
+		Run("click " + Dialog + "arouseten/arouseten_btn");
+		Until(() => PlayerData.ActiveInfo == null);
+		Assert.Equal(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(pool, (v, i) => v + drawn[i])), EquipWrapper.GetPlayerEquipByIndex(sword.index).PotentialPool);
+		Run("click " + Dialog + "close", "click " + Power + "info/guanbi", "wait 1");
+		Back();
+	}
 }
