@@ -356,7 +356,7 @@ public static class Heroes
 		new[] { Player.Coin, 20000 }, new[] { Player.Diamond, 200 }, new[] { Jade, 100 }, new[] { 56001, 5 }, new[] { 56002, 2 },
 		new[] { 51001, 1 }, new[] { 51002, 1 }, new[] { 51003, 1 }, new[] { 51004, 1 }, new[] { 51005, 1 }, new[] { 52002, 10 },
 		new[] { 54001, 4 }, new[] { 54002, 2 }, new[] { 54003, 2 }, new[] { ArouseStone, 6 }, new[] { 56201, 4 }, new[] { 56206, 4 },
-		new[] { 53101, 4 }, new[] { 53201, 1 },
+		new[] { 53101, 4 }, new[] { 53201, 1 }, new[] { 54010, 2 },
 	};
 
 	static int Hero(int id, string field) => Tables.Int(Tables.Row("hero_info", "ID", id), field);

@@ -387,4 +387,20 @@ public class HeroJobTests
 		Run("click " + Dialog + "close", "click " + Power + "info/guanbi", "wait 1");
 		Back();
 	}
+
+	// the morph ranks, from the main hero's star panel: a rank for its morph crystals, the next without them the client's
+	// message
+	[Fact]
+	public void L_MorphRankForItsCrystalsElseTheMessage()
+	{
+		const string Trans = "UI Root/UI_Transformation/shengjielan/qianghua_button/kaishiqianghua";
+		ToPage("item");
+		Run("click " + Page + "info/btn/et/green_btn", "wait 2", "click UI Root/UI_StarPanel/tujian/renwutujian", "wait 2");
+		int rank = Main10001.SuperClass, crystals = ItemWrapper.GetItemCount(54010);
+		Run("click " + Trans);
+		Until(() => Main10001.SuperClass > rank);
+		Assert.Equal(rank + 1, Main10001.SuperClass);
+		Assert.Equal(crystals - 2 * (rank + 1), ItemWrapper.GetItemCount(54010));
+		Assert.Contains(Text("UI_Transformation", "LackItem"), Run("click " + Trans));
+	}
 }
