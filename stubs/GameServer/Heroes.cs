@@ -1,5 +1,5 @@
 // Stand-in for the game's server: heroes (recruit, rank, star, skills, food, formation), equipment (equip, level,
-// forge, star, sell, arouse, gems), badges, combo skills, pets, cannons and the use of items. Each change goes back
+// forge, star, sell, arouse, gems) and cannons. Each change goes back
 // as the changed hero, equipment... in the reply's ItemChange.Unique; costs are taken from the game's tables where
 // they name them (hero_info/hero_evo_cost, recipe_info, equip_info, equip_lvup_cost).
 using System;
@@ -109,73 +109,12 @@ public static class Heroes
 		r["/game/hero/gemcompose"] = q => Program.Ok();
 		r["/game/hero/gemcomposeequip"] = q => Program.Ok();
 
-		// badges: a hero's Badge[type][pos] holds the index of the badge put there
-		r["/game/hero/makepropertybadge"] = q => Program.Ok(new J { ["lotteryresult"] = new object[0], ["NextBodgeNPC"] = 0, ["npclist"] = new int[0] });
-		r["/game/hero/equip_badge"] = q => WithHero(q, h => SetBadge(h, q.Int("type"), q.Int("pos"), q.Int("id")));
-		r["/game/hero/equipbadgeother"] = q => WithHero(q, h => SetBadge(h, q.Int("type"), q.Int("pos"), q.Int("id")));
-		r["/game/hero/unequip_badge"] = q => WithHero(q, h => SetBadge(h, q.Int("type"), q.Int("pos"), 0));
-		r["/game/hero/propertybadgesequip"] = q =>
-		{
-			Hero h = q.P.Hero(q.Int("index"));
-			if (h == null || q.Int("type") < 0 || q.Int("type") > 2)
-				return Program.Err(1, "no such hero");
-			h.Badge[q.Int("type")] = q.Ints("idxs");
-			q.P.Changed(h);
-			return Program.Ok();
-		};
-		r["/game/hero/upgradepropertybadge"] = q => WithBadge(q, b =>
-		{
-			int[] used = q.Ints("material");
-			q.P.Badges.RemoveAll(m => used.Contains(m.index) && m != b);
-			b.level++;
-			return true;
-		});
-		r["/game/hero/propertybadgelvup"] = q => WithBadge(q, b => { b.level++; return true; });
-		r["/game/hero/propertybadgereset"] = q => { q.P.Badges.RemoveAll(b => b.index == q.Int("index")); return Program.Ok(); };
-
-		// combo skills (SkillBadges): id, Rare, Star
-		r["/game/hero/unlockskillbadge"] = q => { q.P.Combos[q.Int("id")] = new J { ["id"] = q.Int("id"), ["Rare"] = 1, ["Star"] = 1 }; return Program.Ok(); };
-		r["/game/hero/upgradeskillbadge"] = q => Combo(q, "Rare", 1);
-		r["/game/hero/starupskillbadge"] = q => Combo(q, "Star", 1);
-		r["/game/hero/stardownskill"] = q => Combo(q, "Star", -1);
-		r["/game/hero/dismakeskill"] = q => { q.P.Combos.Remove(q.Int("id")); return Program.Ok(); };
-
-		// pets
-		r["/game/hero/petcall"] = q =>
-		{
-			int id = q.Int("id");
-			if (!q.P.Spend(Spirit(id, "pet_att_info"), EvoCost(id, 0)))
-				return Program.Err(1, "not enough soul stones");
-			q.P.Give(id, 1);
-			return Program.Ok();
-		};
-		r["/game/hero/petstarupgrade"] = q => WithPet(q, p => { p.Star++; return true; });
-		r["/game/hero/petupgrade"] = q => WithPet(q, p => { p.level++; return true; });
-		r["/game/hero/petchangeskill"] = q => WithPet(q, p => true);
-		r["/game/hero/petgetnewskill"] = q => WithPet(q, p => true);
-		r["/game/hero/petconfirm"] = q => WithPet(q, p => true);
-		r["/game/hero/setpetname"] = q => WithPet(q, p => { p.Name = q.Str("name"); return true; });
-		r["/game/hero/activepet"] = q => WithPet(q, p => true);
-		r["/game/hero/petonbattle"] = q => { q.P.PetLineup = q.Ints("lineup"); return Program.Ok(); };
-
 		// cannons
 		r["/game/hero/activecannon"] = q => NewCannon(q);
 		r["/game/hero/unlockcannon"] = q => NewCannon(q);
 		r["/game/hero/cannonupgrade"] = q => WithCannon(q, c => c.Rare++);
 		r["/game/hero/cannonstarup"] = q => WithCannon(q, c => c.Star++);
 		r["/game/hero/cannonlvup"] = q => WithCannon(q, c => c.level++);
-
-		// the use of items: experience for a hero (index), boxes, soul stones
-		r["/game/hero/useitem"] = q =>
-		{
-			int id = q.Int("itemid"), n = Math.Max(1, q.Int("count"));
-			if (!q.P.Spend(id, n))
-				return Program.Err(1, "not enough items");
-			if (q.Has("index"))
-				q.P.AddExp(q.P.Hero(q.Int("index")), n * Tables.Int(Tables.Row("item_info", "ID", id), "PetExp"));
-			return Program.Ok(new J { ["BoxItem"] = new int[0], ["CurPvEPower"] = q.P.CurPower(), ["SkillPoint"] = q.P.SkillPoint });
-		};
-		r["/game/town/openbox"] = q => q.P.Spend(q.Int("id"), Math.Max(1, q.Int("count"))) ? Program.Ok(new J { ["BoxItem"] = new int[0] }) : Program.Err(1, "not enough items");
 	}
 
 	static int Spirit(int id, string table = "hero_info") => Tables.Int(Tables.Row(table, "ID", id), "SpiritID");
@@ -188,14 +127,6 @@ public static class Heroes
 			return false;
 		e.level++;
 		p.Changed(e);
-		return true;
-	}
-
-	static bool SetBadge(Hero h, int type, int pos, int index)
-	{
-		if (type < 0 || type > 2 || pos < 0 || pos >= h.Badge[type].Length)
-			return false;
-		h.Badge[type][pos] = index;
 		return true;
 	}
 
@@ -223,28 +154,6 @@ public static class Heroes
 		return Done(ok);
 	}
 
-	static J WithBadge(Req q, Func<Badge, bool> change)
-	{
-		Badge b = q.P.Badge(q.Int("index"));
-		if (b == null)
-			return Program.Err(1, "no such badge");
-		bool ok = change(b);
-		if (ok)
-			q.P.Changed(b);
-		return Done(ok);
-	}
-
-	static J WithPet(Req q, Func<Pet, bool> change)
-	{
-		Pet p = q.P.Pet(q.Int("petindex"));
-		if (p == null)
-			return Program.Err(1, "no such pet");
-		bool ok = change(p);
-		if (ok)
-			q.P.Changed(p);
-		return ok ? Program.Ok(new J { ["Skill"] = p.Skill, ["LimitTime"] = 0, ["PetQueueSize"] = 0, ["ActiveInfo"] = p.PotentialPool }) : Program.Err(1, "not enough");
-	}
-
 	static J WithCannon(Req q, Action<Hero> change)
 	{
 		Hero c = q.P.Cannon(q.Int("index"));
@@ -260,14 +169,6 @@ public static class Heroes
 		if (q.P.Cannons.Any(c => c.id == q.Int("id")))
 			return Program.Err(1, "cannon unlocked already");
 		q.P.Give(q.Int("id"), 1);
-		return Program.Ok();
-	}
-
-	static J Combo(Req q, string field, int by)
-	{
-		if (!q.P.Combos.TryGetValue(q.Int("id"), out J c))
-			return Program.Err(1, "no such combo skill");
-		c[field] = Math.Max(1, (int)c[field] + by);
 		return Program.Ok();
 	}
 }

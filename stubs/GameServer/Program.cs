@@ -89,6 +89,7 @@ public static class Program
 		Start.Register();
 		Game.Register();
 		Heroes.Register();
+		Items.Register();
 		Shops.Register();
 		Social.Register();
 		Rewards.Register();

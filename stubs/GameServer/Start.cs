@@ -158,6 +158,7 @@ public static class Start
 		JsonObject first = Tables.Rows("quest_info").Where(q => Tables.Int(q, "Genre") == 3 && !next.Contains(Tables.Int(q, "MissionID"))).OrderBy(q => Tables.Int(q, "MissionID")).FirstOrDefault();
 		if (first != null)
 			p.Offer(Tables.Int(first, "MissionID"));
+		Items.NewPlayer(p);
 		r.A.Players.Add(p);
 		p.Flush(new J());
 		return Enter(r, p);

@@ -22,7 +22,7 @@ public class Hero
 	public bool IsFullExp;
 	public int[] SkillLevel = { 1, 1, 1, 1, 1, 1, 1, 1 };
 	public int[] Equipids = new int[6];
-	public int[][] Badge = { new int[1], new int[6], new int[6] };
+	public int[][] Badge = { new int[1], new int[4], new int[6], new int[8] };
 	public string SkillName, SkillNameEx;
 }
 
@@ -35,8 +35,8 @@ public class Equip
 public class Pet
 {
 	public int index, id, exp, level = 1, Star = 1, Times, OnBattle;
-	public int[] Skill = new int[0], SkillLv = new int[0], PotentialPool = new int[4];
-	public string Name = "";
+	public int[] Skill = new int[0], SkillLv = new int[0], PotentialPool = new int[5];
+	public string Name;
 }
 
 public class Badge

@@ -31,8 +31,15 @@ public class UISprite : UIBasicSprite
 public class UITexture : UIBasicSprite
 {
 	public Texture mainTexture;
-	public Material material;
+	Material m_Material;
 	public Rect uvRect = new Rect(0f, 0f, 1f, 1f);
+
+	// the prefab's material is not shipped: a placeholder texture answers a blank one
+	public Material material
+	{
+		get { if (m_Material == null && gameObject.isPlaceholder) m_Material = new Material((Shader)null) { name = name }; return m_Material; }
+		set { m_Material = value; }
+	}
 }
 
 public class UISpriteData

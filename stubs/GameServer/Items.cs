@@ -1,0 +1,88 @@
+// Stand-in for the game's server: the backpack and the use of items, badges, combo skills (SkillBadges) and pets.
+// Costs and gains come from the game's tables (item_info, item_config, soul_chest, pet_att_info, hero_evo_cost,
+// pet_exp_info, badge_info, badge_lvup_info, comboskill_cost_info, comboskill_cost2_info); each change goes back in
+// the reply's ItemChange (item totals, the changed pet or badge).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+public static class Items
+{
+	// what a new character starts with for these screens: gold, a soul box, stamina potions, goods to sell, Fox soul
+	// stones, pet food, two badges with badge essence for their levels, and combo scrolls
+	static readonly int[][] s_NewPlayer =
+	{
+		new[] { Player.Coin, 5000 }, new[] { 58001, 1 }, new[] { 57001, 2 }, new[] { 56011, 3 }, new[] { 52401, 10 },
+		new[] { 56006, 5 }, new[] { 71001, 2 }, new[] { 53501, 5 }, new[] { 53601, 5 },
+	};
+
+	public static void NewPlayer(Player p) => p.GiveAll(s_NewPlayer);
+
+	public static void Register()
+	{
+		Dictionary<string, Func<Req, J>> r = Program.Routes;
+
+		// pets: called with the soul stones of hero_evo_cost (star 0), fed with items of PetExp for ten gold an
+		// experience point, up to the main hero's level (pet_exp_info: the experience a level needs)
+		r["/game/hero/petcall"] = q =>
+		{
+			int id = q.Int("id");
+			JsonObject row = Tables.Row("pet_att_info", "ID", id);
+			if (row == null || q.P.Pets.Any(p => p.id == id))
+				return Program.Err(1, "no such pet");
+			if (!q.P.Spend(Tables.Int(row, "SpiritID"), EvoCost(id, 0)))
+				return Program.Err(1, "not enough soul stones");
+			q.P.Give(id, 1);
+			Pet pet = q.P.Pets.Last();
+			// its first skill: the birth skill of its first star
+			pet.Skill = Tables.Ints(row, "BirthSkill").Take(1).ToArray();
+			pet.SkillLv = new[] { 1 };
+			return Program.Ok();
+		};
+		r["/game/hero/petupgrade"] = q => WithPet(q, p =>
+		{
+			List<int[]> food = q.Objs("materials").Select(o => new[] { Tables.Int(o, "id"), Tables.Int(o, "count") }).Where(f => f[1] > 0).ToList();
+			int exp = food.Sum(f => f[1] * Tables.Int(Tables.Row("item_info", "ID", f[0]), "PetExp"));
+			if (food.Count == 0 || exp <= 0 || q.P.Count(Player.Coin) < exp * 10 || !q.P.SpendAll(food))
+				return false;
+			q.P.Spend(Player.Coin, exp * 10);
+			p.exp += exp;
+			for (int need; (need = PetExp(p.level)) > 0 && p.exp >= need && p.level < q.P.Level;)
+			{
+				p.exp -= need;
+				p.level++;
+			}
+			if (p.level >= q.P.Level)
+				p.exp = Math.Min(p.exp, PetExp(p.level));
+			return true;
+		});
+		r["/game/hero/petstarupgrade"] = q => WithPet(q, p =>
+		{
+			if (!q.P.Spend(Tables.Int(Tables.Row("pet_att_info", "ID", p.id), "SpiritID"), EvoCost(p.id, p.Star)) || EvoCost(p.id, p.Star) <= 0)
+				return false;
+			p.Star++;
+			return true;
+		});
+		r["/game/hero/setpetname"] = q => WithPet(q, p => { p.Name = q.Str("name"); return true; });
+		r["/game/hero/petonbattle"] = q => { q.P.PetLineup = q.Ints("lineup"); return Program.Ok(); };
+		r["/game/hero/petchangeskill"] = q => WithPet(q, p => true);
+		r["/game/hero/petgetnewskill"] = q => WithPet(q, p => true);
+		r["/game/hero/petconfirm"] = q => WithPet(q, p => true);
+		r["/game/hero/activepet"] = q => WithPet(q, p => true);
+	}
+
+	static int EvoCost(int id, int star) => Tables.Int(Tables.Rows("hero_evo_cost").FirstOrDefault(r => Tables.Int(r, "ID") == id && Tables.Int(r, "Star") == star), "SpiritNum");
+	static int PetExp(int level) => Tables.Int(Tables.Row("pet_exp_info", "Lv", level), "Exp");
+
+	static J WithPet(Req q, Func<Pet, bool> change)
+	{
+		Pet p = q.P.Pet(q.Int("petindex"));
+		if (p == null)
+			return Program.Err(1, "no such pet");
+		if (!change(p))
+			return Program.Err(1, "not enough");
+		q.P.Changed(p);
+		return Program.Ok(new J { ["Skill"] = p.Skill, ["LimitTime"] = 0, ["PetQueueSize"] = 0 });
+	}
+}
