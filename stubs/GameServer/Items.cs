@@ -23,6 +23,27 @@ public static class Items
 	{
 		Dictionary<string, Func<Req, J>> r = Program.Routes;
 
+		// the use of items: a soul box gives the soul stones of the entry chosen (soul_chest, soulid); with a hero
+		// (index) an item's item_config Param is that hero's experience, else a stamina item's (Type 1) is stamina
+		r["/game/hero/useitem"] = q =>
+		{
+			int id = q.Int("itemid"), n = Math.Max(1, q.Int("count"));
+			JsonObject soul = Tables.Rows("soul_chest").FirstOrDefault(s => Tables.Int(s, "BoxID") == id && Tables.Int(s, "ItemID") == q.Int("soulid"));
+			if (q.Has("soulid") && soul == null)
+				return Program.Err(1, "no such soul");
+			if (!q.P.Spend(id, n))
+				return Program.Err(1, "not enough items");
+			JsonObject config = Tables.Row("item_config", "ItemID", id);
+			if (soul != null)
+				q.P.Give(Tables.Int(soul, "ItemID"), n * Tables.Int(soul, "Num"));
+			else if (q.Has("index"))
+				q.P.AddExp(q.P.Hero(q.Int("index")), n * Tables.Int(config, "Param"));
+			else if (Tables.Int(config, "Type") == 1)
+				q.P.Power = q.P.CurPower() + n * Tables.Int(config, "Param");
+			return Program.Ok(new J { ["BoxItem"] = new int[0], ["CurPvEPower"] = q.P.CurPower(), ["SkillPoint"] = q.P.SkillPoint });
+		};
+		r["/game/town/openbox"] = q => q.P.Spend(q.Int("id"), Math.Max(1, q.Int("count"))) ? Program.Ok(new J { ["BoxItem"] = new int[0] }) : Program.Err(1, "not enough items");
+
 		// pets: called with the soul stones of hero_evo_cost (star 0), fed with items of PetExp for ten gold an
 		// experience point, up to the main hero's level (pet_exp_info: the experience a level needs)
 		r["/game/hero/petcall"] = q =>
