@@ -44,6 +44,52 @@ public static class Items
 		};
 		r["/game/town/openbox"] = q => q.P.Spend(q.Int("id"), Math.Max(1, q.Int("count"))) ? Program.Ok(new J { ["BoxItem"] = new int[0] }) : Program.Err(1, "not enough items");
 
+		// combo skills (SkillBadges: id, Rare, Star from 0): unlocked once; a rank up spends the items of its
+		// comboskill_cost_info row (the rank now), a star up those of comboskill_cost2_info (the star now); a reset
+		// costs the row's diamonds and gives back the rank's ResetID items, or the last star's items
+		r["/game/hero/unlockskillbadge"] = q =>
+		{
+			int id = q.Int("id");
+			if (Tables.Row("combo_skill_info", "ID", id) == null || q.P.Combos.ContainsKey(id))
+				return Program.Err(1, "no such combo skill");
+			q.P.Combos[id] = new J { ["id"] = id, ["Rare"] = 0, ["Star"] = 0 };
+			return Program.Ok();
+		};
+		r["/game/hero/upgradeskillbadge"] = q => WithCombo(q, c =>
+		{
+			JsonObject row = ComboCost("comboskill_cost_info", "Rare", (int)c["id"], (int)c["Rare"]);
+			if (row == null || Tables.Int(row, "LvLimit") > q.P.Level || !q.P.SpendAll(Costs(row, "ItemID", "ItemNum")))
+				return false;
+			c["Rare"] = (int)c["Rare"] + 1;
+			return true;
+		});
+		r["/game/hero/starupskillbadge"] = q => WithCombo(q, c =>
+		{
+			JsonObject row = ComboCost("comboskill_cost2_info", "Star", (int)c["id"], (int)c["Star"]);
+			if (row == null || !q.P.SpendAll(Costs(row, "ItemID", "ItemNum")))
+				return false;
+			c["Star"] = (int)c["Star"] + 1;
+			return true;
+		});
+		r["/game/hero/dismakeskill"] = q => WithCombo(q, c =>
+		{
+			JsonObject row = ComboCost("comboskill_cost_info", "Rare", (int)c["id"], (int)c["Rare"]);
+			if ((int)c["Rare"] <= 0 || row == null || !q.P.Spend(Player.Diamond, Tables.Int(row, "Cost")))
+				return false;
+			q.P.GiveAll(Costs(row, "ResetID", "ResetNum"));
+			c["Rare"] = 0;
+			return true;
+		});
+		r["/game/hero/stardownskill"] = q => WithCombo(q, c =>
+		{
+			JsonObject row = ComboCost("comboskill_cost2_info", "Star", (int)c["id"], (int)c["Star"] - 1);
+			if ((int)c["Star"] <= 0 || row == null || !q.P.Spend(Player.Diamond, Tables.Int(row, "Cost")))
+				return false;
+			q.P.GiveAll(Costs(row, "ItemID", "ItemNum"));
+			c["Star"] = (int)c["Star"] - 1;
+			return true;
+		});
+
 		// pets: called with the soul stones of hero_evo_cost (star 0), fed with items of PetExp for ten gold an
 		// experience point, up to the main hero's level (pet_exp_info: the experience a level needs)
 		r["/game/hero/petcall"] = q =>
@@ -95,6 +141,22 @@ public static class Items
 
 	static int EvoCost(int id, int star) => Tables.Int(Tables.Rows("hero_evo_cost").FirstOrDefault(r => Tables.Int(r, "ID") == id && Tables.Int(r, "Star") == star), "SpiritNum");
 	static int PetExp(int level) => Tables.Int(Tables.Row("pet_exp_info", "Lv", level), "Exp");
+
+	static JsonObject ComboCost(string table, string field, int id, int value) => Tables.Rows(table).FirstOrDefault(r => Tables.Int(r, "ID") == id && Tables.Int(r, field) == value);
+
+	// a row's item ids and counts as pairs, to the first id below 0
+	static List<int[]> Costs(JsonObject row, string ids, string counts)
+	{
+		int[] id = Tables.Ints(row, ids), n = Tables.Ints(row, counts);
+		return id.TakeWhile(i => i >= 0).Select((i, k) => new[] { i, k < n.Length ? n[k] : 0 }).ToList();
+	}
+
+	static J WithCombo(Req q, Func<J, bool> change)
+	{
+		if (!q.P.Combos.TryGetValue(q.Int("id"), out J c))
+			return Program.Err(1, "no such combo skill");
+		return change(c) ? Program.Ok() : Program.Err(1, "not enough");
+	}
 
 	static J WithPet(Req q, Func<Pet, bool> change)
 	{
