@@ -451,10 +451,12 @@ public class NGuiHelper
     #endregion
 
     #region Objects, colliders, depths
-    // A copy of obj beside it (same parent and local place), named name.
+    // A shown copy of obj beside it (same parent and local place), named name: the callers copy hidden templates
+    // (the badge bag, the set icons) and show the copies without activating them.
     public static GameObject CopyObj(GameObject obj, string name)
     {
         GameObject copy = UnityEngine.Object.Instantiate(obj) as GameObject;
+        copy.SetActive(true);
         copy.name = name;
         copy.transform.parent = obj.transform.parent;
         copy.transform.localPosition = obj.transform.localPosition;

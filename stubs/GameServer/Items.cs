@@ -14,7 +14,7 @@ public static class Items
 	static readonly int[][] s_NewPlayer =
 	{
 		new[] { Player.Coin, 5000 }, new[] { 58001, 1 }, new[] { 57001, 2 }, new[] { 56011, 3 }, new[] { 52401, 10 },
-		new[] { 56006, 5 }, new[] { 71001, 2 }, new[] { 53501, 5 }, new[] { 53601, 5 },
+		new[] { 56006, 5 }, new[] { 71001, 2 }, new[] { 55028, 5 }, new[] { 53601, 5 },
 	};
 
 	public static void NewPlayer(Player p) => p.GiveAll(s_NewPlayer);
@@ -43,6 +43,70 @@ public static class Items
 			return Program.Ok(new J { ["BoxItem"] = new int[0], ["CurPvEPower"] = q.P.CurPower(), ["SkillPoint"] = q.P.SkillPoint });
 		};
 		r["/game/town/openbox"] = q => q.P.Spend(q.Int("id"), Math.Max(1, q.Int("count"))) ? Program.Ok(new J { ["BoxItem"] = new int[0] }) : Program.Err(1, "not enough items");
+
+		// badges: a hero's Badge[type][pos] holds the index of the badge worn there (type 1-3, the tiers of 4, 6 and 8
+		// slots; 0 is the combo skill's); a level up spends badge_lvup_info's cost of its level and rank, up to level
+		// 10; a break at level 10 spends badge_info's EvoGold and starts the levels again; a melt gives back the gold
+		// of its breaks and the essence of its levels (Costtotal)
+		r["/game/hero/equip_badge"] = q => WithHero(q, h => Wear(q.P, h, q.Int("type"), q.Int("pos"), q.Int("id")));
+		r["/game/hero/equipbadgeother"] = q => WithHero(q, h => Wear(q.P, h, q.Int("type"), q.Int("pos"), q.Int("id")));
+		r["/game/hero/unequip_badge"] = q => WithHero(q, h => Wear(q.P, h, q.Int("type"), q.Int("pos"), 0));
+		r["/game/hero/propertybadgesequip"] = q => WithHero(q, h =>
+		{
+			int type = q.Int("type");
+			int[] idxs = q.Ints("idxs");
+			if (type < 1 || type >= h.Badge.Length || idxs.Length != h.Badge[type].Length || idxs.Any(i => i > 0 && q.P.Badge(i) == null))
+				return false;
+			for (int pos = 0; pos < idxs.Length; pos++)
+				Wear(q.P, h, type, pos, idxs[pos]);
+			return true;
+		});
+		r["/game/hero/propertybadgelvup"] = q => WithBadge(q, b =>
+		{
+			bool up = false;
+			do
+			{
+				int[] cost = BadgeCost("Cost", b.level, Tables.Int(Tables.Row("badge_info", "ID", b.id), "Rare"));
+				if (b.level >= 10 || cost.Length < 2 || !q.P.Spend(cost[0], cost[1]))
+					break;
+				b.level++;
+				up = true;
+			}
+			while (q.Int("onekey") == 1);
+			return up;
+		});
+		r["/game/hero/upgradepropertybadge"] = q => WithBadge(q, b =>
+		{
+			// with materials (the badges fed to it): they are used up, their experience is none (SkillWrapper.GetBadgeExp)
+			if (q.Has("material"))
+			{
+				int[] used = q.Ints("material");
+				return q.P.Badges.RemoveAll(m => used.Contains(m.index) && m != b) > 0;
+			}
+			JsonObject row = Tables.Row("badge_info", "ID", b.id);
+			int[] gold = Tables.Ints(row, "EvoGold");
+			if (b.level < 10 || b.Break >= Tables.Int(row, "Breaklimit") || b.Break >= gold.Length || !q.P.Spend(Player.Coin, gold[b.Break]))
+				return false;
+			b.Break++;
+			b.level = 0;
+			return true;
+		});
+		r["/game/hero/propertybadgereset"] = q =>
+		{
+			List<Badge> melted = q.Ints("index").Select(i => q.P.Badge(i)).ToList();
+			if (melted.Count == 0 || melted.Contains(null) || melted.Any(b => q.P.Heros.Any(h => h.Badge.Skip(1).Any(t => t.Contains(b.index)))))
+				return Program.Err(1, "no such badge");
+			foreach (Badge b in melted)
+			{
+				JsonObject row = Tables.Row("badge_info", "ID", b.id);
+				q.P.Give(Player.Coin, Tables.Ints(row, "EvoGold").Take(b.Break).Sum());
+				int[] back = BadgeCost("Costtotal", b.level + b.Break * 10, Tables.Int(row, "Rare"));
+				if (back.Length >= 2)
+					q.P.Give(back[0], back[1]);
+				q.P.Badges.Remove(b);
+			}
+			return Program.Ok();
+		};
 
 		// combo skills (SkillBadges: id, Rare, Star from 0): unlocked once; a rank up spends the items of its
 		// comboskill_cost_info row (the rank now), a star up those of comboskill_cost2_info (the star now); a reset
@@ -141,6 +205,50 @@ public static class Items
 
 	static int EvoCost(int id, int star) => Tables.Int(Tables.Rows("hero_evo_cost").FirstOrDefault(r => Tables.Int(r, "ID") == id && Tables.Int(r, "Star") == star), "SpiritNum");
 	static int PetExp(int level) => Tables.Int(Tables.Row("pet_exp_info", "Lv", level), "Exp");
+
+	// a badge put on a hero's slot (index 0: the slot emptied), taken off wherever else it was worn
+	static bool Wear(Player p, Hero h, int type, int pos, int index)
+	{
+		if (type < 1 || type >= h.Badge.Length || pos < 0 || pos >= h.Badge[type].Length || index > 0 && p.Badge(index) == null)
+			return false;
+		foreach (Hero other in p.Heros.Where(o => o.Badge.Skip(1).Any(t => index > 0 && t.Contains(index))))
+		{
+			for (int t = 1; t < other.Badge.Length; t++)
+				other.Badge[t] = other.Badge[t].Select(i => i == index ? 0 : i).ToArray();
+			p.Changed(other);
+		}
+		h.Badge[type][pos] = index;
+		return true;
+	}
+
+	// badge_lvup_info's Cost or Costtotal of a level for a badge's rank (ranks 0, 1, 4, 8 and 13: columns 1 to 5)
+	static int[] BadgeCost(string field, int level, int rare)
+	{
+		int column = Array.IndexOf(new[] { 0, 1, 4, 8, 13 }, rare) + 1;
+		return column <= 0 ? new int[0] : Tables.Ints(Tables.Row("badge_lvup_info", "Lv", level), field + column);
+	}
+
+	static J WithHero(Req q, Func<Hero, bool> change)
+	{
+		Hero h = q.P.Hero(q.Int(q.Has("heroindex") ? "heroindex" : "index"));
+		if (h == null)
+			return Program.Err(1, "no such hero");
+		if (!change(h))
+			return Program.Err(1, "not allowed");
+		q.P.Changed(h);
+		return Program.Ok();
+	}
+
+	static J WithBadge(Req q, Func<Badge, bool> change)
+	{
+		Badge b = q.P.Badge(q.Int("index"));
+		if (b == null)
+			return Program.Err(1, "no such badge");
+		if (!change(b))
+			return Program.Err(1, "not enough");
+		q.P.Changed(b);
+		return Program.Ok();
+	}
 
 	static JsonObject ComboCost(string table, string field, int id, int value) => Tables.Rows(table).FirstOrDefault(r => Tables.Int(r, "ID") == id && Tables.Int(r, field) == value);
 
