@@ -1,0 +1,189 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// The backpack, pets, combo skills and badges: each from the town's main screen with the Player's commands, back to the
+// main screen at its end, on a character of the sign-in account (with the goods a new character starts with).
+[Collection("Game")]
+public class ItemTests
+{
+	const string Main = "UI Root/UI_MainUI/";
+
+	// frames until the screen shows one of the texts (at most 120 seconds of game time: the opening battle)
+	static string WaitForAny(params string[] texts)
+	{
+		string tree = GameHarness.Run("tree");
+		for (int i = 0; i < 240 && !Array.Exists(texts, tree.Contains); i++)
+		{
+			FrameLoop.Run(0.5f);
+			tree = GameHarness.Run("tree");
+		}
+		return tree;
+	}
+
+	// the town's main screen: where the tests before left it, or from the server choice the sign-in account's
+	// character, made through the creation screen and the opening battle when it has none
+	static string MainScreen()
+	{
+		GameHarness.ToServerChoice();
+		if (!WaitForAny("UI_MainUI", "\"Local\"").Contains("UI_MainUI"))
+		{
+			GameHarness.Run("click UI Root/UI_QQLogin/kaishi/kaishimaoxiang_button/kaishi");
+			if (WaitForAny("icon_skip", "UI_MainUI").Contains("icon_skip"))
+				GameHarness.Run("click UI Root/UI_CreateCharacter2/tiaoguo/icon_skip", "click UI Root/UI_CreateCharacter2/xuanzuyingxiong/renwuanniu3/anniu2",
+					"wait 3", "click UI Root/UI_CreateCharacter2/yixuanze/wanjiamingzi/name", "input UI Root/UI_CreateCharacter2/yixuanze/wanjiamingzi/name Hero15",
+					"click UI Root/UI_CreateCharacter2/yixuanze/kaishimaoxiang_button/anniu1i");
+		}
+		Assert.Contains("UI_MainUI", WaitForAny("bottom1"));
+		return GameHarness.Run("wait 1", "tree");
+	}
+
+	static string Text(string file, string key) => "\"" + GameData.GetLocalText(file, key) + "\"";
+	static int Count(int id) => ItemWrapper.GetItemCount(id);
+	static string Run(params string[] commands) => GameHarness.Run(commands) + GameHarness.Run("wait 0.5", "tree");
+
+	// frames until the server's reply has changed what is asked, or 20 seconds
+	static void Until(Func<bool> done)
+	{
+		for (int i = 0; i < 200 && !done(); i++)
+		{
+			System.Threading.Thread.Sleep(10);
+			FrameLoop.Run(0.1f);
+		}
+	}
+
+	// the backpack: the usable items; a stamina potion used, a soul box opened for the warrior's soul stones; the goods
+	// sold for their price
+	[Fact]
+	public void BackpackUsesOpensAndSells()
+	{
+		MainScreen();
+		int potions = Count(57001), souls = Count(52001), junk = Count(56011), coins = PlayerData.Coin;
+		GameHarness.Run("click " + Main + "bottom/bottom1/1501/obj_btn");
+		string bag = WaitForAny("58001  [button]");
+		Assert.Contains("57001  [button]", bag);
+		Run("click UI Root/UI_BackpackList/items/57001");
+		Until(() => Count(57001) == potions - 1);
+		Assert.Equal(potions - 1, Count(57001));
+
+		Assert.Contains("52001  [button]", Run("click UI Root/UI_BackpackList/items/58001"));
+		Run("click UI Root/UI_PlayerHead/qianghuabutton/anniulv");
+		Until(() => Count(52001) == souls + 10);
+		Assert.Contains("\"X10\"", GameHarness.Run("tree"));
+		Assert.Equal(souls + 10, Count(52001));
+		Assert.Equal(0, Count(58001));
+
+		Run("click UI Root/UI_MissionDialog/get/get_btn", "click UI Root/UI_BackpackList/tab3");
+		Assert.Contains(Text("UI_FoodLv3", "sell"), Run("click UI Root/UI_BackpackList/items/56011"));
+		Assert.Contains("gold  \"150\"", Run("click UI Root/UI_FoodLv3/foodLv3/ok/ok_btn"));
+		Run("click UI Root/UI_SellItem/max", "click UI Root/UI_SellItem/ok_btn");
+		Until(() => Count(56011) == 0);
+		Assert.Equal(0, Count(56011));
+		Assert.Equal(coins + junk * 150, PlayerData.Coin);
+
+		Assert.Contains("UI_MainUI", Run("click UI Root/UI_BackpackList/back"));
+	}
+
+	// pets: the Owl before the Fox is refused; the Fox called with its soul stones, then on guard; its star-up asks
+	// for more soul stones than there are
+	[Fact]
+	public void PetIsCalledAndGuards()
+	{
+		MainScreen();
+		int stones = Count(52401);
+		GameHarness.Run("click " + Main + "bottom/bottom1/1502/obj_btn");
+		GameHarness.Run("wait 3");
+		WaitForAny("40002  [button]");
+		Assert.Contains(Text("UI_Pet", "NotOpen"), Run("click UI Root/UI_Pet/info/items/ScrollView/40002"));
+		Run("click UI Root/UI_Pet/info/items/ScrollView/40001", "click UI Curtain/UI_ConfirmDialogModel1/ok_btn/ok");
+		Until(() => Count(52401) == stones - 10);
+		Assert.Equal(stones - 10, Count(52401));
+		Assert.Contains(PlayerData.Pets, p => p.id == 40001);
+
+		Run("wait 2", "click UI Root/UI_PubsBg/bg/bg_FBarV", "wait 2");
+		string detail = Run("click UI Root/UI_Pet/info/items/ScrollView/40001", "wait 2");
+		Assert.Contains("name  \"Fox\"", detail);
+		Assert.Contains(Text("UI_PetDetail", "soulStoneNotEnough"), Run("click UI Root/UI_PetDetail/info/btn/starup/shengxing_btn"));
+		Run("click UI Root/UI_HeroGetPath/guanbi");
+		Assert.Contains(Text("UI_PetDetail", "rest"), Run("click UI Root/UI_PetDetail/info/btn/et/green_btn"));
+		Until(() => GameHarness.Run("tree").Contains("Fox" + GameData.GetLocalText("UI_PetDetail", "ProtectingYou")));
+		Assert.Equal(HeroWrapper.GetPetByID(40001).index, PlayerData.PetLineup[0]);
+
+		Run("click UI Root/UI_PetDetail/back/back_btn");
+		Assert.Contains("UI_MainUI", Run("click UI Root/UI_Pet/back/back_btn"));
+	}
+
+	// combo skills: the locked one shows its condition; the other unlocked, ranked up with its scrolls; a star up with
+	// too few scrolls is refused with its message
+	[Fact]
+	public void ComboSkillUnlockedAndRankedUp()
+	{
+		MainScreen();
+		int scrolls = Count(53601);
+		const string List = "UI Root/UI_ComboSkill/items/ScrollView/";
+		GameHarness.Run("click " + Main + "bottom/bottom1/1503/obj_btn");
+		GameHarness.Run("wait 3");
+		WaitForAny("59002  [button]");
+		Assert.Contains("\"Reach level 10.\"", Run("click " + List + "59002"));
+		Run("click UI Root/UI_UnlockCondition/close", "click " + List + "59001");
+		Until(() => SkillWrapper.GetComboSkillByID(59001) != null);
+		Run("wait 1", "click UI Root/UI_ComboUnLock/sure/sure_btn");
+		Assert.NotNull(SkillWrapper.GetComboSkillByID(59001));
+
+		Assert.Contains("\"Twin strike\"", Run("click " + List + "59001"));
+		Run("click UI Root/UI_ComboSkillInfo/zuoce/btn/0");
+		Until(() => SkillWrapper.GetComboSkillByID(59001).Rare == 1);
+		Assert.Contains("UI_ComboSkillUpConfirm", Run("wait 4"));
+		Assert.Equal(1, SkillWrapper.GetComboSkillByID(59001).Rare);
+		Assert.Equal(scrolls - 2, Count(53601));
+
+		Run("click UI Root/UI_ComboSkillUpConfirm/guanbi", "click UI Root/UI_ComboSkillInfo/youce/zan/qieye1/jinhua");
+		Assert.Contains(Text("UI_ComboSkillInfo", "notEnoughItem"), Run("click UI Root/UI_ComboSkillInfo/zuoce/btn/1"));
+		Assert.Equal(0, SkillWrapper.GetComboSkillByID(59001).Star);
+
+		Run("click UI Root/UI_ComboSkillInfo/youce/close");
+		Assert.Contains("UI_MainUI", Run("click UI Root/UI_ComboSkill/back/back_btn"));
+	}
+
+	// badges: a hero's empty slot; a badge worn from the bag, a second of its kind refused; levelled up with badge
+	// essence until there is too little
+	[Fact]
+	public void BadgeWornAndLevelledUp()
+	{
+		MainScreen();
+		const string Info = "UI Root/UI_HeroBadgeInfo/";
+		NTM_Hero hero = HeroWrapper.GetHeroByIndex(1);
+		GameHarness.Run("click " + Main + "bottom/bottom1/1504/obj_btn");
+		WaitForAny(hero.id + "  [button]");
+		GameHarness.Run("click UI Root/UI_BadgeHeros/heros/" + hero.id);
+		WaitForAny("Badge0  [button]");
+		Assert.Contains(Text("UI_HeroBadgeInfo", "nobadge"), Run("click " + Info + "youce/icon/Badge0"));
+
+		Assert.Contains("Badge1  [button]", Run("click " + Info + "youce/icon/Badge0/jiahao"));
+		Run("click UI Root/UI_ChangeBadge/item/Badge0");
+		Until(() => HeroWrapper.GetHeroByIndex(1).Badge[1][0] > 0);
+		NTM_Badge badge = SkillWrapper.GetBadgeByIndex(HeroWrapper.GetHeroByIndex(1).Badge[1][0]);
+		Assert.Equal(71001, badge.id);
+		Assert.Contains(Text("UI_HeroBadgeInfo", "cantup2"), Run("click UI Root/UI_ChangeBadge/item/Badge1"));
+		Assert.Equal(0, HeroWrapper.GetHeroByIndex(1).Badge[1][1]);
+
+		Run("click UI Root/UI_ChangeBadge/back/back_btn", "click " + Info + "youce/icon/Badge0");
+		int essence = Count(55028), level = badge.level;
+		Run("click " + Info + "zuoce/shengjijiemian/shengji_btn/genghuan");
+		Until(() => SkillWrapper.GetBadgeByIndex(badge.index).level == level + 1);
+		Assert.Equal(level + 1, SkillWrapper.GetBadgeByIndex(badge.index).level);
+		Assert.Equal(essence - 2, Count(55028));
+		string refused = "";
+		for (int i = 0; i < 5 && !refused.Contains(Text("UI_HeroBadgeInfo", "itemnotenought")); i++)
+		{
+			int before = Count(55028);
+			refused = Run("click " + Info + "zuoce/shengjijiemian/shengji_btn/genghuan");
+			Until(() => Count(55028) < before || refused.Contains(Text("UI_HeroBadgeInfo", "itemnotenought")));
+		}
+		Assert.Contains(Text("UI_HeroBadgeInfo", "itemnotenought"), refused);
+
+		Run("click " + Info + "fanhui/liaolifanhui");
+		Assert.Contains("UI_MainUI", Run("click UI Root/UI_BadgeHeros/back"));
+	}
+}
