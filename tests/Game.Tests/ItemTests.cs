@@ -3,6 +3,65 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
+// The rules the pet and badge screens rest on, through the game's own classes.
+public class ItemRuleTests
+{
+	static string Pet(int id, int spirit) => "{\"ID\":" + id + ",\"Name\":\"p" + id + "\",\"SpiritID\":" + spirit + ",\"LookID\":" + id
+		+ ",\"BirthSkill\":[],\"Unlockcondition\":[],\"PoolID\":[]}";
+
+	// the pet list: the owned pets first, as owned (in sprite 1), those not called yet with their soul stones against
+	// the call's cost (0), then the place of those to come
+	[Fact]
+	public void PetsOwnedAreListedAsOwned()
+	{
+		GameTestEnv.Start(("pet_att_info", "[" + Pet(40001, 52401) + "," + Pet(40002, 52402) + "]"),
+			("hero_evo_cost", "[{\"ID\":40002,\"Star\":0,\"SpiritNum\":10}]"));
+		PlayerData.Pets.Add(new NTM_Pet { index = 3, id = 40001 });
+		ItemWrapper.SetItem(52402, 4);
+
+		List<PetInfo> pets = HeroWrapper.GetPetInfoList();
+		Assert.Equal(3, pets.Count);
+		Assert.Equal(40001, pets[0].m_Tbl_Pet.ID);
+		Assert.Equal(1, pets[0].m_IsInSprite);
+		Assert.Equal(3, pets[0].m_NTM_Pet.index);
+		Assert.Equal(40002, pets[1].m_Tbl_Pet.ID);
+		Assert.Equal(0, pets[1].m_IsInSprite);
+		Assert.Equal(0.4f, pets[1].m_SpriteRatio, 3);
+		Assert.Null(pets[2].m_Tbl_Pet);
+	}
+
+	// a copy of a hidden template (the badge bag's, the set's icons) is shown beside it, under its own name
+	[Fact]
+	public void CopyOfAHiddenTemplateIsShown()
+	{
+		GameTestEnv.Start();
+		GameObject parent = new GameObject("item");
+		GameObject icon = new GameObject("icon");
+		icon.transform.parent = parent.transform;
+		icon.transform.localPosition = new Vector3(5, 6, 0);
+		icon.SetActive(false);
+
+		GameObject copy = NGuiHelper.CopyObj(icon, "Badge0");
+		Assert.True(copy.activeSelf);
+		Assert.False(icon.activeSelf);
+		Assert.Equal("Badge0", copy.name);
+		Assert.Same(parent.transform, copy.transform.parent);
+		Assert.Equal(new Vector3(5, 6, 0), copy.transform.localPosition);
+	}
+
+	// a badge's level cost and the essence its levels give back: the column of its rank (0, 1, 4, 8, 13)
+	[Fact]
+	public void BadgeCostsFollowTheRank()
+	{
+		GameTestEnv.Start(("badge_lvup_info", "[{\"Lv\":2,\"Cost1\":[55028,2],\"Cost2\":[55028,3],\"Cost3\":[55028,4],\"Cost4\":[55028,5],"
+			+ "\"Cost5\":[55028,6],\"Costtotal1\":[55028,2],\"Costtotal2\":[55028,3],\"Costtotal3\":[55028,4],\"Costtotal4\":[55028,5],\"Costtotal5\":[55028,6]}]"));
+		Assert.Equal(new[] { 55028, 2 }, GameData.GetBadgeLevelUpCost(2, 0));
+		Assert.Equal(new[] { 55028, 4 }, GameData.GetBadgeLevelUpCost(2, 4));
+		Assert.Equal(new[] { 55028, 6 }, GameData.GetBadgeBack(2, 13));
+		Assert.Equal(new int[2], GameData.GetBadgeLevelUpCost(3, 0));
+	}
+}
+
 // The backpack, pets, combo skills and badges: each from the town's main screen with the Player's commands, back to the
 // main screen at its end, on a character of the sign-in account (with the goods a new character starts with).
 [Collection("Game")]
