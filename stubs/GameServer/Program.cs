@@ -92,6 +92,7 @@ public static class Program
 		Items.Register();
 		Shops.Register();
 		Social.Register();
+		Guilds.Register();
 		Rewards.Register();
 		HttpListener listener = new HttpListener();
 		listener.Prefixes.Add(Url + "/");

@@ -9,16 +9,18 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 [assembly: TestCollectionOrderer("GameLastOrderer", "Game.Tests")]
 
-// The collection "Game" runs after the others: the game it starts loads the real tables once and keeps them.
+// The collections of the game ("Game ...") run after the others, as their names order them: the game they start loads
+// the real tables once and keeps them, and each goes on from where the one before left it (the start, the account
+// that creates the character, then the jobs from the main screen).
 public class GameLastOrderer : ITestCollectionOrderer
 {
 	public System.Collections.Generic.IEnumerable<Xunit.Abstractions.ITestCollection> OrderTestCollections(System.Collections.Generic.IEnumerable<Xunit.Abstractions.ITestCollection> collections)
 	{
-		return System.Linq.Enumerable.OrderBy(collections, c => c.DisplayName == "Game" ? 1 : 0);
+		return System.Linq.Enumerable.OrderBy(collections, c => c.DisplayName.StartsWith("Game ") ? c.DisplayName : "");
 	}
 }
 
-// Tests that use it belong to the collection "Game", so that no other test resets the engine between them.
+// Tests that use it belong to a collection "Game ...", so that no other test resets the engine between them.
 // Runs the game as a user does: the server stand-in in its own process on a free port of 127.0.0.1, and the
 // Player's scene and touch commands in this process. The game's statics live for the whole test run, so the
 // game is started once and every job test goes on from where the previous one left it.
@@ -55,12 +57,16 @@ public static class GameHarness
 			catch (SocketException) { System.Threading.Thread.Sleep(100); }
 		}
 		string data = Path.Combine(Path.GetTempPath(), "game-tests-" + port);
+		if (Directory.Exists(data)) Directory.Delete(data, true);
 		Directory.CreateDirectory(data);
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", data);
 		FrameLoop.Reset();
 		FrameLoop.ResourcesPath = Path.Combine(Root, "Resources");
 		// the tables that tests before read from their own folder go (ResourceMgr keeps the text assets it read)
 		ResourceMgr.ReleaseAllRes();
+		// the tutorial's guides start with the lessons closed (the game's own switch), so that they wait for the job
+		// tests of the tutorial instead of holding the screens of the others
+		ShowFPS.s_CloseLesson = true;
 		HttpConfig.ZoneSvrUrl = "http://127.0.0.1:" + port;
 		FrameLoop.SceneLoaded = Program.LoadScene;
 		FrameLoop.PrefabLoaded = Program.LoadPrefab;
