@@ -1,5 +1,5 @@
-// Stand-in for the game's server: the backpack and the use of items, badges, combo skills (SkillBadges) and pets.
-// Costs and gains come from the game's tables (item_info, item_config, soul_chest, pet_att_info, hero_evo_cost,
+// Stand-in for the game's server: badges, combo skills (SkillBadges) and pets, and what a new character starts with
+// for them and the backpack. Costs and gains come from the game's tables (item_info, pet_att_info, hero_evo_cost,
 // pet_exp_info, badge_info, badge_lvup_info, comboskill_cost_info, comboskill_cost2_info); each change goes back in
 // the reply's ItemChange (item totals, the changed pet or badge).
 using System;
@@ -9,12 +9,12 @@ using System.Text.Json.Nodes;
 
 public static class Items
 {
-	// what a new character starts with for these screens: gold, a soul box, stamina potions, goods to sell, Fox soul
-	// stones, pet food, two badges with badge essence for their levels, and combo scrolls
+	// what a new character starts with for these screens: a soul box, stamina potions, goods to sell, Fox soul stones,
+	// pet food, two badges with badge essence for their levels, and combo scrolls
 	static readonly int[][] s_NewPlayer =
 	{
-		new[] { Player.Coin, 5000 }, new[] { 58001, 1 }, new[] { 57001, 2 }, new[] { 56011, 3 }, new[] { 52401, 10 },
-		new[] { 56006, 5 }, new[] { 71001, 2 }, new[] { 55028, 5 }, new[] { 53601, 5 },
+		new[] { 58001, 1 }, new[] { 57001, 2 }, new[] { 56011, 3 }, new[] { 52401, 10 }, new[] { 56006, 5 }, new[] { 71001, 2 },
+		new[] { 55028, 5 }, new[] { 53601, 5 },
 	};
 
 	public static void NewPlayer(Player p) => p.GiveAll(s_NewPlayer);
@@ -23,31 +23,10 @@ public static class Items
 	{
 		Dictionary<string, Func<Req, J>> r = Program.Routes;
 
-		// the use of items: a soul box gives the soul stones of the entry chosen (soul_chest, soulid); with a hero
-		// (index) an item's item_config Param is that hero's experience, else a stamina item's (Type 1) is stamina
-		r["/game/hero/useitem"] = q =>
-		{
-			int id = q.Int("itemid"), n = Math.Max(1, q.Int("count"));
-			JsonObject soul = Tables.Rows("soul_chest").FirstOrDefault(s => Tables.Int(s, "BoxID") == id && Tables.Int(s, "ItemID") == q.Int("soulid"));
-			if (q.Has("soulid") && soul == null)
-				return Program.Err(1, "no such soul");
-			if (!q.P.Spend(id, n))
-				return Program.Err(1, "not enough items");
-			JsonObject config = Tables.Row("item_config", "ItemID", id);
-			if (soul != null)
-				q.P.Give(Tables.Int(soul, "ItemID"), n * Tables.Int(soul, "Num"));
-			else if (q.Has("index"))
-				q.P.AddExp(q.P.Hero(q.Int("index")), n * Tables.Int(config, "Param"));
-			else if (Tables.Int(config, "Type") == 1)
-				q.P.Power = q.P.CurPower() + n * Tables.Int(config, "Param");
-			return Program.Ok(new J { ["BoxItem"] = new int[0], ["CurPvEPower"] = q.P.CurPower(), ["SkillPoint"] = q.P.SkillPoint });
-		};
-		r["/game/town/openbox"] = q => q.P.Spend(q.Int("id"), Math.Max(1, q.Int("count"))) ? Program.Ok(new J { ["BoxItem"] = new int[0] }) : Program.Err(1, "not enough items");
-
 		// badges: a hero's Badge[type][pos] holds the index of the badge worn there (type 1-3, the tiers of 4, 6 and 8
-		// slots; 0 is the combo skill's); a level up spends badge_lvup_info's cost of its level and rank, up to level
-		// 10; a break at level 10 spends badge_info's EvoGold and starts the levels again; a melt gives back the gold
-		// of its breaks and the essence of its levels (Costtotal)
+		// slots; type 0 holds the combo skill set on the hero); a level up spends badge_lvup_info's cost of its level
+		// and rank, up to level 10; a break at level 10 spends badge_info's EvoGold and starts the levels again; a
+		// melt gives back the gold of its breaks and the essence of its levels (Costtotal)
 		r["/game/hero/equip_badge"] = q => WithHero(q, h => Wear(q.P, h, q.Int("type"), q.Int("pos"), q.Int("id")));
 		r["/game/hero/equipbadgeother"] = q => WithHero(q, h => Wear(q.P, h, q.Int("type"), q.Int("pos"), q.Int("id")));
 		r["/game/hero/unequip_badge"] = q => WithHero(q, h => Wear(q.P, h, q.Int("type"), q.Int("pos"), 0));
@@ -206,10 +185,20 @@ public static class Items
 	static int EvoCost(int id, int star) => Tables.Int(Tables.Rows("hero_evo_cost").FirstOrDefault(r => Tables.Int(r, "ID") == id && Tables.Int(r, "Star") == star), "SpiritNum");
 	static int PetExp(int level) => Tables.Int(Tables.Row("pet_exp_info", "Lv", level), "Exp");
 
-	// a badge put on a hero's slot (index 0: the slot emptied), taken off wherever else it was worn
+	// a badge put on a hero's slot (index 0: the slot emptied), taken off wherever else it was worn; in type 0 the
+	// index is a combo skill's id (UI_ComboChoose)
 	static bool Wear(Player p, Hero h, int type, int pos, int index)
 	{
-		if (type < 1 || type >= h.Badge.Length || pos < 0 || pos >= h.Badge[type].Length || index > 0 && p.Badge(index) == null)
+		if (type < 0 || type >= h.Badge.Length || pos < 0 || pos >= h.Badge[type].Length)
+			return false;
+		if (type == 0)
+		{
+			if (index > 0 && !p.Combos.ContainsKey(index))
+				return false;
+			h.Badge[0][pos] = index;
+			return true;
+		}
+		if (index > 0 && p.Badge(index) == null)
 			return false;
 		foreach (Hero other in p.Heros.Where(o => o.Badge.Skip(1).Any(t => index > 0 && t.Contains(index))))
 		{

@@ -64,7 +64,7 @@ public class ItemRuleTests
 
 // The backpack, pets, combo skills and badges: each from the town's main screen with the Player's commands, back to the
 // main screen at its end, on a character of the sign-in account (with the goods a new character starts with).
-[Collection("Game")]
+[Collection("Game jobs")]
 public class ItemTests
 {
 	const string Main = "UI Root/UI_MainUI/";
@@ -168,6 +168,10 @@ public class ItemTests
 		Assert.Contains(Text("UI_PetDetail", "rest"), Run("click UI Root/UI_PetDetail/info/btn/et/green_btn"));
 		Until(() => GameHarness.Run("tree").Contains("Fox" + GameData.GetLocalText("UI_PetDetail", "ProtectingYou")));
 		Assert.Equal(HeroWrapper.GetPetByID(40001).index, PlayerData.PetLineup[0]);
+		// back to rest, so that the battles of the jobs after fight without it
+		Run("click UI Root/UI_PetDetail/info/btn/et/yellow_btn");
+		Until(() => GameHarness.Run("tree").Contains("Fox" + GameData.GetLocalText("UI_PetDetail", "GoRest")));
+		Assert.Equal(0, PlayerData.PetLineup[0]);
 
 		Run("click UI Root/UI_PetDetail/back/back_btn");
 		Assert.Contains("UI_MainUI", Run("click UI Root/UI_Pet/back/back_btn"));
@@ -242,7 +246,11 @@ public class ItemTests
 		}
 		Assert.Contains(Text("UI_HeroBadgeInfo", "itemnotenought"), refused);
 
-		Run("click " + Info + "fanhui/liaolifanhui");
+		// the badges taken off again, so that the battles of the jobs after fight without them
+		Run("click " + Info + "youce/btn/btn4", "wait 1", "click UI Root/UI_ChangeBadge/btn/kjxz_w", "wait 1", "click UI Curtain/UI_ConfirmDialogModel1/ok_btn/ok");
+		Until(() => HeroWrapper.GetHeroByIndex(1).Badge[1][0] == 0);
+		Assert.Equal(0, HeroWrapper.GetHeroByIndex(1).Badge[1][0]);
+		Run("click UI Root/UI_ChangeBadge/back/back_btn", "click " + Info + "fanhui/liaolifanhui");
 		Assert.Contains("UI_MainUI", Run("click UI Root/UI_BadgeHeros/back"));
 	}
 }
