@@ -177,8 +177,8 @@ public class ItemTests
 		Assert.Contains("UI_MainUI", Run("click UI Root/UI_Pet/back/back_btn"));
 	}
 
-	// combo skills: the locked one shows its condition; the other unlocked, ranked up with its scrolls; a star up with
-	// too few scrolls is refused with its message
+	// combo skills: a hero with none to set; the locked one shows its condition; the other unlocked, ranked up with
+	// its scrolls; a star up with too few scrolls is refused with its message
 	[Fact]
 	public void ComboSkillUnlockedAndRankedUp()
 	{
@@ -187,6 +187,11 @@ public class ItemTests
 		const string List = "UI Root/UI_ComboSkill/items/ScrollView/";
 		GameHarness.Run("click " + Main + "bottom/bottom1/1503/obj_btn");
 		GameHarness.Run("wait 3");
+		WaitForAny("59002  [button]");
+		// the team's combo skills: the hero has none to set yet
+		GameHarness.Run("click UI Root/UI_ComboSkill/ok_btn/ok", "wait 3");
+		Assert.Contains(Text("UI_ComboSkillSet", "NoComboSkill"), Run("click UI Root/UI_ComboSkillSet/items/ScrollView/" + HeroWrapper.GetHeroByIndex(1).id));
+		GameHarness.Run("click UI Root/UI_ComboSkillSet/back/back_btn", "wait 3");
 		WaitForAny("59002  [button]");
 		Assert.Contains("\"Reach level 10.\"", Run("click " + List + "59002"));
 		Run("click UI Root/UI_UnlockCondition/close", "click " + List + "59001");
@@ -210,7 +215,7 @@ public class ItemTests
 	}
 
 	// badges: a hero's empty slot; a badge worn from the bag, a second of its kind refused; levelled up with badge
-	// essence until there is too little
+	// essence until there is too little; the other melted
 	[Fact]
 	public void BadgeWornAndLevelledUp()
 	{
@@ -245,6 +250,13 @@ public class ItemTests
 			Until(() => Count(55028) < before || refused.Contains(Text("UI_HeroBadgeInfo", "itemnotenought")));
 		}
 		Assert.Contains(Text("UI_HeroBadgeInfo", "itemnotenought"), refused);
+
+		// a badge of the bag melted (a new one gives nothing back)
+		int badges = PlayerData.Badges.Count;
+		Run("click " + Info + "youce/anniu/btn1n", "wait 1", "click UI Curtain/UI_MeltBadge/huadongtiao/ScrollView/0", "click UI Curtain/UI_MeltBadge/btn/btn4");
+		Until(() => PlayerData.Badges.Count == badges - 1);
+		Assert.Equal(badges - 1, PlayerData.Badges.Count);
+		Run("click UI Root/UI_MissionDialog/get/get_btn");
 
 		// the badges taken off again, so that the battles of the jobs after fight without them
 		Run("click " + Info + "youce/btn/btn4", "wait 1", "click UI Root/UI_ChangeBadge/btn/kjxz_w", "wait 1", "click UI Curtain/UI_ConfirmDialogModel1/ok_btn/ok");
