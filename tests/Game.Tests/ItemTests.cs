@@ -178,7 +178,7 @@ public class ItemTests
 	}
 
 	// combo skills: a hero with none to set; the locked one shows its condition; the other unlocked, ranked up with
-	// its scrolls; a star up with too few scrolls is refused with its message
+	// its scrolls; a star up with too few scrolls is refused with its message; the rank reset
 	[Fact]
 	public void ComboSkillUnlockedAndRankedUp()
 	{
@@ -209,6 +209,13 @@ public class ItemTests
 		Run("click UI Root/UI_ComboSkillUpConfirm/guanbi", "click UI Root/UI_ComboSkillInfo/youce/zan/qieye1/jinhua");
 		Assert.Contains(Text("UI_ComboSkillInfo", "notEnoughItem"), Run("click UI Root/UI_ComboSkillInfo/zuoce/btn/1"));
 		Assert.Equal(0, SkillWrapper.GetComboSkillByID(59001).Star);
+
+		// the rank reset for its diamonds, the scrolls of the rank given back
+		int diamonds = PlayerData.Diamond;
+		Run("click UI Root/UI_ComboSkillInfo/youce/btn/btn4", "wait 1", "click UI Root/UI_ComboSkillReset/hecheng_button/hecheng");
+		Until(() => SkillWrapper.GetComboSkillByID(59001).Rare == 0);
+		Assert.Equal(diamonds - 20, PlayerData.Diamond);
+		Assert.Equal(scrolls, Count(53601));
 
 		Run("click UI Root/UI_ComboSkillInfo/youce/close");
 		Assert.Contains("UI_MainUI", Run("click UI Root/UI_ComboSkill/back/back_btn"));
