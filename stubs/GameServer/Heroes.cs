@@ -196,13 +196,17 @@ public static class Heroes
 			q.P.ActiveInfo = e.PotentialPool.Select(v => Math.Clamp(v + Enumerable.Range(0, times).Sum(_ => s_Random.Next(-1, 4 + type)), 0, limit) - v).ToArray();
 			return Program.Ok(new J { ["ActiveInfo"] = q.P.ActiveInfo });
 		};
+		// (the pet page's culture, Items' activepet, waits here too)
 		r["/game/hero/confirmactive"] = q =>
 		{
 			Equip e = q.P.Equip(q.P.ActiveIndex);
-			if (e == null || q.P.ActiveInfo == null)
+			Pet pet = q.P.Pet(q.P.ActiveIndex);
+			if (e == null && pet == null || q.P.ActiveInfo == null)
 				return Program.Err(1, "nothing to confirm");
-			if (q.Int("result") == 0)
+			if (q.Int("result") == 0 && e != null)
 				q.P.Changed(e).PotentialPool = e.PotentialPool.Select((v, i) => v + q.P.ActiveInfo[i]).ToArray();
+			else if (q.Int("result") == 0)
+				q.P.Changed(pet).PotentialPool = pet.PotentialPool.Select((v, i) => v + q.P.ActiveInfo[i]).ToArray();
 			q.P.ActiveIndex = 0;
 			q.P.ActiveInfo = null;
 			return Program.Ok(new J { ["ActiveInfo"] = new int[0] });

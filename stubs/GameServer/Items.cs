@@ -9,6 +9,9 @@ using System.Text.Json.Nodes;
 
 public static class Items
 {
+	const int PetFood = 56006;
+	static readonly Random s_Random = new Random();
+
 	// what a new character starts with for these screens: a soul box, stamina potions, goods to sell, Fox soul stones,
 	// pet food, two badges with badge essence for their levels, and combo scrolls
 	static readonly int[][] s_NewPlayer =
@@ -179,7 +182,22 @@ public static class Items
 		r["/game/hero/petchangeskill"] = q => WithPet(q, p => true);
 		r["/game/hero/petgetnewskill"] = q => WithPet(q, p => true);
 		r["/game/hero/petconfirm"] = q => WithPet(q, p => true);
-		r["/game/hero/activepet"] = q => WithPet(q, p => true);
+		// culture (UI_PetPage): type 0 five pet foods, 1 with 10000 gold, 2 with 10 diamonds, ten times as many for combo
+		// 1; each potential's draw, within 0 and its limit (PropertyBase + the player's level times PropertyRatio), waits
+		// for confirmactive (Heroes)
+		r["/game/hero/activepet"] = q =>
+		{
+			Pet p = q.P.Pet(q.Int("petindex"));
+			int type = Math.Clamp(q.Int("type"), 0, 2), times = q.Int("combo") == 1 ? 10 : 1;
+			int[][] cost = { new[] { PetFood, 5 }, new[] { PetFood, 5, Player.Coin, 10000 }, new[] { PetFood, 5, Player.Diamond, 10 } };
+			if (p == null || !q.P.SpendAll(Enumerable.Range(0, cost[type].Length / 2).Select(i => new[] { cost[type][2 * i], cost[type][2 * i + 1] * times })))
+				return Program.Err(1, "not enough");
+			JsonObject row = Tables.Row("pet_att_info", "ID", p.id);
+			q.P.ActiveIndex = p.index;
+			q.P.ActiveInfo = p.PotentialPool.Select((v, i) => Math.Clamp(v + Enumerable.Range(0, times).Sum(_ => s_Random.Next(-1, 4 + type)), 0,
+				Tables.Int(row, "PropertyBase" + (i + 1)) + q.P.Level * Tables.Int(row, "PropertyRatio" + (i + 1))) - v).ToArray();
+			return Program.Ok(new J { ["ActiveInfo"] = q.P.ActiveInfo });
+		};
 	}
 
 	static int EvoCost(int id, int star) => Tables.Int(Tables.Rows("hero_evo_cost").FirstOrDefault(r => Tables.Int(r, "ID") == id && Tables.Int(r, "Star") == star), "SpiritNum");

@@ -145,7 +145,7 @@ public class ItemTests
 	}
 
 	// pets: the Owl before the Fox is refused; the Fox called with its soul stones, then on guard; its star-up asks
-	// for more soul stones than there are
+	// for more soul stones than there are; its culture kept
 	[Fact]
 	public void PetIsCalledAndGuards()
 	{
@@ -172,6 +172,17 @@ public class ItemTests
 		Run("click UI Root/UI_PetDetail/info/btn/et/yellow_btn");
 		Until(() => GameHarness.Run("tree").Contains("Fox" + GameData.GetLocalText("UI_PetDetail", "GoRest")));
 		Assert.Equal(0, PlayerData.PetLineup[0]);
+
+		// its culture: five pet foods for a draw of its potentials, kept
+		int food = Count(56006);
+		NTM_Pet fox = HeroWrapper.GetPetByID(40001);
+		Run("click UI Root/UI_PetDetail/UI_PetPage/peiyang/genghuananiu/genghuan");
+		Until(() => Count(56006) == food - 5);
+		Assert.Equal(food - 5, Count(56006));
+		Run("wait 1", "click UI Root/UI_PetDetail/UI_PetPage/quxiaobaocun/zhangbeoianniu/bc");
+		Until(() => HeroWrapper.GetPetByID(40001) != fox);
+		Assert.NotSame(fox, HeroWrapper.GetPetByID(40001));
+		Assert.Equal(5, HeroWrapper.GetPetByID(40001).PotentialPool.Length);
 
 		Run("click UI Root/UI_PetDetail/back/back_btn");
 		Assert.Contains("UI_MainUI", Run("click UI Root/UI_Pet/back/back_btn"));
