@@ -16,7 +16,7 @@ public static class Items
 	// pet food, two badges with badge essence for their levels, and combo scrolls
 	static readonly int[][] s_NewPlayer =
 	{
-		new[] { 58001, 1 }, new[] { 57001, 2 }, new[] { 56011, 3 }, new[] { 52401, 10 }, new[] { 56006, 5 }, new[] { 71001, 2 },
+		new[] { 58001, 1 }, new[] { 57001, 2 }, new[] { 56011, 3 }, new[] { 52401, 10 }, new[] { PetFood, 5 }, new[] { 71001, 2 },
 		new[] { 55028, 5 }, new[] { 53601, 5 },
 	};
 
