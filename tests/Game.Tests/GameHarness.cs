@@ -9,14 +9,14 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 [assembly: TestCollectionOrderer("GameLastOrderer", "Game.Tests")]
 
-// The collections of the game ("Game ...") run after the others, as their names order them: the game they start loads
+// All collections run in the order of their names, those of the game ("Game ...") after the others: the game they start loads
 // the real tables once and keeps them, and each goes on from where the one before left it (the start, the account
 // that creates the character, then the jobs from the main screen).
 public class GameLastOrderer : ITestCollectionOrderer
 {
 	public System.Collections.Generic.IEnumerable<Xunit.Abstractions.ITestCollection> OrderTestCollections(System.Collections.Generic.IEnumerable<Xunit.Abstractions.ITestCollection> collections)
 	{
-		return System.Linq.Enumerable.OrderBy(collections, c => c.DisplayName.StartsWith("Game ") ? c.DisplayName : "");
+		return System.Linq.Enumerable.OrderBy(collections, c => (c.DisplayName.StartsWith("Game ") ? "1" : "0") + c.DisplayName, System.StringComparer.Ordinal);
 	}
 }
 
