@@ -121,14 +121,7 @@ public class HeroJobTests
 	// the town's main screen, with a new character where the game is not there yet
 	static void ToMainScreen()
 	{
-		GameHarness.ToServerChoice();
-		if (Tree().Contains("UI_MainUI")) return;
-		const string Create = "UI Root/UI_CreateCharacter2/";
-		GameHarness.Run("click UI Root/UI_QQLogin/kaishi/kaishimaoxiang_button/kaishi");
-		GameHarness.WaitFor("icon_skip");
-		GameHarness.Run("click " + Create + "tiaoguo/icon_skip", "click " + Create + "xuanzuyingxiong/renwuanniu3/anniu2", "wait 3",
-			"click " + Create + "yixuanze/wanjiamingzi/name", "input " + Create + "yixuanze/wanjiamingzi/name Keeper", "click " + Create + "yixuanze/kaishimaoxiang_button/anniu1i");
-		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI", 120));
+		CampaignTests.ToMainScreen();
 	}
 
 	// the main hero's page from the hero list, on the tab given (item: rank, item2 equipment, item3 skills, item4 details)

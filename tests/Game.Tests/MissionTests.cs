@@ -53,14 +53,7 @@ public class MissionJobTests
 	// the town's main screen: reached from the server choice with a new character where the game is not there yet
 	static void ToMainScreen()
 	{
-		GameHarness.ToServerChoice();
-		if (Tree().Contains("UI_MainUI")) return;
-		const string Create = "UI Root/UI_CreateCharacter2/";
-		GameHarness.Run("click UI Root/UI_QQLogin/kaishi/kaishimaoxiang_button/kaishi");
-		GameHarness.WaitFor("icon_skip");
-		GameHarness.Run("click " + Create + "tiaoguo/icon_skip", "click " + Create + "xuanzuyingxiong/renwuanniu3/anniu2", "wait 3",
-			"click " + Create + "yixuanze/wanjiamingzi/name", "input " + Create + "yixuanze/wanjiamingzi/name Quester", "click " + Create + "yixuanze/kaishimaoxiang_button/anniu1i");
-		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI", 120));
+		CampaignTests.ToMainScreen();
 	}
 
 	static string Tree() => GameHarness.Run("tree");
