@@ -1,9 +1,9 @@
 // Stand-in for the game's server: heroes (recruit, rank, star, skills, food, formation), equipment (equip, level,
-// forge, star, sell, arouse, gems, recast), badges, combo skills, pets, cannons and the use of items. Each change goes
-// back as the changed hero, equipment... in the reply's ItemChange.Unique, except where the client makes the change
-// itself (a hero's rank, star and skill level); costs and limits are those the client counts from the game's tables
-// (hero_info/hero_evo_cost, food_info, hero_exp_info, item_config, equip_info, equip_lvup_cost, equip_star_cost,
-// jewelry_exp_info, gem_info, equip_recast, recipe_info).
+// forge, star, sell, arouse, gems, recast), cannons and the use of items. Each change goes back as the changed hero,
+// equipment... in the reply's ItemChange.Unique, except where the client makes the change itself (a hero's rank, star
+// and skill level); costs and limits are those the client counts from the game's tables (hero_info/hero_evo_cost,
+// food_info, hero_exp_info, item_config, equip_info, equip_lvup_cost, equip_star_cost, jewelry_exp_info, gem_info,
+// equip_recast, recipe_info, soul_chest).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -198,13 +198,17 @@ public static class Heroes
 			q.P.ActiveInfo = e.PotentialPool.Select(v => Math.Clamp(v + Enumerable.Range(0, times).Sum(_ => s_Random.Next(-1, 4 + type)), 0, limit) - v).ToArray();
 			return Program.Ok(new J { ["ActiveInfo"] = q.P.ActiveInfo });
 		};
+		// (the pet page's culture, Items' activepet, waits here too)
 		r["/game/hero/confirmactive"] = q =>
 		{
 			Equip e = q.P.Equip(q.P.ActiveIndex);
-			if (e == null || q.P.ActiveInfo == null)
+			Pet pet = q.P.Pet(q.P.ActiveIndex);
+			if (e == null && pet == null || q.P.ActiveInfo == null)
 				return Program.Err(1, "nothing to confirm");
-			if (q.Int("result") == 0)
+			if (q.Int("result") == 0 && e != null)
 				q.P.Changed(e).PotentialPool = e.PotentialPool.Select((v, i) => v + q.P.ActiveInfo[i]).ToArray();
+			else if (q.Int("result") == 0)
+				q.P.Changed(pet).PotentialPool = pet.PotentialPool.Select((v, i) => v + q.P.ActiveInfo[i]).ToArray();
 			q.P.ActiveIndex = 0;
 			q.P.ActiveInfo = null;
 			return Program.Ok(new J { ["ActiveInfo"] = new int[0] });
@@ -272,55 +276,6 @@ public static class Heroes
 			return Program.Ok();
 		};
 
-		// badges: a hero's Badge[type][pos] holds the index of the badge put there
-		r["/game/hero/makepropertybadge"] = q => Program.Ok(new J { ["lotteryresult"] = new object[0], ["NextBodgeNPC"] = 0, ["npclist"] = new int[0] });
-		r["/game/hero/equip_badge"] = q => WithHero(q, h => SetBadge(h, q.Int("type"), q.Int("pos"), q.Int("id")));
-		r["/game/hero/equipbadgeother"] = q => WithHero(q, h => SetBadge(h, q.Int("type"), q.Int("pos"), q.Int("id")));
-		r["/game/hero/unequip_badge"] = q => WithHero(q, h => SetBadge(h, q.Int("type"), q.Int("pos"), 0));
-		r["/game/hero/propertybadgesequip"] = q =>
-		{
-			Hero h = q.P.Hero(q.Int("index"));
-			if (h == null || q.Int("type") < 0 || q.Int("type") > 2)
-				return Program.Err(1, "no such hero");
-			h.Badge[q.Int("type")] = q.Ints("idxs");
-			q.P.Changed(h);
-			return Program.Ok();
-		};
-		r["/game/hero/upgradepropertybadge"] = q => WithBadge(q, b =>
-		{
-			int[] used = q.Ints("material");
-			q.P.Badges.RemoveAll(m => used.Contains(m.index) && m != b);
-			b.level++;
-			return true;
-		});
-		r["/game/hero/propertybadgelvup"] = q => WithBadge(q, b => { b.level++; return true; });
-		r["/game/hero/propertybadgereset"] = q => { q.P.Badges.RemoveAll(b => b.index == q.Int("index")); return Program.Ok(); };
-
-		// combo skills (SkillBadges): id, Rare, Star
-		r["/game/hero/unlockskillbadge"] = q => { q.P.Combos[q.Int("id")] = new J { ["id"] = q.Int("id"), ["Rare"] = 1, ["Star"] = 1 }; return Program.Ok(); };
-		r["/game/hero/upgradeskillbadge"] = q => Combo(q, "Rare", 1);
-		r["/game/hero/starupskillbadge"] = q => Combo(q, "Star", 1);
-		r["/game/hero/stardownskill"] = q => Combo(q, "Star", -1);
-		r["/game/hero/dismakeskill"] = q => { q.P.Combos.Remove(q.Int("id")); return Program.Ok(); };
-
-		// pets
-		r["/game/hero/petcall"] = q =>
-		{
-			int id = q.Int("id");
-			if (!q.P.Spend(Spirit(id, "pet_att_info"), EvoCost(id, 0)))
-				return Program.Err(1, "not enough soul stones");
-			q.P.Give(id, 1);
-			return Program.Ok();
-		};
-		r["/game/hero/petstarupgrade"] = q => WithPet(q, p => { p.Star++; return true; });
-		r["/game/hero/petupgrade"] = q => WithPet(q, p => { p.level++; return true; });
-		r["/game/hero/petchangeskill"] = q => WithPet(q, p => true);
-		r["/game/hero/petgetnewskill"] = q => WithPet(q, p => true);
-		r["/game/hero/petconfirm"] = q => WithPet(q, p => true);
-		r["/game/hero/setpetname"] = q => WithPet(q, p => { p.Name = q.Str("name"); return true; });
-		r["/game/hero/activepet"] = q => WithPet(q, p => true);
-		r["/game/hero/petonbattle"] = q => { q.P.PetLineup = q.Ints("lineup"); return Program.Ok(); };
-
 		// cannons
 		r["/game/hero/activecannon"] = q => NewCannon(q);
 		r["/game/hero/unlockcannon"] = q => NewCannon(q);
@@ -328,18 +283,26 @@ public static class Heroes
 		r["/game/hero/cannonstarup"] = q => WithCannon(q, c => c.Star++);
 		r["/game/hero/cannonlvup"] = q => WithCannon(q, c => c.level++);
 
-		// the use of items: experience for a hero (index; item_config Param each), skill points (the skill book), boxes,
-		// soul stones
+		// the use of items: experience for a hero (index; item_config Param each), skill points (the skill book), the
+		// soul stones of a soul box's entry chosen (soul_chest, soulid), stamina (item_config Type 1)
 		r["/game/hero/useitem"] = q =>
 		{
 			int id = q.Int("itemid"), n = Math.Max(1, q.Int("count"));
-			int param = n * Tables.Int(Tables.Row("item_config", "ItemID", id), "Param");
+			JsonObject config = Tables.Row("item_config", "ItemID", id);
+			int param = n * Tables.Int(config, "Param");
+			JsonObject soul = Tables.Rows("soul_chest").FirstOrDefault(s => Tables.Int(s, "BoxID") == id && Tables.Int(s, "ItemID") == q.Int("soulid"));
+			if (q.Has("soulid") && soul == null)
+				return Program.Err(1, "no such soul");
 			if (!q.P.Spend(id, n))
 				return Program.Err(1, "not enough items");
-			if (q.Has("index"))
+			if (soul != null)
+				q.P.Give(Tables.Int(soul, "ItemID"), n * Tables.Int(soul, "Num"));
+			else if (q.Has("index"))
 				EatExp(q.P, q.P.Hero(q.Int("index")), param);
-			if (id == SkillBook)
+			else if (id == SkillBook)
 				q.P.SkillPoint = SkillPoints(q.P) + param;
+			else if (Tables.Int(config, "Type") == 1)
+				q.P.Power = q.P.CurPower() + param;
 			return Program.Ok(new J { ["BoxItem"] = new int[0], ["CurPvEPower"] = q.P.CurPower(), ["SkillPoint"] = q.P.SkillPoint, ["LastSkillPointUpdate"] = q.P.SkillPointTime });
 		};
 		r["/game/town/openbox"] = q => q.P.Spend(q.Int("id"), Math.Max(1, q.Int("count"))) ? Program.Ok(new J { ["BoxItem"] = new int[0] }) : Program.Err(1, "not enough items");
@@ -450,14 +413,6 @@ public static class Heroes
 		return true;
 	}
 
-	static bool SetBadge(Hero h, int type, int pos, int index)
-	{
-		if (type < 0 || type > 2 || pos < 0 || pos >= h.Badge[type].Length)
-			return false;
-		h.Badge[type][pos] = index;
-		return true;
-	}
-
 	static J Done(bool ok) => ok ? Program.Ok(new J { ["Critical"] = 0 }) : Program.Err(1, "not enough");
 
 	static J WithHero(Req q, Func<Hero, bool> change, bool send = true)
@@ -482,28 +437,6 @@ public static class Heroes
 		return Done(ok);
 	}
 
-	static J WithBadge(Req q, Func<Badge, bool> change)
-	{
-		Badge b = q.P.Badge(q.Int("index"));
-		if (b == null)
-			return Program.Err(1, "no such badge");
-		bool ok = change(b);
-		if (ok)
-			q.P.Changed(b);
-		return Done(ok);
-	}
-
-	static J WithPet(Req q, Func<Pet, bool> change)
-	{
-		Pet p = q.P.Pet(q.Int("petindex"));
-		if (p == null)
-			return Program.Err(1, "no such pet");
-		bool ok = change(p);
-		if (ok)
-			q.P.Changed(p);
-		return ok ? Program.Ok(new J { ["Skill"] = p.Skill, ["LimitTime"] = 0, ["PetQueueSize"] = 0, ["ActiveInfo"] = p.PotentialPool }) : Program.Err(1, "not enough");
-	}
-
 	static J WithCannon(Req q, Action<Hero> change)
 	{
 		Hero c = q.P.Cannon(q.Int("index"));
@@ -519,14 +452,6 @@ public static class Heroes
 		if (q.P.Cannons.Any(c => c.id == q.Int("id")))
 			return Program.Err(1, "cannon unlocked already");
 		q.P.Give(q.Int("id"), 1);
-		return Program.Ok();
-	}
-
-	static J Combo(Req q, string field, int by)
-	{
-		if (!q.P.Combos.TryGetValue(q.Int("id"), out J c))
-			return Program.Err(1, "no such combo skill");
-		c[field] = Math.Max(1, (int)c[field] + by);
 		return Program.Ok();
 	}
 }

@@ -90,6 +90,7 @@ public static class Program
 		Game.Register();
 		Pvp.Register();
 		Heroes.Register();
+		Items.Register();
 		Shops.Register();
 		Social.Register();
 		Guilds.Register();

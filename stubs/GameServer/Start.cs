@@ -166,6 +166,7 @@ public static class Start
 		if (first != null)
 			p.Offer(Tables.Int(first, "MissionID"));
 		Rewards.NewPlayer(p);
+		Items.NewPlayer(p);
 		r.A.Players.Add(p);
 		Social.Welcome(p);
 		p.Flush(new J());

@@ -23,7 +23,7 @@ public class Hero
 	// the first two skills open at level 1, the others at 0 until the rank or stars open them (Heroes.OpenSkills)
 	public int[] SkillLevel = { 1, 1, 0, 0, 0, 0, 0, 0 };
 	public int[] Equipids = new int[6];
-	public int[][] Badge = { new int[1], new int[6], new int[6] };
+	public int[][] Badge = { new int[1], new int[4], new int[6], new int[8] };
 	public string SkillName, SkillNameEx;
 }
 
@@ -37,8 +37,8 @@ public class Equip
 public class Pet
 {
 	public int index, id, exp, level = 1, Star = 1, Times, OnBattle;
-	public int[] Skill = new int[0], SkillLv = new int[0], PotentialPool = new int[4];
-	public string Name = "";
+	public int[] Skill = new int[0], SkillLv = new int[0], PotentialPool = new int[5];
+	public string Name;
 }
 
 public class Badge
