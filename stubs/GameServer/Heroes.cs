@@ -283,6 +283,25 @@ public static class Heroes
 		r["/game/hero/cannonstarup"] = q => WithCannon(q, c => c.Star++);
 		r["/game/hero/cannonlvup"] = q => WithCannon(q, c => c.level++);
 
+		// an upanishads' reward (badge_upanishads_info), once, when a hero that has it wears its badges: a badge set whose
+		// first slots hold badges of its BadgeType (SkillWrapper.GetHeroActiveUnpanishads); flag 124 keeps it taken
+		r["/game/reward/upanishadsaward"] = q =>
+		{
+			int id = q.Int("id");
+			JsonObject book = Tables.Row("badge_upanishads_info", "UpanishadsID", id);
+			int[] types = Tables.Ints(book, "BadgeType").TakeWhile(t => t >= 0).ToArray();
+			bool worn = q.P.Heros.Any(h => Tables.Ints(Tables.Row("hero_info", "ID", h.id), "UpanishadsID").Contains(id) && h.Badge.Skip(1).Any(set =>
+				types.Length <= set.Length && types.Select((t, j) => Tables.Int(Tables.Row("badge_info", "ID", q.P.Badge(set[j])?.id ?? 0), "Type") == t && set[j] > 0).All(ok => ok)));
+			if (book == null || !worn)
+				return Program.Err(1, "upanishads not worn");
+			J reply = Game.Once(q, "upanishads" + id);
+			if ((int)reply["rt"] != 0)
+				return reply;
+			q.P.GiveAll(Tables.Ints(book, "RewardID").Zip(Tables.Ints(book, "RewardNum"), (item, n) => new[] { item, n }));
+			q.P.FlagSet(124, id);
+			return reply;
+		};
+
 		// the use of items: experience for a hero (index; item_config Param each), skill points (the skill book), the
 		// soul stones of a soul box's entry chosen (soul_chest, soulid), stamina (item_config Type 1)
 		r["/game/hero/useitem"] = q =>

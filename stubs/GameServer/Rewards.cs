@@ -2,7 +2,7 @@
 // quests of quest_info, given at creation and counted from the stages won), the daily rewards (the sign-in with this
 // month's list and its tiers of sign_accumulation, the stamina meals, the VIP gift, the world boss reward), the arena score
 // tiers (arena_score_reward), the events this server runs (level gift, login days, seven days, the recharge gift), the
-// rewards taken once (evaluation, badge upanishads), gift codes (none valid here: rt 1 "WrongGiftNum") and
+// rewards taken once (evaluation), gift codes (none valid here: rt 1 "WrongGiftNum") and
 // entrusts (none handed out here). A reward that is not due yet is refused with rt 1.
 using System;
 using System.Collections.Generic;
@@ -31,7 +31,6 @@ public static class Rewards
 		r["/game/reward/noticeaward"] = Social.NoticeAward;
 		r["/game/reward/eventaward"] = EventAward;
 		r["/game/reward/evaluateaward"] = q => Game.Once(q, "evaluate");
-		r["/game/reward/upanishadsaward"] = q => Game.Once(q, "upanishads" + q.Int("id"));
 		r["/game/reward/cdkeyaward"] = q => Program.Err(1, "no such gift code");
 		r["/game/reward/poweraward"] = PowerAward;
 		r["/game/reward/vipaward"] = VipAward;

@@ -355,7 +355,7 @@ public class HeroJobTests
 		Run("wait 1", "click " + Gem + "shengji_button/shengji", "wait 1", "click UI Root/UI_GemLevelUp/hecheng_button/hecheng");
 		Until(() => EquipWrapper.GetPlayerEquipByIndex(index).Slot == 53102);
 		Assert.Equal(1, ItemWrapper.GetItemCount(53101));
-		Run("click UI Root/UI_GemLevelUp/close", "click " + Gem + "bachu_button/bachu");
+		Run("click UI Root/UI_PubsItem/btn/back/back_btn", "wait 1", "click UI Root/UI_GemLevelUp/close", "click " + Gem + "bachu_button/bachu");
 		Until(() => EquipWrapper.GetPlayerEquipByIndex(index).Slot == 0);
 		Assert.Equal(1, ItemWrapper.GetItemCount(53102));
 		Run("click " + Power + "info/guanbi", "wait 1");
@@ -395,5 +395,30 @@ public class HeroJobTests
 		Assert.Equal(rank + 1, Main10001.SuperClass);
 		Assert.Equal(crystals - 2 * (rank + 1), ItemWrapper.GetItemCount(54010));
 		Assert.Contains(Text("UI_Transformation", "LackItem"), Run("click " + Trans));
+		Run("click UI Root/UI_Transformation/back", "wait 1", "click UI Root/UI_StarPanel/fanhui_button/fanhui", "wait 2");
+		if (!Tree().Contains("UI_MainUI"))
+			Back();
+	}
+
+	// upanishads: a hero's badge books, from its badges (the items' screens); its set worn, a book's reward is taken
+	[Fact]
+	public void M_UpanishadsRewardOnceItsBadgesAreWorn()
+	{
+		const string Change = "UI Root/UI_ChangeBadge/";
+		ToMainScreen();
+		Run("click " + Main + "bottom/bottom1/1504/obj_btn", "wait 1", "click UI Root/UI_BadgeHeros/heros/" + Main10001.id, "wait 1");
+		Run("click UI Root/UI_HeroBadgeInfo/youce/icon/Badge0/jiahao", "wait 1", "click " + Change + "item/Badge0");
+		Until(() => Main10001.Badge[1][0] > 0);
+		string books = Run("click " + Change + "aylb_btn/btn1", "wait 1");
+		Assert.Contains("1401", books);
+		int diamonds = PlayerData.Diamond;
+		Run("click UI Root/UI_HeroUpanishads/huadongtiao/ScrollView/1401/jainglianniu/jiangli_btn");
+		Until(() => PlayerData.Diamond > diamonds);
+		Assert.Equal(diamonds + 20, PlayerData.Diamond);
+		Assert.True(PlayerData.GetFlagByKeyAndId(124, 1401));
+		Run("click UI Root/UI_HeroUpanishads/bg/guanbi", "click " + Change + "btn/kjxz_w", "wait 1", "click UI Curtain/UI_ConfirmDialogModel1/ok_btn/ok");
+		Until(() => Main10001.Badge[1][0] == 0);
+		Run("click " + Change + "back/back_btn", "click UI Root/UI_HeroBadgeInfo/fanhui/liaolifanhui");
+		Assert.Contains("UI_MainUI", Run("click UI Root/UI_BadgeHeros/back"));
 	}
 }
