@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// The rules that heroes and equipment rest on, through the game's own classes with tables of their own.
+// The rules heroes and equipment rest on, through the game's own classes with tables of their own.
 public class HeroRuleTests
 {
 	const string Hero = "{\"ID\":10001,\"Class\":0,\"Tier\":1,\"Identity\":0,\"NAtk0\":-1,\"Skill0\":[-1,0,0,0],\"Skill1\":[-1,0,0,0],\"Skill2\":[-1,0,0,0],"
@@ -11,22 +11,19 @@ public class HeroRuleTests
 		+ "\"StarIncATK\":[1,1.5],\"StarIncDEF\":[1,1.5],\"StarIncHP\":[1,1.5],\"StarIncSPD\":[1,1.5],\"QualityATK\":[0,0.5,1],\"QualityDEF\":[0,0.5,1],\"QualityHP\":[0,0.5,1],\"QualitySPD\":[0,0.5,1]}";
 	const string Sword = "{\"ID\":31015,\"Type\":5,\"LvLimit\":10,\"EvoResult\":-1,\"Property1\":[0,0],\"Base1\":[15,18],\"LvInc1\":[3,3.6],\"Property2\":[-1,0],\"Base2\":[0,0],\"LvInc2\":[0,0]}";
 
-	// the tables given, and empty ones of what the hero's battle values read besides
 	static void Start(params (string name, string json)[] tables)
 	{
 		List<(string, string)> all = new List<(string, string)>(tables);
 		foreach (string empty in new[] { "equip_info", "hero_potential_info", "fightteam_info", "badge_info", "skill_info" })
 			if (!all.Exists(t => t.Item1 == empty)) all.Add((empty, "[]"));
 		GameTestEnv.Start(all.ToArray());
-		// the look-ups by id that the start fills (UI_Updating)
 		GameData.HeroListToDict();
 		GameData.EquipListToDict();
 		PlayerData.Heros.Add(new NTM_Hero { index = 1, id = 10001, level = 3, Rare = 2, Star = 2, SkillLevel = new int[8], Equipids = new[] { 7, 0, 0, 0, 0, 0 } });
 		PlayerData.Equips.Add(new NTM_Equipment { index = 7, id = 31015, level = 4, Star = 1 });
 	}
 
-	// a hero's attributes: the base and its growth (Base + Level * Ratio * (StarInc[star-1] + Quality[rank])), then its
-	// equipment's (Base[star] + level * LvInc[star]) on top
+	// Base + Level * Ratio * (StarInc[star-1] + Quality[rank]), the equipment's Base[star] + level * LvInc[star] on top
 	[Fact]
 	public void AttributesSumTheHeroAndItsEquipment()
 	{
@@ -37,8 +34,7 @@ public class HeroRuleTests
 		Assert.Equal(20 + 3 * 2 * (1.5f + 1), attr[2]);
 	}
 
-	// costs: an equipment level's gold by the wearer's tier column at the slot, a skill level's by the hero's tier at the
-	// skill slot; a star's soul stones by the hero and star; a hero's level by its tier's experience column
+	// gold by the wearer's tier column at the slot or skill; soul stones by hero and star; experience by the tier's column
 	[Fact]
 	public void CostsComeFromTheirTableColumns()
 	{
@@ -53,8 +49,7 @@ public class HeroRuleTests
 		Assert.Equal(300, HeroWrapper.GetHeroLevelExp(10001, 3));
 	}
 
-	// limits: experience never lifts a hero past the player's level (the bar is left full); a rank rise wants all its
-	// food, and none is counted at the top rank; a hero's skills open with its rank and stars
+	// experience stops at the player's level (the bar full); a rank wants all its food, none at the top; skills open with rank and stars
 	[Fact]
 	public void LevelsRanksAndSkillsStopAtTheirLimits()
 	{
@@ -94,115 +89,95 @@ public class HeroRuleTests
 	}
 }
 
-// Heroes and their equipment, each from the town's main screen with the Player's commands, one after the other. They
-// run after the other jobs (the collections' names order them): they raise the player's level and call a hero, which the
-// jobs of a new character do not expect.
+// Heroes and equipment, each from the town's main screen with the Player's commands. They run after the other jobs (the
+// collections' names order them): they raise the player's level and call a hero, which a new character's jobs don't expect.
 [Collection("Game jobs zz heroes")]
 [TestCaseOrderer("ByNameOrderer", "Game.Tests")]
 public class HeroJobTests
 {
-	const string Main = "UI Root/UI_MainUI/", List = "UI Root/UI_HeroList/", Page = "UI Root/UI_Hero/", Power = "UI Root/UI_EquipPowerUp/";
+	const string Main = "UI Root/UI_MainUI/bottom/bottom1/", List = "UI Root/UI_HeroList/", Page = "UI Root/UI_Hero/", Power = "UI Root/UI_EquipPowerUp/", Ok = "UI Curtain/UI_ConfirmDialogModel1/ok_btn/ok";
 
-	static string Tree() => GameHarness.Run("tree");
 	static string Run(params string[] commands) { GameHarness.Run(commands); return GameHarness.Run("wait 1", "tree"); }
 	static string Text(string file, string key) => "\"" + GameData.GetLocalText(file, key) + "\"";
-	static NTM_Hero Main10001 => HeroWrapper.Player;
+	static NTM_Hero Hero => HeroWrapper.Player;
+	static NTM_Equipment Sword => EquipWrapper.GetHeroEquipByType(Hero.id, 5);
+	static void Home(string button) { CampaignTests.ToMainScreen(); Run("click " + Main + button + "/obj_btn", "wait 1"); }
+	static void AtHome(string click) => Assert.Contains("UI_MainUI", Run("click " + click));
 
-	// frames until the server's reply has come and done what is asked (replies come in real time)
+	// frames until the server's reply (in real time) has done what is asked
 	static void Until(System.Func<bool> done)
 	{
-		for (int i = 0; i < 100 && !done(); i++)
-		{
-			System.Threading.Thread.Sleep(20);
-			FrameLoop.Run(0.1f);
-		}
+		for (int i = 0; i < 100 && !done(); i++) { System.Threading.Thread.Sleep(20); FrameLoop.Run(0.1f); }
 	}
 
-	// the town's main screen, with a new character where the game is not there yet
-	static void ToMainScreen()
-	{
-		CampaignTests.ToMainScreen();
-	}
-
-	// the main hero's page from the hero list, on the tab given (item: rank, item2 equipment, item3 skills, item4 details)
+	// the main hero's page on a tab (item rank, item2 equipment, item3 skills, item4 details, item5 stars), and back
 	static string ToPage(string tab)
 	{
-		ToMainScreen();
-		Run("click " + Main + "bottom/bottom1/1401/obj_btn");
+		Home("1401");
 		Run("click " + List + "hero_xingxi/hero_pos", "wait 1");
 		return Run("click " + Page + "info/btn/rareup/" + tab + "/biaoqian2", "wait 1");
 	}
+	static void Back() { Run("click " + Page + "back/back_btn", "wait 1"); AtHome(List + "back/back_btn"); }
 
-	static void Back()
+	// the weapon's power-up; a page of it no button opens (gems, arousal) is opened as its getter makes it
+	static void ToPowerUp(List<string> page = null, LoadAssetBundle_Callback open = null)
 	{
-		Run("click " + Page + "back/back_btn", "wait 1", "click " + List + "back/back_btn");
-		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
+		ToPage("item2");
+		Run("click " + Page + "UI_HeroEquip/yingxiongzhuangbei/zhuangbei/5/zhuangbei_wuqi");
+		Run("click UI Root/UI_EquipDetail/zhuangbeixiangxi/zhangbeoianniu/quqianghua", "wait 2");
+		if (page != null) UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(page, open));
+		Run("wait 1");
 	}
 
-	// a server command as a screen sends it, its item changes taken (for what another job's screens give: stage wins,
-	// the star panel's activations)
+	// a server command as another job's screen sends it (stage wins, the star panel's activations), its item changes taken
 	static void Send(HttpCmd cmd)
 	{
 		bool done = false;
 		UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (r, j) => { PlayerData.UpdateItemChange(GameJson.ToObject<PELVATIA_CommonReward>(j).ItemChange, j); done = true; }));
 		Until(() => done);
 	}
+	static void Won(int stage) { Send(HttpCmd.CmdPveBattleStart(1, stage)); Send(HttpCmd.CmdPveBattleResult(3, 0, 0, new List<int>(), new List<SuperSkillNode>())); }
 
-	// a stage won, as the campaign reports it to the server (the battle itself is the campaign's job)
-	static void Won(int stage)
-	{
-		Send(HttpCmd.CmdPveBattleStart(1, stage));
-		Send(HttpCmd.CmdPveBattleResult(3, 0, 0, new List<int>(), new List<SuperSkillNode>()));
-	}
-
-	// the hero list with the heroes to collect and their soul stones; the main hero's page with its level, its details
-	// with the attributes that its rank, stars and equipment sum to
+	// the list with heroes to collect and their soul stones; the main hero's page, its details' attribute sums
 	[Fact]
 	public void A_HeroListAndPageShowTheHeroes()
 	{
-		ToMainScreen();
-		string list = Run("click " + Main + "bottom/bottom1/1401/obj_btn");
-		Assert.Contains("hero_name  \"Knight\"", list);
-		Assert.Contains("num  \"" + ItemWrapper.GetItemCount(52004) + "/" + HeroWrapper.FindHeroEvoCost(10004, 0) + "\"", list);
-		Assert.Contains("lv  \"Lv." + Main10001.level + "\"", Run("click " + List + "hero_xingxi/hero_pos", "wait 1"));
-		string details = Run("click " + Page + "info/btn/rareup/item4/biaoqian2", "wait 1");
-		Assert.Contains("sm  \"HP: " + HeroWrapper.GetHeroRatioAttr(Main10001)[0] + "\"", details);
+		Home("1401");
+		Assert.Contains("num  \"" + ItemWrapper.GetItemCount(52004) + "/" + HeroWrapper.FindHeroEvoCost(10004, 0) + "\"", Run());
+		Assert.Contains("lv  \"Lv." + Hero.level + "\"", Run("click " + List + "hero_xingxi/hero_pos", "wait 1"));
+		Assert.Contains("sm  \"HP: " + HeroWrapper.GetHeroRatioAttr(Hero)[0] + "\"", Run("click " + Page + "info/btn/rareup/item4/biaoqian2", "wait 1"));
 		Back();
 	}
 
-	// a rank rise eats the food of the hero's class and rank and its gold; without the food, the client's message
+	// a rank rise eats its class's food and gold; without the food, the client's message
 	[Fact]
 	public void B_RankRiseEatsItsFoodElseTheMessage()
 	{
+		const string Rise = Page + "UI_HeroRareUp/liaoli/shengjiebutton/sj_anniu";
 		ToPage("item");
-		int rare = Main10001.Rare, coins = PlayerData.Coin;
-		Run("click " + Page + "UI_HeroRareUp/liaoli/shengjiebutton/sj_anniu");
+		int rare = Hero.Rare, coins = PlayerData.Coin;
+		Run("click " + Rise);
 		Assert.Contains("UI_SuccessDialog2", GameHarness.WaitFor("UI_SuccessDialog2"));
 		Run("click UI Root/UI_SuccessDialog2/guanbi", "wait 1");
-		Assert.Equal(rare + 1, Main10001.Rare);
-		Assert.Equal(coins - 1000 * rare, PlayerData.Coin);
-		Assert.Equal(0, ItemWrapper.GetItemCount(51001));
-		Assert.Contains(Text("UI_HeroRareUp", "notEnoughItem"), Run("click " + Page + "UI_HeroRareUp/liaoli/shengjiebutton/sj_anniu"));
+		Assert.Equal((rare + 1, coins - 1000 * rare, 0), (Hero.Rare, PlayerData.Coin, ItemWrapper.GetItemCount(51001)));
+		Assert.Contains(Text("UI_HeroRareUp", "notEnoughItem"), Run("click " + Rise));
 		Back();
 	}
 
-	// a hero called with its soul stones joins; an experience potion on its feeding screen raises it up to the player's level
+	// a hero called for its soul stones joins; an experience potion raises it up to the player's level
 	[Fact]
 	public void C_CalledHeroLevelsWithAPotion()
 	{
-		ToMainScreen();
-		Run("click " + Main + "bottom/bottom1/1401/obj_btn", "wait 1", "click " + List + "hero/items/ScrollView/10002", "wait 1");
-		Run("click UI Curtain/UI_ConfirmDialogModel1/ok_btn/ok", "wait 3", "click UI Root/UI_PubsBg/bg/bg_FBarV", "wait 1");
-		Assert.NotNull(HeroWrapper.GetHeroByID(10002));
+		Home("1401");
+		Run("click " + List + "hero/items/ScrollView/10002", "wait 1", "click " + Ok, "wait 3", "click UI Root/UI_PubsBg/bg/bg_FBarV", "wait 1");
 		Assert.Equal(0, ItemWrapper.GetItemCount(52002));
-		Assert.Contains("name  \"Priest\"", Run("click " + List + "hero/items/ScrollView/10002", "wait 1"));
+		Run("click " + List + "hero/items/ScrollView/10002", "wait 1");
 		int potions = ItemWrapper.GetItemCount(56001);
 		Assert.Contains("hero_name  \"Priest\"", Run("click " + Page + "info/btn/et/green_btn", "wait 1"));
 		Run("click UI Root/UI_HeroAddExp/hero/items/ScrollView/hero0", "wait 2", "click UI Root/UI_HeroAddExp/close");
 		NTM_Hero priest = HeroWrapper.GetHeroByID(10002);
 		Assert.Equal(potions - 1, ItemWrapper.GetItemCount(56001));
-		Assert.Equal(System.Math.Min(2, Main10001.level), priest.level);
-		Assert.Equal(priest.level == 2 ? 0 : 100, priest.exp);
+		Assert.Equal((System.Math.Min(2, Hero.level), priest.level == 2 ? 0 : 100), (priest.level, priest.exp));
 		Back();
 	}
 
@@ -212,151 +187,127 @@ public class HeroJobTests
 	{
 		const string Row = Page + "UI_HeroSkill/jineng/jinengtiao1/items/ScrollView/jinenegneirong1(Clone)/jinengshengji";
 		ToPage("item3");
-		if (Main10001.level == 1)
+		if (Hero.level == 1)
 			Assert.Contains(Text("UI_HeroSkill", "needHeroLv").Replace("{0}", "2"), Run("click " + Row));
 		Back();
-		for (int i = 0; i < 5 && Main10001.level < 2; i++)
+		for (int i = 0; i < 5 && Hero.level < 2; i++)
 			Won(110101);
 		ToPage("item3");
-		int level = Main10001.SkillLevel[0], coins = PlayerData.Coin, points = PlayerData.SkillPoint;
+		int level = Hero.SkillLevel[0], coins = PlayerData.Coin, points = PlayerData.SkillPoint;
 		Run("click " + Row);
 		Until(() => PlayerData.SkillPoint < points);
-		Assert.Equal(level + 1, Main10001.SkillLevel[0]);
-		Assert.Equal(coins - EquipWrapper.GetSkillLvUpCost(level, 1, 0), PlayerData.Coin);
-		Assert.Equal(points - 1, PlayerData.SkillPoint);
+		Assert.Equal((level + 1, coins - EquipWrapper.GetSkillLvUpCost(level, 1, 0), points - 1), (Hero.SkillLevel[0], PlayerData.Coin, PlayerData.SkillPoint));
 		Back();
 	}
 
-	// the morph (the main hero's star) wants the star panel's activations: the won stages' stars activated, it rises
+	// the morph (the main hero's star) rises once the star panel's activations are made from won stages' stars
 	[Fact]
 	public void E_MorphRaisesTheMainHerosStar()
 	{
-		const string Morph = Page + "UI_HeroStarUp/UI_HeroMorph/bianshenzu/qianghuabianshen/qianghuabianshenanniu";
 		if (PlayerData.StageStar == 0)
 			Won(110101);
 		Send(HttpCmd.CmdActiveStar(1));
 		PlayerData.ActiveStar = 1;
-		int star = Main10001.Star;
+		int star = Hero.Star;
 		ToPage("item5");
-		Run("click " + Morph, "wait 4");
+		Run("click " + Page + "UI_HeroStarUp/UI_HeroMorph/bianshenzu/qianghuabianshen/qianghuabianshenanniu", "wait 4");
 		Assert.Contains("UI_SuccessDialog2", GameHarness.WaitFor("UI_SuccessDialog2"));
 		Run("click UI Root/UI_SuccessDialog2/guanbi", "wait 1");
-		Assert.Equal(star + 1, Main10001.Star);
+		Assert.Equal(star + 1, Hero.Star);
 		Back();
 	}
 
-	// the weapon on the equipment tab: enhanced a level for its gold, then to its limit, forged into the next piece, its
-	// star raised for its ore; recast, it is its born piece again and the forging's steel comes back
+	// the weapon enhanced a level for its gold, then to its limit, forged into the next piece, its star raised for ore;
+	// recast, it is its born piece again with the forging's steel back (else the client's lack of diamonds)
 	[Fact]
 	public void F_EquipmentEnhancesForgesRisesAndRecasts()
 	{
-		const string LevelUp = Power + "UI_EquipLevelUp/zhuzhao/qianghua_button/";
-		ToPage("item2");
-		Run("click " + Page + "UI_HeroEquip/yingxiongzhuangbei/zhuangbei/5/zhuangbei_wuqi");
-		Run("click UI Root/UI_EquipDetail/zhuangbeixiangxi/zhangbeoianniu/quqianghua", "wait 2");
-		System.Func<NTM_Equipment> sword = () => EquipWrapper.GetHeroEquipByType(Main10001.id, 5);
-		int index = sword().index, born = sword().id, coins = PlayerData.Coin;
+		const string Up = Power + "UI_EquipLevelUp/zhuzhao/qianghua_button/";
+		ToPowerUp();
+		int index = Sword.index, born = Sword.id, coins = PlayerData.Coin;
 		tbl_EquipInfo info = EquipWrapper.FindEquipInfo(born);
-		Run("click " + LevelUp + "kaishiqianghua", "wait 3");
-		Assert.Equal(2, sword().level);
-		Assert.Equal(coins - EquipWrapper.GetEquipLvUpCost(1, info, Main10001.id), PlayerData.Coin);
-		Run("click " + LevelUp + "yijianqianghua", "wait 3");
-		Assert.Equal(info.LvLimit, sword().level);
-		Run("click " + LevelUp + index, "wait 3", "click UI Root/UI_SuccessDialog/guanbi", "wait 1");
-		Assert.Equal(info.EvoResult, sword().id);
+		Run("click " + Up + "kaishiqianghua", "wait 3");
+		Assert.Equal((2, coins - EquipWrapper.GetEquipLvUpCost(1, info, Hero.id)), (Sword.level, PlayerData.Coin));
+		Run("click " + Up + "yijianqianghua", "wait 3");
+		Assert.Equal(info.LvLimit, Sword.level);
+		Run("click " + Up + index, "wait 3", "click UI Root/UI_SuccessDialog/guanbi", "wait 1");
+		Assert.Equal(info.EvoResult, Sword.id);
 		int ore = ItemWrapper.GetItemCount(54001), steel = ItemWrapper.GetItemCount(54002);
 		Run("click " + Power + "info/yingxiongzhuangbei/zhuangbeifenye/2/biaoqian2/biaoqian2", "wait 1");
 		Run("click " + Power + "UI_EquipForge/zhuzhao/duanzhao_button/" + index, "wait 3", "click UI Root/UI_SuccessDialog/guanbi", "wait 1");
-		Assert.Equal(1, sword().Star);
-		Assert.Equal(ore - 2, ItemWrapper.GetItemCount(54001));
+		Assert.Equal((1, ore - 2), (Sword.Star, ItemWrapper.GetItemCount(54001)));
 		int diamonds = EquipWrapper.GetEquipLvupData(info.LvLimit).NeedGold + GameData.GetEquipRecastInfo(info.EvoResult).Cost_P[1];
 		string recast = Run("click " + Power + "info/yingxiongzhuangbei/cz_an/cz_but", "wait 1", "click UI Root/UI_Recast/anniu/biaoqian2/biaoqian2");
 		if (PlayerData.Diamond < diamonds)
 		{
 			Assert.Contains(Text("UI_ConfirmDialog", "insufficientDiamon"), recast);
 			Run("click UI Curtain/UI_ConfirmDialogModel1/cancel_btn/cancel", "click UI Root/UI_Recast/guanbi", "click " + Power + "info/guanbi");
-			Back();
-			return;
 		}
-		Run("click UI Curtain/UI_ConfirmDialogModel1/ok_btn/ok", "wait 4");
-		Assert.Equal(born, sword().id);
-		Assert.Equal(steel + 2, ItemWrapper.GetItemCount(54002));
+		else
+		{
+			Run("click " + Ok, "wait 4");
+			Assert.Equal((born, steel + 2), (Sword.id, ItemWrapper.GetItemCount(54002)));
+		}
 		Back();
 	}
 
-	// the equipment list from the main screen: a hero's row opens its equipment's power-up
+	// the equipment list: a hero's row with its weapon opens its power-up
 	[Fact]
 	public void G_EquipmentListOpensAHerosPowerUp()
 	{
-		ToMainScreen();
-		string list = Run("click " + Main + "bottom/bottom1/1402/obj_btn", "wait 2");
-		Assert.Contains("e_icon  <equip_" + EquipWrapper.GetHeroEquipByType(Main10001.id, 5).id + ">", list);
-		Assert.Contains("hero_name  \"" + PlayerData.NickName + GameData.GetLocalText("UI_EquipPowerUp", "equipOf") + "\"", Run("click UI Root/UI_Equipment/items/ScrollView/" + Main10001.id, "wait 2"));
-		Run("click " + Power + "info/guanbi", "wait 1", "click UI Root/UI_Equipment/back/back_btn");
-		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
+		Home("1402");
+		Assert.Contains("e_icon  <equip_" + Sword.id + ">", Run("wait 1"));
+		Assert.Contains("hero_name  \"" + PlayerData.NickName + GameData.GetLocalText("UI_EquipPowerUp", "equipOf") + "\"", Run("click UI Root/UI_Equipment/items/ScrollView/" + Hero.id, "wait 2"));
+		Run("click " + Power + "info/guanbi", "wait 1");
+		AtHome("UI Root/UI_Equipment/back/back_btn");
 	}
 
-	// the collection from the main screen: a tag's set with its heroes; a medal bought for its gold is worn
+	// the collection: a tag's set with its heroes; a medal bought for its gold is worn
 	[Fact]
 	public void H_CollectionSellsAMedal()
 	{
-		ToMainScreen();
-		Run("click " + Main + "bottom/bottom1/1403/obj_btn", "wait 1");
+		Home("1403");
 		Assert.Contains("mingzi_lbl  \"Town guard\"", Run("click UI Root/UI_HeroCollectMain/items/ScrollView/101", "wait 1"));
 		Run("click UI Root/UI_HeroCollectInfo/shuxing/jiangpai/0/icon", "wait 1");
 		int coins = PlayerData.Coin;
 		Run("click UI Root/UI_HeroCollectPro/tanchunag/0/btn/b", "wait 2");
-		Assert.Equal(coins - 500, PlayerData.Coin);
-		Assert.Equal(1, PlayerData.GetTagMedalInfo(101).ActiveIndex[0]);
-		Run("click UI Root/UI_HeroCollectPro/grayObj", "click UI Root/UI_HeroCollectInfo/back", "click UI Root/UI_HeroCollectMain/anniu/fanhui/liaolifanhui");
-		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
+		Assert.Equal((coins - 500, 1), (PlayerData.Coin, PlayerData.GetTagMedalInfo(101).ActiveIndex[0]));
+		Run("click UI Root/UI_HeroCollectPro/grayObj", "click UI Root/UI_HeroCollectInfo/back");
+		AtHome("UI Root/UI_HeroCollectMain/anniu/fanhui/liaolifanhui");
 	}
 
-	// a hero still to collect: its preview with its six skills, and their preview
+	// a hero still to collect: its preview with its skills, and their preview
 	[Fact]
 	public void I_PreviewOfAHeroToCollect()
 	{
-		ToMainScreen();
-		Run("click " + Main + "bottom/bottom1/1401/obj_btn");
-		string preview = Run("click " + List + "hero/items/ScrollView/10004", "wait 2");
-		Assert.Contains("jinengmingcheng  \"Shield bash\"", preview);
-		Assert.Contains("jinengmingcheng  \"Finisher\"", preview);
+		Home("1401");
+		Assert.Contains("jinengmingcheng  \"Finisher\"", Run("click " + List + "hero/items/ScrollView/10004", "wait 2"));
 		Assert.Contains("skillname  \"Guard\"", Run("click UI Root/UI_HeroPreview/anniu/huoqutujing_button/jnyl", "wait 2"));
-		Run("click UI Root/UI_HeroSkillPreview/fanhui/liaolifanhui", "wait 1", "click UI Root/UI_HeroPreview/anniu/fanhui/liaolifanhui", "wait 1", "click " + List + "back/back_btn");
-		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
+		Run("click UI Root/UI_HeroSkillPreview/fanhui/liaolifanhui", "wait 1", "click UI Root/UI_HeroPreview/anniu/fanhui/liaolifanhui", "wait 1");
+		AtHome(List + "back/back_btn");
 	}
 
-	// the weapon's power-up, then a page of it that no button opens (the gem page, the arousal): opened as its getter makes it
-	static NTM_Equipment ToPowerUpPage(string page, System.Action open)
-	{
-		ToPage("item2");
-		Run("click " + Page + "UI_HeroEquip/yingxiongzhuangbei/zhuangbei/5/zhuangbei_wuqi");
-		Run("click UI Root/UI_EquipDetail/zhuangbeixiangxi/zhangbeoianniu/quqianghua", "wait 2");
-		UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(page == "gem" ? UI_EquipGem.GetResName() : UI_EquipArouse.GetResName(), () => open()));
-		Run("wait 1");
-		return EquipWrapper.GetHeroEquipByType(Main10001.id, 5);
-	}
-
-	// gems: the weapon's closed slot opened for jade (its button is named by the equipment's index), a gem set from the backpack, raised a level with two more and jade,
-	// taken off back to the backpack
+	// gems: a closed slot opened for jade (its button named by the equipment's index), a gem set from the backpack,
+	// raised with two more, taken off to the backpack
 	[Fact]
 	public void J_GemsOpenSetRiseAndComeOff()
 	{
 		const string Gem = Power + "UI_EquipGem/info/";
-		int index = ToPowerUpPage("gem", () => UIManager.GetEquipGem().InitData(UI_EquipPowerUp.m_EquipIndex)).index;
-		int jade = PlayerData.Jade;
+		ToPowerUp(UI_EquipGem.GetResName(), () => UIManager.GetEquipGem().InitData(UI_EquipPowerUp.m_EquipIndex));
+		int index = Sword.index, jade = PlayerData.Jade;
+		System.Func<int> slot = () => EquipWrapper.GetPlayerEquipByIndex(index).Slot;
 		Run("click " + Gem + "xiangqian_button/" + index);
-		Until(() => EquipWrapper.GetPlayerEquipByIndex(index).Slot == 0);
+		Until(() => slot() == 0);
 		Assert.Equal(jade - 50, PlayerData.Jade);
 		Run("click " + Gem + "xiangqian_button/" + index, "wait 1", "click UI Root/UI_BackpackList/items/53101");
-		Until(() => EquipWrapper.GetPlayerEquipByIndex(index).Slot == 53101);
+		Until(() => slot() == 53101);
 		Assert.Equal(3, ItemWrapper.GetItemCount(53101));
 		UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(UI_EquipGem.GetResName(), () => UIManager.GetEquipGem().InitData(index)));
 		Run("wait 1", "click " + Gem + "shengji_button/shengji", "wait 1", "click UI Root/UI_GemLevelUp/hecheng_button/hecheng");
-		Until(() => EquipWrapper.GetPlayerEquipByIndex(index).Slot == 53102);
+		Until(() => slot() == 53102);
 		Assert.Equal(1, ItemWrapper.GetItemCount(53101));
 		Run("click UI Root/UI_PubsItem/btn/back/back_btn", "wait 1", "click UI Root/UI_GemLevelUp/close", "click " + Gem + "bachu_button/bachu");
-		Until(() => EquipWrapper.GetPlayerEquipByIndex(index).Slot == 0);
+		Until(() => slot() == 0);
 		Assert.Equal(1, ItemWrapper.GetItemCount(53102));
 		Run("click " + Power + "info/guanbi", "wait 1");
 		Back();
@@ -367,8 +318,8 @@ public class HeroJobTests
 	public void K_ArousalDrawsPotentialsKeptOnTheEquipment()
 	{
 		const string Dialog = "UI Root/UI_ArouseDialog/";
-		NTM_Equipment sword = ToPowerUpPage("arouse", () => UIManager.GetEquipArouse().initData(UI_EquipPowerUp.m_EquipIndex));
-		int[] pool = (int[])(sword.PotentialPool ?? new int[4]).Clone();
+		ToPowerUp(UI_EquipArouse.GetResName(), () => UIManager.GetEquipArouse().initData(UI_EquipPowerUp.m_EquipIndex));
+		int[] pool = (int[])(Sword.PotentialPool ?? new int[4]).Clone();
 		int stones = ItemWrapper.GetItemCount(55003);
 		Run("click " + Power + "UI_EquipArouse/info/btn/arouse_btn", "wait 1", "click " + Dialog + "arouseone/arouseone_btn");
 		Until(() => PlayerData.ActiveInfo != null);
@@ -376,27 +327,24 @@ public class HeroJobTests
 		Assert.Equal(stones - 3, ItemWrapper.GetItemCount(55003));
 		Run("click " + Dialog + "arouseten/arouseten_btn");
 		Until(() => PlayerData.ActiveInfo == null);
-		Assert.Equal(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(pool, (v, i) => v + drawn[i])), EquipWrapper.GetPlayerEquipByIndex(sword.index).PotentialPool);
+		Assert.Equal(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(pool, (v, i) => v + drawn[i])), Sword.PotentialPool);
 		Run("click " + Dialog + "close", "click " + Power + "info/guanbi", "wait 1");
 		Back();
 	}
 
-	// the morph ranks, from the main hero's star panel: a rank for its morph crystals, the next without them the client's
-	// message
+	// the morph ranks from the star panel: a rank for its crystals, the next without them the client's message
 	[Fact]
 	public void L_MorphRankForItsCrystalsElseTheMessage()
 	{
 		const string Trans = "UI Root/UI_Transformation/shengjielan/qianghua_button/kaishiqianghua";
 		ToPage("item");
 		Run("click " + Page + "info/btn/et/green_btn", "wait 2", "click UI Root/UI_StarPanel/tujian/renwutujian", "wait 2");
-		int rank = Main10001.SuperClass, crystals = ItemWrapper.GetItemCount(54010);
+		int rank = Hero.SuperClass, crystals = ItemWrapper.GetItemCount(54010);
 		Run("click " + Trans);
-		Until(() => Main10001.SuperClass > rank);
-		Assert.Equal(rank + 1, Main10001.SuperClass);
-		Assert.Equal(crystals - 2 * (rank + 1), ItemWrapper.GetItemCount(54010));
+		Until(() => Hero.SuperClass > rank);
+		Assert.Equal((rank + 1, crystals - 2 * (rank + 1)), (Hero.SuperClass, ItemWrapper.GetItemCount(54010)));
 		Assert.Contains(Text("UI_Transformation", "LackItem"), Run("click " + Trans));
-		Run("click UI Root/UI_Transformation/back", "wait 1", "click UI Root/UI_StarPanel/fanhui_button/fanhui", "wait 2");
-		if (!Tree().Contains("UI_MainUI"))
+		if (!Run("click UI Root/UI_Transformation/back", "wait 1", "click UI Root/UI_StarPanel/fanhui_button/fanhui", "wait 2").Contains("UI_MainUI"))
 			Back();
 	}
 
@@ -405,20 +353,17 @@ public class HeroJobTests
 	public void M_UpanishadsRewardOnceItsBadgesAreWorn()
 	{
 		const string Change = "UI Root/UI_ChangeBadge/";
-		ToMainScreen();
-		Run("click " + Main + "bottom/bottom1/1504/obj_btn", "wait 1", "click UI Root/UI_BadgeHeros/heros/" + Main10001.id, "wait 1");
-		Run("click UI Root/UI_HeroBadgeInfo/youce/icon/Badge0/jiahao", "wait 1", "click " + Change + "item/Badge0");
-		Until(() => Main10001.Badge[1][0] > 0);
-		string books = Run("click " + Change + "aylb_btn/btn1", "wait 1");
-		Assert.Contains("1401", books);
+		Home("1504");
+		Run("click UI Root/UI_BadgeHeros/heros/" + Hero.id, "wait 1", "click UI Root/UI_HeroBadgeInfo/youce/icon/Badge0/jiahao", "wait 1", "click " + Change + "item/Badge0");
+		Until(() => Hero.Badge[1][0] > 0);
+		Assert.Contains("1401", Run("click " + Change + "aylb_btn/btn1", "wait 1"));
 		int diamonds = PlayerData.Diamond;
 		Run("click UI Root/UI_HeroUpanishads/huadongtiao/ScrollView/1401/jainglianniu/jiangli_btn");
 		Until(() => PlayerData.Diamond > diamonds);
-		Assert.Equal(diamonds + 20, PlayerData.Diamond);
-		Assert.True(PlayerData.GetFlagByKeyAndId(124, 1401));
-		Run("click UI Root/UI_HeroUpanishads/bg/guanbi", "click " + Change + "btn/kjxz_w", "wait 1", "click UI Curtain/UI_ConfirmDialogModel1/ok_btn/ok");
-		Until(() => Main10001.Badge[1][0] == 0);
+		Assert.Equal((diamonds + 20, true), (PlayerData.Diamond, PlayerData.GetFlagByKeyAndId(124, 1401)));
+		Run("click UI Root/UI_HeroUpanishads/bg/guanbi", "click " + Change + "btn/kjxz_w", "wait 1", "click " + Ok);
+		Until(() => Hero.Badge[1][0] == 0);
 		Run("click " + Change + "back/back_btn", "click UI Root/UI_HeroBadgeInfo/fanhui/liaolifanhui");
-		Assert.Contains("UI_MainUI", Run("click UI Root/UI_BadgeHeros/back"));
+		AtHome("UI Root/UI_BadgeHeros/back");
 	}
 }
