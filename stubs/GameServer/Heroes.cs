@@ -1,9 +1,9 @@
 // Stand-in for the game's server: heroes (recruit, rank, star, skills, food, formation), equipment (equip, level,
-// forge, star, sell, arouse, gems, recast), badges, combo skills, pets, cannons and the use of items. Each change goes
-// back as the changed hero, equipment... in the reply's ItemChange.Unique, except where the client makes the change
-// itself (a hero's rank, star and skill level); costs and limits are those the client counts from the game's tables
-// (hero_info/hero_evo_cost, food_info, hero_exp_info, item_config, equip_info, equip_lvup_cost, equip_star_cost,
-// jewelry_exp_info, gem_info, equip_recast, recipe_info).
+// forge, star, sell, arouse, gems, recast), cannons and the use of items. Each change goes back as the changed hero,
+// equipment... in the reply's ItemChange.Unique, except where the client makes the change itself (a hero's rank, star
+// and skill level); costs and limits are those the client counts from the game's tables (hero_info/hero_evo_cost,
+// food_info, hero_exp_info, item_config, equip_info, equip_lvup_cost, equip_star_cost, jewelry_exp_info, gem_info,
+// equip_recast, recipe_info, soul_chest).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,6 +29,7 @@ public static class Heroes
 			if (h.Star >= MaxStar || h == q.P.Main && q.P.ActiveStar < StarPanelTimes(h.Star + 1) || h != q.P.Main && !q.P.Spend(Spirit(h.id), EvoCost(h.id, h.Star)))
 				return false;
 			h.Star++;
+			OpenSkills(h);
 			return true;
 		}, false);
 		// a rank rise eats the food of the hero's class and rank (ItemWrapper.GetHeroFoodList) at its level limit
@@ -40,6 +41,7 @@ public static class Heroes
 				return false;
 			h.Rare++;
 			h.Food = 0;
+			OpenSkills(h);
 			return true;
 		}, false);
 		r["/game/hero/eatfood"] = q => WithHero(q, h => { h.Food |= 1 << q.Int("position"); return true; });
@@ -64,7 +66,7 @@ public static class Heroes
 				return Program.Err(1, "no such skill");
 			int lv = h.SkillLevel[i] + Tables.Int(Tables.Row("skill_info", "ID", Tables.Ints(Tables.Row("hero_info", "ID", h.id), "Skill" + i).FirstOrDefault()), "SkillPower");
 			int cost = Cost("Skill_Tier", lv, Hero(h.id, "Tier"), i);
-			if (lv >= h.level || SkillPoints(q.P) <= 0 || !q.P.Spend(Player.Coin, cost))
+			if (h.SkillLevel[i] <= 0 || lv >= h.level || SkillPoints(q.P) <= 0 || !q.P.Spend(Player.Coin, cost))
 				return Program.Err(1, "can't raise the skill");
 			h.SkillLevel[i]++;
 			q.P.SkillPoint--;
@@ -196,13 +198,17 @@ public static class Heroes
 			q.P.ActiveInfo = e.PotentialPool.Select(v => Math.Clamp(v + Enumerable.Range(0, times).Sum(_ => s_Random.Next(-1, 4 + type)), 0, limit) - v).ToArray();
 			return Program.Ok(new J { ["ActiveInfo"] = q.P.ActiveInfo });
 		};
+		// (the pet page's culture, Items' activepet, waits here too)
 		r["/game/hero/confirmactive"] = q =>
 		{
 			Equip e = q.P.Equip(q.P.ActiveIndex);
-			if (e == null || q.P.ActiveInfo == null)
+			Pet pet = q.P.Pet(q.P.ActiveIndex);
+			if (e == null && pet == null || q.P.ActiveInfo == null)
 				return Program.Err(1, "nothing to confirm");
-			if (q.Int("result") == 0)
+			if (q.Int("result") == 0 && e != null)
 				q.P.Changed(e).PotentialPool = e.PotentialPool.Select((v, i) => v + q.P.ActiveInfo[i]).ToArray();
+			else if (q.Int("result") == 0)
+				q.P.Changed(pet).PotentialPool = pet.PotentialPool.Select((v, i) => v + q.P.ActiveInfo[i]).ToArray();
 			q.P.ActiveIndex = 0;
 			q.P.ActiveInfo = null;
 			return Program.Ok(new J { ["ActiveInfo"] = new int[0] });
@@ -246,54 +252,29 @@ public static class Heroes
 			return true;
 		});
 
-		// badges: a hero's Badge[type][pos] holds the index of the badge put there
-		r["/game/hero/makepropertybadge"] = q => Program.Ok(new J { ["lotteryresult"] = new object[0], ["NextBodgeNPC"] = 0, ["npclist"] = new int[0] });
-		r["/game/hero/equip_badge"] = q => WithHero(q, h => SetBadge(h, q.Int("type"), q.Int("pos"), q.Int("id")));
-		r["/game/hero/equipbadgeother"] = q => WithHero(q, h => SetBadge(h, q.Int("type"), q.Int("pos"), q.Int("id")));
-		r["/game/hero/unequip_badge"] = q => WithHero(q, h => SetBadge(h, q.Int("type"), q.Int("pos"), 0));
-		r["/game/hero/propertybadgesequip"] = q =>
+		// the collection's medals (tag, medalindex 0-4, lv the tier 0-3): a tier is bought once, at its player level, for
+		// its Medal_money pair, and worn at once; a bought tier can be worn again. Each medal keeps six bits of the tag's
+		// value: four for its bought tiers, two for the tier worn (NTM_MedalData)
+		r["/game/shop/buymedal"] = q =>
 		{
-			Hero h = q.P.Hero(q.Int("index"));
-			if (h == null || q.Int("type") < 0 || q.Int("type") > 2)
-				return Program.Err(1, "no such hero");
-			h.Badge[q.Int("type")] = q.Ints("idxs");
-			q.P.Changed(h);
+			JsonObject set = Tables.Row("hero_tag_collection", "ID", q.Int("tag"));
+			int m = q.Int("medalindex"), lv = q.Int("lv"), shift = 6 * m;
+			int[] open = Tables.Ints(set, "MedalOpenLevel" + (m + 1)), cost = Tables.Ints(set, "Medal_money" + (m + 1));
+			int value = q.P.TagBuffs.GetValueOrDefault(q.Int("tag"));
+			if (m < 0 || m > 4 || lv < 0 || lv >= open.Length || 2 * lv + 1 >= cost.Length || (value >> shift & 1 << lv) != 0 || q.P.Level < open[lv] || !q.P.Spend(cost[2 * lv], cost[2 * lv + 1]))
+				return Program.Err(1, "can't buy the medal");
+			q.P.TagBuffs[q.Int("tag")] = value & ~(0x30 << shift) | (1 << lv | lv << 4) << shift;
 			return Program.Ok();
 		};
-		r["/game/hero/upgradepropertybadge"] = q => WithBadge(q, b =>
+		r["/game/shop/setmedal"] = q =>
 		{
-			int[] used = q.Ints("material");
-			q.P.Badges.RemoveAll(m => used.Contains(m.index) && m != b);
-			b.level++;
-			return true;
-		});
-		r["/game/hero/propertybadgelvup"] = q => WithBadge(q, b => { b.level++; return true; });
-		r["/game/hero/propertybadgereset"] = q => { q.P.Badges.RemoveAll(b => b.index == q.Int("index")); return Program.Ok(); };
-
-		// combo skills (SkillBadges): id, Rare, Star
-		r["/game/hero/unlockskillbadge"] = q => { q.P.Combos[q.Int("id")] = new J { ["id"] = q.Int("id"), ["Rare"] = 1, ["Star"] = 1 }; return Program.Ok(); };
-		r["/game/hero/upgradeskillbadge"] = q => Combo(q, "Rare", 1);
-		r["/game/hero/starupskillbadge"] = q => Combo(q, "Star", 1);
-		r["/game/hero/stardownskill"] = q => Combo(q, "Star", -1);
-		r["/game/hero/dismakeskill"] = q => { q.P.Combos.Remove(q.Int("id")); return Program.Ok(); };
-
-		// pets
-		r["/game/hero/petcall"] = q =>
-		{
-			int id = q.Int("id");
-			if (!q.P.Spend(Spirit(id, "pet_att_info"), EvoCost(id, 0)))
-				return Program.Err(1, "not enough soul stones");
-			q.P.Give(id, 1);
+			int m = q.Int("medalindex"), lv = q.Int("lv"), shift = 6 * m;
+			int value = q.P.TagBuffs.GetValueOrDefault(q.Int("tag"));
+			if (m < 0 || m > 4 || lv < 0 || lv > 3 || (value >> shift & 1 << lv) == 0)
+				return Program.Err(1, "medal not bought");
+			q.P.TagBuffs[q.Int("tag")] = value & ~(0x30 << shift) | lv << 4 << shift;
 			return Program.Ok();
 		};
-		r["/game/hero/petstarupgrade"] = q => WithPet(q, p => { p.Star++; return true; });
-		r["/game/hero/petupgrade"] = q => WithPet(q, p => { p.level++; return true; });
-		r["/game/hero/petchangeskill"] = q => WithPet(q, p => true);
-		r["/game/hero/petgetnewskill"] = q => WithPet(q, p => true);
-		r["/game/hero/petconfirm"] = q => WithPet(q, p => true);
-		r["/game/hero/setpetname"] = q => WithPet(q, p => { p.Name = q.Str("name"); return true; });
-		r["/game/hero/activepet"] = q => WithPet(q, p => true);
-		r["/game/hero/petonbattle"] = q => { q.P.PetLineup = q.Ints("lineup"); return Program.Ok(); };
 
 		// cannons
 		r["/game/hero/activecannon"] = q => NewCannon(q);
@@ -302,18 +283,45 @@ public static class Heroes
 		r["/game/hero/cannonstarup"] = q => WithCannon(q, c => c.Star++);
 		r["/game/hero/cannonlvup"] = q => WithCannon(q, c => c.level++);
 
-		// the use of items: experience for a hero (index; item_config Param each), skill points (the skill book), boxes,
-		// soul stones
+		// an upanishads' reward (badge_upanishads_info), once, when a hero that has it wears its badges: a badge set whose
+		// first slots hold badges of its BadgeType (SkillWrapper.GetHeroActiveUnpanishads); flag 124 keeps it taken
+		r["/game/reward/upanishadsaward"] = q =>
+		{
+			int id = q.Int("id");
+			JsonObject book = Tables.Row("badge_upanishads_info", "UpanishadsID", id);
+			int[] types = Tables.Ints(book, "BadgeType").TakeWhile(t => t >= 0).ToArray();
+			bool worn = q.P.Heros.Any(h => Tables.Ints(Tables.Row("hero_info", "ID", h.id), "UpanishadsID").Contains(id) && h.Badge.Skip(1).Any(set =>
+				types.Length <= set.Length && types.Select((t, j) => Tables.Int(Tables.Row("badge_info", "ID", q.P.Badge(set[j])?.id ?? 0), "Type") == t && set[j] > 0).All(ok => ok)));
+			if (book == null || !worn)
+				return Program.Err(1, "upanishads not worn");
+			J reply = Game.Once(q, "upanishads" + id);
+			if ((int)reply["rt"] != 0)
+				return reply;
+			q.P.GiveAll(Tables.Ints(book, "RewardID").Zip(Tables.Ints(book, "RewardNum"), (item, n) => new[] { item, n }));
+			q.P.FlagSet(124, id);
+			return reply;
+		};
+
+		// the use of items: experience for a hero (index; item_config Param each), skill points (the skill book), the
+		// soul stones of a soul box's entry chosen (soul_chest, soulid), stamina (item_config Type 1)
 		r["/game/hero/useitem"] = q =>
 		{
 			int id = q.Int("itemid"), n = Math.Max(1, q.Int("count"));
-			int param = n * Tables.Int(Tables.Row("item_config", "ItemID", id), "Param");
+			JsonObject config = Tables.Row("item_config", "ItemID", id);
+			int param = n * Tables.Int(config, "Param");
+			JsonObject soul = Tables.Rows("soul_chest").FirstOrDefault(s => Tables.Int(s, "BoxID") == id && Tables.Int(s, "ItemID") == q.Int("soulid"));
+			if (q.Has("soulid") && soul == null)
+				return Program.Err(1, "no such soul");
 			if (!q.P.Spend(id, n))
 				return Program.Err(1, "not enough items");
-			if (q.Has("index"))
+			if (soul != null)
+				q.P.Give(Tables.Int(soul, "ItemID"), n * Tables.Int(soul, "Num"));
+			else if (q.Has("index"))
 				EatExp(q.P, q.P.Hero(q.Int("index")), param);
-			if (id == SkillBook)
+			else if (id == SkillBook)
 				q.P.SkillPoint = SkillPoints(q.P) + param;
+			else if (Tables.Int(config, "Type") == 1)
+				q.P.Power = q.P.CurPower() + param;
 			return Program.Ok(new J { ["BoxItem"] = new int[0], ["CurPvEPower"] = q.P.CurPower(), ["SkillPoint"] = q.P.SkillPoint, ["LastSkillPointUpdate"] = q.P.SkillPointTime });
 		};
 		r["/game/town/openbox"] = q => q.P.Spend(q.Int("id"), Math.Max(1, q.Int("count"))) ? Program.Ok(new J { ["BoxItem"] = new int[0] }) : Program.Err(1, "not enough items");
@@ -330,7 +338,7 @@ public static class Heroes
 		new[] { Player.Coin, 20000 }, new[] { Player.Diamond, 200 }, new[] { Jade, 100 }, new[] { 56001, 5 }, new[] { 56002, 2 },
 		new[] { 51001, 1 }, new[] { 51002, 1 }, new[] { 51003, 1 }, new[] { 51004, 1 }, new[] { 51005, 1 }, new[] { 52002, 10 },
 		new[] { 54001, 4 }, new[] { 54002, 2 }, new[] { 54003, 2 }, new[] { ArouseStone, 6 }, new[] { 56201, 4 }, new[] { 56206, 4 },
-		new[] { 53101, 4 }, new[] { 53201, 1 },
+		new[] { 53101, 4 }, new[] { 53201, 1 }, new[] { 54010, 2 },
 	};
 
 	static int Hero(int id, string field) => Tables.Int(Tables.Row("hero_info", "ID", id), field);
@@ -388,6 +396,19 @@ public static class Heroes
 		p.Changed(h);
 	}
 
+	// the skills a hero's rank and stars open (HeroWrapper.GetActivateSkillCount: two, one more at rank 3 or the stars of
+	// SkillOpen[2], one at rank 7 or SkillOpen[5], one for each further SkillOpen reached), in the order the skill screen
+	// shows them (slots 0-3, 6, 7), at level 1
+	static void OpenSkills(Hero h)
+	{
+		int[] open = Tables.Ints(Tables.Row("hero_info", "ID", h.id), "SkillOpen");
+		int count = 2 + (h.Rare >= 3 || open.Length > 2 && h.Star >= open[2] ? 1 : 0) + (h.Rare >= 7 || open.Length > 5 && h.Star >= open[5] ? 1 : 0);
+		for (int i = 6; i < open.Length && h.Star >= open[i]; i++)
+			count++;
+		foreach (int slot in new[] { 0, 1, 2, 3, 6, 7 }.Take(count))
+			h.SkillLevel[slot] = Math.Max(1, h.SkillLevel[slot]);
+	}
+
 	static bool ComposeGem(Player p, int id, int set)
 	{
 		JsonObject gem = Tables.Row("gem_info", "ID", id);
@@ -408,14 +429,6 @@ public static class Heroes
 			return false;
 		e.level++;
 		p.Changed(e);
-		return true;
-	}
-
-	static bool SetBadge(Hero h, int type, int pos, int index)
-	{
-		if (type < 0 || type > 2 || pos < 0 || pos >= h.Badge[type].Length)
-			return false;
-		h.Badge[type][pos] = index;
 		return true;
 	}
 
@@ -443,28 +456,6 @@ public static class Heroes
 		return Done(ok);
 	}
 
-	static J WithBadge(Req q, Func<Badge, bool> change)
-	{
-		Badge b = q.P.Badge(q.Int("index"));
-		if (b == null)
-			return Program.Err(1, "no such badge");
-		bool ok = change(b);
-		if (ok)
-			q.P.Changed(b);
-		return Done(ok);
-	}
-
-	static J WithPet(Req q, Func<Pet, bool> change)
-	{
-		Pet p = q.P.Pet(q.Int("petindex"));
-		if (p == null)
-			return Program.Err(1, "no such pet");
-		bool ok = change(p);
-		if (ok)
-			q.P.Changed(p);
-		return ok ? Program.Ok(new J { ["Skill"] = p.Skill, ["LimitTime"] = 0, ["PetQueueSize"] = 0, ["ActiveInfo"] = p.PotentialPool }) : Program.Err(1, "not enough");
-	}
-
 	static J WithCannon(Req q, Action<Hero> change)
 	{
 		Hero c = q.P.Cannon(q.Int("index"));
@@ -480,14 +471,6 @@ public static class Heroes
 		if (q.P.Cannons.Any(c => c.id == q.Int("id")))
 			return Program.Err(1, "cannon unlocked already");
 		q.P.Give(q.Int("id"), 1);
-		return Program.Ok();
-	}
-
-	static J Combo(Req q, string field, int by)
-	{
-		if (!q.P.Combos.TryGetValue(q.Int("id"), out J c))
-			return Program.Err(1, "no such combo skill");
-		c[field] = Math.Max(1, (int)c[field] + by);
 		return Program.Ok();
 	}
 }
