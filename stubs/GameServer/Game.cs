@@ -93,10 +93,10 @@ public static class Game
 			{
 				["BossInfo"] = new J
 				{
-					["BossID"] = Tables.Int(boss, "BossID"), ["OpenWeek"] = Tables.Int(boss, "OpenWeek"), ["OpenTime"] = Tables.Ints(boss, "OpenTime"), ["Buffs"] = new int[0],
+					["BossID"] = Tables.Int(boss, "BossID"), ["OpenWeek"] = Tables.Int(boss, "OpenWeek"), ["OpenTime"] = Tables.Ints(boss, "OpenTime"), ["Buffs"] = Rewards.BossBuffs(),
 					["FreeBuff"] = 0, ["Tag"] = Tables.Int(boss, "Tag"), ["StageID"] = Tables.Int(boss, "StageID"),
 				},
-				["CurBuff"] = new int[0], ["Damage"] = Damage(q.P), ["TotalDamage"] = Damage(q.P), ["WeeklyDamage"] = Damage(q.P), ["CD"] = 0, ["Rank"] = BossRank(q.P), ["RankList"] = BossRanks(),
+				["CurBuff"] = Rewards.CurBuff(q.P), ["Damage"] = Damage(q.P), ["TotalDamage"] = Damage(q.P), ["WeeklyDamage"] = Damage(q.P), ["CD"] = 0, ["Rank"] = BossRank(q.P), ["RankList"] = BossRanks(),
 			});
 		};
 		r["/game/battle/bossbattleresult"] = q =>
@@ -106,7 +106,7 @@ public static class Game
 			return Program.Ok(new J { ["BossCD"] = 0, ["Damage"] = q.Int("damage"), ["TotalDamage"] = Damage(q.P), ["DamageWeek"] = Damage(q.P), ["Rank"] = BossRank(q.P) });
 		};
 		r["/game/battle/getbossranklist"] = q => Program.Ok(new J { ["RankList"] = BossRanks() });
-		r["/game/battle/buybossbuff"] = q => Program.Ok();
+		r["/game/battle/buybossbuff"] = Rewards.BuyBossBuff;
 		r["/game/battle/clearbosscd"] = q => Program.Ok();
 		r["/game/hero/setbosslineup"] = q => { q.P.BossLineup = q.Ints("lineup"); q.P.BossLeader = q.Int("leader"); return Program.Ok(new J { ["Leader"] = q.P.BossLeader }); };
 

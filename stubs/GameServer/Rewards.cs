@@ -2,7 +2,7 @@
 // quests of quest_info, given at creation and counted from the stages won), the daily rewards (the sign-in with this
 // month's list and its tiers of sign_accumulation, the stamina meals, the VIP gift, the world boss reward), the arena score
 // tiers (arena_score_reward), the events this server runs (level gift, login days, seven days, the recharge gift), the
-// rewards taken once (evaluation), gift codes (none valid here: rt 1 "WrongGiftNum") and
+// rewards taken once (evaluation), the world boss's blessings, gift codes (none valid here: rt 1 "WrongGiftNum") and
 // entrusts (none handed out here). A reward that is not due yet is refused with rt 1.
 using System;
 using System.Collections.Generic;
@@ -44,7 +44,8 @@ public static class Rewards
 
 	static string Today => DateTime.Now.ToString("yyyyMMdd");
 
-	// a new day: the daily flags and the sign-in of the day start again, one more day of logins counts for its event
+	// a new day: the daily flags, the sign-in of the day and the daily quests (genre 2: their progress, taken again) start
+	// again, one more day of logins counts for its event
 	public static void NewDay(Player p)
 	{
 		if (p.Day == Today)
@@ -58,6 +59,11 @@ public static class Rewards
 		foreach (int i in new[] { Lunch, Dinner, VipGift, BossReward })
 			p.FlagValueEx &= ~(1L << i);
 		p.VipCounts.Remove(BossFights);
+		foreach (Mission m in p.Missions.Values.Where(m => Tables.Int(Start.Quest(m.MissionID), "Genre") == 2).ToList())
+		{
+			m.Schedule = 0;
+			Accept(p, m.MissionID);
+		}
 		p.FlagMap[LoginDays.Index] = (p.FlagMap.TryGetValue(LoginDays.Index, out int n) ? n : 0) + 1;
 	}
 
@@ -81,9 +87,10 @@ public static class Rewards
 		p.SetMission(id, done ? 2 : 1, done ? 1 : 0);
 	}
 
-	// a won stage: a quest on that stage (type 4) is done, a quest that sends the player to the stages counts one more
+	// a won stage (counted on its day): a quest on that stage (type 4) is done, a quest that sends the player to the stages counts one more
 	public static void StageWon(Player p, int stage)
 	{
+		NewDay(p);
 		foreach (Mission m in p.Missions.Values.Where(m => m.State == 1).ToList())
 		{
 			JsonObject q = Start.Quest(m.MissionID);
@@ -256,6 +263,24 @@ public static class Rewards
 		if (!reply.ContainsKey("ItemChange"))
 			reply["ItemChange"] = new J { ["Multi"] = new J(), ["Unique"] = new object[0] };
 		return reply;
+	}
+
+	// ---- the world boss's blessings of the day (worldboss_buff_info): the free one (FreeBuff, the first) and the others for
+	// their price in diamonds, each once a day; CurBuff holds the indexes taken
+
+	public static int[] BossBuffs() => Tables.Rows("worldboss_buff_info").Select(b => Tables.Int(b, "ID")).ToArray();
+
+	public static int[] CurBuff(Player p) => Enumerable.Range(0, BossBuffs().Length).Where(i => p.Taken.Contains("bossbuff" + Today + i)).ToArray();
+
+	public static J BuyBossBuff(Req q)
+	{
+		Player p = q.P;
+		int index = q.Int("index");
+		if (index < 0 || index >= BossBuffs().Length || p.Taken.Contains("bossbuff" + Today + index)
+			|| index != 0 && !p.Spend(Player.Diamond, Tables.Int(Tables.Rows("worldboss_buff_info")[index], "Price")))
+			return Program.Err(1, "no such blessing");
+		p.Taken.Add("bossbuff" + Today + index);
+		return Program.Ok();
 	}
 
 	// ---- events

@@ -1,3 +1,4 @@
+extern alias server;
 using System;
 using UnityEngine;
 using Xunit;
@@ -41,6 +42,25 @@ public class MissionRuleTests
 		Assert.Equal(QuestState.Error, PlayerData.GetQuestStateByID(20001));
 		Assert.Equal(QuestState.Rewarded, PlayerData.GetQuestStateByID(40101));
 		Assert.Equal(10002, QuestWrapper.MainQuestID);
+	}
+
+	// the server's rule of a new day (Rewards.NewDay, as every daily reward and won stage runs it first): the daily quests
+	// start again, their progress back to none and a rewarded one taken again; the other quests keep theirs, and on the
+	// same day nothing starts again
+	[Fact]
+	public void DailyQuestsStartAgainOnANewDay()
+	{
+		server::Player p = new server::Player { Day = "20000101" };
+		p.SetMission(20001, 3, 3);
+		p.SetMission(20002, 1, 4);
+		p.SetMission(30101, 1, 4);
+		server::Rewards.NewDay(p);
+		Assert.Equal((1, 0), (p.Missions[20001].State, p.Missions[20001].Schedule));
+		Assert.Equal((1, 0), (p.Missions[20002].State, p.Missions[20002].Schedule));
+		Assert.Equal(4, p.Missions[30101].Schedule);
+		p.SetMission(20001, 2, 3);
+		server::Rewards.NewDay(p);
+		Assert.Equal(2, p.Missions[20001].State);
 	}
 }
 
@@ -95,6 +115,15 @@ public class MissionJobTests
 		Assert.Contains("\"Win stage 1-2.\"", tree);
 		Assert.Contains("\"2000\"", tree);
 		Assert.Contains("UI_MainUI", Run("click UI Root/UI_TaskPanel3/group2_button/lingqujiangli_button/jiehsourenwu2", "wait 2"));
+
+		// the arena that the first quest opened: its score tiers, none reached, so taking them all brings the client's message
+		GameHarness.Run("click UI Root/UI_MainUI/bottom/bottom1/1901/obj_btn");
+		GameHarness.WaitFor("jiemiananniu");
+		tree = Run("click UI Root/UI_Arena/jiemiananniu/jiangli", "wait 1");
+		Assert.Contains("mingci_shuzi  \"60\"", tree);
+		Assert.Contains("\"No reward to take yet.\"", GameHarness.Run("click UI Root/UI_ArenaScoreReward/items/ScrollView/First/lbl/yjlq_zu/yjlq", "wait 0.5", "tree"));
+		Assert.DoesNotContain("UI_ArenaScoreReward", Run("click UI Root/UI_ArenaScoreReward/back"));
+		Assert.Contains("UI_MainUI", Run("click UI Root/UI_Arena/fanhui/liaolifanhui", "wait 1"));
 	}
 
 	// the missions: the achievements with their progress; a finished one is taken, its reward paid and the next of its
@@ -206,28 +235,45 @@ public class MissionJobTests
 		Assert.Contains("UI_MainUI", Run("click UI Root/UI_BigEvent/X"));
 	}
 
-	// the arena score tiers (opened as the arena screen opens them): none reached, so taking them all brings the
-	// client's message
+	// the world boss's blessings, from its lair on the world map (its gate put at the character's level, then back): the
+	// free one taken for nothing, another for its price in diamonds, both shown active
 	[Fact]
-	public void ArenaScoreRewardsNotDue()
+	public void WorldBossBlessingsFreeAndPaid()
 	{
 		ToMainScreen();
-		UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(UI_ArenaScoreReward.GetResName(), () => UIManager.GetArenaScoreReward().InitData()));
-		string tree = Run("wait 1");
-		Assert.Contains("mingci_shuzi  \"60\"", tree);
-		Assert.Contains("\"No reward to take yet.\"", GameHarness.Run("click UI Root/UI_ArenaScoreReward/items/ScrollView/First/lbl/yjlq_zu/yjlq", "wait 0.5", "tree"));
-		Assert.DoesNotContain("UI_ArenaScoreReward", Run("click UI Root/UI_ArenaScoreReward/back"));
+		tbl_SystemOpenInfo gate = GameData.GetData<tbl_SystemOpenInfo>().Find(r => r.FuncName == "UI_WorldBoss");
+		int open = gate.OpenParam;
+		gate.OpenParam = Math.Min(open, PlayerData.GetPlayerLv());
+		try
+		{
+			GameHarness.Run("click UI Root/UI_MainUI/bottom/flex/flex_btn");
+			GameHarness.WaitFor("map_01");
+			GameHarness.Run("click worldmap/map_01/WorldBoss");
+			GameHarness.WaitFor("zhufu");
+			Assert.Contains("zuanshi_wenzi  \"Free\"", Run("click UI Root/UI_WorldBoss/Buff/zhufu/zhufu", "wait 1"));
+			int diamonds = PlayerData.Diamond;
+			string tree = Run("click UI Root/UI_ActiveBuff/xinxi", "wait 1", "click UI Root/UI_ActiveBuff/xinxi1", "wait 1");
+			Assert.Equal(diamonds - 20, PlayerData.Diamond);
+			Assert.Equal(2, tree.Split("zuanshi_wenzi  \"Active\"").Length - 1);
+			Run("click UI Root/UI_ActiveBuff/guanbi", "click UI Root/UI_WorldBoss/fanhui/btn_fanhui", "wait 2");
+			GameHarness.WaitFor("liaolifanhui");
+			GameHarness.Run("wait 2", "click worldmap/map_01/LV_Town01");
+			Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI", 60));
+		}
+		finally { gate.OpenParam = open; }
 	}
 
-	// a hero's strategy (opened as the hero screens open it): his part, skills, states and story
+	// the strategy of the month's hero, from his preview on the sign-in screen: his part, skills, states and story
 	[Fact]
 	public void StrategyOfTheMonthsHero()
 	{
 		ToMainScreen();
-		UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(UI_Strategy.GetResName(), () => UIManager.GetStrategy().InitData(10064)));
-		string tree = Run("wait 1");
+		Run("click " + Top + "1802/obj_btn", "wait 1", "click UI Root/UI_DailyReward/meiriqiandao/icon_frame", "wait 2");
+		string tree = Run("click UI Root/UI_HeroPreview/anniu/fanhui/strategy/strategy_btn", "wait 1");
 		Assert.Contains("\"[ee0000][Slash][-]Strikes the enemy in front.\"", tree);
 		Assert.Contains("state_tag  \"Stun\"", tree);
 		Assert.DoesNotContain("UI_Strategy", Run("click UI Root/UI_Strategy/back"));
+		Run("click UI Root/UI_HeroPreview/anniu/fanhui/liaolifanhui", "wait 2");
+		Assert.Contains("UI_MainUI", Run("click UI Root/UI_DailyReward/back"));
 	}
 }
