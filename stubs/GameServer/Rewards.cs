@@ -87,7 +87,8 @@ public static class Rewards
 		p.SetMission(id, done ? 2 : 1, done ? 1 : 0);
 	}
 
-	// a won stage (counted on its day): a quest on that stage (type 4) is done, a quest that sends the player to the stages counts one more
+	// a won stage (counted on its day): a quest on that stage (type 4) is done, a quest that sends the player to the stages
+	// counts one more
 	public static void StageWon(Player p, int stage)
 	{
 		NewDay(p);
