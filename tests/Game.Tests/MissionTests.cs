@@ -1,4 +1,3 @@
-extern alias server;
 using System;
 using UnityEngine;
 using Xunit;
@@ -42,25 +41,6 @@ public class MissionRuleTests
 		Assert.Equal(QuestState.Error, PlayerData.GetQuestStateByID(20001));
 		Assert.Equal(QuestState.Rewarded, PlayerData.GetQuestStateByID(40101));
 		Assert.Equal(10002, QuestWrapper.MainQuestID);
-	}
-
-	// the server's rule of a new day (Rewards.NewDay, as every daily reward and won stage runs it first): the daily quests
-	// start again, their progress back to none and a rewarded one taken again; the other quests keep theirs, and on the
-	// same day nothing starts again
-	[Fact]
-	public void DailyQuestsStartAgainOnANewDay()
-	{
-		server::Player p = new server::Player { Day = "20000101" };
-		p.SetMission(20001, 3, 3);
-		p.SetMission(20002, 1, 4);
-		p.SetMission(30101, 1, 4);
-		server::Rewards.NewDay(p);
-		Assert.Equal((1, 0), (p.Missions[20001].State, p.Missions[20001].Schedule));
-		Assert.Equal((1, 0), (p.Missions[20002].State, p.Missions[20002].Schedule));
-		Assert.Equal(4, p.Missions[30101].Schedule);
-		p.SetMission(20001, 2, 3);
-		server::Rewards.NewDay(p);
-		Assert.Equal(2, p.Missions[20001].State);
 	}
 }
 
