@@ -14,7 +14,7 @@ static class GameTestEnv
 	public static void Start(params (string name, string json)[] tables)
 	{
 		FrameLoop.Reset();
-		string dir = Path.Combine(Path.GetTempPath(), "GameTestsResources");
+		string dir = Path.Combine(Path.GetTempPath(), "GameTestsResources" + System.Environment.ProcessId);
 		if (Directory.Exists(dir)) Directory.Delete(dir, true);
 		Directory.CreateDirectory(Path.Combine(dir, "Json", "GameData"));
 		foreach ((string name, string json) t in System.Linq.Enumerable.Concat(s_Base, tables))
