@@ -68,6 +68,8 @@ public class ShopJobTests
 		int coins = PlayerData.Coin, diamonds = PlayerData.Diamond;
 		Run("click " + Main + "bottom/bottom1/1601/obj_btn", "wait 2", "click " + Pubs + "jiuguan/MainItem0/chakananniu/anniu1");
 		Assert.Contains("shuzhi  " + Text("UI_Pubs_New", "Free"), Tree());
+		// the tavern's scene behind it, with its two keepers
+		Assert.Contains("rolepos2\n    hero1", Tree());
 		Run("click " + Call + "yige/putong", "wait 8");
 		string tree = WaitForAny("UI_PubsItem", "UI_PubsHero");
 		if (tree.Contains("UI_PubsHero"))
@@ -85,9 +87,38 @@ public class ShopJobTests
 		Assert.Equal(diamonds, PlayerData.Diamond);
 		// back: to the main screen after the second call a player makes (the game's first calls), else through the tavern
 		Run("click UI Root/UI_PubsHero/anniu/fanhui_button/fanhui_skip", "wait 2");
-		for (int i = 0; i < 2 && !Tree().Contains("UI_MainUI"); i++)
-			Run("click " + Pubs + "fanhui/liaolifanhui", "wait 1");
-		Assert.Contains("UI_MainUI", Tree());
+		void ToMain()
+		{
+			for (int i = 0; i < 2 && !Tree().Contains("UI_MainUI"); i++)
+				Run("click " + Pubs + "fanhui/liaolifanhui", "wait 1");
+			Assert.Contains("UI_MainUI", Tree());
+		}
+		ToMain();
+
+		// ten bronze calls for their gold: ten boxes, opened at once (a hero on its own screen first), each shows what
+		// came; too little gold opens the alchemist, and nothing is spent
+		Run("click " + Main + "bottom/bottom1/1601/obj_btn", "wait 2", "click " + Pubs + "jiuguan/MainItem0/chakananniu/anniu1");
+		coins = PlayerData.Coin;
+		Run("click " + Call + "shige/zhizuoshici", "wait 8");
+		if (coins >= GameConfig.drawCardPrice[1])
+		{
+			Run("click UI Root/UI_PubsTenPump/mai10ge/zaichouyici", "wait 10");
+			for (int i = 0; i < 12 && !Tree().Contains("fanhui_skip"); i++)
+				Run("click UI Root/UI_PubsBg/bg/bg_FBarV", "wait 5");
+			Transform ten = GameObject.Find("UI Root/UI_PubsTenPump").transform;
+			int[] shown = Enumerable.Range(0, ten.childCount).Select(ten.GetChild).Where(t => t.name.StartsWith("Item")).Select(t => int.Parse(t.name.Substring(4))).ToArray();
+			Assert.Equal(10, shown.Length);
+			Assert.All(shown, id => Assert.True(HeroWrapper.GetHeroByID(id) != null || ItemWrapper.GetItemCount(id) > 0));
+			Assert.Equal(coins - GameConfig.drawCardPrice[1], PlayerData.Coin);
+			Run("click UI Root/UI_PubsTenPump/fanhui_button/fanhui_skip", "wait 3");
+		}
+		else
+		{
+			Assert.Contains("UI_GoldStone", WaitForAny("UI_GoldStone"));
+			Run("click UI Root/UI_GoldStone/back");
+			Assert.Equal(coins, PlayerData.Coin);
+		}
+		ToMain();
 	}
 
 	// too little money: ten gold calls with too few diamonds give the "not enough diamonds" dialog; nothing is sent,
