@@ -144,7 +144,8 @@ public class ShopJobTests
 	public void ShopGoodIsBoughtForItsPrice()
 	{
 		ToMainScreen();
-		Run("click " + Main + "bottom/bottom1/1602/obj_btn", "wait 3");
+		// (the offer to sell the junk that draws brought, where it shows, declined)
+		Run("click " + Main + "bottom/bottom1/1602/obj_btn", "wait 3", "click UI Root/UI_AutoSell/cancel_btn");
 		NTM_ShopItem[] goods = PlayerData.ShopInfo[1].ShopItems;
 		int i = Array.IndexOf(goods, goods.OrderBy(g => g.Price).First()), coins = PlayerData.Coin, had = ItemWrapper.GetItemCount(goods[i].RewardID);
 		string slot = "UI Root/UI_Shop/items/ScrollView/" + i + "/" + (goods[i].RewardID * 100 + goods[i].RewardNum);
@@ -252,8 +253,8 @@ public class ShopJobTests
 		BackToMain("UI Root/UI_LoginPackage/grayObj");
 	}
 
-	// the big wheel: the first turn is free and shows what came, the next costs a wheel ticket or diamonds; the lucky cat takes its
-	// diamonds and gives back diamonds (or, too few, the client's message)
+	// the big wheel: the first turn is free and shows what came, the next costs a wheel ticket or diamonds, ten turns their
+	// diamonds; the lucky cat takes its diamonds and gives back diamonds (or, too few, the client's message)
 	[Fact]
 	public void BigWheelTurnsAndLuckyCatPays()
 	{
@@ -265,8 +266,20 @@ public class ShopJobTests
 		Assert.Equal(diamonds, PlayerData.Diamond);
 		int tickets = ItemWrapper.GetItemCount(55022);
 		Assert.Contains("lbl  \"" + (tickets > 0 ? tickets : GameConfig.Bigwheelprice[0]) + "\"", Run("click UI Root/UI_MissionDialog/get/get_btn"));
+		// ten turns for their diamonds: the ten things that came shown together (too few diamonds: the client's message)
+		diamonds = PlayerData.Diamond;
+		Run("click UI Root/UI_BigWheel/zhongxinlan/zahunshiquan_button/again_btn");
+		if (diamonds >= GameConfig.Bigwheelprice[1])
+		{
+			Assert.Equal(10, WaitForAny("UI_BigWheelTenReward").Split("UI_BigWheelTenReward")[1].Split("item(Clone)").Length - 1);
+			Assert.Equal(diamonds - GameConfig.Bigwheelprice[1], PlayerData.Diamond);
+			Run("click UI Root/UI_BigWheelTenReward/qianghuabutton/anniulv", "wait 2");
+		}
+		else
+			NoDiamonds();
 		BackToMain("UI Root/UI_BigWheel/back/back_btn");
 
+		diamonds = PlayerData.Diamond;
 		tbl_LuckeyCat turn = GameData.GetLuckeyCatCostByTimes(1);
 		Run("click " + Main + "top/1609/obj_btn", "wait 2");
 		GameHarness.Run("click UI Root/UI_LuckeyCat/zhaocai", "wait 0.5");
