@@ -201,10 +201,10 @@ public static class Game
 		return Program.Ok(new J { ["CurPvEPower"] = p.CurPower(), ["CurPvPPower"] = p.PvPPower, ["SkillPoint"] = p.SkillPoint, ["LastPowerUpdate"] = p.PowerTime });
 	}
 
-	static int Damage(Player p) => s_BossDamage.TryGetValue(p.Pid, out int d) ? d : 0;
+	public static int Damage(Player p) => s_BossDamage.TryGetValue(p.Pid, out int d) ? d : 0;
 	static int BossRank(Player p) => s_BossDamage.OrderByDescending(kv => kv.Value).Select(kv => kv.Key).ToList().IndexOf(p.Pid) + 1;
 	// the damage ranks as the client reads them, from their end: the highest damage last
-	static object[] BossRanks() => s_BossDamage.OrderBy(kv => kv.Value).Select(kv => World.FindPlayer(kv.Key)).Where(p => p != null)
+	public static object[] BossRanks() => s_BossDamage.OrderBy(kv => kv.Value).Select(kv => World.FindPlayer(kv.Key)).Where(p => p != null)
 		.Select(p => new J { ["id"] = p.Pid, ["Damage"] = s_BossDamage[p.Pid], ["Leader"] = p.Main.id, ["Rare"] = p.Main.Rare, ["Lv"] = p.Level, ["VipLv"] = p.VipLv, ["Name"] = p.Name }).ToArray();
 
 	public static void Report(J replay) => s_WarReports.Add(replay);

@@ -51,6 +51,8 @@ public static class Guilds
 		public J First, Fastest;
 	}
 
+	public static IEnumerable<Guild> All => s_Guilds;
+
 	public static Guild Of(Player p) => p == null ? null : s_Guilds.FirstOrDefault(g => g.Members.ContainsKey(p.Pid));
 
 	public static void Register()

@@ -145,6 +145,38 @@ public static class Social
 
 	}
 
+	// the other lists of rank_info (the power lists are Start.cs's), each from what the server holds, the best last (UI_RankList
+	// reverses the list): 1 the arena's ladder, 2 the exploits of the plunder, 3 the tower's highest floor won (its stages
+	// the 300000s), 5 the world boss's damage, 8 and 9 the guilds by their stages' damage and their members' activity
+	public static J Ranks(Req q)
+	{
+		Guilds.Guild mine = GuildOf(q.P);
+		Func<Player, int> layer = p => p.Stars.Keys.Where(id => id / 100000 == 3).DefaultIfEmpty(0).Max();
+		object[] list = q.Int("type") switch
+		{
+			1 => Pvp.Ladder.AsEnumerable().Reverse().Select(p => RankRow(p)).ToArray(),
+			2 => World.Players.Where(p => p.Main != null).OrderBy(p => p.Exploit).Select(p => RankRow(p)).ToArray(),
+			3 => World.Players.Where(p => p.Main != null && layer(p) > 0).OrderBy(layer).Select(p => RankRow(p, "Layer", layer(p))).ToArray(),
+			5 => Game.BossRanks(),
+			8 => Guilds.All.OrderBy(GuildDamage).Select(g => GuildRow(g, "Damage", GuildDamage(g))).ToArray(),
+			9 => Guilds.All.OrderBy(GuildActive).Select(g => GuildRow(g, "ActiveThreeDay", GuildActive(g))).ToArray(),
+			_ => new object[0],
+		};
+		return Program.Ok(new J { ["RankList"] = list, ["LastDamage"] = Game.Damage(q.P), ["SelfDamage"] = mine == null ? 0 : GuildDamage(mine), ["SelfActive"] = mine == null ? 0 : GuildActive(mine) });
+	}
+
+	static J RankRow(Player p, string key = "Point", int value = 0) => new J
+	{
+		["id"] = p.Pid, ["Name"] = p.Name, ["Leader"] = p.Main.id, ["Rare"] = p.Main.Rare, ["Lv"] = p.Level, ["VipLv"] = p.VipLv, ["Exploit"] = p.Exploit,
+		["GuildName"] = GuildOf(p)?.Name ?? "", ["GuildIcon"] = GuildOf(p)?.Icon ?? "", [key] = value,
+	};
+
+	static J GuildRow(Guilds.Guild g, string key, int value) => new J { ["GuildId"] = g.Id, ["GuildName"] = g.Name, ["GuildIcon"] = g.Icon, [key] = value };
+
+	static int GuildDamage(Guilds.Guild g) => (int)g.Stages.Values.Sum(s => s.Damage.Values.Sum());
+
+	static int GuildActive(Guilds.Guild g) => g.MemberActive.Values.Sum();
+
 	// a notice's gift, taken once: its items, and the notice marked taken in the flag set of its type (type - 2)
 	public static J NoticeAward(Req q)
 	{

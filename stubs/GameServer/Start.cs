@@ -231,12 +231,12 @@ public static class Start
 	};
 
 	// the power lists of rank_info (type 0 the team's power, 10 all heroes' power, each as the client sends its own; the
-	// other lists are not kept here and come empty); UI_RankList reverses the list it gets, so the strongest come last here
+	// other lists are Social.cs's); UI_RankList reverses the list it gets, so the strongest come last here
 	static J Ranks(Req r)
 	{
 		bool all = r.Int("type") == 10;
 		if (r.Int("type") != 0 && !all)
-			return Program.Ok(new J { ["RankList"] = new object[0], ["LastRank"] = 0, ["Point"] = 0 });
+			return Social.Ranks(r);
 		if (r.Int("fightpoint") > 0 && all)
 			r.P.TotalFightPoint = r.Int("fightpoint");
 		else if (r.Int("fightpoint") > 0 && r.Int("type") == 0)

@@ -169,6 +169,38 @@ public class SocialTests
 		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
 	}
 
+	// rank lists: the plunder's list of exploits has the player on it, their own rank beside it
+	[Fact]
+	public void RankListOfExploitsHasThePlayer()
+	{
+		MainScreen();
+		GameHarness.Run("click " + Main + "top/1703/obj_btn", "wait 3");
+		string ranks = GameHarness.Run("click UI Root/UI_RankList/items1/ScrollView/2/da/anniu", "wait 3", "tree");
+		Assert.Contains("gonghuiming1  \"" + PlayerData.NickName + "\"", ranks);
+		Assert.DoesNotContain(Text("UI_RankList", "NotOnRank"), ranks);
+		GameHarness.Run("click UI Root/UI_RankList/guanbi", "wait 1");
+		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
+	}
+
+	// the stage's best team (from the stage's page on the world map): another player's win there shows their team
+	[Fact]
+	public void TopTeamOfAStageShown()
+	{
+		MainScreen();
+		Other other = new Other("Top17");
+		other.Post("/game/battle/pvebattlestart", "id=110101");
+		other.Post("/game/battle/pvebattleresult", "result=3");
+		const string Choose = "UI Root/UI_BattleChoose_New/";
+		GameHarness.Run("click " + Main + "bottom/flex/flex_btn", "wait 3", "click worldmap/map_01/Forest", "wait 3",
+			"click " + Choose + "secondPanel/UI_BattleChooseLv2_New/map/110101", "wait 3");
+		string team = GameHarness.Run("click UI Curtain/UI_BattleChooseLv3/dwzh_zu/dwzh", "wait 2", "tree");
+		Assert.Contains("tc_tip  \"" + string.Format(GameData.GetLocalText("UI_BattleChooseLv3", "RePlayName"), "Top17") + "\"", team);
+		Assert.Contains("hero0", team);
+		GameHarness.Run("click UI Curtain/UI_TopTeam/dzwh_tc/guanbi", "wait 1", "click UI Curtain/UI_BattleChooseLv3/guanbi", "wait 1",
+			"click " + Choose + "fanhui/btn_fanhui", "wait 2", "click UI Root/UI_WorldMap/fanhui/liaolifanhui", "wait 2");
+		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
+	}
+
 	// settings: the lower picture quality chosen is kept in the saved settings, as the game reads them at its start
 	[Fact]
 	public void SettingsKeepTheQualityChosen()
