@@ -1,7 +1,7 @@
 // Stand-in for the game's server: guilds (create, list, search, join at once or by application, members and their
 // posts, settings and notice, donations, the log, guild skills), the guild stages (opened with the guild's activity,
 // fought by its members one at a time, their drops shared out by hand, damage and clearance ranks) and the guild war's
-// sign-up (no other guild signs up here, so no war is fought).
+// sign-up (two guilds signed up are drawn against each other, their war prepared; no war is fought).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -216,12 +216,17 @@ public static class Guilds
 		foreach (string path in new[] { "getapplyqueue", "applyitem", "cancelitem", "applyplayerlist", "applyitemex" })
 			r["/game/guild/" + path] = q => Program.Ok(new J { ["apply_queue"] = new object[0], ["apply_player_list"] = new object[0] });
 
-		// guild war: the sign-up time (phase 1); with no other guild signed up, no war is drawn
-		r["/game/guild/openguildbattleui"] = q => InGuildDo(q, g => Program.Ok(new J
+		// guild war: the sign-up time (phase 1); a guild signed up is drawn against the first other guild signed up, and is
+		// then in the war's preparation (phase 2) facing it; with no other guild signed up, no war is drawn
+		r["/game/guild/openguildbattleui"] = q => InGuildDo(q, g =>
 		{
-			["battle_phase"] = 1, ["rest_sec"] = (int)(DateTime.Today.AddDays(1) - DateTime.Now).TotalSeconds, ["battle_result"] = g.WarSignedUp ? 1 : 0,
-			["guild_info"] = Info(g, q.P), ["battle_count"] = 0, ["blood_bag_count"] = 0,
-		}));
+			Guild foe = g.WarSignedUp ? s_Guilds.FirstOrDefault(x => x != g && x.WarSignedUp) : null;
+			return Program.Ok(new J
+			{
+				["battle_phase"] = foe == null ? 1 : 2, ["rest_sec"] = (int)(DateTime.Today.AddDays(1) - DateTime.Now).TotalSeconds, ["battle_result"] = g.WarSignedUp ? 1 : 0,
+				["guild_info"] = Info(foe ?? g, q.P), ["battle_count"] = 0, ["blood_bag_count"] = 0,
+			});
+		});
 		r["/game/guild/signup"] = q => InGuildDo(q, g =>
 		{
 			if (g.Members[q.P.Pid] == Member)

@@ -201,6 +201,37 @@ public class SocialTests
 		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
 	}
 
+	// the player's teams in the guild war (its entry is the guild town's war gate, walked into: here by the call the gate
+	// makes): once another guild has signed up too, the war is in its preparation, and its button opens the teams
+	[Fact]
+	public void MyTeamsInTheGuildWarsPreparation()
+	{
+		MainScreen();
+		if (PlayerData.GuildInfo.GuildId == 0)
+		{
+			SignedUp("Ally17");
+			string row = System.Text.RegularExpressions.Regex.Match(GameHarness.Run("click " + Main + "bottom/bottom1/2001/obj_btn", "wait 1", "tree"), "(Guild\\d+)\n *name_lbl  \"Ally17s\"").Groups[1].Value;
+			GameHarness.Run("click UI Root/UI_UnionRecommend/items/ScrollView/" + row + "/zhangbeoianniu/quqianghua", "wait 2", "click UI Root/UI_UnionMain/fanhui/btn_fanhui", "wait 2");
+		}
+		SignedUp("Foe17");
+		GameHarness.Run("click " + Main + "bottom/bottom1/2001/obj_btn", "wait 1");
+		UI_UnionHall.OpenGuildBattleUI();
+		Assert.Contains("t8_lbl  \"Foe17s\"", GameHarness.Run("wait 1", "tree"));
+		Assert.Contains("UI_MyTeams", GameHarness.Run("click UI Root/UI_GuildWar/bhbs/ref_btn", "wait 1", "tree"));
+		Assert.DoesNotContain("UI_MyTeams", GameHarness.Run("click UI Root/UI_MyTeams/fanhui/liaolifanhui", "wait 1", "tree"));
+		GameHarness.Run("click UI Root/UI_GuildWar/fanhui/liaolifanhui", "wait 1", "click UI Root/UI_UnionMain/fanhui/btn_fanhui", "wait 2");
+		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
+	}
+
+	// another player's guild, free to join, signed up for the war with the activity of a donation of diamonds
+	static void SignedUp(string name)
+	{
+		Other o = new Other(name);
+		o.Post("/game/guild/createguild", "guild_name=" + name + "s&guild_icon=1&join_type=0&min_lev=1");
+		o.Post("/game/guild/guilddonate", "donate_type=3");
+		o.Post("/game/guild/signup", "");
+	}
+
 	// settings: the lower picture quality chosen is kept in the saved settings, as the game reads them at its start
 	[Fact]
 	public void SettingsKeepTheQualityChosen()
