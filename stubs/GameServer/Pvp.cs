@@ -39,7 +39,7 @@ public static class Pvp
 	}
 
 	// a player without an account, its name the table's first, middle and last name parts taken in turn, its heroes the
-	// playable hero rows in turn, all at the level given, on the first places of its lineup
+	// playable hero rows (those with an attack) in turn, all at the level given, on the first places of its lineup
 	public static Player Robot(int n, int level, int heroes)
 	{
 		List<JsonObject> names = Tables.Rows("random_nickname_info");
@@ -50,7 +50,7 @@ public static class Pvp
 			if (part.Count > 0)
 				name += (string)part[n % part.Count]["Name"];
 		}
-		List<JsonObject> rows = Tables.Rows("hero_info").Where(r => Tables.Int(r, "ID") < 20000).ToList();
+		List<JsonObject> rows = Tables.Rows("hero_info").Where(r => Tables.Int(r, "ID") < 20000 && r["NAtk0"] != null).ToList();
 		Player p = new Player { Pid = n, Name = name };
 		p.Lineup = new int[6];
 		for (int i = 0; i < heroes && i < 6 && rows.Count > 0; i++)

@@ -147,8 +147,8 @@ public static class Shops
 			paid = p.Spend(Player.Diamond, Price(type == 3 ? (combo == 1 ? 6 : 7) : (combo == 1 ? 8 : 4)));
 		if (!paid)
 			return Program.Err(1, "not enough money");
-		// a hero now and then (soul stones of one already had), else an item
-		List<JsonObject> heroes = Tables.Rows("hero_info").Where(h => Tables.Int(h, "Identity") != 0 && Tables.Int(h, "ID") > 10000 && Tables.Int(h, "ID") < 20000).ToList();
+		// a hero now and then (one that fights: soul stones of one already had), else an item
+		List<JsonObject> heroes = Tables.Rows("hero_info").Where(h => Tables.Int(h, "Identity") != 0 && Tables.Int(h, "ID") > 10000 && Tables.Int(h, "ID") < 20000 && h["NAtk0"] != null).ToList();
 		List<JsonObject> items = Tables.Rows("item_info");
 		List<int[]> result = new List<int[]>();
 		for (int i = 0; i < n; i++)

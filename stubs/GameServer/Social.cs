@@ -1,5 +1,6 @@
 // Stand-in for the game's server: mail, friends (requests, gifts of stamina), chat (world, private and guild, kept in
-// memory), the notices and the marquee that the server holds, and drift bottles (the guilds are in Guilds.cs).
+// memory), the notices and the marquee that the server holds, drift bottles, the rank lists but the power lists (those
+// are Start.cs's) and the badges made at the coat of arms (the guilds are in Guilds.cs).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,6 +21,8 @@ public static class Social
 	public static readonly J[] Marquees = { new J { ["start"] = 0L, ["end"] = long.MaxValue, ["content"] = "Welcome to the local server.", ["priority"] = 1, ["period"] = 1, ["createtime"] = 0L, ["type"] = 0 } };
 	static readonly Dictionary<int, List<int>> s_Gifts = new Dictionary<int, List<int>>();
 	static readonly Dictionary<int, int> s_PlunderTarget = new Dictionary<int, int>();
+	// the badge maker of each player (UI_CoatOfArm's stones 0 to 4, badge_npc_info's rows 1 to 5)
+	static readonly Dictionary<int, int> s_Maker = new Dictionary<int, int>();
 	static readonly Random s_Random = new Random();
 	// the flag map's key of the expedition's first bottle (PlayerFlag.ExpeditionDrift), one key per bottle after it
 	const int ExpeditionDrift = 127;
@@ -134,6 +137,7 @@ public static class Social
 		// drift bottles: the expedition's, opened with openbottle; those on the plunder map's islands go to the winner of
 		// the plunder there (the target of the plunder asked for before its result)
 		r["/game/shop/openbottle"] = OpenBottle;
+		r["/game/hero/makepropertybadge"] = MakeBadges;
 		Func<Req, J> plunder = r["/game/battle/plunderrequest"], plunderResult = r["/game/battle/plunderresult"];
 		r["/game/battle/plunderrequest"] = q => { s_PlunderTarget[q.P.Pid] = q.Int("index"); return plunder(q); };
 		r["/game/battle/plunderresult"] = q =>
@@ -176,6 +180,36 @@ public static class Social
 	static int GuildDamage(Guilds.Guild g) => (int)g.Stages.Values.Sum(s => s.Damage.Values.Sum());
 
 	static int GuildActive(Guilds.Guild g) => g.MemberActive.Values.Sum();
+
+	// badges made (UI_CoatOfArm, once or ten times), each at the price of the maker of the moment (its badge_npc_info row):
+	// a badge of the maker's rarity (its stone's band, as the client bands badge_info's Rare), or where the table has none a
+	// stone fragment, sold at once for the gold the client shows; the next maker is the one above by one chance in two,
+	// else the first
+	static J MakeBadges(Req q)
+	{
+		int maker = s_Maker.GetValueOrDefault(q.P.Pid);
+		int[] cost = Tables.Ints(Tables.Row("badge_npc_info", "Index", maker + 1), "Cost");
+		int n = q.Int("combo") == 1 ? 10 : 1;
+		if (cost.Length < 2 || !q.P.Spend(cost[0], cost[1] * n))
+			return Program.Err(1, "not enough diamonds");
+		List<int[]> made = new List<int[]>();
+		List<int> makers = new List<int>();
+		for (int i = 0; i < n; i++)
+		{
+			int[] ids = Tables.Rows("badge_info").Where(r => Band(Tables.Int(r, "Rare")) == maker).Select(r => Tables.Int(r, "ID")).ToArray();
+			if (ids.Length == 0)
+				q.P.Give(Player.Coin, 2400);
+			else
+				q.P.Give(ids[s_Random.Next(ids.Length)], 1);
+			made.Add(new[] { ids.Length == 0 ? 0 : q.P.Badges.Last().index, ids.Length == 0 ? 71000 : q.P.Badges.Last().id });
+			maker = s_Random.Next(2) == 0 ? Math.Min(maker + 1, 4) : 0;
+			makers.Add(maker);
+		}
+		s_Maker[q.P.Pid] = maker;
+		return Program.Ok(new J { ["lotteryresult"] = made.ToArray(), ["npclist"] = makers.ToArray(), ["NextBodgeNPC"] = maker });
+	}
+
+	static int Band(int rare) => rare == 0 ? 0 : rare <= 2 ? 1 : rare <= 5 ? 2 : rare <= 9 ? 3 : 4;
 
 	// a notice's gift, taken once: its items, and the notice marked taken in the flag set of its type (type - 2)
 	public static J NoticeAward(Req q)

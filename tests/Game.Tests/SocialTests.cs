@@ -150,7 +150,9 @@ public class SocialTests
 		Assert.Contains("num  \"X500\"", GameHarness.Run("click " + Notice + "btn/kown_btn", "wait 2", "tree"));
 		Assert.Equal(coin + 500, PlayerData.Coin);
 		Assert.DoesNotContain("kown_btn", GameHarness.Run("click UI Root/UI_MissionDialog/get/get_btn", "wait 1", "tree"));
-		GameHarness.Run("click " + Notice + "back", "wait 1");
+		// the events' page that the notice's closing opens the first time is closed too
+		GameHarness.Run("click " + Notice + "back", "wait 1", "click UI Root/UI_BigEvent/X", "wait 1");
+		Assert.DoesNotContain("UI_BigEvent", GameHarness.Run("tree"));
 		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
 	}
 
@@ -201,17 +203,38 @@ public class SocialTests
 		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
 	}
 
+	// the coat of arms (the badge maker, from a hero's badges): a badge made for the maker's price in diamonds is shown and
+	// joins the player's badges; its cover clicked, then back to the main screen
+	[Fact]
+	public void BadgeMadeAtTheCoatOfArms()
+	{
+		MainScreen();
+		int diamond = PlayerData.Diamond, badges = PlayerData.Badges.Count, price = GameData.GetBadgeNpcInfoByID(PlayerData.NextBodgeNPC + 1).Cost[1];
+		const string Coat = "UI Root/UI_CoatOfArm/";
+		GameHarness.Run("click " + Main + "bottom/bottom1/1504/obj_btn", "wait 2", "click UI Root/UI_BadgeHeros/heros/" + HeroWrapper.GetHeroByIndex(1).id, "wait 2",
+			"click UI Root/UI_HeroBadgeInfo/youce/btn/zzwz_btn", "wait 3");
+		string made = GameHarness.Run("click " + Coat + "zhizuowenzhang/zhizuoshici", "wait 4", "tree");
+		Assert.Equal((diamond - price, badges + 1), (PlayerData.Diamond, PlayerData.Badges.Count));
+		Assert.Contains("qianghauhou  \"" + GameData.GetBadgeInfoByID(PlayerData.Badges[badges].id).Name + "\"", made);
+		Assert.Contains("zhizuoshici", GameHarness.Run("click " + Coat + "grayObj", "wait 2", "tree"));
+		GameHarness.Run("click " + Coat + "fanhui/liaolifanhui", "wait 2", "click UI Root/UI_HeroBadgeInfo/fanhui/liaolifanhui", "wait 2", "click UI Root/UI_BadgeHeros/back", "wait 2");
+		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
+	}
+
 	// the player's teams in the guild war (its entry is the guild town's war gate, walked into: here by the call the gate
-	// makes): once another guild has signed up too, the war is in its preparation, and its button opens the teams
+	// makes): once another guild has signed up too, the war is in its preparation, and its button opens the teams; a
+	// player without a guild joins one signed up for it, and leaves it at the end
 	[Fact]
 	public void MyTeamsInTheGuildWarsPreparation()
 	{
 		MainScreen();
-		if (PlayerData.GuildInfo.GuildId == 0)
+		const string Union = "UI Root/UI_UnionMain/";
+		bool joined = PlayerData.GuildInfo.GuildId == 0;
+		if (joined)
 		{
 			SignedUp("Ally17");
 			string row = System.Text.RegularExpressions.Regex.Match(GameHarness.Run("click " + Main + "bottom/bottom1/2001/obj_btn", "wait 1", "tree"), "(Guild\\d+)\n *name_lbl  \"Ally17s\"").Groups[1].Value;
-			GameHarness.Run("click UI Root/UI_UnionRecommend/items/ScrollView/" + row + "/zhangbeoianniu/quqianghua", "wait 2", "click UI Root/UI_UnionMain/fanhui/btn_fanhui", "wait 2");
+			GameHarness.Run("click UI Root/UI_UnionRecommend/items/ScrollView/" + row + "/zhangbeoianniu/quqianghua", "wait 2", "click " + Union + "fanhui/btn_fanhui", "wait 2");
 		}
 		SignedUp("Foe17");
 		GameHarness.Run("click " + Main + "bottom/bottom1/2001/obj_btn", "wait 1");
@@ -219,8 +242,14 @@ public class SocialTests
 		Assert.Contains("t8_lbl  \"Foe17s\"", GameHarness.Run("wait 1", "tree"));
 		Assert.Contains("UI_MyTeams", GameHarness.Run("click UI Root/UI_GuildWar/bhbs/ref_btn", "wait 1", "tree"));
 		Assert.DoesNotContain("UI_MyTeams", GameHarness.Run("click UI Root/UI_MyTeams/fanhui/liaolifanhui", "wait 1", "tree"));
-		GameHarness.Run("click UI Root/UI_GuildWar/fanhui/liaolifanhui", "wait 1", "click UI Root/UI_UnionMain/fanhui/btn_fanhui", "wait 2");
+		GameHarness.Run("click UI Root/UI_GuildWar/fanhui/liaolifanhui", "wait 1");
+		if (joined)
+			GameHarness.Run("click " + Union + "gonghui_but/cancel_btn", "wait 1", "click UI Curtain/UI_ConfirmDialogModel1/ok_btn/ok", "wait 2",
+				"click UI Root/UI_UnionRecommend/fanhui/btn_fanhui", "wait 2");
+		else
+			GameHarness.Run("click " + Union + "fanhui/btn_fanhui", "wait 2");
 		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
+		Assert.Equal(joined, PlayerData.GuildInfo.GuildId == 0);
 	}
 
 	// another player's guild, free to join, signed up for the war with the activity of a donation of diamonds
