@@ -207,7 +207,8 @@ public static class Program
 				break;
 			case "click":
 				GameObject target = Find(rest);
-				if (target != null && !InUI(target.transform) && target.GetComponents<Collider>().Length > 0) TouchScene(target);
+				// (the curtain's objects are the interface's too, over it)
+				if (target != null && !InUI(target.transform) && !rest.StartsWith("UI Curtain/") && target.GetComponents<Collider>().Length > 0) TouchScene(target);
 				else if (target != null) UICamera.Touch(target);
 				break;
 			case "input":

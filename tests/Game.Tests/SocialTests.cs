@@ -315,9 +315,12 @@ public class SocialTests
 		Assert.DoesNotContain("UI_Share", GameHarness.Run("tree"));
 	}
 
-	// drift bottles (no screen of this job opens them; through the game's own classes as the expedition and the plunder
-	// map call them): an expedition bottle's first opening is free and gives its rewards; opening it again costs the
-	// diamonds shown and shows the rewards; a bottle on the plunder map tells what it holds
+	// drift bottles, through the game's own classes as the expedition and the plunder map call them (both screens open
+	// them by a click: the expedition's once the island before the bottle is won, which would move on the expedition that
+	// its own test starts from the first island; the plunder map's once its islands are drawn, which stay at the level of
+	// that visit while the robbery's test reads them at the player's level): an expedition bottle's first opening is free
+	// and gives its rewards; opening it again costs the diamonds shown and shows the rewards; a bottle on the plunder map
+	// tells what it holds
 	[Fact]
 	public void RewardsOfDriftBottles()
 	{
