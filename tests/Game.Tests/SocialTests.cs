@@ -150,7 +150,9 @@ public class SocialTests
 		Assert.Contains("num  \"X500\"", GameHarness.Run("click " + Notice + "btn/kown_btn", "wait 2", "tree"));
 		Assert.Equal(coin + 500, PlayerData.Coin);
 		Assert.DoesNotContain("kown_btn", GameHarness.Run("click UI Root/UI_MissionDialog/get/get_btn", "wait 1", "tree"));
-		GameHarness.Run("click " + Notice + "back", "wait 1");
+		// the events' page that the notice's closing opens the first time is closed too
+		GameHarness.Run("click " + Notice + "back", "wait 1", "click UI Root/UI_BigEvent/X", "wait 1");
+		Assert.DoesNotContain("UI_BigEvent", GameHarness.Run("tree"));
 		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
 	}
 
@@ -167,6 +169,96 @@ public class SocialTests
 		Assert.Contains("tongguanshijian_shuzi  \"99999\"", ranks);
 		GameHarness.Run("click UI Root/UI_RankList/guanbi", "wait 1");
 		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
+	}
+
+	// rank lists: the plunder's list of exploits has the player on it, their own rank beside it
+	[Fact]
+	public void RankListOfExploitsHasThePlayer()
+	{
+		MainScreen();
+		GameHarness.Run("click " + Main + "top/1703/obj_btn", "wait 3");
+		string ranks = GameHarness.Run("click UI Root/UI_RankList/items1/ScrollView/2/da/anniu", "wait 3", "tree");
+		Assert.Contains("gonghuiming1  \"" + PlayerData.NickName + "\"", ranks);
+		Assert.DoesNotContain(Text("UI_RankList", "NotOnRank"), ranks);
+		GameHarness.Run("click UI Root/UI_RankList/guanbi", "wait 1");
+		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
+	}
+
+	// the stage's best team (from the stage's page on the world map): another player's win there shows their team
+	[Fact]
+	public void TopTeamOfAStageShown()
+	{
+		MainScreen();
+		Other other = new Other("Top17");
+		other.Post("/game/battle/pvebattlestart", "id=110101");
+		other.Post("/game/battle/pvebattleresult", "result=3");
+		const string Choose = "UI Root/UI_BattleChoose_New/";
+		GameHarness.Run("click " + Main + "bottom/flex/flex_btn", "wait 3", "click worldmap/map_01/Forest", "wait 3",
+			"click " + Choose + "secondPanel/UI_BattleChooseLv2_New/map/110101", "wait 3");
+		string team = GameHarness.Run("click UI Curtain/UI_BattleChooseLv3/dwzh_zu/dwzh", "wait 2", "tree");
+		Assert.Contains("tc_tip  \"" + string.Format(GameData.GetLocalText("UI_BattleChooseLv3", "RePlayName"), "Top17") + "\"", team);
+		Assert.Contains("hero0", team);
+		GameHarness.Run("click UI Curtain/UI_TopTeam/dzwh_tc/guanbi", "wait 1", "click UI Curtain/UI_BattleChooseLv3/guanbi", "wait 1",
+			"click " + Choose + "fanhui/btn_fanhui", "wait 2", "click UI Root/UI_WorldMap/fanhui/liaolifanhui", "wait 2");
+		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
+	}
+
+	// the coat of arms (the badge maker, from a hero's badges): a badge made for the maker's price in diamonds is shown and
+	// joins the player's badges; its cover clicked, then back to the main screen
+	[Fact]
+	public void BadgeMadeAtTheCoatOfArms()
+	{
+		MainScreen();
+		int diamond = PlayerData.Diamond, badges = PlayerData.Badges.Count, price = GameData.GetBadgeNpcInfoByID(PlayerData.NextBodgeNPC + 1).Cost[1];
+		const string Coat = "UI Root/UI_CoatOfArm/";
+		GameHarness.Run("click " + Main + "bottom/bottom1/1504/obj_btn", "wait 2", "click UI Root/UI_BadgeHeros/heros/" + HeroWrapper.GetHeroByIndex(1).id, "wait 2",
+			"click UI Root/UI_HeroBadgeInfo/youce/btn/zzwz_btn", "wait 3");
+		string made = GameHarness.Run("click " + Coat + "zhizuowenzhang/zhizuoshici", "wait 4", "tree");
+		Assert.Equal((diamond - price, badges + 1), (PlayerData.Diamond, PlayerData.Badges.Count));
+		Assert.Contains("qianghauhou  \"" + GameData.GetBadgeInfoByID(PlayerData.Badges[badges].id).Name + "\"", made);
+		Assert.Contains("zhizuoshici", GameHarness.Run("click " + Coat + "grayObj", "wait 2", "tree"));
+		GameHarness.Run("click " + Coat + "fanhui/liaolifanhui", "wait 2", "click UI Root/UI_HeroBadgeInfo/fanhui/liaolifanhui", "wait 2", "click UI Root/UI_BadgeHeros/back", "wait 2");
+		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
+	}
+
+	// the player's teams in the guild war (its entry is the guild town's war gate, walked into: here by the call the gate
+	// makes): once another guild has signed up too, the war is in its preparation, and its button opens the teams; a
+	// player without a guild joins one signed up for it, and leaves it at the end
+	[Fact]
+	public void MyTeamsInTheGuildWarsPreparation()
+	{
+		MainScreen();
+		const string Union = "UI Root/UI_UnionMain/";
+		bool joined = PlayerData.GuildInfo.GuildId == 0;
+		if (joined)
+		{
+			SignedUp("Ally17");
+			string row = System.Text.RegularExpressions.Regex.Match(GameHarness.Run("click " + Main + "bottom/bottom1/2001/obj_btn", "wait 1", "tree"), "(Guild\\d+)\n *name_lbl  \"Ally17s\"").Groups[1].Value;
+			GameHarness.Run("click UI Root/UI_UnionRecommend/items/ScrollView/" + row + "/zhangbeoianniu/quqianghua", "wait 2", "click " + Union + "fanhui/btn_fanhui", "wait 2");
+		}
+		SignedUp("Foe17");
+		GameHarness.Run("click " + Main + "bottom/bottom1/2001/obj_btn", "wait 1");
+		UI_UnionHall.OpenGuildBattleUI();
+		Assert.Contains("t8_lbl  \"Foe17s\"", GameHarness.Run("wait 1", "tree"));
+		Assert.Contains("UI_MyTeams", GameHarness.Run("click UI Root/UI_GuildWar/bhbs/ref_btn", "wait 1", "tree"));
+		Assert.DoesNotContain("UI_MyTeams", GameHarness.Run("click UI Root/UI_MyTeams/fanhui/liaolifanhui", "wait 1", "tree"));
+		GameHarness.Run("click UI Root/UI_GuildWar/fanhui/liaolifanhui", "wait 1");
+		if (joined)
+			GameHarness.Run("click " + Union + "gonghui_but/cancel_btn", "wait 1", "click UI Curtain/UI_ConfirmDialogModel1/ok_btn/ok", "wait 2",
+				"click UI Root/UI_UnionRecommend/fanhui/btn_fanhui", "wait 2");
+		else
+			GameHarness.Run("click " + Union + "fanhui/btn_fanhui", "wait 2");
+		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
+		Assert.Equal(joined, PlayerData.GuildInfo.GuildId == 0);
+	}
+
+	// another player's guild, free to join, signed up for the war with the activity of a donation of diamonds
+	static void SignedUp(string name)
+	{
+		Other o = new Other(name);
+		o.Post("/game/guild/createguild", "guild_name=" + name + "s&guild_icon=1&join_type=0&min_lev=1");
+		o.Post("/game/guild/guilddonate", "donate_type=3");
+		o.Post("/game/guild/signup", "");
 	}
 
 	// settings: the lower picture quality chosen is kept in the saved settings, as the game reads them at its start
@@ -223,9 +315,12 @@ public class SocialTests
 		Assert.DoesNotContain("UI_Share", GameHarness.Run("tree"));
 	}
 
-	// drift bottles (no screen of this job opens them; through the game's own classes as the expedition and the plunder
-	// map call them): an expedition bottle's first opening is free and gives its rewards; opening it again costs the
-	// diamonds shown and shows the rewards; a bottle on the plunder map tells what it holds
+	// drift bottles, through the game's own classes as the expedition and the plunder map call them (both screens open
+	// them by a click: the expedition's once the island before the bottle is won, which would move on the expedition that
+	// its own test starts from the first island; the plunder map's once its islands are drawn, which stay at the level of
+	// that visit while the robbery's test reads them at the player's level): an expedition bottle's first opening is free
+	// and gives its rewards; opening it again costs the diamonds shown and shows the rewards; a bottle on the plunder map
+	// tells what it holds
 	[Fact]
 	public void RewardsOfDriftBottles()
 	{
