@@ -20,6 +20,9 @@ public static class Guilds
 	// posts (GuildIdentity), the member limit that UI_UnionRecommend shows, the dragon coins that donations give (shown
 	// on UI_UnionMain), the activity that UI_GuildWar's sign-up needs
 	public const int ChairMan = 1, Member = 2, Elite = 3, MaxMembers = 25, MaxElites = 2, DragonCoin = 50010, WarActive = 20;
+	// the diamonds that founding a guild takes (UI_CreateUnion.CreateUnionCost; the client has no code for too few: its
+	// create screen sends none then)
+	public const int FoundingPrice = 200;
 	// the kinds of log line (NTM_GuildLogInfo): left, kicked out, leader handed on, fastest clearance, founded
 	public const int LogLeft = 1, LogKicked = 2, LogLeader = 6, LogFastest = 7, LogFounded = 10;
 	public const int StageOpen = 2, StageCleared = 3;
@@ -244,6 +247,8 @@ public static class Guilds
 			return Program.Err(InGuild, "in a guild already");
 		if (name.Length == 0 || s_Guilds.Any(g => g.Name == name))
 			return Program.Err(NameUsed, "guild name used");
+		if (!q.P.Spend(Player.Diamond, FoundingPrice))
+			return Program.Err(Failed, "not enough diamonds");
 		Guild g = new Guild { Id = s_NextGuild++, Name = name, Icon = q.Str("guild_icon"), JoinType = q.Int("join_type"), MinLev = q.Int("min_lev") };
 		g.Members[q.P.Pid] = ChairMan;
 		s_Guilds.Add(g);

@@ -142,7 +142,7 @@ public class GuildTests
 	}
 
 	// create: leaving the guild brings the list; with the diamonds of the price in hand, a name already taken gives the
-	// client's message; a new one founds the guild, with its emblem chosen, the player its chairman
+	// client's message; a new one founds the guild for the price, with its emblem chosen, the player its chairman
 	[Fact]
 	public void AGuildIsCreatedWhereItsNameIsFree()
 	{
@@ -157,10 +157,12 @@ public class GuildTests
 		Run("click " + Create + "content/disframe1", "input " + Create + "content/disframe1 Bears", "click " + Create + "chuangjian_icon/search_btn");
 		Assert.Contains(Text("UI_CreateUnionConfirm", "NeedANewName"), Run("click UI Root/UI_CreateUnionConfirm/but/ok_btn"));
 		Run("click UI Root/UI_CreateUnionConfirm/but/cancel_btn", "input " + Create + "content/disframe1 Wolves", "click " + Create + "chuangjian_icon/search_btn");
+		int diamonds = PlayerData.Diamond;
 		string guild = Run("click UI Root/UI_CreateUnionConfirm/but/ok_btn", "wait 1");
 		Assert.Contains("gonghuiming_lbl  \"Wolves\"", guild);
 		Assert.Contains("zhiwei_lbl  " + Text("UI_UnionMain", "ChairMan"), guild);
 		Assert.Equal("badge_bg2|badge_frame1|badge_sign2", PlayerData.GuildInfo.GuildIcon);
+		Assert.Equal(diamonds - UI_CreateUnion.CreateUnionCost, PlayerData.Diamond);
 		Back();
 	}
 
@@ -240,6 +242,12 @@ public class GuildTests
 		Assert.Equal(1, UI_GuildSkill.s_GuildSkillLv[1]);
 		Run("click UI Root/UI_GuildSkill/back");
 		GameHarness.WaitFor("btn_fanhui");
+		LeaveHall();
+	}
+
+	// the hall left for the guild screen in the town the player came from, then the main screen
+	static void LeaveHall()
+	{
 		Run("click UI Root/UI_UnionHall/fanhui/btn_fanhui", "wait 1", "click " + Dialog);
 		Assert.Contains("UI_UnionMain", GameHarness.WaitFor("gonghuiming_lbl"));
 		Back();
@@ -275,22 +283,24 @@ public class GuildTests
 		Assert.Contains("\"50010\":1", cub.Post("/game/guild/getsendlog"));
 	}
 
-	// the guild war (its entry is the guild town's war gate, walked into: here by the call the gate makes): the chairman
-	// signs the guild up with its activity; a team is sent to another point of the war map (no screen of the game opens
-	// the dispatch yet: by its own class)
+	// the guild war (its entry is the war gate of the guild's town, walked into by a touch on it): the chairman signs the
+	// guild up with its activity; a team is sent to another point of the war map (no screen of the game opens the
+	// dispatch yet: by its own class)
 	[Fact]
 	public void TheGuildSignsUpForTheWarAndATeamIsDispatched()
 	{
 		ToMainScreen();
 		OpenGuild();
-		UI_UnionHall.OpenGuildBattleUI();
-		Assert.Contains("ref_btn", Run("wait 1"));
+		Run("click " + Union + "ghdt/ghdt");
+		GameHarness.WaitFor("UI_UnionHall");
+		Assert.Contains("ref_btn", Run("click Scene/Portals/Battle2", "wait 2"));
 		Assert.DoesNotContain("bhbs", Run("click UI Root/UI_GuildWar/bhbs/ref_btn", "wait 1"));
 		UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(new List<string> { "GuildWar/UI_GuildWarDispatch" }, () => UIManager.GetGuildWarDispatch().InitUI(0, HeroWrapper.GetHeroByIndex(1).id)));
 		Assert.Contains("UI_GuildWarDispatch", Run("wait 1"));
 		Assert.DoesNotContain("UI_GuildWarDispatch", Run("click UI Root/UI_GuildWarDispatch/apply/apply_btn", "wait 1"));
 		Assert.Contains("UI_UnionMain", Run("click UI Root/UI_GuildWar/fanhui/liaolifanhui", "wait 1"));
-		Back();
+		Assert.Contains("UI_UnionHall", Run("click " + Union + "fanhui/btn_fanhui", "wait 1"));
+		LeaveHall();
 	}
 
 	// the server's joining rules: a free guild takes a player at once (the client's code 9), a level-bound one keeps the

@@ -287,10 +287,11 @@ public class SocialTests
 		string first = b.Post("/game/shop/openbottle", "index=3"), second = b.Post("/game/shop/openbottle", "index=3");
 		Assert.Contains("\"rt\":0", first);
 		Assert.Contains("\"50003\":" + (200 + (first.Contains("[50003,20]") ? 20 : 0) - 10 + (second.Contains("[50003,20]") ? 20 : 0)), second);
-		// a guild's chat goes to its members only
-		a.Post("/game/guild/createguild", "guild_name=Rulers17&guild_icon=1&join_type=0&min_lev=1");
-		a.Post("/game/chat/guildchat", "content=Secret17");
-		Assert.Contains("Secret17", a.Post("/game/chat/getchat", "firstlogin=1"));
+		// a guild's chat goes to its members only (its founder, who has the diamonds of its price)
+		Other h = new Other("RuleH17");
+		h.Post("/game/guild/createguild", "guild_name=Rulers17&guild_icon=1&join_type=0&min_lev=1");
+		h.Post("/game/chat/guildchat", "content=Secret17");
+		Assert.Contains("Secret17", h.Post("/game/chat/getchat", "firstlogin=1"));
 		Assert.DoesNotContain("Secret17", b.Post("/game/chat/getchat", "firstlogin=1"));
 		// the invitations' rewards wait for the invitations
 		Assert.Contains("\"rt\":1", a.Post("/game/reward/inviteaward", "index=1"));
