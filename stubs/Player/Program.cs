@@ -178,6 +178,27 @@ public static class Program
 			prefab.transform.Find("items/ScrollView/item").localPosition = new Vector3(0f, 159f, 0f);
 			prefab.transform.Find("items/ScrollView/item_pos").localPosition = new Vector3(0f, 59f, 0f);
 		}
+		// the guild town, away from the interface: its open ground, where a touch walks the player; the guild war's gate ahead
+		// on the right (a trigger, through which a touch goes on to the ground) and the place before it where the war's screen
+		// puts the player back
+		if (path == "Prefabs/Scenes/LV_TownGuild/Scene")
+		{
+			prefab.transform.localPosition = new Vector3(0f, -5000f, 0f);
+			Transform ground = prefab.transform.Find("SceneStaticRoot/Ground");
+			ground.gameObject.tag = "walkable";
+			ground.GetComponent<BoxCollider>().center = new Vector3(0f, -0.5f, 0f);
+			ground.GetComponent<BoxCollider>().size = new Vector3(200f, 1f, 200f);
+			ground.gameObject.isPlaceholder = false;
+			GameObject gate = prefab.transform.Find("Portals/Battle2").gameObject;
+			gate.layer = LayerMask.NameToLayer("Ignore Raycast");
+			gate.transform.localPosition = new Vector3(10f, 0f, 6f);
+			BoxCollider door = gate.GetComponent<BoxCollider>();
+			door.isTrigger = true;
+			door.center = new Vector3(0f, 2f, 0f);
+			door.size = new Vector3(4f, 4f, 4f);
+			gate.AddComponent<Town_Exit>();
+			prefab.transform.Find("SceneStaticRoot/Battle2Exit").localPosition = new Vector3(4f, 0f, 6f);
+		}
 		// an effect is its particles, which are not shipped: an empty object that has nothing more
 		if (path.StartsWith("Prefabs/Effects/"))
 			prefab.isPlaceholder = false;
@@ -254,6 +275,8 @@ public static class Program
 					widest = Mathf.Abs(b.x - a.x);
 				}
 			}
+			// what the interface's camera finds under the finger: the cover, or none (then the scene takes the touch)
+			UICamera.lastHit = new RaycastHit { collider = cover != null ? cover.GetComponent<BoxCollider>() : null };
 			if (cover != null) cover.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 			EasyTouch.Touch(new Vector2(p.x, p.y), () =>
 			{

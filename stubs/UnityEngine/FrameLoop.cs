@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: FrameLoop (stand-in only), the engine's player loop that the host and the tests drive:
-// each frame advances Time, runs Start/Update/coroutines/LateUpdate, then destroys what Destroy marked.
+// each frame advances Time, runs Start/Update, the agents' walk, coroutines/LateUpdate, then destroys what Destroy marked.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -53,6 +53,7 @@ namespace UnityEngine
 				if (mb.m_Live && !mb.m_Started && !mb.m_Destroyed) CallStart(mb);
 			Call(behaviours, "FixedUpdate");
 			Call(behaviours, "Update");
+			NavMeshAgent.Walk(deltaTime);
 			StepCoroutines(false);
 			Call(behaviours, "LateUpdate");
 			StepCoroutines(true);

@@ -1,10 +1,38 @@
 // Stand-in for the Unity engine: Physics. There is no physics scene here: a ray hits the box colliders of the active
-// objects on the layers asked for (the nearest one), nothing else.
+// objects on the layers asked for (by default all but "Ignore Raycast"; the nearest one), nothing else; a body moved by
+// its agent gets the trigger contacts of its colliders.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	public static class Physics
 	{
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity, -1); }
+		const int DefaultRaycastLayers = ~(1 << 2);
+		static readonly HashSet<(Collider, BoxCollider)> s_Touching = new HashSet<(Collider, BoxCollider)>();
+
+		// stand-in only: the colliders of a moved object that has a Rigidbody, against the trigger boxes: one whose centre has
+		// come within its reach (a capsule's radius) of a box gives OnTriggerEnter to both objects, once until it leaves
+		internal static void Contacts(GameObject moved)
+		{
+			if (moved.GetComponents<Rigidbody>().Length == 0) return;
+			foreach (Collider c in moved.GetComponents<Collider>())
+				foreach (BoxCollider box in Object.FindObjectsOfType<BoxCollider>())
+				{
+					if (!box.isTrigger || box.gameObject == moved) continue;
+					CapsuleCollider capsule = c as CapsuleCollider;
+					float reach = capsule != null ? capsule.radius : 0f;
+					Vector3 p = box.transform.InverseTransformPoint(c.transform.TransformPoint(capsule != null ? capsule.center : Vector3.zero)) - box.center;
+					bool inside = c.enabled && box.enabled && Mathf.Abs(p.x) <= box.size.x / 2f + reach && Mathf.Abs(p.y) <= box.size.y / 2f + reach && Mathf.Abs(p.z) <= box.size.z / 2f + reach;
+					if (!inside) s_Touching.Remove((c, box));
+					else if (s_Touching.Add((c, box)))
+					{
+						box.gameObject.SendMessage("OnTriggerEnter", c, SendMessageOptions.DontRequireReceiver);
+						moved.SendMessage("OnTriggerEnter", box, SendMessageOptions.DontRequireReceiver);
+					}
+				}
+		}
+
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
 		{
 			hitInfo = default(RaycastHit);
