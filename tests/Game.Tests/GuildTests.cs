@@ -304,7 +304,8 @@ public class GuildTests
 	}
 
 	// the server's joining rules: a free guild takes a player at once (the client's code 9), a level-bound one keeps the
-	// application for its chairman, a closed one takes no one (4); a member applies nowhere and founds no guild (7)
+	// application for its chairman, a closed one takes no one (4); a member applies nowhere and founds no guild (7); a
+	// founder whose diamonds went on the first guild founds no other
 	[Fact]
 	public void JoiningRules()
 	{
@@ -321,6 +322,8 @@ public class GuildTests
 		Assert.DoesNotContain("\"Gum\"", chair.Post("/game/guild/getapplylist"));
 		Assert.Equal(7, gum.Rt("/game/guild/applyguild", "guild_id=" + elms));
 		Assert.Equal(7, gum.Rt("/game/guild/createguild", "guild_name=Gums&guild_icon=&join_type=0&min_lev=1"));
+		chair.Post("/game/guild/disbands");
+		Assert.Equal(4, chair.Rt("/game/guild/createguild", "guild_name=Elms&guild_icon=&join_type=0&min_lev=1"));
 	}
 
 	// the server's stage rules: the first stage opens free, the next only once the one before is cleared and with the
