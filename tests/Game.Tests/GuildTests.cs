@@ -293,7 +293,8 @@ public class GuildTests
 		OpenGuild();
 		Run("click " + Union + "ghdt/ghdt");
 		GameHarness.WaitFor("UI_UnionHall");
-		Assert.Contains("ref_btn", Run("click Scene/Portals/Battle2", "wait 2"));
+		GameHarness.Run("click Scene/Portals/Battle2");
+		Assert.Contains("ref_btn", GameHarness.WaitFor("ref_btn"));
 		Assert.DoesNotContain("bhbs", Run("click UI Root/UI_GuildWar/bhbs/ref_btn", "wait 1"));
 		UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(new List<string> { "GuildWar/UI_GuildWarDispatch" }, () => UIManager.GetGuildWarDispatch().InitUI(0, HeroWrapper.GetHeroByIndex(1).id)));
 		Assert.Contains("UI_GuildWarDispatch", Run("wait 1"));
