@@ -252,12 +252,12 @@ public class SocialTests
 		Assert.Equal(joined, PlayerData.GuildInfo.GuildId == 0);
 	}
 
-	// another player's guild, free to join, signed up for the war with the activity of a donation of diamonds
+	// another player's guild, free to join, signed up for the war with the activity of a donation of gold (its diamonds went to the founding)
 	static void SignedUp(string name)
 	{
 		Other o = new Other(name);
 		o.Post("/game/guild/createguild", "guild_name=" + name + "s&guild_icon=1&join_type=0&min_lev=1");
-		o.Post("/game/guild/guilddonate", "donate_type=3");
+		o.Post("/game/guild/guilddonate", "donate_type=2");
 		o.Post("/game/guild/signup", "");
 	}
 
