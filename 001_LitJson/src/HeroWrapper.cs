@@ -246,13 +246,20 @@ public class HeroWrapper
     /// <returns></returns>
     public static NTM_LineUp GetHeroLineupInfo(int id, bool isSimulateAtt = false)
     {
-        NTM_LineUp lineup = new NTM_LineUp();
         NTM_Hero hero = GetHeroByID(id);
 
         if (hero == null)
         {
             return null;
         }
+        return GetHeroLineupInfo(hero, isSimulateAtt);
+    }
+
+    // the lineup of a hero as it is given, owned or not (a hero for hire)
+    public static NTM_LineUp GetHeroLineupInfo(NTM_Hero hero, bool isSimulateAtt = false)
+    {
+        NTM_LineUp lineup = new NTM_LineUp();
+        int id = hero.id;
 
         // Only heroes carry equipment, badges and combo skill data; war machines leave those
         // fields at their defaults.
@@ -263,7 +270,7 @@ public class HeroWrapper
             {
                 lineup.Equips = equips.ToArray();
             }
-            lineup.Badges = SkillWrapper.GetHeroBadgesArryByID(id);
+            lineup.Badges = SkillWrapper.GetHeroBadgesArryByID(id) ?? new NTM_Badge[3][];
             lineup.skillBadge = SkillWrapper.GetComboSkillByID(hero.SkillBadge);
         }
         lineup.index = hero.index;

@@ -581,9 +581,11 @@ public class NGuiHelper
     #region Drag
     static HashSet<GameObject> s_DragDisabled = new HashSet<GameObject>();
 
-    // obj follows the finger; the callbacks get it when it is pressed, while it moves and when it is let go.
+    // obj follows the finger; the callbacks get it when it is pressed, while it moves and when it is let go; it keeps its
+    // start place (UIDragDropItem2)
     public static void SetDragItem(GameObject obj, Action<GameObject> onStart, Action<GameObject> onMove = null, Action<GameObject> onEnd = null)
     {
+        if (obj.GetComponent<UIDragDropItem2>() == null) obj.AddComponent<UIDragDropItem2>();
         UIEventListener listener = UIEventListener.Get(obj);
         listener.onPress = (GameObject go, bool pressed) =>
         {

@@ -169,9 +169,9 @@ public class UI_RentHeroMain : MonoBehaviour
         NTM_Hero hero = new NTM_Hero();
         hero.id = heroinfo.id;
         hero.level = heroinfo.lv;
-        // All four skill levels are set to the hero's level, so the preview hero matches the hire
+        // All eight skill levels are set to the hero's level, so the preview hero matches the hire
         // entry without needing real skill data.
-        hero.SkillLevel = new int[] { heroinfo.lv, heroinfo.lv, heroinfo.lv, heroinfo.lv };
+        hero.SkillLevel = new int[] { heroinfo.lv, heroinfo.lv, heroinfo.lv, heroinfo.lv, heroinfo.lv, heroinfo.lv, heroinfo.lv, heroinfo.lv };
         hero.Rare = heroinfo.rare;
         hero.Star = heroinfo.star;
         hero.Badge = null;
@@ -334,7 +334,7 @@ public class UI_RentHeroMain : MonoBehaviour
                     lab_CD.gameObject.SetActive(true);
                 }
                 NTM_Hero hero = Gethero(m_RentHeroInfoList[i]);
-                PowerLabel.text = HeroWrapper.GetHeroCombatPower(HeroWrapper.GetHeroLineupInfo(hero.id, false), PlayerData.Pets.ToArray(), UI_HeroCollectMain.HeroTagCollectDic, PlayerData.ActiveStar, UI_HeroCollectMain.HeroTagCollectHeroStarsDic).ToString();
+                PowerLabel.text = HeroWrapper.GetHeroCombatPower(HeroWrapper.GetHeroLineupInfo(hero, false), PlayerData.Pets.ToArray(), UI_HeroCollectMain.HeroTagCollectDic, PlayerData.ActiveStar, UI_HeroCollectMain.HeroTagCollectHeroStarsDic).ToString();
                 InitStarData(m_RentHeroInfoList[i].star, StarGroup);
                 UIEventListener.Get(GetObj.transform.Find("chakanzhengrong").gameObject).onClick = Check;
                 m_ChangeBtnDic.Add(GetObj.transform.Find("chakanzhengrong").gameObject, m_RentHeroInfoList[i]);
@@ -659,7 +659,7 @@ public class UI_RentHeroMain : MonoBehaviour
             lab_CD.gameObject.SetActive(true);
         }
         NTM_Hero tmphero = Gethero(heroinfo);
-        PowerLabel.text = HeroWrapper.GetHeroCombatPower(HeroWrapper.GetHeroLineupInfo(tmphero.id, false), PlayerData.Pets.ToArray(), UI_HeroCollectMain.HeroTagCollectDic, PlayerData.ActiveStar, UI_HeroCollectMain.HeroTagCollectHeroStarsDic).ToString();
+        PowerLabel.text = HeroWrapper.GetHeroCombatPower(HeroWrapper.GetHeroLineupInfo(tmphero, false), PlayerData.Pets.ToArray(), UI_HeroCollectMain.HeroTagCollectDic, PlayerData.ActiveStar, UI_HeroCollectMain.HeroTagCollectHeroStarsDic).ToString();
         InitStarData(heroinfo.star, StarGroup);
         UIEventListener.Get(GetObj.transform.Find("chakanzhengrong").gameObject).onClick = Check;
         m_ChangeBtnDic.Add(GetObj.transform.Find("chakanzhengrong").gameObject, heroinfo);

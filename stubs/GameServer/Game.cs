@@ -25,6 +25,9 @@ public static class Game
 		{
 			int stars = q.Int("result");
 			Player p = q.P;
+			// a hired hero in the team has one fight less (Pvp.Hire)
+			foreach (Hero h in p.Lineup.Select(p.Hero).Where(h => h != null && h.limittime > 0))
+				p.Changed(h).limittime--;
 			if (stars > 0)
 			{
 				StageWin(p, p.CurStage, 1);
