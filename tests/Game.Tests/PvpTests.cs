@@ -85,6 +85,46 @@ public class PvpTests
 		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
 	}
 
+	// hero renting: the sellsword for hire (its price on its page) hired for five fights, put in the team of stage 1-1 and
+	// fought with: a fight less on the hire list; then taken off the team again
+	[Fact]
+	public void HiredHeroFightsForItsPay()
+	{
+		const string Stage = "UI Root/UI_BattleChoose_New/secondPanel/UI_BattleChooseLv2_New/map/110101", Team = "UI Curtain/UI_Formation_Hero/";
+		CampaignTests.ToMainScreen();
+		int gold = PlayerData.Coin;
+		GameHarness.Run("click " + Main + "1904/obj_btn");
+		Assert.Contains("name_lbl  \"Sellsword\"", GameHarness.WaitFor("chakanzhengrong"));
+		GameHarness.Run("click UI Root/UI_RentHeroMain/item/get/chakanzhengrong");
+		string price = System.Text.RegularExpressions.Regex.Match(GameHarness.WaitFor("guyong_wenzi"), "meiguankabiaoti  \"×(\\d+)\"").Groups[1].Value;
+		GameHarness.Run("click UI Root/UI_RentHeroCheck/zhiyeshuoming/guyong_zu/chakanzhengrong");
+		Assert.Contains("shengyushijian_cd  \"Fights left: 5/5\"", GameHarness.WaitFor("guyongzhong_lbl"));
+		Assert.Equal(gold - int.Parse(price), PlayerData.Coin);
+		GameHarness.Run("click UI Root/UI_RentHeroMain/fanhui/liaolifanhui", "wait 2", "click UI Root/UI_MainUI/bottom/flex/flex_btn");
+		GameHarness.WaitFor("map_01");
+		GameHarness.Run("click worldmap/map_01/Forest");
+		GameHarness.WaitFor("110101");
+		GameHarness.Run("click " + Stage);
+		GameHarness.WaitFor("chuji_button");
+		GameHarness.Run("wait 2", "click " + Team + "anniu/tiaozhangannoiu/anniu/zhengxinganniu_bg", "wait 1", "click " + Team + "UI_HeroFormation/fang/xingxi/ScrollView/19003",
+			"click " + Team + "anniu/tiaozhangannoiu/anniu/zhengxinganniu_bg", "wait 1", "click UI Curtain/UI_BattleChooseLv3/chuji_button");
+		GameHarness.WaitFor("zhizuoyici", 300);
+		GameHarness.Run("click UI Root/UI_BattleWin/jixumaoxian/zhizuoyici");
+		GameHarness.WaitFor("110101");
+		GameHarness.Run("click " + Stage);
+		GameHarness.WaitFor("chuji_button");
+		GameHarness.Run("wait 2", "click " + Team + "anniu/tiaozhangannoiu/anniu/zhengxinganniu_bg", "wait 1", "click " + Team + "UI_HeroFormation/fang/xingxi/ScrollView/19003",
+			"click " + Team + "anniu/tiaozhangannoiu/anniu/zhengxinganniu_bg", "wait 1", "click UI Curtain/UI_BattleChooseLv3/guanbi", "wait 1", "click UI Root/UI_BattleChoose_New/fanhui/btn_fanhui");
+		GameHarness.WaitFor("liaolifanhui");
+		GameHarness.Run("click UI Root/UI_WorldMap/fanhui/liaolifanhui");
+		GameHarness.WaitFor("UI_MainUI");
+		Assert.DoesNotContain(19003, HeroWrapper.GetHeroTeamID());
+		GameHarness.Run("click " + Main + "1904/obj_btn");
+		Assert.Contains("shengyushijian_cd  \"Fights left: 4/5\"", GameHarness.WaitFor("guyongzhong_lbl"));
+		GameHarness.Run("click UI Root/UI_RentHeroMain/fanhui/liaolifanhui");
+		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
+	}
+
 	// the expedition from the world map: fifteen stops of robots at the player's level; the first spied on, attacked with
 	// no hero (the client's message), then with the main hero; the win's honor on the end screen and the expedition's
 	// own screen one stop further; back through the world map to the main screen
@@ -131,6 +171,11 @@ public class PvpTests
 			GameHarness.WaitFor("map_01");
 			GameHarness.Run("click worldmap/map_01/WorldBoss");
 			Assert.Contains("cost1  \"1/1\"", GameHarness.WaitFor("cost1  \"1/1\""));
+			// the main hero taken off the boss team: the attack gives the client's message; then put back
+			const string Team = "UI Curtain/UI_Formation_AttackWorldBoss/UI_HeroFormation/", Set = "click UI Root/UI_WorldBoss/arouseten/arouseten_btn";
+			GameHarness.Run(Set, "wait 2", "click " + Team + "fang/xingxi/ScrollView/10001", "wait 1", "click " + Team + "fanhui/btn_fanhui", "wait 1", "click UI Root/UI_WorldBoss/fuhuo_bouttom/chuji/ksjg");
+			Assert.Contains("\"" + GameData.GetLocalText("UI_WorldBoss", "SetHeroOnBattle") + "\"", GameHarness.Run("tree"));
+			GameHarness.Run("wait 3", Set, "wait 2", "click " + Team + "fang/xingxi/ScrollView/10001", "wait 1", "click " + Team + "fanhui/btn_fanhui", "wait 1");
 			GameHarness.Run("click UI Root/UI_WorldBoss/fuhuo_bouttom/chuji/ksjg", "wait 1", "click UI Curtain/UI_ConfirmDialogModel2/ok_btn/ok");
 			string end = GameHarness.WaitFor("UI_WorldBossBattleEnd", 300);
 			int damage = (int)UI_WorldBoss.WorldBossInfo.RecentDamage;
@@ -158,6 +203,12 @@ public class PvpTests
 		GameHarness.WaitFor("map_01");
 		GameHarness.Run("click worldmap/map_01/Tower");
 		Assert.Contains("\"·Defeat 1 enemies\"", GameHarness.WaitFor("UI_EchoChromeMain"));
+		// the tower fights with the campaign team, whose main hero cannot leave it (the client's message)
+		const string Team = "UI Curtain/UI_Formation_HeroList/UI_HeroFormation/";
+		GameHarness.Run("wait 2", "click UI Root/UI_EchoChromeMain/arouseten/arouseten_btn", "wait 2", "click " + Team + "fang/xingxi/ScrollView/10001");
+		Assert.Contains("\"" + GameData.GetLocalText("UI_Formation_ArenaDef", "OffLineTips2") + "\"", GameHarness.Run("tree"));
+		GameHarness.Run("wait 3", "click " + Team + "fanhui/btn_fanhui");
+		GameHarness.WaitFor("UI_EchoChromeMain");
 		GameHarness.Run("wait 2", "click UI Root/UI_EchoChromeMain/jiantou");
 		GameHarness.WaitFor("UI_EchoChromePass", 300);
 		Assert.Contains("num  \"×100\"", GameHarness.WaitFor("huodeyaoshi"));
