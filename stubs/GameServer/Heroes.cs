@@ -279,9 +279,34 @@ public static class Heroes
 		// cannons
 		r["/game/hero/activecannon"] = q => NewCannon(q);
 		r["/game/hero/unlockcannon"] = q => NewCannon(q);
-		r["/game/hero/cannonupgrade"] = q => WithCannon(q, c => c.Rare++);
-		r["/game/hero/cannonstarup"] = q => WithCannon(q, c => c.Star++);
-		r["/game/hero/cannonlvup"] = q => WithCannon(q, c => c.level++);
+		// a rise for its cost: the rank's items (cannon_rare_up), the star's parts (the cannon's SpiritID, hero_evo_cost), the
+		// level's gold by the cannon's tier (cannon_lvup) up to the rank's top level (cannon_info MaxLv), once or (onekey) as far as paid
+		r["/game/hero/cannonupgrade"] = q => WithCannon(q, c =>
+		{
+			JsonObject row = Tables.Row("cannon_rare_up", "Rare", c.Rare);
+			int[] items = Tables.Ints(row, "Item"), counts = Tables.Ints(row, "Number");
+			if (!q.P.SpendAll(items.TakeWhile(i => i != -1).Select((id, i) => new[] { id, counts[i] })))
+				return false;
+			c.Rare++;
+			return true;
+		});
+		r["/game/hero/cannonstarup"] = q => WithCannon(q, c =>
+		{
+			JsonObject cost = Tables.Rows("hero_evo_cost").Find(e => Tables.Int(e, "ID") == c.id && Tables.Int(e, "Star") == c.Star);
+			if (cost == null || !q.P.Spend(Tables.Int(Tables.Row("cannon_info", "ID", c.id), "SpiritID"), Tables.Int(cost, "SpiritNum")))
+				return false;
+			c.Star++;
+			return true;
+		});
+		r["/game/hero/cannonlvup"] = q => WithCannon(q, c =>
+		{
+			JsonObject info = Tables.Row("cannon_info", "ID", c.id);
+			int n = 0;
+			for (JsonObject row; n < (q.Int("onekey") == 1 ? 100 : 1) && c.level < Tables.Ints(info, "MaxLv")[c.Rare] && (row = Tables.Row("cannon_lvup", "Lv", c.level)) != null
+				&& q.P.Spend(Tables.Int(row, "ItemID"), Tables.Int(row, "Num_Tier" + Tables.Int(info, "Tier"))); n++)
+				c.level++;
+			return n > 0;
+		});
 
 		// an upanishads' reward (badge_upanishads_info), once, when a hero that has it wears its badges: a badge set whose
 		// first slots hold badges of its BadgeType (SkillWrapper.GetHeroActiveUnpanishads); flag 124 keeps it taken
@@ -456,12 +481,13 @@ public static class Heroes
 		return Done(ok);
 	}
 
-	static J WithCannon(Req q, Action<Hero> change)
+	static J WithCannon(Req q, Func<Hero, bool> change)
 	{
 		Hero c = q.P.Cannon(q.Int("index"));
 		if (c == null)
 			return Program.Err(1, "no such cannon");
-		change(c);
+		if (!change(c))
+			return Program.Err(1, "not enough");
 		q.P.Changed(c);
 		return Program.Ok();
 	}

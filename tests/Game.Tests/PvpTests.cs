@@ -153,6 +153,34 @@ public class PvpTests
 		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
 	}
 
+	// the cannons from the expedition's screen: the ballista unlocked with a tap, a level for the gold its page shows, its
+	// stars wanting parts (the client's message); back through the world map
+	[Fact]
+	public void CannonIsUnlockedAndLevelled()
+	{
+		const string Info = "UI Root/UI_CannonInfo/";
+		CampaignTests.ToMainScreen();
+		GameHarness.Run("click UI Root/UI_MainUI/bottom/flex/flex_btn");
+		GameHarness.WaitFor("map_01");
+		GameHarness.Run("click worldmap/map_01/Expedition");
+		GameHarness.WaitFor("fangyukeji");
+		GameHarness.Run("click UI Root/UI_Expedition/zhiliao/shangzhenbutton/fangyukeji");
+		Assert.Contains("huopao_mingzi  \"Ballista\"", GameHarness.WaitFor("80001"));
+		GameHarness.Run("click " + Info + "fang/huopaofenye/0/80001");
+		string page = GameHarness.WaitFor("dengshu  \"1/20\"");
+		Assert.NotNull(HeroWrapper.GetCannonById(80001));
+		int gold = PlayerData.Coin, cost = int.Parse(System.Text.RegularExpressions.Regex.Match(page, "shuzi  \"(\\d+)\"\\s+qianghua_button").Groups[1].Value);
+		GameHarness.Run("click " + Info + "zuoce/qianghua_button/qianghua");
+		Assert.Contains("dengshu  \"2/20\"", GameHarness.WaitFor("dengshu  \"2/20\""));
+		Assert.Equal(gold - cost, PlayerData.Coin);
+		GameHarness.Run("wait 2", "click " + Info + "qianhua_btn/1/biaoqian2", "wait 1", "click " + Info + "zuoce/jinerng/shengjie_but/btn4");
+		Assert.Contains("\"" + GameData.GetLocalText("UI_CannonInfo", "starUpNoEnough") + "\"", GameHarness.Run("tree"));
+		GameHarness.Run("wait 3", "click " + Info + "fanhui/btn_fanhui", "wait 2", "click UI Root/UI_Expedition/fanhui/btn_fanhui");
+		GameHarness.WaitFor("liaolifanhui");
+		GameHarness.Run("wait 2", "click UI Root/UI_WorldMap/fanhui/liaolifanhui");
+		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
+	}
+
 	// the world boss from the world map: its lair, today's boss open with a fight left, the fight against it in the game's
 	// battle until its time runs out, the damage on the end screen and in the lair (its best damage and rank, no fight
 	// left); back to the town through the world map
