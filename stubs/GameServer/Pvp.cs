@@ -16,6 +16,8 @@ public static class Pvp
 	static readonly Dictionary<Player, List<Player>> s_Islands = new Dictionary<Player, List<Player>>();
 	// the hired heroes each player has taken today (hero id, 0 hired, 1 hired at the rich rate)
 	static readonly Dictionary<Player, Dictionary<int, int>> s_Hired = new Dictionary<Player, Dictionary<int, int>>();
+	// the entrusts: a job of mission_info in each slot of mission_unlock
+	static readonly Dictionary<Player, List<J>> s_Entrusts = new Dictionary<Player, List<J>>();
 	// the expedition: how far each player has come, and the one it faces next
 	static readonly Dictionary<Player, int> s_Schedule = new Dictionary<Player, int>();
 	static readonly Dictionary<Player, Player> s_Expedition = new Dictionary<Player, Player>();
@@ -156,6 +158,18 @@ public static class Pvp
 		r["/game/shop/gethireinfo"] = q => Program.Ok(new J { ["Mercenaries"] = Mercenaries(q.P).Select(m => m.Item2).ToArray() });
 		r["/game/shop/hire"] = Hire;
 
+		r["/game/town/initialentrust"] = q => Program.Ok(new J { ["Entrusts"] = Entrusts(q.P) });
+		r["/game/town/viewentrust"] = q =>
+		{
+			J job = Entrusts(q.P).ElementAtOrDefault(q.Int("index"));
+			if (job == null)
+				return Program.Err(1, "no such entrust");
+			job["State"] = Math.Max((int)job["State"], 1);
+			return Program.Ok();
+		};
+		r["/game/town/acceptentrust"] = Entrust;
+		r["/game/town/completeentrust"] = Entrusted;
+
 		r["/game/battle/plunderrequest"] = Rob;
 		r["/game/battle/plunderresult"] = Robbed;
 		r["/game/battle/giveupplunder"] = q =>
@@ -257,6 +271,52 @@ public static class Pvp
 		s_Hired[me][id] = type;
 		me.NewHero(id).limittime = type == 1 ? 10 : 5;
 		return Program.Ok();
+	}
+
+	// a player's entrusts: the first jobs of mission_info, one a slot
+	public static List<J> Entrusts(Player p)
+	{
+		if (!s_Entrusts.TryGetValue(p, out List<J> jobs))
+			s_Entrusts[p] = jobs = Tables.Rows("mission_unlock").Select(r => Job(Tables.Int(r, "Index"), Tables.Rows("mission_info")[Tables.Int(r, "Index")])).ToList();
+		return jobs;
+	}
+
+	static J Job(int index, JsonObject row) => new J
+	{
+		["IsOpen"] = true, ["Index"] = index, ["ID"] = Tables.Int(row, "ID"), ["DES"] = Tables.Int(row, "ID"), ["Time"] = 0L, ["State"] = 0, ["Reward"] = 0,
+		["ExReward"] = new int[0], ["Condition"] = new int[0], ["Lv"] = 1, ["Heros"] = new object[0], ["Friends"] = new object[0], ["Rare"] = Tables.Int(row, "Rare"), ["Type"] = Tables.Int(row, "Type"),
+	};
+
+	// the job sent with its HeroNum heroes ([player id, hero id], the player's own with 0) for its HangTime minutes
+	static J Entrust(Req q)
+	{
+		J job = Entrusts(q.P).ElementAtOrDefault(q.Int("index"));
+		JsonObject row = job == null ? null : Tables.Row("mission_info", "ID", (int)job["ID"]);
+		List<int[]> heros = ((JsonNode.Parse(q.Str("heros")) as JsonArray) ?? new JsonArray()).Select(h => new[] { (int)h[0], (int)h[1] }).ToList();
+		if (row == null || (int)job["State"] == 2 || heros.Count != Tables.Int(row, "HeroNum") || heros.Any(h => h[0] == 0 && !q.P.Heros.Any(x => x.id == h[1])))
+			return Program.Err(1, "no such entrust");
+		job["State"] = 2;
+		job["Time"] = Program.Now + 60000L * Tables.Int(row, "HangTime");
+		job["Heros"] = heros.Where(h => h[0] == 0).Select(h => new J { ["ID"] = h[1], ["Rare"] = q.P.Heros.First(x => x.id == h[1]).Rare, ["PlayerID"] = 0 }).ToArray();
+		job["Friends"] = heros.Where(h => h[0] != 0).Select(h => new J { ["ID"] = h[1], ["Rare"] = 1, ["PlayerID"] = h[0] }).ToArray();
+		return Program.Ok(new J { ["Entrust"] = job });
+	}
+
+	// a job whose time is up: its BasicReward groups (mission_reward_group's item and count) times DropTime paid, the next
+	// job of mission_info in its slot
+	static J Entrusted(Req q)
+	{
+		List<J> jobs = Entrusts(q.P);
+		J job = jobs.ElementAtOrDefault(q.Int("index"));
+		if (job == null || (int)job["State"] != 2 || (long)job["Time"] > Program.Now)
+			return Program.Err(1, "not done");
+		List<JsonObject> rows = Tables.Rows("mission_info");
+		JsonObject row = rows.Find(r => Tables.Int(r, "ID") == (int)job["ID"]);
+		int[] groups = Tables.Ints(row, "BasicReward"), times = Tables.Ints(row, "DropTime");
+		int[][] paid = groups.Select((g, i) => Tables.Ints(Tables.Row("mission_reward_group", "ID", g), "RewardInfo")).Select((r, i) => new[] { r[0], r[1] * times[i] }).ToArray();
+		q.P.GiveAll(paid);
+		jobs[q.Int("index")] = Job(q.Int("index"), rows[(rows.IndexOf(row) + 1) % rows.Count]);
+		return Program.Ok(new J { ["Entrust"] = jobs[q.Int("index")], ["BasicRewards"] = paid, ["ExRewards"] = new int[0][], ["CurPvEPower"] = q.P.CurPower() });
 	}
 
 	// the islands around a player's: five, and one more for each that its exploit opens (gold_rob_configure's Island_Open)

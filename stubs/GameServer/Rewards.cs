@@ -2,8 +2,8 @@
 // quests of quest_info, given at creation and counted from the stages won), the daily rewards (the sign-in with this
 // month's list and its tiers of sign_accumulation, the stamina meals, the VIP gift, the world boss reward), the arena score
 // tiers (arena_score_reward), the events this server runs (level gift, login days, seven days, the recharge gift), the
-// rewards taken once (evaluation), gift codes (none valid here: rt 1 "WrongGiftNum") and
-// entrusts (none handed out here). A reward that is not due yet is refused with rt 1.
+// rewards taken once (evaluation), gift codes (none valid here: rt 1 "WrongGiftNum"); no entrust refreshed or unlocked
+// here (the entrusts: Pvp.cs). A reward that is not due yet is refused with rt 1.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -37,8 +37,7 @@ public static class Rewards
 		r["/game/reward/bossaward"] = BossAward;
 		r["/game/reward/arenapointaward"] = ArenaPointAward;
 
-		r["/game/town/initialentrust"] = q => Program.Ok(new J { ["Entrusts"] = new object[0] });
-		foreach (string path in new[] { "/game/town/refreshentrust", "/game/town/acceptentrust", "/game/town/completeentrust", "/game/town/viewentrust", "/game/hero/unlockentrust" })
+		foreach (string path in new[] { "/game/town/refreshentrust", "/game/hero/unlockentrust" })
 			r[path] = q => Program.Err(1, "no such entrust");
 	}
 

@@ -205,7 +205,7 @@ public static class Start
 			["ActiveInfo"] = p.ActiveInfo ?? new int[0], ["ActiveIndex"] = p.ActiveIndex, ["ArenaPoint"] = p.ArenaPoint, ["NextFreeTime"] = p.NextFreeTime, ["Exploit"] = p.Exploit, ["Honor"] = p.Honor, ["TotalHonor"] = p.Honor,
 			["SignFlag"] = sign["SignFlag"], ["SignTimes"] = p.SignTimes, ["DoubleFlag"] = p.DoubleFlag, ["TotalSignTimes"] = p.TotalSignTimes, ["Award"] = sign["Award"], ["AwardEx"] = new object[0],
 			["Events"] = Rewards.Events(p),
-			["LoginNotice"] = Social.Notices, ["CurrEntrusts"] = new object[0], ["Bottles"] = Social.Bottles(p), ["Marquees"] = Social.Marquees,
+			["LoginNotice"] = Social.Notices, ["CurrEntrusts"] = Pvp.Entrusts(p), ["Bottles"] = Social.Bottles(p), ["Marquees"] = Social.Marquees,
 			["CreateTime"] = p.CreateTime, ["gid"] = Guilds.Of(p)?.Id ?? 0, ["GuildName"] = Guilds.Of(p)?.Name ?? "", ["GuildIcon"] = Guilds.Of(p)?.Icon ?? "",
 			["GuildPos"] = Guilds.Of(p)?.Members[p.Pid] ?? 0, ["GuildLev"] = Guilds.Of(p)?.Lev ?? 0, ["GuildApplyNum"] = Guilds.Of(p)?.Applies.Count ?? 0,
 		});

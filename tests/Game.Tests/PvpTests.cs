@@ -181,6 +181,31 @@ public class PvpTests
 		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
 	}
 
+	// entrust from the main screen: the first slot's job seen, a hero sent on it (the letter wants no time), its reward on the
+	// reward screen and in the gold, the next job in the slot
+	[Fact]
+	public void EntrustSendsAHeroAndPaysItsReward()
+	{
+		const string Job = "UI Root/UI_Entrust/info/items/ScrollView/0", Heroes = "UI Root/UI_EntrustHeroList/info/hero/";
+		CampaignTests.ToMainScreen();
+		int gold = PlayerData.Coin;
+		GameHarness.Run("click " + Main + "1905/obj_btn");
+		GameHarness.WaitFor("Carry a letter to the next village.");
+		GameHarness.Run("wait 3", "click " + Job);
+		Assert.Contains("num  \"X300\"", GameHarness.WaitFor("accept_btn"));
+		GameHarness.Run("click UI Root/UI_ConsignationInfo/info/btn/accept_btn", "wait 2", "click " + Heroes + "items/ScrollView/0", "wait 1", "click " + Heroes + "go/go_btn");
+		GameHarness.WaitFor("UI_EntrustStartConfirm");
+		GameHarness.Run("click UI Root/UI_EntrustStartConfirm/ok/ok_btn");
+		GameHarness.WaitFor("doing  \"" + GameData.GetLocalText("UI_Entrust", "done") + "\"");
+		GameHarness.Run("click " + Job);
+		Assert.Contains("num  \"X300\"", GameHarness.WaitFor("UI_EntrustReward"));
+		Assert.Equal(gold + 300, PlayerData.Coin);
+		GameHarness.Run("wait 3", "click UI Root/UI_EntrustReward/ok/ok_btn");
+		Assert.Contains("name  \"The night watch\"", GameHarness.WaitFor("The night watch"));
+		GameHarness.Run("click UI Root/UI_Entrust/back/back_btn");
+		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
+	}
+
 	// the world boss from the world map: its lair, today's boss open with a fight left, the fight against it in the game's
 	// battle until its time runs out, the damage on the end screen and in the lair (its best damage and rank, no fight
 	// left); back to the town through the world map
