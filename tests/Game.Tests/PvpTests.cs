@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Xunit;
 
 // The fights against other players and the server's opponents, as a player goes through them with the Player's commands,
@@ -90,13 +91,20 @@ public class PvpTests
 	[Fact]
 	public void HiredHeroFightsForItsPay()
 	{
-		const string Stage = "UI Root/UI_BattleChoose_New/secondPanel/UI_BattleChooseLv2_New/map/110101", Team = "UI Curtain/UI_Formation_Hero/";
+		const string List = "click UI Curtain/UI_Formation_Hero/anniu/tiaozhangannoiu/anniu/zhengxinganniu_bg";
+		// stage 1-1's formation with the sellsword put in (or taken out of) the team, then the next step
+		void Sellsword(string then)
+		{
+			GameHarness.Run("click UI Root/UI_BattleChoose_New/secondPanel/UI_BattleChooseLv2_New/map/110101");
+			GameHarness.WaitFor("chuji_button");
+			GameHarness.Run("wait 2", List, "wait 1", "click UI Curtain/UI_Formation_Hero/UI_HeroFormation/fang/xingxi/ScrollView/19003", List, "wait 1", then);
+		}
 		CampaignTests.ToMainScreen();
 		int gold = PlayerData.Coin;
 		GameHarness.Run("click " + Main + "1904/obj_btn");
 		Assert.Contains("name_lbl  \"Sellsword\"", GameHarness.WaitFor("chakanzhengrong"));
 		GameHarness.Run("click UI Root/UI_RentHeroMain/item/get/chakanzhengrong");
-		string price = System.Text.RegularExpressions.Regex.Match(GameHarness.WaitFor("guyong_wenzi"), "meiguankabiaoti  \"×(\\d+)\"").Groups[1].Value;
+		string price = Regex.Match(GameHarness.WaitFor("guyong_wenzi"), "meiguankabiaoti  \"×(\\d+)\"").Groups[1].Value;
 		GameHarness.Run("click UI Root/UI_RentHeroCheck/zhiyeshuoming/guyong_zu/chakanzhengrong");
 		Assert.Contains("shengyushijian_cd  \"Fights left: 5/5\"", GameHarness.WaitFor("guyongzhong_lbl"));
 		Assert.Equal(gold - int.Parse(price), PlayerData.Coin);
@@ -104,17 +112,12 @@ public class PvpTests
 		GameHarness.WaitFor("map_01");
 		GameHarness.Run("click worldmap/map_01/Forest");
 		GameHarness.WaitFor("110101");
-		GameHarness.Run("click " + Stage);
-		GameHarness.WaitFor("chuji_button");
-		GameHarness.Run("wait 2", "click " + Team + "anniu/tiaozhangannoiu/anniu/zhengxinganniu_bg", "wait 1", "click " + Team + "UI_HeroFormation/fang/xingxi/ScrollView/19003",
-			"click " + Team + "anniu/tiaozhangannoiu/anniu/zhengxinganniu_bg", "wait 1", "click UI Curtain/UI_BattleChooseLv3/chuji_button");
+		Sellsword("click UI Curtain/UI_BattleChooseLv3/chuji_button");
 		GameHarness.WaitFor("zhizuoyici", 300);
 		GameHarness.Run("click UI Root/UI_BattleWin/jixumaoxian/zhizuoyici");
 		GameHarness.WaitFor("110101");
-		GameHarness.Run("click " + Stage);
-		GameHarness.WaitFor("chuji_button");
-		GameHarness.Run("wait 2", "click " + Team + "anniu/tiaozhangannoiu/anniu/zhengxinganniu_bg", "wait 1", "click " + Team + "UI_HeroFormation/fang/xingxi/ScrollView/19003",
-			"click " + Team + "anniu/tiaozhangannoiu/anniu/zhengxinganniu_bg", "wait 1", "click UI Curtain/UI_BattleChooseLv3/guanbi", "wait 1", "click UI Root/UI_BattleChoose_New/fanhui/btn_fanhui");
+		Sellsword("click UI Curtain/UI_BattleChooseLv3/guanbi");
+		GameHarness.Run("wait 1", "click UI Root/UI_BattleChoose_New/fanhui/btn_fanhui");
 		GameHarness.WaitFor("liaolifanhui");
 		GameHarness.Run("click UI Root/UI_WorldMap/fanhui/liaolifanhui");
 		GameHarness.WaitFor("UI_MainUI");
@@ -169,7 +172,7 @@ public class PvpTests
 		GameHarness.Run("click " + Info + "fang/huopaofenye/0/80001");
 		string page = GameHarness.WaitFor("dengshu  \"1/20\"");
 		Assert.NotNull(HeroWrapper.GetCannonById(80001));
-		int gold = PlayerData.Coin, cost = int.Parse(System.Text.RegularExpressions.Regex.Match(page, "shuzi  \"(\\d+)\"\\s+qianghua_button").Groups[1].Value);
+		int gold = PlayerData.Coin, cost = int.Parse(Regex.Match(page, "shuzi  \"(\\d+)\"\\s+qianghua_button").Groups[1].Value);
 		GameHarness.Run("click " + Info + "zuoce/qianghua_button/qianghua");
 		Assert.Contains("dengshu  \"2/20\"", GameHarness.WaitFor("dengshu  \"2/20\""));
 		Assert.Equal(gold - cost, PlayerData.Coin);
