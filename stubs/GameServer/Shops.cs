@@ -196,9 +196,9 @@ public static class Shops
 		});
 	}
 
-	// the heroes one may draw: hero_info's heroes (ID 10001-19999) that are no one's first hero (Identity not 0) and
+	// the heroes one may draw: hero_info's heroes (ID 10001-18999; 19000 on are the heroes for hire) that are no one's first hero (Identity not 0) and
 	// have soul stones (SpiritID)
-	static List<JsonObject> Heroes() => Tables.Rows("hero_info").Where(h => Tables.Int(h, "Identity") != 0 && Tables.Int(h, "ID") > 10000 && Tables.Int(h, "ID") < 20000 && Tables.Int(h, "SpiritID") > 0).ToList();
+	static List<JsonObject> Heroes() => Tables.Rows("hero_info").Where(h => Tables.Int(h, "Identity") != 0 && Tables.Int(h, "ID") > 10000 && Tables.Int(h, "ID") < 19000 && Tables.Int(h, "SpiritID") > 0).ToList();
 
 	// the soul box: three heroes whose soul stones it holds, and the one shown on top
 	static int[][] SoulBox()

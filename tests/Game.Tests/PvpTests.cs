@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Xunit;
 
 // The fights against other players and the server's opponents, as a player goes through them with the Player's commands,
@@ -85,6 +86,48 @@ public class PvpTests
 		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
 	}
 
+	// hero renting: the sellsword for hire (its price on its page) hired for five fights, put in the team of stage 1-1 and
+	// fought with: a fight less on the hire list; then taken off the team again
+	[Fact]
+	public void HiredHeroFightsForItsPay()
+	{
+		const string List = "click UI Curtain/UI_Formation_Hero/anniu/tiaozhangannoiu/anniu/zhengxinganniu_bg";
+		// stage 1-1's formation with the sellsword put in (or taken out of) the team, then the next step
+		void Sellsword(string then)
+		{
+			GameHarness.Run("click UI Root/UI_BattleChoose_New/secondPanel/UI_BattleChooseLv2_New/map/110101");
+			GameHarness.WaitFor("chuji_button");
+			GameHarness.Run("wait 2", List, "wait 1", "click UI Curtain/UI_Formation_Hero/UI_HeroFormation/fang/xingxi/ScrollView/19003", List, "wait 1", then);
+		}
+		CampaignTests.ToMainScreen();
+		int gold = PlayerData.Coin;
+		GameHarness.Run("click " + Main + "1904/obj_btn");
+		Assert.Contains("name_lbl  \"Sellsword\"", GameHarness.WaitFor("chakanzhengrong"));
+		GameHarness.Run("click UI Root/UI_RentHeroMain/item/get/chakanzhengrong");
+		string price = Regex.Match(GameHarness.WaitFor("guyong_wenzi"), "meiguankabiaoti  \"×(\\d+)\"").Groups[1].Value;
+		GameHarness.Run("click UI Root/UI_RentHeroCheck/zhiyeshuoming/guyong_zu/chakanzhengrong");
+		Assert.Contains("shengyushijian_cd  \"Fights left: 5/5\"", GameHarness.WaitFor("guyongzhong_lbl"));
+		Assert.Equal(gold - int.Parse(price), PlayerData.Coin);
+		GameHarness.Run("click UI Root/UI_RentHeroMain/fanhui/liaolifanhui", "wait 2", "click UI Root/UI_MainUI/bottom/flex/flex_btn");
+		GameHarness.WaitFor("map_01");
+		GameHarness.Run("click worldmap/map_01/Forest");
+		GameHarness.WaitFor("110101");
+		Sellsword("click UI Curtain/UI_BattleChooseLv3/chuji_button");
+		GameHarness.WaitFor("zhizuoyici", 300);
+		GameHarness.Run("click UI Root/UI_BattleWin/jixumaoxian/zhizuoyici");
+		GameHarness.WaitFor("110101");
+		Sellsword("click UI Curtain/UI_BattleChooseLv3/guanbi");
+		GameHarness.Run("wait 1", "click UI Root/UI_BattleChoose_New/fanhui/btn_fanhui");
+		GameHarness.WaitFor("liaolifanhui");
+		GameHarness.Run("click UI Root/UI_WorldMap/fanhui/liaolifanhui");
+		GameHarness.WaitFor("UI_MainUI");
+		Assert.DoesNotContain(19003, HeroWrapper.GetHeroTeamID());
+		GameHarness.Run("click " + Main + "1904/obj_btn");
+		Assert.Contains("shengyushijian_cd  \"Fights left: 4/5\"", GameHarness.WaitFor("guyongzhong_lbl"));
+		GameHarness.Run("click UI Root/UI_RentHeroMain/fanhui/liaolifanhui");
+		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
+	}
+
 	// the expedition from the world map: fifteen stops of robots at the player's level; the first spied on, attacked with
 	// no hero (the client's message), then with the main hero; the win's honor on the end screen and the expedition's
 	// own screen one stop further; back through the world map to the main screen
@@ -113,6 +156,59 @@ public class PvpTests
 		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
 	}
 
+	// the cannons from the expedition's screen: the ballista unlocked with a tap, a level for the gold its page shows, its
+	// stars wanting parts (the client's message); back through the world map
+	[Fact]
+	public void CannonIsUnlockedAndLevelled()
+	{
+		const string Info = "UI Root/UI_CannonInfo/";
+		CampaignTests.ToMainScreen();
+		GameHarness.Run("click UI Root/UI_MainUI/bottom/flex/flex_btn");
+		GameHarness.WaitFor("map_01");
+		GameHarness.Run("click worldmap/map_01/Expedition");
+		GameHarness.WaitFor("fangyukeji");
+		GameHarness.Run("click UI Root/UI_Expedition/zhiliao/shangzhenbutton/fangyukeji");
+		Assert.Contains("huopao_mingzi  \"Ballista\"", GameHarness.WaitFor("80001"));
+		GameHarness.Run("click " + Info + "fang/huopaofenye/0/80001");
+		string page = GameHarness.WaitFor("dengshu  \"1/20\"");
+		Assert.NotNull(HeroWrapper.GetCannonById(80001));
+		int gold = PlayerData.Coin, cost = int.Parse(Regex.Match(page, "shuzi  \"(\\d+)\"\\s+qianghua_button").Groups[1].Value);
+		GameHarness.Run("click " + Info + "zuoce/qianghua_button/qianghua");
+		Assert.Contains("dengshu  \"2/20\"", GameHarness.WaitFor("dengshu  \"2/20\""));
+		Assert.Equal(gold - cost, PlayerData.Coin);
+		GameHarness.Run("wait 2", "click " + Info + "qianhua_btn/1/biaoqian2", "wait 1", "click " + Info + "zuoce/jinerng/shengjie_but/btn4");
+		Assert.Contains("\"" + GameData.GetLocalText("UI_CannonInfo", "starUpNoEnough") + "\"", GameHarness.Run("tree"));
+		GameHarness.Run("wait 3", "click " + Info + "fanhui/btn_fanhui", "wait 2", "click UI Root/UI_Expedition/fanhui/btn_fanhui");
+		GameHarness.WaitFor("liaolifanhui");
+		GameHarness.Run("wait 2", "click UI Root/UI_WorldMap/fanhui/liaolifanhui");
+		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
+	}
+
+	// entrust from the main screen: the first slot's job seen, a hero sent on it (the letter wants no time), its reward on the
+	// reward screen and in the gold, the next job in the slot
+	[Fact]
+	public void EntrustSendsAHeroAndPaysItsReward()
+	{
+		const string Job = "UI Root/UI_Entrust/info/items/ScrollView/0", Heroes = "UI Root/UI_EntrustHeroList/info/hero/";
+		CampaignTests.ToMainScreen();
+		int gold = PlayerData.Coin;
+		GameHarness.Run("click " + Main + "1905/obj_btn");
+		GameHarness.WaitFor("Carry a letter to the next village.");
+		GameHarness.Run("wait 3", "click " + Job);
+		Assert.Contains("num  \"X300\"", GameHarness.WaitFor("accept_btn"));
+		GameHarness.Run("click UI Root/UI_ConsignationInfo/info/btn/accept_btn", "wait 2", "click " + Heroes + "items/ScrollView/0", "wait 1", "click " + Heroes + "go/go_btn");
+		GameHarness.WaitFor("UI_EntrustStartConfirm");
+		GameHarness.Run("click UI Root/UI_EntrustStartConfirm/ok/ok_btn");
+		GameHarness.WaitFor("doing  \"" + GameData.GetLocalText("UI_Entrust", "done") + "\"");
+		GameHarness.Run("click " + Job);
+		Assert.Contains("num  \"X300\"", GameHarness.WaitFor("UI_EntrustReward"));
+		Assert.Equal(gold + 300, PlayerData.Coin);
+		GameHarness.Run("wait 3", "click UI Root/UI_EntrustReward/ok/ok_btn");
+		Assert.Contains("name  \"The night watch\"", GameHarness.WaitFor("The night watch"));
+		GameHarness.Run("click UI Root/UI_Entrust/back/back_btn");
+		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
+	}
+
 	// the world boss from the world map: its lair, today's boss open with a fight left, the fight against it in the game's
 	// battle until its time runs out, the damage on the end screen and in the lair (its best damage and rank, no fight
 	// left); back to the town through the world map
@@ -131,6 +227,11 @@ public class PvpTests
 			GameHarness.WaitFor("map_01");
 			GameHarness.Run("click worldmap/map_01/WorldBoss");
 			Assert.Contains("cost1  \"1/1\"", GameHarness.WaitFor("cost1  \"1/1\""));
+			// the main hero taken off the boss team: the attack gives the client's message; then put back
+			const string Team = "UI Curtain/UI_Formation_AttackWorldBoss/UI_HeroFormation/", Set = "click UI Root/UI_WorldBoss/arouseten/arouseten_btn";
+			GameHarness.Run(Set, "wait 2", "click " + Team + "fang/xingxi/ScrollView/10001", "wait 1", "click " + Team + "fanhui/btn_fanhui", "wait 1", "click UI Root/UI_WorldBoss/fuhuo_bouttom/chuji/ksjg");
+			Assert.Contains("\"" + GameData.GetLocalText("UI_WorldBoss", "SetHeroOnBattle") + "\"", GameHarness.Run("tree"));
+			GameHarness.Run("wait 3", Set, "wait 2", "click " + Team + "fang/xingxi/ScrollView/10001", "wait 1", "click " + Team + "fanhui/btn_fanhui", "wait 1");
 			GameHarness.Run("click UI Root/UI_WorldBoss/fuhuo_bouttom/chuji/ksjg", "wait 1", "click UI Curtain/UI_ConfirmDialogModel2/ok_btn/ok");
 			string end = GameHarness.WaitFor("UI_WorldBossBattleEnd", 300);
 			int damage = (int)UI_WorldBoss.WorldBossInfo.RecentDamage;
@@ -158,6 +259,12 @@ public class PvpTests
 		GameHarness.WaitFor("map_01");
 		GameHarness.Run("click worldmap/map_01/Tower");
 		Assert.Contains("\"·Defeat 1 enemies\"", GameHarness.WaitFor("UI_EchoChromeMain"));
+		// the tower fights with the campaign team, whose main hero cannot leave it (the client's message)
+		const string Team = "UI Curtain/UI_Formation_HeroList/UI_HeroFormation/";
+		GameHarness.Run("wait 2", "click UI Root/UI_EchoChromeMain/arouseten/arouseten_btn", "wait 2", "click " + Team + "fang/xingxi/ScrollView/10001");
+		Assert.Contains("\"" + GameData.GetLocalText("UI_Formation_ArenaDef", "OffLineTips2") + "\"", GameHarness.Run("tree"));
+		GameHarness.Run("wait 3", "click " + Team + "fanhui/btn_fanhui");
+		GameHarness.WaitFor("UI_EchoChromeMain");
 		GameHarness.Run("wait 2", "click UI Root/UI_EchoChromeMain/jiantou");
 		GameHarness.WaitFor("UI_EchoChromePass", 300);
 		Assert.Contains("num  \"×100\"", GameHarness.WaitFor("huodeyaoshi"));
