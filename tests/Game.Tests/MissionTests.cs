@@ -196,8 +196,8 @@ public class MissionJobTests
 		Assert.Contains("UI_MainUI", Run("click UI Root/UI_MissionDialog/get/get_btn", "click UI Root/UI_Events/back"));
 	}
 
-	// the activities and kingdom missions list their stages and days (one needs a higher level: the client's message);
-	// the big event shows its gift
+	// the activities and kingdom missions list their stages and days (the training grounds need a higher level: the client's
+	// message, whether the gold cave is open at this hour or not); the big event shows its gift
 	[Fact]
 	public void ActivitiesKingdomMissionsAndTheBigEvent()
 	{
@@ -205,7 +205,8 @@ public class MissionJobTests
 		string tree = Run("click " + Top + "1806/obj_btn", "wait 1");
 		Assert.Contains("\"Gold cave\"", tree);
 		Assert.Contains("\"Open every day\"", tree);
-		Assert.Contains("\"Needs level 10.\"", GameHarness.Run("click UI Root/UI_Activity/fuben/ScrollView/item0", "tree"));
+		string training = System.Text.RegularExpressions.Regex.Match(tree, "(item\\d+)  \\[button\\]\n *fubenming_wenzi  \"Training grounds\"").Groups[1].Value;
+		Assert.Contains("\"Needs level 10.\"", GameHarness.Run("click UI Root/UI_Activity/fuben/ScrollView/" + training, "tree"));
 		Run("click UI Root/UI_Activity/back");
 		tree = Run("click " + Top + "1807/obj_btn", "wait 1");
 		Assert.Contains("\"Border patrol\"", tree);
