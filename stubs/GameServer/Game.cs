@@ -128,7 +128,7 @@ public static class Game
 		r["/game/battle/getexploitlist"] = q => Program.Ok();
 		r["/game/battle/revenge"] = q => Program.Ok();
 		r["/game/shop/buyshieldtime"] = q => Program.Ok(new J { ["NoFightTime"] = 0 });
-		r["/game/hero/setdeflineup"] = q => { q.P.DefLineup = new[] { q.Ints("lineup") }; q.P.DefLeader = new[] { q.Int("leader") }; q.P.DefAura = q.Ints("aura"); return Program.Ok(); };
+		r["/game/hero/setdeflineup"] = q => { q.P.DefLineup = Pvp.Rows(q.Str("lineup")).Where(l => l != null).ToArray(); q.P.DefLeader = q.Ints("leader"); q.P.DefAura = q.Ints("aura"); return Program.Ok(); };
 		r["/game/hero/setatklineup"] = q => { q.P.AtkLineup = q.Ints("lineup"); q.P.AtkLeader = q.Int("leader"); return Program.Ok(); };
 
 		// expedition (Pvp.cs): recovery

@@ -231,7 +231,7 @@ public static class Pvp
 	}
 
 	// a JSON array of number arrays (a null row stays null)
-	static int[][] Rows(string json)
+	internal static int[][] Rows(string json)
 	{
 		try
 		{

@@ -184,6 +184,29 @@ public class PvpTests
 		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
 	}
 
+	// gold robbery's castle: the defence screen, its first team (the main hero alone cannot leave it: the client's message),
+	// then its cannons' view with the ballista; back to the main screen
+	[Fact]
+	public void CastleShowsTheDefenceTeamAndCannons()
+	{
+		const string Def = "UI Root/UI_RobGoldFormationDefence/";
+		CampaignTests.ToMainScreen();
+		GameHarness.Run("click " + Main + "1902/obj_btn");
+		GameHarness.WaitFor("btn_pf");
+		GameHarness.Run("click UI Curtain/uiParent/shangzhenbutton/chengbao");
+		GameHarness.WaitFor("fangyukeji");
+		GameHarness.Run("click " + Def + "bottom1/fangyu");
+		Assert.Contains("tishizi1  \"Heroes: 1\"", GameHarness.WaitFor("tishizi1"));
+		GameHarness.Run("wait 1", "click " + Def + "UI_Formation_DefenseRobGold/anniu/tiaozhangannoiu/anniu/zhengxinganniu_bg3", "wait 1", "click " + Def + "PanelParen/gong/xingxi/ScrollView/10001");
+		Assert.Contains("\"" + GameData.GetLocalText("UI_Formation_DefenseRobGold", "FirstLineUp") + "\"", GameHarness.Run("tree"));
+		GameHarness.Run("wait 3", "click " + Def + "fanhui/btn_fanhui", "wait 1", "click " + Def + "bottom1/fangyukeji");
+		Assert.Contains("mingzi  \"Ballista\"", GameHarness.WaitFor("Ballista"));
+		GameHarness.Run("click " + Def + "fanhui/btn_fanhui", "wait 1", "click " + Def + "fanhui/btn_fanhui");
+		GameHarness.WaitFor("btn_pf");
+		GameHarness.Run("wait 2", "click UI Curtain/uiParent/fanhui/btn_fanhui");
+		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
+	}
+
 	// entrust from the main screen: the first slot's job seen, a hero sent on it (the letter wants no time), its reward on the
 	// reward screen and in the gold, the next job in the slot
 	[Fact]
