@@ -1,8 +1,9 @@
 // Stand-in for the game's server: shops (goods from item_info at their Price, in the shop's currency; grids from
 // shop_info; refreshes priced by consumer_info), selling, the soul merchant (soul_merchant), the box fragments
 // (gem_fragment_info), the tavern draws and the box shop (prices and free draws as GameData's config names them), the
-// lucky cat (diamond_cat) and the big wheel, which are events this server runs, and the store: every purchase for
-// money is answered unpaid (rt 100, nothing given). VIP gifts and packages, bought with diamonds, ask for their VIP
+// lucky cat (diamond_cat), the big wheel, the tavern's heroes (the soul box's heroes, open to all, and the ranking of its
+// calls), the shopping guide's packages and a new hero, which are events this server runs, and the store: every purchase
+// for money is answered unpaid (rt 100, nothing given). VIP gifts and packages, bought with diamonds, ask for their VIP
 // level, which above 0 only money brings.
 using System;
 using System.Collections.Generic;
@@ -15,10 +16,14 @@ public static class Shops
 	// the coin types of the goods (NTM_ShopItem.Cointype, as UI_FoodLv3 counts them): gold, diamonds, fame, guild
 	// coins, skulls, box fragments
 	public static readonly int[] CoinItems = { Player.Coin, Player.Diamond, 50004, 50010, 50009, 50011 };
-	// the events this server runs: the login gift bag (13), the big wheel (15), the lucky cat (19)
-	public const int LoginGift = 13, BigWheel = 15, LuckyCat = 19;
+	// the events this server runs: the tavern's heroes (10), the login gift bag (13), the shopping guide (14), the big
+	// wheel (15), a new hero (18), the lucky cat (19)
+	public const int TavernHeroes = 10, LoginGift = 13, Guide = 14, BigWheel = 15, NewHero = 18, LuckyCat = 19;
+	// the shopping guide's packages, for money: package_control's sprite (the store's product id too), name, the level it
+	// is offered from, price
+	static readonly string[][] s_Packages = { new[] { "package1", "Starter package", "1", "1100" }, new[] { "package2", "Growth package", "10", "5500" } };
 	static readonly Random s_Random = new Random();
-	static readonly long s_Start = Program.Now;
+	static readonly long s_Start = Program.Now, s_End = s_Start + 7 * 86400000L;
 	static readonly Dictionary<(int, int), List<J>> s_Stock = new Dictionary<(int, int), List<J>>();
 	static readonly Dictionary<(int, int), long> s_Next = new Dictionary<(int, int), long>();
 	static readonly Dictionary<(int, int), int> s_Opened = new Dictionary<(int, int), int>();
@@ -26,6 +31,8 @@ public static class Shops
 	static readonly List<J> s_WheelNews = new List<J>();
 	static readonly Dictionary<int, int> s_GoldCalls = new Dictionary<int, int>();
 	static readonly Dictionary<(int, DateTime), int> s_TopPrizes = new Dictionary<(int, DateTime), int>();
+	// the tavern's heroes' ranking: the soul stones each player drew from the soul box
+	static readonly Dictionary<int, int> s_SoulPoints = new Dictionary<int, int>();
 
 	public static void Register()
 	{
@@ -311,17 +318,18 @@ public static class Shops
 		return Drawn(p, Lot(p, n, type == 1));
 	}
 
-	// the soul box (open from the VIP level whose vip_info SoulBoxOpen is 0 or more): soul stones of its heroes, for
-	// DrawCardPrice[4] diamonds, ten for [8]
+	// the soul box (open from the VIP level whose vip_info SoulBoxOpen is 0 or more, and to all while the tavern's heroes
+	// come): soul stones of its heroes, for DrawCardPrice[4] diamonds, ten for [8]; each counts a point in the ranking
 	static J SoulBoxDraw(Req q)
 	{
 		Player p = q.P;
 		int combo = q.Int("combo");
 		int[] price = Tables.Ints(ConfigRow(), "DrawCardPrice");
-		if (Tables.Int(Vip(p.VipLv), "SoulBoxOpen") < 0 || price.Length < 9)
+		if (Tables.Int(Vip(p.VipLv), "SoulBoxOpen") < 0 && Program.Now >= s_End || price.Length < 9)
 			return Program.Err(1, "soul box closed");
 		if (!p.Spend(Player.Diamond, price[combo == 1 ? 8 : 4]))
 			return Program.Err(1, "not enough money");
+		s_SoulPoints[p.Pid] = SoulPoints(p) + (combo == 1 ? 10 : 1);
 		int[] heroes = SoulBox()[0];
 		return Drawn(p, Enumerable.Range(0, combo == 1 ? 10 : 1).Select(i =>
 		{
@@ -329,6 +337,16 @@ public static class Shops
 			return Take(p, i, spirit, 1);
 		}).ToList());
 	}
+
+	static int SoulPoints(Player p) => s_SoulPoints.TryGetValue(p.Pid, out int n) ? n : 0;
+
+	// the tavern's ranking (getranklist type 11): the players who drew from the soul box, by their points; the client
+	// reverses the list, so the most come last here
+	public static J SoulRanks(Req q) => Program.Ok(new J
+	{
+		["RankList"] = World.Players.Where(p => SoulPoints(p) > 0).OrderBy(SoulPoints).Select(p => new J { ["Name"] = p.Name, ["Point"] = SoulPoints(p) }).ToArray(),
+		["Point"] = SoulPoints(q.P),
+	});
 
 	// GameData's config (Json/GameData/config), one object
 	static JsonObject ConfigRow() => Tables.Load("config") as JsonObject;
@@ -348,16 +366,24 @@ public static class Shops
 	// the events this server runs, as InitPlayer sends them in Events: from a day before it started to a week after
 	public static List<J> Events()
 	{
-		long start = s_Start - 86400000L, end = s_Start + 7 * 86400000L;
-		J Event(int id) => new J { ["EventIndex"] = 1000 + id, ["EventID"] = id, ["StartTime"] = start, ["EndTime"] = end, ["Priority"] = 0, ["Name"] = "", ["Icon"] = "", ["Desc"] = "" };
-		List<JsonObject> items = Wares();
-		if (items.Count == 0)
+		J Event(int id) => new J { ["EventIndex"] = 1000 + id, ["EventID"] = id, ["StartTime"] = s_Start - 86400000L, ["EndTime"] = s_End, ["Priority"] = 0, ["Name"] = "", ["Icon"] = "", ["Desc"] = "" };
+		List<JsonObject> items = Wares(), heroes = Heroes();
+		if (items.Count == 0 || heroes.Count == 0)
 			return new List<J>();
-		J gift = Event(LoginGift), wheel = Event(BigWheel);
+		J gift = Event(LoginGift), wheel = Event(BigWheel), tavern = Event(TavernHeroes), guide = Event(Guide), hero = Event(NewHero);
 		// the login gift bag: three of the goods
 		gift["Param"] = new[] { new J { ["Param"] = 0, ["Desc"] = "", ["Reward"] = Enumerable.Range(0, 3).Select(i => Reward(items, i, 1)).ToArray() } };
 		wheel["Param"] = Slots();
-		return new List<J> { gift, wheel, Event(LuckyCat) };
+		// the tavern's heroes: the soul box's three, and the one on top
+		tavern["Param"] = SoulBox().Select(ids => new J { ["Param"] = 0, ["Desc"] = "", ["Reward"] = ids.Select(id => new J { ["id"] = id, ["count"] = 1 }).ToArray() }).ToArray();
+		// the packages: Desc "sprite|name|level", Param[3] "product|price"
+		guide["Param"] = s_Packages.Select(k => new J { ["Desc"] = k[0] + "|" + k[1] + "|" + k[2], ["Param"] = new[] { "", "", "", k[0] + "|" + k[3] } }).ToArray();
+		// the new hero: the last of hero_info's heroes that one may draw, its name, its description, its id for its icon
+		JsonObject last = heroes.OrderBy(h => Tables.Int(h, "ID")).Last();
+		hero["Name"] = last["Name"]?.ToString();
+		hero["Desc"] = last["Description"]?.ToString();
+		hero["Icon"] = Tables.Int(last, "ID").ToString();
+		return new List<J> { tavern, gift, guide, wheel, hero, Event(LuckyCat) };
 	}
 
 	// the luxury sign-in's rewards (InitPlayer's AwardEx, read by the day, 1 to 5): one of the goods a day, as many as the

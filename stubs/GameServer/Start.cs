@@ -230,11 +230,14 @@ public static class Start
 		["NextFreeTime"] = r.P.NextFreeTime, ["Marquees"] = Social.Marquees, ["Time"] = Program.Now,
 	};
 
-	// the power lists of rank_info (type 0 the team's power, 10 all heroes' power, each as the client sends its own; the
-	// other lists are not kept here and come empty); UI_RankList reverses the list it gets, so the strongest come last here
+	// the power lists of rank_info (type 0 the team's power, 10 all heroes' power, each as the client sends its own; 11 the
+	// tavern's, in Shops; the other lists are not kept here and come empty); UI_RankList reverses the list it gets, so the
+	// strongest come last here
 	static J Ranks(Req r)
 	{
 		bool all = r.Int("type") == 10;
+		if (r.Int("type") == 11)
+			return Shops.SoulRanks(r);
 		if (r.Int("type") != 0 && !all)
 			return Program.Ok(new J { ["RankList"] = new object[0], ["LastRank"] = 0, ["Point"] = 0 });
 		if (r.Int("fightpoint") > 0 && all)

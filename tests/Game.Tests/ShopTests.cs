@@ -44,7 +44,7 @@ public class ShopJobTests
 		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI", 300));
 	}
 
-	static void BackToMain(string back) => Assert.Contains("UI_MainUI", Run("click " + back, "wait 2"));
+	static void BackToMain(params string[] back) => Assert.Contains("UI_MainUI", Run(back.SelectMany(b => new[] { "click " + b, "wait 2" }).ToArray()));
 
 	// the "not enough diamonds" dialog, closed: the recharge screen is not taken
 	static void NoDiamonds()
@@ -119,6 +119,37 @@ public class ShopJobTests
 			Assert.Equal(coins, PlayerData.Coin);
 		}
 		ToMain();
+	}
+
+	// the tavern's heroes (an event): the soul box open to all with the ranking of its calls; a call for its diamonds brings
+	// a soul stone and a point, the player's name ranked with them (too few diamonds: the client's message); the event's page
+	// from the ranking shows its hero on top and the ranks' rewards
+	[Fact]
+	public void TavernHeroesRankTheSoulBoxCalls()
+	{
+		ToMainScreen();
+		string mine = GameData.GetLocalText("UI_Pubs_New", "selfpoints"), soul = Pubs + "jiuguan/MainItem3/chakananniu/anniu1";
+		int Points() => int.Parse(Tree().Split("wodejifen  \"" + mine)[1].Split('"')[0]);
+		// (the event's page, where it opens on the first entry, closed)
+		Run("click " + Main + "bottom/bottom1/1601/obj_btn", "wait 2", "click UI Root/UI_PubsActive/back", "click " + soul);
+		int points = Points(), diamonds = PlayerData.Diamond;
+		Run("click " + Call + "yige/linghun", "wait 8");
+		if (diamonds >= GameConfig.drawCardPrice[4])
+		{
+			Assert.Contains("\"" + ResWrapper.GetName(Came()) + "\"", WaitForAny("UI_PubsItem"));
+			Run("click UI Root/UI_PubsItem/btn/back/back_btn", "wait 2", "click " + soul);
+			Assert.Equal(points + 1, Points());
+			Assert.Contains("mingzi  \"" + PlayerData.NickName + "\"", Tree());
+			Assert.Equal(diamonds - GameConfig.drawCardPrice[4], PlayerData.Diamond);
+		}
+		else
+			NoDiamonds();
+		NTM_EventA tavern = PlayerData.EventsA.Single(e => e.EventID == 10);
+		string page = Run("click " + Pubs + "jifenpaihang/btn/s", "wait 1");
+		Assert.Contains("wzi_zi  \"" + HeroWrapper.FindHeroInfo(tavern.Param[1].Reward[0].id).Name + "\"", page);
+		Assert.Contains(string.Format(GameData.GetLocalText("UI_PubsActive", "Need"), GameData.GetSoulRankListRewardInfoByIndex(5).Param[0]), page);
+		Run("click UI Root/UI_PubsActive/back");
+		BackToMain(Pubs + "fanhui/liaolifanhui", Pubs + "fanhui/liaolifanhui");
 	}
 
 	// too little money: ten gold calls with too few diamonds give the "not enough diamonds" dialog; nothing is sent,
@@ -223,6 +254,22 @@ public class ShopJobTests
 		Assert.Contains("UI_Recharge", Run("click UI Root/UI_LuxuryReward/haohuaqiandao/items/ScrollView/1/get/1", "wait 2"));
 		Run("click UI Root/UI_Recharge/back/back_btn");
 		BackToMain("UI Root/UI_LuxuryReward/grayObj");
+	}
+
+	// the shopping guide (its entry while its packages are offered): a package at its price goes to the store, which
+	// answers unpaid: the package stays for sale, nothing comes
+	[Fact]
+	public void ShoppingGuidePackageIsAnsweredUnpaid()
+	{
+		ToMainScreen();
+		int diamonds = PlayerData.Diamond;
+		string price = "jiage_wz  \"₩" + UI_ShoppingGuide.s_ShoppingGuide.Param[0].Param[3].Split('|')[1] + "\"";
+		Assert.Contains(price, Run("click " + Main + "top/1610/obj_btn", "wait 2"));
+		Assert.Contains(price, Run("click UI Root/UI_ShoppingGuide/items/ScrollView/0/but/jiage", "wait 4"));
+		Assert.False(PlayerData.GetFlagByKeyAndId(UI_ShoppingGuide.s_ShoppingGuide.EventIndex, 0));
+		Assert.Equal(diamonds, PlayerData.Diamond);
+		// (the big event or the new hero that the game shows after the guide, where they show, closed)
+		BackToMain("UI Root/UI_ShoppingGuide/back", "UI Root/UI_BigEvent/X", "UI Root/UI_NewHero/close");
 	}
 
 	// the packages: VIP 0's package of the week is bought for its diamonds (or the "not enough diamonds" dialog), VIP 1's

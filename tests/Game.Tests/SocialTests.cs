@@ -199,6 +199,10 @@ public class SocialTests
 			"input " + Name + "search_dialog/name Renamed17", "click " + Name + "search_btn/search_btn", "wait 1");
 		Assert.Contains("wanjiaming_wenzi  \"Renamed17\"", GameHarness.Run("tree"));
 		Assert.Contains("name_lbl  \"Renamed17\"", GameHarness.Run("click UI Root/UI_MyPlayerInfo/fanhui/back", "wait 2", "tree"));
+		// there the game offers its shopping guide, once; closed, the new hero of the server's event follows (its name), closed
+		string newHero = HeroWrapper.FindHeroInfo(int.Parse(UI_NewHero.s_Events[0].Icon)).Name;
+		Assert.Contains("name  \"" + newHero + "\"", GameHarness.Run("click UI Root/UI_ShoppingGuide/back", "wait 2", "tree"));
+		GameHarness.Run("click UI Root/UI_NewHero/close", "wait 1");
 	}
 
 	// sharing (no screen of the game opens it: through the game's own classes): the stage's share card shows the
