@@ -1,8 +1,8 @@
 // Stand-in for the game's server: the arena's ladder and its fights, the expedition's stops and the gold robbery's
 // islands. The ladder's first ranks are robots built from the tables (names from random_nickname_info, heroes from
 // hero_info, stronger the higher they stand); players join it below them. The server decides an arena fight as Game.cs
-// does: the side with the higher fight point wins. The expedition's stops and the islands around a player are robots at
-// its level; the client fights them and reports the outcome.
+// does: the side with the higher fight point wins. The expedition's stops are robots a level under the player's, the
+// islands around a player robots at its level; the client fights them and reports the outcome.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -179,7 +179,8 @@ public static class Pvp
 		};
 	}
 
-	// the expedition's fifteen stops: robots at the player's level, one hero more every third stop
+	// the expedition's fifteen stops: robots a level under the player's (the first, one hero, may be the player's own main
+	// hero: at its level the fight would be chance), one hero more every third stop
 	public const int Stops = 15;
 
 	static int Schedule(Player p) => s_Schedule.TryGetValue(p, out int n) ? n : 0;
@@ -187,7 +188,7 @@ public static class Pvp
 	static Player Foe(Player p)
 	{
 		if (!s_Expedition.ContainsKey(p) && Schedule(p) < Stops)
-			s_Expedition[p] = Robot(s_NextRobot++, p.Level, 1 + Schedule(p) / 3);
+			s_Expedition[p] = Robot(s_NextRobot++, Math.Max(1, p.Level - 1), 1 + Schedule(p) / 3);
 		return s_Expedition.TryGetValue(p, out Player foe) ? foe : null;
 	}
 

@@ -114,7 +114,7 @@ public class GuildTests
 			"click UI Curtain/UI_Formation_Hero/zhengxiing/touchPanel/1/jiahao", "wait 1",
 			"click UI Curtain/UI_Formation_Hero/UI_HeroFormation/fang/xingxi/ScrollView/" + HeroWrapper.GetHeroByIndex(1).id, "wait 1",
 			"click UI Curtain/UI_BattleChooseLv3/gonghui/chuji/chuji_button2");
-		Assert.Contains("shsz  \"420\"", GameHarness.WaitFor("UI_UnionBattleEnd", 120));
+		Assert.Contains("shsz  \"420\"", GameHarness.WaitFor("shsz", 120));
 		Assert.Equal(3, UI_GuildBattle.GetStageState(6001).stage_state);
 		Run("click UI Root/UI_UnionBattleEnd/jixumaoxian/zhizuoyici");
 		GameHarness.WaitFor("UI_GuildBattle");

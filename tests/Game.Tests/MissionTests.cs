@@ -205,7 +205,9 @@ public class MissionJobTests
 		string tree = Run("click " + Top + "1806/obj_btn", "wait 1");
 		Assert.Contains("\"Gold cave\"", tree);
 		Assert.Contains("\"Open every day\"", tree);
-		Assert.Contains("\"Needs level 10.\"", GameHarness.Run("click UI Root/UI_Activity/fuben/ScrollView/item0", "tree"));
+		// (the stages open on the day come first: the one that needs level 10, where it is in the list)
+		string locked = System.Text.RegularExpressions.Regex.Match(tree, "(item\\d+)  \\[button\\]\\s+fubenming_wenzi  \"[^\"]*\"\\s+shuoming_wenzi  \"[^\"]*\"\\s+shuoming_wenzi2  \"Needs level 10.\"").Groups[1].Value;
+		Assert.Contains("tishiyu  \"Needs level 10.\"", GameHarness.Run("click UI Root/UI_Activity/fuben/ScrollView/" + locked, "tree"));
 		Run("click UI Root/UI_Activity/back");
 		tree = Run("click " + Top + "1807/obj_btn", "wait 1");
 		Assert.Contains("\"Border patrol\"", tree);
