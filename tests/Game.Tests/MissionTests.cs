@@ -206,7 +206,7 @@ public class MissionJobTests
 		Assert.Contains("\"Gold cave\"", tree);
 		Assert.Contains("\"Open every day\"", tree);
 		string training = System.Text.RegularExpressions.Regex.Match(tree, "(item\\d+)  \\[button\\]\n *fubenming_wenzi  \"Training grounds\"").Groups[1].Value;
-		Assert.Contains("\"Needs level 10.\"", GameHarness.Run("click UI Root/UI_Activity/fuben/ScrollView/" + training, "tree"));
+		Assert.Contains("tishiyu  \"Needs level 10.\"", GameHarness.Run("click UI Root/UI_Activity/fuben/ScrollView/" + training, "tree"));
 		Run("click UI Root/UI_Activity/back");
 		tree = Run("click " + Top + "1807/obj_btn", "wait 1");
 		Assert.Contains("\"Border patrol\"", tree);
