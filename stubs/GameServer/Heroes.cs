@@ -298,7 +298,17 @@ public static class Heroes
 			c.Star++;
 			return true;
 		});
-		r["/game/hero/cannonlvup"] = q => WithCannon(q, c =>
+		// the castle's research (no onekey): a fifth of the way for its step's cost (cannon_cost_info by progress and star), past
+		// the fifth a star and the way anew
+		r["/game/hero/cannonlvup"] = q => !q.Has("onekey") ? WithCannon(q, c =>
+		{
+			int[] cost = Tables.Ints(Tables.Rows("cannon_cost_info").Find(e => Tables.Int(e, "ID") == c.id && Tables.Int(e, "Progress") == c.level && Tables.Int(e, "Star") == c.Star), "CostInfo");
+			if (cost.Length < 4 || !q.P.SpendAll(new[] { new[] { cost[0], cost[1] }, new[] { cost[2], cost[3] } }))
+				return false;
+			c.Star += c.level == 5 ? 1 : 0;
+			c.level = c.level == 5 ? 0 : c.level + 1;
+			return true;
+		}) : WithCannon(q, c =>
 		{
 			JsonObject info = Tables.Row("cannon_info", "ID", c.id);
 			int n = 0;

@@ -189,8 +189,20 @@ public class PvpTests
 	[Fact]
 	public void CastleShowsTheDefenceTeamAndCannons()
 	{
-		const string Def = "UI Root/UI_RobGoldFormationDefence/";
+		const string Def = "UI Root/UI_RobGoldFormationDefence/", Info = Def + "fang/UI_RobGoldCannonInfo/";
 		CampaignTests.ToMainScreen();
+		// the castle lists cannons not owned too but opens owned ones only: the ballista unlocked first on the expedition's screen
+		if (HeroWrapper.GetCannonById(80001) == null)
+		{
+			GameHarness.Run("click UI Root/UI_MainUI/bottom/flex/flex_btn");
+			GameHarness.WaitFor("map_01");
+			GameHarness.Run("click worldmap/map_01/Expedition");
+			GameHarness.WaitFor("fangyukeji");
+			GameHarness.Run("click UI Root/UI_Expedition/zhiliao/shangzhenbutton/fangyukeji", "wait 2", "click UI Root/UI_CannonInfo/fang/huopaofenye/0/80001");
+			GameHarness.WaitFor("dengshu");
+			GameHarness.Run("wait 2", "click UI Root/UI_CannonInfo/fanhui/btn_fanhui", "wait 2", "click UI Root/UI_Expedition/fanhui/btn_fanhui", "wait 2", "click UI Root/UI_WorldMap/fanhui/liaolifanhui");
+			GameHarness.WaitFor("UI_MainUI");
+		}
 		GameHarness.Run("click " + Main + "1902/obj_btn");
 		GameHarness.WaitFor("btn_pf");
 		GameHarness.Run("click UI Curtain/uiParent/shangzhenbutton/chengbao");
@@ -201,6 +213,16 @@ public class PvpTests
 		Assert.Contains("\"" + GameData.GetLocalText("UI_Formation_DefenseRobGold", "FirstLineUp") + "\"", GameHarness.Run("tree"));
 		GameHarness.Run("wait 3", "click " + Def + "fanhui/btn_fanhui", "wait 1", "click " + Def + "bottom1/fangyukeji");
 		Assert.Contains("mingzi  \"Ballista\"", GameHarness.WaitFor("Ballista"));
+		// its research page: the way gone (a fifth a level), the step's gold and parts; without the parts the client's message
+		GameHarness.Run("wait 1", "click " + Def + "80001");
+		NTM_Hero ballista = HeroWrapper.GetCannonById(80001);
+		string page = GameHarness.WaitFor("yanjiu_but");
+		Assert.Contains("xuetiao2_wenzi  \"" + ballista.level * 20 + "%\"", page);
+		Assert.Contains("xiaohao_shuzi1  \"x" + ballista.Star * (ballista.level + 1) + "\"", page);
+		GameHarness.Run("click " + Info + "yanjiu_but/anniu", "wait 1");
+		Assert.Contains("\"" + string.Format(GameData.GetLocalText("UI_RobGoldCannonInfo", "LackItem2"), GameData.GetLocalText("UI_RobGoldCannonInfo", "LevelUp"), "Ballista parts") + "\"", GameHarness.Run("tree"));
+		Assert.Equal(ballista.level, HeroWrapper.GetCannonById(80001).level);
+		GameHarness.Run("wait 3");
 		GameHarness.Run("click " + Def + "fanhui/btn_fanhui", "wait 1", "click " + Def + "fanhui/btn_fanhui");
 		GameHarness.WaitFor("btn_pf");
 		GameHarness.Run("wait 2", "click UI Curtain/uiParent/fanhui/btn_fanhui");
