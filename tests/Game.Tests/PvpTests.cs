@@ -62,6 +62,10 @@ public class PvpTests
 				if (info.RewardID[i] == 50002)
 					bottle += info.RewardNum[i];
 		}
+		// the bottle on the map tells what it holds (its dialog, closed again)
+		GameHarness.Run("click UI Curtain/piaoliuping/0/piaoliu_zhong");
+		Assert.Contains("\"" + GameData.GetDriftBottleInfo(PlayerData.DriftBottle[0].id).Description + "\"", GameHarness.WaitFor("UI_DriftBottleConfirm"));
+		Assert.DoesNotContain("UI_DriftBottleConfirm", GameHarness.Run("click UI Curtain/UI_DriftBottleConfirm/huodejiangli/close", "wait 1", "tree"));
 		GameHarness.Run("click UI Root/UI_RobGold/0/pathFinding/btn_pf", "click UI Curtain/uiParent/uiHeadTip/0/zhenchabutton/zhuangbei");
 		Assert.Contains("dyzl2_shuzi  \"Sweep ticket\"", GameHarness.WaitFor("ksjg_button"));
 		GameHarness.Run("click " + List, "wait 1", "click " + Attack + "PanelParen/gong/xingxi/ScrollView/10001", "click " + List, "wait 1", "click " + Attack + "ksjg_button/ksjg");
@@ -150,6 +154,18 @@ public class PvpTests
 		string expedition = GameHarness.WaitFor("btn_pf");
 		Assert.Contains("cost3  \"1/15\"", expedition);
 		Assert.Contains("team_wenzi  \"30\"", expedition);
+		// the drift bottle past the won stop: its reward, then its opening view, opened again for the diamonds shown, and left
+		int coin = PlayerData.Coin, diamond = PlayerData.Diamond;
+		GameHarness.Run("click UI Root/UI_Expedition/zhongxin/0/piaoliuping/piaoliuping");
+		GameHarness.WaitFor("UI_MissionDialog");
+		Assert.True(PlayerData.Coin == coin + 2000 || PlayerData.Diamond == diamond + 20);
+		GameHarness.Run("wait 1", "click UI Root/UI_MissionDialog/get/get_btn");
+		Assert.Contains("cost_lbl  \"10\"", GameHarness.WaitFor(GameData.GetLocalText("UI_OpenDrift", "discoverDrift")));
+		diamond = PlayerData.Diamond;
+		GameHarness.Run("click UI Root/Pobj/UI_OpenDrift/btn/btn4");
+		Assert.Contains(GameData.GetLocalText("UI_OpenDrift", "getReward"), GameHarness.WaitFor(GameData.GetLocalText("UI_OpenDrift", "getReward")));
+		Assert.True(PlayerData.Diamond == diamond - 10 || PlayerData.Diamond == diamond - 10 + 20);
+		GameHarness.Run("click UI Root/Pobj/UI_OpenDrift/btn/likai_btn", "wait 1");
 		GameHarness.Run("wait 2", "click UI Root/UI_Expedition/fanhui/btn_fanhui");
 		GameHarness.WaitFor("liaolifanhui");
 		GameHarness.Run("wait 2", "click UI Root/UI_WorldMap/fanhui/liaolifanhui");

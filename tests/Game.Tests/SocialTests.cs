@@ -319,40 +319,6 @@ public class SocialTests
 		Assert.DoesNotContain("UI_Share", GameHarness.Run("tree"));
 	}
 
-	// drift bottles, through the game's own classes as the expedition and the plunder map call them (both screens open
-	// them by a click: the expedition's once the island before the bottle is won, which would move on the expedition that
-	// its own test starts from the first island; the plunder map's once its islands are drawn, which stay at the level of
-	// that visit while the robbery's test reads them at the player's level): an expedition bottle's first opening is free
-	// and gives its rewards; opening it again costs the diamonds shown and shows the rewards; a bottle on the plunder map
-	// tells what it holds
-	[Fact]
-	public void RewardsOfDriftBottles()
-	{
-		MainScreen();
-		if (PlayerData.Diamond < 10)
-			MailItemsAreTaken();
-		int coin = PlayerData.Coin, diamond = PlayerData.Diamond;
-		List<int> got = null;
-		UI_Expedition.DoDrift(0, (index, ids, nums) => got = nums);
-		GameHarness.Run("wait 1");
-		Assert.True(got.Count == 1 && (PlayerData.Coin == coin + 2000 || PlayerData.Diamond == diamond + 20));
-		diamond = PlayerData.Diamond;
-		UI_OpenDrift.CreateOpenDrift(0, 0, 1);
-		string open = GameHarness.Run("wait 1", "tree");
-		Assert.Contains(Text("UI_OpenDrift", "discoverDrift"), open);
-		Assert.Contains("cost_lbl  \"10\"", open);
-		string again = GameHarness.Run("click UI Root/Pobj/UI_OpenDrift/btn/btn4", "wait 2", "tree");
-		Assert.Contains(Text("UI_OpenDrift", "getReward"), again);
-		Assert.True(PlayerData.Diamond == diamond - 10 || PlayerData.Diamond == diamond - 10 + 20);
-		GameHarness.Run("click UI Root/Pobj/UI_OpenDrift/btn/likai_btn", "wait 1");
-
-		UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(UI_DriftBottleConfirm.GetResName(), () => UIManager.GetDriftBottleConfirm().InitData(0, null)));
-		string bottle = GameHarness.Run("wait 1", "tree");
-		Assert.Contains("\"" + GameData.GetDriftBottleInfo(PlayerData.DriftBottle[0].id).Description + "\"", bottle);
-		GameHarness.Run("click UI Curtain/UI_DriftBottleConfirm/huodejiangli/close", "wait 1");
-		Assert.DoesNotContain("UI_DriftBottleConfirm", GameHarness.Run("tree"));
-	}
-
 	// the server's rules the jobs rest on, as a second client meets them
 	[Fact]
 	public void ServerRulesOfMailFriendsNoticesNamesAndBottles()
