@@ -86,6 +86,10 @@ public class PvpTests
 		string map = GameHarness.WaitFor("btn_pf");
 		Assert.Equal(gold + take + bottle, PlayerData.Coin);
 		Assert.Contains("lbl  \"" + (gold + take + bottle) + "\"", map);
+		// the exploit titles from the map's button (opened bare from there), closed again
+		GameHarness.Run("click UI Curtain/uiParent/shengyu/jiemiananniu/gongxunjl");
+		Assert.Contains("UI_RobHonor", GameHarness.WaitFor("UI_RobHonor"));
+		Assert.DoesNotContain("UI_RobHonor", GameHarness.Run("click UI Curtain/UI_RobHonor/back", "wait 1", "tree"));
 		GameHarness.Run("wait 2", "click UI Curtain/uiParent/fanhui/btn_fanhui");
 		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
 	}
@@ -154,6 +158,14 @@ public class PvpTests
 		string expedition = GameHarness.WaitFor("btn_pf");
 		Assert.Contains("cost3  \"1/15\"", expedition);
 		Assert.Contains("team_wenzi  \"30\"", expedition);
+		// the honor titles from the expedition's button: the player's honor on its row, closed again
+		GameHarness.Run("click UI Root/UI_Expedition/youbian/meiri");
+		Assert.Contains("xuetiao1_wenzi  \"" + (PlayerData.Honor + (int)(PlayerData.TotalHonor * 0.08f)) + "/", GameHarness.WaitFor("xuetiao1_wenzi"));
+		Assert.DoesNotContain("UI_RobHonor", GameHarness.Run("click UI Curtain/UI_RobHonor/back", "wait 1", "tree"));
+		// the clear screen comes after all fifteen stops are won (too long a road here): opened by the game's own call with a reward
+		UI_ClearExpedition.CreateUI(new System.Collections.Generic.List<int> { 50002 }, new System.Collections.Generic.List<int> { 2000 });
+		Assert.Contains("num  \"x2000\"", GameHarness.WaitFor("x2000"));
+		Assert.DoesNotContain("UI_ClearExpedition", GameHarness.Run("click UI Root/UI_ClearExpedition/jixumaoxian/siliao", "wait 1", "tree"));
 		// the drift bottle past the won stop: its reward, then its opening view, opened again for the diamonds shown, and left
 		int coin = PlayerData.Coin, diamond = PlayerData.Diamond;
 		GameHarness.Run("click UI Root/UI_Expedition/zhongxin/0/piaoliuping/piaoliuping");
