@@ -35,6 +35,15 @@ public class PvpTests
 		arena = GameHarness.WaitFor("cost1  \"4/5\"");
 		Assert.Contains("mingci  \"Rank 20\"", arena);
 		Assert.Contains("cost1  \"4/5\"", arena);
+		// the war report lists the fight; the daily rewards show the player's band; the best-rank rewards the best rank
+		GameHarness.Run("click UI Root/UI_Arena/shuoming/zhanbao/zhanbao");
+		Assert.Contains("gaojiqishi  \"BoldAshFox\"", GameHarness.WaitFor("gaojiqishi"));
+		GameHarness.Run("wait 1", "click UI Root/UI_ArenaReport/guanbi", "wait 1", "click UI Root/UI_Arena/jiemiananniu/meirijiangl");
+		Assert.Contains("paiming  \"Your rank: 20\"", GameHarness.WaitFor("Your rank"));
+		GameHarness.Run("wait 1", "click UI Root/UI_ArenaRank/guanbi", "wait 1", "click UI Root/UI_Arena/jiemiananniu/chakanjiangl");
+		Assert.Contains("inputID  \"Best rank: " + PlayerData.ArenaTopRank + "\"", GameHarness.WaitFor("Best rank"));
+		GameHarness.Run("wait 1", "click UI Root/UI_ArenaRankReward/back/back_btn");
+		GameHarness.WaitFor("three19");
 		GameHarness.Run("click UI Root/UI_Arena/fanhui/liaolifanhui");
 		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
 	}
