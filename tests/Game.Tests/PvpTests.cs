@@ -35,6 +35,11 @@ public class PvpTests
 		arena = GameHarness.WaitFor("cost1  \"4/5\"");
 		Assert.Contains("mingci  \"Rank 20\"", arena);
 		Assert.Contains("cost1  \"4/5\"", arena);
+		// the top of the tower: the first's page (its name, its rank), closed back to the arena
+		GameHarness.Run("click UI Root/UI_Arena/qiansanming/jinse/1", "wait 3", "click ArenaItem/Arena_tower/Arena_tower2/pos0/ten1");
+		Assert.Contains("paiming_weizi  \"Rank: 1\"", GameHarness.WaitFor("paiming_weizi"));
+		GameHarness.Run("wait 1", "click UI Root/UI_ArenaInfo/fanhui/fanhui");
+		GameHarness.WaitFor("zhanbao  [button]");
 		// the war report lists the fight; the daily rewards show the player's band; the best-rank rewards the best rank
 		GameHarness.Run("click UI Root/UI_Arena/shuoming/zhanbao/zhanbao");
 		Assert.Contains("gaojiqishi  \"BoldAshFox\"", GameHarness.WaitFor("gaojiqishi"));
