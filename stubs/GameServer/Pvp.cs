@@ -411,7 +411,7 @@ public static class Pvp
 		if (me.PvPPower <= 0)
 			return Program.Err(1, "no arena tries");
 		me.PvPPower--;
-		int myRank = Rank(me), foeRank = Rank(foe);
+		int myRank = Rank(me), foeRank = Rank(foe), top = TopRank(me);
 		bool win = me.FightPoint >= foe.FightPoint;
 		J replay = new J
 		{
@@ -425,6 +425,8 @@ public static class Pvp
 			Ladder[foeRank - 1] = me;
 			Ladder[myRank - 1] = foe;
 		}
+		// a new best rank: a diamond for each place above the old best (the client's rank-up popup)
+		me.Give(Player.Diamond, top - Rank(me));
 		me.ArenaPoint += win ? 2 : 1;
 		Game.Report(replay);
 		return Program.Ok(new J { ["Rank"] = Rank(me), ["TopRank"] = TopRank(me), ["PvPCD"] = 0, ["ArenaPoint"] = me.ArenaPoint, ["replay"] = replay });

@@ -30,7 +30,9 @@ public class PvpTests
 		string end = GameHarness.WaitFor("jingjichang", 300);
 		Assert.Contains("title  \"" + GameData.GetLocalText("UI_PVPBattleEnd", "Win") + "\"", end);
 		Assert.Contains("shuju  \"20\"", end);
-		GameHarness.Run("wait 2", "click UI Root/UI_PVPBattleEnd/jixumaoxian/zhizuoyici");
+		// a new best rank: the rank-up popup with its diamond, closed
+		Assert.Contains("expNum  \"1\"", GameHarness.WaitFor("jiangli_shuzi  \"1\""));
+		GameHarness.Run("wait 1", "click UI Root/UI_ArenaRankUp/jixumaoxian/zhizuoyici", "wait 1", "click UI Root/UI_PVPBattleEnd/jixumaoxian/zhizuoyici");
 		GameHarness.WaitFor("three19");
 		arena = GameHarness.WaitFor("cost1  \"4/5\"");
 		Assert.Contains("mingci  \"Rank 20\"", arena);
