@@ -30,11 +30,27 @@ public class PvpTests
 		string end = GameHarness.WaitFor("jingjichang", 300);
 		Assert.Contains("title  \"" + GameData.GetLocalText("UI_PVPBattleEnd", "Win") + "\"", end);
 		Assert.Contains("shuju  \"20\"", end);
-		GameHarness.Run("wait 2", "click UI Root/UI_PVPBattleEnd/jixumaoxian/zhizuoyici");
+		// a new best rank: the rank-up popup with its diamond, closed
+		Assert.Contains("expNum  \"1\"", GameHarness.WaitFor("jiangli_shuzi  \"1\""));
+		GameHarness.Run("wait 1", "click UI Root/UI_ArenaRankUp/jixumaoxian/zhizuoyici", "wait 1", "click UI Root/UI_PVPBattleEnd/jixumaoxian/zhizuoyici");
 		GameHarness.WaitFor("three19");
 		arena = GameHarness.WaitFor("cost1  \"4/5\"");
 		Assert.Contains("mingci  \"Rank 20\"", arena);
 		Assert.Contains("cost1  \"4/5\"", arena);
+		// the top of the tower: the first's page (its name, its rank), closed back to the arena
+		GameHarness.Run("click UI Root/UI_Arena/qiansanming/jinse/1", "wait 3", "click ArenaItem/Arena_tower/Arena_tower2/pos0/ten1");
+		Assert.Contains("paiming_weizi  \"Rank: 1\"", GameHarness.WaitFor("paiming_weizi"));
+		GameHarness.Run("wait 1", "click UI Root/UI_ArenaInfo/fanhui/fanhui");
+		GameHarness.WaitFor("zhanbao  [button]");
+		// the war report lists the fight; the daily rewards show the player's band; the best-rank rewards the best rank
+		GameHarness.Run("click UI Root/UI_Arena/shuoming/zhanbao/zhanbao");
+		Assert.Contains("gaojiqishi  \"BoldAshFox\"", GameHarness.WaitFor("gaojiqishi"));
+		GameHarness.Run("wait 1", "click UI Root/UI_ArenaReport/guanbi", "wait 1", "click UI Root/UI_Arena/jiemiananniu/meirijiangl");
+		Assert.Contains("paiming  \"Your rank: 20\"", GameHarness.WaitFor("Your rank"));
+		GameHarness.Run("wait 1", "click UI Root/UI_ArenaRank/guanbi", "wait 1", "click UI Root/UI_Arena/jiemiananniu/chakanjiangl");
+		Assert.Contains("inputID  \"Best rank: " + PlayerData.ArenaTopRank + "\"", GameHarness.WaitFor("Best rank"));
+		GameHarness.Run("wait 1", "click UI Root/UI_ArenaRankReward/back/back_btn");
+		GameHarness.WaitFor("three19");
 		GameHarness.Run("click UI Root/UI_Arena/fanhui/liaolifanhui");
 		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
 	}
