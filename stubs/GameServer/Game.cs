@@ -247,7 +247,7 @@ public static class Game
 		return Program.Ok(new J
 		{
 			["id"] = Pvp.IsRobot(p) ? 0 : p.Pid, ["Lv"] = p.Level, ["Viplv"] = p.VipLv, ["Leader"] = p.Main.id, ["Rare"] = p.Main.Rare, ["Title"] = p.Title, ["Name"] = p.Name, ["Guild"] = "",
-			["GuildName"] = "", ["GuildIcon"] = "", ["Rank"] = Pvp.Rank(p), ["Win"] = 0, ["Worship"] = 0, ["Exploit"] = p.Exploit,
+			["GuildName"] = "", ["GuildIcon"] = "", ["Rank"] = Pvp.Ladder.IndexOf(p) + 1, ["Win"] = 0, ["Worship"] = 0, ["Exploit"] = p.Exploit,
 			["targetinfo"] = TargetInfo(p, p.PvPLineup, p.PvPLeader), ["FightPoint"] = p.FightPoint,
 		});
 	}

@@ -113,6 +113,11 @@ public class SocialTests
 		Assert.Contains("friend_number_lbl  \"1/", friends);
 		GameHarness.Run("click " + Friend + "items/ScrollView/Item0/get/get_btn", "wait 1");
 		Assert.Contains("\"GiftCount\":1", other.Post("/game/friend/getfriend", ""));
+		string page = GameHarness.Run("click " + Friend + "items/ScrollView/Item0/iconInfo/icon", "wait 3", "tree");
+		Assert.Contains("wanjiamingzi_wenzi  \"Friend17\"", page);
+		string kk = GameHarness.Run("click UI Root/UI_FriendInfo/fanhui/fanhui", "wait 3", "click " + Friend + "yoaqing_btn/but_hua", "wait 2", "tree");
+		Assert.Contains("jlu_lbl  " + string.Format(Text("UI_InviteKKFriend", "rewardTitle"), 1), kk);
+		GameHarness.Run("click UI Root/UI_InviteKKFriend/bg/close", "wait 1");
 		GameHarness.Run("click " + Friend + "back/back_btn", "wait 1");
 		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
 	}
@@ -126,7 +131,11 @@ public class SocialTests
 		Other other = new Other("Talker17");
 		other.Post("/game/chat/worldchat", "content=Hi there");
 		const string Chat = Main + "UI_Chat/liaotian/";
-		Assert.Contains("content  \"Hi there\"", GameHarness.Run("click " + Main + "UI_Chat/flex/btn_notice_flex", "wait 2", "tree"));
+		string hi = GameHarness.Run("click " + Main + "UI_Chat/flex/btn_notice_flex", "wait 2", "tree");
+		Assert.Contains("content  \"Hi there\"", hi);
+		string row = System.Text.RegularExpressions.Regex.Match(hi, "\n *(\\d+)\n(?:.*\n){4} *content  \"Hi there\"").Groups[1].Value;
+		Assert.Contains("name_lbl  \"Talker17\"", GameHarness.Run("click " + Chat + "items_list/ScrollView/" + row + "/touxiangshijian/icon", "wait 2", "tree"));
+		GameHarness.Run("click UI Root/UI_AddFriendsDialog/guanbi", "wait 1");
 		Assert.Contains(Text("UI_Chat", "NeedContent"), GameHarness.Run("click " + Chat + "shijie/send_btn", "tree"));
 		string sent = GameHarness.Run("wait 3", "input " + Chat + "shurulan/disframe Hello", "click " + Chat + "shijie/send_btn", "wait 1", "tree");
 		Assert.Contains("content  \"Hello\"", sent);
@@ -178,6 +187,9 @@ public class SocialTests
 		MainScreen();
 		GameHarness.Run("click " + Main + "top/1703/obj_btn", "wait 3");
 		string ranks = GameHarness.Run("click UI Root/UI_RankList/items1/ScrollView/2/da/anniu", "wait 3", "tree");
+		System.Text.RegularExpressions.Match foe = System.Text.RegularExpressions.Regex.Match(ranks, "\n *(\\d+)  \\[button\\]\n(?:.*\n){4} *gonghuiming1  \"(?!" + PlayerData.NickName + "\")([^\"]*)\"");
+		Assert.Contains("name_lbl  \"" + foe.Groups[2].Value + "\"", GameHarness.Run("click UI Root/UI_RankList/items/ScrollView/" + foe.Groups[1].Value, "wait 2", "tree"));
+		GameHarness.Run("click UI Root/UI_AddFriendsDialog/guanbi", "wait 1");
 		Assert.Contains("gonghuiming1  \"" + PlayerData.NickName + "\"", ranks);
 		Assert.DoesNotContain(Text("UI_RankList", "NotOnRank"), ranks);
 		GameHarness.Run("click UI Root/UI_RankList/guanbi", "wait 1");
