@@ -266,7 +266,7 @@ public class BattleBuff
     {
         if (bApply)
         {
-            // Only interrupt flags below BREAKFOG can be made immune. EffectParam[0] is a bit mask
+            // Only interrupt flags below INTERRUPT_TYPE_SCENE can be made immune. EffectParam[0] is a bit mask
             // over those flags.
             for (int i = 0; i < (int)BuffInterruptType.INTERRUPT_TYPE_SCENE; i++)
             {

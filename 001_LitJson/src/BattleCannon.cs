@@ -264,7 +264,7 @@ public class BattleCannon : BattleObject
 		// Index 0, the normal attack, is left out of the weighted draw.
 		for(int i=1; i<m_Skills.Count; ++i)
 		{
-			// Skills on cooldown are left out only when picking SPELL. Other skill types ignore
+			// Skills on cooldown are left out only when picking SKILL_TYPE_AUTO. Other skill types ignore
 			// m_SkillCD.
 			if(skilltype == (int)SkillType.SKILL_TYPE_AUTO && m_SkillCD.ContainsKey(m_Skills[i].SkillID))
 				continue;
@@ -277,7 +277,7 @@ public class BattleCannon : BattleObject
 			availSkills.Add(m_Skills[i]);
 		}
 
-		// With no weight to draw from, types up to SPELL fall back to the normal attack. Higher
+		// With no weight to draw from, types up to SKILL_TYPE_AUTO fall back to the normal attack. Higher
 		// types return an empty list.
 		if(totalweight == 0 && skilltype <= (int)SkillType.SKILL_TYPE_AUTO)
 		{

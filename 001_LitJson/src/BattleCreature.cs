@@ -314,7 +314,7 @@ public class BattleCreature : BattleObject
 	{
 		List<OwnSkill> choiceSkills = new List<OwnSkill>();
 		if(skilltype == (int)SkillType.SKILL_TYPE_AUTO && specificskill != null) {
-			// A SkillCD of 0 or less at call time fires immediately. Otherwise each SPELL request
+			// A SkillCD of 0 or less at call time fires immediately. Otherwise each SKILL_TYPE_AUTO request
 			// lowers it by one until it reaches 0.
 			if(specificskill.SkillCD > 0)
 				specificskill.SkillCD--;

@@ -421,7 +421,7 @@ public class BattleSpell
 		
 		BattleMain.DebugLog("HitRand");
 		
-		// Hit chance starts at PERCENT_BASE plus the skill bonus. With STATE_CANTMISS it drops
+		// Hit chance starts at PERCENT_BASE plus the skill bonus. With UNIT_STATE_BLIND it drops
 		// back to just the bonus, and the roll misses when it is >= hitrate.
 		float hitrate = SkillData.HitAddition + (int)ObjectFields.PERCENT_BASE;
 		if (Caster.HasState((uint)UnitSpecialStates.UNIT_STATE_BLIND))

@@ -155,7 +155,7 @@ public class FormationCtrl : MonoBehaviour
         m_uiFormation.CreateModelCallback();
     }
     //根据阵容id创建模型
-    private void createModel(NTM_LineUp hero, int index)
+    private void createModel(NTM_LineUp hero, int index, System.Action loaded = null)
     {
         string hero3Dpath = string.Empty;
         // Ids from 80000 upward take the cannon path and skip the weapon change.
@@ -185,6 +185,10 @@ public class FormationCtrl : MonoBehaviour
                     m_HeroModelArr[index].transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, 0f));
                     m_HeroModelArr[index].transform.localScale = localScale;
                     UICommon.SetLayerWithChild(transform.Find("GroundPoints/Points_0" + (index + 1)).gameObject, gameObject.layer);
+                    if (loaded != null)
+                    {
+                        loaded();
+                    }
                     return;
                 }));
     }
@@ -266,14 +270,15 @@ public class FormationCtrl : MonoBehaviour
             {
                 Destroy(transform.Find("GroundPoints/Points_0" + posIndex).Find("model").gameObject);
             }
-            createModel(hero, posIndex - 1);
-            // createModel loads asynchronously, so m_HeroModelArr may still hold the old, already
-            // destroyed entry at this point.
-            UICommon.SetLayerWithChild(m_HeroModelArr[posIndex - 1], gameObject.layer);
-            if (callback != null)
+            // createModel loads asynchronously, so the new entry of m_HeroModelArr is read once its load ends.
+            createModel(hero, posIndex - 1, () =>
             {
-                callback(posIndex - 1);
-            }
+                UICommon.SetLayerWithChild(m_HeroModelArr[posIndex - 1], gameObject.layer);
+                if (callback != null)
+                {
+                    callback(posIndex - 1);
+                }
+            });
         }));
     }
     //设置模型动作

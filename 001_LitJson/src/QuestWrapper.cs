@@ -507,7 +507,7 @@ public class QuestWrapper
     // 接取任务
     public static void QuestAccept(int missionId, System.Action nextFunc = null)
     {
-        // The response handler only acts on RequestOK with rt == 0. Any other rt is logged and
+        // The response handler only acts on HttpResult.Success with rt == 0. Any other rt is logged and
         // nextFunc is not called.
         HttpCmd cmd = HttpCmd.CmdQuestAccept(missionId);
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (HttpResult ret, string strJson) =>

@@ -123,7 +123,7 @@ public class UI_ArenaAttack : UI_RobGoldFormationAttack
         int iindex = 0;
         for (int i = 0; i < m_HeroBtnList.Count; ++i)
         {
-            // HEROCLASSMODE values after "all" are hero class + 1, so mode n shows heroes whose
+            // HeroClassMode values after "all" are hero class + 1, so mode n shows heroes whose
             // Class is n - 1.
             if (m_HeroClassMode == HeroClassMode.All
              || HeroWrapper.FindHeroInfo(int.Parse(m_HeroBtnList[i].name)).Class == (int)m_HeroClassMode - 1)

@@ -131,7 +131,7 @@ public class UI_BackpackList : MonoBehaviour
                 UIManager.GetGemLevelUp().InitData(id, true);
             }));
         }
-        else if (ItemWrapper.FindItemInfo(id).Type == (int)ITEM_TYPE.USE)
+        else if (ItemWrapper.FindItemInfo(id).Type == (int)ITEM_TYPE.USE && (GameData.GetSoulBoxInfoByID(id).Count > 0 || GameData.GetItemConfigByID(id) != null))
         {
             if (GameData.GetSoulBoxInfoByID(id).Count > 0)
             {
@@ -154,7 +154,8 @@ public class UI_BackpackList : MonoBehaviour
         }
     }
 
-    // Uses one item; the rewards of a box (BoxItem as id/count pairs) are shown page by page.
+    // Uses one item (a soul box or an item of item_config); the rewards of a box (BoxItem as id/count pairs) are
+    // shown page by page, the stamina and skill points come back as the potion's and the skill book's replies.
     void UseItem(int id)
     {
         HttpCmd cmd = HttpCmd.CmdUseItem(id, 1);
@@ -167,6 +168,8 @@ public class UI_BackpackList : MonoBehaviour
                 if (result.rt == 0)
                 {
                     PlayerData.UpdateItemChange(result.ItemChange, strJson);
+                    PlayerData.PvEPower = GameJson.ToObject<PELVATIA_UseStrPotion>(strJson).CurPvEPower;
+                    PlayerData.SkillPoint = GameJson.ToObject<PELVATIA_BuySkillPoint>(strJson).SkillPoint;
                     if (result.BoxItem != null && result.BoxItem.Length > 1)
                     {
                         for (int i = 0; i + 1 < result.BoxItem.Length; i += 2)

@@ -337,7 +337,7 @@ public static class Heroes
 			return reply;
 		};
 
-		// the use of items: experience for a hero (index; item_config Param each), skill points (the skill book), the
+		// the use of items (an item of item_config or a soul box's; any other is refused): experience for a hero (index; item_config Param each), skill points (the skill book), the
 		// soul stones of a soul box's entry chosen (soul_chest, soulid), stamina (item_config Type 1)
 		r["/game/hero/useitem"] = q =>
 		{
@@ -347,6 +347,8 @@ public static class Heroes
 			JsonObject soul = Tables.Rows("soul_chest").FirstOrDefault(s => Tables.Int(s, "BoxID") == id && Tables.Int(s, "ItemID") == q.Int("soulid"));
 			if (q.Has("soulid") && soul == null)
 				return Program.Err(1, "no such soul");
+			if (config == null && soul == null)
+				return Program.Err(1, "the item has no use");
 			if (!q.P.Spend(id, n))
 				return Program.Err(1, "not enough items");
 			if (soul != null)

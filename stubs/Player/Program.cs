@@ -116,7 +116,7 @@ public static class Program
 				map.GetChild(i).GetComponent<BoxCollider>().size = new Vector3(10f, 10f, 10f);
 			}
 		}
-		if (path.StartsWith("Prefabs/Characters/"))
+		if (path.StartsWith("Prefabs/Characters/") || path.StartsWith("Prefabs/Cannons/"))
 		{
 			prefab.GetComponent<BattleHero_PointsInfo>().PointsArray = Points(prefab.transform, 8, "Point_HP");
 			BoxCollider body = prefab.GetComponent<BoxCollider>();

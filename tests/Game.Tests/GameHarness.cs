@@ -97,8 +97,14 @@ public static class GameHarness
 		StartScreens.Add(WaitFor("UI_UserTreaty"));
 		Run("click UI Root/UI_UserTreaty/zu1/arrow/arrow_bg", "click UI Root/UI_UserTreaty/zu2/arrow/arrow_bg", "click UI Root/UI_UserTreaty/ok/OK");
 		StartScreens.Add(WaitFor("huangse"));
-		Run("click UI Root/UI_QQLogin/huangse");
-		StartScreens.Add(WaitFor("\"Local\""));
+		// the login button is touched again until the sign-in has answered with the server choice
+		string servers = "";
+		for (int i = 0; i < 5 && !servers.Contains("\"Local\""); i++)
+		{
+			Run("click UI Root/UI_QQLogin/huangse");
+			servers = WaitFor("\"Local\"", 10f);
+		}
+		StartScreens.Add(servers);
 	}
 
 	// runs frames until the screen shows the text (a name, a label text), or the game time runs out

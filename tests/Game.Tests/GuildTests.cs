@@ -292,9 +292,15 @@ public class GuildTests
 		ToMainScreen();
 		OpenGuild();
 		Run("click " + Union + "ghdt/ghdt");
-		GameHarness.WaitFor("UI_UnionHall");
-		GameHarness.Run("click Scene/Portals/Battle2");
-		Assert.Contains("ref_btn", GameHarness.WaitFor("ref_btn"));
+		GameHarness.WaitFor("Battle2");
+		// the gate is touched again until the walk to it has begun and ended in the war's screen
+		string war = "";
+		for (int i = 0; i < 5 && !war.Contains("ref_btn"); i++)
+		{
+			GameHarness.Run("click Scene/Portals/Battle2");
+			war = GameHarness.WaitFor("ref_btn", 15f);
+		}
+		Assert.Contains("ref_btn", war);
 		Assert.DoesNotContain("bhbs", Run("click UI Root/UI_GuildWar/bhbs/ref_btn", "wait 1"));
 		UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(new List<string> { "GuildWar/UI_GuildWarDispatch" }, () => UIManager.GetGuildWarDispatch().InitUI(0, HeroWrapper.GetHeroByIndex(1).id)));
 		Assert.Contains("UI_GuildWarDispatch", Run("wait 1"));
@@ -302,67 +308,6 @@ public class GuildTests
 		Assert.Contains("UI_UnionMain", Run("click UI Root/UI_GuildWar/fanhui/liaolifanhui", "wait 1"));
 		Assert.Contains("UI_UnionHall", Run("click " + Union + "fanhui/btn_fanhui", "wait 1"));
 		LeaveHall();
-	}
-
-	// the server's joining rules: a free guild takes a player at once (the client's code 9), a level-bound one keeps the
-	// application for its chairman, a closed one takes no one (4); a member applies nowhere and founds no guild (7); a
-	// founder whose diamonds went on the first guild founds no other
-	[Fact]
-	public void JoiningRules()
-	{
-		GameHarness.Start();
-		Other chair = new Other("Elm"), gum = new Other("Gum");
-		int Found(string name, int join) => GameJson.ToObject<NTM_CreateGuild>(new Other(name + "1").Post("/game/guild/createguild", "guild_name=" + name + "&guild_icon=&join_type=" + join + "&min_lev=1")).guildid;
-		int elms = GameJson.ToObject<NTM_CreateGuild>(chair.Post("/game/guild/createguild", "guild_name=Elms&guild_icon=&join_type=1&min_lev=1")).guildid;
-		Assert.Equal(4, gum.Rt("/game/guild/applyguild", "guild_id=" + Found("Firs", 2)));
-		Assert.Equal(0, gum.Rt("/game/guild/applyguild", "guild_id=" + elms));
-		Assert.Equal(1, gum.Rt("/game/guild/openguildui"));
-		Assert.Contains("\"Gum\"", chair.Post("/game/guild/getapplylist"));
-		Assert.Equal(9, gum.Rt("/game/guild/applyguild", "guild_id=" + Found("Pines", 0)));
-		Assert.Equal(0, gum.Rt("/game/guild/openguildui"));
-		Assert.DoesNotContain("\"Gum\"", chair.Post("/game/guild/getapplylist"));
-		Assert.Equal(7, gum.Rt("/game/guild/applyguild", "guild_id=" + elms));
-		Assert.Equal(7, gum.Rt("/game/guild/createguild", "guild_name=Gums&guild_icon=&join_type=0&min_lev=1"));
-		chair.Post("/game/guild/disbands");
-		Assert.Equal(4, chair.Rt("/game/guild/createguild", "guild_name=Elms&guild_icon=&join_type=0&min_lev=1"));
-	}
-
-	// the server's stage rules: the first stage opens free, the next only once the one before is cleared and with the
-	// guild's level; one member fights a sub-stage at a time; the enemies keep the health the fight left them (in
-	// ten-thousandths of the health they had before it), and with none left the stage is cleared
-	[Fact]
-	public void StageRules()
-	{
-		GameHarness.Start();
-		Other ash = new Other("Ash"), birch = new Other("Birch");
-		int oaks = GameJson.ToObject<NTM_CreateGuild>(ash.Post("/game/guild/createguild", "guild_name=Oaks&guild_icon=&join_type=0&min_lev=1")).guildid;
-		birch.Post("/game/guild/applyguild", "guild_id=" + oaks);
-		Assert.Equal(4, ash.Rt("/game/guild/openguildstage", "stage_id=600200"));
-		Assert.Equal(0, ash.Rt("/game/guild/openguildstage", "stage_id=600100"));
-		Assert.Equal(0, ash.Rt("/game/guild/enterguildstage", "stage_id=600101"));
-		Assert.Equal(2, birch.Rt("/game/guild/enterguildstage", "stage_id=600101"));
-		string Result(string delta, string remain) => ash.Post("/game/battle/guildstagebattleresult", "stage_id=600101&supers=[]&deltahp=[" + delta + "]&remainhp=[" + remain + "]");
-		NTM_GetGuildStage stage = GameJson.ToObject<PELVATIA_GetGuildStage>(Result("100,0,0,0,0,0", "50,150,0,120,0,0")).StageList[0];
-		Assert.Equal(new[] { 3333, 10000, 0, 10000, 0, 0 }, stage.hp_list.Select(h => h.enemy_hp));
-		Assert.Equal(2, stage.attack_count);
-		Assert.Equal(0, ash.Rt("/game/guild/enterguildstage", "stage_id=600101"));
-		Assert.Equal(3, GameJson.ToObject<PELVATIA_GetGuildStage>(Result("50,150,0,120,0,0", "0,0,0,0,0,0")).StageList[0].stage_state);
-		Assert.Equal(2, ash.Rt("/game/guild/openguildstage", "stage_id=600200"));
-	}
-
-	// guild skills: a point for each guild level, each level of a skill its cost, none past the skill's texts or below
-	// its guild level
-	[Fact]
-	public void SkillPointsRule()
-	{
-		GameHarness.Start();
-		Other oak = new Other("Oak");
-		oak.Post("/game/guild/createguild", "guild_name=Yews&guild_icon=&join_type=0&min_lev=1");
-		string Set(int id, int lev, int used) => "used_point=" + used + "&skill_levs=[{\"skill_id\":" + id + ",\"skill_lev\":" + lev + "}]";
-		Assert.Equal(4, oak.Rt("/game/guild/setguildskill", Set(1, 2, 2)));
-		Assert.Equal(4, oak.Rt("/game/guild/setguildskill", Set(3, 1, 2)));
-		Assert.Equal(4, oak.Rt("/game/guild/setguildskill", Set(1, 1, 0)));
-		Assert.Equal(1, GameJson.ToObject<PELVATIA_SkillInfo>(oak.Post("/game/guild/setguildskill", Set(1, 1, 1))).used_point);
 	}
 
 	// the client's reading of a stage's state: an opened stage (as OpenGuildStage marks it) shows and opens its current

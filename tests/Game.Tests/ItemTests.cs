@@ -118,13 +118,18 @@ public class ItemTests
 	public void BackpackUsesOpensAndSells()
 	{
 		MainScreen();
-		int potions = Count(57001), souls = Count(52001), junk = Count(56011), coins = PlayerData.Coin;
+		int potions = Count(57001), souls = Count(52001), junk = Count(56011), coins = PlayerData.Coin, power = PlayerData.PvEPower;
 		GameHarness.Run("click " + Main + "bottom/bottom1/1501/obj_btn");
 		string bag = WaitForAny("58001  [button]");
 		Assert.Contains("57001  [button]", bag);
 		Run("click UI Root/UI_BackpackList/items/57001");
 		Until(() => Count(57001) == potions - 1);
 		Assert.Equal(potions - 1, Count(57001));
+		Assert.Equal(power + 6, PlayerData.PvEPower);
+		// gold has no use: its detail opens, and nothing is spent
+		Assert.Contains("UI_FoodLv3", Run("click UI Root/UI_BackpackList/items/50002"));
+		Assert.Equal(coins, PlayerData.Coin);
+		Run("click UI Root/UI_FoodLv3/foodLv3/back");
 
 		Assert.Contains("52001  [button]", Run("click UI Root/UI_BackpackList/items/58001"));
 		Run("click UI Root/UI_PlayerHead/qianghuabutton/anniulv");
