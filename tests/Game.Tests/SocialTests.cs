@@ -299,8 +299,10 @@ public class SocialTests
 		int hero = HeroWrapper.GetHeroByIndex(1).id;
 		GameHarness.Run("click UI Root/UI_PlayerHead/items/ScrollView/" + hero, "click UI Root/UI_PlayerHead/qianghuabutton/anniulv", "wait 1");
 		Assert.Equal(hero, PlayerData.Icon);
-		GameHarness.Run("click " + Page + "xiugainicheng/xiugainicheng", "wait 2", "click " + Name + "search_dialog/name",
-			"input " + Name + "search_dialog/name Renamed17", "click " + Name + "search_btn/search_btn", "wait 1");
+		// the name asked for before one is typed
+		GameHarness.Run("click " + Page + "xiugainicheng/xiugainicheng", "wait 2");
+		Assert.Contains("\"" + GameData.GetLocalText("UI_ChangeNameConfirm", "PleaseInputNewNickName") + "\"", GameHarness.Run("click " + Name + "search_btn/search_btn", "tree"));
+		GameHarness.Run("click " + Name + "search_dialog/name", "input " + Name + "search_dialog/name Renamed17", "click " + Name + "search_btn/search_btn", "wait 1");
 		Assert.Contains("wanjiaming_wenzi  \"Renamed17\"", GameHarness.Run("tree"));
 		Assert.Contains("name_lbl  \"Renamed17\"", GameHarness.Run("click UI Root/UI_MyPlayerInfo/fanhui/back", "wait 2", "tree"));
 		// there the game offers its shopping guide, once; closed, the new hero of the server's event follows (its name), closed
