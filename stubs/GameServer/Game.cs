@@ -32,22 +32,31 @@ public static class Game
 			{
 				StageWin(p, p.CurStage, 1);
 				p.Stars[p.CurStage] = Math.Max(stars, p.Stars.TryGetValue(p.CurStage, out int old) ? old : 0);
-				p.StageStar = p.Stars.Values.Sum() - p.ActiveStar;
+				p.StageStar = p.Stars.Values.Sum() - p.SpentStar;
 				s_Replays[p.CurStage] = new J { ["Attacker"] = TargetInfo(p, p.Lineup, p.Leader), ["AttackerName"] = p.Name, ["AttackerID"] = p.Pid, ["GoblinRound"] = 0, ["StageID"] = p.CurStage, ["Time"] = Program.Now, ["Star"] = stars, ["Supers"] = new object[0] };
 			}
-			return Program.Ok(new J { ["StageStar"] = p.StageStar, ["Loots"] = new object[0], ["CurPvEPower"] = p.CurPower(), ["NewMail"] = p.Mails.Count(m => m.bOpened == 0), ["FirstComboName"] = "" });
+			return Program.Ok(new J { ["StageStar"] = p.StageStar, ["Loots"] = stars > 0 ? new[] { Loot(p.CurStage) } : new J[0], ["CurPvEPower"] = p.CurPower(), ["NewMail"] = p.Mails.Count(m => m.bOpened == 0), ["FirstComboName"] = "" });
 		};
 		r["/game/battle/pvebattleseckill"] = q =>
 		{
-			// type 0 sweeps once; type 1 up to three times on a stage with a daily limit, else ten times: a ticket (55002) each
+			// type 0 sweeps once; type 1 up to three times on a stage with a daily limit, else ten times: a ticket (55002) each,
+			// the tickets missing bought at consumer_info's sweep price for so many (CostType.Sweep, as the buy dialog shows it)
 			int stage = q.Int("id"), limit = Tables.Int(Tables.Row("stage_info", "StageID", stage), "DailyTimeLimit");
 			int times = q.Int("type") == 0 ? 1 : limit > 0 ? 3 : 10;
 			if (!q.P.Stars.ContainsKey(stage))
 				return Program.Err(1, "stage not cleared");
+			int tickets = Math.Min(times, q.P.Count(Ticket));
+			int[] prices = Tables.Ints(Tables.Row("consumer_info", "Index", SweepPrice), "Value");
+			int price = times == tickets || prices.Length == 0 ? 0 : prices[Math.Min(times - tickets, prices.Length) - 1];
+			if (q.P.Count(Player.Diamond) < price * (times - tickets))
+				return Program.Err(1, "not enough diamonds");
 			List<object> loots = new List<object>();
-			for (int i = 0; i < times && q.P.Count(Ticket) > 0 && StageWin(q.P, stage, 0); i++)
+			for (int i = 0; i < times && StageWin(q.P, stage, 0); i++)
 			{
-				q.P.Spend(Ticket, 1);
+				if (i < tickets)
+					q.P.Spend(Ticket, 1);
+				else
+					q.P.Spend(Player.Diamond, price);
 				loots.Add(Loot(stage));
 			}
 			if (loots.Count == 0)
@@ -57,9 +66,13 @@ public static class Game
 		r["/game/battle/stagereplay"] = q => s_Replays.TryGetValue(q.Int("stageid"), out J rep) ? Program.Ok(new J { ["Replay"] = rep }) : Program.Err(1, "no replay");
 		r["/game/hero/activestar"] = q =>
 		{
-			int n = Math.Min(q.Int("count"), q.P.StageStar);
-			q.P.ActiveStar += n;
-			q.P.StageStar -= n;
+			// the next count tiers of hero_potential_info, each at its Cost in stage stars; too few stars refuse them all (rt 1)
+			int[] costs = Enumerable.Range(q.P.ActiveStar + 1, Math.Max(0, q.Int("count"))).Select(id => Tables.Row("hero_potential_info", "ID", id)).Select(row => row == null ? int.MaxValue : Tables.Int(row, "Cost")).ToArray();
+			if (costs.Any(c => c == int.MaxValue) || costs.Sum(c => (long)c) > q.P.StageStar)
+				return Program.Ok(new J { ["rt"] = 1, ["ActiveStar"] = q.P.ActiveStar, ["StageStar"] = q.P.StageStar });
+			q.P.ActiveStar += costs.Length;
+			q.P.SpentStar += costs.Sum();
+			q.P.StageStar -= costs.Sum();
 			return Program.Ok(new J { ["ActiveStar"] = q.P.ActiveStar, ["StageStar"] = q.P.StageStar });
 		};
 		r["/game/reward/advcancedstagebox"] = q => Once(q, "stagebox" + q.Int("chestid"));
@@ -139,9 +152,10 @@ public static class Game
 		r["/game/shop/setlengend"] = q => Program.Ok();
 	}
 
-	public const int Ticket = 55002;
+	public const int Ticket = 55002, SweepPrice = 31;
 
-	// what a stage's enemies drop, shown as they fall: the gold of the stage's row shared out among them, by round and place
+	// what a stage's enemies drop, shown as they fall: the gold of the stage's row shared out among them, by round and place;
+	// the stage's own drop, one of each item it shows (Show_Loot), given when it is won; no event raises the bonus here
 	static J Loot(int stage)
 	{
 		List<JsonObject> rounds = Tables.Rows("world_level_round").Where(r => Tables.Int(r, "ID") == stage).ToList();
@@ -155,8 +169,10 @@ public static class Game
 				if (ids[i] > 0)
 					enemies[(Tables.Int(r, "RoundNum") * 10 + i).ToString()] = new[] { new[] { Player.Coin, gold } };
 		}
-		return new J { ["stageLoots"] = new object[0], ["EnemyLoots"] = enemies, ["GoblinLoot"] = new object[0], ["stagebonus"] = new[] { 100, 100, 100 } };
+		return new J { ["stageLoots"] = Drop(stage), ["EnemyLoots"] = enemies, ["GoblinLoot"] = new object[0], ["stagebonus"] = new[] { 100, 100, 100 } };
 	}
+
+	static int[][] Drop(int stage) => Tables.Ints(Tables.Row("stage_info", "StageID", stage), "Show_Loot").Where(id => id > 0).Select(id => new[] { id, 1 }).ToArray();
 
 	// a stage won (or swept): its stamina spent, its gold and experience (stage_info) given, its first-time loot once
 	static bool StageWin(Player p, int stage, int first)
@@ -165,6 +181,7 @@ public static class Game
 		if (!p.SpendPower(Tables.Int(row, "CostPower")))
 			return false;
 		p.Give(Player.Coin, Tables.Int(row, "Show_Gold"));
+		p.GiveAll(Drop(stage));
 		foreach (int i in p.Lineup.Where(i => i > 0))
 			p.AddExp(p.Hero(i), Tables.Int(row, "Show_Exp"));
 		if (first == 1 && !p.Stars.ContainsKey(stage))

@@ -177,7 +177,8 @@ public static class Items
 			p.Star++;
 			return true;
 		});
-		r["/game/hero/setpetname"] = q => WithPet(q, p => { p.Name = q.Str("name"); return true; });
+		// a pet's new name, for the 100 diamonds UI_ChangeSkillName asks
+		r["/game/hero/setpetname"] = q => WithPet(q, p => { if (!q.P.Spend(Player.Diamond, 100)) return false; p.Name = q.Str("name"); return true; });
 		r["/game/hero/petonbattle"] = q => { q.P.PetLineup = q.Ints("lineup"); return Program.Ok(); };
 		r["/game/hero/petchangeskill"] = q => WithPet(q, p => true);
 		r["/game/hero/petgetnewskill"] = q => WithPet(q, p => true);

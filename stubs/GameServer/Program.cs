@@ -136,7 +136,12 @@ public static class Program
 		if (req.Path.StartsWith("/game/") && (req.A == null || (req.P == null && !NoPlayer.Contains(req.Path))))
 			reply = Err(-1, "not logged in");
 		else
+		{
+			// a new day begins at the player's first request of it
+			if (req.P != null)
+				Rewards.NewDay(req.P);
 			reply = handler(req);
+		}
 		if (req.P != null)
 			req.P.Flush(reply);
 		if (req.S != null && req.S.Id != sid)

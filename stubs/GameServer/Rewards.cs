@@ -13,8 +13,8 @@ public static class Rewards
 {
 	// the flag-by-key stores of the arena score tiers and the sign-in tiers (UI_ArenaScoreReward, UI_DailyReward)
 	const int ArenaScoreKey = 104, SignKey = 105;
-	// the daily flags of FlagValueEx: lunch, dinner, VIP gift, world boss reward (UI_Mission)
-	const int Lunch = 15, Dinner = 16, VipGift = 37, BossReward = 48;
+	// the daily flags of FlagValueEx: lunch, dinner, VIP gift, world boss reward (UI_Mission), the big wheel's free turn
+	const int Lunch = 15, Dinner = 16, VipGift = 37, BossReward = 48, WheelFree = 63;
 	// the VIP count of the world boss fights of the day (UI_Mission.initWorldBossReward)
 	const int BossFights = 108;
 	// the month's hero of the sign-in list
@@ -43,7 +43,7 @@ public static class Rewards
 
 	static string Today => DateTime.Now.ToString("yyyyMMdd");
 
-	// a new day: the daily flags, the sign-in of the day and the daily quests (genre 2: their progress, taken again) start
+	// a new day: the daily flags, the friends' gifts, the sign-in of the day and the daily quests (genre 2: their progress, taken again) start
 	// again, one more day of logins counts for its event
 	public static void NewDay(Player p)
 	{
@@ -55,9 +55,10 @@ public static class Rewards
 			p.DoubleFlag = 0;
 		}
 		p.Day = Today;
-		foreach (int i in new[] { Lunch, Dinner, VipGift, BossReward })
+		foreach (int i in new[] { Lunch, Dinner, VipGift, BossReward, WheelFree })
 			p.FlagValueEx &= ~(1L << i);
 		p.VipCounts.Remove(BossFights);
+		p.GiftsSent.Clear();
 		// the tavern's free bronze calls and VIP gold calls, and the shops' refreshes, of the day
 		p.FreeTimes = 0;
 		foreach (int k in new[] { 4, 5, 6, 7, 29, 109 })

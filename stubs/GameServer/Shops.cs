@@ -159,9 +159,13 @@ public static class Shops
 		return Program.Ok();
 	}
 
-	// the goods' coin type of a shop: gold in the gnome's and the mystery shop, skulls in the expedition's, fame in
-	// the arena's, guild coins in the guild's (the money each UI_Shop shows)
-	static int CoinType(int shop) => shop == 2 ? 4 : shop == 3 ? 2 : shop == 4 ? 3 : 0;
+	// the goods' coin type: the item's own CoinType (item_info), else the shop's money: gold in the gnome's and the mystery
+	// shop, skulls in the expedition's, fame in the arena's, guild coins in the guild's (the money each UI_Shop shows)
+	static int CoinType(int shop, JsonObject item)
+	{
+		int own = Array.IndexOf(CoinItems, Tables.Int(item, "CoinType"));
+		return own >= 0 ? own : shop == 2 ? 4 : shop == 3 ? 2 : shop == 4 ? 3 : 0;
+	}
 
 	static J Goods(int shop, int i)
 	{
@@ -169,7 +173,7 @@ public static class Shops
 		JsonObject it = items[s_Random.Next(items.Count)];
 		return new J
 		{
-			["Cointype"] = CoinType(shop), ["Description"] = it["Description"]?.ToString() ?? "", ["ItemName"] = it["Name"]?.ToString() ?? "",
+			["Cointype"] = CoinType(shop, it), ["Description"] = it["Description"]?.ToString() ?? "", ["ItemName"] = it["Name"]?.ToString() ?? "",
 			["RewardID"] = Tables.Int(it, "ID"), ["RewardNum"] = 1, ["Price"] = Tables.Int(it, "Price"), ["BuyFlag"] = 0, ["RewardIndex"] = i,
 		};
 	}
@@ -203,9 +207,9 @@ public static class Shops
 		});
 	}
 
-	// the heroes one may draw: hero_info's heroes (ID 10001-18999; 19000 on are the heroes for hire) that are no one's first hero (Identity not 0) and
-	// have soul stones (SpiritID)
-	static List<JsonObject> Heroes() => Tables.Rows("hero_info").Where(h => Tables.Int(h, "Identity") != 0 && Tables.Int(h, "ID") > 10000 && Tables.Int(h, "ID") < 19000 && Tables.Int(h, "SpiritID") > 0).ToList();
+	// the heroes one may draw: hero_info's heroes (ID 10001-18999; 19000 on are the heroes for hire) that are no one's first hero (Identity not 0),
+	// have soul stones (SpiritID) and a handbook (those the hero list shows)
+	static List<JsonObject> Heroes() => Tables.Rows("hero_info").Where(h => Tables.Int(h, "Identity") != 0 && Tables.Int(h, "ID") > 10000 && Tables.Int(h, "ID") < 19000 && Tables.Int(h, "SpiritID") > 0 && Tables.Int(h, "handbook") > 0).ToList();
 
 	// the soul box: three heroes whose soul stones it holds, and the one shown on top
 	static int[][] SoulBox()
@@ -394,11 +398,13 @@ public static class Shops
 		return Enumerable.Range(0, 6).Select(day => new J { ["Group"] = 0, ["Index"] = day, ["VipLv"] = 0, ["RewID"] = items.Count == 0 ? new int[0] : new[] { Tables.Int(items[day % items.Count], "ID") }, ["RewNum"] = items.Count == 0 ? new int[0] : new[] { Math.Max(1, day) } }).ToArray();
 	}
 
-	// the login gift bag (Rewards' eventaward of its index), taken once: its rewards
+	// the login gift bag (Rewards' eventaward of its index), taken once: its rewards, not on the day (of the month, as
+	// UI_LoginPackage compares them) that the player was made or the event began
 	public static J TakeGift(Req q)
 	{
 		J gift = Events().FirstOrDefault(e => (int)e["EventIndex"] == q.Int("index") && (int)e["EventID"] == LoginGift);
-		if (gift == null || q.P.HasFlagSet(q.Int("index"), 0))
+		int Day(long ms) => DateTimeOffset.FromUnixTimeMilliseconds(ms).LocalDateTime.Day;
+		if (gift == null || q.P.HasFlagSet(q.Int("index"), 0) || Day(Program.Now) == Day(q.P.CreateTime) || Day(Program.Now) == Day((long)gift["StartTime"]))
 			return Program.Err(1, "not reached");
 		q.P.FlagSet(q.Int("index"), 0);
 		foreach (J r in (J[])((J[])gift["Param"])[0]["Reward"])
@@ -409,7 +415,7 @@ public static class Shops
 	// top prizes left to the player today: 3 a day
 	static int TopPrizes(Player p) => 3 - (s_TopPrizes.TryGetValue((p.Pid, DateTime.Now.Date), out int n) ? n : 0);
 
-	// the big wheel: type 0 one turn (the first free, then a 55022 ticket, then BigWheelPrice[0] diamonds), 1 ten
+	// the big wheel: type 0 one turn (the first of the day free, flag 63 of the daily flags, then a 55022 ticket, then BigWheelPrice[0] diamonds), 1 ten
 	// turns for BigWheelPrice[1]; any slot but the top prize while none is left today
 	static J Wheel(Req q)
 	{

@@ -9,7 +9,7 @@ using System.Text.Json.Nodes;
 public static class Social
 {
 	// applyfriend's codes as UI_Friend/UI_AddFriendsDialog show them; searchfriend's 1 (UI_SearchId)
-	public const int FriendsFull = 1, NoSuchPlayer = 2, AlreadyFriend = 3;
+	public const int FriendsFull = 1, NoSuchPlayer = 2, AlreadyFriend = 3, OtherFull = 4;
 	public const int WelcomeMail = 3;
 	// what the server announces: the notices of UI_Notice (type 2 an announcement, 3 a notice with a gift, as
 	// UIPoint.HintType counts them) and the lines of the marquee (type 0, plain text)
@@ -50,7 +50,7 @@ public static class Social
 		r["/game/friend/getfriend"] = q => Program.Ok(new J
 		{
 			["Friends"] = q.P.Friends.Select(World.FindPlayer).Where(p => p != null).Select(p => p.FriendInfo()).ToArray(),
-			["GiftList"] = Gifts(q.P).ToArray(), ["GiftCount"] = Gifts(q.P).Count, ["ApplyCount"] = q.P.FriendApplies.Count, ["KKInviteNum"] = q.P.Invites,
+			["GiftList"] = q.P.GiftsSent.ToArray(), ["GiftCount"] = Gifts(q.P).Count, ["ApplyCount"] = q.P.FriendApplies.Count, ["KKInviteNum"] = q.P.Invites,
 		});
 		r["/game/friend/getfriendrecommand"] = q => Program.Ok(new J { ["RecommandFriends"] = World.Players.Where(p => p != q.P && p.Main != null && !q.P.Friends.Contains(p.Pid)).Take(10).Select(p => p.FriendInfo()).ToArray() });
 		r["/game/friend/getapplylist"] = q => Program.Ok(new J { ["ApplyList"] = q.P.FriendApplies.Select(World.FindPlayer).Where(p => p != null).Select(p => p.FriendInfo()).ToArray(), ["RejectList"] = new object[0] });
@@ -67,9 +67,10 @@ public static class Social
 				return Program.Err(NoSuchPlayer, "no such player");
 			if (q.P.Friends.Contains(p.Pid))
 				return Program.Err(AlreadyFriend, "already a friend");
-			int max = Tables.Int(Tables.Row("player_info", "Lv", q.P.Level), "FriendMax");
-			if (max > 0 && q.P.Friends.Count >= max)
+			if (Full(q.P))
 				return Program.Err(FriendsFull, "too many friends");
+			if (Full(p))
+				return Program.Err(OtherFull, "the other's friends are too many");
 			if (!p.FriendApplies.Contains(q.P.Pid))
 				p.FriendApplies.Add(q.P.Pid);
 			return Program.Ok();
@@ -77,6 +78,11 @@ public static class Social
 		r["/game/friend/replyfriend"] = q =>
 		{
 			Player p = World.FindPlayer(q.Int("id"));
+			if (q.Int("result") == 1 && p != null && (Full(q.P) || Full(p)))
+			{
+				q.P.FriendApplies.Remove(p.Pid);
+				return Full(q.P) ? Program.Err(FriendsFull, "too many friends") : Program.Err(OtherFull, "the other's friends are too many");
+			}
 			if (q.P.FriendApplies.Remove(q.Int("id")) && p != null && q.Int("result") == 1 && !q.P.Friends.Contains(p.Pid))
 			{
 				q.P.Friends.Add(p.Pid);
@@ -91,7 +97,8 @@ public static class Social
 			World.FindPlayer(q.Int("id"))?.Friends.Remove(q.P.Pid);
 			return Program.Ok();
 		};
-		// a gift is two points of stamina for the friend (UI_Friend counts them so), taken with getfriendgift
+		// a gift is two points of stamina for the friend (UI_Friend counts them so), taken with getfriendgift; a friend is
+		// given once a day (GiftList: the friends given to today)
 		r["/game/friend/friendgift"] = q => { Gift(q.P, q.Int("id")); return Program.Ok(); };
 		r["/game/friend/friendgiftall"] = q => { q.P.Friends.ForEach(f => Gift(q.P, f)); return Program.Ok(); };
 		r["/game/friend/friendgiftallkakao"] = q => Program.Ok();
@@ -122,8 +129,10 @@ public static class Social
 		r["/game/chat/privatechat"] = q => World.FindPlayer(q.Int("id")) == null ? Program.Err(1, "no such player") : Say(q, q.Int("id"));
 		r["/game/chat/getchat"] = q =>
 		{
+			// after the first call, the caller's own world and guild lines are left out: the client added them from the reply
+			// that sent them
 			int seen = q.Int("firstlogin") == 1 ? 0 : q.S.ChatSeen;
-			List<Chat> chats = World.Chats.Where(c => c.Seq > seen).ToList();
+			List<Chat> chats = World.Chats.Where(c => c.Seq > seen && (seen == 0 || c.To != 0 || c.From != q.P.Pid)).ToList();
 			q.S.ChatSeen = World.NextChat - 1;
 			return Program.Ok(new J
 			{
@@ -302,8 +311,18 @@ public static class Social
 	static void Gift(Player from, int to)
 	{
 		Player p = World.FindPlayer(to);
-		if (p != null && from.Friends.Contains(to) && !Gifts(p).Contains(from.Pid))
+		if (p != null && from.Friends.Contains(to) && !from.GiftsSent.Contains(to))
+		{
 			Gifts(p).Add(from.Pid);
+			from.GiftsSent.Add(to);
+		}
+	}
+
+	// a player's friends as many as player_info's FriendMax of the level
+	static bool Full(Player p)
+	{
+		int max = Tables.Int(Tables.Row("player_info", "Lv", p.Level), "FriendMax");
+		return max > 0 && p.Friends.Count >= max;
 	}
 
 	static J Say(Req q, int to, int guild = 0)

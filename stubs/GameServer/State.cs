@@ -98,11 +98,11 @@ public class Player
 	public int[] DefLeader = { 1 }, DefAura = new int[0];
 	public Dictionary<int, int> Stars = new Dictionary<int, int>();
 	public Dictionary<int, int> StageCount = new Dictionary<int, int>();
-	public int CurStage, LastStage, StageStar, ActiveStar;
+	public int CurStage, LastStage, StageStar, ActiveStar, SpentStar;
 	public Dictionary<int, Mission> Missions = new Dictionary<int, Mission>();
 	public List<int> ToAccept = new List<int>();
 	public List<Mail> Mails = new List<Mail>();
-	public List<int> Friends = new List<int>(), FriendApplies = new List<int>();
+	public List<int> Friends = new List<int>(), FriendApplies = new List<int>(), GiftsSent = new List<int>();
 	public int SignTimes, TotalSignTimes, FreeTimes, DoubleFlag, Invites;
 	public string Day = "";
 	public long[] NextFreeTime;

@@ -127,12 +127,37 @@ public class CampaignTests
 		GameHarness.WaitFor("saodang1ci");
 		GameHarness.Run("click UI Curtain/UI_BattleChooseLv3/shaodang/saodang1ci");
 		Assert.Contains("jingbi_shuzi  \"+120\"", GameHarness.WaitFor("UI_MopUpResult"));
+		GameHarness.Run("wait 2", "click UI Curtain/UI_MopUpResult/close", "wait 1");
 
-		// back to the main screen: the gold of the fight, the chest and the sweep on it
+		// the tickets used up by sweeps (stamina bought where it runs short), the next sweep buys its ticket for the diamonds
+		// its dialog shows
+		int sweeps = 1;
+		for (; sweeps < 30; sweeps++)
+		{
+			if (PlayerData.PvEPower < 6)
+			{
+				UI_ConfirmDialog.CreateBuyPVEPowerUI();
+				GameHarness.Run("wait 1", "click UI Curtain/UI_ConfirmDialogModel3/ok_btn/ok", "wait 2");
+			}
+			if (PlayerData.MopupTickets == 0)
+				break;
+			GameHarness.Run("click UI Curtain/UI_BattleChooseLv3/shaodang/saodang1ci");
+			GameHarness.WaitFor("UI_MopUpResult");
+			GameHarness.Run("wait 2", "click UI Curtain/UI_MopUpResult/close", "wait 1");
+		}
+		int diamonds = PlayerData.Diamond;
+		string buy = GameHarness.Run("click UI Curtain/UI_BattleChooseLv3/shaodang/saodang1ci", "wait 2", "tree");
+		Assert.Contains(string.Format(GameData.GetLocalText("UI_ConfirmDialog", "diamondForMopup"), 2, "1"), buy);
+		GameHarness.Run("click UI Curtain/UI_ConfirmDialogModel3/ok_btn/ok");
+		GameHarness.WaitFor("UI_MopUpResult");
+		sweeps++;
+		Assert.Equal(diamonds - 2, PlayerData.Diamond);
+
+		// back to the main screen: the gold of the fight, the chest and the sweeps on it
 		GameHarness.Run("wait 2", "click UI Curtain/UI_MopUpResult/close", "wait 1", "click UI Curtain/UI_BattleChooseLv3/guanbi", "wait 1", "click " + Choose + "fanhui/btn_fanhui");
 		GameHarness.WaitFor("liaolifanhui");
 		GameHarness.Run("click UI Root/UI_WorldMap/fanhui/liaolifanhui");
 		string main = GameHarness.WaitFor("UI_MainUI");
-		Assert.Contains("lbl  \"" + (coins + 740) + "\"", main);
+		Assert.Contains("lbl  \"" + (coins + 620 + 120 * sweeps) + "\"", main);
 	}
 }

@@ -204,8 +204,8 @@ public class HeroJobTests
 	[Fact]
 	public void E_MorphRaisesTheMainHerosStar()
 	{
-		if (PlayerData.StageStar == 0)
-			Won(110101);
+		// the first activation takes its Cost of the stars won (a stage's three)
+		Won(110101);
 		Send(HttpCmd.CmdActiveStar(1));
 		PlayerData.ActiveStar = 1;
 		int star = Hero.Star;

@@ -106,11 +106,14 @@ public class SocialTests
 		GameHarness.Run("click " + Friend + "items/ScrollView/Item0/get/get_btn", "wait 1");
 		Assert.Contains("\"id\":" + PlayerData.PID + ",", other.Post("/game/friend/getapplylist", ""));
 		other.Post("/game/friend/replyfriend", "id=" + PlayerData.PID + "&result=1");
+		// their gift to the player leaves the player's own gift to them to give
+		other.Post("/game/friend/friendgift", "id=" + PlayerData.PID);
 
 		string friends = GameHarness.Run("click " + Friend + "uicom/tag/BtnType0/anniu", "wait 1", "click " + Friend + "back/back_btn", "wait 1",
 			"click " + Main + "playerInfo/1702/obj_btn", "wait 2", "tree");
 		Assert.Contains("name_lbl  \"Friend17\"", friends);
 		Assert.Contains("friend_number_lbl  \"1/", friends);
+		Assert.DoesNotContain(Text("UI_Friend", "alreadySend"), friends);
 		GameHarness.Run("click " + Friend + "items/ScrollView/Item0/get/get_btn", "wait 1");
 		Assert.Contains("\"GiftCount\":1", other.Post("/game/friend/getfriend", ""));
 		string page = GameHarness.Run("click " + Friend + "items/ScrollView/Item0/iconInfo/icon", "wait 3", "tree");
@@ -139,6 +142,8 @@ public class SocialTests
 		Assert.Contains(Text("UI_Chat", "NeedContent"), GameHarness.Run("click " + Chat + "shijie/send_btn", "tree"));
 		string sent = GameHarness.Run("wait 3", "input " + Chat + "shurulan/disframe Hello", "click " + Chat + "shijie/send_btn", "wait 1", "tree");
 		Assert.Contains("content  \"Hello\"", sent);
+		// the chat's next fetch brings the other's lines, not the player's own again
+		Assert.Single(System.Text.RegularExpressions.Regex.Matches(GameHarness.Run("wait 62", "tree"), "content  \"Hello\""));
 		Assert.Contains("\"Content\":\"Hello\"", other.Post("/game/chat/getchat", "firstlogin=1"));
 		GameHarness.Run("click " + Chat + "guild1/anniu", "wait 1");
 		Assert.Contains(Text("UI_Chat", "ChoosePrivate"), GameHarness.Run("tree"));
