@@ -96,9 +96,25 @@ public static class Game
 		r["/game/shop/buyitem"] = BuyItem;
 
 		// tower
-		r["/game/battle/resettower"] = q => Program.Ok();
-		r["/game/battle/towerseckill"] = q => Program.Ok(new J { ["Loots"] = new object[0] });
-		r["/game/town/gettowerrank"] = q => Program.Ok(new J { ["RankList"] = new object[0] });
+		// a reset of the tower: the first of the day free, each next one bought before (buyitem VipConfigType.BuyTower, as
+		// UI_EchoChromeMain asks it); counted under BuyTowerResetTime
+		r["/game/battle/resettower"] = q =>
+		{
+			int resets = q.P.VipCounts.GetValueOrDefault(TowerResets);
+			if (resets > 0 && q.P.VipCounts.GetValueOrDefault(TowerBought) < resets)
+				return Program.Err(1, "no resets left");
+			q.P.VipCounts[TowerResets] = resets + 1;
+			return Program.Ok();
+		};
+		// the tower's sweep to a floor: each floor won before up to it, paid as a won floor pays
+		r["/game/battle/towerseckill"] = q =>
+		{
+			int[] floors = q.P.Stars.Keys.Where(id => id / 100000 == 3 && id <= q.Int("layer")).OrderBy(id => id).ToArray();
+			if (floors.Length == 0)
+				return Program.Err(1, "no floor won");
+			return Program.Ok(new J { ["Loots"] = floors.Where(f => StageWin(q.P, f, 0)).Select(Loot).ToArray() });
+		};
+		r["/game/town/gettowerrank"] = q => Program.Ok(new J { ["RankList"] = Social.TowerRanks() });
 
 		// world boss
 		r["/game/battle/getbossinfo"] = q =>
@@ -128,9 +144,37 @@ public static class Game
 
 		// arena (Pvp.cs): its war reports, salutes and rewards
 		r["/game/battle/getwarreport"] = q => Program.Ok(new J { ["WarReports"] = s_WarReports.Where(w => (int)w["AttackerID"] == q.P.Pid || (int)w["DefenderID"] == q.P.Pid).ToArray() });
-		r["/game/battle/worship"] = q => Program.Ok(new J { ["CurPvEPower"] = q.P.CurPower() });
+		// a salute to one of the top ten (its rank): once a day (Worship_Count), for the 30000 gold UI_ArenaInfo shows; the
+		// player's stamina back to its limit, the one saluted counts it
+		r["/game/battle/worship"] = q =>
+		{
+			Player top = Pvp.Ladder.ElementAtOrDefault(q.Int("rank") - 1);
+			if (top == null || q.P.VipCounts.GetValueOrDefault(Worships) > 0)
+				return Program.Err(1, "no salute left");
+			if (!q.P.Spend(Player.Coin, 30000))
+				return Program.Err(1, "not enough gold");
+			q.P.VipCounts[Worships] = 1;
+			top.Worshipped++;
+			q.P.Power = Math.Max(q.P.CurPower(), q.P.PowerLimit);
+			return Program.Ok(new J { ["CurPvEPower"] = q.P.CurPower() });
+		};
+		// the daily bands of arena_reward are paid by mail at the first request of a new day (ArenaMail)
 		r["/game/reward/rankreward"] = q => Program.Ok(new J { ["RankReward"] = new object[0] });
-		r["/game/reward/getrankreward"] = q => q.Has("index") ? Once(q, "rankreward" + q.Int("index")) : Program.Ok(new J { ["CurPvEPower"] = q.P.CurPower() });
+		// a best-rank reward of arena_rank_reward (its row's index), once the best rank reaches its PlayerRank
+		r["/game/reward/getrankreward"] = q =>
+		{
+			if (!q.Has("index"))
+				return Program.Ok(new J { ["CurPvEPower"] = q.P.CurPower() });
+			JsonObject row = Tables.Rows("arena_rank_reward").ElementAtOrDefault(q.Int("index"));
+			if (row == null || Pvp.TopRank(q.P) > Tables.Int(row, "PlayerRank"))
+				return Program.Err(1, "rank not reached");
+			J reply = Once(q, "rankreward" + q.Int("index"));
+			if ((int)reply["rt"] != 0)
+				return reply;
+			q.P.GiveAll(Enumerable.Range(1, 4).Select(i => Tables.Ints(row, "Reward" + i)).Where(w => w.Length > 1 && w[0] > 0));
+			q.P.FlagSet(ArenaTopReward, q.Int("index"));
+			return reply;
+		};
 		r["/game/reward/getexpeditionreward"] = q => Once(q, "honor" + q.Int("index"));
 		r["/game/hero/setpvplineup"] = q => { q.P.PvPLineup = q.Ints("lineup"); q.P.PvPLeader = q.Int("leader"); return Program.Ok(new J { ["Leader"] = q.P.PvPLeader }); };
 		r["/game/hero/setpvpleader"] = q => { q.P.PvPLeader = q.Int("heroindex"); return Program.Ok(); };
@@ -145,7 +189,16 @@ public static class Game
 		r["/game/hero/setatklineup"] = q => { q.P.AtkLineup = q.Ints("lineup"); q.P.AtkLeader = q.Int("leader"); return Program.Ok(); };
 
 		// expedition (Pvp.cs): recovery
-		r["/game/battle/expeditionrecover"] = q => Program.Ok();
+		// a hero of the expedition healed: a repair kit (type 1, for cannons and classes above 2) or a recovery potion
+		// (type 0), as UI_ExpeditionRecover spends them
+		r["/game/battle/expeditionrecover"] = q =>
+		{
+			Hero h = q.P.Hero(q.Int("index")) ?? q.P.Cannons.FirstOrDefault(c => c.index == q.Int("index"));
+			if (h == null || h.HP >= 100 || !q.P.Spend(q.Int("type") == 1 ? 50013 : 50012, 1))
+				return Program.Err(1, "nothing to heal");
+			q.P.Changed(h).HP = 100;
+			return Program.Ok();
+		};
 
 		// hired heroes (Pvp.cs): the legend's lineup
 		r["/game/battle/getlengendlineup"] = q => Program.Ok(new J { ["Lineup"] = new object[0], ["Leader"] = 0 });
@@ -153,6 +206,21 @@ public static class Game
 	}
 
 	public const int Ticket = 55002, SweepPrice = 31;
+	// VipConfigType: the tower's resets and resets bought, the salutes; the flag set of the best-rank rewards taken
+	const int TowerResets = 4, TowerBought = 5, Worships = 102, ArenaTopReward = 103;
+
+	// the arena's daily reward: arena_reward's band of the rank held, in a mail of its own text (system_mail_info 2)
+	public static void ArenaMail(Player p)
+	{
+		int rank = Pvp.Rank(p);
+		JsonObject band = Tables.Rows("arena_reward").LastOrDefault(b => Tables.Ints(b, "PlayerRank").Length > 1 && Tables.Ints(b, "PlayerRank")[0] <= rank && rank <= Tables.Ints(b, "PlayerRank")[1]);
+		if (band == null)
+			return;
+		int[] coins = Tables.Ints(band, "Cointype"), prices = Tables.Ints(band, "Price");
+		Mail m = new Mail { Id = World.NextMail++, MailType = 2, GetTime = Program.Now, Content = "Your arena rank at the day's end: " + rank + ". Your reward:" };
+		m.Items.AddRange(coins.Zip(prices, (id, n) => new[] { id, n }));
+		p.Mails.Add(m);
+	}
 
 	// what a stage's enemies drop, shown as they fall: the gold of the stage's row shared out among them, by round and place;
 	// the stage's own drop, one of each item it shows (Show_Loot), given when it is won; no event raises the bonus here

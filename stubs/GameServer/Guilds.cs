@@ -507,7 +507,7 @@ public static class Guilds
 	static J MemberInfo(Guild g, Player p) => new J
 	{
 		["id"] = p.Pid, ["Name"] = p.Name, ["Leader"] = p.Main?.id ?? 0, ["Lv"] = p.Level, ["Viplv"] = p.VipLv, ["GuildPos"] = g.Members.GetValueOrDefault(p.Pid, Member),
-		["ActiveValue"] = g.MemberActive.GetValueOrDefault(p.Pid), ["FightPoint"] = p.FightPoint, ["LoginTime"] = Program.Now, ["WeaponStar"] = 0, ["EntrustTime"] = 0,
+		["ActiveValue"] = g.MemberActive.GetValueOrDefault(p.Pid), ["FightPoint"] = p.FightPoint, ["LoginTime"] = p.LoginTime, ["WeaponStar"] = 0, ["EntrustTime"] = 0,
 		["LeaderLv"] = p.Level, ["Star"] = p.Main?.Star ?? 1, ["Rare"] = p.Main?.Rare ?? 1, ["PetID"] = 0, ["Exploit"] = p.Exploit,
 	};
 

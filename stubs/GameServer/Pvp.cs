@@ -41,7 +41,8 @@ public static class Pvp
 	}
 
 	// a player without an account, its name the table's first, middle and last name parts taken in turn, its heroes the
-	// playable hero rows (those with an attack) in turn, all at the level given, on the first places of its lineup
+	// playable hero rows (those with an attack) in turn, all at the level given, on the first places of its lineup; the
+	// first a main hero (Identity 0), as a player's is
 	public static Player Robot(int n, int level, int heroes)
 	{
 		List<JsonObject> names = Tables.Rows("random_nickname_info");
@@ -53,11 +54,13 @@ public static class Pvp
 				name += (string)part[n % part.Count]["Name"];
 		}
 		List<JsonObject> rows = Tables.Rows("hero_info").Where(r => Tables.Int(r, "ID") < 19000 && r["NAtk0"] != null).ToList();
+		List<JsonObject> mains = rows.Where(r => Tables.Int(r, "Identity") == 0).ToList(), others = rows.Except(mains).ToList();
 		Player p = new Player { Pid = n, Name = name };
 		p.Lineup = new int[6];
 		for (int i = 0; i < heroes && i < 6 && rows.Count > 0; i++)
 		{
-			Hero h = p.NewHero(Tables.Int(rows[(n + i) % rows.Count], "ID"));
+			List<JsonObject> from = i == 0 && mains.Count > 0 || others.Count == 0 ? mains : others;
+			Hero h = p.NewHero(Tables.Int(from[(n + i) % from.Count], "ID"));
 			h.level = level;
 			p.Lineup[i] = h.index;
 			p.FightPoint += Power(h);
@@ -111,7 +114,7 @@ public static class Pvp
 		Dictionary<string, Func<Req, J>> r = Program.Routes;
 		r["/game/battle/pvptargetlist"] = q => Program.Ok(new J
 		{
-			["Rank"] = Rank(q.P), ["TopRank"] = TopRank(q.P), ["WorshipCount"] = 0, ["PvPCD"] = 0,
+			["Rank"] = Rank(q.P), ["TopRank"] = TopRank(q.P), ["WorshipCount"] = q.P.Worshipped, ["PvPCD"] = 0,
 			["TargetList"] = Targets(q.P).Select(Entry).ToArray(), ["Top10List"] = Ladder.Take(10).Select(Entry).ToArray(),
 		});
 		r["/game/battle/pvptargetinfo"] = q => Game.PlayerInfo(q, Target(q.P, q.Int("index")));
@@ -398,7 +401,7 @@ public static class Pvp
 
 	static J Entry(Player p) => new J
 	{
-		["Leader"] = p.Main.id, ["Name"] = p.Name, ["WeaponStar"] = p.Other()["weaponstar"], ["Rank"] = Rank(p), ["WorshipCount"] = 0,
+		["Leader"] = p.Main.id, ["Name"] = p.Name, ["WeaponStar"] = p.Other()["weaponstar"], ["Rank"] = Rank(p), ["WorshipCount"] = p.Worshipped,
 		["Pid"] = p.Pid, ["SkillBadge"] = 0, ["SkillBadgeRare"] = 0,
 	};
 

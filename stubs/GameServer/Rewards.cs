@@ -49,6 +49,7 @@ public static class Rewards
 	{
 		if (p.Day == Today)
 			return;
+		bool dayBefore = p.Day.Length > 0;
 		if (p.Day.Length > 0 && p.Day.Substring(0, 6) != Today.Substring(0, 6))
 		{
 			p.SignTimes = 0;
@@ -59,6 +60,13 @@ public static class Rewards
 			p.FlagValueEx &= ~(1L << i);
 		p.VipCounts.Remove(BossFights);
 		p.GiftsSent.Clear();
+		// the arena's tries, the guild's donations (VipConfigType.DonateCount) and the salute (Worship_Count) of the day;
+		// the arena's daily band of the rank held, by a system mail (Game.ArenaMail)
+		p.PvPPower = Math.Max(p.PvPPower, Player.PvPTries);
+		p.VipCounts.Remove(112);
+		p.VipCounts.Remove(102);
+		if (dayBefore && Pvp.Ladder.Contains(p))
+			Game.ArenaMail(p);
 		// the tavern's free bronze calls and VIP gold calls, and the shops' refreshes, of the day
 		p.FreeTimes = 0;
 		foreach (int k in new[] { 4, 5, 6, 7, 29, 109 })

@@ -164,18 +164,24 @@ public static class Social
 	public static J Ranks(Req q)
 	{
 		Guilds.Guild mine = GuildOf(q.P);
-		Func<Player, int> layer = p => p.Stars.Keys.Where(id => id / 100000 == 3).DefaultIfEmpty(0).Max();
 		object[] list = q.Int("type") switch
 		{
 			1 => Pvp.Ladder.AsEnumerable().Reverse().Select(p => RankRow(p)).ToArray(),
 			2 => World.Players.Where(p => p.Main != null).OrderBy(p => p.Exploit).Select(p => RankRow(p)).ToArray(),
-			3 => World.Players.Where(p => p.Main != null && layer(p) > 0).OrderBy(layer).Select(p => RankRow(p, "Layer", layer(p))).ToArray(),
+			3 => TowerRanks(),
 			5 => Game.BossRanks(),
 			8 => Guilds.All.OrderBy(GuildDamage).Select(g => GuildRow(g, "Damage", GuildDamage(g))).ToArray(),
 			9 => Guilds.All.OrderBy(GuildActive).Select(g => GuildRow(g, "ActiveThreeDay", GuildActive(g))).ToArray(),
 			_ => new object[0],
 		};
 		return Program.Ok(new J { ["RankList"] = list, ["LastDamage"] = Game.Damage(q.P), ["SelfDamage"] = mine == null ? 0 : GuildDamage(mine), ["SelfActive"] = mine == null ? 0 : GuildActive(mine) });
+	}
+
+	// the tower's list (rank_info 3, and gettowerrank): the players by their highest floor won, the best last
+	public static object[] TowerRanks()
+	{
+		Func<Player, int> layer = p => p.Stars.Keys.Where(id => id / 100000 == 3).DefaultIfEmpty(0).Max();
+		return World.Players.Where(p => p.Main != null && layer(p) > 0).OrderBy(layer).Select(p => RankRow(p, "Layer", layer(p))).ToArray();
 	}
 
 	static J RankRow(Player p, string key = "Point", int value = 0) => new J

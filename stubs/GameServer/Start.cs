@@ -177,6 +177,7 @@ public static class Start
 	{
 		r.S.Player = p;
 		r.A.LastServer = ServerID;
+		p.LoginTime = Program.Now;
 		p.CurPower();
 		J sign = Rewards.SignInfo(p);
 		return Program.Ok(new J

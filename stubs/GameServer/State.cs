@@ -81,9 +81,10 @@ public static class World
 public class Player
 {
 	public const int Coin = 50002, Diamond = 50003;
-	public int Pid, Uid, Type, VipLv, Icon, Power, FightPoint, TotalFightPoint, PvPPower = 5, SkillPoint = 10, Exploit = 1000, Honor, ArenaPoint;
+	public const int PvPTries = 5;
+	public int Pid, Uid, Type, VipLv, Icon, Power, FightPoint, TotalFightPoint, PvPPower = PvPTries, SkillPoint = 10, Exploit = 1000, Honor, ArenaPoint, Worshipped;
 	public string Name, Title = "";
-	public long FlagValue, FlagValueEx, PowerTime, SkillPointTime, CreateTime;
+	public long FlagValue, FlagValueEx, PowerTime, SkillPointTime, CreateTime, LoginTime;
 	public Dictionary<int, int> Items = new Dictionary<int, int>();
 	public List<Hero> Heros = new List<Hero>();
 	public List<Hero> Cannons = new List<Hero>();
