@@ -198,6 +198,17 @@ public static class Program
 			door.size = new Vector3(4f, 4f, 4f);
 			gate.AddComponent<Town_Exit>();
 			prefab.transform.Find("SceneStaticRoot/Battle2Exit").localPosition = new Vector3(4f, 0f, 6f);
+			// the guild stages' gate on the left, where the hall's stage button walks the player (npc_info 63); back from them,
+			// the player stands where it came in
+			GameObject stages = prefab.transform.Find("Portals/Battle1").gameObject;
+			stages.layer = gate.layer;
+			stages.transform.localPosition = new Vector3(-10f, 0f, 6f);
+			BoxCollider stageDoor = stages.GetComponent<BoxCollider>();
+			stageDoor.isTrigger = true;
+			stageDoor.center = door.center;
+			stageDoor.size = door.size;
+			stages.AddComponent<Town_Exit>();
+			prefab.transform.Find("SceneStaticRoot/BattleExit").localPosition = Vector3.zero;
 		}
 		// an effect is its particles, which are not shipped: an empty object that has nothing more
 		if (path.StartsWith("Prefabs/Effects/"))
