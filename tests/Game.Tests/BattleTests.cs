@@ -97,6 +97,17 @@ public class CampaignTests
 		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI", 300));
 	}
 
+	// stamina to its limit at least, by the game's stamina purchase
+	static void FullStamina()
+	{
+		if (PlayerData.PvEPower >= 60)
+			return;
+		bool done = false;
+		UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(HttpCmd.CmdBuyItem((int)CostType.Power), (ret, json) => { PlayerData.PvEPower = GameJson.ToObject<PELVATIA_CommonReward>(json).CurPvEPower; done = true; }));
+		for (int i = 0; i < 100 && !done; i++)
+			GameHarness.Run("wait 0.1");
+	}
+
 	// the world map from the main screen, the forest road's stages, stage 1-1 with the formation (the leader set on the
 	// first place), the fight to the win screen with its stars and gold, the first star chest, then a sweep of 1-1
 	[Fact]
@@ -129,22 +140,17 @@ public class CampaignTests
 		Assert.Contains("jingbi_shuzi  \"+120\"", GameHarness.WaitFor("UI_MopUpResult"));
 		GameHarness.Run("wait 2", "click UI Curtain/UI_MopUpResult/close", "wait 1");
 
-		// the tickets used up by sweeps (stamina bought where it runs short), the next sweep buys its ticket for the diamonds
-		// its dialog shows
+		// sweeps until the tickets are gone (stamina bought where it runs short); the next sweep's dialog buys the missing
+		// ticket for its diamonds, and the sweep is made
 		int sweeps = 1;
-		for (; sweeps < 30; sweeps++)
+		for (int i = 0; i < 30 && PlayerData.MopupTickets > 0; i++, sweeps++)
 		{
-			if (PlayerData.PvEPower < 6)
-			{
-				UI_ConfirmDialog.CreateBuyPVEPowerUI();
-				GameHarness.Run("wait 1", "click UI Curtain/UI_ConfirmDialogModel3/ok_btn/ok", "wait 2");
-			}
-			if (PlayerData.MopupTickets == 0)
-				break;
+			FullStamina();
 			GameHarness.Run("click UI Curtain/UI_BattleChooseLv3/shaodang/saodang1ci");
 			GameHarness.WaitFor("UI_MopUpResult");
 			GameHarness.Run("wait 2", "click UI Curtain/UI_MopUpResult/close", "wait 1");
 		}
+		FullStamina();
 		int diamonds = PlayerData.Diamond;
 		string buy = GameHarness.Run("click UI Curtain/UI_BattleChooseLv3/shaodang/saodang1ci", "wait 2", "tree");
 		Assert.Contains(string.Format(GameData.GetLocalText("UI_ConfirmDialog", "diamondForMopup"), 2, "1"), buy);
@@ -152,9 +158,11 @@ public class CampaignTests
 		GameHarness.WaitFor("UI_MopUpResult");
 		sweeps++;
 		Assert.Equal(diamonds - 2, PlayerData.Diamond);
+		GameHarness.Run("wait 2", "click UI Curtain/UI_MopUpResult/close", "wait 1");
+		FullStamina();
 
 		// back to the main screen: the gold of the fight, the chest and the sweeps on it
-		GameHarness.Run("wait 2", "click UI Curtain/UI_MopUpResult/close", "wait 1", "click UI Curtain/UI_BattleChooseLv3/guanbi", "wait 1", "click " + Choose + "fanhui/btn_fanhui");
+		GameHarness.Run("click UI Curtain/UI_BattleChooseLv3/guanbi", "wait 1", "click " + Choose + "fanhui/btn_fanhui");
 		GameHarness.WaitFor("liaolifanhui");
 		GameHarness.Run("click UI Root/UI_WorldMap/fanhui/liaolifanhui");
 		string main = GameHarness.WaitFor("UI_MainUI");

@@ -107,12 +107,15 @@ public static class GameHarness
 		StartScreens.Add(servers);
 	}
 
-	// runs frames until the screen shows the text (a name, a label text), or the game time runs out
+	// runs frames until the screen shows the text (a name, a label text), or the game time runs out; the main hero's
+	// level-up, which a fight's experience may bring on the way, is closed as a player closes it
 	public static string WaitFor(string text, float seconds = 30f)
 	{
 		string tree = Run("tree");
 		for (float t = 0; t < seconds && !tree.Contains(text); t += 0.5f)
 		{
+			if (tree.Contains("UI_HeroLvUp") && !text.Contains("UI_HeroLvUp"))
+				Run("click UI Root/UI_HeroLvUp/ok_btn");
 			FrameLoop.Run(0.5f);
 			tree = Run("tree");
 		}
