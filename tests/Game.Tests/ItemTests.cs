@@ -189,6 +189,11 @@ public class ItemTests
 		Assert.NotSame(fox, HeroWrapper.GetPetByID(40001));
 		Assert.Equal(5, HeroWrapper.GetPetByID(40001).PotentialPool.Length);
 
+		// its skill tab: the birth skill and the pool's, those locked with the star that opens them
+		string skills = Run("click UI Root/UI_PetDetail/info/btn/rareup/item2/biaoqian2", "wait 2");
+		Assert.Contains("jinengmingcheng  \"Guard\"", skills);
+		Assert.Contains("\"" + string.Format(GameData.GetLocalText("UI_PetEvo", "ActStar"), 2) + "\"", skills);
+
 		Run("click UI Root/UI_PetDetail/back/back_btn");
 		Assert.Contains("UI_MainUI", Run("click UI Root/UI_Pet/back/back_btn"));
 	}
