@@ -294,11 +294,17 @@ public class GuildTests
 		Run("click " + Union + "ghdt/ghdt");
 		GameHarness.WaitFor("Battle2");
 		// the hall's stage button (once the hall has set itself up) walks the player through the guild stages' gate, to their
-		// screen
+		// screen (touched again until the walk has begun); back in the hall from there
 		GameHarness.WaitFor(" hall\"");
-		GameHarness.Run("wait 1", "click UI Root/UI_UnionHall/youbian/obj3/fuben");
-		Assert.Contains("UI_GuildBattle", GameHarness.WaitFor("UI_GuildBattle", 60));
-		Assert.Contains("UI_UnionHall", GameHarness.Run("click UI Root/UI_GuildBattle/back", "wait 3", "tree"));
+		string stages = "";
+		for (int i = 0; i < 3 && !stages.Contains("UI_GuildBattle"); i++)
+		{
+			GameHarness.Run("wait 1", "click UI Root/UI_UnionHall/youbian/obj3/fuben");
+			stages = GameHarness.WaitFor("UI_GuildBattle", 30);
+		}
+		Assert.Contains("UI_GuildBattle", stages);
+		GameHarness.Run("click UI Root/UI_GuildBattle/back");
+		Assert.Contains("UI_UnionHall", GameHarness.WaitFor(" hall\""));
 		// the gate is touched again until the walk to it has begun and ended in the war's screen
 		string war = "";
 		for (int i = 0; i < 5 && !war.Contains("ref_btn"); i++)
