@@ -360,7 +360,7 @@ public static class Shops
 
 	static J Reward(List<JsonObject> items, int i, int count) => new J { ["id"] = Tables.Int(items[i % items.Count], "ID"), ["count"] = count };
 
-	// the big wheel's 16 slots, slot 0 the top prize (Param: slot, top prize, the keeper speaks)
+	// the big wheel's 16 slots, slot 0 the top prize (Param: slot, top prize, the keeper speaks), five of its good
 	static J[] Slots()
 	{
 		List<JsonObject> items = Wares();
@@ -412,8 +412,10 @@ public static class Shops
 		return Program.Ok();
 	}
 
-	// top prizes left to the player today: 3 a day
-	static int TopPrizes(Player p) => 3 - (s_TopPrizes.TryGetValue((p.Pid, DateTime.Now.Date), out int n) ? n : 0);
+	// top prizes left to the player today: as many a day as the event's top-prize row gives of its reward
+	static int TopPrizes(Player p) => TopPrizesADay() - (s_TopPrizes.TryGetValue((p.Pid, DateTime.Now.Date), out int n) ? n : 0);
+
+	static int TopPrizesADay() => Slots().Where(slot => ((int[])slot["Param"])[1] == 1).Select(slot => (int)((J[])slot["Reward"])[0]["count"]).FirstOrDefault();
 
 	// the big wheel: type 0 one turn (the first of the day free, flag 63 of the daily flags, then a 55022 ticket, then BigWheelPrice[0] diamonds), 1 ten
 	// turns for BigWheelPrice[1]; any slot but the top prize while none is left today
@@ -436,7 +438,7 @@ public static class Shops
 			J item = ((J[])slots[grid]["Reward"])[0];
 			if (grid == 0)
 			{
-				s_TopPrizes[(p.Pid, DateTime.Now.Date)] = 3 - TopPrizes(p) + 1;
+				s_TopPrizes[(p.Pid, DateTime.Now.Date)] = TopPrizesADay() - TopPrizes(p) + 1;
 				s_WheelNews.Add(new J { ["name"] = p.Name, ["grid"] = grid, ["itemid"] = item["id"], ["star"] = 0 });
 			}
 			p.Give((int)item["id"], (int)item["count"]);

@@ -178,6 +178,14 @@ public class ItemTests
 		Until(() => GameHarness.Run("tree").Contains("Fox" + GameData.GetLocalText("UI_PetDetail", "GoRest")));
 		Assert.Equal(0, PlayerData.PetLineup[0]);
 
+		// a new name for its 100 diamonds
+		int diamonds = PlayerData.Diamond;
+		Run("click UI Root/UI_PetDetail/info/pet/changename/changename_btn", "wait 1", "input UI Root/UI_ChangeSkillName/changename/changename_dialog/name_edit Sly",
+			"click UI Root/UI_ChangeSkillName/changename/changename_btn/search_btn");
+		Until(() => PlayerData.Diamond == diamonds - 100);
+		Assert.Equal(diamonds - 100, PlayerData.Diamond);
+		Assert.Equal("Sly", HeroWrapper.GetPetByID(40001).Name);
+
 		// its culture: five pet foods for a draw of its potentials, kept
 		int food = Count(56006);
 		NTM_Pet fox = HeroWrapper.GetPetByID(40001);

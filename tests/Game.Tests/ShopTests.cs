@@ -83,6 +83,8 @@ public class ShopJobTests
 		Run("click " + Call + "yige/huangjin", "wait 8");
 		tree = WaitForAny("UI_PubsHero");
 		Assert.NotNull(HeroWrapper.GetHeroByID(Hero(tree).ID));
+		// a hero the hero list shows (one with a handbook)
+		Assert.True(Hero(tree).handbook > 0);
 		Assert.Equal(coins, PlayerData.Coin);
 		Assert.Equal(diamonds, PlayerData.Diamond);
 		// back: to the main screen after the second call a player makes (the game's first calls), else through the tavern
