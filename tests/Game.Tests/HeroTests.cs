@@ -144,6 +144,9 @@ public class HeroJobTests
 	{
 		Home("1401");
 		Assert.Contains("num  \"" + ItemWrapper.GetItemCount(52004) + "/" + HeroWrapper.FindHeroEvoCost(10004, 0) + "\"", Run());
+		// the handbook icon: the quests' hero collection tab, with its quests
+		Assert.Contains("\"The priest's trail\"", Run("click " + List + "tj/tujian_icon", "wait 2"));
+		Run("click UI Curtain/UI_Mission/back", "click UI Root/UI_Mission/back", "wait 1");
 		Assert.Contains("lv  \"Lv." + Hero.level + "\"", Run("click " + List + "hero_xingxi/hero_pos", "wait 1"));
 		Assert.Contains("sm  \"HP: " + HeroWrapper.GetHeroRatioAttr(Hero)[0] + "\"", Run("click " + Page + "info/btn/rareup/item4/biaoqian2", "wait 1"));
 		Back();
