@@ -97,8 +97,18 @@ public class CampaignTests
 		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI", 300));
 	}
 
+	// the forest road's first chapter, where the stage map opens on a later one (the furthest open), by its previous-chapter
+	// arrow
+	internal static string ToFirstChapter()
+	{
+		string tree = GameHarness.WaitFor("secondPanel");
+		for (int i = 0; i < 3 && !tree.Contains("110101  [button]"); i++)
+			tree = GameHarness.Run("click UI Curtain/thirdPanel/map_move1/kuang/shangyizhang/btn_shangyizhang", "wait 3", "tree");
+		return tree;
+	}
+
 	// stamina to its limit at least, by the game's stamina purchase
-	static void FullStamina()
+	internal static void FullStamina()
 	{
 		if (PlayerData.PvEPower >= 60)
 			return;
@@ -167,5 +177,51 @@ public class CampaignTests
 		GameHarness.Run("click UI Root/UI_WorldMap/fanhui/liaolifanhui");
 		string main = GameHarness.WaitFor("UI_MainUI");
 		Assert.Contains("lbl  \"" + (coins + 620 + 120 * sweeps) + "\"", main);
+	}
+}
+
+// The campaign on from 1-1, as a player goes on (after the first stage's test): 1-2 and 1-3 won, the river crossing
+// reached by the next-chapter arrow and its stages won (2-2's stars open the auto battle), the hard dungeon's stages
+// listed once 1-1 has its three stars.
+[Collection("Game jobs campaign 2")]
+public class CampaignOnTests
+{
+	const string Choose = "UI Root/UI_BattleChoose_New/";
+
+	static string Fight(int stage)
+	{
+		GameHarness.Run("click " + Choose + "secondPanel/UI_BattleChooseLv2_New/map/" + stage);
+		GameHarness.WaitFor("chuji_button");
+		GameHarness.Run("wait 2", "click UI Curtain/UI_BattleChooseLv3/chuji_button");
+		string win = GameHarness.WaitFor("zhizuoyici", 300);
+		GameHarness.Run("click UI Root/UI_BattleWin/jixumaoxian/zhizuoyici");
+		GameHarness.WaitFor("xingshu", 60);
+		GameHarness.Run("wait 5");
+		return win;
+	}
+
+	[Fact]
+	public void NextChapterAndHardStagesOpenAsTheStagesAreWon()
+	{
+		CampaignTests.ToMainScreen();
+		GameHarness.Run("click UI Root/UI_MainUI/bottom/flex/flex_btn");
+		GameHarness.WaitFor("map_01");
+		GameHarness.Run("click worldmap/map_01/Forest");
+		GameHarness.WaitFor("110101");
+		Assert.Contains("dian2", Fight(110102));
+		Assert.Contains("dian2", Fight(110103));
+		Assert.Contains("text_guanqianbiaoti  \"River crossing\"", GameHarness.Run("click UI Curtain/thirdPanel/map_stay1/xiayizhang/btn_xiayizhang", "wait 3", "tree"));
+		Assert.Contains("dian2", Fight(110201));
+		Assert.Contains("dian2", Fight(110202));
+		Assert.True(StageWrapper.GetStageStar(110202) > 0);
+		Assert.Contains("210101  [button]", GameHarness.Run("click " + Choose + "map_stay2/nandu_jingying/biaoqian2/btn_putong", "wait 3", "tree"));
+		// back to the normal stages of the first chapter and the main screen, the stamina of the fights bought back for the jobs after
+		Assert.Contains("110201  [button]", GameHarness.Run("click " + Choose + "map_stay2/nandu_putong/biaoqian2/btn_putong", "wait 3", "tree"));
+		Assert.Contains("110101  [button]", GameHarness.Run("click UI Curtain/thirdPanel/map_move1/kuang/shangyizhang/btn_shangyizhang", "wait 3", "tree"));
+		CampaignTests.FullStamina();
+		GameHarness.Run("click " + Choose + "fanhui/btn_fanhui");
+		GameHarness.WaitFor("liaolifanhui");
+		GameHarness.Run("click UI Root/UI_WorldMap/fanhui/liaolifanhui");
+		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
 	}
 }

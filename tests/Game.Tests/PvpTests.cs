@@ -140,7 +140,7 @@ public class PvpTests
 		GameHarness.Run("click UI Root/UI_RentHeroMain/fanhui/liaolifanhui", "wait 2", "click UI Root/UI_MainUI/bottom/flex/flex_btn");
 		GameHarness.WaitFor("map_01");
 		GameHarness.Run("click worldmap/map_01/Forest");
-		GameHarness.WaitFor("110101");
+		CampaignTests.ToFirstChapter();
 		Sellsword("click UI Curtain/UI_BattleChooseLv3/chuji_button");
 		GameHarness.WaitFor("zhizuoyici", 300);
 		GameHarness.Run("click UI Root/UI_BattleWin/jixumaoxian/zhizuoyici");
