@@ -759,6 +759,14 @@ public class UI_RobGoldFormationAttack : UI_RobGoldFormation
                         // each member's index.
                         courseLineUp.Leader = new int[3];
                         courseLineUp.Leader[0] = storyFightTeam.Hero1;
+                        // the story team enters at full health (a plunder leaves out heroes at 0%)
+                        foreach (NTM_LineUp hero in courseLineUp.lineup[0])
+                        {
+                            if (hero != null)
+                            {
+                                hero.HP = 100;
+                            }
+                        }
                         robGoldAttack.lineupdefender = courseLineUp;
                     }
 

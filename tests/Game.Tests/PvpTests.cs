@@ -96,6 +96,8 @@ public class PvpTests
 		Assert.Contains("title  \"" + GameData.GetLocalText("UI_PVPBattleEnd", "Win") + "\"", end);
 		end = GameHarness.Run("wait 10", "tree");
 		Assert.Contains("shuzhi  \"+" + take / 10 + "\"", end);
+		// the whole gold of its one defence lineup, and the map's counter counts up to it
+		Assert.Contains("shuzhi  \"+" + take + "\"\n          shuxing  \"" + GameData.GetLocalText("UI_PVPBattleEnd", "Coin") + "\"", end);
 		Assert.Contains("shuzhi  \"+1\"", end);
 		GameHarness.Run("click UI Root/UI_PVPBattleEnd/jixumaoxian/zhizuoyici");
 		// the island's drift bottle, when one was there: the first tap hands it out (its dialog, closed), a second leaves
@@ -104,9 +106,8 @@ public class PvpTests
 			Assert.Contains("num  \"X" + bottle + "\"", GameHarness.WaitFor("UI_MissionDialog"));
 			GameHarness.Run("click UI Curtain/UI_MissionDialog/get/get_btn", "wait 1", "click UI Root/UI_PVPBattleEnd/jixumaoxian/zhizuoyici");
 		}
-		string map = GameHarness.WaitFor("btn_pf");
+		GameHarness.WaitFor("lbl  \"" + (gold + take + bottle) + "\"");
 		Assert.Equal(gold + take + bottle, PlayerData.Coin);
-		Assert.Contains("lbl  \"" + (gold + take + bottle) + "\"", map);
 		// the exploit titles from the map's button (opened bare from there), closed again
 		GameHarness.Run("click UI Curtain/uiParent/shengyu/jiemiananniu/gongxunjl");
 		Assert.Contains("UI_RobHonor", GameHarness.WaitFor("UI_RobHonor"));
