@@ -63,7 +63,7 @@ public static class Pvp
 			Hero h = p.NewHero(Tables.Int(from[(n + i) % from.Count], "ID"));
 			h.level = level;
 			p.Lineup[i] = h.index;
-			p.FightPoint += Power(h);
+			p.FightPoint += Power(p, h);
 		}
 		p.PvPLineup = p.Lineup;
 		p.DefLineup = new[] { p.Lineup };
@@ -71,13 +71,35 @@ public static class Pvp
 		return p;
 	}
 
-	// a hero's fight point as the client counts it (HeroWrapper.GetHeroCombatPower): its row's stats at its level,
-	// hit points, attack, defence and speed weighed 0.03, 0.15, 0.3, 0.25, and 8 for each skill level
-	public static int Power(Hero h)
+	// a hero's fight point as the client counts it (HeroWrapper.GetHeroCombatPower): its row's stats at its level, star
+	// and food rank, with its equipment's stat lines (equip_info, by the piece's star and level); hit points, attack,
+	// defence and speed weighed 0.03, 0.15, 0.3, 0.25, that sum raised by 0.015% of each point of its crit, block and
+	// damage rates; then 8 for each skill level
+	public static int Power(Player p, Hero h)
 	{
 		JsonObject row = Tables.Row("hero_info", "ID", h.id);
-		Func<string, float> stat = s => Tables.Int(row, "Base" + s) + Tables.Int(row, "Ratio" + s) * (h.level - 1);
-		return (int)(stat("HP") * 0.03f + stat("ATK") * 0.15f + stat("DEF") * 0.3f + stat("SPD") * 0.25f) + 8 * (h.SkillLevel.Sum() - h.SkillLevel[4] - h.SkillLevel[5]);
+		Func<JsonObject, string, int, float> at = (r, field, i) => r?[field] is JsonArray a && i < a.Count ? a[i].GetValue<float>() : 0;
+		// by ObjectMods: attack, defence, hit points, speed, hit, crit, anti-crit, crit power, block, anti-block, block power,
+		// damage up, damage down
+		float[] mods = new float[13];
+		string[] stats = { "ATK", "DEF", "HP", "SPD" }, rates = { "Crit", "AntiCrit", "CritPow", "Block", "Break", "BlockParam", "DamageUP", "DamageDown" };
+		for (int i = 0; i < stats.Length; i++)
+			mods[i] = Tables.Int(row, "Base" + stats[i]) + h.level * Tables.Int(row, "Ratio" + stats[i]) * (at(row, "StarInc" + stats[i], h.Star - 1) + at(row, "Quality" + stats[i], h.Rare));
+		for (int i = 0; i < rates.Length; i++)
+			mods[5 + i] = Tables.Int(row, rates[i]);
+		foreach (Equip e in p.Equips.Where(e => h.Equipids.Contains(e.index)))
+		{
+			JsonObject piece = Tables.Row("equip_info", "ID", e.id);
+			for (int line = 1; line <= 2; line++)
+			{
+				int[] property = Tables.Ints(piece, "Property" + line);
+				if (property.Length > 0 && property[0] >= 0 && property[0] < mods.Length)
+					mods[property[0]] += at(piece, "Base" + line, e.Star) + e.level * at(piece, "LvInc" + line, e.Star);
+			}
+		}
+		mods = mods.Select(m => (float)(int)(m + 0.0001f)).ToArray();
+		float ratio = 1 + mods.Skip(5).Sum() * 0.015f / 100;
+		return (int)((mods[2] * 0.03f + mods[0] * 0.15f + mods[1] * 0.3f + mods[3] * 0.25f) * ratio) + 8 * (h.SkillLevel.Sum() - h.SkillLevel[4] - h.SkillLevel[5]);
 	}
 
 	public static bool IsRobot(Player p) => p.Uid == 0;

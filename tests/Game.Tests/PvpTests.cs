@@ -18,6 +18,12 @@ public class PvpTests
 		string arena = GameHarness.WaitFor("three20");
 		Assert.Contains("mingci  \"Rank 21\"", arena);
 		Assert.Contains("cost1  \"5/5\"", arena);
+		// the server counts the robot's fight point (which decides the fight) as the client counts its team, equipment in
+		string reply = null;
+		UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(HttpCmd.CmdPvpTargetInfo(0), (ret, json) => reply = json));
+		GameHarness.Run("wait 1");
+		PELVATIA_ArenaPlayerInfo robot = GameJson.ToObject<PELVATIA_ArenaPlayerInfo>(reply);
+		Assert.Equal(HeroWrapper.GetTargetCombatPower(robot.targetinfo.lineup, robot.targetinfo.Pets), robot.FightPoint);
 		GameHarness.Run("click ArenaItem/Arena_tower/Arena_tower3(Clone)/pos2/three20");
 		string attack = GameHarness.WaitFor("ksjg_button");
 		Assert.Contains("difang_wenzi  \"BoldAshFox\"", attack);
