@@ -12,6 +12,9 @@ public static class Game
 	static readonly Dictionary<int, J> s_Replays = new Dictionary<int, J>();
 	static readonly List<J> s_WarReports = new List<J>();
 	static readonly Dictionary<int, int> s_BossDamage = new Dictionary<int, int>();
+	// the world boss's revive time: a fight leaves the player down (a ghost in the lair) for ten minutes, until then
+	static readonly Dictionary<int, long> s_BossCD = new Dictionary<int, long>();
+	const long BossRevive = 10 * 60 * 1000;
 
 	public static void Register()
 	{
@@ -128,18 +131,27 @@ public static class Game
 					["BossID"] = Tables.Int(boss, "BossID"), ["OpenWeek"] = Tables.Int(boss, "OpenWeek"), ["OpenTime"] = Tables.Ints(boss, "OpenTime"), ["Buffs"] = Rewards.BossBuffs(),
 					["FreeBuff"] = 0, ["Tag"] = Tables.Int(boss, "Tag"), ["StageID"] = Tables.Int(boss, "StageID"),
 				},
-				["CurBuff"] = Rewards.CurBuff(q.P), ["Damage"] = Damage(q.P), ["TotalDamage"] = Damage(q.P), ["WeeklyDamage"] = Damage(q.P), ["CD"] = 0, ["Rank"] = BossRank(q.P), ["RankList"] = BossRanks(),
+				["CurBuff"] = Rewards.CurBuff(q.P), ["Damage"] = Damage(q.P), ["TotalDamage"] = Damage(q.P), ["WeeklyDamage"] = Damage(q.P), ["CD"] = s_BossCD.GetValueOrDefault(q.P.Pid), ["Rank"] = BossRank(q.P), ["RankList"] = BossRanks(),
 			});
 		};
 		r["/game/battle/bossbattleresult"] = q =>
 		{
 			s_BossDamage[q.P.Pid] = Damage(q.P) + q.Int("damage");
 			q.P.VipCounts[108] = (q.P.VipCounts.TryGetValue(108, out int fights) ? fights : 0) + 1;
-			return Program.Ok(new J { ["BossCD"] = 0, ["Damage"] = q.Int("damage"), ["TotalDamage"] = Damage(q.P), ["DamageWeek"] = Damage(q.P), ["Rank"] = BossRank(q.P) });
+			s_BossCD[q.P.Pid] = Program.Now + BossRevive;
+			return Program.Ok(new J { ["BossCD"] = s_BossCD[q.P.Pid], ["Damage"] = q.Int("damage"), ["TotalDamage"] = Damage(q.P), ["DamageWeek"] = Damage(q.P), ["Rank"] = BossRank(q.P) });
 		};
 		r["/game/battle/getbossranklist"] = q => Program.Ok(new J { ["RankList"] = BossRanks() });
 		r["/game/battle/buybossbuff"] = Rewards.BuyBossBuff;
-		r["/game/battle/clearbosscd"] = q => Program.Ok();
+		// the revive time cut short: 3 diamonds for each minute begun of what is left under the hour (UI_WorldBoss)
+		r["/game/battle/clearbosscd"] = q =>
+		{
+			long left = s_BossCD.GetValueOrDefault(q.P.Pid) - Program.Now;
+			if (left > 0 && !q.P.Spend(Player.Diamond, (int)((left % (3600 * 1000) / (60 * 1000) + 1) * 3)))
+				return Program.Err(1, "not enough diamonds");
+			s_BossCD.Remove(q.P.Pid);
+			return Program.Ok();
+		};
 		r["/game/hero/setbosslineup"] = q => { q.P.BossLineup = q.Ints("lineup"); q.P.BossLeader = q.Int("leader"); return Program.Ok(new J { ["Leader"] = q.P.BossLeader }); };
 
 		// arena (Pvp.cs): its war reports, salutes and rewards

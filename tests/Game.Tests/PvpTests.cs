@@ -312,7 +312,7 @@ public class PvpTests
 
 	// the world boss from the world map: its lair, today's boss open with a fight left, the fight against it in the game's
 	// battle until its time runs out, the damage on the end screen and in the lair (its best damage and rank, no fight
-	// left); back to the town through the world map
+	// left, the revive time paid off); back to the town through the world map
 	[Fact]
 	public void WorldBossFightCountsItsDamage()
 	{
@@ -341,6 +341,14 @@ public class PvpTests
 			GameHarness.Run("wait 3", "click UI Root/UI_WorldBossBattleEnd/get/get_btn");
 			string lair = GameHarness.WaitFor("cost1  \"0/1\"");
 			Assert.Contains(string.Format(GameData.GetLocalText("UI_WorldBoss", "RankNum"), 1), lair);
+			// the fight leaves the player down for ten minutes: the revive's price (3 diamonds a minute begun) paid, the
+			// fight button back
+			Assert.Contains("1350  \"30\"", lair);
+			int diamonds = PlayerData.Diamond;
+			string up = GameHarness.Run("click UI Root/UI_WorldBoss/fuhuo_bouttom/fuhuo_zu/fuhuo", "wait 2", "tree");
+			Assert.Equal(diamonds - 30, PlayerData.Diamond);
+			Assert.Contains("chuji", up);
+			Assert.DoesNotContain("fuhuo_zu", up);
 			GameHarness.Run("wait 2", "click UI Root/UI_WorldBoss/fanhui/btn_fanhui");
 			GameHarness.WaitFor("liaolifanhui");
 			GameHarness.Run("wait 2", "click worldmap/map_01/LV_Town01");
