@@ -192,8 +192,8 @@ public static class Game
 		r["/game/hero/setpvpleader"] = q => { q.P.PvPLeader = q.Int("heroindex"); return Program.Ok(); };
 
 		// plunder (Pvp.cs): revivals, exploit lists, revenge, shields and lineups
-		r["/game/battle/revivehero"] = q => Program.Ok();
-		r["/game/battle/reviveallhero"] = q => Program.Ok();
+		r["/game/battle/revivehero"] = q => Revive(q.P, new[] { q.Int("index") });
+		r["/game/battle/reviveallhero"] = q => Revive(q.P, q.Ints("heros"));
 		r["/game/battle/getexploitlist"] = q => Program.Ok();
 		r["/game/battle/revenge"] = q => Program.Ok();
 		r["/game/shop/buyshieldtime"] = q => Program.Ok(new J { ["NoFightTime"] = 0 });
@@ -299,6 +299,20 @@ public static class Game
 		else if (type == 3)
 			p.PvPPower += 5;
 		return Program.Ok(new J { ["CurPvEPower"] = p.CurPower(), ["CurPvPPower"] = p.PvPPower, ["SkillPoint"] = p.SkillPoint, ["LastPowerUpdate"] = p.PowerTime });
+	}
+
+	// fallen robbery heroes back at once (UI_RobGoldFormationAttack): 2 diamonds a hero for each minute begun of its
+	// DeadCD; several together for 9 tenths from two heroes, 8 from four, 7 from eight (rounded up)
+	static J Revive(Player p, int[] indexes)
+	{
+		List<Hero> heroes = indexes.Select(p.Hero).ToList();
+		int price = heroes.Sum(h => h == null ? 0 : (int)(Math.Max(0, h.DeadCD - Program.Now) / 60000 + 1) * 2);
+		int tenths = heroes.Count > 7 ? 7 : heroes.Count > 3 ? 8 : heroes.Count > 1 ? 9 : 10;
+		if (heroes.Count == 0 || heroes.Contains(null) || !p.Spend(Player.Diamond, (price * tenths + 9) / 10))
+			return Program.Err(1, "cannot revive");
+		foreach (Hero h in heroes)
+			p.Changed(h).DeadCD = 0;
+		return Program.Ok();
 	}
 
 	public static int Damage(Player p) => s_BossDamage.TryGetValue(p.Pid, out int d) ? d : 0;
