@@ -103,7 +103,6 @@ public static class Rewards
 	// counts one more
 	public static void StageWon(Player p, int stage)
 	{
-		NewDay(p);
 		foreach (Mission m in p.Missions.Values.Where(m => m.State == 1).ToList())
 		{
 			JsonObject q = Start.Quest(m.MissionID);
@@ -174,7 +173,6 @@ public static class Rewards
 	static J SignIn(Req q)
 	{
 		Player p = q.P;
-		NewDay(p);
 		if (p.SignTimes >= MonthAward().Length - 1 || !p.Taken.Add("sign" + Today))
 			return Program.Err(1, "signed in today");
 		J day = DayAward(++p.SignTimes);
@@ -220,7 +218,6 @@ public static class Rewards
 	static J PowerAward(Req q)
 	{
 		Player p = q.P;
-		NewDay(p);
 		double hour = DateTime.Now.TimeOfDay.TotalHours;
 		int meal = hour >= 12 && hour <= 14 ? Lunch : hour >= 18 && hour <= 20 ? Dinner : 0;
 		if (meal == 0 || p.FlagEx(meal))
@@ -234,7 +231,6 @@ public static class Rewards
 	static J VipAward(Req q)
 	{
 		Player p = q.P;
-		NewDay(p);
 		int[] gift = Tables.Ints(Tables.Row("vip_info", "VIPLv", p.VipLv), "GiftItem");
 		if (gift.Length < 2 || gift[0] <= 0 || p.FlagEx(VipGift))
 			return Program.Err(1, "no VIP gift now");
@@ -247,7 +243,6 @@ public static class Rewards
 	static J BossAward(Req q)
 	{
 		Player p = q.P;
-		NewDay(p);
 		if (!p.VipCounts.TryGetValue(BossFights, out int fights) || fights < 1 || p.FlagEx(BossReward))
 			return Program.Err(1, "no boss fought today");
 		p.FlagValueEx |= 1L << BossReward;

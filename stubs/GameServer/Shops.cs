@@ -45,7 +45,6 @@ public static class Shops
 			int type = q.Int("shoptype"), index = type >= 0 && type < 5 ? new[] { 4, 5, 6, 7, 29 }[type] : -1;
 			JsonObject cost = Tables.Row("consumer_info", "Index", index);
 			int[] prices = Tables.Ints(cost, "Value");
-			Rewards.NewDay(q.P);
 			int times = q.P.VipCounts.TryGetValue(index, out int t) ? t : 0;
 			if (!(type == 1 && q.P.Spend(55005, 1)))
 			{
@@ -118,7 +117,7 @@ public static class Shops
 		r["/game/shop/onekeydiamondcoin"] = q => Program.Ok(new J { ["Results"] = new object[0], ["Crits"] = new int[0], ["Count"] = q.P.VipCounts.TryGetValue(8, out int n) ? n : 0 });
 
 		// the tavern
-		r["/game/lottery/enterbar"] = q => { Rewards.NewDay(q.P); return Program.Ok(new J { ["NextFreeTime"] = q.P.NextFreeTime, ["FreeTimes"] = q.P.FreeTimes, ["SoulBox"] = SoulBox(), ["ProgressBar"] = 0, ["ProgressBarMax"] = -1, ["countremian"] = HeroIn(q.P) }); };
+		r["/game/lottery/enterbar"] = q => Program.Ok(new J { ["NextFreeTime"] = q.P.NextFreeTime, ["FreeTimes"] = q.P.FreeTimes, ["SoulBox"] = SoulBox(), ["ProgressBar"] = 0, ["ProgressBarMax"] = -1, ["countremian"] = HeroIn(q.P) });
 		r["/game/lottery/lottery"] = Draw;
 		r["/game/lottery/soulbox"] = SoulBoxDraw;
 		r["/game/lottery/soulboxkr"] = SoulBoxDraw;
@@ -265,7 +264,6 @@ public static class Shops
 	static J Draw(Req q)
 	{
 		Player p = q.P;
-		Rewards.NewDay(p);
 		int type = q.Int("type"), combo = q.Int("combo"), n = combo == 1 ? 10 : 1;
 		int[] price = Tables.Ints(ConfigRow(), "DrawCardPrice");
 		long now = Program.Now;
