@@ -123,7 +123,7 @@ public static class Game
 		r["/game/battle/getbossinfo"] = q =>
 		{
 			// today's boss (worldboss_info's row of the weekday), open in its hours
-			JsonObject boss = Tables.Rows("worldboss_info").FirstOrDefault(b => Tables.Int(b, "OpenWeek") == (int)DateTimeOffset.UtcNow.DayOfWeek);
+			JsonObject boss = Tables.Rows("worldboss_info").FirstOrDefault(b => Tables.Int(b, "OpenWeek") == (int)DateTime.Now.DayOfWeek);
 			return Program.Ok(new J
 			{
 				["BossInfo"] = new J

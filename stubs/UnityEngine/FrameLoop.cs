@@ -39,8 +39,13 @@ namespace UnityEngine
 		{
 			for (int n = (int)Math.Ceiling(seconds / deltaTime - 1E-4f); n > 0 && !QuitRequested; n--)
 			{
-				// while a WWW request is open, frames go at the pace of real time, so that a reply comes in as soon in game time
-				if (WWW.s_InFlight > 0) WWW.s_Finished.Wait(TimeSpan.FromSeconds(deltaTime));
+				// while a WWW request is open, frames go at the pace of real time, so that a reply comes in as soon in game time;
+				// the ends of requests that no frame waited for are dropped first, else the frames would not wait
+				if (WWW.s_InFlight > 0)
+				{
+					while (WWW.s_Finished.Wait(0)) { }
+					WWW.s_Finished.Wait(TimeSpan.FromSeconds(deltaTime));
+				}
 				RunFrame(deltaTime);
 			}
 		}

@@ -21,7 +21,8 @@ public class PvpTests
 		// the server counts the robot's fight point (which decides the fight) as the client counts its team, equipment in
 		string reply = null;
 		UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(HttpCmd.CmdPvpTargetInfo(0), (ret, json) => reply = json));
-		GameHarness.Run("wait 1");
+		for (int i = 0; i < 100 && reply == null; i++)
+			GameHarness.Run("wait 0.1");
 		PELVATIA_ArenaPlayerInfo robot = GameJson.ToObject<PELVATIA_ArenaPlayerInfo>(reply);
 		Assert.Equal(HeroWrapper.GetTargetCombatPower(robot.targetinfo.lineup, robot.targetinfo.Pets), robot.FightPoint);
 		GameHarness.Run("click ArenaItem/Arena_tower/Arena_tower3(Clone)/pos2/three20");
