@@ -15,9 +15,9 @@ public class PvpTests
 	{
 		CampaignTests.ToMainScreen();
 		GameHarness.Run("click " + Main + "1901/obj_btn");
-		string arena = GameHarness.WaitFor("three20");
+		string arena = GameHarness.WaitFor("cost1  \"5/5\"");
 		Assert.Contains("mingci  \"Rank 21\"", arena);
-		Assert.Contains("cost1  \"5/5\"", arena);
+		Assert.Contains("three20", arena);
 		// the server counts the robot's fight point (which decides the fight) as the client counts its team, equipment in
 		string reply = null;
 		UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(HttpCmd.CmdPvpTargetInfo(0), (ret, json) => reply = json));
