@@ -172,6 +172,9 @@ public static class Program
 		// a new function's opening animation, its script
 		if (path == "Prefabs/UI/Common/UI_NewFuncOpenAnim")
 			prefab.AddComponent<UI_UnlockNewFunc>();
+		// the tower sweep's floor field: its input shows its value on its own Label (which the screen hides and copies on)
+		if (path == "Prefabs/UI/EchoChrome/UI_EchoChromeSweep")
+			prefab.transform.Find("search/search_dialog/name").GetComponent<UIInput>().label = prefab.transform.Find("search/search_dialog/name/Label").GetComponent<UILabel>();
 		// the missions' row and the place of the next row: the game tells a row's mission from where it lies
 		if (path == "Prefabs/UI/Task/UI_Mission")
 		{

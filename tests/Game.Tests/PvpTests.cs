@@ -359,7 +359,7 @@ public class PvpTests
 	}
 
 	// the tower from the world map: its hall at the first floor with the floor's three goals, the floor fought and won,
-	// its reward on the pass screen and in the gold, the hall at the next floor; back to the world map
+	// its reward on the pass screen and in the gold, the hall at the next floor; reset and swept; back to the world map
 	[Fact]
 	public void TowerFloorIsWonAndTheNextOpens()
 	{
@@ -381,7 +381,12 @@ public class PvpTests
 		Assert.Equal(gold + 100, PlayerData.Coin);
 		GameHarness.Run("wait 2", "click UI Root/UI_EchoChromePass/huodeyaoshi/jixumaoxian/siliao");
 		Assert.Contains("\"·Defeat 2 enemies\"", GameHarness.WaitFor("UI_EchoChromeMain"));
-		GameHarness.Run("wait 2", "click UI Root/UI_EchoChromeMain/fanhui/liaolifanhui");
+		// reset to the first floor, then swept up to the second (the field's own value): the first floor cleared
+		GameHarness.Run("wait 2", "click UI Root/UI_EchoChromeMain/chongzhi_but/congzhi", "wait 1", "click UI Curtain/UI_ConfirmDialogModel1/ok_btn/ok");
+		GameHarness.WaitFor("·Defeat 1");
+		GameHarness.Run("wait 2", "click UI Root/UI_EchoChromeMain/arouseone/arouseone_btn", "wait 1", "click UI Root/UI_EchoChromeSweep/search/ok_btn/ok");
+		Assert.Contains("zhandou  \"Floor 1\"", GameHarness.WaitFor("zhandou"));
+		GameHarness.Run("wait 1", "click UI Curtain/UI_AutoSweep/close", "wait 2", "click UI Root/UI_EchoChromeMain/fanhui/liaolifanhui");
 		GameHarness.WaitFor("liaolifanhui");
 		GameHarness.Run("wait 2", "click worldmap/map_01/LV_Town01");
 		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI", 60));
