@@ -250,7 +250,7 @@ public static class Program
 				// the text is the last word (the path may hold spaces: "UI Root/...")
 				int cut = rest.LastIndexOf(' ');
 				GameObject field = cut < 0 ? null : Find(rest.Substring(0, cut));
-				if (field != null) foreach (UIInput input in field.GetComponents<UIInput>()) input.value = rest.Substring(cut + 1);
+				if (field != null) foreach (UIInput input in field.GetComponents<UIInput>()) input.value = input.Validate(rest.Substring(cut + 1));
 				else if (cut > 0) s_Out.WriteLine("no input field: " + rest.Substring(0, cut));
 				break;
 			case "wait":

@@ -156,7 +156,9 @@ public class GuildTests
 			"click " + Icon + "chuangjian_icon/search_btn");
 		Run("click " + Create + "content/disframe1", "input " + Create + "content/disframe1 Bears", "click " + Create + "chuangjian_icon/search_btn");
 		Assert.Contains(Text("UI_CreateUnionConfirm", "NeedANewName"), Run("click UI Root/UI_CreateUnionConfirm/but/ok_btn"));
-		Run("click UI Root/UI_CreateUnionConfirm/but/cancel_btn", "input " + Create + "content/disframe1 Wolves", "click " + Create + "chuangjian_icon/search_btn");
+		// the minimum level takes the digits typed
+		Assert.Contains("dengji_lbl  \"1\"", Run("click UI Root/UI_CreateUnionConfirm/but/cancel_btn", "input " + Create + "content/disframe1 Wolves", "input " + Create + "content/disframe2 a1",
+			"click " + Create + "chuangjian_icon/search_btn", "tree"));
 		int diamonds = PlayerData.Diamond;
 		string guild = Run("click UI Root/UI_CreateUnionConfirm/but/ok_btn", "wait 1");
 		Assert.Contains("gonghuiming_lbl  \"Wolves\"", guild);
