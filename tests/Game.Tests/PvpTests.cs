@@ -56,10 +56,10 @@ public class PvpTests
 		Assert.Contains("paiming  \"Your rank: 20\"", GameHarness.WaitFor("Your rank"));
 		GameHarness.Run("wait 1", "click UI Root/UI_ArenaRank/guanbi", "wait 1", "click UI Root/UI_Arena/jiemiananniu/chakanjiangl");
 		Assert.Contains("inputID  \"Best rank: " + PlayerData.ArenaTopRank + "\"", GameHarness.WaitFor("Best rank"));
-		// the first best-rank reward taken: its diamonds given
+		// the best-rank reward of rank 20 taken: its diamonds given
 		int diamonds = PlayerData.Diamond;
-		GameHarness.Run("click UI Root/UI_ArenaRankReward/items/0/0/lqbut/lqjl", "wait 1");
-		Assert.Equal(diamonds + GameData.GetAllArenaRankReward()[0].Reward2[1], PlayerData.Diamond);
+		GameHarness.Run("click UI Root/UI_ArenaRankReward/items/0/4/lqbut/lqjl", "wait 1");
+		Assert.Equal(diamonds + GameData.GetAllArenaRankReward()[4].Reward2[1], PlayerData.Diamond);
 		GameHarness.Run("click UI Root/UI_MissionDialog/get/get_btn", "wait 1");
 		GameHarness.Run("wait 1", "click UI Root/UI_ArenaRankReward/back/back_btn");
 		GameHarness.WaitFor("three19");
