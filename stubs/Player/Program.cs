@@ -172,6 +172,9 @@ public static class Program
 		// a new function's opening animation, its script
 		if (path == "Prefabs/UI/Common/UI_NewFuncOpenAnim")
 			prefab.AddComponent<UI_UnlockNewFunc>();
+		// the tower sweep's floor field: its input shows its value on its own Label (which the screen hides and copies on)
+		if (path == "Prefabs/UI/EchoChrome/UI_EchoChromeSweep")
+			prefab.transform.Find("search/search_dialog/name").GetComponent<UIInput>().label = prefab.transform.Find("search/search_dialog/name/Label").GetComponent<UILabel>();
 		// the missions' row and the place of the next row: the game tells a row's mission from where it lies
 		if (path == "Prefabs/UI/Task/UI_Mission")
 		{
@@ -247,7 +250,7 @@ public static class Program
 				// the text is the last word (the path may hold spaces: "UI Root/...")
 				int cut = rest.LastIndexOf(' ');
 				GameObject field = cut < 0 ? null : Find(rest.Substring(0, cut));
-				if (field != null) foreach (UIInput input in field.GetComponents<UIInput>()) input.value = rest.Substring(cut + 1);
+				if (field != null) foreach (UIInput input in field.GetComponents<UIInput>()) input.value = input.Validate(rest.Substring(cut + 1));
 				else if (cut > 0) s_Out.WriteLine("no input field: " + rest.Substring(0, cut));
 				break;
 			case "wait":
