@@ -107,13 +107,13 @@ public class CampaignTests
 		return tree;
 	}
 
-	// stamina to its limit at least, by the game's stamina purchase
+	// stamina to its limit at least, by the game's stamina purchase (its diamonds spent as the game spends them)
 	internal static void FullStamina()
 	{
 		if (PlayerData.PvEPower >= 60)
 			return;
 		bool done = false;
-		UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(HttpCmd.CmdBuyItem((int)CostType.Power), (ret, json) => { PlayerData.PvEPower = GameJson.ToObject<PELVATIA_CommonReward>(json).CurPvEPower; done = true; }));
+		UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(HttpCmd.CmdBuyItem((int)CostType.Power), (ret, json) => { PELVATIA_CommonReward r = GameJson.ToObject<PELVATIA_CommonReward>(json); PlayerData.UpdateItemChange(r.ItemChange, json); PlayerData.PvEPower = r.CurPvEPower; done = true; }));
 		for (int i = 0; i < 100 && !done; i++)
 			GameHarness.Run("wait 0.1");
 	}
