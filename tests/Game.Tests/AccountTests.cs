@@ -69,10 +69,11 @@ public class AccountTests
 		Assert.Contains("\"" + GameData.GetLocalText("UI_ChangeNameConfirm", "InputNewNickName") + "\"", GameHarness.Run("tree"));
 		GameHarness.Run("input " + Create + "yixuanze/wanjiamingzi/name Aria", "click " + Create + "yixuanze/kaishimaoxiang_button/anniu1i");
 
-		// the opening story and its battle, then the town's main screen with the name and level
+		// the opening story and its battle, then the town's main screen with the name, level and head
 		string town = WaitForAny("UI_MainUI");
 		Assert.Contains("LV_Town01", town);
 		Assert.Contains("name_lbl  \"Aria\"", town);
 		Assert.Contains("level_lbl  \"1\"", town);
+		Assert.Contains("icon  <Warrior>", town);
 	}
 }

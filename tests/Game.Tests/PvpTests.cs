@@ -342,8 +342,9 @@ public class PvpTests
 			GameHarness.Run("wait 3", "click UI Root/UI_WorldBossBattleEnd/get/get_btn");
 			string lair = GameHarness.WaitFor("cost1  \"0/1\"");
 			Assert.Contains(string.Format(GameData.GetLocalText("UI_WorldBoss", "RankNum"), 1), lair);
-			// the fight leaves the player down for ten minutes: the revive's price (3 diamonds a minute begun) paid, the
-			// fight button back
+			// the fight leaves the player down for ten minutes (a ghost in the lair): the revive's price (3 diamonds a minute
+			// begun) paid, the fight button back
+			Assert.Contains("Player  [button]\n    Ghost", GameHarness.WaitFor("Ghost  [button]"));
 			Assert.Contains("1350  \"30\"", lair);
 			int diamonds = PlayerData.Diamond;
 			string up = GameHarness.Run("click UI Root/UI_WorldBoss/fuhuo_bouttom/fuhuo_zu/fuhuo", "wait 2", "tree");
