@@ -181,7 +181,8 @@ public class CampaignTests
 }
 
 // The campaign on from 1-1, as a player goes on (after the first stage's test): 1-2 and 1-3 won, the river crossing
-// reached by the next-chapter arrow and its stages won (2-2's stars open the auto battle), the hard dungeon's stages
+// reached by the next-chapter arrow and its stages won (2-1 drops the expedition's kits, 2-2's stars open the auto
+// battle), the hard dungeon's stages
 // listed once 1-1 has its three stars.
 [Collection("Game jobs campaign 2")]
 public class CampaignOnTests
@@ -211,7 +212,9 @@ public class CampaignOnTests
 		Assert.Contains("dian2", Fight(110102));
 		Assert.Contains("dian2", Fight(110103));
 		Assert.Contains("text_guanqianbiaoti  \"River crossing\"", GameHarness.Run("click UI Curtain/thirdPanel/map_stay1/xiayizhang/btn_xiayizhang", "wait 3", "tree"));
-		Assert.Contains("dian2", Fight(110201));
+		string river = Fight(110201);
+		Assert.Contains("dian2", river);
+		Assert.Contains("spoilName  \"Recovery potion\"", river);
 		Assert.Contains("dian2", Fight(110202));
 		Assert.True(StageWrapper.GetStageStar(110202) > 0);
 		Assert.Contains("210101  [button]", GameHarness.Run("click " + Choose + "map_stay2/nandu_jingying/biaoqian2/btn_putong", "wait 3", "tree"));
