@@ -172,7 +172,7 @@ public class ShopJobTests
 	}
 
 	// the mystery shop: its goods with their gold prices; the cheapest one is bought, its price paid and the good
-	// marked sold where the gold is enough, else the alchemist opens and nothing is bought
+	// marked sold where the gold is enough, else the alchemist opens and nothing is bought; the left arrow to another shop
 	[Fact]
 	public void ShopGoodIsBoughtForItsPrice()
 	{
@@ -197,6 +197,7 @@ public class ShopJobTests
 			Run("click UI Root/UI_GoldStone/back", "click UI Root/UI_FoodLv3/foodLv3/back");
 			Assert.Equal(had, ItemWrapper.GetItemCount(goods[i].RewardID));
 		}
+		Assert.DoesNotContain("\"Mystery shop\"", Run("click UI Root/UI_Shop/left_arrow", "wait 2"));
 		BackToMain("UI Root/UI_Shop/fanhui/liaolifanhui");
 	}
 
