@@ -131,8 +131,9 @@ public static class Social
 		{
 			// after the first call, the caller's own world and guild lines are left out: the client added them from the reply
 			// that sent them
-			int seen = q.Int("firstlogin") == 1 ? 0 : q.S.ChatSeen;
-			List<Chat> chats = World.Chats.Where(c => c.Seq > seen && (seen == 0 || c.To != 0 || c.From != q.P.Pid)).ToList();
+			bool first = q.Int("firstlogin") == 1;
+			int seen = first ? 0 : q.S.ChatSeen;
+			List<Chat> chats = World.Chats.Where(c => c.Seq > seen && (first || c.To != 0 || c.From != q.P.Pid)).ToList();
 			q.S.ChatSeen = World.NextChat - 1;
 			return Program.Ok(new J
 			{

@@ -125,25 +125,24 @@ public class SocialTests
 		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
 	}
 
-	// chat: the world channel shows what another player said; an empty line is refused; a line sent shows and reaches
-	// the other player; the private channel without a partner asks for one
+	// chat: an empty line is refused; a line sent (the world's first) shows and reaches the other player; the world
+	// channel shows what another player said; the private channel without a partner asks for one
 	[Fact]
 	public void ChatLinesSentAndSeen()
 	{
 		MainScreen();
 		Other other = new Other("Talker17");
-		other.Post("/game/chat/worldchat", "content=Hi there");
 		const string Chat = Main + "UI_Chat/liaotian/";
-		string hi = GameHarness.Run("click " + Main + "UI_Chat/flex/btn_notice_flex", "wait 2", "tree");
-		Assert.Contains("content  \"Hi there\"", hi);
+		Assert.Contains(Text("UI_Chat", "NeedContent"), GameHarness.Run("click " + Main + "UI_Chat/flex/btn_notice_flex", "wait 2", "click " + Chat + "shijie/send_btn", "tree"));
+		string sent = GameHarness.Run("wait 3", "input " + Chat + "shurulan/disframe Hello", "click " + Chat + "shijie/send_btn", "wait 1", "tree");
+		Assert.Contains("content  \"Hello\"", sent);
+		other.Post("/game/chat/worldchat", "content=Hi there");
+		// the chat's next fetch brings the other's lines, not the player's own again
+		string hi = GameHarness.Run("wait 62", "tree");
+		Assert.Single(System.Text.RegularExpressions.Regex.Matches(hi, "content  \"Hello\""));
 		string row = System.Text.RegularExpressions.Regex.Match(hi, "\n *(\\d+)\n(?:.*\n){4} *content  \"Hi there\"").Groups[1].Value;
 		Assert.Contains("name_lbl  \"Talker17\"", GameHarness.Run("click " + Chat + "items_list/ScrollView/" + row + "/touxiangshijian/icon", "wait 2", "tree"));
 		GameHarness.Run("click UI Root/UI_AddFriendsDialog/guanbi", "wait 1");
-		Assert.Contains(Text("UI_Chat", "NeedContent"), GameHarness.Run("click " + Chat + "shijie/send_btn", "tree"));
-		string sent = GameHarness.Run("wait 3", "input " + Chat + "shurulan/disframe Hello", "click " + Chat + "shijie/send_btn", "wait 1", "tree");
-		Assert.Contains("content  \"Hello\"", sent);
-		// the chat's next fetch brings the other's lines, not the player's own again
-		Assert.Single(System.Text.RegularExpressions.Regex.Matches(GameHarness.Run("wait 62", "tree"), "content  \"Hello\""));
 		Assert.Contains("\"Content\":\"Hello\"", other.Post("/game/chat/getchat", "firstlogin=1"));
 		GameHarness.Run("click " + Chat + "guild1/anniu", "wait 1");
 		Assert.Contains(Text("UI_Chat", "ChoosePrivate"), GameHarness.Run("tree"));
