@@ -65,11 +65,12 @@ public static class Start
 		Program.Routes["/game/town/settitle"] = r => { r.P.Title = r.Str("title"); return Program.Ok(); };
 		Program.Routes["/game/town/setnickname"] = r =>
 		{
-			// the first change is free, later ones cost 100 diamonds (UI_ChangeNameConfirm; extra flag 44 marks it made)
+			// every change costs 100 diamonds, as UI_ChangeNameConfirm shows and checks (it sets extra flag 44 before it shows
+			// the price; the flag marks a change made)
 			string name = r.Str("name").Trim();
 			if (name.Length == 0 || World.FindPlayer(name) != null)
 				return Program.Err(NameUsed, "name used");
-			if ((r.P.FlagValueEx & (1L << 44)) != 0 && !r.P.Spend(Player.Diamond, 100))
+			if (!r.P.Spend(Player.Diamond, 100))
 				return Program.Err(1, "not enough diamonds");
 			r.P.FlagValueEx |= 1L << 44;
 			r.P.Name = name;

@@ -306,8 +306,10 @@ public class SocialTests
 		// the name asked for before one is typed
 		GameHarness.Run("click " + Page + "xiugainicheng/xiugainicheng", "wait 2");
 		Assert.Contains("\"" + GameData.GetLocalText("UI_ChangeNameConfirm", "PleaseInputNewNickName") + "\"", GameHarness.Run("click " + Name + "search_btn/search_btn", "tree"));
+		int diamonds = PlayerData.Diamond;
 		GameHarness.Run("click " + Name + "search_dialog/name", "input " + Name + "search_dialog/name Renamed17", "click " + Name + "search_btn/search_btn", "wait 1");
 		Assert.Contains("wanjiaming_wenzi  \"Renamed17\"", GameHarness.Run("tree"));
+		Assert.Equal(diamonds - 100, PlayerData.Diamond);
 		Assert.Contains("name_lbl  \"Renamed17\"", GameHarness.Run("click UI Root/UI_MyPlayerInfo/fanhui/back", "wait 2", "tree"));
 		// there the game offers its shopping guide, once; closed, the new hero of the server's event follows (its name), closed
 		string newHero = HeroWrapper.FindHeroInfo(int.Parse(UI_NewHero.s_Events[0].Icon)).Name;
