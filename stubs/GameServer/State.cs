@@ -235,7 +235,8 @@ public class Player
 	public Hero Cannon(int index) => Cannons.FirstOrDefault(c => c.index == index);
 	public int Level => Main?.level ?? 1;
 
-	// experience with the level-ups of hero_exp_info (the experience a level needs, in Exp_Tier0)
+	// experience with the level-ups of hero_exp_info (the experience a level needs, in Exp_Tier0); the main hero's (the
+	// player's) level stays within player_info, its experience full at the last
 	public void AddExp(Hero h, int exp)
 	{
 		if (h == null || exp <= 0)
@@ -243,6 +244,11 @@ public class Player
 		h.exp += exp;
 		for (JsonObject row; (row = Tables.Row("hero_exp_info", "Level", h.level)) != null && Tables.Int(row, "Exp_Tier0") > 0 && h.exp >= Tables.Int(row, "Exp_Tier0");)
 		{
+			if (h == Main && Tables.Row("player_info", "Lv", h.level + 1) == null)
+			{
+				h.exp = Tables.Int(row, "Exp_Tier0");
+				break;
+			}
 			h.exp -= Tables.Int(row, "Exp_Tier0");
 			h.level++;
 			if (h == Main)
