@@ -7,10 +7,10 @@ public enum VipConfigType
     BuyPvePowerTime = 1,//购买PVE体力次数
     BuySkillPoint = 2,//购买技能点次数
     BuyPVPPower = 3,//PVP体力购买次数
-    BuyTowerResetTime = 4, //插兔魔塔重置次数 (free id, first of the two tower counts in order of first use)
-    BuyTower = 5, //插兔魔塔购买次数
     AlchemyTimes = 8,//炼金炉次数
     BuyRobTargetRefresh = 9,//抢夺目标刷新次数
+    BuyTowerResetTime = 10, //插兔魔塔重置次数 (free ids: no other count or consumer_info row uses them)
+    BuyTower = 11, //插兔魔塔购买次数
     ActiveDungeonRefresh = 16,//获取小怪秘宝领取次数（全服）
     BuyEliteDungeon = 17,//购买精英副本刷新次数
     BuyAbyssDungeon=18,//深渊探险副本购买次数

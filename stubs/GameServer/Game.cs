@@ -36,6 +36,12 @@ public static class Game
 				StageWin(p, p.CurStage, 1);
 				p.Stars[p.CurStage] = Math.Max(stars, p.Stars.TryGetValue(p.CurStage, out int old) ? old : 0);
 				p.StageStar = p.Stars.Values.Sum() - p.SpentStar;
+				if (p.CurStage / 10000 == 30)
+				{
+					p.TowerLayer = p.CurStage;
+					if (p.CurStage == TowerTop(p))
+						p.TowerTime = Program.Now;
+				}
 				s_Replays[p.CurStage] = new J { ["Attacker"] = TargetInfo(p, p.Lineup, p.Leader), ["AttackerName"] = p.Name, ["AttackerID"] = p.Pid, ["GoblinRound"] = 0, ["StageID"] = p.CurStage, ["Time"] = Program.Now, ["Star"] = stars, ["Supers"] = new object[0] };
 			}
 			return Program.Ok(new J { ["StageStar"] = p.StageStar, ["Loots"] = stars > 0 ? new[] { Loot(p.CurStage) } : new J[0], ["CurPvEPower"] = p.CurPower(), ["NewMail"] = p.Mails.Count(m => m.bOpened == 0), ["FirstComboName"] = "" });
@@ -107,14 +113,16 @@ public static class Game
 			if (resets > 0 && q.P.VipCounts.GetValueOrDefault(TowerBought) < resets)
 				return Program.Err(1, "no resets left");
 			q.P.VipCounts[TowerResets] = resets + 1;
+			q.P.TowerLayer = 0;
 			return Program.Ok();
 		};
-		// the tower's sweep to a floor: each floor won before up to it, paid as a won floor pays
+		// the tower's sweep to a floor: each floor won before from the one stood on up to it, paid as a won floor pays
 		r["/game/battle/towerseckill"] = q =>
 		{
-			int[] floors = q.P.Stars.Keys.Where(id => id / 100000 == 3 && id <= q.Int("layer")).OrderBy(id => id).ToArray();
+			int[] floors = q.P.Stars.Keys.Where(id => id / 10000 == 30 && id > q.P.TowerLayer && id <= q.Int("layer")).OrderBy(id => id).ToArray();
 			if (floors.Length == 0)
 				return Program.Err(1, "no floor won");
+			q.P.TowerLayer = floors.Last();
 			return Program.Ok(new J { ["Loots"] = floors.Where(f => StageWin(q.P, f, 0)).Select(Loot).ToArray() });
 		};
 		r["/game/town/gettowerrank"] = q => Program.Ok(new J { ["RankList"] = Social.TowerRanks() });
@@ -219,9 +227,14 @@ public static class Game
 
 	public const int Ticket = 55002, SweepPrice = 31;
 	// VipConfigType: the tower's resets and resets bought, the salutes; the flag set of the best-rank rewards taken
-	const int TowerResets = 4, TowerBought = 5, Worships = 102, ArenaTopReward = 103;
+	public const int TowerResets = 10, TowerBought = 11;
+	const int Worships = 102, ArenaTopReward = 103;
 
-	// the arena's daily reward: arena_reward's band of the rank held, in a mail of its own text (system_mail_info 2)
+	// the tower's highest floor won (its floors are the stages 300001 on), 0 before any
+	public static int TowerTop(Player p) => p.Stars.Keys.Where(id => id / 10000 == 30).DefaultIfEmpty(0).Max();
+
+	// the arena's daily reward: arena_reward's band of the rank held, in a mail of its own text (system_mail_info 2, its
+	// Theme the subject)
 	public static void ArenaMail(Player p)
 	{
 		int rank = Pvp.Rank(p);

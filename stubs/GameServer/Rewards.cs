@@ -67,9 +67,9 @@ public static class Rewards
 		p.VipCounts.Remove(102);
 		if (dayBefore && Pvp.Ladder.Contains(p))
 			Game.ArenaMail(p);
-		// the tavern's free bronze calls and VIP gold calls, and the shops' refreshes, of the day
+		// the tavern's free bronze calls and VIP gold calls, the shops' refreshes and the tower's resets, of the day
 		p.FreeTimes = 0;
-		foreach (int k in new[] { 4, 5, 6, 7, 29, 109 })
+		foreach (int k in new[] { 4, 5, 6, 7, 29, 109, Game.TowerResets, Game.TowerBought })
 			p.VipCounts.Remove(k);
 		foreach (Mission m in p.Missions.Values.Where(m => Tables.Int(Start.Quest(m.MissionID), "Genre") == 2).ToList())
 		{

@@ -178,11 +178,11 @@ public static class Social
 		return Program.Ok(new J { ["RankList"] = list, ["LastDamage"] = Game.Damage(q.P), ["SelfDamage"] = mine == null ? 0 : GuildDamage(mine), ["SelfActive"] = mine == null ? 0 : GuildActive(mine) });
 	}
 
-	// the tower's list (rank_info 3, and gettowerrank): the players by their highest floor won, the best last
+	// the tower's list (rank_info 3, and gettowerrank): the players by their highest floor won (with when they reached it), the best last
 	public static object[] TowerRanks()
 	{
-		Func<Player, int> layer = p => p.Stars.Keys.Where(id => id / 100000 == 3).DefaultIfEmpty(0).Max();
-		return World.Players.Where(p => p.Main != null && layer(p) > 0).OrderBy(layer).Select(p => RankRow(p, "Layer", layer(p))).ToArray();
+		return World.Players.Where(p => p.Main != null && Game.TowerTop(p) > 0).OrderBy(Game.TowerTop)
+			.Select(p => { J row = RankRow(p, "Layer", Game.TowerTop(p)); row["Time"] = p.TowerTime; return row; }).ToArray();
 	}
 
 	static J RankRow(Player p, string key = "Point", int value = 0) => new J

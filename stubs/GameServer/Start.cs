@@ -203,6 +203,7 @@ public static class Start
 			["StageStar"] = p.StageStar, ["ActiveStar"] = p.ActiveStar, ["FlagValue"] = p.FlagValue, ["FlagValueEx"] = p.FlagValueEx,
 			["FlagMap"] = p.FlagMap.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value), ["FlagSetMap"] = p.FlagSets.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value.ToArray()),
 			["SkillBadges"] = p.Combos.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value), ["VipCounts"] = p.VipCounts.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value), ["PetSkillTimer"] = new J(), ["PetPoolInfo"] = new J(), ["TagBuffs"] = p.TagBuffs.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value),
+			["MaxTowerLayer"] = Game.TowerTop(p), ["MaxTowerStar"] = p.Stars.GetValueOrDefault(Game.TowerTop(p)), ["CurTowerLayer"] = p.TowerLayer,
 			["LastStage"] = p.LastStage, ["NewMailCount"] = p.Mails.Count(m => m.bOpened == 0), ["FriendIDs"] = p.Friends,
 			["ActiveInfo"] = p.ActiveInfo ?? new int[0], ["ActiveIndex"] = p.ActiveIndex, ["ArenaPoint"] = p.ArenaPoint, ["NextFreeTime"] = p.NextFreeTime, ["Exploit"] = p.Exploit, ["Honor"] = p.Honor, ["TotalHonor"] = p.Honor,
 			["SignFlag"] = sign["SignFlag"], ["SignTimes"] = p.SignTimes, ["DoubleFlag"] = p.DoubleFlag, ["TotalSignTimes"] = p.TotalSignTimes, ["Award"] = sign["Award"], ["AwardEx"] = Shops.LuxuryAwards(), ["SignTimesEx"] = 0, ["SignRechargeTimes"] = 0,

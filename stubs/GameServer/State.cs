@@ -100,6 +100,9 @@ public class Player
 	public Dictionary<int, int> Stars = new Dictionary<int, int>();
 	public Dictionary<int, int> StageCount = new Dictionary<int, int>();
 	public int CurStage, LastStage, StageStar, ActiveStar, SpentStar;
+	// the tower: the floor last won since its reset (CurTowerLayer), and when its highest floor was last reached
+	public int TowerLayer;
+	public long TowerTime;
 	public Dictionary<int, Mission> Missions = new Dictionary<int, Mission>();
 	public List<int> ToAccept = new List<int>();
 	public List<Mail> Mails = new List<Mail>();

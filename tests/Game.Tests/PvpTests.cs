@@ -381,6 +381,10 @@ public class PvpTests
 		Assert.Equal(gold + 100, PlayerData.Coin);
 		GameHarness.Run("wait 2", "click UI Root/UI_EchoChromePass/huodeyaoshi/jixumaoxian/siliao");
 		Assert.Contains("\"·Defeat 2 enemies\"", GameHarness.WaitFor("UI_EchoChromeMain"));
+		// the tower's rank list: the player's floor reached today
+		string rank = GameHarness.Run("wait 2", "click UI Root/UI_EchoChromeMain/paihang/paihang_btn", "wait 3", "tree");
+		Assert.Contains("dachengshijian_shuzi  \"" + GameData.GetLocalText("UI_EchoChromeRankingList", "TouchTime") + GlobalTools.GetDate(PlayerData.SystemTime) + "\"", rank);
+		GameHarness.Run("click UI Root/UI_EchoChromeRankingList/back", "wait 1");
 		GameHarness.Run("wait 2", "click UI Root/UI_EchoChromeMain/fanhui/liaolifanhui");
 		GameHarness.WaitFor("liaolifanhui");
 		GameHarness.Run("wait 2", "click worldmap/map_01/LV_Town01");
