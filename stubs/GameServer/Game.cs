@@ -242,7 +242,7 @@ public static class Game
 		if (band == null)
 			return;
 		int[] coins = Tables.Ints(band, "Cointype"), prices = Tables.Ints(band, "Price");
-		Mail m = new Mail { Id = World.NextMail++, MailType = 2, GetTime = Program.Now, Content = "Your arena rank at the day's end: " + rank + ". Your reward:" };
+		Mail m = new Mail { Id = World.NextMail++, MailType = 2, GetTime = Program.Now, Param = Tables.Row("system_mail_info", "Index", 2)?["Theme"]?.ToString(), Content = "Your arena rank at the day's end: " + rank + ". Your reward:" };
 		m.Items.AddRange(coins.Zip(prices, (id, n) => new[] { id, n }));
 		p.Mails.Add(m);
 	}

@@ -284,7 +284,7 @@ public static class Social
 	static J MailInfo(Mail m) => new J
 	{
 		["Id"] = m.Id, ["GetTime"] = m.GetTime, ["MailType"] = m.MailType, ["item"] = m.Items.Select(i => new J { ["id"] = i[0], ["count"] = i[1] }).ToArray(),
-		["bOpened"] = m.bOpened, ["Content"] = m.Content, ["Time"] = m.GetTime, ["Deads"] = new object[0],
+		["bOpened"] = m.bOpened, ["Content"] = m.Content, ["Param"] = m.Param, ["Time"] = m.GetTime, ["Deads"] = new object[0],
 	};
 
 	// a mail's items taken: the mail is gone then, but a mail of type 1 stays, marked taken (as UI_MailBox shows them)

@@ -55,7 +55,8 @@ public class Mail
 {
 	public int Id, MailType, bOpened;
 	public long GetTime;
-	public string Content = "";
+	// Param: a mail of type 2's subject (UI_MailBox, UI_ReadMail read it there)
+	public string Content = "", Param;
 	public List<int[]> Items = new List<int[]>();
 }
 
