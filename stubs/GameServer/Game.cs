@@ -85,13 +85,14 @@ public static class Game
 			return Program.Ok(new J { ["ActiveStar"] = q.P.ActiveStar, ["StageStar"] = q.P.StageStar });
 		};
 		r["/game/reward/advcancedstagebox"] = q => Once(q, "stagebox" + q.Int("chestid"));
-		// a dungeon's star chest (id: the dungeon, type: the chest 0-2) once its stages' stars reach the chest's count
+		// a dungeon's star chest (id: the dungeon, type: the chest 0-2) once the stars of its normal and hard stages reach the
+		// chest's count (as StageWrapper.GetStarNumsByDungeonID counts them)
 		r["/game/reward/worldaward"] = q =>
 		{
 			int dungeon = q.Int("id"), chest = q.Int("type");
 			JsonObject row = Tables.Row("dungeonchest_info", "ID", dungeon);
 			int[] need = Tables.Ints(row, "ChestStar");
-			if (chest < 0 || chest >= need.Length || q.P.Stars.Where(kv => kv.Key / 100000 == 1 && kv.Key / 100 % 100 == dungeon).Sum(kv => kv.Value) < need[chest])
+			if (chest < 0 || chest >= need.Length || q.P.Stars.Where(kv => kv.Key / 100000 is 1 or 2 && kv.Key / 100 % 100 == dungeon).Sum(kv => kv.Value) < need[chest])
 				return Program.Err(1, "not enough stars");
 			J reply = Once(q, "worldaward" + dungeon + "_" + chest);
 			if ((int)reply["rt"] != 0)
@@ -247,20 +248,20 @@ public static class Game
 		p.Mails.Add(m);
 	}
 
-	// what a stage's enemies drop, shown as they fall: the gold of the stage's row shared out among them, by round and place;
-	// the stage's own drop, one of each item it shows (Show_Loot), given when it is won; no event raises the bonus here
+	// what a stage's enemies drop, shown as they fall: the gold of the stage's row shared out among them (the first ones a
+	// coin more where it does not divide), by round and place; the stage's own drop, one of each item it shows (Show_Loot),
+	// given when it is won; no event raises the bonus here
 	static J Loot(int stage)
 	{
 		List<JsonObject> rounds = Tables.Rows("world_level_round").Where(r => Tables.Int(r, "ID") == stage).ToList();
-		int count = rounds.Sum(r => Tables.Ints(r, "EnemyID").Count(e => e > 0));
-		int gold = count == 0 ? 0 : Tables.Int(Tables.Row("stage_info", "StageID", stage), "Show_Gold") / count;
+		int count = rounds.Sum(r => Tables.Ints(r, "EnemyID").Count(e => e > 0)), total = Tables.Int(Tables.Row("stage_info", "StageID", stage), "Show_Gold"), n = 0;
 		J enemies = new J();
 		foreach (JsonObject r in rounds)
 		{
 			int[] ids = Tables.Ints(r, "EnemyID");
 			for (int i = 0; i < ids.Length; i++)
 				if (ids[i] > 0)
-					enemies[(Tables.Int(r, "RoundNum") * 10 + i).ToString()] = new[] { new[] { Player.Coin, gold } };
+					enemies[(Tables.Int(r, "RoundNum") * 10 + i).ToString()] = new[] { new[] { Player.Coin, total / count + (n++ < total % count ? 1 : 0) } };
 		}
 		return new J { ["stageLoots"] = Drop(stage), ["EnemyLoots"] = enemies, ["GoblinLoot"] = new object[0], ["stagebonus"] = new[] { 100, 100, 100 } };
 	}

@@ -212,7 +212,10 @@ public class CampaignOnTests
 		Assert.Contains("dian2", Fight(110103));
 		Assert.Contains("text_guanqianbiaoti  \"River crossing\"", GameHarness.Run("click UI Curtain/thirdPanel/map_stay1/xiayizhang/btn_xiayizhang", "wait 3", "tree"));
 		Assert.Contains("dian2", Fight(110201));
-		Assert.Contains("dian2", Fight(110202));
+		// the win with a level-up shows the enemies' gold: the stage's whole gold, however it shares out among them
+		string win = Fight(110202);
+		Assert.Contains("goldNum  \"+240\"", win);
+		Assert.Contains("dian2", win);
 		Assert.True(StageWrapper.GetStageStar(110202) > 0);
 		Assert.Contains("210101  [button]", GameHarness.Run("click " + Choose + "map_stay2/nandu_jingying/biaoqian2/btn_putong", "wait 3", "tree"));
 		// back to the normal stages of the first chapter and the main screen, the stamina of the fights bought back for the jobs after
