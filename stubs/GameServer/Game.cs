@@ -36,6 +36,12 @@ public static class Game
 				StageWin(p, p.CurStage, 1);
 				p.Stars[p.CurStage] = Math.Max(stars, p.Stars.TryGetValue(p.CurStage, out int old) ? old : 0);
 				p.StageStar = p.Stars.Values.Sum() - p.SpentStar;
+				if (p.CurStage / 10000 == 30)
+				{
+					p.TowerLayer = p.CurStage;
+					if (p.CurStage == TowerTop(p))
+						p.TowerTime = Program.Now;
+				}
 				s_Replays[p.CurStage] = new J { ["Attacker"] = TargetInfo(p, p.Lineup, p.Leader), ["AttackerName"] = p.Name, ["AttackerID"] = p.Pid, ["GoblinRound"] = 0, ["StageID"] = p.CurStage, ["Time"] = Program.Now, ["Star"] = stars, ["Supers"] = new object[0] };
 			}
 			return Program.Ok(new J { ["StageStar"] = p.StageStar, ["Loots"] = stars > 0 ? new[] { Loot(p.CurStage) } : new J[0], ["CurPvEPower"] = p.CurPower(), ["NewMail"] = p.Mails.Count(m => m.bOpened == 0), ["FirstComboName"] = "" });
@@ -79,13 +85,14 @@ public static class Game
 			return Program.Ok(new J { ["ActiveStar"] = q.P.ActiveStar, ["StageStar"] = q.P.StageStar });
 		};
 		r["/game/reward/advcancedstagebox"] = q => Once(q, "stagebox" + q.Int("chestid"));
-		// a dungeon's star chest (id: the dungeon, type: the chest 0-2) once its stages' stars reach the chest's count
+		// a dungeon's star chest (id: the dungeon, type: the chest 0-2) once the stars of its normal and hard stages reach the
+		// chest's count (as StageWrapper.GetStarNumsByDungeonID counts them)
 		r["/game/reward/worldaward"] = q =>
 		{
 			int dungeon = q.Int("id"), chest = q.Int("type");
 			JsonObject row = Tables.Row("dungeonchest_info", "ID", dungeon);
 			int[] need = Tables.Ints(row, "ChestStar");
-			if (chest < 0 || chest >= need.Length || q.P.Stars.Where(kv => kv.Key / 100000 == 1 && kv.Key / 100 % 100 == dungeon).Sum(kv => kv.Value) < need[chest])
+			if (chest < 0 || chest >= need.Length || q.P.Stars.Where(kv => kv.Key / 100000 is 1 or 2 && kv.Key / 100 % 100 == dungeon).Sum(kv => kv.Value) < need[chest])
 				return Program.Err(1, "not enough stars");
 			J reply = Once(q, "worldaward" + dungeon + "_" + chest);
 			if ((int)reply["rt"] != 0)
@@ -107,14 +114,16 @@ public static class Game
 			if (resets > 0 && q.P.VipCounts.GetValueOrDefault(TowerBought) < resets)
 				return Program.Err(1, "no resets left");
 			q.P.VipCounts[TowerResets] = resets + 1;
+			q.P.TowerLayer = 0;
 			return Program.Ok();
 		};
-		// the tower's sweep to a floor: each floor won before up to it, paid as a won floor pays
+		// the tower's sweep to a floor: each floor won before from the one stood on up to it, paid as a won floor pays
 		r["/game/battle/towerseckill"] = q =>
 		{
-			int[] floors = q.P.Stars.Keys.Where(id => id / 100000 == 3 && id <= q.Int("layer")).OrderBy(id => id).ToArray();
+			int[] floors = q.P.Stars.Keys.Where(id => id / 10000 == 30 && id > q.P.TowerLayer && id <= q.Int("layer")).OrderBy(id => id).ToArray();
 			if (floors.Length == 0)
 				return Program.Err(1, "no floor won");
+			q.P.TowerLayer = floors.Last();
 			return Program.Ok(new J { ["Loots"] = floors.Where(f => StageWin(q.P, f, 0)).Select(Loot).ToArray() });
 		};
 		r["/game/town/gettowerrank"] = q => Program.Ok(new J { ["RankList"] = Social.TowerRanks() });
@@ -219,9 +228,14 @@ public static class Game
 
 	public const int Ticket = 55002, SweepPrice = 31;
 	// VipConfigType: the tower's resets and resets bought, the salutes; the flag set of the best-rank rewards taken
-	const int TowerResets = 4, TowerBought = 5, Worships = 102, ArenaTopReward = 103;
+	public const int TowerResets = 10, TowerBought = 11;
+	const int Worships = 102, ArenaTopReward = 103;
 
-	// the arena's daily reward: arena_reward's band of the rank held, in a mail of its own text (system_mail_info 2)
+	// the tower's highest floor won (its floors are the stages 300001 on), 0 before any
+	public static int TowerTop(Player p) => p.Stars.Keys.Where(id => id / 10000 == 30).DefaultIfEmpty(0).Max();
+
+	// the arena's daily reward: arena_reward's band of the rank held, in a mail of its own text (system_mail_info 2, its
+	// Theme the subject)
 	public static void ArenaMail(Player p)
 	{
 		int rank = Pvp.Rank(p);
@@ -229,25 +243,25 @@ public static class Game
 		if (band == null)
 			return;
 		int[] coins = Tables.Ints(band, "Cointype"), prices = Tables.Ints(band, "Price");
-		Mail m = new Mail { Id = World.NextMail++, MailType = 2, GetTime = Program.Now, Content = "Your arena rank at the day's end: " + rank + ". Your reward:" };
+		Mail m = new Mail { Id = World.NextMail++, MailType = 2, GetTime = Program.Now, Param = Tables.Row("system_mail_info", "Index", 2)?["Theme"]?.ToString(), Content = "Your arena rank at the day's end: " + rank + ". Your reward:" };
 		m.Items.AddRange(coins.Zip(prices, (id, n) => new[] { id, n }));
 		p.Mails.Add(m);
 	}
 
-	// what a stage's enemies drop, shown as they fall: the gold of the stage's row shared out among them, by round and place;
-	// the stage's own drop, one of each item it shows (Show_Loot), given when it is won; no event raises the bonus here
+	// what a stage's enemies drop, shown as they fall: the gold of the stage's row shared out among them (the first ones a
+	// coin more where it does not divide), by round and place; the stage's own drop, one of each item it shows (Show_Loot),
+	// given when it is won; no event raises the bonus here
 	static J Loot(int stage)
 	{
 		List<JsonObject> rounds = Tables.Rows("world_level_round").Where(r => Tables.Int(r, "ID") == stage).ToList();
-		int count = rounds.Sum(r => Tables.Ints(r, "EnemyID").Count(e => e > 0));
-		int gold = count == 0 ? 0 : Tables.Int(Tables.Row("stage_info", "StageID", stage), "Show_Gold") / count;
+		int count = rounds.Sum(r => Tables.Ints(r, "EnemyID").Count(e => e > 0)), total = Tables.Int(Tables.Row("stage_info", "StageID", stage), "Show_Gold"), n = 0;
 		J enemies = new J();
 		foreach (JsonObject r in rounds)
 		{
 			int[] ids = Tables.Ints(r, "EnemyID");
 			for (int i = 0; i < ids.Length; i++)
 				if (ids[i] > 0)
-					enemies[(Tables.Int(r, "RoundNum") * 10 + i).ToString()] = new[] { new[] { Player.Coin, gold } };
+					enemies[(Tables.Int(r, "RoundNum") * 10 + i).ToString()] = new[] { new[] { Player.Coin, total / count + (n++ < total % count ? 1 : 0) } };
 		}
 		return new J { ["stageLoots"] = Drop(stage), ["EnemyLoots"] = enemies, ["GoblinLoot"] = new object[0], ["stagebonus"] = new[] { 100, 100, 100 } };
 	}

@@ -131,8 +131,9 @@ public static class Social
 		{
 			// after the first call, the caller's own world and guild lines are left out: the client added them from the reply
 			// that sent them
-			int seen = q.Int("firstlogin") == 1 ? 0 : q.S.ChatSeen;
-			List<Chat> chats = World.Chats.Where(c => c.Seq > seen && (seen == 0 || c.To != 0 || c.From != q.P.Pid)).ToList();
+			bool first = q.Int("firstlogin") == 1;
+			int seen = first ? 0 : q.S.ChatSeen;
+			List<Chat> chats = World.Chats.Where(c => c.Seq > seen && (first || c.To != 0 || c.From != q.P.Pid)).ToList();
 			q.S.ChatSeen = World.NextChat - 1;
 			return Program.Ok(new J
 			{
@@ -177,11 +178,11 @@ public static class Social
 		return Program.Ok(new J { ["RankList"] = list, ["LastDamage"] = Game.Damage(q.P), ["SelfDamage"] = mine == null ? 0 : GuildDamage(mine), ["SelfActive"] = mine == null ? 0 : GuildActive(mine) });
 	}
 
-	// the tower's list (rank_info 3, and gettowerrank): the players by their highest floor won, the best last
+	// the tower's list (rank_info 3, and gettowerrank): the players by their highest floor won (with when they reached it), the best last
 	public static object[] TowerRanks()
 	{
-		Func<Player, int> layer = p => p.Stars.Keys.Where(id => id / 100000 == 3).DefaultIfEmpty(0).Max();
-		return World.Players.Where(p => p.Main != null && layer(p) > 0).OrderBy(layer).Select(p => RankRow(p, "Layer", layer(p))).ToArray();
+		return World.Players.Where(p => p.Main != null && Game.TowerTop(p) > 0).OrderBy(Game.TowerTop)
+			.Select(p => { J row = RankRow(p, "Layer", Game.TowerTop(p)); row["Time"] = p.TowerTime; return row; }).ToArray();
 	}
 
 	static J RankRow(Player p, string key = "Point", int value = 0) => new J
@@ -283,7 +284,7 @@ public static class Social
 	static J MailInfo(Mail m) => new J
 	{
 		["Id"] = m.Id, ["GetTime"] = m.GetTime, ["MailType"] = m.MailType, ["item"] = m.Items.Select(i => new J { ["id"] = i[0], ["count"] = i[1] }).ToArray(),
-		["bOpened"] = m.bOpened, ["Content"] = m.Content, ["Time"] = m.GetTime, ["Deads"] = new object[0],
+		["bOpened"] = m.bOpened, ["Content"] = m.Content, ["Param"] = m.Param, ["Time"] = m.GetTime, ["Deads"] = new object[0],
 	};
 
 	// a mail's items taken: the mail is gone then, but a mail of type 1 stays, marked taken (as UI_MailBox shows them)

@@ -65,11 +65,12 @@ public static class Start
 		Program.Routes["/game/town/settitle"] = r => { r.P.Title = r.Str("title"); return Program.Ok(); };
 		Program.Routes["/game/town/setnickname"] = r =>
 		{
-			// the first change is free, later ones cost 100 diamonds (UI_ChangeNameConfirm; extra flag 44 marks it made)
+			// every change costs 100 diamonds, as UI_ChangeNameConfirm shows and checks (it sets extra flag 44 before it shows
+			// the price; the flag marks a change made)
 			string name = r.Str("name").Trim();
 			if (name.Length == 0 || World.FindPlayer(name) != null)
 				return Program.Err(NameUsed, "name used");
-			if ((r.P.FlagValueEx & (1L << 44)) != 0 && !r.P.Spend(Player.Diamond, 100))
+			if (!r.P.Spend(Player.Diamond, 100))
 				return Program.Err(1, "not enough diamonds");
 			r.P.FlagValueEx |= 1L << 44;
 			r.P.Name = name;
@@ -202,6 +203,7 @@ public static class Start
 			["StageStar"] = p.StageStar, ["ActiveStar"] = p.ActiveStar, ["FlagValue"] = p.FlagValue, ["FlagValueEx"] = p.FlagValueEx,
 			["FlagMap"] = p.FlagMap.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value), ["FlagSetMap"] = p.FlagSets.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value.ToArray()),
 			["SkillBadges"] = p.Combos.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value), ["VipCounts"] = p.VipCounts.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value), ["PetSkillTimer"] = new J(), ["PetPoolInfo"] = new J(), ["TagBuffs"] = p.TagBuffs.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value),
+			["MaxTowerLayer"] = Game.TowerTop(p), ["MaxTowerStar"] = p.Stars.GetValueOrDefault(Game.TowerTop(p)), ["CurTowerLayer"] = p.TowerLayer,
 			["LastStage"] = p.LastStage, ["NewMailCount"] = p.Mails.Count(m => m.bOpened == 0), ["FriendIDs"] = p.Friends,
 			["ActiveInfo"] = p.ActiveInfo ?? new int[0], ["ActiveIndex"] = p.ActiveIndex, ["ArenaPoint"] = p.ArenaPoint, ["NextFreeTime"] = p.NextFreeTime, ["Exploit"] = p.Exploit, ["Honor"] = p.Honor, ["TotalHonor"] = p.Honor,
 			["SignFlag"] = sign["SignFlag"], ["SignTimes"] = p.SignTimes, ["DoubleFlag"] = p.DoubleFlag, ["TotalSignTimes"] = p.TotalSignTimes, ["Award"] = sign["Award"], ["AwardEx"] = Shops.LuxuryAwards(), ["SignTimesEx"] = 0, ["SignRechargeTimes"] = 0,

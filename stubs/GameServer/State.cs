@@ -55,7 +55,8 @@ public class Mail
 {
 	public int Id, MailType, bOpened;
 	public long GetTime;
-	public string Content = "";
+	// Param: a mail of type 2's subject (UI_MailBox, UI_ReadMail read it there)
+	public string Content = "", Param;
 	public List<int[]> Items = new List<int[]>();
 }
 
@@ -100,6 +101,9 @@ public class Player
 	public Dictionary<int, int> Stars = new Dictionary<int, int>();
 	public Dictionary<int, int> StageCount = new Dictionary<int, int>();
 	public int CurStage, LastStage, StageStar, ActiveStar, SpentStar;
+	// the tower: the floor last won since its reset (CurTowerLayer), and when its highest floor was last reached
+	public int TowerLayer;
+	public long TowerTime;
 	public Dictionary<int, Mission> Missions = new Dictionary<int, Mission>();
 	public List<int> ToAccept = new List<int>();
 	public List<Mail> Mails = new List<Mail>();
@@ -235,7 +239,8 @@ public class Player
 	public Hero Cannon(int index) => Cannons.FirstOrDefault(c => c.index == index);
 	public int Level => Main?.level ?? 1;
 
-	// experience with the level-ups of hero_exp_info (the experience a level needs, in Exp_Tier0)
+	// experience with the level-ups of hero_exp_info (the experience a level needs, in Exp_Tier0); the main hero's (the
+	// player's) level stays within player_info, its experience full at the last
 	public void AddExp(Hero h, int exp)
 	{
 		if (h == null || exp <= 0)
@@ -243,6 +248,11 @@ public class Player
 		h.exp += exp;
 		for (JsonObject row; (row = Tables.Row("hero_exp_info", "Level", h.level)) != null && Tables.Int(row, "Exp_Tier0") > 0 && h.exp >= Tables.Int(row, "Exp_Tier0");)
 		{
+			if (h == Main && Tables.Row("player_info", "Lv", h.level + 1) == null)
+			{
+				h.exp = Tables.Int(row, "Exp_Tier0");
+				break;
+			}
 			h.exp -= Tables.Int(row, "Exp_Tier0");
 			h.level++;
 			if (h == Main)
