@@ -1,8 +1,8 @@
 // Stand-in for the game's server: the arena's ladder and its fights, the expedition's stops and the gold robbery's
 // islands. The ladder's first ranks are robots built from the tables (names from random_nickname_info, heroes from
 // hero_info, stronger the higher they stand); players join it below them. The server decides an arena fight as Game.cs
-// does: the side with the higher fight point wins. The expedition's stops are robots a level under the player's, the
-// islands around a player robots at its level; the client fights them and reports the outcome.
+// does: the side whose lineup has the higher fight point wins. The expedition's stops are robots a level under the
+// player's, the islands around a player robots at its level; the client fights them and reports the outcome.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -101,6 +101,9 @@ public static class Pvp
 		float ratio = 1 + mods.Skip(5).Sum() * 0.015f / 100;
 		return (int)((mods[2] * 0.03f + mods[0] * 0.15f + mods[1] * 0.3f + mods[3] * 0.25f) * ratio) + 8 * (h.SkillLevel.Sum() - h.SkillLevel[4] - h.SkillLevel[5]);
 	}
+
+	// a lineup's fight point as the client counts a team (HeroWrapper.GetTargetCombatPower): its heroes' summed
+	public static int Power(Player p, int[] lineup) => lineup.Select(p.Hero).Where(h => h != null).Sum(h => Power(p, h));
 
 	public static bool IsRobot(Player p) => p.Uid == 0;
 
@@ -436,14 +439,14 @@ public static class Pvp
 		if (me.PvPPower <= 0)
 			return Program.Err(1, "no arena tries");
 		me.PvPPower--;
-		int myRank = Rank(me), foeRank = Rank(foe), top = TopRank(me);
-		bool win = me.FightPoint >= foe.FightPoint;
+		int myRank = Rank(me), foeRank = Rank(foe), top = TopRank(me), power = Power(me, me.Lineup), foePower = Power(foe, foe.PvPLineup);
+		bool win = power >= foePower;
 		J replay = new J
 		{
 			["Result"] = win ? 1 : 2, ["BattleNodes"] = new object[0], ["Attacker"] = Game.TargetInfo(me, me.Lineup, me.Leader),
 			["Defender"] = Game.TargetInfo(foe, foe.PvPLineup, foe.PvPLeader), ["AttackerName"] = me.Name, ["DefenderName"] = foe.Name,
 			["AttackerID"] = me.Pid, ["DefenderID"] = IsRobot(foe) ? 0 : foe.Pid, ["Time"] = Program.Now, ["AttackerRank"] = myRank, ["DefenderRank"] = foeRank,
-			["FightBack"] = 0, ["AttackerFightPoint"] = me.FightPoint, ["DefenderFightPoint"] = foe.FightPoint,
+			["FightBack"] = 0, ["AttackerFightPoint"] = power, ["DefenderFightPoint"] = foePower,
 		};
 		if (win && foeRank < myRank)
 		{
