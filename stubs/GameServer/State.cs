@@ -301,9 +301,15 @@ public class Player
 		}
 	}
 
-	// puts what changed into the reply: item totals and changed things in ItemChange, quest states in missions
+	// puts what changed into the reply: item totals and changed things in ItemChange, quest states in missions; the heroes'
+	// and cannons' fight power as the client counts it (a hero's as Pvp.Power, a cannon's as the castle does:
+	// HeroWrapper.RefreshAllCannonFightPower, cannon_ui_info's BasePow and IncPow a level)
 	public void Flush(J reply)
 	{
+		foreach (Hero h in Heros)
+			h.FightPower = Pvp.Power(this, h);
+		foreach (Hero c in Cannons)
+			c.FightPower = Tables.Int(Tables.Row("cannon_ui_info", "ID", c.id), "BasePow") + Tables.Int(Tables.Row("cannon_ui_info", "ID", c.id), "IncPow") * c.level;
 		if ((m_Items.Count > 0 || m_Uniques.Count > 0) && !reply.ContainsKey("ItemChange"))
 		{
 			J multi = new J();

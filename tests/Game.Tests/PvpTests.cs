@@ -233,6 +233,8 @@ public class PvpTests
 		GameHarness.Run("click " + Info + "zuoce/qianghua_button/qianghua");
 		Assert.Contains("dengshu  \"2/20\"", GameHarness.WaitFor("dengshu  \"2/20\""));
 		Assert.Equal(gold - cost, PlayerData.Coin);
+		// its fight power, which the castle's row shows, as the castle counts it
+		Assert.Equal(GameData.FindCannonInfo(80001).BasePow + GameData.FindCannonInfo(80001).IncPow * 2, HeroWrapper.GetCannonById(80001).FightPower);
 		GameHarness.Run("wait 2", "click " + Info + "qianhua_btn/1/biaoqian2", "wait 1", "click " + Info + "zuoce/jinerng/shengjie_but/btn4");
 		Assert.Contains("\"" + GameData.GetLocalText("UI_CannonInfo", "starUpNoEnough") + "\"", GameHarness.Run("tree"));
 		GameHarness.Run("wait 3", "click " + Info + "fanhui/btn_fanhui", "wait 2", "click UI Root/UI_Expedition/fanhui/btn_fanhui");
