@@ -28,9 +28,14 @@ public static class Game
 		{
 			int stars = q.Int("result");
 			Player p = q.P;
-			// a hired hero in the team has one fight less (Pvp.Hire)
-			foreach (Hero h in p.Lineup.Select(p.Hero).Where(h => h != null && h.limittime > 0))
-				p.Changed(h).limittime--;
+			// a hired hero in the team has one fight less (Pvp.Hire); after his last he leaves the heroes and the team (as the
+			// client's CheckRentHeroIsLeave would)
+			foreach (Hero h in p.Lineup.Select(p.Hero).Where(h => h != null && h.limittime > 0).ToList())
+				if (--p.Changed(h).limittime == 0)
+				{
+					p.Heros.Remove(h);
+					p.Lineup = p.Lineup.Select(i => i == h.index ? 0 : i).ToArray();
+				}
 			if (stars > 0)
 			{
 				StageWin(p, p.CurStage, 1);

@@ -298,7 +298,9 @@ public static class Pvp
 		if (!s_Hired.ContainsKey(me))
 			s_Hired[me] = new Dictionary<int, int>();
 		s_Hired[me][id] = type;
-		me.NewHero(id).limittime = type == 1 ? 10 : 5;
+		Hero hired = me.NewHero(id);
+		hired.level = me.Level;
+		hired.limittime = type == 1 ? 10 : 5;
 		return Program.Ok();
 	}
 

@@ -145,6 +145,7 @@ public class PvpTests
 		GameHarness.Run("click UI Root/UI_RentHeroCheck/zhiyeshuoming/guyong_zu/chakanzhengrong");
 		Assert.Contains("shengyushijian_cd  \"Fights left: 5/5\"", GameHarness.WaitFor("guyongzhong_lbl"));
 		Assert.Equal(gold - int.Parse(price), PlayerData.Coin);
+		Assert.Equal(PlayerData.GetPlayerLv(), HeroWrapper.GetHeroByID(19003).level);
 		GameHarness.Run("click UI Root/UI_RentHeroMain/fanhui/liaolifanhui", "wait 2", "click UI Root/UI_MainUI/bottom/flex/flex_btn");
 		GameHarness.WaitFor("map_01");
 		GameHarness.Run("click worldmap/map_01/Forest");
