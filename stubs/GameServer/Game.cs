@@ -286,11 +286,20 @@ public static class Game
 		return Program.Ok();
 	}
 
-	// purchases of times and stamina (VipConfigType), their diamond price from consumer_info by the times bought
+	// VipConfigType.TreatHero, and the count the client keeps of the first aids used free (UI_RobGoldFormationAttack)
+	const int TreatHero = 28, FreeHeals = 107;
+
+	// purchases of times and stamina (VipConfigType), their diamond price from consumer_info by the times bought; the first
+	// aid heals a hero of the robbery, free as often as the VIP level gives (vip_info FreeHealHero)
 	static J BuyItem(Req q)
 	{
 		int type = q.Int("itemtype");
 		Player p = q.P;
+		Hero hurt = p.Hero(q.Int("index"));
+		if (type == TreatHero && (hurt == null || hurt.HP >= 100))
+			return Program.Err(1, "nothing to heal");
+		if (type == TreatHero && p.VipCounts.GetValueOrDefault(FreeHeals) < Tables.Int(Tables.Row("vip_info", "VIPLv", p.VipLv), "FreeHealHero"))
+			type = FreeHeals;
 		int times = p.VipCounts.TryGetValue(type, out int t) ? t : 0;
 		int[] prices = Tables.Ints(Tables.Row("consumer_info", "Index", type), "Value");
 		int price = prices.Length == 0 ? 0 : prices[Math.Min(times, prices.Length - 1)];
@@ -303,6 +312,8 @@ public static class Game
 			p.SkillPoint += 10;
 		else if (type == 3)
 			p.PvPPower += 5;
+		else if (type == TreatHero || type == FreeHeals)
+			p.Changed(hurt).HP = 100;
 		return Program.Ok(new J { ["CurPvEPower"] = p.CurPower(), ["CurPvPPower"] = p.PvPPower, ["SkillPoint"] = p.SkillPoint, ["LastPowerUpdate"] = p.PowerTime });
 	}
 

@@ -361,11 +361,12 @@ public static class Pvp
 		return list;
 	}
 
-	// a robot at the player's level, one hero more every second island, holding a thousand gold a level
+	// a robot at the player's level, one hero more every second island, holding a thousand gold and a hundred jade a level
 	static Player Islander(Player p, int index)
 	{
 		Player robot = Robot(s_NextRobot++, p.Level, 1 + index / 2);
 		robot.Items[Player.Coin] = 1000 * p.Level;
+		robot.Items[Jade] = 100 * p.Level;
 		return robot;
 	}
 
@@ -423,7 +424,8 @@ public static class Pvp
 				s_Robbing.Remove(me);
 			}
 		}
-		return Program.Ok(new J { ["Exploit"] = me.Exploit, ["result"] = q.Int("result") });
+		// the result as UI_RobGold reads it: 2 when the island is taken
+		return Program.Ok(new J { ["Exploit"] = me.Exploit, ["result"] = q.Int("result") > 0 && !s_Robbing.ContainsKey(me) ? 2 : q.Int("result") });
 	}
 
 	static J Entry(Player p) => new J

@@ -79,7 +79,7 @@ public class PvpTests
 		GameHarness.Run("click " + Main + "1902/obj_btn");
 		Assert.Contains("zdcost  \"LV.", GameHarness.WaitFor("btn_pf"));
 		// the first island's gold to take (a hundred a level of the player's, who may have levelled up by now), a tenth of it exploit
-		int take = UI_RobGold.s_RobGoldInfo.Targets[0].Coins;
+		int take = UI_RobGold.s_RobGoldInfo.Targets[0].Coins, jade = UI_RobGold.s_RobGoldInfo.Targets[0].Jade;
 		Assert.Equal(100 * PlayerData.GetPlayerLv(), take);
 		// and the drift bottle on that island (if one is left there), which goes to the plunder's winner too
 		int bottle = 0;
@@ -106,6 +106,7 @@ public class PvpTests
 		// the whole gold of its one defence lineup, and the map's counter counts up to it
 		Assert.Contains("shuzhi  \"+" + take + "\"\n          shuxing  \"" + GameData.GetLocalText("UI_PVPBattleEnd", "Coin") + "\"", end);
 		Assert.Contains("shuzhi  \"+1\"", end);
+		Assert.Contains("shuzhi  \"+" + jade + "\"\n          shuxing  \"" + GameData.GetLocalText("UI_PVPBattleEnd", "Gem") + "\"", end);
 		GameHarness.Run("click UI Root/UI_PVPBattleEnd/jixumaoxian/zhizuoyici");
 		// the island's drift bottle, when one was there: the first tap hands it out (its dialog, closed), a second leaves
 		if (bottle > 0)
@@ -119,6 +120,14 @@ public class PvpTests
 		GameHarness.Run("click UI Curtain/uiParent/shengyu/jiemiananniu/gongxunjl");
 		Assert.Contains("UI_RobHonor", GameHarness.WaitFor("UI_RobHonor"));
 		Assert.DoesNotContain("UI_RobHonor", GameHarness.Run("click UI Curtain/UI_RobHonor/back", "wait 1", "tree"));
+		// the main hero the fight left hurt healed with the first aid (bought) on the next island's attack screen
+		GameHarness.Run("click UI Root/UI_RobGold/0/pathFinding/btn_pf", "click UI Curtain/uiParent/uiHeadTip/0/zhenchabutton/zhuangbei");
+		GameHarness.WaitFor("ksjg_button");
+		GameHarness.Run("click " + List, "wait 1", "click " + Attack + "PanelParen/gong/kaishizhiliao_button/qukankan", "click " + Attack + "PanelParen/gong/xingxi/ScrollView/10001",
+			"wait 1", "click UI Curtain/UI_ConfirmDialogModel3/ok_btn/ok", "wait 1");
+		Assert.Equal(100, HeroWrapper.GetHeroByID(10001).HP);
+		GameHarness.Run("click " + Attack + "fanhui/btn_fanhui");
+		GameHarness.WaitFor("btn_pf");
 		GameHarness.Run("wait 2", "click UI Curtain/uiParent/fanhui/btn_fanhui");
 		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
 	}
