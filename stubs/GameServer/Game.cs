@@ -28,9 +28,14 @@ public static class Game
 		{
 			int stars = q.Int("result");
 			Player p = q.P;
-			// a hired hero in the team has one fight less (Pvp.Hire)
-			foreach (Hero h in p.Lineup.Select(p.Hero).Where(h => h != null && h.limittime > 0))
-				p.Changed(h).limittime--;
+			// a hired hero in the team has one fight less (Pvp.Hire); after his last he leaves the heroes and the team (as the
+			// client's CheckRentHeroIsLeave would)
+			foreach (Hero h in p.Lineup.Select(p.Hero).Where(h => h != null && h.limittime > 0).ToList())
+				if (--p.Changed(h).limittime == 0)
+				{
+					p.Heros.Remove(h);
+					p.Lineup = p.Lineup.Select(i => i == h.index ? 0 : i).ToArray();
+				}
 			if (stars > 0)
 			{
 				StageWin(p, p.CurStage, 1);
@@ -295,11 +300,20 @@ public static class Game
 		return Program.Ok();
 	}
 
-	// purchases of times and stamina (VipConfigType), their diamond price from consumer_info by the times bought
+	// VipConfigType.TreatHero, and the count the client keeps of the first aids used free (UI_RobGoldFormationAttack)
+	const int TreatHero = 28, FreeHeals = 107;
+
+	// purchases of times and stamina (VipConfigType), their diamond price from consumer_info by the times bought; the first
+	// aid heals a hero of the robbery, free as often as the VIP level gives (vip_info FreeHealHero)
 	static J BuyItem(Req q)
 	{
 		int type = q.Int("itemtype");
 		Player p = q.P;
+		Hero hurt = p.Hero(q.Int("index"));
+		if (type == TreatHero && (hurt == null || hurt.HP >= 100))
+			return Program.Err(1, "nothing to heal");
+		if (type == TreatHero && p.VipCounts.GetValueOrDefault(FreeHeals) < Tables.Int(Tables.Row("vip_info", "VIPLv", p.VipLv), "FreeHealHero"))
+			type = FreeHeals;
 		int times = p.VipCounts.TryGetValue(type, out int t) ? t : 0;
 		int[] prices = Tables.Ints(Tables.Row("consumer_info", "Index", type), "Value");
 		int price = prices.Length == 0 ? 0 : prices[Math.Min(times, prices.Length - 1)];
@@ -312,6 +326,8 @@ public static class Game
 			p.SkillPoint += 10;
 		else if (type == 3)
 			p.PvPPower += 5;
+		else if (type == TreatHero || type == FreeHeals)
+			p.Changed(hurt).HP = 100;
 		return Program.Ok(new J { ["CurPvEPower"] = p.CurPower(), ["CurPvPPower"] = p.PvPPower, ["SkillPoint"] = p.SkillPoint, ["LastPowerUpdate"] = p.PowerTime });
 	}
 
