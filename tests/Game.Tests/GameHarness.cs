@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
@@ -51,11 +52,12 @@ public static class GameHarness
 		s_Server.ErrorDataReceived += (o, e) => { };
 		s_Server.BeginErrorReadLine();
 		AppDomain.CurrentDomain.ProcessExit += (o, e) => { try { s_Server.Kill(); } catch (Exception) { } };
-		for (int i = 0; i < 100; i++)
-		{
-			try { new TcpClient("127.0.0.1", port).Close(); break; }
-			catch (SocketException) { System.Threading.Thread.Sleep(100); }
-		}
+		// the server is waited for until it answers the start's first request (or has ended; at most a minute): a request
+		// that finds no server fails with its retries at once and holds the start on UI_Updating behind the net error dialog
+		using (HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(60) })
+			for (Stopwatch wait = Stopwatch.StartNew(); wait.Elapsed.TotalSeconds < 60 && !s_Server.HasExited; System.Threading.Thread.Sleep(100))
+				try { http.GetStringAsync("http://127.0.0.1:" + port + "/getaddr").Wait(); break; }
+				catch (AggregateException) { }
 		string data = Path.Combine(Path.GetTempPath(), "game-tests-" + port);
 		if (Directory.Exists(data)) Directory.Delete(data, true);
 		Directory.CreateDirectory(data);
