@@ -372,7 +372,7 @@ public class UI_FoodLv3 : MonoBehaviour
     IEnumerator heroEatFoodContent()
     {
         // 英雄吃食材
-        ItemWrapper.EatFood(m_heroId, m_foodData.ID, m_Position);
+        ItemWrapper.EatFood(m_heroId, m_foodData.Item[m_Position], m_Position);
 
         UIManager.DestroyFoodLv4();
         UIManager.DestroyFoodLv3();
@@ -392,7 +392,7 @@ public class UI_FoodLv3 : MonoBehaviour
         uiRareUp.CircleAim(m_Position);
 
         // 此处进行飘浮文字提示
-        tbl_Recipe recipe = ItemWrapper.FindRecipe(m_foodData.ID);
+        tbl_Recipe recipe = ItemWrapper.FindRecipe(m_foodData.Item[m_Position]);
         List<string> des = new List<string>();
         // Entries holding the literal string "null" mark empty slots and are left out of the tips.
         for (int i = 0; i < recipe.Description.Length; i++)
@@ -427,17 +427,17 @@ public class UI_FoodLv3 : MonoBehaviour
         FoodConfigInfo.foodFoodData = foodData;
         FoodConfigInfo.foodPosition = position;
 
-        m_uiLabelName.text = ResWrapper.GetName(m_foodData.ID, false);
-        m_uiLabelNum.text = ItemWrapper.GetItemCount(m_foodData.ID).ToString();
+        m_uiLabelName.text = ResWrapper.GetName(m_foodData.Item[m_Position], false);
+        m_uiLabelNum.text = ItemWrapper.GetItemCount(m_foodData.Item[m_Position]).ToString();
 
-        m_uiLabelDesc.text = ResWrapper.GetDescription(m_foodData.ID);
+        m_uiLabelDesc.text = ResWrapper.GetDescription(m_foodData.Item[m_Position]);
 
         for (int i = 0; i < 5; i++)
         {
-            string des = ItemWrapper.FindRecipe(m_foodData.ID).Description[i];
+            string des = ItemWrapper.FindRecipe(m_foodData.Item[m_Position]).Description[i];
             if (!des.Equals("null"))
             {
-                m_uiLabelAttr[i].text = ItemWrapper.FindRecipe(m_foodData.ID).Description[i];
+                m_uiLabelAttr[i].text = ItemWrapper.FindRecipe(m_foodData.Item[m_Position]).Description[i];
             }
             else
             {
@@ -447,9 +447,9 @@ public class UI_FoodLv3 : MonoBehaviour
             }
         }
 
-        NGuiHelper.ChangeIconByID(m_uiSprIcon, m_foodData.ID);
-        NGuiHelper.ChangeSmallFrameByID(m_uiSprIconFrame, m_foodData.ID);
-        FoodState foodState = ItemWrapper.GetHeroFoodStateBasedOnFromCook(m_heroId, m_foodData.ID, m_Position);
+        NGuiHelper.ChangeIconByID(m_uiSprIcon, m_foodData.Item[m_Position]);
+        NGuiHelper.ChangeSmallFrameByID(m_uiSprIconFrame, m_foodData.Item[m_Position]);
+        FoodState foodState = ItemWrapper.GetHeroFoodStateBasedOnFromCook(m_heroId, m_foodData.Item[m_Position], m_Position);
         bool BtnCookable = true;
         switch (foodState)
         {

@@ -164,6 +164,11 @@ public class HeroJobTests
 		Run("click UI Root/UI_SuccessDialog2/guanbi", "wait 1");
 		Assert.Equal((rare + 1, coins - 1000 * rare, 0), (Hero.Rare, PlayerData.Coin, ItemWrapper.GetItemCount(51001)));
 		Assert.Contains(Text("UI_HeroRareUp", "notEnoughItem"), Run("click " + Rise));
+		// the new rank's first food cooked from the raw foods of a hard stage's drop, then offered to eat
+		Won(210101);
+		Run("click " + Page + "UI_HeroRareUp/liaoli/zuobiao/51011");
+		Assert.Contains("ok_lbl  " + Text("UI_FoodLv3", "eat"), Run("click UI Root/UI_FoodLv4/foodLv4/icon_penren/icon_penren", "wait 2"));
+		Run("click UI Root/UI_FoodLv3/foodLv3/back");
 		Back();
 	}
 
