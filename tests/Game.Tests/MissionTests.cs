@@ -76,7 +76,10 @@ public class MissionJobTests
 	{
 		ToMainScreen();
 		Run("click UI Root/UI_MainUI/taskInfo/task_frame", "wait 3");
-		Assert.Contains("\"The forest road\"", Run("click UI Root/UI_TaskPanel1/back/back_btn"));
+		string taken = Run("click UI Root/UI_TaskPanel1/back/back_btn");
+		Assert.Contains("\"The forest road\"", taken);
+		// taken, the main screen shows its target: the stage's goblin
+		Assert.Contains("taskIcon  <goblin_icon>", taken);
 		Won(110101);
 		int coins = PlayerData.Coin, diamonds = PlayerData.Diamond;
 		Run("click UI Root/UI_MainUI/taskInfo/task_frame", "wait 3");
