@@ -585,6 +585,7 @@ public class UI_CreateCharacter2 : MonoBehaviour
         else if (obj == m_BtnSkip)
         {
             Debug.Log("m_BtnSkip");
+            StopAllCoroutines();
             SetUIShow(true);
         }
     }
