@@ -97,9 +97,12 @@ namespace UnityEngine
 
 		public Transform Find(string name)
 		{
-			// a part of the path not there yet is made blank on a placeholder, or under one the path goes through (the part of
-			// a prefab not shipped)
-			Transform t = this;
+			// as the engine looks: the path under any child of each part's name (a new "GroundPoints" beside one still to be
+			// destroyed); else a part of the path not there yet is made blank on a placeholder, or under one the path goes
+			// through (the part of a prefab not shipped)
+			Transform t = FindNoCreate(name);
+			if (t is not null) return t;
+			t = this;
 			bool blank = m_GameObject.isPlaceholder;
 			foreach (string part in name.Split('/'))
 			{
@@ -118,16 +121,14 @@ namespace UnityEngine
 			return t;
 		}
 		public Transform FindChild(string name) => Find(name);
-		internal Transform FindNoCreate(string name)
+		internal Transform FindNoCreate(string name) => FindNoCreate(name.Split('/'), 0);
+		Transform FindNoCreate(string[] parts, int i)
 		{
-			Transform t = this;
-			foreach (string part in name.Split('/'))
-			{
-				if (part.Length == 0) continue;
-				t = t.Child(part);
-				if (t is null) return null;
-			}
-			return t;
+			if (i == parts.Length) return this;
+			if (parts[i].Length == 0) return FindNoCreate(parts, i + 1);
+			foreach (Transform c in m_Children)
+				if (!c.m_Destroyed && c.m_GameObject.m_Name == parts[i] && c.FindNoCreate(parts, i + 1) is Transform t) return t;
+			return null;
 		}
 		Transform Child(string n)
 		{
