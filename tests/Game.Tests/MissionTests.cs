@@ -134,6 +134,8 @@ public class MissionJobTests
 	public void PowerRewardInItsHoursAndTheVipGift()
 	{
 		ToMainScreen();
+		// the game's clock moves with the frames run, ahead of the server's wall clock: set right, as a device's clock is
+		PlayerData.StartServerTimeMs += DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() - PlayerData.SystemTime;
 		Run("click " + Top + "1801/obj_btn", "wait 1");
 		Run("click UI Root/UI_Mission/btn/daily/weixuanzhong_but/btn");
 		float hour = (PlayerData.SystemTime + PlayerData.SystemTimeArea) % 86400000L / 3600000f;

@@ -183,10 +183,10 @@ public class ShopJobTests
 		int i = Array.IndexOf(goods, goods.OrderBy(g => g.Price).First()), coins = PlayerData.Coin, had = ItemWrapper.GetItemCount(goods[i].RewardID);
 		string slot = "UI Root/UI_Shop/items/ScrollView/" + i + "/" + (goods[i].RewardID * 100 + goods[i].RewardNum);
 		Assert.Contains("shuzi  \"" + goods[i].Price + "\"", Run("click " + slot, "wait 1"));
-		string tree = GameHarness.Run("click UI Root/UI_FoodLv3/foodLv3/ok/ok_btn", "wait 0.5", "tree");
+		Run("click UI Root/UI_FoodLv3/foodLv3/ok/ok_btn");
 		if (coins >= goods[i].Price)
 		{
-			Assert.Contains(Text("UI_FoodLv3", "buySuccess"), tree);
+			Assert.Contains(Text("UI_FoodLv3", "buySuccess"), GameHarness.WaitFor(Text("UI_FoodLv3", "buySuccess"), 5f));
 			Assert.Equal(coins - goods[i].Price, PlayerData.Coin);
 			Assert.Equal(had + goods[i].RewardNum, ItemWrapper.GetItemCount(goods[i].RewardID));
 			Assert.Equal(1, PlayerData.ShopInfo[1].ShopItemsState[i].BuyFlag);
