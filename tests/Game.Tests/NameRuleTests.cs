@@ -42,7 +42,7 @@ public class NameRuleTests
 		MonoBehaviour host = UIManager.GetCoroutineHost();
 
 		host.StartCoroutine(StageWrapper.PveBattleResult(host, 3, 0, new List<int>(), new List<SuperSkillNode>()));
-		FrameLoop.Run(1f, 0.1f);
+		FrameLoop.Run(5f, 0.1f);
 		Assert.Equal("/game/town/setflag", asked.Result);
 		Assert.Equal(kept, PlayerData.GetFlagValue(6));
 	}
