@@ -35,7 +35,7 @@ public static class Heroes
 		// a rank rise eats the food of the hero's class and rank (ItemWrapper.GetHeroFoodList) at its level limit
 		r["/game/hero/heroupgrade"] = q => WithHero(q, h =>
 		{
-			JsonObject food = Tables.Rows("food_info").FirstOrDefault(f => Tables.Int(f, "ID") == Hero(h.id, "Class") && Tables.Int(f, "Rare") == Math.Min(h.Rare, MaxRare - 1));
+			JsonObject food = Food(h);
 			int[] items = Tables.Ints(food, "Item"), nums = Tables.Ints(food, "Number");
 			if (food == null || h.Rare >= MaxRare || h.level < Tables.Int(food, "Lvlimit") || !q.P.SpendAll(items.Select((id, i) => new[] { id, i < nums.Length ? nums[i] : 0 })))
 				return false;
@@ -44,7 +44,15 @@ public static class Heroes
 			OpenSkills(h);
 			return true;
 		}, false);
-		r["/game/hero/eatfood"] = q => WithHero(q, h => { h.Food |= 1 << q.Int("position"); return true; });
+		// a food eaten into its slot: one of the slot's food of the hero's class and rank (ItemWrapper.EatFood)
+		r["/game/hero/eatfood"] = q => WithHero(q, h =>
+		{
+			int slot = q.Int("position");
+			if ((h.Food & 1 << slot) != 0 || !q.P.Spend(Tables.Ints(Food(h), "Item").ElementAtOrDefault(slot), 1))
+				return false;
+			h.Food |= 1 << slot;
+			return true;
+		});
 		r["/game/hero/onekeyeat"] = q => WithHero(q, h => { h.Food = (1 << 6) - 1; return true; });
 		r["/game/hero/recipemake"] = q =>
 		{
@@ -470,6 +478,9 @@ public static class Heroes
 	}
 
 	static J Done(bool ok) => ok ? Program.Ok(new J { ["Critical"] = 0 }) : Program.Err(1, "not enough");
+
+	// the food of a hero's class and rank (ItemWrapper.GetHeroFoodList)
+	static JsonObject Food(Hero h) => Tables.Rows("food_info").FirstOrDefault(f => Tables.Int(f, "ID") == Hero(h.id, "Class") && Tables.Int(f, "Rare") == Math.Min(h.Rare, MaxRare - 1));
 
 	static J WithHero(Req q, Func<Hero, bool> change, bool send = true)
 	{
