@@ -7,9 +7,11 @@ public class UICamera : MonoBehaviour
 	public static RaycastHit lastHit;
 	static GameObject s_Selected;
 
-	// Stand-in only (not NGUI API): a touch on go. An inactive object, or one whose collider is off, is not hit.
+	// Stand-in only (not NGUI API): a touch on go, at its place, where what lies topmost takes it. An inactive object, or
+	// one whose collider is off, is not hit.
 	public static void Touch(GameObject go)
 	{
+		go = Topmost(go);
 		Collider[] colliders = go.GetComponents<Collider>();
 		Collider c = colliders.Length > 0 ? colliders[0] : null;
 		if (!go.activeInHierarchy || (c != null && !c.enabled)) return;
@@ -23,5 +25,15 @@ public class UICamera : MonoBehaviour
 		}
 		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+	}
+
+	// what lies topmost at go's place: a collider laid over go in a panel of its own inside it (a guide's copy of a button,
+	// the one thing that its blocker lets a touch through to), else go
+	static GameObject Topmost(GameObject go)
+	{
+		foreach (Collider top in go.GetComponentsInChildren<Collider>())
+			for (Transform t = top.transform; t != go.transform; t = t.parent)
+				if (t.GetComponents<UIPanel>().Length > 0 && top.transform.position == go.transform.position) return top.gameObject;
+		return go;
 	}
 }

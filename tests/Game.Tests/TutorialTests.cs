@@ -56,8 +56,9 @@ public class TutorialTests
 		finally { ShowFPS.s_CloseLesson = true; }
 	}
 
-	// the first guide on the main screen: a finger on the map button, whose copy alone takes a touch over the blocker;
-	// touched, the map opens and the guide goes on to its next steps (the map turns, then its story starts)
+	// the first guide on the main screen: a finger on the map button, whose copy alone takes a touch over the blocker (a
+	// touch on the button lands on it); touched, the map opens and the guide goes on to its next steps (the map turns,
+	// then its story starts)
 	[Fact]
 	public void FirstGuideStepRunsAndAdvancesOnItsClick() => WithLessons(() =>
 	{
@@ -66,7 +67,7 @@ public class TutorialTests
 		Assert.Contains("courseObj", tree);
 		Assert.Contains("flex_btn(Clone)  [button]\n              New Game Object\n            shouzhi", tree);
 		Assert.Equal(1, GameCourse.GetCourseObj().GetCurCourseID());
-		GameHarness.Run("click " + Map + "/New Game Object/flex_btn(Clone)");
+		GameHarness.Run("click " + Map);
 		Assert.Contains("UI_WorldMap", GameHarness.WaitFor("map_01"));
 		Assert.Contains("StoryRoot", GameHarness.WaitFor("StoryRoot"));
 		Assert.Equal(1, GameCourse.GetCourseObj().GetCurCourseID());
