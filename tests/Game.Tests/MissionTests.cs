@@ -97,7 +97,7 @@ public class MissionJobTests
 		Assert.Contains("UI_MainUI", Run("click UI Root/UI_TaskPanel3/group2_button/lingqujiangli_button/jiehsourenwu2", "wait 2"));
 
 		// the arena that the first quest opened: its score tiers, none reached, so taking them all brings the client's message
-		GameHarness.Run("click UI Root/UI_MainUI/bottom/bottom1/1901/obj_btn");
+		GameHarness.Run("click UI Root/UI_MainUI/bottom/bottom1/2101/obj_btn");
 		GameHarness.WaitFor("jiemiananniu");
 		tree = Run("click UI Root/UI_Arena/jiemiananniu/jiangli", "wait 1");
 		Assert.Contains("mingci_shuzi  \"60\"", tree);

@@ -14,7 +14,7 @@ public class PvpTests
 	public void ArenaChallengeTakesTheRankAbove()
 	{
 		CampaignTests.ToMainScreen();
-		GameHarness.Run("click " + Main + "1901/obj_btn");
+		GameHarness.Run("click " + Main + "2101/obj_btn");
 		string arena = GameHarness.WaitFor("cost1  \"5/5\"");
 		Assert.Contains("mingci  \"Rank 21\"", arena);
 		Assert.Contains("three20", arena);

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
@@ -111,7 +112,7 @@ public class TutorialTests
 		Assert.Contains("UI_NewFuncOpenAnim", GameHarness.WaitFor("function_tubiao  <Main_Arena>"));
 		string tree = WaitGone("UI_NewFuncOpenAnim");
 		Assert.Equal("1", GameSetting.GetValue("GameCourse_ID", "2"));
-		Assert.Contains("obj_lbl2  \"Arena\"", tree);
+		Assert.Single(Regex.Matches(tree, "obj_lbl2  \"Arena\""));
 		Assert.DoesNotContain("After: The forest road", tree);
 		Assert.Contains("UI_Arena", GameHarness.Run("click " + Main + "bottom/bottom1/2101/obj_btn", "wait 2", "tree"));
 		GameHarness.Run("click UI Root/UI_Arena/fanhui/liaolifanhui");
