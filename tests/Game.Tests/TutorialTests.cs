@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
@@ -56,8 +57,9 @@ public class TutorialTests
 		finally { ShowFPS.s_CloseLesson = true; }
 	}
 
-	// the first guide on the main screen: a finger on the map button, whose copy alone takes a touch over the blocker;
-	// touched, the map opens and the guide goes on to its next steps (the map turns, then its story starts)
+	// the first guide on the main screen: a finger on the map button, whose copy alone takes a touch over the blocker (a
+	// touch on the button lands on it); touched, the map opens and the guide goes on to its next steps (the map turns,
+	// then its story starts)
 	[Fact]
 	public void FirstGuideStepRunsAndAdvancesOnItsClick() => WithLessons(() =>
 	{
@@ -66,7 +68,7 @@ public class TutorialTests
 		Assert.Contains("courseObj", tree);
 		Assert.Contains("flex_btn(Clone)  [button]\n              New Game Object\n            shouzhi", tree);
 		Assert.Equal(1, GameCourse.GetCourseObj().GetCurCourseID());
-		GameHarness.Run("click " + Map + "/New Game Object/flex_btn(Clone)");
+		GameHarness.Run("click " + Map);
 		Assert.Contains("UI_WorldMap", GameHarness.WaitFor("map_01"));
 		Assert.Contains("StoryRoot", GameHarness.WaitFor("StoryRoot"));
 		Assert.Equal(1, GameCourse.GetCourseObj().GetCurCourseID());
@@ -110,7 +112,7 @@ public class TutorialTests
 		Assert.Contains("UI_NewFuncOpenAnim", GameHarness.WaitFor("function_tubiao  <Main_Arena>"));
 		string tree = WaitGone("UI_NewFuncOpenAnim");
 		Assert.Equal("1", GameSetting.GetValue("GameCourse_ID", "2"));
-		Assert.Contains("obj_lbl2  \"Arena\"", tree);
+		Assert.Single(Regex.Matches(tree, "obj_lbl2  \"Arena\""));
 		Assert.DoesNotContain("After: The forest road", tree);
 		Assert.Contains("UI_Arena", GameHarness.Run("click " + Main + "bottom/bottom1/2101/obj_btn", "wait 2", "tree"));
 		GameHarness.Run("click UI Root/UI_Arena/fanhui/liaolifanhui");
