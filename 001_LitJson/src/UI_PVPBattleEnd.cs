@@ -51,9 +51,6 @@ public class UI_PVPBattleEnd : MonoBehaviour {
 				{
 					PlayerData.UpdateItemChange(nb.ItemChange, strJson);
 					s_PlunderResult = nb;
-					// The server reply does not carry the outcome the client sent, so it is
-					// written back onto the stored result for later screens.
-					s_PlunderResult.result = result;
 					// Flag 11 is set only the first time, so a second plunder does not write the
 					// user data again.
 					if ( PlayerData.GetFlagValue(11) == false ) 	

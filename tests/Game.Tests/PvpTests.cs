@@ -114,7 +114,8 @@ public class PvpTests
 			Assert.Contains("num  \"X" + bottle + "\"", GameHarness.WaitFor("UI_MissionDialog"));
 			GameHarness.Run("click UI Curtain/UI_MissionDialog/get/get_btn", "wait 1", "click UI Root/UI_PVPBattleEnd/jixumaoxian/zhizuoyici");
 		}
-		GameHarness.WaitFor("lbl  \"" + (gold + take + bottle) + "\"");
+		string counter = "lbl  \"" + (gold + take + bottle) + "\"\n        bar3_pp";
+		Assert.Contains(counter, GameHarness.WaitFor(counter));
 		Assert.Equal(gold + take + bottle, PlayerData.Coin);
 		// the exploit titles from the map's button (opened bare from there), closed again
 		GameHarness.Run("click UI Curtain/uiParent/shengyu/jiemiananniu/gongxunjl");
