@@ -1903,6 +1903,7 @@ public class BattleDisp_Manager : MonoBehaviour
                 else
                     info.id = BattleMain.Members[i].RoleID;
                 info.Star = BattleMain.Members[i].Star;
+                info.HeroLineup = UI_RobGoldFormationAttack.s_DefLineUp[roundNum - 1][i % BattleMain.DEFTEAM];
                 if (BattleMain.Members[i].RoleID < 80000)
                     for (int j = 0; j < 6; j++)
                     {

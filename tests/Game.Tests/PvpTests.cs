@@ -121,7 +121,16 @@ public class PvpTests
 		GameHarness.Run("click UI Curtain/uiParent/shengyu/jiemiananniu/gongxunjl");
 		Assert.Contains("UI_RobHonor", GameHarness.WaitFor("UI_RobHonor"));
 		Assert.DoesNotContain("UI_RobHonor", GameHarness.Run("click UI Curtain/UI_RobHonor/back", "wait 1", "tree"));
-		// the main hero the fight left hurt healed with the first aid (bought) on the next island's attack screen
+		// a round lost to the island of three heroes: the attack screen again, the enemy's lineup standing on it; retreated
+		GameHarness.Run("click UI Root/UI_RobGold/4/pathFinding/btn_pf", "click UI Curtain/uiParent/uiHeadTip/4/zhenchabutton/zhuangbei");
+		GameHarness.WaitFor("ksjg_button");
+		GameHarness.Run("click " + Attack + "ksjg_button/ksjg");
+		GameHarness.WaitFor("chetui_button", 300);
+		string enemy = "Camera\n            Points_04\n              model";
+		Assert.Contains(enemy, GameHarness.WaitFor(enemy));
+		GameHarness.Run("click " + Attack + "chetui_button/cheyui", "wait 1", "click UI Curtain/UI_ConfirmDialogModel1/ok_btn/ok");
+		GameHarness.WaitFor("btn_pf");
+		// the main hero the fights left hurt healed with the first aid (bought) on the next island's attack screen
 		GameHarness.Run("click UI Root/UI_RobGold/0/pathFinding/btn_pf", "click UI Curtain/uiParent/uiHeadTip/0/zhenchabutton/zhuangbei");
 		GameHarness.WaitFor("ksjg_button");
 		GameHarness.Run("click " + List, "wait 1", "click " + Attack + "PanelParen/gong/kaishizhiliao_button/qukankan", "click " + Attack + "PanelParen/gong/xingxi/ScrollView/10001",
