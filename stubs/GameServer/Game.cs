@@ -281,7 +281,7 @@ public static class Game
 			return false;
 		p.Give(Player.Coin, Tables.Int(row, "Show_Gold"));
 		p.GiveAll(Drop(stage));
-		foreach (int i in p.Lineup.Where(i => i > 0))
+		foreach (int i in p.Lineup.Where(i => i > 0).OrderBy(i => p.Hero(i) != p.Main))
 			p.AddExp(p.Hero(i), Tables.Int(row, "Show_Exp"));
 		if (first == 1 && !p.Stars.ContainsKey(stage))
 			for (int i = 1; i <= 4; i++)

@@ -239,21 +239,23 @@ public class Player
 	public Hero Cannon(int index) => Cannons.FirstOrDefault(c => c.index == index);
 	public int Level => Main?.level ?? 1;
 
-	// experience with the level-ups of hero_exp_info (the experience a level needs, in Exp_Tier0); the main hero's (the
-	// player's) level stays within player_info, its experience full at the last
+	// experience with the level-ups of hero_exp_info (the experience a level needs, in the column of the hero's Tier, as
+	// HeroWrapper.GetHeroLevelExp reads it); the main hero's (the player's) level stays within player_info, the others'
+	// within the main hero's (as HeroWrapper.UpdateHero counts them full), their experience full at the last
 	public void AddExp(Hero h, int exp)
 	{
 		if (h == null || exp <= 0)
 			return;
+		string column = "Exp_Tier" + Tables.Int(Tables.Row("hero_info", "ID", h.id), "Tier");
 		h.exp += exp;
-		for (JsonObject row; (row = Tables.Row("hero_exp_info", "Level", h.level)) != null && Tables.Int(row, "Exp_Tier0") > 0 && h.exp >= Tables.Int(row, "Exp_Tier0");)
+		for (JsonObject row; (row = Tables.Row("hero_exp_info", "Level", h.level)) != null && Tables.Int(row, column) > 0 && h.exp >= Tables.Int(row, column);)
 		{
-			if (h == Main && Tables.Row("player_info", "Lv", h.level + 1) == null)
+			if (h == Main ? Tables.Row("player_info", "Lv", h.level + 1) == null : h.level >= Level)
 			{
-				h.exp = Tables.Int(row, "Exp_Tier0");
+				h.exp = Tables.Int(row, column);
 				break;
 			}
-			h.exp -= Tables.Int(row, "Exp_Tier0");
+			h.exp -= Tables.Int(row, column);
 			h.level++;
 			if (h == Main)
 				Power += Tables.Int(Tables.Row("player_info", "Lv", h.level), "LvUpPower");
