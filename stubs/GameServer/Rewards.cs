@@ -30,7 +30,15 @@ public static class Rewards
 		r["/game/reward/signex"] = q => Program.Err(1, "not available without a purchase");
 		r["/game/reward/noticeaward"] = Social.NoticeAward;
 		r["/game/reward/eventaward"] = EventAward;
-		r["/game/reward/evaluateaward"] = q => Game.Once(q, "evaluate");
+		// the rating's gift: config's CommentGift, its item ids then their counts, as UI_UserEvaluation shows it
+		r["/game/reward/evaluateaward"] = q =>
+		{
+			J reply = Game.Once(q, "evaluate");
+			int[] gift = Tables.Ints(Tables.Load("config") as JsonObject, "CommentGift");
+			for (int i = 0; i < gift.Length / 2 && (int)reply["rt"] == 0; i++)
+				q.P.Give(gift[i], gift[i + gift.Length / 2]);
+			return reply;
+		};
 		r["/game/reward/cdkeyaward"] = q => Program.Err(1, "no such gift code");
 		r["/game/reward/poweraward"] = PowerAward;
 		r["/game/reward/vipaward"] = VipAward;
