@@ -114,13 +114,23 @@ public class PvpTests
 			Assert.Contains("num  \"X" + bottle + "\"", GameHarness.WaitFor("UI_MissionDialog"));
 			GameHarness.Run("click UI Curtain/UI_MissionDialog/get/get_btn", "wait 1", "click UI Root/UI_PVPBattleEnd/jixumaoxian/zhizuoyici");
 		}
-		GameHarness.WaitFor("lbl  \"" + (gold + take + bottle) + "\"");
+		string counter = "lbl  \"" + (gold + take + bottle) + "\"\n        bar3_pp";
+		Assert.Contains(counter, GameHarness.WaitFor(counter));
 		Assert.Equal(gold + take + bottle, PlayerData.Coin);
 		// the exploit titles from the map's button (opened bare from there), closed again
 		GameHarness.Run("click UI Curtain/uiParent/shengyu/jiemiananniu/gongxunjl");
 		Assert.Contains("UI_RobHonor", GameHarness.WaitFor("UI_RobHonor"));
 		Assert.DoesNotContain("UI_RobHonor", GameHarness.Run("click UI Curtain/UI_RobHonor/back", "wait 1", "tree"));
-		// the main hero the fight left hurt healed with the first aid (bought) on the next island's attack screen
+		// a round lost to the island of three heroes: the attack screen again, the enemy's lineup standing on it; retreated
+		GameHarness.Run("click UI Root/UI_RobGold/4/pathFinding/btn_pf", "click UI Curtain/uiParent/uiHeadTip/4/zhenchabutton/zhuangbei");
+		GameHarness.WaitFor("ksjg_button");
+		GameHarness.Run("click " + Attack + "ksjg_button/ksjg");
+		GameHarness.WaitFor("chetui_button", 300);
+		string enemy = "Camera\n            Points_04\n              model";
+		Assert.Contains(enemy, GameHarness.WaitFor(enemy));
+		GameHarness.Run("click " + Attack + "chetui_button/cheyui", "wait 1", "click UI Curtain/UI_ConfirmDialogModel1/ok_btn/ok");
+		GameHarness.WaitFor("btn_pf");
+		// the main hero the fights left hurt healed with the first aid (bought) on the next island's attack screen
 		GameHarness.Run("click UI Root/UI_RobGold/0/pathFinding/btn_pf", "click UI Curtain/uiParent/uiHeadTip/0/zhenchabutton/zhuangbei");
 		GameHarness.WaitFor("ksjg_button");
 		GameHarness.Run("click " + List, "wait 1", "click " + Attack + "PanelParen/gong/kaishizhiliao_button/qukankan", "click " + Attack + "PanelParen/gong/xingxi/ScrollView/10001",
