@@ -213,9 +213,14 @@ public static class Program
 			stages.AddComponent<Town_Exit>();
 			prefab.transform.Find("SceneStaticRoot/BattleExit").localPosition = Vector3.zero;
 		}
-		// the skill preview's stage: its heroes' root with its twelve places, none taken (the preview puts its heroes in)
+		// the skill preview's stage: its heroes' root with its twelve places, none taken (the preview puts its heroes in), and
+		// the heroes' info bars and floating numbers, as the battle scene's
 		if (path == "Prefabs/UI/Battle/SkillPreview/SkillPreview")
+		{
 			prefab.transform.Find("Battle_Local_326/Heros").GetComponent<Battle_HerosMgr>().Heros = new System.Collections.Generic.List<Transform>(new Transform[12]);
+			prefab.transform.Find("BattleUI").gameObject.AddComponent<BattleUI_HeroInfoBarMgr>();
+			prefab.transform.Find("BattleUI").gameObject.AddComponent<BattleUI_FloatLabelMgr>();
+		}
 		// an effect is its particles, which are not shipped: an empty object that has nothing more
 		if (path.StartsWith("Prefabs/Effects/"))
 			prefab.isPlaceholder = false;

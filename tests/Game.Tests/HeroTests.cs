@@ -284,13 +284,14 @@ public class HeroJobTests
 		AtHome("UI Root/UI_HeroCollectMain/anniu/fanhui/liaolifanhui");
 	}
 
-	// a hero still to collect: its preview with its skills, and their preview
+	// a hero still to collect: its preview with its skills, and their preview, where a skill touched hits its target
 	[Fact]
 	public void I_PreviewOfAHeroToCollect()
 	{
 		Home("1401");
 		Assert.Contains("jinengmingcheng  \"Finisher\"", Run("click " + List + "hero/items/ScrollView/10004", "wait 2"));
 		Assert.Contains("skillname  \"Guard\"", Run("click UI Root/UI_HeroPreview/anniu/huoqutujing_button/jnyl", "wait 2"));
+		Assert.Contains("Label1  \"-100\"", GameHarness.Run("click UI Root/UI_HeroSkillPreview/jinengtubiao/jineng2/jinengbg", "wait 0.6", "tree", "wait 1"));
 		Run("click UI Root/UI_HeroSkillPreview/fanhui/liaolifanhui", "wait 1", "click UI Root/UI_HeroPreview/anniu/fanhui/liaolifanhui", "wait 1");
 		AtHome(List + "back/back_btn");
 	}
