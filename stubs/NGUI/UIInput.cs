@@ -1,6 +1,5 @@
 // Replacement for the NGUI interface kit: UIInput, a text field. Its value is held and shown on its label (as stars
-// for a password); typing is not read here, the value is set (what is typed through Validate first).
-using System.Text;
+// for a password); typing is not read here, the value is set.
 using UnityEngine;
 
 public class UIInput : MonoBehaviour
@@ -19,17 +18,6 @@ public class UIInput : MonoBehaviour
 
 	public UILabel label { get { if (m_Label == null) m_Label = GetComponentInChildren<UILabel>(); return m_Label; } set { m_Label = value; } }
 	public string value { get { return m_Value; } set { m_Value = value ?? ""; UpdateLabel(); } }
-
-	// the typed text as the field's validation lets it in: digits for an integer; lower-case letters and digits for a user
-	// name (capitals lowered); a name or any other text as typed
-	public string Validate(string val)
-	{
-		StringBuilder sb = new StringBuilder();
-		foreach (char c in val)
-			if (validation == Validation.Integer ? char.IsAsciiDigit(c) : validation != Validation.Username || char.IsAsciiLetterOrDigit(c))
-				sb.Append(validation == Validation.Username ? char.ToLowerInvariant(c) : c);
-		return sb.ToString();
-	}
 
 	public void UpdateLabel()
 	{

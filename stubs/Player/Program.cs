@@ -258,7 +258,7 @@ public static class Program
 				// the text is the last word (the path may hold spaces: "UI Root/...")
 				int cut = rest.LastIndexOf(' ');
 				GameObject field = cut < 0 ? null : Find(rest.Substring(0, cut));
-				if (field != null) foreach (UIInput input in field.GetComponents<UIInput>()) input.value = input.Validate(rest.Substring(cut + 1));
+				if (field != null) foreach (UIInput input in field.GetComponents<UIInput>()) input.value = Typed(input, rest.Substring(cut + 1));
 				else if (cut > 0) s_Out.WriteLine("no input field: " + rest.Substring(0, cut));
 				break;
 			case "wait":
@@ -318,6 +318,17 @@ public static class Program
 
 	// an active object by its path from a root, as tree prints it (children are looked at, never made); where siblings
 	// share a name, the first whose subtree holds the rest of the path
+	// the typed text as the field's validation lets it in: digits for an integer; lower-case letters and digits for a user
+	// name (capitals lowered); a name or any other text as typed
+	static string Typed(UIInput input, string text)
+	{
+		string kept = "";
+		foreach (char c in text)
+			if (input.validation == UIInput.Validation.Integer ? char.IsAsciiDigit(c) : input.validation != UIInput.Validation.Username || char.IsAsciiLetterOrDigit(c))
+				kept += input.validation == UIInput.Validation.Username ? char.ToLowerInvariant(c) : c;
+		return kept;
+	}
+
 	static GameObject Find(string path)
 	{
 		string[] names = path.Split('/');
