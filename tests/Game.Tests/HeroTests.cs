@@ -148,6 +148,12 @@ public class HeroJobTests
 		Assert.Contains("\"The priest's trail\"", Run("click " + List + "tj/tujian_icon", "wait 2"));
 		Run("click UI Curtain/UI_Mission/back", "click UI Root/UI_Mission/back", "wait 1");
 		Assert.Contains("lv  \"Lv." + Hero.level + "\"", Run("click " + List + "hero_xingxi/hero_pos", "wait 1"));
+		// the rules popup of the page's "?": its title, then its sections
+		Run("click " + Page + "back/des/des_btn");
+		string rules = GameHarness.WaitFor("UI_GameIntroduction");
+		Assert.Contains("jingjiecaipui_wenzi  \"Heroes\"", rules);
+		Assert.Contains("neirongbiaoti  \"Skills\"", rules);
+		Run("click UI Root/UI_GameIntroduction/guanbi");
 		Assert.Contains("sm  \"HP: " + HeroWrapper.GetHeroRatioAttr(Hero)[0] + "\"", Run("click " + Page + "info/btn/rareup/item4/biaoqian2", "wait 1"));
 		Back();
 	}
