@@ -144,8 +144,11 @@ public class HeroJobTests
 	{
 		Home("1401");
 		Assert.Contains("num  \"" + ItemWrapper.GetItemCount(52004) + "/" + HeroWrapper.FindHeroEvoCost(10004, 0) + "\"", Run());
-		// the handbook icon: the quests' hero collection tab, with its quests
-		Assert.Contains("\"The priest's trail\"", Run("click " + List + "tj/tujian_icon", "wait 2"));
+		// the handbook icon: the quests' hero collection tab, with its quests, each with its hero's class
+		string quests = Run("click " + List + "tj/tujian_icon", "wait 2");
+		Assert.Matches("class_icon  <class_cleric>\\s+name  \"The priest's trail\"", quests);
+		Assert.Matches("class_icon  <class_fighter>\\s+name  \"The knight's trail\"", quests);
+		Assert.Matches("class_icon  <class_archer>\\s+name  \"The ranger's trail\"", quests);
 		Run("click UI Curtain/UI_Mission/back", "click UI Root/UI_Mission/back", "wait 1");
 		Assert.Contains("lv  \"Lv." + Hero.level + "\"", Run("click " + List + "hero_xingxi/hero_pos", "wait 1"));
 		// the rules popup of the page's "?": its title, then its sections
