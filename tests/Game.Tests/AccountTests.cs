@@ -75,5 +75,12 @@ public class AccountTests
 		Assert.Contains("name_lbl  \"Aria\"", town);
 		Assert.Contains("level_lbl  \"1\"", town);
 		Assert.Contains("icon  <Warrior>", town);
+		// the tip box up to level 10, and the banner of the function that opens next, whose popup tells of it
+		town = WaitUntil(tree => System.Text.RegularExpressions.Regex.IsMatch(tree, "dafubentips_lbl2  \"[^\"]+\""));
+		Assert.Contains("zhujij_lbl1  \"World boss\"", town);
+		GameHarness.Run("click UI Root/UI_MainUI/bottom/right/zhuijiji/beiji");
+		Assert.Contains("mingzi  \"World boss\"", WaitForAny("UI_NewFunctionTip"));
+		GameHarness.Run("click UI Root/UI_NewFunctionTip/bg");
+		Assert.DoesNotContain("UI_NewFunctionTip", WaitUntil(tree => !tree.Contains("UI_NewFunctionTip")));
 	}
 }
