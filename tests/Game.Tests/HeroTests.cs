@@ -77,6 +77,23 @@ public class HeroRuleTests
 		Assert.Equal(5, HeroWrapper.GetActivateSkillCount(10002));
 	}
 
+	// bonds (fightteam_info) in battle: one whose heroes are all owned adds its share (of ten thousand) of the base attack;
+	// the weapon's row, its star reached, puts the hero's SkillMax in the place of its first skill
+	[Fact]
+	public void BondsRaiseTheBattleAttackAndTheWeaponsSkill()
+	{
+		Start(("hero_info", "[" + Hero.Replace("\"Tag\"", "\"SkillMax\":[20060,0,0,0],\"Tag\"") + "," + Hero.Replace("10001", "10002") + "]"), ("equip_info", "[" + Sword + "]"),
+			("fightteam_info", "[{\"ID\":1,\"Type\":10,\"HeroID\":[10001,10002],\"SetAttribute\":0,\"SetNum\":1000}]"));
+		float alone = HeroWrapper.GetBattleHeroData(HeroWrapper.GetHeroLineupInfo(10001)).GetValue(ObjectFields.OBJECT_FIELD_ATK);
+		PlayerData.Heros.Add(new NTM_Hero { index = 2, id = 10002, level = 1, Rare = 0, Star = 1, SkillLevel = new int[8], Equipids = new int[6] });
+		float bonded = HeroWrapper.GetBattleHeroData(HeroWrapper.GetHeroLineupInfo(10001)).GetValue(ObjectFields.OBJECT_FIELD_ATK);
+		Assert.Equal((int)(40 + 3 * 4 * (1.5f + 1) + 18 + 4 * 3.6f), alone);
+		Assert.Equal(alone + (40 + 3 * 4 * (1.5f + 1)) / 10, bonded);
+		Assert.Empty(SkillWrapper.GetHeroSkills(10001));
+		GameData.GetData<tbl_FightTeamInfo>().Add(new tbl_FightTeamInfo { ID = 2, Type = 5, HeroID = new[] { 10001 }, Star = 1 });
+		Assert.Equal(20060, SkillWrapper.GetHeroSkills(10001)[0][0]);
+	}
+
 	// a tag's medals as the server packs them: six bits a medal, four for the tiers bought, two for the tier worn
 	[Fact]
 	public void MedalsUnpackAsTheServerPacksThem()
@@ -172,14 +189,20 @@ public class HeroJobTests
 		Back();
 	}
 
-	// a hero called for its soul stones joins; an experience potion raises it up to the player's level
+	// a hero called for its soul stones joins (the Priest: his bond with the Warrior now whole, the bonds popup shows it, closed);
+	// an experience potion raises it up to the player's level
 	[Fact]
 	public void C_CalledHeroLevelsWithAPotion()
 	{
 		Home("1401");
-		Run("click " + List + "hero/items/ScrollView/10002", "wait 1", "click " + Ok, "wait 3", "click UI Root/UI_PubsBg/bg/bg_FBarV", "wait 1");
+		Run("click " + List + "hero/items/ScrollView/10002", "wait 1", "click " + Ok, "wait 3");
+		Assert.Contains("gonghuiming  \"" + GameData.GetFightTeamInfoByID(1).Description + "\"", GameHarness.WaitFor("UI_Relationship"));
+		Run("click UI Root/UI_Relationship/duan/guanbi", "wait 1", "click UI Root/UI_PubsBg/bg/bg_FBarV", "wait 1");
 		Assert.Equal(0, ItemWrapper.GetItemCount(52002));
-		Run("click " + List + "hero/items/ScrollView/10002", "wait 1");
+		// his page's bond labels (the bond lit, his equipment's grey) and their popup
+		Assert.Contains("zu1\n          dianliang  \"" + GameData.GetFightTeamInfoByID(1).Name + "\"", Run("click " + List + "hero/items/ScrollView/10002", "wait 1"));
+		Assert.Contains("gonghuiming  \"" + GameData.GetFightTeamInfoByID(100020).Description + "\"", Run("click " + Page + "info/yuanfen", "wait 1"));
+		Run("click UI Root/UI_Relationship/duan/guanbi", "wait 1");
 		int potions = ItemWrapper.GetItemCount(56001);
 		Assert.Contains("hero_name  \"Priest\"", Run("click " + Page + "info/btn/et/green_btn", "wait 1"));
 		Run("click UI Root/UI_HeroAddExp/hero/items/ScrollView/hero0", "wait 2", "click UI Root/UI_HeroAddExp/close");
@@ -241,8 +264,13 @@ public class HeroJobTests
 		Run("click " + Up + index, "wait 3", "click UI Root/UI_SuccessDialog/guanbi", "wait 1");
 		Assert.Equal(info.EvoResult, Sword.id);
 		int ore = ItemWrapper.GetItemCount(54001), steel = ItemWrapper.GetItemCount(54002);
-		Run("click " + Power + "info/yingxiongzhuangbei/zhuangbeifenye/2/biaoqian2/biaoqian2", "wait 1");
-		Run("click " + Power + "UI_EquipForge/zhuzhao/duanzhao_button/" + index, "wait 3", "click UI Root/UI_SuccessDialog/guanbi", "wait 1");
+		// the forge's bond line, grey before the first star; the star's result tells it, and its popup opens (closed)
+		string bond = GameData.GetFightTeamInfoByHeroIDendEquipIndex(Hero.id, index).Description;
+		Assert.Contains("dasdas  \"[a4a4a4]" + bond + "[-]\"", Run("click " + Power + "info/yingxiongzhuangbei/zhuangbeifenye/2/biaoqian2/biaoqian2", "wait 1"));
+		Assert.Contains("tishi  \"" + bond + "\"", Run("click " + Power + "UI_EquipForge/zhuzhao/duanzhao_button/" + index, "wait 3"));
+		Run("click UI Root/UI_SuccessDialog/guanbi", "wait 1");
+		Assert.Contains("gonghuiming  \"" + bond + "\"", GameHarness.WaitFor("UI_Relationship"));
+		Run("click UI Root/UI_Relationship/duan/guanbi", "wait 1");
 		Assert.Equal((1, ore - 2), (Sword.Star, ItemWrapper.GetItemCount(54001)));
 		int diamonds = EquipWrapper.GetEquipLvupData(info.LvLimit).NeedGold + GameData.GetEquipRecastInfo(info.EvoResult).Cost_P[1];
 		string recast = Run("click " + Power + "info/yingxiongzhuangbei/cz_an/cz_but", "wait 1", "click UI Root/UI_Recast/anniu/biaoqian2/biaoqian2");
