@@ -373,6 +373,32 @@ public class PvpTests
 			Assert.Equal(diamonds - 30, PlayerData.Diamond);
 			Assert.Contains("chuji", up);
 			Assert.DoesNotContain("fuhuo_zu", up);
+			// the rewards by damage: today's page (the next tier's damage and rows), the week's; closed
+			int today = (int)GlobalTools.GetDayOfWeek(PlayerData.SystemTime);
+			tbl_WorldBossDailyReward day = GameDataBase.GetData<tbl_WorldBossDailyReward>().Find(r => r.Weekday == today && r.Damage > damage);
+			string award = GameHarness.Run("click UI Root/UI_WorldBoss/right/jiangli/jiangli", "wait 2", "tree");
+			Assert.Contains("progress_lbl  \"" + damage + "/" + day.Damage + "\"", award);
+			Assert.Contains("shuzi  \"x" + day.RewardNum[0] + "\"", award);
+			tbl_WorldBossWeeklyReward week = GameDataBase.GetData<tbl_WorldBossWeeklyReward>().Find(r => r.TotalDamage > damage);
+			award = GameHarness.Run("click UI Root/UI_WorldBossWeekAward/benzhou/friend_btn", "wait 1", "tree");
+			Assert.Contains("progress_lbl  \"" + damage + "/" + week.TotalDamage + "\"", award);
+			Assert.Contains("shuzi  \"x" + week.RewardNum[0] + "\"", award);
+			GameHarness.Run("click UI Root/UI_WorldBossWeekAward/back", "wait 1");
+			// the rank's reward, held pressed: under the magnifier, on the ranking's first row and the player's own
+			string Press(string path)
+			{
+				UnityEngine.GameObject go = UnityEngine.GameObject.Find(path);
+				UIEventListener.Get(go).onPress(go, true);
+				string tips = GameHarness.Run("tree");
+				UIEventListener.Get(go).onPress(go, false);
+				return tips;
+			}
+			string reward = "num  \"X" + GameData.GetWorldBossRankReward(1).RewardNum[0] + "\"";
+			Assert.Contains(reward, Press("UI Root/UI_WorldBoss/chapaihang/fangdajing_icon"));
+			GameHarness.Run("click UI Root/UI_WorldBoss/right/zhankuang/zhanbao", "wait 2");
+			Assert.Contains(reward, Press("UI Root/UI_WorldBossDamadge/1"));
+			Assert.Contains(reward, Press("UI Root/UI_WorldBossDamadge/wodepaiming"));
+			GameHarness.Run("click UI Root/UI_WorldBossDamadge/back", "wait 1");
 			GameHarness.Run("wait 2", "click UI Root/UI_WorldBoss/fanhui/btn_fanhui");
 			GameHarness.WaitFor("liaolifanhui");
 			GameHarness.Run("wait 2", "click worldmap/map_01/LV_Town01");
