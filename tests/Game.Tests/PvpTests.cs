@@ -426,8 +426,10 @@ public class PvpTests
 		GameHarness.WaitFor("UI_EchoChromeMain");
 		GameHarness.Run("wait 2", "click UI Root/UI_EchoChromeMain/jiantou");
 		GameHarness.WaitFor("UI_EchoChromePass", 300);
-		Assert.Contains("num  \"×100\"", GameHarness.WaitFor("huodeyaoshi"));
-		Assert.Equal(gold + 100, PlayerData.Coin);
+		// its first reward and its gold (stage_info)
+		int pay = 100 + StageWrapper.FindStage(300001).Show_Gold;
+		Assert.Contains("num  \"×" + pay + "\"", GameHarness.WaitFor("huodeyaoshi"));
+		Assert.Equal(gold + pay, PlayerData.Coin);
 		GameHarness.Run("wait 2", "click UI Root/UI_EchoChromePass/huodeyaoshi/jixumaoxian/siliao");
 		Assert.Contains("\"·Defeat 2 enemies\"", GameHarness.WaitFor("UI_EchoChromeMain"));
 		// the tower's rank list: the player's floor reached today
@@ -437,8 +439,13 @@ public class PvpTests
 		// reset to the first floor, then swept up to the second (the field's own value): the first floor cleared
 		GameHarness.Run("wait 2", "click UI Root/UI_EchoChromeMain/chongzhi_but/congzhi", "wait 1", "click UI Curtain/UI_ConfirmDialogModel1/ok_btn/ok");
 		GameHarness.WaitFor("·Defeat 1");
+		gold = PlayerData.Coin;
 		GameHarness.Run("wait 2", "click UI Root/UI_EchoChromeMain/arouseone/arouseone_btn", "wait 1", "click UI Root/UI_EchoChromeSweep/search/ok_btn/ok");
-		Assert.Contains("zhandou  \"Floor 1\"", GameHarness.WaitFor("zhandou"));
+		// its pay: the floor's loot on its row, its gold in the player's
+		string sweep = GameHarness.WaitFor("zhandou");
+		Assert.Contains("zhandou  \"Floor 1\"", sweep);
+		Assert.Contains("huoyanwenzhang_icon  <item_" + StageWrapper.FindStage(300001).Show_Loot[0] + ">", sweep);
+		Assert.Equal(gold + StageWrapper.FindStage(300001).Show_Gold, PlayerData.Coin);
 		GameHarness.Run("wait 1", "click UI Curtain/UI_AutoSweep/close", "wait 2", "click UI Root/UI_EchoChromeMain/fanhui/liaolifanhui");
 		GameHarness.WaitFor("liaolifanhui");
 		GameHarness.Run("wait 2", "click worldmap/map_01/LV_Town01");
