@@ -373,6 +373,32 @@ public class PvpTests
 			Assert.Equal(diamonds - 30, PlayerData.Diamond);
 			Assert.Contains("chuji", up);
 			Assert.DoesNotContain("fuhuo_zu", up);
+			// the rewards by damage: today's page (the next tier's damage and rows), the week's; closed
+			int today = (int)GlobalTools.GetDayOfWeek(PlayerData.SystemTime);
+			tbl_WorldBossDailyReward day = GameDataBase.GetData<tbl_WorldBossDailyReward>().Find(r => r.Weekday == today && r.Damage > damage);
+			string award = GameHarness.Run("click UI Root/UI_WorldBoss/right/jiangli/jiangli", "wait 2", "tree");
+			Assert.Contains("progress_lbl  \"" + damage + "/" + day.Damage + "\"", award);
+			Assert.Contains("shuzi  \"x" + day.RewardNum[0] + "\"", award);
+			tbl_WorldBossWeeklyReward week = GameDataBase.GetData<tbl_WorldBossWeeklyReward>().Find(r => r.TotalDamage > damage);
+			award = GameHarness.Run("click UI Root/UI_WorldBossWeekAward/benzhou/friend_btn", "wait 1", "tree");
+			Assert.Contains("progress_lbl  \"" + damage + "/" + week.TotalDamage + "\"", award);
+			Assert.Contains("shuzi  \"x" + week.RewardNum[0] + "\"", award);
+			GameHarness.Run("click UI Root/UI_WorldBossWeekAward/back", "wait 1");
+			// the rank's reward, held pressed: under the magnifier, on the ranking's first row and the player's own
+			string Press(string path)
+			{
+				UnityEngine.GameObject go = UnityEngine.GameObject.Find(path);
+				UIEventListener.Get(go).onPress(go, true);
+				string tips = GameHarness.Run("tree");
+				UIEventListener.Get(go).onPress(go, false);
+				return tips;
+			}
+			string reward = "num  \"X" + GameData.GetWorldBossRankReward(1).RewardNum[0] + "\"";
+			Assert.Contains(reward, Press("UI Root/UI_WorldBoss/chapaihang/fangdajing_icon"));
+			GameHarness.Run("click UI Root/UI_WorldBoss/right/zhankuang/zhanbao", "wait 2");
+			Assert.Contains(reward, Press("UI Root/UI_WorldBossDamadge/1"));
+			Assert.Contains(reward, Press("UI Root/UI_WorldBossDamadge/wodepaiming"));
+			GameHarness.Run("click UI Root/UI_WorldBossDamadge/back", "wait 1");
 			GameHarness.Run("wait 2", "click UI Root/UI_WorldBoss/fanhui/btn_fanhui");
 			GameHarness.WaitFor("liaolifanhui");
 			GameHarness.Run("wait 2", "click worldmap/map_01/LV_Town01");
@@ -400,8 +426,10 @@ public class PvpTests
 		GameHarness.WaitFor("UI_EchoChromeMain");
 		GameHarness.Run("wait 2", "click UI Root/UI_EchoChromeMain/jiantou");
 		GameHarness.WaitFor("UI_EchoChromePass", 300);
-		Assert.Contains("num  \"×100\"", GameHarness.WaitFor("huodeyaoshi"));
-		Assert.Equal(gold + 100, PlayerData.Coin);
+		// its first reward and its gold (stage_info)
+		int pay = 100 + StageWrapper.FindStage(300001).Show_Gold;
+		Assert.Contains("num  \"×" + pay + "\"", GameHarness.WaitFor("huodeyaoshi"));
+		Assert.Equal(gold + pay, PlayerData.Coin);
 		GameHarness.Run("wait 2", "click UI Root/UI_EchoChromePass/huodeyaoshi/jixumaoxian/siliao");
 		Assert.Contains("\"·Defeat 2 enemies\"", GameHarness.WaitFor("UI_EchoChromeMain"));
 		// the tower's rank list: the player's floor reached today
@@ -411,8 +439,13 @@ public class PvpTests
 		// reset to the first floor, then swept up to the second (the field's own value): the first floor cleared
 		GameHarness.Run("wait 2", "click UI Root/UI_EchoChromeMain/chongzhi_but/congzhi", "wait 1", "click UI Curtain/UI_ConfirmDialogModel1/ok_btn/ok");
 		GameHarness.WaitFor("·Defeat 1");
+		gold = PlayerData.Coin;
 		GameHarness.Run("wait 2", "click UI Root/UI_EchoChromeMain/arouseone/arouseone_btn", "wait 1", "click UI Root/UI_EchoChromeSweep/search/ok_btn/ok");
-		Assert.Contains("zhandou  \"Floor 1\"", GameHarness.WaitFor("zhandou"));
+		// its pay: the floor's loot on its row, its gold in the player's
+		string sweep = GameHarness.WaitFor("zhandou");
+		Assert.Contains("zhandou  \"Floor 1\"", sweep);
+		Assert.Contains("huoyanwenzhang_icon  <item_" + StageWrapper.FindStage(300001).Show_Loot[0] + ">", sweep);
+		Assert.Equal(gold + StageWrapper.FindStage(300001).Show_Gold, PlayerData.Coin);
 		GameHarness.Run("wait 1", "click UI Curtain/UI_AutoSweep/close", "wait 2", "click UI Root/UI_EchoChromeMain/fanhui/liaolifanhui");
 		GameHarness.WaitFor("liaolifanhui");
 		GameHarness.Run("wait 2", "click worldmap/map_01/LV_Town01");
