@@ -349,7 +349,7 @@ public static class Game
 	static int BossRank(Player p) => s_BossDamage.OrderByDescending(kv => kv.Value).Select(kv => kv.Key).ToList().IndexOf(p.Pid) + 1;
 	// the damage ranks as the client reads them, from their end: the highest damage last
 	public static object[] BossRanks() => s_BossDamage.OrderBy(kv => kv.Value).Select(kv => World.FindPlayer(kv.Key)).Where(p => p != null)
-		.Select(p => new J { ["id"] = p.Pid, ["Damage"] = s_BossDamage[p.Pid], ["Leader"] = p.Main.id, ["Rare"] = p.Main.Rare, ["Lv"] = p.Level, ["VipLv"] = p.VipLv, ["Name"] = p.Name }).ToArray();
+		.Select(p => new J { ["id"] = p.Pid, ["Damage"] = s_BossDamage[p.Pid], ["Leader"] = p.HeadHero.id, ["Rare"] = p.HeadHero.Rare, ["Lv"] = p.Level, ["VipLv"] = p.VipLv, ["Name"] = p.Name }).ToArray();
 
 	public static void Report(J replay) => s_WarReports.Add(replay);
 
@@ -387,8 +387,8 @@ public static class Game
 			return Program.Err(1, "no such player");
 		return Program.Ok(new J
 		{
-			["id"] = Pvp.IsRobot(p) ? 0 : p.Pid, ["Lv"] = p.Level, ["Viplv"] = p.VipLv, ["Leader"] = p.Main.id, ["Rare"] = p.Main.Rare, ["Title"] = p.Title, ["Name"] = p.Name, ["Guild"] = "",
-			["GuildName"] = "", ["GuildIcon"] = "", ["Rank"] = Pvp.Ladder.IndexOf(p) + 1, ["Win"] = 0, ["Worship"] = 0, ["Exploit"] = p.Exploit,
+			["id"] = Pvp.IsRobot(p) ? 0 : p.Pid, ["Lv"] = p.Level, ["Viplv"] = p.VipLv, ["Leader"] = p.HeadHero.id, ["Rare"] = p.HeadHero.Rare, ["Title"] = p.Title, ["Name"] = p.Name, ["Guild"] = "",
+			["GuildName"] = Guilds.Of(p)?.Name ?? "", ["GuildIcon"] = Guilds.Of(p)?.Icon ?? "", ["Rank"] = Pvp.Ladder.IndexOf(p) + 1, ["Win"] = p.ArenaWins, ["Worship"] = 0, ["Exploit"] = p.Exploit,
 			["targetinfo"] = TargetInfo(p, p.PvPLineup, p.PvPLeader), ["FightPoint"] = p.FightPoint,
 		});
 	}

@@ -392,7 +392,7 @@ public static class Guilds
 	static J AttackData(Stage s)
 	{
 		Player p = World.FindPlayer(s.Attacker);
-		return new J { ["name"] = p?.Name ?? "", ["icon"] = p?.Main?.id ?? 0, ["time"] = s.AttackEnd };
+		return new J { ["name"] = p?.Name ?? "", ["icon"] = p?.HeadHero?.id ?? 0, ["time"] = s.AttackEnd };
 	}
 
 	static object[] StageList(Guild g, Player p) => g.Stages.Values.Select(s => (object)new J
@@ -475,7 +475,7 @@ public static class Guilds
 	{
 		["guild_id"] = g.Id, ["guild_name"] = g.Name, ["guild_icon"] = g.Icon, ["president_name"] = World.FindPlayer(g.Members.First(m => m.Value == ChairMan).Key)?.Name ?? "",
 		["kill_time"] = Program.Now, ["clearance_time"] = secs, ["player_id"] = p.Pid, ["player_name"] = p.Name, ["player_lev"] = p.Level,
-		["max_damage"] = (int)s.Best.GetValueOrDefault(p.Pid), ["vip_lev"] = p.VipLv, ["leader_id"] = p.Main?.id ?? 0,
+		["max_damage"] = (int)s.Best.GetValueOrDefault(p.Pid), ["vip_lev"] = p.VipLv, ["leader_id"] = p.HeadHero?.id ?? 0,
 	};
 
 	static void Log(Guild g, int type, string a, string b = "") =>
@@ -506,9 +506,9 @@ public static class Guilds
 
 	static J MemberInfo(Guild g, Player p) => new J
 	{
-		["id"] = p.Pid, ["Name"] = p.Name, ["Leader"] = p.Main?.id ?? 0, ["Lv"] = p.Level, ["Viplv"] = p.VipLv, ["GuildPos"] = g.Members.GetValueOrDefault(p.Pid, Member),
+		["id"] = p.Pid, ["Name"] = p.Name, ["Leader"] = p.HeadHero?.id ?? 0, ["Lv"] = p.Level, ["Viplv"] = p.VipLv, ["GuildPos"] = g.Members.GetValueOrDefault(p.Pid, Member),
 		["ActiveValue"] = g.MemberActive.GetValueOrDefault(p.Pid), ["FightPoint"] = p.FightPoint, ["LoginTime"] = p.LoginTime, ["WeaponStar"] = 0, ["EntrustTime"] = 0,
-		["LeaderLv"] = p.Level, ["Star"] = p.Main?.Star ?? 1, ["Rare"] = p.Main?.Rare ?? 1, ["PetID"] = 0, ["Exploit"] = p.Exploit,
+		["LeaderLv"] = p.Level, ["Star"] = p.HeadHero?.Star ?? 1, ["Rare"] = p.HeadHero?.Rare ?? 1, ["PetID"] = p.GuardPet, ["Exploit"] = p.Exploit,
 	};
 
 	static object[] Members(Guild g) => g.Members.Keys.Select(World.FindPlayer).Where(p => p != null).Select(p => (object)MemberInfo(g, p)).ToArray();

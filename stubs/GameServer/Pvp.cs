@@ -430,7 +430,7 @@ public static class Pvp
 
 	static J Entry(Player p) => new J
 	{
-		["Leader"] = p.Main.id, ["Name"] = p.Name, ["WeaponStar"] = p.Other()["weaponstar"], ["Rank"] = Rank(p), ["WorshipCount"] = p.Worshipped,
+		["Leader"] = p.HeadHero.id, ["Name"] = p.Name, ["WeaponStar"] = p.Other()["weaponstar"], ["Rank"] = Rank(p), ["WorshipCount"] = p.Worshipped,
 		["Pid"] = p.Pid, ["SkillBadge"] = 0, ["SkillBadgeRare"] = 0,
 	};
 
@@ -460,6 +460,7 @@ public static class Pvp
 		// a new best rank: a diamond for each place above the old best (the client's rank-up popup)
 		me.Give(Player.Diamond, top - Rank(me));
 		me.ArenaPoint += win ? 2 : 1;
+		me.ArenaWins += win ? 1 : 0;
 		Game.Report(replay);
 		return Program.Ok(new J { ["Rank"] = Rank(me), ["TopRank"] = TopRank(me), ["PvPCD"] = 0, ["ArenaPoint"] = me.ArenaPoint, ["replay"] = replay });
 	}

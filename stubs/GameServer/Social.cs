@@ -187,7 +187,7 @@ public static class Social
 
 	static J RankRow(Player p, string key = "Point", int value = 0) => new J
 	{
-		["id"] = p.Pid, ["Name"] = p.Name, ["Leader"] = p.Main.id, ["Rare"] = p.Main.Rare, ["Lv"] = p.Level, ["VipLv"] = p.VipLv, ["Exploit"] = p.Exploit,
+		["id"] = p.Pid, ["Name"] = p.Name, ["Leader"] = p.HeadHero.id, ["Rare"] = p.HeadHero.Rare, ["Lv"] = p.Level, ["VipLv"] = p.VipLv, ["Exploit"] = p.Exploit,
 		["GuildName"] = GuildOf(p)?.Name ?? "", ["GuildIcon"] = GuildOf(p)?.Icon ?? "", [key] = value,
 	};
 
@@ -344,7 +344,7 @@ public static class Social
 		Player from = World.FindPlayer(c.From), to = World.FindPlayer(c.To);
 		return new J
 		{
-			["Content"] = c.Content, ["Name"] = from?.Name ?? "", ["Time"] = c.Time, ["Leader"] = from?.Main?.id ?? 0, ["Viplv"] = from?.VipLv ?? 0, ["Id"] = c.From,
+			["Content"] = c.Content, ["Name"] = from?.Name ?? "", ["Time"] = c.Time, ["Leader"] = from?.HeadHero?.id ?? 0, ["Viplv"] = from?.VipLv ?? 0, ["Id"] = c.From,
 			["Lv"] = from?.Level ?? 0, ["TargetID"] = c.To, ["TargetLv"] = to?.Level ?? 0, ["TargetName"] = to?.Name ?? "", ["GuildName"] = GuildOf(from)?.Name ?? "", ["GuildIcon"] = GuildOf(from)?.Icon ?? "",
 		};
 	}

@@ -148,7 +148,7 @@ public static class Start
 		return a;
 	}
 
-	static J PlayerInfo(Player p) => new J { ["pid"] = p.Pid, ["zid"] = ServerID, ["name"] = p.Name, ["major"] = p.Main, ["fightpoint"] = p.FightPoint, ["weaponstar"] = p.Other()["weaponstar"] };
+	static J PlayerInfo(Player p) => new J { ["pid"] = p.Pid, ["zid"] = ServerID, ["name"] = p.Name, ["major"] = p.Main, ["fightpoint"] = p.FightPoint, ["weaponstar"] = p.Equip(p.Main?.Equipids[5] ?? 0)?.Star ?? 0 };
 
 	static J NewPlayer(Req r)
 	{
@@ -250,7 +250,7 @@ public static class Start
 		List<Player> ranked = World.Players.Where(p => p.Main != null).OrderBy(p => all ? p.TotalFightPoint : p.FightPoint).ToList();
 		return Program.Ok(new J
 		{
-			["RankList"] = ranked.Select(p => new J { ["id"] = p.Pid, ["Name"] = p.Name, ["Leader"] = p.Main.id, ["Rare"] = p.Main.Rare, ["Lv"] = p.Level, ["Point"] = all ? p.TotalFightPoint : p.FightPoint, ["VipLv"] = p.VipLv, ["Exploit"] = p.Exploit, ["GuildName"] = "", ["GuildIcon"] = "" }).ToArray(),
+			["RankList"] = ranked.Select(p => new J { ["id"] = p.Pid, ["Name"] = p.Name, ["Leader"] = p.HeadHero.id, ["Rare"] = p.HeadHero.Rare, ["Lv"] = p.Level, ["Point"] = all ? p.TotalFightPoint : p.FightPoint, ["VipLv"] = p.VipLv, ["Exploit"] = p.Exploit, ["GuildName"] = Guilds.Of(p)?.Name ?? "", ["GuildIcon"] = Guilds.Of(p)?.Icon ?? "" }).ToArray(),
 			["LastRank"] = ranked.Count - ranked.IndexOf(r.P), ["Point"] = all ? r.P.TotalFightPoint : r.P.FightPoint,
 		});
 	}

@@ -84,6 +84,8 @@ public class Player
 	public const int Coin = 50002, Diamond = 50003;
 	public const int PvPTries = 5;
 	public int Pid, Uid, Type, VipLv, Icon, Power, FightPoint, TotalFightPoint, PvPPower = PvPTries, SkillPoint = 10, Exploit = 1000, Honor, ArenaPoint, Worshipped;
+	// the arena fights won (the Win of the player's card)
+	public int ArenaWins;
 	public string Name, Title = "";
 	public long FlagValue, FlagValueEx, PowerTime, SkillPointTime, CreateTime, LoginTime;
 	public Dictionary<int, int> Items = new Dictionary<int, int>();
@@ -238,6 +240,10 @@ public class Player
 	public Badge Badge(int index) => Badges.FirstOrDefault(b => b.index == index);
 	public Hero Cannon(int index) => Cannons.FirstOrDefault(c => c.index == index);
 	public int Level => Main?.level ?? 1;
+	// the head chosen (seticon, a hero's id), the main hero's until one is chosen, as PlayerData.Icon reads it; the pet on
+	// guard (PetLineup's first place, as UI_PetDetail sets it)
+	public Hero HeadHero => Heros.FirstOrDefault(h => h.id == Icon) ?? Main;
+	public int GuardPet => Pet(PetLineup?.FirstOrDefault() ?? 0)?.id ?? 0;
 
 	// experience with the level-ups of hero_exp_info (the experience a level needs, in the column of the hero's Tier, as
 	// HeroWrapper.GetHeroLevelExp reads it); the main hero's (the player's) level stays within player_info, the others'
@@ -339,16 +345,17 @@ public class Player
 		m_AcceptChanged = false;
 	}
 
-	// how other players see this one (town, friends, ranks)
+	// how other players see this one (town, friends, ranks): its figure the head's hero at the player's level, as
+	// User.OtherPlayer makes one of a friend
 	public J Other(int type = 0) => new J
 	{
-		["pid"] = Pid, ["name"] = Name, ["major"] = Main, ["fightpoint"] = FightPoint, ["viplv"] = VipLv, ["petid"] = 0,
-		["exploit"] = Exploit, ["type"] = type, ["weaponstar"] = Equip(Main?.Equipids[5] ?? 0)?.Star ?? 0, ["guildname"] = "", ["guildicon"] = "",
+		["pid"] = Pid, ["name"] = Name, ["major"] = HeadHero == null ? null : new J { ["id"] = HeadHero.id, ["level"] = Level, ["Rare"] = HeadHero.Rare, ["Star"] = HeadHero.Star }, ["fightpoint"] = FightPoint, ["viplv"] = VipLv, ["petid"] = GuardPet,
+		["exploit"] = Exploit, ["type"] = type, ["weaponstar"] = Equip(HeadHero?.Equipids[5] ?? 0)?.Star ?? 0, ["guildname"] = Guilds.Of(this)?.Name ?? "", ["guildicon"] = Guilds.Of(this)?.Icon ?? "",
 	};
 
 	public J FriendInfo() => new J
 	{
-		["id"] = Pid, ["Name"] = Name, ["Leader"] = Main?.id ?? 0, ["Lv"] = Level, ["LeaderLv"] = Level, ["Rare"] = Main?.Rare ?? 1,
-		["Star"] = Main?.Star ?? 1, ["Viplv"] = VipLv, ["FightPoint"] = FightPoint, ["isRefused"] = 0, ["EntrustTime"] = 0, ["ComboSkill"] = 0,
+		["id"] = Pid, ["Name"] = Name, ["Leader"] = HeadHero?.id ?? 0, ["Lv"] = Level, ["LeaderLv"] = Level, ["Rare"] = HeadHero?.Rare ?? 1,
+		["Star"] = HeadHero?.Star ?? 1, ["Viplv"] = VipLv, ["FightPoint"] = FightPoint, ["isRefused"] = 0, ["EntrustTime"] = 0, ["ComboSkill"] = 0,
 	};
 }

@@ -67,6 +67,14 @@ public class SocialTests
 
 		public string Post(string path, string form) =>
 			m_Client.PostAsync(path, new StringContent(form, Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result;
+
+		// the priest called with the soul stones a new player has, and chosen for the head (its index)
+		public int Priest()
+		{
+			int index = int.Parse(System.Text.RegularExpressions.Regex.Match(Post("/game/hero/herocall", "id=10002"), "\"index\":(\\d+),\"id\":10002").Groups[1].Value);
+			Post("/game/town/seticon", "index=" + index);
+			return index;
+		}
 	}
 
 	static string Text(string file, string key) => "\"" + GameData.GetLocalText(file, key) + "\"";
@@ -89,20 +97,26 @@ public class SocialTests
 		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
 	}
 
-	// friends: an empty id is refused on the search screen; the other player's id finds them, a request goes to them,
-	// they accept it, and they are on the friend list, where they get a gift of stamina
+	// friends: an empty id is refused on the search screen; the other player's id finds them (with the head they chose,
+	// their guild on their page), a request goes to them, they accept it, and they are on the friend list, where they get
+	// a gift of stamina
 	[Fact]
 	public void FriendFoundByIdAddedAndGifted()
 	{
 		MainScreen();
 		Other other = new Other("Friend17");
+		other.Priest();
+		other.Post("/game/guild/createguild", "guild_name=Friend17s&guild_icon=1&join_type=0&min_lev=1");
 		const string Friend = "UI Root/UI_Friend/", Search = "UI Root/UI_SearchId/search/";
 		GameHarness.Run("click " + Main + "playerInfo/1702/obj_btn", "wait 2", "click " + Friend + "uicom/tag/BtnType1/anniu", "wait 2",
 			"click " + Friend + "uicom/refresh_and_search/green_btn", "wait 1");
 		Assert.Contains(Text("UI_SearchId", "playerIdNotNull"), GameHarness.Run("click " + Search + "search_btn/search_btn", "tree"));
 		GameHarness.Run("wait 3", "click " + Search + "search_dialog/name", "input " + Search + "search_dialog/name " + other.Pid,
 			"click " + Search + "search_btn/search_btn", "wait 1");
-		Assert.Contains("haoyouID_lbl  \"ID: " + other.Pid + "\"", GameHarness.Run("tree"));
+		string found = GameHarness.Run("tree");
+		Assert.Contains("haoyouID_lbl  \"ID: " + other.Pid + "\"", found);
+		// their card as others see it: the head they chose, their guild
+		Assert.Contains("icon  <hero_10002>", found);
 		GameHarness.Run("click " + Friend + "items/ScrollView/Item0/get/get_btn", "wait 1");
 		Assert.Contains("\"id\":" + PlayerData.PID + ",", other.Post("/game/friend/getapplylist", ""));
 		other.Post("/game/friend/replyfriend", "id=" + PlayerData.PID + "&result=1");
@@ -118,6 +132,8 @@ public class SocialTests
 		Assert.Contains("\"GiftCount\":1", other.Post("/game/friend/getfriend", ""));
 		string page = GameHarness.Run("click " + Friend + "items/ScrollView/Item0/iconInfo/icon", "wait 3", "tree");
 		Assert.Contains("wanjiamingzi_wenzi  \"Friend17\"", page);
+		Assert.Contains("touxiang_icon  <hero_10002>", page);
+		Assert.Contains("gonghuiming_weizi  \"Friend17s\"", page);
 		string kk = GameHarness.Run("click UI Root/UI_FriendInfo/fanhui/fanhui", "wait 3", "click " + Friend + "yoaqing_btn/but_hua", "wait 2", "tree");
 		Assert.Contains("jlu_lbl  " + string.Format(Text("UI_InviteKKFriend", "rewardTitle"), 1), kk);
 		GameHarness.Run("click UI Root/UI_InviteKKFriend/bg/close", "wait 1");
@@ -169,18 +185,24 @@ public class SocialTests
 		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
 	}
 
-	// rank lists: the team power list puts the stronger player first
+	// rank lists: the team power list puts the stronger player first, with the head they chose; their row's card shows
+	// their guild
 	[Fact]
 	public void RankListStrongestFirst()
 	{
 		MainScreen();
 		Other other = new Other("Strong17");
 		other.Post("/game/town/synchronous", "fightpoint=99999&totalfightpoint=99999");
+		// the head they chose (the priest), their guild
+		other.Priest();
+		other.Post("/game/guild/createguild", "guild_name=Strong17s&guild_icon=1&join_type=0&min_lev=1");
 		string ranks = GameHarness.Run("click " + Main + "top/1703/obj_btn", "wait 3", "tree");
 		int strong = ranks.IndexOf("gonghuiming1  \"Strong17\""), mine = ranks.IndexOf("gonghuiming1  \"" + PlayerData.NickName + "\"");
 		Assert.True(strong > 0 && mine > strong);
 		Assert.Contains("tongguanshijian_shuzi  \"99999\"", ranks);
-		GameHarness.Run("click UI Root/UI_RankList/guanbi", "wait 1");
+		Assert.Contains("<hero_10002>", ranks.Substring(strong, ranks.IndexOf("mingci_shuzi", strong) - strong));
+		Assert.Contains("guild_lbl  \"Strong17s\"", GameHarness.Run("click UI Root/UI_RankList/items/ScrollView/0", "wait 2", "tree"));
+		GameHarness.Run("click UI Root/UI_AddFriendsDialog/guanbi", "wait 1", "click UI Root/UI_RankList/guanbi", "wait 1");
 		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
 	}
 
