@@ -1,7 +1,8 @@
 // Stand-in for the game's server: guilds (create, list, search, join at once or by application, members and their
 // posts, settings and notice, donations, the log, guild skills), the guild stages (opened with the guild's activity,
-// fought by its members one at a time, their drops shared out by hand, damage and clearance ranks) and the guild war's
-// sign-up (two guilds signed up are drawn against each other, their war prepared; no war is fought).
+// fought by its members one at a time, their drops asked for by members and shared out by hand, damage and clearance
+// ranks) and the guild war's sign-up (two guilds signed up are drawn against each other, their war prepared; no war is
+// fought).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -42,7 +43,8 @@ public static class Guilds
 	}
 
 	// a guild stage (a dungeon of guild_stage, ID its full stage id): its sub-stage now, its enemies' health in ten
-	// thousandths, who fights it and till when, each member's tries and damage, its drops waiting to be handed out
+	// thousandths, who fights it and till when, each member's tries and damage, its drops waiting to be handed out and the
+	// members who ask for them ([player id, item id], in the order asked; a member asks for one drop of the guild at a time)
 	public class Stage
 	{
 		public int Id, State, Sub, Attacker;
@@ -51,6 +53,7 @@ public static class Guilds
 		public Dictionary<int, int> Tries = new Dictionary<int, int>();
 		public Dictionary<int, long> Damage = new Dictionary<int, long>(), Best = new Dictionary<int, long>();
 		public Dictionary<int, int> Drops = new Dictionary<int, int>(), Rewards = new Dictionary<int, int>();
+		public List<int[]> Applies = new List<int[]>();
 		public J First, Fastest;
 	}
 
@@ -187,8 +190,8 @@ public static class Guilds
 		});
 		r["/game/guild/getdropitemlist"] = q => Officer(q, g => Program.Ok(new J
 		{
-			["all_list"] = g.Stages.Values.Select(s => new J { ["stage_id"] = s.Id, ["item_list"] = s.Drops.Where(d => d.Value > 0).Select(d => new J { ["item_id"] = d.Key, ["item_count"] = d.Value, ["apply_count"] = 0 }).ToArray() }).ToArray(),
-			["member_list"] = g.Members.Keys.Select(World.FindPlayer).Where(p => p != null).Select(p => new J { ["Name"] = p.Name, ["Leader"] = p.Main?.id ?? 0, ["Lv"] = p.Level, ["Viplv"] = p.VipLv, ["id"] = p.Pid }).ToArray(),
+			["all_list"] = g.Stages.Values.Select(s => new J { ["stage_id"] = s.Id, ["item_list"] = ItemQueue(s) }).ToArray(),
+			["member_list"] = g.Members.Keys.Select(World.FindPlayer).Where(p => p != null).Select(p => new J { ["Name"] = p.Name, ["Leader"] = p.HeadHero?.id ?? 0, ["Lv"] = p.Level, ["Viplv"] = p.VipLv, ["id"] = p.Pid }).ToArray(),
 			["send_time"] = 0,
 		}));
 		r["/game/guild/forcesenditem"] = q => Officer(q, g =>
@@ -200,6 +203,7 @@ public static class Guilds
 				return Program.Err(Full, "no such item");
 			s.Drops[item]--;
 			to.Give(item, 1);
+			s.Applies.RemoveAll(a => a[0] == to.Pid && a[1] == item || s.Drops[item] == 0 && a[1] == item);
 			g.Sent.Add(new J { ["item_id"] = item, ["player_name"] = to.Name, ["send_time"] = Program.Now, ["send_name"] = q.P.Name });
 			return Program.Ok();
 		});
@@ -216,8 +220,18 @@ public static class Guilds
 			s.Rewards[q.P.Pid] = taken + 1;
 			return Program.Ok(new J { ["reward_point"] = taken + 1, ["damage_value"] = s.Damage[q.P.Pid] });
 		});
-		foreach (string path in new[] { "getapplyqueue", "applyitem", "cancelitem", "applyplayerlist", "applyitemex" })
-			r["/game/guild/" + path] = q => Program.Ok(new J { ["apply_queue"] = new object[0], ["apply_player_list"] = new object[0] });
+		// the drops of a stage asked for (UI_ItemRewardList, UI_PlayerRewardList): asking for one takes back the member's
+		// other ask; a drop handed out is no more asked for by its taker, a drop gone by nobody
+		r["/game/guild/getapplyqueue"] = q => InGuildDo(q, g => Asked(q, g));
+		r["/game/guild/applyplayerlist"] = q => InGuildDo(q, g => Asked(q, g));
+		r["/game/guild/applyitem"] = q => InGuildDo(q, g => Ask(q, g));
+		r["/game/guild/applyitemex"] = q => InGuildDo(q, g => Ask(q, g));
+		r["/game/guild/cancelitem"] = q => InGuildDo(q, g =>
+		{
+			foreach (Stage s in g.Stages.Values)
+				s.Applies.RemoveAll(a => a[0] == q.P.Pid);
+			return Asked(q, g);
+		});
 
 		// guild war: the sign-up time (phase 1); a guild signed up is drawn against the first other guild signed up, and is
 		// then in the war's preparation (phase 2) facing it; with no other guild signed up, no war is drawn
@@ -467,6 +481,40 @@ public static class Guilds
 		}
 		return Program.Ok(new J { ["StageList"] = StageList(g, q.P), ["old_rank"] = oldRank, ["new_rank"] = Rank(s, q.P), ["AddGuildExp"] = 0 });
 	});
+
+	// a stage's drops as the member asks for them: each still to hand out, with how many ask for it
+	static object[] ItemQueue(Stage s) => s == null ? new object[0] : s.Drops.Where(d => d.Value > 0)
+		.Select(d => (object)new J { ["item_id"] = d.Key, ["item_count"] = d.Value, ["apply_count"] = s.Applies.Count(a => a[1] == d.Key) }).ToArray();
+
+	// a drop asked for, in place of what the member asked for before
+	static J Ask(Req q, Guild g)
+	{
+		Stage s = g.Stages.GetValueOrDefault(q.Int("stage_id"));
+		if (s == null || s.Drops.GetValueOrDefault(q.Int("item_id")) <= 0)
+			return Program.Err(Failed, "no such drop");
+		foreach (Stage x in g.Stages.Values)
+			x.Applies.RemoveAll(a => a[0] == q.P.Pid);
+		s.Applies.Add(new[] { q.P.Pid, q.Int("item_id") });
+		return Asked(q, g);
+	}
+
+	// the member's ask (its drop, stage and place among those who ask for that drop; 0 none), the asked stage's drops and
+	// those who ask for the asked drop there, in their order
+	static J Asked(Req q, Guild g)
+	{
+		Stage s = g.Stages.GetValueOrDefault(q.Int("stage_id")), mine = g.Stages.Values.FirstOrDefault(x => x.Applies.Any(a => a[0] == q.P.Pid));
+		int item = mine?.Applies.First(a => a[0] == q.P.Pid)[1] ?? 0;
+		List<int> askers = s == null ? new List<int>() : s.Applies.Where(a => a[1] == q.Int("item_id")).Select(a => a[0]).ToList();
+		return Program.Ok(new J
+		{
+			["item_id"] = item, ["stageid"] = mine?.Id ?? 0, ["apply_rank"] = mine == null ? 0 : mine.Applies.Where(a => a[1] == item).Select(a => a[0]).ToList().IndexOf(q.P.Pid) + 1,
+			["apply_queue"] = ItemQueue(s),
+			["apply_player_list"] = askers.Select((pid, i) => (World.FindPlayer(pid), i + 1)).Where(x => x.Item1 != null).Select(x => new J
+			{
+				["player_name"] = x.Item1.Name, ["apply_rank"] = x.Item2, ["player_lev"] = x.Item1.Level, ["Leader"] = x.Item1.HeadHero?.id ?? 0, ["vip_lev"] = x.Item1.VipLv, ["player_id"] = x.Item1.Pid,
+			}).ToArray(),
+		});
+	}
 
 	// a place among the members by the damage done at a stage (1 the most; 0 none yet)
 	static int Rank(Stage s, Player p) => s.Damage.ContainsKey(p.Pid) ? 1 + s.Damage.Count(kv => kv.Value > s.Damage[p.Pid]) : 0;

@@ -268,11 +268,22 @@ public class GuildTests
 		Other cub = new Other("Cub2");
 		cub.Post("/game/guild/enterguildstage", "stage_id=600101");
 		cub.Post("/game/battle/guildstagebattleresult", "stage_id=600101&supers=[]&deltahp=[150,150,0,120,0,0]&remainhp=[0,0,0,0,0,0]");
+		// the drop asked for by the member, then by the player from the stage map's rewards: second in its queue, the two
+		// askers on its page
+		const string Drop = "UI Curtain/UI_ItemRewardList/items/ScrollView/0/";
+		cub.Post("/game/guild/applyitem", "stage_id=600100&item_id=50010");
+		Assert.Contains("shenqing_shuzi  \"" + string.Format(GameData.GetLocalText("UI_ItemRewardList", "ApplyNum"), 1, 1), Run("click UI Root/UI_UnionBattleMap/thirdPanel/onekeyget/yellow_btn", "wait 1"));
+		Assert.Contains("shenqing_shuzi  \"" + GameData.GetLocalText("UI_ItemRewardList", "SelfApplyIndex") + "2\"", Run("click " + Drop + "shenqing/cance_btn", "wait 1"));
+		string askers = Run("click " + Drop + "xiangqing/xiangqing_btn", "wait 1");
+		int cubAt = askers.IndexOf("name_lbl  \"Cub2\""), mine = askers.IndexOf("name_lbl  \"" + PlayerData.NickName + "\"");
+		Assert.True(cubAt > 0 && mine > cubAt, askers);
+		Run("click UI Curtain/UI_PlayerRewardList/back", "click UI Curtain/UI_ItemRewardList/back");
 		Run("click UI Root/UI_UnionBattleMap/fanhui/btn_fanhui");
 		GameHarness.WaitFor("UI_GuildBattle");
 		Leave("UI_GuildBattle");
 		OpenGuild();
 		Run("click " + Union + "fanhui/gonghuiguanli_btn", "wait 1", "click UI Root/UI_UnionManage/but/item4/ok_btn", "wait 1");
+		Assert.Contains("wupinmingcheng  \"2" + GameData.GetLocalText("UI_GuildRewardItemByHand", "HavePlayer") + "\"", Run("wait 1"));
 		Run("click UI Root/UI_GuildRewardItemByHand/zlpfp/items/ScrollView/item(Clone)/xiangqing/xiangqing_btn");
 		Assert.Contains("name_lbl  \"Cub2\"", Run("wait 1"));
 		Run("click UI Root/UI_GuildRewardItemByHand/fph/items1/ScrollView/1/xiangqing/xiangqing_btn", "wait 1", "click " + Dialog, "wait 1");
