@@ -307,9 +307,11 @@ public static class Heroes
 			return true;
 		});
 		// the castle's research (no onekey): a fifth of the way for its step's cost (cannon_cost_info by progress and star), past
-		// the fifth a star and the way anew
+		// the fifth a star and the way anew; none at the rank's top level (cannon_info MaxLv, which the levels below stop at)
 		r["/game/hero/cannonlvup"] = q => !q.Has("onekey") ? WithCannon(q, c =>
 		{
+			if (c.level >= Tables.Ints(Tables.Row("cannon_info", "ID", c.id), "MaxLv")[c.Rare])
+				return false;
 			int[] cost = Tables.Ints(Tables.Rows("cannon_cost_info").Find(e => Tables.Int(e, "ID") == c.id && Tables.Int(e, "Progress") == c.level && Tables.Int(e, "Star") == c.Star), "CostInfo");
 			if (cost.Length < 4 || !q.P.SpendAll(new[] { new[] { cost[0], cost[1] }, new[] { cost[2], cost[3] } }))
 				return false;

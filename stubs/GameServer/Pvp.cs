@@ -11,6 +11,8 @@ using System.Text.Json.Nodes;
 public static class Pvp
 {
 	public const int Robots = 20, Jade = 50005;
+	// the count of the plunder map's refreshes of the day (UI_RobGold's VipCount key 100, its PlunderTimes)
+	public const int PlunderRefreshes = 100;
 	static List<Player> s_Ladder;
 	static int s_NextRobot = Robots + 1;
 	static readonly Dictionary<Player, List<Player>> s_Islands = new Dictionary<Player, List<Player>>();
@@ -148,7 +150,7 @@ public static class Pvp
 
 		r["/game/battle/getplundertarget"] = q => Program.Ok(new J
 		{
-			["Exploit"] = q.P.Exploit, ["PlunderTimes"] = 0, ["NoFightTime"] = 0, ["Targets"] = Islands(q.P).Select(Island).ToArray(),
+			["Exploit"] = q.P.Exploit, ["PlunderTimes"] = q.P.VipCounts.GetValueOrDefault(PlunderRefreshes), ["NoFightTime"] = 0, ["Targets"] = Islands(q.P).Select(Island).ToArray(),
 		});
 		r["/game/battle/resetplundertarget"] = q =>
 		{
@@ -158,9 +160,10 @@ public static class Pvp
 		r["/game/battle/refreshplundertarget"] = q =>
 		{
 			int index = q.Int("index");
-			if (index < 0 || index >= Islands(q.P).Count)
+			if (index < 0 || index >= Islands(q.P).Count || Islands(q.P)[index] == null)
 				return Program.Err(1, "no such island");
 			Islands(q.P)[index] = Islander(q.P, index);
+			q.P.VipCounts[PlunderRefreshes] = q.P.VipCounts.GetValueOrDefault(PlunderRefreshes) + 1;
 			return Program.Ok(new J { ["Target"] = Island(Islands(q.P)[index]), ["Index"] = index });
 		};
 		r["/game/battle/getplundertargetinfo"] = q =>
@@ -370,8 +373,9 @@ public static class Pvp
 		return robot;
 	}
 
-	// an island as the map shows it: a tenth of its gold and jade to take, and a sweep ticket as its award
-	static J Island(Player p) => new J
+	// an island as the map shows it: a tenth of its gold and jade to take, and a sweep ticket as its award; one taken is
+	// empty (null, as UI_RobGold counts the islands taken)
+	static J Island(Player p) => p == null ? null : new J
 	{
 		["rt"] = 0, ["Leader"] = p.Main.id, ["Name"] = p.Name, ["Lv"] = p.Level, ["Coins"] = p.Count(Player.Coin) / 10, ["Jade"] = p.Count(Jade) / 10,
 		["Exploit"] = p.Exploit, ["Award"] = new[] { Game.Ticket, 1 },
@@ -392,7 +396,7 @@ public static class Pvp
 	// a round fought (the robbery's first one done, flag 11): the attackers' hit points (in hundredths) kept; a round won
 	// takes its share of the island's gold and jade (gold_rob_configure: one lineup keeps DefGiftbox percent back, two or
 	// three share by TwoDefArray or DefArray), the last one the rest and the island itself: its award, exploit of a tenth
-	// of its gold, and a new island in its place
+	// of its gold, and the island taken (empty until the islands are reset)
 	static J Robbed(Req q)
 	{
 		Player me = q.P;
@@ -420,7 +424,7 @@ public static class Pvp
 			{
 				me.GiveAll(new[] { (int[])island["Award"] });
 				me.Exploit += gold / 10;
-				Islands(me)[robbing[0]] = Islander(me, robbing[0]);
+				Islands(me)[robbing[0]] = null;
 				s_Robbing.Remove(me);
 			}
 		}

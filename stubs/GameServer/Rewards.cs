@@ -79,6 +79,12 @@ public static class Rewards
 		p.FreeTimes = 0;
 		foreach (int k in new[] { 4, 5, 6, 7, 29, 109, Game.TowerResets, Game.TowerBought })
 			p.VipCounts.Remove(k);
+		// the drift bottles of the day (drift_bottle_info DailyLimit): the islands' back on them, the expedition's to open
+		// again; the plunder map's refreshes of the day
+		p.Taken.RemoveWhere(k => k.StartsWith("bottle"));
+		for (int i = 0; i < Pvp.Stops; i++)
+			p.FlagMap.Remove(Social.ExpeditionDrift + i);
+		p.VipCounts.Remove(Pvp.PlunderRefreshes);
 		foreach (Mission m in p.Missions.Values.Where(m => Tables.Int(Start.Quest(m.MissionID), "Genre") == 2).ToList())
 		{
 			m.Schedule = 0;

@@ -25,7 +25,7 @@ public static class Social
 	static readonly Dictionary<int, int> s_Maker = new Dictionary<int, int>();
 	static readonly Random s_Random = new Random();
 	// the flag map's key of the expedition's first bottle (PlayerFlag.ExpeditionDrift), one key per bottle after it
-	const int ExpeditionDrift = 127;
+	public const int ExpeditionDrift = 127;
 
 	public static void Register()
 	{

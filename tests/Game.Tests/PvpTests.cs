@@ -67,6 +67,16 @@ public class PvpTests
 		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
 	}
 
+	// a request of the game's sent as its screens send it, its reply
+	static string Reply(HttpCmd cmd)
+	{
+		string reply = null;
+		UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (ret, json) => reply = json));
+		for (int i = 0; i < 100 && reply == null; i++)
+			GameHarness.Run("wait 0.1");
+		return reply;
+	}
+
 	// gold robbery: the islands around the player's, robots at its level; the first spied on and attacked, first with no
 	// hero in the team (the client's message), then with the main hero; the fight's gold, award and exploit on the end
 	// screen and on the robbery's map
@@ -117,6 +127,11 @@ public class PvpTests
 		string counter = "lbl  \"" + (gold + take + bottle) + "\"\n        bar3_pp";
 		Assert.Contains(counter, GameHarness.WaitFor(counter));
 		Assert.Equal(gold + take + bottle, PlayerData.Coin);
+		// the island taken stays taken on the map (its count of islands taken); another island's owner changed (the refresh
+		// that its button sends, which the player's VIP level gives none of) is counted by the server
+		Assert.Contains("cost3  \"1/" + UI_RobGold.s_RobGoldInfo.Targets.Count + "\"", GameHarness.Run("tree"));
+		Reply(HttpCmd.CmdRefreshplundertarget(1));
+		Assert.Contains("\"PlunderTimes\":1,", Reply(HttpCmd.CmdGetplundertarget()));
 		// the exploit titles from the map's button (opened bare from there), closed again
 		GameHarness.Run("click UI Curtain/uiParent/shengyu/jiemiananniu/gongxunjl");
 		Assert.Contains("UI_RobHonor", GameHarness.WaitFor("UI_RobHonor"));
@@ -131,7 +146,7 @@ public class PvpTests
 		GameHarness.Run("click " + Attack + "chetui_button/cheyui", "wait 1", "click UI Curtain/UI_ConfirmDialogModel1/ok_btn/ok");
 		GameHarness.WaitFor("btn_pf");
 		// the main hero the fights left hurt healed with the first aid (bought) on the next island's attack screen
-		GameHarness.Run("click UI Root/UI_RobGold/0/pathFinding/btn_pf", "click UI Curtain/uiParent/uiHeadTip/0/zhenchabutton/zhuangbei");
+		GameHarness.Run("click UI Root/UI_RobGold/1/pathFinding/btn_pf", "click UI Curtain/uiParent/uiHeadTip/1/zhenchabutton/zhuangbei");
 		GameHarness.WaitFor("ksjg_button");
 		GameHarness.Run("click " + List, "wait 1", "click " + Attack + "PanelParen/gong/kaishizhiliao_button/qukankan", "click " + Attack + "PanelParen/gong/xingxi/ScrollView/10001",
 			"wait 1", "click UI Curtain/UI_ConfirmDialogModel3/ok_btn/ok", "wait 1");
@@ -255,6 +270,12 @@ public class PvpTests
 		Assert.Equal(gold - cost, PlayerData.Coin);
 		// its fight power, which the castle's row shows, as the castle counts it
 		Assert.Equal(GameData.FindCannonInfo(80001).BasePow + GameData.FindCannonInfo(80001).IncPow * 2, HeroWrapper.GetCannonById(80001).FightPower);
+		// the one-key levels up to the rank's top; the castle's research (as its button sends it; the player has not its parts)
+		// is refused there
+		GameHarness.Run("click " + Info + "zuoce/qianghua_button/zidongtianjia");
+		Assert.Contains("dengshu  \"20/20\"", GameHarness.WaitFor("dengshu  \"20/20\""));
+		Assert.Contains("\"rt\":1,", Reply(HttpCmd.CmdCannonLvUp(HeroWrapper.GetCannonById(80001).index)));
+		Assert.Equal(20, HeroWrapper.GetCannonById(80001).level);
 		GameHarness.Run("wait 2", "click " + Info + "qianhua_btn/1/biaoqian2", "wait 1", "click " + Info + "zuoce/jinerng/shengjie_but/btn4");
 		Assert.Contains("\"" + GameData.GetLocalText("UI_CannonInfo", "starUpNoEnough") + "\"", GameHarness.Run("tree"));
 		GameHarness.Run("wait 3", "click " + Info + "fanhui/btn_fanhui", "wait 2", "click UI Root/UI_Expedition/fanhui/btn_fanhui");
