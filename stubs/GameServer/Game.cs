@@ -302,9 +302,12 @@ public static class Game
 
 	// VipConfigType.TreatHero, and the count the client keeps of the first aids used free (UI_RobGoldFormationAttack)
 	const int TreatHero = 28, FreeHeals = 107;
+	// VipConfigType.AlchemyTimes: the alchemist's exchange of diamonds for gold (Shops.Alchemy)
+	const int Alchemy = 8;
 
 	// purchases of times and stamina (VipConfigType), their diamond price from consumer_info by the times bought; the first
-	// aid heals a hero of the robbery, free as often as the VIP level gives (vip_info FreeHealHero)
+	// aid heals a hero of the robbery, free as often as the VIP level gives (vip_info FreeHealHero); the alchemist gives its gold
+	// (no critical hit: Crit 1)
 	static J BuyItem(Req q)
 	{
 		int type = q.Int("itemtype");
@@ -319,6 +322,8 @@ public static class Game
 		int price = prices.Length == 0 ? 0 : prices[Math.Min(times, prices.Length - 1)];
 		if (!p.Spend(Player.Diamond, price))
 			return Program.Err(1, "not enough diamonds");
+		if (type == Alchemy)
+			p.Give(Player.Coin, Shops.Alchemy(p));
 		p.VipCounts[type] = times + 1;
 		if (type == 1)
 			p.Power = p.CurPower() + p.PowerLimit;
@@ -328,7 +333,7 @@ public static class Game
 			p.PvPPower += 5;
 		else if (type == TreatHero || type == FreeHeals)
 			p.Changed(hurt).HP = 100;
-		return Program.Ok(new J { ["CurPvEPower"] = p.CurPower(), ["CurPvPPower"] = p.PvPPower, ["SkillPoint"] = p.SkillPoint, ["LastPowerUpdate"] = p.PowerTime });
+		return Program.Ok(new J { ["CurPvEPower"] = p.CurPower(), ["CurPvPPower"] = p.PvPPower, ["SkillPoint"] = p.SkillPoint, ["LastPowerUpdate"] = p.PowerTime, ["Crit"] = 1 });
 	}
 
 	// fallen robbery heroes back at once (UI_RobGoldFormationAttack): 2 diamonds a hero for each minute begun of its

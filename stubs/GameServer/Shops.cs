@@ -113,7 +113,8 @@ public static class Shops
 			q.P.Give(Tables.Int(row, "RewardID"), Tables.Int(row, "RewardNum"));
 			return Program.Ok();
 		};
-		r["/game/shop/diamondcoin"] = q => Program.Ok(new J { ["Coin"] = q.P.Count(Player.Coin), ["Count"] = q.P.VipCounts.TryGetValue(8, out int n) ? n : 0 });
+		// the alchemist: the gold that the next exchange gives (buyitem of VipConfigType 8), and the exchanges of the day
+		r["/game/shop/diamondcoin"] = q => Program.Ok(new J { ["Coin"] = Alchemy(q.P), ["Count"] = q.P.VipCounts.TryGetValue(8, out int n) ? n : 0 });
 		r["/game/shop/onekeydiamondcoin"] = q => Program.Ok(new J { ["Results"] = new object[0], ["Crits"] = new int[0], ["Count"] = q.P.VipCounts.TryGetValue(8, out int n) ? n : 0 });
 
 		// the tavern
@@ -143,6 +144,10 @@ public static class Shops
 	static int Week() => System.Globalization.ISOWeek.GetYear(DateTime.Now.AddHours(-5)) * 100 + System.Globalization.ISOWeek.GetWeekOfYear(DateTime.Now.AddHours(-5));
 
 	static JsonObject Vip(int level) => Tables.Row("vip_info", "VIPLv", level);
+
+	// an exchange's gold at the alchemist: a thousand a level, raised by the exchanges of the day as alchemist_info raises it
+	// (ItemWrapper.GetCurGoldStonePervent: the Percent of each row whose Number is reached)
+	public static int Alchemy(Player p) => (int)(1000 * p.Level * (1 + Tables.Rows("alchemist_info").Where(r => Tables.Int(r, "Number") <= p.VipCounts.GetValueOrDefault(8)).Sum(r => r["Percent"].GetValue<double>())));
 
 	static J VipGift(Req q, string rewards, string counts, string cost, string key)
 	{

@@ -172,7 +172,8 @@ public class ShopJobTests
 	}
 
 	// the mystery shop: its goods with their gold prices; the cheapest one is bought, its price paid and the good
-	// marked sold where the gold is enough, else the alchemist opens and nothing is bought; the left arrow to another shop
+	// marked sold where the gold is enough, else the alchemist opens and nothing is bought; the left arrow to another shop;
+	// the alchemist from the top bar shows what an exchange gives
 	[Fact]
 	public void ShopGoodIsBoughtForItsPrice()
 	{
@@ -199,6 +200,9 @@ public class ShopJobTests
 		}
 		Assert.DoesNotContain("\"Mystery shop\"", Run("click UI Root/UI_Shop/left_arrow", "wait 2"));
 		BackToMain("UI Root/UI_Shop/fanhui/liaolifanhui");
+		// the alchemist (the top bar's gold): the gold that an exchange gives, a thousand a level at the day's first rate
+		Assert.Contains("gold_num_lbl  \"" + 1000 * PlayerData.GetPlayerLv() + "\"", Run("click " + Main + "UI_TopControl/money/plus", "wait 2"));
+		BackToMain("UI Root/UI_GoldStone/back");
 	}
 
 	// the box shop: the free box of the day shows what came and leaves a box fragment; the fragment buys the cheapest
