@@ -302,9 +302,12 @@ public static class Game
 
 	// VipConfigType.TreatHero, and the count the client keeps of the first aids used free (UI_RobGoldFormationAttack)
 	const int TreatHero = 28, FreeHeals = 107;
+	// VipConfigType.AlchemyTimes: the alchemist's exchange of diamonds for gold (Shops.Alchemy)
+	const int Alchemy = 8;
 
 	// purchases of times and stamina (VipConfigType), their diamond price from consumer_info by the times bought; the first
-	// aid heals a hero of the robbery, free as often as the VIP level gives (vip_info FreeHealHero)
+	// aid heals a hero of the robbery, free as often as the VIP level gives (vip_info FreeHealHero); the alchemist gives its gold
+	// (no critical hit: Crit 1)
 	static J BuyItem(Req q)
 	{
 		int type = q.Int("itemtype");
@@ -319,6 +322,8 @@ public static class Game
 		int price = prices.Length == 0 ? 0 : prices[Math.Min(times, prices.Length - 1)];
 		if (!p.Spend(Player.Diamond, price))
 			return Program.Err(1, "not enough diamonds");
+		if (type == Alchemy)
+			p.Give(Player.Coin, Shops.Alchemy(p));
 		p.VipCounts[type] = times + 1;
 		if (type == 1)
 			p.Power = p.CurPower() + p.PowerLimit;
@@ -328,7 +333,7 @@ public static class Game
 			p.PvPPower += 5;
 		else if (type == TreatHero || type == FreeHeals)
 			p.Changed(hurt).HP = 100;
-		return Program.Ok(new J { ["CurPvEPower"] = p.CurPower(), ["CurPvPPower"] = p.PvPPower, ["SkillPoint"] = p.SkillPoint, ["LastPowerUpdate"] = p.PowerTime });
+		return Program.Ok(new J { ["CurPvEPower"] = p.CurPower(), ["CurPvPPower"] = p.PvPPower, ["SkillPoint"] = p.SkillPoint, ["LastPowerUpdate"] = p.PowerTime, ["Crit"] = 1 });
 	}
 
 	// fallen robbery heroes back at once (UI_RobGoldFormationAttack): 2 diamonds a hero for each minute begun of its
@@ -349,7 +354,7 @@ public static class Game
 	static int BossRank(Player p) => s_BossDamage.OrderByDescending(kv => kv.Value).Select(kv => kv.Key).ToList().IndexOf(p.Pid) + 1;
 	// the damage ranks as the client reads them, from their end: the highest damage last
 	public static object[] BossRanks() => s_BossDamage.OrderBy(kv => kv.Value).Select(kv => World.FindPlayer(kv.Key)).Where(p => p != null)
-		.Select(p => new J { ["id"] = p.Pid, ["Damage"] = s_BossDamage[p.Pid], ["Leader"] = p.Main.id, ["Rare"] = p.Main.Rare, ["Lv"] = p.Level, ["VipLv"] = p.VipLv, ["Name"] = p.Name }).ToArray();
+		.Select(p => new J { ["id"] = p.Pid, ["Damage"] = s_BossDamage[p.Pid], ["Leader"] = p.HeadHero.id, ["Rare"] = p.HeadHero.Rare, ["Lv"] = p.Level, ["VipLv"] = p.VipLv, ["Name"] = p.Name }).ToArray();
 
 	public static void Report(J replay) => s_WarReports.Add(replay);
 
@@ -387,8 +392,8 @@ public static class Game
 			return Program.Err(1, "no such player");
 		return Program.Ok(new J
 		{
-			["id"] = Pvp.IsRobot(p) ? 0 : p.Pid, ["Lv"] = p.Level, ["Viplv"] = p.VipLv, ["Leader"] = p.Main.id, ["Rare"] = p.Main.Rare, ["Title"] = p.Title, ["Name"] = p.Name, ["Guild"] = "",
-			["GuildName"] = "", ["GuildIcon"] = "", ["Rank"] = Pvp.Ladder.IndexOf(p) + 1, ["Win"] = 0, ["Worship"] = 0, ["Exploit"] = p.Exploit,
+			["id"] = Pvp.IsRobot(p) ? 0 : p.Pid, ["Lv"] = p.Level, ["Viplv"] = p.VipLv, ["Leader"] = p.HeadHero.id, ["Rare"] = p.HeadHero.Rare, ["Title"] = p.Title, ["Name"] = p.Name, ["Guild"] = "",
+			["GuildName"] = Guilds.Of(p)?.Name ?? "", ["GuildIcon"] = Guilds.Of(p)?.Icon ?? "", ["Rank"] = Pvp.Ladder.IndexOf(p) + 1, ["Win"] = p.ArenaWins, ["Worship"] = 0, ["Exploit"] = p.Exploit,
 			["targetinfo"] = TargetInfo(p, p.PvPLineup, p.PvPLeader), ["FightPoint"] = p.FightPoint,
 		});
 	}
