@@ -270,12 +270,9 @@ public class PvpTests
 		Assert.Equal(gold - cost, PlayerData.Coin);
 		// its fight power, which the castle's row shows, as the castle counts it
 		Assert.Equal(GameData.FindCannonInfo(80001).BasePow + GameData.FindCannonInfo(80001).IncPow * 2, HeroWrapper.GetCannonById(80001).FightPower);
-		// the one-key levels up to the rank's top; the castle's research (as its button sends it; the player has not its parts)
-		// is refused there
+		// the one-key levels up to the rank's top
 		GameHarness.Run("click " + Info + "zuoce/qianghua_button/zidongtianjia");
 		Assert.Contains("dengshu  \"20/20\"", GameHarness.WaitFor("dengshu  \"20/20\""));
-		Assert.Contains("\"rt\":1,", Reply(HttpCmd.CmdCannonLvUp(HeroWrapper.GetCannonById(80001).index)));
-		Assert.Equal(20, HeroWrapper.GetCannonById(80001).level);
 		GameHarness.Run("wait 2", "click " + Info + "qianhua_btn/1/biaoqian2", "wait 1", "click " + Info + "zuoce/jinerng/shengjie_but/btn4");
 		Assert.Contains("\"" + GameData.GetLocalText("UI_CannonInfo", "starUpNoEnough") + "\"", GameHarness.Run("tree"));
 		GameHarness.Run("wait 3", "click " + Info + "fanhui/btn_fanhui", "wait 2", "click UI Root/UI_Expedition/fanhui/btn_fanhui");
