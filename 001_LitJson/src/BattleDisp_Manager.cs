@@ -2123,6 +2123,7 @@ public class BattleDisp_Manager : MonoBehaviour
             UIManager.DestroyBattleItem();
             if (BattleMain.Battlestate == BattleState.BATTLE_STATE_WIN)
             {
+                CheckRentHeroIsLeave();
                 if (PlayerData.LeaderLevelUp > 0)
                 {
                     if (CampaignMain.m_CampaignType == CampaignType.CAMPAIGN_TYPE_TOWER)

@@ -226,9 +226,9 @@ public static class Game
 			return Program.Ok();
 		};
 
-		// hired heroes (Pvp.cs): the legend's lineup
-		r["/game/battle/getlengendlineup"] = q => Program.Ok(new J { ["Lineup"] = new object[0], ["Leader"] = 0 });
-		r["/game/shop/setlengend"] = q => Program.Ok();
+		// hired heroes (Pvp.cs): the legend's lineup; its challenge won (the client sets extra flag 43 on this reply), kept
+		r["/game/battle/getlengendlineup"] = Pvp.LegendLineup;
+		r["/game/shop/setlengend"] = q => { q.P.FlagValueEx |= 1L << Pvp.LegendPassed; return Program.Ok(); };
 	}
 
 	public const int Ticket = 55002, SweepPrice = 31;

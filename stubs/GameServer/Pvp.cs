@@ -272,15 +272,44 @@ public static class Pvp
 	}
 
 	// the heroes for hire: hero_info's mercenaries (identity 9) at the player's level, for gold (a thousand, a hundred more
-	// a level), five fights each (ten at the rich rate, paid double)
+	// a level), five fights each (ten at the rich rate, paid double). One of a higher tier is legendary, listed last (the
+	// client shows the last row's challenge): lengend 2, a challenge to win before hiring (UI_RentHeroMain: 1 would show
+	// the legend without one), at twice the price, which its challenge won (flag 43) halves (the client's "50% off")
+	public const int LegendPassed = 43;
+
+	static bool Legendary(JsonObject row) => Tables.Int(row, "Identity") == 9 && Tables.Int(row, "Tier") > 1;
+
 	static List<(int, J)> Mercenaries(Player p)
 	{
 		Dictionary<int, int> hired = s_Hired.TryGetValue(p, out Dictionary<int, int> h) ? h : new Dictionary<int, int>();
-		return Tables.Rows("hero_info").Where(r => Tables.Int(r, "Identity") == 9).Select(r => (Tables.Int(r, "ID"), new J
+		return Tables.Rows("hero_info").Where(r => Tables.Int(r, "Identity") == 9).OrderBy(Legendary).Select(r => (Tables.Int(r, "ID"), new J
 		{
-			["id"] = Tables.Int(r, "ID"), ["lv"] = p.Level, ["star"] = Math.Max(1, Tables.Int(r, "InitStar")), ["rare"] = 1, ["lengend"] = 0,
-			["cost"] = new[] { Player.Coin, 1000, 100 }, ["type"] = hired.TryGetValue(Tables.Int(r, "ID"), out int type) ? type : -1, ["hotpot"] = 0,
+			["id"] = Tables.Int(r, "ID"), ["lv"] = p.Level, ["star"] = Math.Max(1, Tables.Int(r, "InitStar")), ["rare"] = 1, ["lengend"] = Legendary(r) ? 2 : 0,
+			["cost"] = Legendary(r) && !p.FlagEx(LegendPassed) ? new[] { Player.Coin, 2000, 200 } : new[] { Player.Coin, 1000, 100 },
+			["type"] = hired.TryGetValue(Tables.Int(r, "ID"), out int type) ? type : -1, ["hotpot"] = 0,
 		})).ToList();
+	}
+
+	// a new day: the heroes hired and gone may be hired again (one with fights left stays hired)
+	public static void NewDay(Player p)
+	{
+		if (s_Hired.TryGetValue(p, out Dictionary<int, int> hired))
+			foreach (int id in hired.Keys.Where(id => !p.Heros.Any(h => h.id == id)).ToList())
+				hired.Remove(id);
+	}
+
+	// the legendary mercenary's challenge: the hero itself, at the player's level and its own stars, alone against the team
+	public static J LegendLineup(Req q)
+	{
+		JsonObject row = Tables.Rows("hero_info").FirstOrDefault(Legendary);
+		if (row == null)
+			return Program.Err(1, "no legendary mercenary");
+		Player legend = new Player { Name = (string)row["Name"] };
+		Hero hero = legend.NewHero(Tables.Int(row, "ID"));
+		hero.level = q.P.Level;
+		hero.Star = Math.Max(1, Tables.Int(row, "InitStar"));
+		legend.Lineup = new[] { hero.index, 0, 0, 0, 0, 0 };
+		return Program.Ok(new J { ["Lineup"] = Game.LineUps(legend, legend.Lineup), ["Leader"] = hero.index });
 	}
 
 	static J Hire(Req q)
@@ -292,6 +321,9 @@ public static class Pvp
 			return Program.Err(1, "no such hero");
 		if ((int)info["type"] != -1)
 			return Program.Err(2, "already hired");
+		// the legend, as UI_RentHeroCheck.Rent lets it be hired: its challenge won, or from VIP 6
+		if ((int)info["lengend"] > 0 && !me.FlagEx(LegendPassed) && me.VipLv < 6)
+			return Program.Err(1, "challenge not won");
 		int[] cost = (int[])info["cost"];
 		if (!me.Spend(cost[0], (type == 1 ? 2 : 1) * (cost[2] * (me.Level - 1) + cost[1])))
 			return Program.Err(4, "not enough");
@@ -300,6 +332,7 @@ public static class Pvp
 		s_Hired[me][id] = type;
 		Hero hired = me.NewHero(id);
 		hired.level = me.Level;
+		hired.Star = (int)info["star"];
 		hired.limittime = type == 1 ? 10 : 5;
 		return Program.Ok();
 	}

@@ -85,6 +85,8 @@ public static class Rewards
 			Accept(p, m.MissionID);
 		}
 		p.FlagMap[LoginDays.Index] = (p.FlagMap.TryGetValue(LoginDays.Index, out int n) ? n : 0) + 1;
+		// the heroes for hire of the day
+		Pvp.NewDay(p);
 	}
 
 	// ---- quests beside the main line

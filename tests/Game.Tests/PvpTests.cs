@@ -143,22 +143,18 @@ public class PvpTests
 	}
 
 	// hero renting: the sellsword for hire (its price on its page) hired for five fights, put in the team of stage 1-1 and
-	// fought with: a fight less on the hire list; then taken off the team again
+	// fought with: a fight less on the hire list; after the fifth it leaves the team (the game's message) and is hired for
+	// the day. The legendary paladin's challenge: the paladin alone, beaten; the challenge won, he is hired at half price
 	[Fact]
 	public void HiredHeroFightsForItsPay()
 	{
 		const string List = "click UI Curtain/UI_Formation_Hero/anniu/tiaozhangannoiu/anniu/zhengxinganniu_bg";
-		// stage 1-1's formation with the sellsword put in (or taken out of) the team, then the next step
-		void Sellsword(string then)
-		{
-			GameHarness.Run("click UI Root/UI_BattleChoose_New/secondPanel/UI_BattleChooseLv2_New/map/110101");
-			GameHarness.WaitFor("chuji_button");
-			GameHarness.Run("wait 2", List, "wait 1", "click UI Curtain/UI_Formation_Hero/UI_HeroFormation/fang/xingxi/ScrollView/19003", List, "wait 1", then);
-		}
 		CampaignTests.ToMainScreen();
 		int gold = PlayerData.Coin;
 		GameHarness.Run("click " + Main + "1904/obj_btn");
-		Assert.Contains("name_lbl  \"Sellsword\"", GameHarness.WaitFor("chakanzhengrong"));
+		string rent = GameHarness.WaitFor("chakanzhengrong");
+		Assert.Contains("name_lbl  \"Sellsword\"", rent);
+		Assert.Contains("name_lbl  \"Wandering paladin\"", rent);
 		GameHarness.Run("click UI Root/UI_RentHeroMain/item/get/chakanzhengrong");
 		string price = Regex.Match(GameHarness.WaitFor("guyong_wenzi"), "meiguankabiaoti  \"×(\\d+)\"").Groups[1].Value;
 		GameHarness.Run("click UI Root/UI_RentHeroCheck/zhiyeshuoming/guyong_zu/chakanzhengrong");
@@ -169,18 +165,43 @@ public class PvpTests
 		GameHarness.WaitFor("map_01");
 		GameHarness.Run("click worldmap/map_01/Forest");
 		CampaignTests.ToFirstChapter();
-		Sellsword("click UI Curtain/UI_BattleChooseLv3/chuji_button");
-		GameHarness.WaitFor("zhizuoyici", 300);
-		GameHarness.Run("click UI Root/UI_BattleWin/jixumaoxian/zhizuoyici");
-		GameHarness.WaitFor("110101");
-		Sellsword("click UI Curtain/UI_BattleChooseLv3/guanbi");
-		GameHarness.Run("wait 1", "click UI Root/UI_BattleChoose_New/fanhui/btn_fanhui");
+		CampaignTests.FullStamina();
+		// stage 1-1 five times, the sellsword put in the team for the first
+		for (int fight = 0; fight < 5; fight++)
+		{
+			GameHarness.Run("click UI Root/UI_BattleChoose_New/secondPanel/UI_BattleChooseLv2_New/map/110101");
+			GameHarness.WaitFor("chuji_button");
+			if (fight == 0)
+				GameHarness.Run("wait 2", List, "wait 1", "click UI Curtain/UI_Formation_Hero/UI_HeroFormation/fang/xingxi/ScrollView/19003", List, "wait 1");
+			GameHarness.Run("click UI Curtain/UI_BattleChooseLv3/chuji_button");
+			if (fight == 4)
+				Assert.Contains(GameData.GetLocalText("UI_RentHeroMain", "Leave"), GameHarness.WaitFor(GameData.GetLocalText("UI_RentHeroMain", "Leave"), 300));
+			GameHarness.WaitFor("zhizuoyici", 300);
+			GameHarness.Run("click UI Root/UI_BattleWin/jixumaoxian/zhizuoyici");
+			GameHarness.WaitFor("110101");
+		}
+		Assert.DoesNotContain(19003, HeroWrapper.GetHeroTeamID());
+		Assert.DoesNotContain(PlayerData.Heros, h => h.id == 19003);
+		GameHarness.Run("click UI Curtain/UI_BattleChooseLv3/guanbi", "wait 1", "click UI Root/UI_BattleChoose_New/fanhui/btn_fanhui");
 		GameHarness.WaitFor("liaolifanhui");
 		GameHarness.Run("click UI Root/UI_WorldMap/fanhui/liaolifanhui");
 		GameHarness.WaitFor("UI_MainUI");
-		Assert.DoesNotContain(19003, HeroWrapper.GetHeroTeamID());
 		GameHarness.Run("click " + Main + "1904/obj_btn");
-		Assert.Contains("shengyushijian_cd  \"Fights left: 4/5\"", GameHarness.WaitFor("guyongzhong_lbl"));
+		Assert.Contains("guyongzhong_lbl  \"Hired today\"", GameHarness.WaitFor("guyongzhong_lbl"));
+		// the paladin's challenge: fought and won, back on his page with the challenge's popup, his price halved
+		GameHarness.Run("click UI Root/UI_RentHeroMain/1/go/jiechuguanxi");
+		GameHarness.WaitFor("UI_RentHeroChallenge");
+		GameHarness.Run("click UI Root/UI_RentHeroChallenge/ok_btn/ok");
+		Assert.Contains("difang_wenzi  \"Wandering paladin\"", GameHarness.WaitFor("ksjg_button"));
+		GameHarness.Run("click UI Root/UI_Mercenary_Panel/ksjg_button/ksjg");
+		Assert.Contains("title  \"Victory\"", GameHarness.WaitFor("UI_PVPBattleEnd", 300));
+		GameHarness.Run("click UI Root/UI_PVPBattleEnd/jixumaoxian/zhizuoyici");
+		string page = GameHarness.WaitFor("\"Wandering paladin joins you as a mercenary.\"");
+		Assert.Contains("\"Wandering paladin joins you as a mercenary.\"", page);
+		Assert.Contains("meiguankabiaoti  \"×" + (1000 + 100 * (PlayerData.GetPlayerLv() - 1)) + "\"", page);
+		Assert.True(PlayerData.GetFlagValueEx(43));
+		GameHarness.Run("click UI Root/UI_RentHeroPassChallenge/get/get_btn", "wait 1", "click UI Root/UI_RentHeroCheck/zhiyeshuoming/guyong_zu/chakanzhengrong");
+		Assert.Contains("shengyushijian_cd  \"Fights left: 5/5\"", GameHarness.WaitFor("Fights left"));
 		GameHarness.Run("click UI Root/UI_RentHeroMain/fanhui/liaolifanhui");
 		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
 	}
