@@ -201,7 +201,20 @@ public static class Game
 			q.P.FlagSet(ArenaTopReward, q.Int("index"));
 			return reply;
 		};
-		r["/game/reward/getexpeditionreward"] = q => Once(q, "honor" + q.Int("index"));
+		// an honor tier of rob_rank_reward (its row's index), once the honor score reaches its Rank: the honor and 8% of the
+		// total (UI_ArenaRankReward; the total sent is the honor, Start.cs)
+		r["/game/reward/getexpeditionreward"] = q =>
+		{
+			JsonObject row = Tables.Rows("rob_rank_reward").ElementAtOrDefault(q.Int("index"));
+			if (row == null || q.P.Honor + (int)(q.P.Honor * 0.08f) < Tables.Int(row, "Rank"))
+				return Program.Err(1, "honor not reached");
+			J reply = Once(q, "honor" + q.Int("index"));
+			if ((int)reply["rt"] != 0)
+				return reply;
+			q.P.GiveAll(Enumerable.Range(1, 4).Select(i => Tables.Ints(row, "Reward" + i)).Where(w => w.Length > 1 && w[0] > 0));
+			q.P.FlagSet(ExpeditionReward, q.Int("index"));
+			return reply;
+		};
 		r["/game/hero/setpvplineup"] = q => { q.P.PvPLineup = q.Ints("lineup"); q.P.PvPLeader = q.Int("leader"); return Program.Ok(new J { ["Leader"] = q.P.PvPLeader }); };
 		r["/game/hero/setpvpleader"] = q => { q.P.PvPLeader = q.Int("heroindex"); return Program.Ok(); };
 
@@ -235,6 +248,8 @@ public static class Game
 	// VipConfigType: the tower's resets and resets bought, the salutes; the flag set of the best-rank rewards taken
 	public const int TowerResets = 10, TowerBought = 11;
 	const int Worships = 102, ArenaTopReward = 103;
+	// the flag set of the expedition's honor tiers taken (UI_ArenaRankReward)
+	const int ExpeditionReward = 106;
 
 	// the tower's highest floor won (its floors are the stages 300001 on), 0 before any
 	public static int TowerTop(Player p) => p.Stars.Keys.Where(id => id / 10000 == 30).DefaultIfEmpty(0).Max();

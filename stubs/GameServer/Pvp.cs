@@ -227,7 +227,10 @@ public static class Pvp
 	});
 
 	// a fight's report: the heroes' hit and skill points (index, hp, sp in hundredths) kept, the foe's too where it held;
-	// stars won move on to the next stop, with ten honor a star
+	// stars won move on to the next stop, with ten honor, a hundred gold a level of the player's and a crystal a star, and a
+	// recovery potion (the win screen's rows)
+	public const int Crystal = 52605, Potion = 50012;
+
 	static J Expedited(Req q)
 	{
 		Player me = q.P, foe = Foe(me);
@@ -243,6 +246,9 @@ public static class Pvp
 		if (stars > 0)
 		{
 			me.Honor += 10 * stars;
+			me.Give(Player.Coin, 100 * me.Level * stars);
+			me.Give(Crystal, stars);
+			me.Give(Potion, 1);
 			s_Schedule[me] = Schedule(me) + 1;
 			s_Expedition.Remove(me);
 		}

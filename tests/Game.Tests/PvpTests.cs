@@ -223,11 +223,24 @@ public class PvpTests
 		GameHarness.Run("click " + Hero + "ksjg_button/ksjg");
 		Assert.Contains("\"" + GameData.GetLocalText("UI_ExpeditionHero", "Nohero") + "\"", GameHarness.Run("tree"));
 		GameHarness.Run("click " + List, "wait 1", "click " + Hero + "PanelParen/gong/xingxi/ScrollView/10001", "click " + List, "wait 1", "click " + Hero + "ksjg_button/ksjg");
-		Assert.Contains("shuzhi  \"+30\"", GameHarness.WaitFor("UI_ExpeditionWin", 300));
+		string win = GameHarness.WaitFor("UI_ExpeditionWin", 300);
+		Assert.Contains("shuzhi  \"+30\"", win);
+		// the stop's pay: a hundred gold a level a star, a crystal a star, a recovery potion
+		Assert.Contains("shuzhi  \"+" + 300 * PlayerData.GetPlayerLv() + "\"", win);
+		Assert.Contains("shuzhi  \"+3\"", win);
+		Assert.Contains("shuzhi  \"+1\"", win);
 		GameHarness.Run("wait 3", "click UI Root/UI_ExpeditionWin/jixumaoxian/zhizuoyici");
 		string expedition = GameHarness.WaitFor("btn_pf");
 		Assert.Contains("cost3  \"1/15\"", expedition);
 		Assert.Contains("team_wenzi  \"30\"", expedition);
+		// the honor rewards: the first tier (30 honor) taken, its skulls paid
+		int skulls = ItemWrapper.GetItemCount(50009);
+		GameHarness.Run("click UI Root/UI_Expedition/youbian/gongxunjl");
+		GameHarness.WaitFor("lqjl");
+		GameHarness.Run("click UI Root/UI_ArenaRankReward/items/1/0/lqbut/lqjl", "wait 1");
+		Assert.Equal(skulls + GameData.GetAllExpeditionRankReward()[0].Reward1[1], ItemWrapper.GetItemCount(50009));
+		GameHarness.Run("click UI Root/UI_MissionDialog/get/get_btn", "wait 1", "click UI Root/UI_ArenaRankReward/back/back_btn");
+		GameHarness.WaitFor("btn_pf");
 		// the honor titles from the expedition's button: the player's honor on its row, closed again
 		GameHarness.Run("click UI Root/UI_Expedition/youbian/meiri");
 		Assert.Contains("xuetiao1_wenzi  \"" + (PlayerData.Honor + (int)(PlayerData.TotalHonor * 0.08f)) + "/", GameHarness.WaitFor("xuetiao1_wenzi"));
