@@ -230,7 +230,10 @@ public static class Pvp
 	});
 
 	// a fight's report: the heroes' hit and skill points (index, hp, sp in hundredths) kept, the foe's too where it held;
-	// stars won move on to the next stop, with ten honor a star
+	// stars won move on to the next stop, with ten honor, a hundred gold a level of the player's and a crystal a star, and a
+	// recovery potion (the win screen's rows)
+	public const int Crystal = 52605, Potion = 50012;
+
 	static J Expedited(Req q)
 	{
 		Player me = q.P, foe = Foe(me);
@@ -246,6 +249,9 @@ public static class Pvp
 		if (stars > 0)
 		{
 			me.Honor += 10 * stars;
+			me.Give(Player.Coin, 100 * me.Level * stars);
+			me.Give(Crystal, stars);
+			me.Give(Potion, 1);
 			s_Schedule[me] = Schedule(me) + 1;
 			s_Expedition.Remove(me);
 		}
@@ -275,15 +281,44 @@ public static class Pvp
 	}
 
 	// the heroes for hire: hero_info's mercenaries (identity 9) at the player's level, for gold (a thousand, a hundred more
-	// a level), five fights each (ten at the rich rate, paid double)
+	// a level), five fights each (ten at the rich rate, paid double). One of a higher tier is legendary, listed last (the
+	// client shows the last row's challenge): lengend 2, a challenge to win before hiring (UI_RentHeroMain: 1 would show
+	// the legend without one), at twice the price, which its challenge won (flag 43) halves (the client's "50% off")
+	public const int LegendPassed = 43;
+
+	static bool Legendary(JsonObject row) => Tables.Int(row, "Identity") == 9 && Tables.Int(row, "Tier") > 1;
+
 	static List<(int, J)> Mercenaries(Player p)
 	{
 		Dictionary<int, int> hired = s_Hired.TryGetValue(p, out Dictionary<int, int> h) ? h : new Dictionary<int, int>();
-		return Tables.Rows("hero_info").Where(r => Tables.Int(r, "Identity") == 9).Select(r => (Tables.Int(r, "ID"), new J
+		return Tables.Rows("hero_info").Where(r => Tables.Int(r, "Identity") == 9).OrderBy(Legendary).Select(r => (Tables.Int(r, "ID"), new J
 		{
-			["id"] = Tables.Int(r, "ID"), ["lv"] = p.Level, ["star"] = Math.Max(1, Tables.Int(r, "InitStar")), ["rare"] = 1, ["lengend"] = 0,
-			["cost"] = new[] { Player.Coin, 1000, 100 }, ["type"] = hired.TryGetValue(Tables.Int(r, "ID"), out int type) ? type : -1, ["hotpot"] = 0,
+			["id"] = Tables.Int(r, "ID"), ["lv"] = p.Level, ["star"] = Math.Max(1, Tables.Int(r, "InitStar")), ["rare"] = 1, ["lengend"] = Legendary(r) ? 2 : 0,
+			["cost"] = Legendary(r) && !p.FlagEx(LegendPassed) ? new[] { Player.Coin, 2000, 200 } : new[] { Player.Coin, 1000, 100 },
+			["type"] = hired.TryGetValue(Tables.Int(r, "ID"), out int type) ? type : -1, ["hotpot"] = 0,
 		})).ToList();
+	}
+
+	// a new day: the heroes hired and gone may be hired again (one with fights left stays hired)
+	public static void NewDay(Player p)
+	{
+		if (s_Hired.TryGetValue(p, out Dictionary<int, int> hired))
+			foreach (int id in hired.Keys.Where(id => !p.Heros.Any(h => h.id == id)).ToList())
+				hired.Remove(id);
+	}
+
+	// the legendary mercenary's challenge: the hero itself, at the player's level and its own stars, alone against the team
+	public static J LegendLineup(Req q)
+	{
+		JsonObject row = Tables.Rows("hero_info").FirstOrDefault(Legendary);
+		if (row == null)
+			return Program.Err(1, "no legendary mercenary");
+		Player legend = new Player { Name = (string)row["Name"] };
+		Hero hero = legend.NewHero(Tables.Int(row, "ID"));
+		hero.level = q.P.Level;
+		hero.Star = Math.Max(1, Tables.Int(row, "InitStar"));
+		legend.Lineup = new[] { hero.index, 0, 0, 0, 0, 0 };
+		return Program.Ok(new J { ["Lineup"] = Game.LineUps(legend, legend.Lineup), ["Leader"] = hero.index });
 	}
 
 	static J Hire(Req q)
@@ -295,6 +330,9 @@ public static class Pvp
 			return Program.Err(1, "no such hero");
 		if ((int)info["type"] != -1)
 			return Program.Err(2, "already hired");
+		// the legend, as UI_RentHeroCheck.Rent lets it be hired: its challenge won, or from VIP 6
+		if ((int)info["lengend"] > 0 && !me.FlagEx(LegendPassed) && me.VipLv < 6)
+			return Program.Err(1, "challenge not won");
 		int[] cost = (int[])info["cost"];
 		if (!me.Spend(cost[0], (type == 1 ? 2 : 1) * (cost[2] * (me.Level - 1) + cost[1])))
 			return Program.Err(4, "not enough");
@@ -303,6 +341,7 @@ public static class Pvp
 		s_Hired[me][id] = type;
 		Hero hired = me.NewHero(id);
 		hired.level = me.Level;
+		hired.Star = (int)info["star"];
 		hired.limittime = type == 1 ? 10 : 5;
 		return Program.Ok();
 	}
