@@ -37,6 +37,7 @@ public class ResourceMgr
     static IEnumerator LoadRes(IEnumerable<string> paths, Dictionary<string, Object> dict, LoadAssetBundle_Callback callback)
     {
         s_LoadAssetCorNum++;
+        bool loaded = false;
         foreach (string path in paths)
         {
             if (!s_ResDict.ContainsKey(path) && !s_StaticResDict.ContainsKey(path))
@@ -48,10 +49,13 @@ public class ResourceMgr
                     continue;
                 }
                 dict[path] = res;
+                loaded = true;
             }
         }
-        // Loading is asynchronous for the callers: the callback comes a frame later.
-        yield return null;
+        // Loading is asynchronous for the callers: the callback comes a frame later; what was all loaded before is
+        // there at once (the town loads its players' models first, so that each is made before its spawner looks again)
+        if (loaded)
+            yield return null;
         s_LoadAssetCorNum--;
         if (callback != null)
         {

@@ -238,6 +238,8 @@ public class GuildTests
 		OpenGuild();
 		Run("click " + Union + "ghdt/ghdt");
 		Assert.Contains("title  \"Wolves hall\"", GameHarness.WaitFor("UI_UnionHall"));
+		// the member walks in the guild's town, once
+		Assert.Single(Regex.Matches(Run("wait 1"), "Name  \"Cub2\""));
 		Run("click UI Root/UI_UnionHall/xiamian/obj6/jineng", "wait 1");
 		string skills = Run("click UI Root/UI_GuildSkill/skills/skill(Clone)", "click UI Root/UI_GuildSkill/save_btn", "wait 1");
 		Assert.Contains("point  \"0/1\"", skills);
