@@ -3,7 +3,9 @@
 // input PATH TEXT, wait SECONDS, quit. The game's log goes to standard error, what the screen shows to standard out.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 
@@ -183,7 +185,7 @@ public static class Program
 		}
 		// the guild town, away from the interface: its open ground, where a touch walks the player; the guild war's gate ahead
 		// on the right (a trigger, through which a touch goes on to the ground) and the place before it where the war's screen
-		// puts the player back
+		// puts the player back (aside, so that the player's figure does not stand between the camera and the gate)
 		if (path == "Prefabs/Scenes/LV_TownGuild/Scene")
 		{
 			prefab.transform.localPosition = new Vector3(0f, -5000f, 0f);
@@ -200,7 +202,7 @@ public static class Program
 			door.center = new Vector3(0f, 2f, 0f);
 			door.size = new Vector3(4f, 4f, 4f);
 			gate.AddComponent<Town_Exit>();
-			prefab.transform.Find("SceneStaticRoot/Battle2Exit").localPosition = new Vector3(4f, 0f, 6f);
+			prefab.transform.Find("SceneStaticRoot/Battle2Exit").localPosition = new Vector3(4f, 0f, 2f);
 			// the guild stages' gate on the left, where the hall's stage button walks the player (npc_info 63); back from them,
 			// the player stands where it came in
 			GameObject stages = prefab.transform.Find("Portals/Battle1").gameObject;
@@ -275,8 +277,9 @@ public static class Program
 		}
 	}
 
-	// a touch on an object of the 3D scene: at its point on the screen (its box's centre), through the camera that shows it;
-	// the widest of the interface's surfaces under the finger (the gray shade, a drag area) is pressed and released around it
+	// a touch on an object of the 3D scene: at its point on the screen (its box's centre, or where another object hides that, the
+	// part of it that shows), through the camera that shows it; the widest of the interface's surfaces under the finger (the
+	// gray shade, a drag area) is pressed and released around it
 	static void TouchScene(GameObject target)
 	{
 		BoxCollider[] boxes = target.GetComponents<BoxCollider>();
@@ -285,6 +288,7 @@ public static class Program
 		{
 			Vector3 p = camera.WorldToScreenPoint(point);
 			if (!camera.enabled || camera.GetComponents<UICamera>().Length > 0 || (camera.cullingMask & (1 << target.layer)) == 0 || p.z <= 0f || p.x < 0f || p.y < 0f || p.x > Screen.width || p.y > Screen.height) continue;
+			if (boxes.Length > 0) p = camera.WorldToScreenPoint(Shown(camera, target, boxes[0]));
 			GameObject cover = null;
 			float widest = 0f;
 			foreach (BoxCollider box in UnityEngine.Object.FindObjectsOfType<BoxCollider>())
@@ -308,6 +312,21 @@ public static class Program
 			return;
 		}
 		s_Out.WriteLine("not on screen: " + target.name);
+	}
+
+	// the box's centre, else the nearest to it of the points across the box (the top ones first) that no other collider hides
+	// from the camera (a figure that stands before it)
+	static Vector3 Shown(Camera camera, GameObject target, BoxCollider box)
+	{
+		List<Vector3> offsets = new List<Vector3>();
+		for (int i = 0; i < 27; i++) offsets.Add(new Vector3(i % 3 - 1, 1 - i / 9, i / 3 % 3 - 1) * 0.4f);
+		foreach (Vector3 offset in offsets.OrderBy(o => o.sqrMagnitude))
+		{
+			Vector3 point = target.transform.TransformPoint(box.center + Vector3.Scale(box.size, offset));
+			Ray ray = camera.ScreenPointToRay(camera.WorldToScreenPoint(point));
+			if (!Physics.Raycast(ray, out RaycastHit hit) || hit.collider.gameObject == target || hit.distance >= Vector3.Distance(ray.origin, point) - 0.01f) return point;
+		}
+		return target.transform.TransformPoint(box.center);
 	}
 
 	static bool InUI(Transform t)

@@ -307,18 +307,18 @@ public class GuildTests
 		Assert.Contains("UI_GuildBattle", stages);
 		GameHarness.Run("click UI Root/UI_GuildBattle/back");
 		Assert.Contains("UI_UnionHall", GameHarness.WaitFor(" hall\""));
-		// the gate is touched again until the walk to it has begun and ended in the war's screen
-		string war = "";
-		for (int i = 0; i < 5 && !war.Contains("ref_btn"); i++)
-		{
-			GameHarness.Run("click Scene/Portals/Battle2");
-			war = GameHarness.WaitFor("ref_btn", 15f);
-		}
-		Assert.Contains("ref_btn", war);
+		// a touch on the gate (where it shows past the other players walking the town) walks the player into it, to the war's screen
+		GameHarness.Run("click Scene/Portals/Battle2");
+		Assert.Contains("ref_btn", GameHarness.WaitFor("ref_btn", 15f));
 		Assert.DoesNotContain("bhbs", Run("click UI Root/UI_GuildWar/bhbs/ref_btn", "wait 1"));
 		UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(new List<string> { "GuildWar/UI_GuildWarDispatch" }, () => UIManager.GetGuildWarDispatch().InitUI(0, HeroWrapper.GetHeroByIndex(1).id)));
 		Assert.Contains("UI_GuildWarDispatch", Run("wait 1"));
 		Assert.DoesNotContain("UI_GuildWarDispatch", Run("click UI Root/UI_GuildWarDispatch/apply/apply_btn", "wait 1"));
+		Assert.Contains("UI_UnionMain", Run("click UI Root/UI_GuildWar/fanhui/liaolifanhui", "wait 1"));
+		Assert.Contains("UI_UnionHall", Run("click " + Union + "fanhui/btn_fanhui", "wait 1"));
+		// back in the hall, the town's main screen with it: the gate, touched again, opens the war's screen again
+		GameHarness.Run("click Scene/Portals/Battle2");
+		Assert.Contains("UI_GuildWar", GameHarness.WaitFor("UI_GuildWar", 15f));
 		Assert.Contains("UI_UnionMain", Run("click UI Root/UI_GuildWar/fanhui/liaolifanhui", "wait 1"));
 		Assert.Contains("UI_UnionHall", Run("click " + Union + "fanhui/btn_fanhui", "wait 1"));
 		LeaveHall();
