@@ -133,8 +133,7 @@ public class ItemTests
 
 		Assert.Contains("52001  [button]", Run("click UI Root/UI_BackpackList/items/58001"));
 		Run("click UI Root/UI_PlayerHead/qianghuabutton/anniulv");
-		Until(() => Count(52001) == souls + 10);
-		Assert.Contains("\"X10\"", GameHarness.Run("tree"));
+		Assert.Contains("\"X10\"", GameHarness.WaitFor("\"X10\""));
 		Assert.Equal(souls + 10, Count(52001));
 		Assert.Equal(0, Count(58001));
 
