@@ -99,6 +99,10 @@ public class GuildTests
 	{
 		ToMainScreen();
 		ToStages();
+		// the stages' rules popup ("?"): its title
+		Run("click UI Root/UI_GuildBattle/gonghui/des_btn");
+		Assert.Contains("jingjiecaipui_wenzi  \"Guild stages\"", GameHarness.WaitFor("UI_GameIntroduction"));
+		Run("click UI Root/UI_GameIntroduction/guanbi");
 		if (StageHours) Run("click UI Root/UI_GuildBattle/fuben/ScrollView/item0");
 		else UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(UI_UnionBattleMap.GetResName(), () =>
 		{
