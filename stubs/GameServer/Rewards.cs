@@ -75,9 +75,10 @@ public static class Rewards
 		p.VipCounts.Remove(102);
 		if (dayBefore && Pvp.Ladder.Contains(p))
 			Game.ArenaMail(p);
-		// the tavern's free bronze calls and VIP gold calls, the shops' refreshes and the tower's resets, of the day
+		// the tavern's free bronze calls and VIP gold calls, the shops' refreshes, the tower's resets, and the stamina, skill
+		// points, arena tries, gold exchanges and robbery target changes bought (VipConfigType 1-3, 8, 9), of the day
 		p.FreeTimes = 0;
-		foreach (int k in new[] { 4, 5, 6, 7, 29, 109, Game.TowerResets, Game.TowerBought })
+		foreach (int k in new[] { 1, 2, 3, 8, 9, 4, 5, 6, 7, 29, 109, Game.TowerResets, Game.TowerBought })
 			p.VipCounts.Remove(k);
 		// the drift bottles of the day (drift_bottle_info DailyLimit): the islands' back on them, the expedition's to open
 		// again; the plunder map's refreshes of the day
