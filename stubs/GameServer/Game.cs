@@ -191,30 +191,12 @@ public static class Game
 		{
 			if (!q.Has("index"))
 				return Program.Ok(new J { ["CurPvEPower"] = q.P.CurPower() });
-			JsonObject row = Tables.Rows("arena_rank_reward").ElementAtOrDefault(q.Int("index"));
-			if (row == null || Pvp.TopRank(q.P) > Tables.Int(row, "PlayerRank"))
-				return Program.Err(1, "rank not reached");
-			J reply = Once(q, "rankreward" + q.Int("index"));
-			if ((int)reply["rt"] != 0)
-				return reply;
-			q.P.GiveAll(Enumerable.Range(1, 4).Select(i => Tables.Ints(row, "Reward" + i)).Where(w => w.Length > 1 && w[0] > 0));
-			q.P.FlagSet(ArenaTopReward, q.Int("index"));
-			return reply;
+			return Tier(q, "arena_rank_reward", row => Pvp.TopRank(q.P) <= Tables.Int(row, "PlayerRank"), "rankreward", ArenaTopReward);
 		};
 		// an honor tier of rob_rank_reward (its row's index), once the honor score reaches its Rank: the honor and 8% of the
 		// total (UI_ArenaRankReward; the total sent is the honor, Start.cs)
 		r["/game/reward/getexpeditionreward"] = q =>
-		{
-			JsonObject row = Tables.Rows("rob_rank_reward").ElementAtOrDefault(q.Int("index"));
-			if (row == null || q.P.Honor + (int)(q.P.Honor * 0.08f) < Tables.Int(row, "Rank"))
-				return Program.Err(1, "honor not reached");
-			J reply = Once(q, "honor" + q.Int("index"));
-			if ((int)reply["rt"] != 0)
-				return reply;
-			q.P.GiveAll(Enumerable.Range(1, 4).Select(i => Tables.Ints(row, "Reward" + i)).Where(w => w.Length > 1 && w[0] > 0));
-			q.P.FlagSet(ExpeditionReward, q.Int("index"));
-			return reply;
-		};
+			Tier(q, "rob_rank_reward", row => q.P.Honor + (int)(q.P.Honor * 0.08f) >= Tables.Int(row, "Rank"), "honor", ExpeditionReward);
 		r["/game/hero/setpvplineup"] = q => { q.P.PvPLineup = q.Ints("lineup"); q.P.PvPLeader = q.Int("leader"); return Program.Ok(new J { ["Leader"] = q.P.PvPLeader }); };
 		r["/game/hero/setpvpleader"] = q => { q.P.PvPLeader = q.Int("heroindex"); return Program.Ok(); };
 
@@ -317,6 +299,20 @@ public static class Game
 
 	// VipConfigType.TreatHero, and the count the client keeps of the first aids used free (UI_RobGoldFormationAttack)
 	const int TreatHero = 28, FreeHeals = 107;
+	// a reward tier of a table (its row's index, Reward1..4), once, when reached; kept in the flag set given
+	static J Tier(Req q, string table, Func<JsonObject, bool> reached, string once, int flag)
+	{
+		JsonObject row = Tables.Rows(table).ElementAtOrDefault(q.Int("index"));
+		if (row == null || !reached(row))
+			return Program.Err(1, "not reached");
+		J reply = Once(q, once + q.Int("index"));
+		if ((int)reply["rt"] != 0)
+			return reply;
+		q.P.GiveAll(Enumerable.Range(1, 4).Select(i => Tables.Ints(row, "Reward" + i)).Where(w => w.Length > 1 && w[0] > 0));
+		q.P.FlagSet(flag, q.Int("index"));
+		return reply;
+	}
+
 	// VipConfigType.AlchemyTimes: the alchemist's exchange of diamonds for gold (Shops.Alchemy)
 	const int Alchemy = 8;
 
