@@ -28,12 +28,28 @@ public class UICamera : MonoBehaviour
 	}
 
 	// what lies topmost at go's place: a collider laid over go in a panel of its own inside it (a guide's copy of a button,
-	// the one thing that its blocker lets a touch through to), else go
+	// the one thing that its blocker lets a touch through to), else the topmost collider on go's layer covering the whole
+	// screen (640 high) and go's place in a panel drawn above go's (a later dialog's shade), else go
 	static GameObject Topmost(GameObject go)
 	{
 		foreach (Collider top in go.GetComponentsInChildren<Collider>())
 			for (Transform t = top.transform; t != go.transform; t = t.parent)
 				if (t.GetComponents<UIPanel>().Length > 0 && top.transform.position == go.transform.position) return top.gameObject;
-		return go;
+		GameObject shade = go;
+		foreach (BoxCollider box in Object.FindObjectsOfType<BoxCollider>())
+		{
+			Vector3 p = box.transform.InverseTransformPoint(go.transform.position) - box.center;
+			if (box.enabled && box.gameObject.layer == go.layer && box.size.y >= 640f && box.size.x >= 640f * Screen.width / Screen.height
+				&& Mathf.Abs(p.x) <= box.size.x / 2f && Mathf.Abs(p.y) <= box.size.y / 2f && Depth(box.gameObject) > Depth(shade)) shade = box.gameObject;
+		}
+		return shade;
+	}
+
+	// the depth of the panel that go is drawn in
+	static int Depth(GameObject go)
+	{
+		for (Transform t = go.transform; t != null; t = t.parent)
+			foreach (UIPanel panel in t.GetComponents<UIPanel>()) return panel.depth;
+		return int.MinValue;
 	}
 }

@@ -171,6 +171,16 @@ public class CampaignTests
 		GameHarness.Run("wait 2", "click UI Curtain/UI_MopUpResult/close", "wait 1");
 		FullStamina();
 
+		// out of stamina (as the client reads it) with a stamina potion, the fight button opens the potions' screen; its
+		// shade lies over the stage detail, so a touch on the detail's close button closes the potions' screen only
+		int power = PlayerData.PvEPower;
+		PlayerData.PvEPower = 0;
+		Assert.Contains("UI_AddManual", GameHarness.Run("click UI Curtain/UI_BattleChooseLv3/chuji_button", "wait 1", "tree"));
+		string shut = GameHarness.Run("click UI Curtain/UI_BattleChooseLv3/guanbi", "wait 1", "tree");
+		PlayerData.PvEPower = power;
+		Assert.DoesNotContain("UI_AddManual", shut);
+		Assert.Contains("meiguankabiaoti  \"" + StageWrapper.FindStage(110101).StageName + "\"", shut);
+
 		// back to the main screen: the gold of the fight, the chest and the sweeps on it
 		GameHarness.Run("click UI Curtain/UI_BattleChooseLv3/guanbi", "wait 1", "click " + Choose + "fanhui/btn_fanhui");
 		GameHarness.WaitFor("liaolifanhui");

@@ -136,7 +136,7 @@ public class GuildTests
 		int diamonds = PlayerData.Diamond;
 		Run("click UI Curtain/UI_GuildDamageRankList/chongwu/chongwu4", "wait 1", "click UI Curtain/UI_GuildDamageRankList/wodepaiming/zhuangbei1/zhuangbei4_icon", "wait 1");
 		Assert.Equal(diamonds + 200, PlayerData.Diamond);
-		Run("click UI Curtain/UI_GuildDamageRankList/back");
+		Run("click UI Root/UI_MissionDialog/get/get_btn", "click UI Curtain/UI_GuildDamageRankList/back");
 		UI_GuildPassTimeRankList.OpenGuildPassTimeRankList(600100);
 		Assert.Contains("gonghuiming  \"Bears\"", Run("wait 1"));
 		Run("click UI Curtain/UI_GuildPassTimeRankList/back");

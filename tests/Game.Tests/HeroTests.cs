@@ -286,13 +286,14 @@ public class HeroJobTests
 		if (PlayerData.Diamond < diamonds)
 		{
 			Assert.Contains(Text("UI_ConfirmDialog", "insufficientDiamon"), recast);
-			Run("click UI Curtain/UI_ConfirmDialogModel1/cancel_btn/cancel", "click UI Root/UI_Recast/guanbi", "click " + Power + "info/guanbi");
+			Run("click UI Curtain/UI_ConfirmDialogModel1/cancel_btn/cancel", "click UI Root/UI_Recast/guanbi");
 		}
 		else
 		{
 			Run("click " + Ok, "wait 4");
 			Assert.Equal((born, steel + 2), (Sword.id, ItemWrapper.GetItemCount(54002)));
 		}
+		Run("click " + Power + "info/guanbi");
 		Back();
 	}
 
@@ -407,7 +408,7 @@ public class HeroJobTests
 		Run("click UI Root/UI_HeroUpanishads/huadongtiao/ScrollView/1401/jainglianniu/jiangli_btn");
 		Until(() => PlayerData.Diamond > diamonds);
 		Assert.Equal((diamonds + 20, true), (PlayerData.Diamond, PlayerData.GetFlagByKeyAndId(124, 1401)));
-		Run("click UI Root/UI_HeroUpanishads/bg/guanbi", "click " + Change + "btn/kjxz_w", "wait 1", "click " + Ok);
+		Run("click UI Root/UI_MissionDialog/get/get_btn", "click UI Root/UI_HeroUpanishads/bg/guanbi", "click " + Change + "btn/kjxz_w", "wait 1", "click " + Ok);
 		Until(() => Hero.Badge[1][0] == 0);
 		Run("click " + Change + "back/back_btn", "click UI Root/UI_HeroBadgeInfo/fanhui/liaolifanhui");
 		AtHome("UI Root/UI_BadgeHeros/back");

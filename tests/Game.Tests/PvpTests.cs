@@ -77,6 +77,15 @@ public class PvpTests
 		return reply;
 	}
 
+	// the robbery's map from the main screen, once the loading screen over it has gone (its bar full)
+	static string ToRobbery()
+	{
+		GameHarness.Run("click " + Main + "1902/obj_btn");
+		string tree = GameHarness.WaitFor("btn_pf");
+		for (int i = 0; i < 20 && tree.Contains("UI_Loading"); i++) tree = GameHarness.Run("wait 0.5", "tree");
+		return tree;
+	}
+
 	// gold robbery: the islands around the player's, robots at its level; the first spied on and attacked, first with no
 	// hero in the team (the client's message), then with the main hero; the fight's gold, award and exploit on the end
 	// screen and on the robbery's map
@@ -86,8 +95,7 @@ public class PvpTests
 		const string Attack = "UI Root/UI_RobGoldFormationAttack/", List = Attack + "UI_Formation_AttackRobGold/anniu/tiaozhangannoiu/anniu/zhengxinganniu_bg";
 		CampaignTests.ToMainScreen();
 		int gold = PlayerData.Coin;
-		GameHarness.Run("click " + Main + "1902/obj_btn");
-		Assert.Contains("zdcost  \"LV.", GameHarness.WaitFor("btn_pf"));
+		Assert.Contains("zdcost  \"LV.", ToRobbery());
 		// the first island's gold to take (a hundred a level of the player's, who may have levelled up by now), a tenth of it exploit
 		int take = UI_RobGold.s_RobGoldInfo.Targets[0].Coins, jade = UI_RobGold.s_RobGoldInfo.Targets[0].Jade;
 		Assert.Equal(100 * PlayerData.GetPlayerLv(), take);
@@ -334,8 +342,7 @@ public class PvpTests
 			GameHarness.Run("wait 2", "click UI Root/UI_CannonInfo/fanhui/btn_fanhui", "wait 2", "click UI Root/UI_Expedition/fanhui/btn_fanhui", "wait 2", "click UI Root/UI_WorldMap/fanhui/liaolifanhui");
 			GameHarness.WaitFor("UI_MainUI");
 		}
-		GameHarness.Run("click " + Main + "1902/obj_btn");
-		GameHarness.WaitFor("btn_pf");
+		ToRobbery();
 		GameHarness.Run("click UI Curtain/uiParent/shangzhenbutton/chengbao");
 		GameHarness.WaitFor("fangyukeji");
 		GameHarness.Run("click " + Def + "bottom1/fangyu");

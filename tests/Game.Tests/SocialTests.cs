@@ -179,8 +179,9 @@ public class SocialTests
 		Assert.Contains("num  \"X500\"", GameHarness.Run("click " + Notice + "btn/kown_btn", "wait 2", "tree"));
 		Assert.Equal(coin + 500, PlayerData.Coin);
 		Assert.DoesNotContain("kown_btn", GameHarness.Run("click UI Root/UI_MissionDialog/get/get_btn", "wait 1", "tree"));
-		// the events' page that the notice's closing opens the first time is closed too
-		GameHarness.Run("click " + Notice + "back", "wait 1", "click UI Root/UI_BigEvent/X", "wait 1");
+		// the events' page that the notice's closing opens the first time is closed too, and the new hero it brings (by its
+		// shade, which does not keep it from coming again)
+		GameHarness.Run("click " + Notice + "back", "wait 1", "click UI Root/UI_BigEvent/X", "wait 1", "click UI Root/UI_NewHero/grayObj", "wait 1");
 		Assert.DoesNotContain("UI_BigEvent", GameHarness.Run("tree"));
 		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
 	}
