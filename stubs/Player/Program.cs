@@ -35,7 +35,8 @@ public static class Program
 	}
 
 	// what the scene of that name holds: the login scene, the start object; the loading, opening and battle scenes, their script;
-	// a town (or the world boss's lair, a town too), its main camera and its scene script under the interface root, and the curtain
+	// a town (or the world boss's lair, a town too), its main camera and its scene script, the interface root with the root of the
+	// names over the figures (the player's revive time in the lair is put there before the town's NPCs are made), and the curtain
 	public static void LoadScene(string name)
 	{
 		if (name == "LV_Login")
@@ -64,7 +65,7 @@ public static class Program
 		}
 		if (name.StartsWith("LV_Town") || name == "LV_Battle_boss")
 		{
-			UIRoot();
+			new GameObject("ScenePlayerNames").transform.parent = UIRoot().transform;
 			UIRoot("UI Curtain");
 			new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
 			new GameObject(name).AddComponent<Town_SceneCtrl>();

@@ -410,6 +410,8 @@ public class PvpTests
 			GameHarness.WaitFor("map_01");
 			GameHarness.Run("click worldmap/map_01/WorldBoss");
 			Assert.Contains("cost1  \"1/1\"", GameHarness.WaitFor("cost1  \"1/1\""));
+			// the player's label in the lair, where its revive time shows (empty while it is up)
+			Assert.Contains("UI_NpcName-Player", GameHarness.Run("tree"));
 			// the main hero taken off the boss team: the attack gives the client's message; then put back
 			const string Team = "UI Curtain/UI_Formation_AttackWorldBoss/UI_HeroFormation/", Set = "click UI Root/UI_WorldBoss/arouseten/arouseten_btn";
 			GameHarness.Run(Set, "wait 2", "click " + Team + "fang/xingxi/ScrollView/10001", "wait 1", "click " + Team + "fanhui/btn_fanhui", "wait 1", "click UI Root/UI_WorldBoss/fuhuo_bouttom/chuji/ksjg");
