@@ -29,7 +29,9 @@ public static class Program
 		{
 			// while no command comes, frames go on at their pace, so replies and timers come in
 			if (!lines.TryTake(out string line, (int)(Frame * 1000))) { FrameLoop.Run(Frame); continue; }
-			Command(line.Trim());
+			// what a touch sets off runs in the engine's frame: an exception there is logged, and the frames go on
+			try { Command(line.Trim()); }
+			catch (Exception e) { Console.Error.WriteLine("Exception: " + e); }
 			FrameLoop.Run(3 * Frame);
 		}
 	}
@@ -96,13 +98,13 @@ public static class Program
 			camera.localPosition = new Vector3(-80f, 30f, 30f);
 			camera.localEulerAngles = new Vector3(25.5f, 90f, 0f);
 			prefab.transform.Find("CameraTarget").localPosition = new Vector3(0f, 0f, 7f);
-			BattleGround_PointsMgr ground = prefab.GetComponent<BattleGround_PointsMgr>();
+			BattleGround_PointsMgr ground = prefab.AddComponent<BattleGround_PointsMgr>();
 			ground.CsPositionsInfo = new Battle_PositionsInfo[12];
 			for (int i = 0; i < 12; i++)
 			{
 				Transform place = prefab.transform.Find("Place" + i);
 				place.localPosition = new Vector3((i % 3 - 1) * 8f, 0f, (i < 6 ? 40f : 20f) + (i % 6 < 3 ? 0f : 10f) * (i < 6 ? 1 : -1));
-				ground.CsPositionsInfo[i] = place.GetComponent<Battle_PositionsInfo>();
+				ground.CsPositionsInfo[i] = place.gameObject.AddComponent<Battle_PositionsInfo>();
 				ground.CsPositionsInfo[i].Positions = Points(place, 15);
 			}
 		}
@@ -120,7 +122,7 @@ public static class Program
 		}
 		if (path.StartsWith("Prefabs/Characters/") || path.StartsWith("Prefabs/Cannons/"))
 		{
-			prefab.GetComponent<BattleHero_PointsInfo>().PointsArray = Points(prefab.transform, 8, "Point_HP");
+			prefab.AddComponent<BattleHero_PointsInfo>().PointsArray = Points(prefab.transform, 8, "Point_HP");
 			BoxCollider body = prefab.GetComponent<BoxCollider>();
 			body.center = new Vector3(0f, 3f, 0f);
 			body.size = new Vector3(3f, 6f, 3f);
@@ -128,7 +130,17 @@ public static class Program
 			prefab.isPlaceholder = false;
 		}
 		if (path.StartsWith("Prefabs/UI/Battle/FloatLabel_"))
-			prefab.GetComponent<BattleUI_FloatLabel>().CsUiLabels = new[] { prefab.transform.Find("Label1").GetComponent<UILabel>() };
+			prefab.AddComponent<BattleUI_FloatLabel>().CsUiLabels = new[] { prefab.transform.Find("Label1").GetComponent<UILabel>() };
+		// the level-up overlay (the gold exchange's too): its root holds no animation (the game adds its own), its children are
+		// made as the game looks them up
+		if (path == "Prefabs/UI/Equipment/UI_EquipLvUpAim")
+		{
+			prefab.transform.Find("cuizidonghua");
+			prefab.isPlaceholder = false;
+		}
+		// a hero's info bar, its script
+		if (path == "Prefabs/UI/Battle/HeroInfoBar")
+			prefab.AddComponent<BattleUI_HeroInfoBar>();
 		// the arena's tower, far above the town, at half size: its camera (placed by the arena's screen) looks at it from the
 		// front; its top holds the first three places (the second and third where the camera stops for them, the first above),
 		// the segment copied down it a place on either side, the three just above a player below the tenth where the camera
@@ -167,10 +179,13 @@ public static class Program
 			prefab.transform.Find("items/ScrollView/item").localPosition = new Vector3(0f, 182f, 0f);
 			prefab.transform.Find("items/ScrollView/pos2").localPosition = new Vector3(0f, 62f, 0f);
 		}
-		// the story's root: its interface root holds the story's camera, and the story's interface (UI_Story) once the
-		// story makes it
+		// the story's root, its script: its interface root holds the story's camera, and the story's interface (UI_Story) once
+		// the story makes it
 		if (path == "Prefabs/UI/Story/StoryRoot")
+		{
+			prefab.AddComponent<Story_Ctrl>();
 			prefab.transform.Find("StoryUIRoot/Camera").parent.gameObject.isPlaceholder = false;
+		}
 		// a new function's opening animation, its script
 		if (path == "Prefabs/UI/Common/UI_NewFuncOpenAnim")
 			prefab.AddComponent<UI_UnlockNewFunc>();
@@ -215,11 +230,12 @@ public static class Program
 			stages.AddComponent<Town_Exit>();
 			prefab.transform.Find("SceneStaticRoot/BattleExit").localPosition = Vector3.zero;
 		}
-		// the skill preview's stage: its heroes' root with its twelve places, none taken (the preview puts its heroes in), and
-		// the heroes' info bars and floating numbers, as the battle scene's
+		// the skill preview's stage: its script, its heroes' root with its twelve places, none taken (the preview puts its heroes
+		// in), and the heroes' info bars and floating numbers, as the battle scene's
 		if (path == "Prefabs/UI/Battle/SkillPreview/SkillPreview")
 		{
-			prefab.transform.Find("Battle_Local_326/Heros").GetComponent<Battle_HerosMgr>().Heros = new System.Collections.Generic.List<Transform>(new Transform[12]);
+			prefab.transform.Find("Battle_Local_326").gameObject.AddComponent<BattleTest_DispManager>();
+			prefab.transform.Find("Battle_Local_326/Heros").gameObject.AddComponent<Battle_HerosMgr>().Heros = new System.Collections.Generic.List<Transform>(new Transform[12]);
 			prefab.transform.Find("BattleUI").gameObject.AddComponent<BattleUI_HeroInfoBarMgr>();
 			prefab.transform.Find("BattleUI").gameObject.AddComponent<BattleUI_FloatLabelMgr>();
 		}

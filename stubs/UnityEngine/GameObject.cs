@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: GameObject (a node of the object tree holding components; active state, messages, placeholders).
+// Stand-in for the Unity engine: GameObject (a node of the object tree holding components; active state, messages, placeholders:
+// on one, GetComponent adds a missing engine or kit component, never a script of the game).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -78,9 +79,12 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			Component c = GetComponentNoAdd(type);
-			if (c == null && isPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface) c = AddComponent(type);
+			if (c == null && isPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface && !IsGameScript(type)) c = AddComponent(type);
 			return c;
 		}
+		// a script of the game (its own assembly) is never made up on a placeholder: the game asks for one to learn what an
+		// object is (none there: null, as in the engine); the host adds those that a prefab holds
+		static bool IsGameScript(Type type) => type.Assembly.GetName().Name == "Game";
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 		public T[] GetComponents<T>() => Collect<T>(typeof(T), false, false).ToArray();
 		public Component GetComponentInChildren(Type type)
