@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: the legacy Animation component and its states and clips. Nothing moves: a
 // state started with Play/CrossFade is recorded as playing until Stop, and the values set on states hold.
-// Models are placeholders without their clips, so on a placeholder object a clip asked for by name is added blank.
+// Models are placeholders without their clips, so on a placeholder object a clip asked for by name is added blank; so
+// too on an animation given a clip that did not load (the game's clips are not shipped).
 using System.Collections;
 using System.Collections.Generic;
 
@@ -8,7 +9,8 @@ namespace UnityEngine
 {
 	public class Animation : Behaviour, IEnumerable
 	{
-		// stand-in only: the model's clips are not shipped, so a clip asked for by name is added blank (as on a placeholder)
+		// stand-in only: the model's clips are not shipped (or the clip given did not load), so a clip asked for by name is
+		// added blank (as on a placeholder)
 		public bool clipsNotShipped;
 		public bool playAutomatically = true;
 		public WrapMode wrapMode;
@@ -18,7 +20,8 @@ namespace UnityEngine
 		public AnimationClip clip
 		{
 			get { if (m_Clip == null && gameObject.isPlaceholder) m_Clip = new AnimationClip { name = gameObject.name }; return m_Clip; }
-			set { m_Clip = value; }
+			// a clip that did not load is a blank one (as on a placeholder)
+			set { m_Clip = value ?? new AnimationClip { name = gameObject.name }; clipsNotShipped |= value == null; }
 		}
 
 		public AnimationState this[string name]
