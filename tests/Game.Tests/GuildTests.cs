@@ -324,6 +324,9 @@ public class GuildTests
 		Assert.Contains("UI_GuildBattle", stages);
 		GameHarness.Run("click UI Root/UI_GuildBattle/back");
 		Assert.Contains("UI_UnionHall", GameHarness.WaitFor(" hall\""));
+		// a touch on another member walking the town opens their card
+		Assert.Contains("name_lbl  \"Cub2\"", Run("click Character/OtherPlayers/Archer"));
+		Run("click UI Root/UI_EchoChromeAddFriend/guanbi");
 		// a touch on the gate (where it shows past the other players walking the town) walks the player into it, to the war's screen
 		GameHarness.Run("click Scene/Portals/Battle2");
 		Assert.Contains("ref_btn", GameHarness.WaitFor("ref_btn", 15f));
