@@ -28,8 +28,8 @@ public class UICamera : MonoBehaviour
 	}
 
 	// what lies topmost at go's place: a collider laid over go in a panel of its own inside it (a guide's copy of a button,
-	// the one thing that its blocker lets a touch through to), else the topmost collider on go's layer covering the whole
-	// screen (640 high) and go's place in a panel drawn above go's (a later dialog's shade), else go
+	// the one thing that its blocker lets a touch through to), else the topmost collider covering the whole screen (640
+	// high) and go's place drawn above go (a later dialog's shade, a guide's blocker), whatever its layer, else go
 	static GameObject Topmost(GameObject go)
 	{
 		foreach (Collider top in go.GetComponentsInChildren<Collider>())
@@ -39,10 +39,36 @@ public class UICamera : MonoBehaviour
 		foreach (BoxCollider box in Object.FindObjectsOfType<BoxCollider>())
 		{
 			Vector3 p = box.transform.InverseTransformPoint(go.transform.position) - box.center;
-			if (box.enabled && box.gameObject.layer == go.layer && box.size.y >= 640f && box.size.x >= 640f * Screen.width / Screen.height
-				&& Mathf.Abs(p.x) <= box.size.x / 2f && Mathf.Abs(p.y) <= box.size.y / 2f && Depth(box.gameObject) > Depth(shade)) shade = box.gameObject;
+			if (box.enabled && box.size.y >= 640f && box.size.x >= 640f * Screen.width / Screen.height
+				&& Mathf.Abs(p.x) <= box.size.x / 2f && Mathf.Abs(p.y) <= box.size.y / 2f && Above(box.gameObject, shade)) shade = box.gameObject;
 		}
 		return shade;
+	}
+
+	// whether a is drawn above b, as NGUI lets a touch through its cameras: by a higher camera (the highest UI camera that
+	// sees its layer), else in a panel drawn above
+	static bool Above(GameObject a, GameObject b)
+	{
+		float ca = CameraDepth(a), cb = CameraDepth(b);
+		return ca != cb ? ca > cb : Depth(a) > Depth(b);
+	}
+
+	// the depth of the UI camera that draws go: the highest that sees its layer; an object on the Default layer (a new
+	// object, or a placeholder prefab's, whose layer is not shipped) is drawn as its nearest parent on another layer, else
+	// by its root's camera
+	static float CameraDepth(GameObject go)
+	{
+		Transform t = go.transform;
+		while (t.gameObject.layer == 0 && t.parent != null) t = t.parent;
+		float depth = float.MinValue, own = float.MinValue;
+		foreach (UICamera ui in Object.FindObjectsOfType<UICamera>())
+		{
+			Camera c = ui.GetComponent<Camera>();
+			if (!c.enabled) continue;
+			if ((c.cullingMask & (1 << t.gameObject.layer)) != 0) depth = Mathf.Max(depth, c.depth);
+			if (t.gameObject.layer == 0 && ui.transform.parent == t) own = c.depth;
+		}
+		return own != float.MinValue ? own : depth;
 	}
 
 	// the depth of the panel that go is drawn in

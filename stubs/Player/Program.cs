@@ -65,7 +65,11 @@ public static class Program
 		if (name.StartsWith("LV_Town") || name == "LV_Battle_boss")
 		{
 			UIRoot();
-			UIRoot("UI Curtain");
+			// the curtain's camera draws the Curtain layer (and the formation's hero list, moved to the ShaderMask layer over
+			// the curtain's screens), above the interface's
+			Camera curtain = UIRoot("UI Curtain").GetComponentInChildren<Camera>();
+			curtain.cullingMask = 1 << (int)UICommon.UILayerName.Curtain | 1 << RenderLayer.ShaderMask;
+			curtain.depth = 1f;
 			new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
 			new GameObject(name).AddComponent<Town_SceneCtrl>();
 		}

@@ -8,11 +8,11 @@ public class AccountTests
 	const string Login = "UI Root/UI_GameLogin/denglujiemian/";
 	const string Create = "UI Root/UI_CreateCharacter2/";
 
-	// frames until the screen shows what is asked (the tree printed), or 30 seconds of game time
+	// frames until the screen shows what is asked (the tree printed) with no loading screen over it, or 30 seconds of game time
 	static string WaitUntil(System.Func<string, bool> done)
 	{
 		string tree = GameHarness.Run("tree");
-		for (int i = 0; i < 60 && !done(tree); i++)
+		for (int i = 0; i < 60 && (!done(tree) || tree.Contains("UI_Loading")); i++)
 		{
 			FrameLoop.Run(0.5f);
 			tree = GameHarness.Run("tree");

@@ -194,7 +194,8 @@ public class HeroJobTests
 		Won(210101);
 		Run("click " + Page + "UI_HeroRareUp/liaoli/zuobiao/51011");
 		Assert.Contains("ok_lbl  " + Text("UI_FoodLv3", "eat"), Run("click UI Root/UI_FoodLv4/foodLv4/icon_penren/icon_penren", "wait 2"));
-		Run("click UI Root/UI_FoodLv3/foodLv3/back");
+		// the cooking screen, on the Curtain layer, lies over the food offered: its shade closes it first
+		Run("click UI Root/UI_FoodLv4/grayObj", "click UI Root/UI_FoodLv3/foodLv3/back");
 		Back();
 	}
 
