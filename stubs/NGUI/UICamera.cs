@@ -29,8 +29,10 @@ public class UICamera : MonoBehaviour
 
 	// what lies topmost at go's place: a collider laid over go in a panel of its own inside it (a guide's copy of a button,
 	// the one thing that its blocker lets a touch through to), else the topmost collider covering the whole screen (640
-	// high) and go's place drawn above go (a later dialog's shade, a guide's blocker), whatever its layer, else go
-	static GameObject Topmost(GameObject go)
+	// high) and go's place drawn above go (a later dialog's shade, a guide's blocker), whatever its layer, else go (a guide's
+	// copy, sized through the UI camera, which projects no UI point here, comes out infinite: no cover)
+	// (stand-in only, public for the host's touch on the 3D scene)
+	public static GameObject Topmost(GameObject go)
 	{
 		foreach (Collider top in go.GetComponentsInChildren<Collider>())
 			for (Transform t = top.transform; t != go.transform; t = t.parent)
@@ -39,7 +41,7 @@ public class UICamera : MonoBehaviour
 		foreach (BoxCollider box in Object.FindObjectsOfType<BoxCollider>())
 		{
 			Vector3 p = box.transform.InverseTransformPoint(go.transform.position) - box.center;
-			if (box.enabled && box.size.y >= 640f && box.size.x >= 640f * Screen.width / Screen.height
+			if (box.enabled && box.size.y >= 640f && box.size.x >= 640f * Screen.width / Screen.height && !float.IsInfinity(box.size.x)
 				&& Mathf.Abs(p.x) <= box.size.x / 2f && Mathf.Abs(p.y) <= box.size.y / 2f && Above(box.gameObject, shade)) shade = box.gameObject;
 		}
 		return shade;

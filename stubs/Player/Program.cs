@@ -256,8 +256,7 @@ public static class Program
 				break;
 			case "click":
 				GameObject target = Find(rest);
-				// (the curtain's objects are the interface's too, over it)
-				if (target != null && !InUI(target.transform) && !rest.StartsWith("UI Curtain/") && target.GetComponents<Collider>().Length > 0) TouchScene(target);
+				if (target != null && !InUI(target.transform) && target.GetComponents<Collider>().Length > 0) TouchScene(target);
 				else if (target != null) UICamera.Touch(target);
 				break;
 			case "input":
@@ -283,7 +282,8 @@ public static class Program
 
 	// a touch on an object of the 3D scene: at its point on the screen (its box's centre, or where another object hides that, the
 	// part of it that shows), through the camera that shows it; the widest of the interface's surfaces under the finger (the
-	// gray shade, a drag area) is pressed and released around it
+	// gray shade, a drag area), or a full-screen one drawn above it (a dialog's shade, a guide's blocker), is pressed and
+	// released around it (a guide's copy of a button, sized through the UI camera, which projects no UI point here, is none)
 	static void TouchScene(GameObject target)
 	{
 		BoxCollider[] boxes = target.GetComponents<BoxCollider>();
@@ -297,7 +297,7 @@ public static class Program
 			float widest = 0f;
 			foreach (BoxCollider box in UnityEngine.Object.FindObjectsOfType<BoxCollider>())
 			{
-				if (!box.enabled || !box.gameObject.activeInHierarchy || !InUI(box.transform)) continue;
+				if (!box.enabled || !box.gameObject.activeInHierarchy || !InUI(box.transform) || float.IsInfinity(box.size.x)) continue;
 				Vector3 a = box.transform.TransformPoint(box.center - box.size * 0.5f), b = box.transform.TransformPoint(box.center + box.size * 0.5f);
 				float x = p.x - Screen.width / 2f, y = p.y - Screen.height / 2f;
 				if (x >= Mathf.Min(a.x, b.x) && x <= Mathf.Max(a.x, b.x) && y >= Mathf.Min(a.y, b.y) && y <= Mathf.Max(a.y, b.y) && Mathf.Abs(b.x - a.x) > widest)
@@ -307,6 +307,7 @@ public static class Program
 				}
 			}
 			// what the interface's camera finds under the finger: the cover, or none (then the scene takes the touch)
+			if (cover != null) cover = UICamera.Topmost(cover);
 			UICamera.lastHit = new RaycastHit { collider = cover != null ? cover.GetComponent<BoxCollider>() : null };
 			if (cover != null) cover.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 			EasyTouch.Touch(new Vector2(p.x, p.y), () =>
@@ -333,10 +334,11 @@ public static class Program
 		return target.transform.TransformPoint(box.center);
 	}
 
+	// the interface's objects: under its root, or its curtain's, over it
 	static bool InUI(Transform t)
 	{
 		while (t.parent != null) t = t.parent;
-		return t.name == "UI Root";
+		return t.name == "UI Root" || t.name == "UI Curtain";
 	}
 
 	// an active object by its path from a root, as tree prints it (children are looked at, never made); where siblings

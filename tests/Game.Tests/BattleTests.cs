@@ -142,7 +142,9 @@ public class CampaignTests
 		Assert.Contains("\"X3\"", GameHarness.WaitFor("xingshu"));
 		GameHarness.Run("click " + Choose + "xingshu/0/xiang_b");
 		Assert.Contains("num  \"X500\"", GameHarness.WaitFor("UI_MissionDialog"));
-		GameHarness.Run("wait 1", "click UI Root/UI_MissionDialog/get/get_btn");
+		// the reward dialog, on the Curtain layer, lies over the chapter: its shade takes a touch on the chapter's back button
+		Assert.Contains("xiang_b", GameHarness.Run("wait 1", "click " + Choose + "fanhui/btn_fanhui", "wait 1", "tree"));
+		GameHarness.Run("click UI Root/UI_MissionDialog/get/get_btn");
 
 		GameHarness.Run("click " + Stage);
 		GameHarness.WaitFor("saodang1ci");

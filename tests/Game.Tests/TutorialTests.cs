@@ -68,6 +68,10 @@ public class TutorialTests
 		Assert.Contains("courseObj", tree);
 		Assert.Contains("flex_btn(Clone)  [button]\n              New Game Object\n            shouzhi", tree);
 		Assert.Equal(1, GameCourse.GetCourseObj().GetCurCourseID());
+		// a touch elsewhere, on a button or on the town (an NPC), is the blocker's (a Default-layer screen under it)
+		tree = GameHarness.Run("click " + Main + "bottom/bottom1/1401/obj_btn", "click Character/NPCRoot/NPC_Dorin", "wait 10", "tree");
+		Assert.DoesNotContain("UI_HeroList", tree);
+		Assert.DoesNotContain("UI_TaskPanel", tree);
 		GameHarness.Run("click " + Map);
 		Assert.Contains("UI_WorldMap", GameHarness.WaitFor("map_01"));
 		Assert.Contains("StoryRoot", GameHarness.WaitFor("StoryRoot"));
