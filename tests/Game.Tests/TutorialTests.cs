@@ -68,7 +68,7 @@ public class TutorialTests
 		Assert.Contains("courseObj", tree);
 		Assert.Contains("flex_btn(Clone)  [button]\n              New Game Object\n            shouzhi", tree);
 		Assert.Equal(1, GameCourse.GetCourseObj().GetCurCourseID());
-		// a touch elsewhere, on a button or on the town (an NPC), is the blocker's (a Default-layer screen under it)
+		// a touch elsewhere, on another button or on the town (an NPC), is taken by the guide's blocker, drawn above them
 		tree = GameHarness.Run("click " + Main + "bottom/bottom1/1401/obj_btn", "click Character/NPCRoot/NPC_Dorin", "wait 10", "tree");
 		Assert.DoesNotContain("UI_HeroList", tree);
 		Assert.DoesNotContain("UI_TaskPanel", tree);
@@ -118,7 +118,8 @@ public class TutorialTests
 		Assert.Equal("1", GameSetting.GetValue("GameCourse_ID", "2"));
 		Assert.Single(Regex.Matches(tree, "obj_lbl2  \"Arena\""));
 		Assert.DoesNotContain("After: The forest road", tree);
-		Assert.Contains("UI_Arena", GameHarness.Run("click " + Main + "bottom/bottom1/2101/obj_btn", "wait 2", "tree"));
+		GameHarness.Run("click " + Main + "bottom/bottom1/2101/obj_btn");
+		Assert.Contains("UI_Arena", GameHarness.WaitFor("liaolifanhui"));
 		GameHarness.Run("click UI Root/UI_Arena/fanhui/liaolifanhui");
 		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
 	});
