@@ -154,7 +154,8 @@ public static class Guilds
 
 		// guild stages
 		r["/game/guild/getguildstage"] = q => InGuildDo(q, g => Program.Ok(new J { ["StageList"] = StageList(g, q.P) }));
-		r["/game/guild/openguildstage"] = q => Officer(q, g => OpenStage(q, g, q.Int("stage_id"), false));
+		// opened by the chairman and the members, not the elites (UI_GuildBattle); reset by the chairman and the elites (UI_UnionBattleMap)
+		r["/game/guild/openguildstage"] = q => InGuildDo(q, g => g.Members[q.P.Pid] == Elite ? Program.Err(NoRight, "not allowed") : OpenStage(q, g, q.Int("stage_id"), false));
 		r["/game/guild/resetstage"] = q => Officer(q, g => OpenStage(q, g, q.Int("stage_id"), q.Int("force_reset") == 0));
 		r["/game/guild/holdguildstage"] = q => InGuildDo(q, g => Held(q.P, g.Stages.GetValueOrDefault(q.Int("stage_id") / 100 * 100)) ? Program.Err(Attacked, "being fought") : Program.Ok(new J { ["StageList"] = StageList(g, q.P) }));
 		r["/game/guild/enterguildstage"] = EnterStage;
@@ -188,10 +189,11 @@ public static class Guilds
 				["lineup_list"] = best.Select(World.FindPlayer).Select(p => Game.TargetInfo(p, p.Lineup, p.Leader)).ToArray(),
 			});
 		});
+		// the members to hand a drop to, numbered in their order: those who ask for a drop first, in the order they asked
 		r["/game/guild/getdropitemlist"] = q => Officer(q, g => Program.Ok(new J
 		{
 			["all_list"] = g.Stages.Values.Select(s => new J { ["stage_id"] = s.Id, ["item_list"] = ItemQueue(s) }).ToArray(),
-			["member_list"] = g.Members.Keys.Select(World.FindPlayer).Where(p => p != null).Select(p => new J { ["Name"] = p.Name, ["Leader"] = p.HeadHero?.id ?? 0, ["Lv"] = p.Level, ["Viplv"] = p.VipLv, ["id"] = p.Pid }).ToArray(),
+			["member_list"] = g.Stages.Values.SelectMany(s => s.Applies.Select(a => a[0])).Concat(g.Members.Keys).Distinct().Where(g.Members.ContainsKey).Select(World.FindPlayer).Where(p => p != null).Select(p => new J { ["Name"] = p.Name, ["Leader"] = p.HeadHero?.id ?? 0, ["Lv"] = p.Level, ["Viplv"] = p.VipLv, ["id"] = p.Pid }).ToArray(),
 			["send_time"] = 0,
 		}));
 		r["/game/guild/forcesenditem"] = q => Officer(q, g =>

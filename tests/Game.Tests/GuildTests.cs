@@ -67,7 +67,6 @@ public class GuildTests
 		ToMainScreen();
 		Other bear = new Other("Bear");
 		bear.Post("/game/guild/createguild", "guild_name=Bears&guild_icon=&join_type=0&min_lev=1");
-		bear.Post("/game/guild/openguildstage", "stage_id=600100");
 		string row = Regex.Match(OpenGuild(), "(Guild\\d+)\n *name_lbl  \"Bears\"").Groups[1].Value;
 		string joined = Run("click UI Root/UI_UnionRecommend/items/ScrollView/" + row + "/zhangbeoianniu/quqianghua", "wait 2");
 		Assert.Contains("gonghuiming_lbl  \"Bears\"", joined);
@@ -92,8 +91,8 @@ public class GuildTests
 		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
 	}
 
-	// a stage that the chairman opened, fought from the world map's guild place: its sub-stage, with a hero put in the
-	// guild team, is cleared, the fight's damage on the end screen
+	// a stage opened by the player, a member, and fought from the world map's guild place: its sub-stage, with a hero put
+	// in the guild team, is cleared, the fight's damage on the end screen
 	[Fact]
 	public void AStageIsFought()
 	{
@@ -103,16 +102,8 @@ public class GuildTests
 		Run("click UI Root/UI_GuildBattle/gonghui/des_btn");
 		Assert.Contains("jingjiecaipui_wenzi  \"Guild stages\"", GameHarness.WaitFor("UI_GameIntroduction"));
 		Run("click UI Root/UI_GameIntroduction/guanbi");
-		if (StageHours) Run("click UI Root/UI_GuildBattle/fuben/ScrollView/item0");
-		else UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(UI_UnionBattleMap.GetResName(), () =>
-		{
-			StageWrapper.SetFullStageID(600100);
-			UIManager.GetUnionBattleMap().InitData(6001);
-			UIManager.AddLastUI<UI_GuildBattle>();
-			UIManager.DestroyGuildBattle();
-			UI_GuildBattle.s_LastUI = "UI_WorldMap";
-			UIManager.DestroyWorldMap();
-		}));
+		if (StageHours) Run("click UI Root/UI_GuildBattle/fuben/ScrollView/item0/kaiqifuben/cancel_btn");
+		else UI_GuildBattle.OpenGuildStage(600100);
 		Assert.Contains("sycs  \"Tries left: 3\"", GameHarness.WaitFor("UI_UnionBattleMap"));
 		Run("click UI Root/UI_UnionBattleMap/secondPanel/UI_BattleChooseLv2_New/map/600101", "wait 2",
 			"click UI Curtain/UI_Formation_Hero/zhengxiing/touchPanel/1/jiahao", "wait 1",
@@ -268,10 +259,12 @@ public class GuildTests
 	{
 		ToMainScreen();
 		ToStages();
+		// an elite may not open a stage (UI_GuildBattle), the chairman may
+		Other cub = new Other("Cub2");
+		Assert.Equal(8, cub.Rt("/game/guild/openguildstage", "stage_id=600100"));
 		if (StageHours) Run("click UI Root/UI_GuildBattle/fuben/ScrollView/item0/kaiqifuben/cancel_btn");
 		else UI_GuildBattle.OpenGuildStage(600100);
 		Assert.Contains("sycs  \"Tries left: 3\"", GameHarness.WaitFor("UI_UnionBattleMap"));
-		Other cub = new Other("Cub2");
 		cub.Post("/game/guild/enterguildstage", "stage_id=600101");
 		cub.Post("/game/battle/guildstagebattleresult", "stage_id=600101&supers=[]&deltahp=[150,150,0,120,0,0]&remainhp=[0,0,0,0,0,0]");
 		// the drop asked for by the member, then by the player from the stage map's rewards: second in its queue, the two
@@ -290,9 +283,10 @@ public class GuildTests
 		OpenGuild();
 		Run("click " + Union + "fanhui/gonghuiguanli_btn", "wait 1", "click UI Root/UI_UnionManage/but/item4/ok_btn", "wait 1");
 		Assert.Contains("wupinmingcheng  \"2" + GameData.GetLocalText("UI_GuildRewardItemByHand", "HavePlayer") + "\"", Run("wait 1"));
+		// the members to hand it to: its askers first, in the order they asked, numbered so
 		Run("click UI Root/UI_GuildRewardItemByHand/zlpfp/items/ScrollView/item(Clone)/xiangqing/xiangqing_btn");
-		Assert.Contains("name_lbl  \"Cub2\"", Run("wait 1"));
-		Run("click UI Root/UI_GuildRewardItemByHand/fph/items1/ScrollView/1/xiangqing/xiangqing_btn", "wait 1", "click " + Dialog, "wait 1");
+		Assert.Matches("\n +0\n( .*\n)*? +paiming  \"1\"\n +name_lbl  \"Cub2\"\n( .*\n)*? +name_lbl  \"" + PlayerData.NickName + "\"", Run("wait 1"));
+		Run("click UI Root/UI_GuildRewardItemByHand/fph/items1/ScrollView/0/xiangqing/xiangqing_btn", "wait 1", "click " + Dialog, "wait 1");
 		Assert.DoesNotContain("UI_GuildRewardItemByHand", Run("click UI Root/UI_UnionManage/back"));
 		Back();
 		ToStages();
