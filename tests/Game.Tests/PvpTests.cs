@@ -493,7 +493,7 @@ public class PvpTests
 		Assert.Contains("\"·Defeat 2 enemies\"", GameHarness.WaitFor("UI_EchoChromeMain"));
 		// the tower's rank list: the player's floor reached today
 		string rank = GameHarness.Run("wait 2", "click UI Root/UI_EchoChromeMain/paihang/paihang_btn", "wait 3", "tree");
-		Assert.Contains("dachengshijian_shuzi  \"" + GameData.GetLocalText("UI_EchoChromeRankingList", "TouchTime") + GlobalTools.GetDate(PlayerData.SystemTime) + "\"", rank);
+		Assert.Contains("dachengshijian_shuzi  \"Reached: " + GlobalTools.GetDate(PlayerData.SystemTime) + "\"", rank);
 		GameHarness.Run("click UI Root/UI_EchoChromeRankingList/back", "wait 1");
 		// reset to the first floor, then swept up to the second (the field's own value): the first floor cleared
 		GameHarness.Run("wait 2", "click UI Root/UI_EchoChromeMain/chongzhi_but/congzhi", "wait 1", "click UI Curtain/UI_ConfirmDialogModel1/ok_btn/ok");
