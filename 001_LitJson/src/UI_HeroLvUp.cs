@@ -18,6 +18,8 @@ public class UI_HeroLvUp : MonoBehaviour
     {
         UICommon.ScreenAutoFit(gameObject, true);
         UIManager.GrayShade(-1, gameObject, 0.7f);
+        // drawn by the curtain's camera, as the popups after a sweep are, over the stage detail and the sweep's result
+        UICommon.SetUILayerCurtain(gameObject);
         UIEventListener.Get(transform.Find("ok_btn").gameObject).onClick = (GameObject btn) => { Close(); };
     }
 

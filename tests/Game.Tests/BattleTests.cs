@@ -118,6 +118,13 @@ public class CampaignTests
 			GameHarness.Run("wait 0.1");
 	}
 
+	// the sweep's result closed; a level-up that it brings then shows over the stage detail, and its OK closes it
+	static void CloseSweep()
+	{
+		if (GameHarness.Run("wait 2", "click UI Curtain/UI_MopUpResult/close", "wait 1", "tree").Contains("UI_HeroLvUp"))
+			Assert.DoesNotContain("UI_HeroLvUp", GameHarness.Run("click UI Root/UI_HeroLvUp/ok_btn", "wait 1", "tree"));
+	}
+
 	// the world map from the main screen, the forest road's stages, stage 1-1 with the formation (the leader set on the
 	// first place), the fight to the win screen with its stars and gold, the first star chest, then a sweep of 1-1
 	[Fact]
@@ -150,7 +157,7 @@ public class CampaignTests
 		GameHarness.WaitFor("saodang1ci");
 		GameHarness.Run("click UI Curtain/UI_BattleChooseLv3/shaodang/saodang1ci");
 		Assert.Contains("jingbi_shuzi  \"+120\"", GameHarness.WaitFor("UI_MopUpResult"));
-		GameHarness.Run("wait 2", "click UI Curtain/UI_MopUpResult/close", "wait 1");
+		CloseSweep();
 
 		// sweeps until the tickets are gone (stamina bought where it runs short); the next sweep's dialog buys the missing
 		// ticket for its diamonds, and the sweep is made
@@ -160,7 +167,7 @@ public class CampaignTests
 			FullStamina();
 			GameHarness.Run("click UI Curtain/UI_BattleChooseLv3/shaodang/saodang1ci");
 			GameHarness.WaitFor("UI_MopUpResult");
-			GameHarness.Run("wait 2", "click UI Curtain/UI_MopUpResult/close", "wait 1");
+			CloseSweep();
 		}
 		FullStamina();
 		int diamonds = PlayerData.Diamond;
@@ -170,7 +177,7 @@ public class CampaignTests
 		GameHarness.WaitFor("UI_MopUpResult");
 		sweeps++;
 		Assert.Equal(diamonds - 2, PlayerData.Diamond);
-		GameHarness.Run("wait 2", "click UI Curtain/UI_MopUpResult/close", "wait 1");
+		CloseSweep();
 		FullStamina();
 
 		// out of stamina (as the client reads it) with a stamina potion, the fight button opens the potions' screen; its
