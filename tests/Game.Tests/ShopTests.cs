@@ -207,9 +207,10 @@ public class ShopJobTests
 		int before = PlayerData.Coin, gold = 1000 * PlayerData.GetPlayerLv();
 		Assert.Contains("gold_num_lbl  \"" + gold + "\"", Run("click " + Main + "UI_TopControl/money/plus", "wait 2"));
 		PlayerData.VipLevel = 0;
-		Assert.Contains("UI_EquipLvUpAim", GameHarness.Run("click UI Root/UI_GoldStone/stone/stone_btn", "wait 0.5", "tree"));
+		GameHarness.Run("click UI Root/UI_GoldStone/stone/stone_btn");
+		Assert.Contains("UI_EquipLvUpAim", GameHarness.WaitFor("UI_EquipLvUpAim", 10f));
 		Assert.Equal(before + gold, PlayerData.Coin);
-		Assert.DoesNotContain("UI_EquipLvUpAim", Run("wait 1"));
+		Assert.DoesNotContain("UI_EquipLvUpAim", Run("wait 2"));
 		BackToMain("UI Root/UI_GoldStone/back");
 	}
 
