@@ -385,15 +385,18 @@ public static class Game
 
 	public static J[] LineUps(Player p, int[] lineup) => lineup.Select(i => LineUp(p, p.Hero(i))).ToArray();
 
+	// a player's pets as the client sends its own (UI_RobGoldFormationAttack): one a place of its pet lineup, null where empty
+	public static Pet[] Pets(Player p) => p.PetLineup?.Select(p.Pet).ToArray() ?? new Pet[0];
+
 	public static J TargetInfo(Player p, int[] lineup, int leader) => new J
 	{
-		["lineup"] = LineUps(p, lineup), ["Pets"] = new object[0], ["ActiveStar"] = p.ActiveStar, ["Leader"] = leader,
+		["lineup"] = LineUps(p, lineup), ["Pets"] = Pets(p), ["ActiveStar"] = p.ActiveStar, ["Leader"] = leader,
 		["Tags"] = new J(), ["TagStar"] = new J(), ["CombineSet"] = new int[0],
 	};
 
 	public static J DefInfo(Player p) => new J
 	{
-		["lineup"] = p.DefLineup.Select(l => LineUps(p, l)).ToArray(), ["Pets"] = new object[0], ["ActiveStar"] = p.ActiveStar,
+		["lineup"] = p.DefLineup.Select(l => LineUps(p, l)).ToArray(), ["Pets"] = Pets(p), ["ActiveStar"] = p.ActiveStar,
 		["Leader"] = p.DefLeader, ["Tags"] = new J(), ["TagStar"] = p.DefLineup.Select(l => new J()).ToArray(),
 	};
 

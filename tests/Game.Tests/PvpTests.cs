@@ -25,6 +25,13 @@ public class PvpTests
 			GameHarness.Run("wait 0.1");
 		PELVATIA_ArenaPlayerInfo robot = GameJson.ToObject<PELVATIA_ArenaPlayerInfo>(reply);
 		Assert.Equal(HeroWrapper.GetTargetCombatPower(robot.targetinfo.lineup, robot.targetinfo.Pets), robot.FightPoint);
+		// another player's card (a second client's, his Fox called and on guard) shows his pet
+		System.Net.Http.HttpClient other = new System.Net.Http.HttpClient(new System.Net.Http.HttpClientHandler { CookieContainer = new System.Net.CookieContainer() }) { BaseAddress = new System.Uri(HttpConfig.ZoneSvrUrl) };
+		string Post(string path, string form) => other.PostAsync(path, new System.Net.Http.StringContent(form, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result;
+		Post("/login/login", "userid=Petter");
+		int pid = GameJson.ToObject<PELVATIA_InitPlayer>(Post("/game/startgame/newplayer", "name=Petter&type=1")).pid;
+		Post("/game/hero/petonbattle", "lineup=[" + Regex.Match(Post("/game/hero/petcall", "id=40001"), "\"index\":(\\d+),\"id\":40001").Groups[1].Value + "]");
+		Assert.Equal(40001, GameJson.ToObject<PELVATIA_ArenaPlayerInfo>(Reply(HttpCmd.CmdGetArenaPlayerInfo(pid))).TeamPetList[0].id);
 		GameHarness.Run("click ArenaItem/Arena_tower/Arena_tower3(Clone)/pos2/three20");
 		string attack = GameHarness.WaitFor("ksjg_button");
 		Assert.Contains("difang_wenzi  \"BoldAshFox\"", attack);
