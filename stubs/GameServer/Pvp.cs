@@ -299,12 +299,14 @@ public static class Pvp
 		})).ToList();
 	}
 
-	// a new day: the heroes hired and gone may be hired again (one with fights left stays hired)
+	// a new day: the heroes hired and gone may be hired again (one with fights left stays hired); the islands dropped, drawn
+	// anew at the next look (Islands, as resetplundertarget draws them)
 	public static void NewDay(Player p)
 	{
 		if (s_Hired.TryGetValue(p, out Dictionary<int, int> hired))
 			foreach (int id in hired.Keys.Where(id => !p.Heros.Any(h => h.id == id)).ToList())
 				hired.Remove(id);
+		s_Islands.Remove(p);
 	}
 
 	// the legendary mercenary's challenge: the hero itself, at the player's level and its own stars, alone against the team
@@ -435,7 +437,7 @@ public static class Pvp
 	// a round fought (the robbery's first one done, flag 11): the attackers' hit points (in hundredths) kept; a round won
 	// takes its share of the island's gold and jade (gold_rob_configure: one lineup keeps DefGiftbox percent back, two or
 	// three share by TwoDefArray or DefArray), the last one the rest and the island itself: its award, exploit of a tenth
-	// of its gold, and the island taken (empty until the islands are reset)
+	// of its gold, and the island taken (empty until the islands are reset or drawn anew at a new day)
 	static J Robbed(Req q)
 	{
 		Player me = q.P;
@@ -477,7 +479,10 @@ public static class Pvp
 		["Pid"] = p.Pid, ["SkillBadge"] = 0, ["SkillBadgeRare"] = 0,
 	};
 
-	// a challenge: one of the day's tries; a win over a higher rank swaps the two places
+	const int Fame = 50004;
+
+	// a challenge: one of the day's tries; a win over a higher rank swaps the two places; ten fame for a win, five for a
+	// loss (the end screen's "Fame"; no table gives it)
 	static J Fight(Req q)
 	{
 		Player me = q.P, foe = Target(me, q.Int("index"));
@@ -502,6 +507,7 @@ public static class Pvp
 		}
 		// a new best rank: a diamond for each place above the old best (the client's rank-up popup)
 		me.Give(Player.Diamond, top - Rank(me));
+		me.Give(Fame, win ? 10 : 5);
 		me.ArenaPoint += win ? 2 : 1;
 		me.ArenaWins += win ? 1 : 0;
 		Game.Report(replay);

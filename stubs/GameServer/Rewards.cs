@@ -92,7 +92,7 @@ public static class Rewards
 			Accept(p, m.MissionID);
 		}
 		p.FlagMap[LoginDays.Index] = (p.FlagMap.TryGetValue(LoginDays.Index, out int n) ? n : 0) + 1;
-		// the heroes for hire of the day
+		// the heroes for hire and the robbery's islands of the day
 		Pvp.NewDay(p);
 	}
 

@@ -32,6 +32,7 @@ public class PvpTests
 		int pid = GameJson.ToObject<PELVATIA_InitPlayer>(Post("/game/startgame/newplayer", "name=Petter&type=1")).pid;
 		Post("/game/hero/petonbattle", "lineup=[" + Regex.Match(Post("/game/hero/petcall", "id=40001"), "\"index\":(\\d+),\"id\":40001").Groups[1].Value + "]");
 		Assert.Equal(40001, GameJson.ToObject<PELVATIA_ArenaPlayerInfo>(Reply(HttpCmd.CmdGetArenaPlayerInfo(pid))).TeamPetList[0].id);
+		int fame = ItemWrapper.GetItemCount(50004);
 		GameHarness.Run("click ArenaItem/Arena_tower/Arena_tower3(Clone)/pos2/three20");
 		string attack = GameHarness.WaitFor("ksjg_button");
 		Assert.Contains("difang_wenzi  \"BoldAshFox\"", attack);
@@ -44,6 +45,9 @@ public class PvpTests
 		string end = GameHarness.WaitFor("jingjichang", 300);
 		Assert.Contains("title  \"" + GameData.GetLocalText("UI_PVPBattleEnd", "Win") + "\"", end);
 		Assert.Contains("shuju  \"20\"", end);
+		// the fight's fame, on the end screen and in the player's items
+		Assert.Contains("shuju  \"+10\"", end);
+		Assert.Equal(fame + 10, ItemWrapper.GetItemCount(50004));
 		// a new best rank: the rank-up popup with its diamond, closed
 		Assert.Contains("expNum  \"1\"", GameHarness.WaitFor("jiangli_shuzi  \"1\""));
 		GameHarness.Run("wait 1", "click UI Root/UI_ArenaRankUp/jixumaoxian/zhizuoyici", "wait 1", "click UI Root/UI_PVPBattleEnd/jixumaoxian/zhizuoyici");
