@@ -109,12 +109,13 @@ public static class GameHarness
 		StartScreens.Add(servers);
 	}
 
-	// runs frames until the screen shows the text (a name, a label text) with no loading screen over it, or the game time
-	// runs out; the main hero's level-up, which a fight's experience may bring on the way, is closed as a player closes it
+	// runs frames until the screen shows the text (a name, a label text) with no loading or waiting screen over it (they take
+	// touches), or the game time runs out; the main hero's level-up, which a fight's experience may bring on the way, is
+	// closed as a player closes it
 	public static string WaitFor(string text, float seconds = 30f)
 	{
 		string tree = Run("tree");
-		for (float t = 0; t < seconds && (!tree.Contains(text) || tree.Contains("UI_Loading")); t += 0.5f)
+		for (float t = 0; t < seconds && (!tree.Contains(text) || tree.Contains("UI_Loading") || tree.Contains("UI_Waiting")); t += 0.5f)
 		{
 			if (tree.Contains("UI_HeroLvUp") && !text.Contains("UI_HeroLvUp"))
 				Run("click UI Root/UI_HeroLvUp/ok_btn");
