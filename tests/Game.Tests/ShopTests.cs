@@ -201,14 +201,15 @@ public class ShopJobTests
 		Assert.DoesNotContain("\"Mystery shop\"", Run("click UI Root/UI_Shop/left_arrow", "wait 2"));
 		BackToMain("UI Root/UI_Shop/fanhui/liaolifanhui");
 		// the alchemist (the top bar's gold): the gold that an exchange gives, a thousand a level at the day's first rate
-		// (an exchange asks a VIP level, which comes only with a paid recharge: set on the client as the screen opens); an
+		// (an exchange asks a VIP level, which comes only with a paid recharge: set on the client for it); an
 		// exchange gives that gold, and its overlay ("+gold") goes once its animation has played
 		PlayerData.VipLevel = 1;
 		int before = PlayerData.Coin, gold = 1000 * PlayerData.GetPlayerLv();
 		Assert.Contains("gold_num_lbl  \"" + gold + "\"", Run("click " + Main + "UI_TopControl/money/plus", "wait 2"));
-		PlayerData.VipLevel = 0;
+		GameHarness.WaitFor("stone_btn");
 		GameHarness.Run("click UI Root/UI_GoldStone/stone/stone_btn");
 		Assert.Contains("UI_EquipLvUpAim", GameHarness.WaitFor("UI_EquipLvUpAim", 10f));
+		PlayerData.VipLevel = 0;
 		Assert.Equal(before + gold, PlayerData.Coin);
 		Assert.DoesNotContain("UI_EquipLvUpAim", Run("wait 2"));
 		BackToMain("UI Root/UI_GoldStone/back");
