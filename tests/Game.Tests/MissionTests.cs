@@ -110,6 +110,10 @@ public class MissionJobTests
 		Assert.Contains("\"No reward to take yet.\"", GameHarness.Run("click UI Root/UI_ArenaScoreReward/items/ScrollView/First/lbl/yjlq_zu/yjlq", "wait 0.5", "tree"));
 		Assert.DoesNotContain("UI_ArenaScoreReward", Run("click UI Root/UI_ArenaScoreReward/back"));
 		Assert.Contains("UI_MainUI", Run("click UI Root/UI_Arena/fanhui/liaolifanhui", "wait 1"));
+		// a townsman's talk: his words (npc_info's Dialogue)
+		GameHarness.Run("click Character/NPCRoot/NPC_Dorin");
+		Assert.Contains("words  \"Mind the forest road", GameHarness.WaitFor("words  \""));
+		Assert.Contains("UI_MainUI", Run("click UI Root/UI_TaskPanel1/back/back_btn", "wait 2"));
 	}
 
 	// the missions: the achievements with their progress; a finished one is taken, its reward paid and the next of its
