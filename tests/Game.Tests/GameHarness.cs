@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
-using System.Net.Http;
 using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
@@ -43,21 +42,22 @@ public static class GameHarness
 	{
 		if (s_Started) return;
 		s_Started = true;
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
 		string server = AppContext.BaseDirectory.Replace(Path.Combine("tests", "Game.Tests"), Path.Combine("stubs", "GameServer"));
-		s_Server = Process.Start(new ProcessStartInfo("dotnet", "\"" + Path.Combine(server, "GameServer.dll") + "\" " + port) { RedirectStandardOutput = true, RedirectStandardError = true });
-		s_Server.ErrorDataReceived += (o, e) => { };
-		s_Server.BeginErrorReadLine();
+		// the server on a free port of 127.0.0.1, waited for until it prints its address (it listens then; no request is sent
+		// before, which could take the port from it); a server that ends before (the port taken meanwhile) is tried again
+		int port = 0;
+		for (int tries = 0; tries < 5; tries++)
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			s_Server = Process.Start(new ProcessStartInfo("dotnet", "\"" + Path.Combine(server, "GameServer.dll") + "\" " + port) { RedirectStandardOutput = true, RedirectStandardError = true });
+			s_Server.ErrorDataReceived += (o, e) => { };
+			s_Server.BeginErrorReadLine();
+			if (s_Server.StandardOutput.ReadLine() != null) break;
+		}
 		AppDomain.CurrentDomain.ProcessExit += (o, e) => { try { s_Server.Kill(); } catch (Exception) { } };
-		// the server is waited for until it answers the start's first request (or has ended; at most a minute): a request
-		// that finds no server fails with its retries at once and holds the start on UI_Updating behind the net error dialog
-		using (HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(60) })
-			for (Stopwatch wait = Stopwatch.StartNew(); wait.Elapsed.TotalSeconds < 60 && !s_Server.HasExited; System.Threading.Thread.Sleep(100))
-				try { http.GetStringAsync("http://127.0.0.1:" + port + "/getaddr").Wait(); break; }
-				catch (AggregateException) { }
 		string data = Path.Combine(Path.GetTempPath(), "game-tests-" + port);
 		if (Directory.Exists(data)) Directory.Delete(data, true);
 		Directory.CreateDirectory(data);
