@@ -197,6 +197,31 @@ public class CampaignTests
 		string main = GameHarness.WaitFor("UI_MainUI");
 		Assert.Contains("lbl  \"" + (coins + 620 + 120 * sweeps) + "\"", main);
 	}
+
+	// a stage's detail closed: the chapter, whose back opens the world map, and its back the town, where a touch on a
+	// townsman opens his talk
+	[Fact]
+	public void TheDetailClosesToTheChapterAndTheBacksLeadToTheTown()
+	{
+		ToMainScreen();
+		GameHarness.Run("click UI Root/UI_MainUI/bottom/flex/flex_btn");
+		GameHarness.WaitFor("map_01");
+		GameHarness.Run("click worldmap/map_01/Forest");
+		GameHarness.WaitFor("110101");
+		GameHarness.Run("click " + Stage);
+		GameHarness.WaitFor("chuji_button");
+		string chapter = GameHarness.Run("wait 2", "click UI Curtain/UI_BattleChooseLv3/guanbi", "wait 1", "tree");
+		Assert.Contains("UI_BattleChoose_New", chapter);
+		Assert.DoesNotContain("UI_BattleChooseLv3", chapter);
+		Assert.DoesNotContain("UI_WorldMap", chapter);
+		GameHarness.Run("click " + Choose + "fanhui/btn_fanhui");
+		Assert.DoesNotContain("UI_BattleChoose_New", GameHarness.WaitFor("liaolifanhui"));
+		GameHarness.Run("click UI Root/UI_WorldMap/fanhui/liaolifanhui");
+		GameHarness.WaitFor("UI_MainUI");
+		GameHarness.Run("click Character/NPCRoot/NPC_Dorin");
+		Assert.Contains("UI_TaskPanel1", GameHarness.WaitFor("UI_TaskPanel1"));
+		Assert.Contains("UI_MainUI", GameHarness.Run("click UI Root/UI_TaskPanel1/back/back_btn", "wait 2", "tree"));
+	}
 }
 
 // The campaign on from 1-1, as a player goes on (after the first stage's test): 1-2 and 1-3 won, the river crossing
