@@ -338,6 +338,26 @@ public class GuildTests
 		LeaveHall();
 	}
 
+	// the guild town left by the world map: back from the war gate's screen and the guild's, the town's main screen shows in
+	// the guild town; its map's Town plays the passage story through and brings the town
+	[Fact]
+	public void TheGuildTownIsLeftByTheWorldMap()
+	{
+		ToMainScreen();
+		OpenGuild();
+		Run("click " + Union + "ghdt/ghdt");
+		GameHarness.WaitFor(" hall\"");
+		GameHarness.Run("click Scene/Portals/Battle2");
+		GameHarness.WaitFor("ref_btn", 15f);
+		Run("click UI Root/UI_GuildWar/fanhui/liaolifanhui", "wait 1", "click " + Union + "fanhui/btn_fanhui", "wait 1", "click UI Root/UI_MainUI/bottom/flex/flex_btn");
+		GameHarness.WaitFor("map_01");
+		GameHarness.Run("click worldmap/map_01/LV_Town01");
+		string town = GameHarness.WaitFor("\nLV_Town01\n");
+		Assert.Contains("\nLV_Town01\n", town);
+		Assert.Contains("UI_MainUI", town);
+		Assert.False(Story_Ctrl.InStory());
+	}
+
 	// the client's reading of a stage's state: an opened stage (as OpenGuildStage marks it) shows and opens its current
 	// sub-stage and its dungeon
 	[Fact]
