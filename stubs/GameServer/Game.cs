@@ -11,7 +11,8 @@ public static class Game
 	static readonly Random s_Random = new Random();
 	static readonly Dictionary<int, J> s_Replays = new Dictionary<int, J>();
 	static readonly List<J> s_WarReports = new List<J>();
-	static readonly Dictionary<int, int> s_BossDamage = new Dictionary<int, int>();
+	// the world boss's damage by player, of each day (its date, as Rewards.Today) and of each week (from Monday: its Monday's date)
+	static readonly Dictionary<string, Dictionary<int, int>> s_BossDays = new Dictionary<string, Dictionary<int, int>>(), s_BossWeeks = new Dictionary<string, Dictionary<int, int>>();
 	// the world boss's revive time: a fight leaves the player down (a ghost in the lair) for ten minutes, until then
 	static readonly Dictionary<int, long> s_BossCD = new Dictionary<int, long>();
 	const long BossRevive = 10 * 60 * 1000;
@@ -145,15 +146,17 @@ public static class Game
 					["BossID"] = Tables.Int(boss, "BossID"), ["OpenWeek"] = Tables.Int(boss, "OpenWeek"), ["OpenTime"] = Tables.Ints(boss, "OpenTime"), ["Buffs"] = Rewards.BossBuffs(),
 					["FreeBuff"] = 0, ["Tag"] = Tables.Int(boss, "Tag"), ["StageID"] = Tables.Int(boss, "StageID"),
 				},
-				["CurBuff"] = Rewards.CurBuff(q.P), ["Damage"] = Damage(q.P), ["TotalDamage"] = Damage(q.P), ["WeeklyDamage"] = Damage(q.P), ["CD"] = s_BossCD.GetValueOrDefault(q.P.Pid), ["Rank"] = BossRank(q.P), ["RankList"] = BossRanks(),
+				["CurBuff"] = Rewards.CurBuff(q.P), ["Damage"] = Damage(q.P), ["TotalDamage"] = Damage(q.P), ["WeeklyDamage"] = WeekDamage(q.P), ["CD"] = s_BossCD.GetValueOrDefault(q.P.Pid), ["Rank"] = BossRank(q.P, Rewards.Today), ["RankList"] = BossRanks(),
 			});
 		};
+		// the fight's damage added to the day's (ranked; the day page of UI_WorldBossWeekAward reads it as TotalDamage) and the week's
 		r["/game/battle/bossbattleresult"] = q =>
 		{
-			s_BossDamage[q.P.Pid] = Damage(q.P) + q.Int("damage");
+			Of(s_BossDays, Rewards.Today)[q.P.Pid] = Damage(q.P) + q.Int("damage");
+			Of(s_BossWeeks, Week(Rewards.Today))[q.P.Pid] = WeekDamage(q.P) + q.Int("damage");
 			q.P.VipCounts[108] = (q.P.VipCounts.TryGetValue(108, out int fights) ? fights : 0) + 1;
 			s_BossCD[q.P.Pid] = Program.Now + BossRevive;
-			return Program.Ok(new J { ["BossCD"] = s_BossCD[q.P.Pid], ["Damage"] = q.Int("damage"), ["TotalDamage"] = Damage(q.P), ["DamageWeek"] = Damage(q.P), ["Rank"] = BossRank(q.P) });
+			return Program.Ok(new J { ["BossCD"] = s_BossCD[q.P.Pid], ["Damage"] = q.Int("damage"), ["TotalDamage"] = Damage(q.P), ["DamageWeek"] = WeekDamage(q.P), ["Rank"] = BossRank(q.P, Rewards.Today) });
 		};
 		r["/game/battle/getbossranklist"] = q => Program.Ok(new J { ["RankList"] = BossRanks() });
 		r["/game/battle/buybossbuff"] = Rewards.BuyBossBuff;
@@ -361,11 +364,42 @@ public static class Game
 		return Program.Ok();
 	}
 
-	public static int Damage(Player p) => s_BossDamage.TryGetValue(p.Pid, out int d) ? d : 0;
-	static int BossRank(Player p) => s_BossDamage.OrderByDescending(kv => kv.Value).Select(kv => kv.Key).ToList().IndexOf(p.Pid) + 1;
-	// the damage ranks as the client reads them, from their end: the highest damage last
-	public static object[] BossRanks() => s_BossDamage.OrderBy(kv => kv.Value).Select(kv => World.FindPlayer(kv.Key)).Where(p => p != null)
-		.Select(p => new J { ["id"] = p.Pid, ["Damage"] = s_BossDamage[p.Pid], ["Leader"] = p.HeadHero.id, ["Rare"] = p.HeadHero.Rare, ["Lv"] = p.Level, ["VipLv"] = p.VipLv, ["Name"] = p.Name }).ToArray();
+	static Dictionary<int, int> Of(Dictionary<string, Dictionary<int, int>> all, string key) => all.TryGetValue(key, out Dictionary<int, int> d) ? d : all[key] = new Dictionary<int, int>();
+	static string Week(string day) { DateTime d = DateTime.ParseExact(day, "yyyyMMdd", null); return d.AddDays(-(((int)d.DayOfWeek + 6) % 7)).ToString("yyyyMMdd"); }
+	public static int Damage(Player p) => Of(s_BossDays, Rewards.Today).GetValueOrDefault(p.Pid);
+	static int WeekDamage(Player p) => Of(s_BossWeeks, Week(Rewards.Today)).GetValueOrDefault(p.Pid);
+	static int BossRank(Player p, string day) => Of(s_BossDays, day).OrderByDescending(kv => kv.Value).Select(kv => kv.Key).ToList().IndexOf(p.Pid) + 1;
+	// the day's damage ranks as the client reads them, from their end: the highest damage last
+	public static object[] BossRanks() => Of(s_BossDays, Rewards.Today).OrderBy(kv => kv.Value).Select(kv => World.FindPlayer(kv.Key)).Where(p => p != null)
+		.Select(p => new J { ["id"] = p.Pid, ["Damage"] = Damage(p), ["Leader"] = p.HeadHero.id, ["Rare"] = p.HeadHero.Rare, ["Lv"] = p.Level, ["VipLv"] = p.VipLv, ["Name"] = p.Name }).ToArray();
+
+	// the world boss's awards of the player's last day (p.Day), at the first request of a new day, each by a mail whose text
+	// shows its number (system_mail_info 4-6): the highest tier of worldboss_daily_reward of that weekday reached by the day's
+	// damage, the band of worldboss_rank_reward of the day's rank; at a new week, the highest tier of worldboss_weekly_reward
+	// reached by the week's damage
+	public static void BossMail(Player p)
+	{
+		if (p.Day.Length == 0)
+			return;
+		int day = Of(s_BossDays, p.Day).GetValueOrDefault(p.Pid), week = Of(s_BossWeeks, Week(p.Day)).GetValueOrDefault(p.Pid), rank = BossRank(p, p.Day);
+		int weekday = (int)DateTime.ParseExact(p.Day, "yyyyMMdd", null).DayOfWeek;
+		if (day > 0)
+		{
+			BossMail(p, 4, day, Tables.Rows("worldboss_daily_reward").Where(r => Tables.Int(r, "Weekday") == weekday && Tables.Int(r, "Damage") <= day).OrderBy(r => Tables.Int(r, "Damage")).LastOrDefault());
+			BossMail(p, 5, rank, Tables.Rows("worldboss_rank_reward").FirstOrDefault(r => Tables.Ints(r, "PlayerRank")[0] <= rank && rank <= Tables.Ints(r, "PlayerRank")[1]));
+		}
+		if (Week(p.Day) != Week(Rewards.Today))
+			BossMail(p, 6, week, Tables.Rows("worldboss_weekly_reward").Where(r => Tables.Int(r, "TotalDamage") <= week).OrderBy(r => Tables.Int(r, "TotalDamage")).LastOrDefault());
+	}
+
+	static void BossMail(Player p, int type, int number, JsonObject tier)
+	{
+		if (tier == null)
+			return;
+		Mail m = new Mail { Id = World.NextMail++, MailType = type, GetTime = Program.Now, Param = number };
+		m.Items.AddRange(Tables.Ints(tier, "RewardID").Zip(Tables.Ints(tier, "RewardNum"), (id, n) => new[] { id, n }));
+		p.Mails.Add(m);
+	}
 
 	public static void Report(J replay) => s_WarReports.Add(replay);
 

@@ -49,7 +49,7 @@ public static class Rewards
 			r[path] = q => Program.Err(1, "no such entrust");
 	}
 
-	static string Today => DateTime.Now.ToString("yyyyMMdd");
+	public static string Today => DateTime.Now.ToString("yyyyMMdd");
 
 	// a new day: the daily flags, the friends' gifts, the sign-in of the day and the daily quests (genre 2: their progress, taken again) start
 	// again, one more day of logins counts for its event
@@ -63,6 +63,8 @@ public static class Rewards
 			p.SignTimes = 0;
 			p.DoubleFlag = 0;
 		}
+		// the world boss's awards of the last day (and of its week, at a new week), by mail (Game.BossMail)
+		Game.BossMail(p);
 		p.Day = Today;
 		foreach (int i in new[] { Lunch, Dinner, VipGift, BossReward, WheelFree })
 			p.FlagValueEx &= ~(1L << i);

@@ -55,8 +55,9 @@ public class Mail
 {
 	public int Id, MailType, bOpened;
 	public long GetTime;
-	// Param: a mail of type 2's subject (UI_MailBox, UI_ReadMail read it there)
-	public string Content = "", Param;
+	// Param: a mail of type 2's subject (UI_MailBox, UI_ReadMail read it there), the number that the text of types 4-6 shows
+	public string Content = "";
+	public object Param;
 	public List<int[]> Items = new List<int[]>();
 }
 
