@@ -28,10 +28,11 @@ public class UICamera : MonoBehaviour
 	}
 
 	// what lies topmost at go's place: a collider laid over go in a panel of its own inside it (a guide's copy of a button,
-	// the one thing that its blocker lets a touch through to), else the topmost collider covering the whole screen (640
-	// high) and go's place drawn above go (a later dialog's shade, a guide's blocker), whatever its layer, else go (a guide's
-	// copy, sized through the UI camera, which projects no UI point here, comes out infinite: no cover)
-	// (stand-in only, public for the host's touch on the 3D scene)
+	// the one thing that its blocker lets a touch through to), else the topmost collider covering go's place drawn above go:
+	// one covering the whole screen (640 high; a later dialog's shade, a guide's blocker), whatever its layer, or any where
+	// neither it nor go is a blank placeholder, whose place and depth its prefab would give (a lock laid over a closed
+	// difficulty); else go (a guide's copy, sized through the UI camera, which projects no UI point here, comes out
+	// infinite: no cover) (stand-in only, public for the host's touch on the 3D scene)
 	public static GameObject Topmost(GameObject go)
 	{
 		foreach (Collider top in go.GetComponentsInChildren<Collider>())
@@ -41,18 +42,19 @@ public class UICamera : MonoBehaviour
 		foreach (BoxCollider box in Object.FindObjectsOfType<BoxCollider>())
 		{
 			Vector3 p = box.transform.InverseTransformPoint(go.transform.position) - box.center;
-			if (box.enabled && box.size.y >= 640f && box.size.x >= 640f * Screen.width / Screen.height && !float.IsInfinity(box.size.x)
+			if (box.enabled && (box.size.y >= 640f && box.size.x >= 640f * Screen.width / Screen.height || !box.gameObject.isPlaceholder && !go.isPlaceholder) && !float.IsInfinity(box.size.x)
 				&& Mathf.Abs(p.x) <= box.size.x / 2f && Mathf.Abs(p.y) <= box.size.y / 2f && Above(box.gameObject, shade)) shade = box.gameObject;
 		}
 		return shade;
 	}
 
 	// whether a is drawn above b, as NGUI lets a touch through its cameras: by a higher camera (the highest UI camera that
-	// sees its layer), else in a panel drawn above
+	// sees its layer), else in a panel drawn above, else, in the same panel, by a higher widget depth
 	static bool Above(GameObject a, GameObject b)
 	{
 		float ca = CameraDepth(a), cb = CameraDepth(b);
-		return ca != cb ? ca > cb : Depth(a) > Depth(b);
+		int pa = Depth(a), pb = Depth(b);
+		return ca != cb ? ca > cb : pa != pb ? pa > pb : WidgetDepth(a) > WidgetDepth(b);
 	}
 
 	// the depth of the UI camera that draws go: the highest that sees its layer; an object on the Default layer (a new
@@ -71,6 +73,15 @@ public class UICamera : MonoBehaviour
 			if (t.gameObject.layer == 0 && ui.transform.parent == t) own = c.depth;
 		}
 		return own != float.MinValue ? own : depth;
+	}
+
+	// the depth of go's widget in its panel, as NGUI orders touches: its own, else the lowest of its children's, else 0
+	static int WidgetDepth(GameObject go)
+	{
+		foreach (UIWidget w in go.GetComponents<UIWidget>()) return w.depth;
+		int depth = int.MaxValue;
+		foreach (UIWidget w in go.GetComponentsInChildren<UIWidget>()) if (w.enabled) depth = Mathf.Min(depth, w.depth);
+		return depth == int.MaxValue ? 0 : depth;
 	}
 
 	// the depth of the panel that go is drawn in

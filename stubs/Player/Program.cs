@@ -244,9 +244,25 @@ public static class Program
 			prefab.transform.Find("BattleUI").gameObject.AddComponent<BattleUI_HeroInfoBarMgr>();
 			prefab.transform.Find("BattleUI").gameObject.AddComponent<BattleUI_FloatLabelMgr>();
 		}
+		// an activity's difficulty screen: its six buttons' backgrounds and the lock that it copies to a closed one's place,
+		// sprites with their colliders, the lock's drawn above the buttons
+		if (path == "Prefabs/UI/Active/UI_ChooseDifficulty")
+		{
+			for (int i = 0; i < 6; i++) Sprite(prefab.transform.Find("nandu_icon/btn" + i + "/" + i + "_bg"), 1);
+			Sprite(prefab.transform.Find("nandu_icon/nandu_weikaiqi/shenhua_bg"), 2);
+		}
 		// an effect is its particles, which are not shipped: an empty object that has nothing more
 		if (path.StartsWith("Prefabs/Effects/"))
 			prefab.isPlaceholder = false;
+	}
+
+	// a sprite of a prefab at that depth, with a collider of its size (a touch is found by it), no longer blank
+	static void Sprite(Transform t, int depth)
+	{
+		UISprite sprite = t.GetComponent<UISprite>();
+		sprite.depth = depth;
+		t.GetComponent<BoxCollider>().size = new Vector3(sprite.width, sprite.height, 1f);
+		t.gameObject.isPlaceholder = false;
 	}
 
 	// points named Point0 (or the name given), Point1, ... under a place or a model, the first above it

@@ -228,6 +228,32 @@ public class MissionJobTests
 		Assert.Contains("UI_MainUI", Run("click UI Root/UI_BigEvent/X"));
 	}
 
+	// the gold cave's difficulties below level 10: the lock laid over a closed one (Legend) takes its touch, tells its level
+	// and starts nothing; the open one (Easy) starts its stage (the cave is shut from Sunday 5:00 to Monday 5:00: the game's
+	// clock is put back to that Sunday's small hours then, an hour that asks no new sign-in)
+	[Fact]
+	public void GoldCaveStartsOnlyItsOpenDifficulties()
+	{
+		ToMainScreen();
+		long clock = PlayerData.StartServerTimeMs;
+		if (GlobalTools.GetDayOfWeek(PlayerData.SystemTime - 5 * 3600000L) == DayOfWeek.Sunday)
+			while (GlobalTools.GetDayOfWeek(PlayerData.SystemTime - 4 * 3600000L) != DayOfWeek.Saturday)
+				PlayerData.StartServerTimeMs -= 3600000L;
+		try
+		{
+			string cave = System.Text.RegularExpressions.Regex.Match(Run("click " + Top + "1806/obj_btn", "wait 1"), "(item\\d+)  \\[button\\]\n *fubenming_wenzi  \"Gold cave\"").Groups[1].Value;
+			const string Choose = "UI Root/UI_ChooseDifficulty/nandu_icon/";
+			Run("click UI Root/UI_Activity/fuben/ScrollView/" + cave);
+			string tree = GameHarness.Run("click " + Choose + "btn5/5_bg", "tree");
+			Assert.Contains("tishiyu  \"Opens at level 10.\"", tree);
+			Assert.DoesNotContain("UI_BattleChooseLv3", tree);
+			Assert.Contains("meiguankabiaoti  \"Gold cave\"", Run("click " + Choose + "btn0/0_bg", "wait 2"));
+			Run("click UI Curtain/UI_BattleChooseLv3/guanbi", "wait 2", "click UI Root/UI_ChooseDifficulty/guanbi");
+			Assert.Contains("UI_MainUI", Run("click UI Root/UI_Activity/back", "wait 1"));
+		}
+		finally { PlayerData.StartServerTimeMs = clock; }
+	}
+
 	// the world boss's blessings, from its lair on the world map (its gate put at the character's level, then back): the
 	// free one taken for nothing, another for its price in diamonds, both shown active
 	[Fact]
