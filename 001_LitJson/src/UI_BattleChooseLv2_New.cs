@@ -5,8 +5,8 @@ using UnityEngine;
 // The stage map of a dungeon (BattleChoose/UI_BattleChooseLv2_New), put inside the campaign screen
 // (UI_BattleChoose_New) and the guild battle map (UI_UnionBattleMap): one button a stage of
 // StageWrapper.DungeonID with its number, name and stars, greyed while closed. A tap on an open
-// stage sets s_NowChooseID and opens its detail (UI_BattleChoose_New.ChooseBattle); in the campaign
-// screen, that screen is put on the back stack first, so that the detail's close returns to it.
+// stage sets s_NowChooseID and opens its detail (UI_BattleChoose_New.ChooseBattle); the screen it is
+// in is put on the back stack first, so that the detail's close returns to it.
 public class UI_BattleChooseLv2_New : MonoBehaviour
 {
     public static int s_NowChooseID;
@@ -88,6 +88,8 @@ public class UI_BattleChooseLv2_New : MonoBehaviour
                 s_NowChooseID = stageID;
                 if (UIManager.UIExist<UI_BattleChoose_New>())
                     UIManager.AddLastUI<UI_BattleChoose_New>();
+                else if (UIManager.UIExist<UI_UnionBattleMap>())
+                    UIManager.AddLastUI<UI_UnionBattleMap>();
                 UI_BattleChoose_New.ChooseBattle();
             };
             m_StageObjs[stageID] = obj;

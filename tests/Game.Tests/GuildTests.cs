@@ -92,7 +92,7 @@ public class GuildTests
 	}
 
 	// a stage opened by the player, a member, and fought from the world map's guild place: its sub-stage, with a hero put
-	// in the guild team, is cleared, the fight's damage on the end screen
+	// in the guild team, is cleared, the fight's damage on the end screen; its detail closes to the map, as the fight ends
 	[Fact]
 	public void AStageIsFought()
 	{
@@ -105,13 +105,23 @@ public class GuildTests
 		if (StageHours) Run("click UI Root/UI_GuildBattle/fuben/ScrollView/item0/kaiqifuben/cancel_btn");
 		else UI_GuildBattle.OpenGuildStage(600100);
 		Assert.Contains("sycs  \"Tries left: 3\"", GameHarness.WaitFor("UI_UnionBattleMap"));
-		Run("click UI Root/UI_UnionBattleMap/secondPanel/UI_BattleChooseLv2_New/map/600101", "wait 2",
+		// a stage's detail closed: the map alone (not the stages list over it)
+		const string Map = "UI Root/UI_UnionBattleMap/";
+		Run("click " + Map + "secondPanel/UI_BattleChooseLv2_New/map/600101");
+		GameHarness.WaitFor("chuji_button2");
+		string map = Run("wait 2", "click UI Curtain/UI_BattleChooseLv3/guanbi", "wait 1");
+		Assert.DoesNotContain("UI_BattleChooseLv3", map);
+		Assert.DoesNotContain("UI_GuildBattle", map);
+		Run("click " + Map + "secondPanel/UI_BattleChooseLv2_New/map/600101", "wait 2",
 			"click UI Curtain/UI_Formation_Hero/zhengxiing/touchPanel/1/jiahao", "wait 1",
 			"click UI Curtain/UI_Formation_Hero/UI_HeroFormation/fang/xingxi/ScrollView/" + HeroWrapper.GetHeroByIndex(1).id, "wait 1",
 			"click UI Curtain/UI_BattleChooseLv3/gonghui/chuji/chuji_button2");
 		Assert.Contains("shsz  \"420\"", GameHarness.WaitFor("shsz", 120));
 		Assert.Equal(3, UI_GuildBattle.GetStageState(6001).stage_state);
+		// back from the fight on the map, whose back opens the stages list
 		Run("click UI Root/UI_UnionBattleEnd/jixumaoxian/zhizuoyici");
+		Assert.Contains("sycs  \"Tries left: 2\"", GameHarness.WaitFor("sycs"));
+		Run("click " + Map + "fanhui/btn_fanhui");
 		GameHarness.WaitFor("UI_GuildBattle");
 		Leave("UI_GuildBattle");
 	}
