@@ -110,10 +110,17 @@ public class MissionJobTests
 		Assert.Contains("\"No reward to take yet.\"", GameHarness.Run("click UI Root/UI_ArenaScoreReward/items/ScrollView/First/lbl/yjlq_zu/yjlq", "wait 0.5", "tree"));
 		Assert.DoesNotContain("UI_ArenaScoreReward", Run("click UI Root/UI_ArenaScoreReward/back"));
 		Assert.Contains("UI_MainUI", Run("click UI Root/UI_Arena/fanhui/liaolifanhui", "wait 1"));
-		// a townsman's talk: his words (npc_info's Dialogue)
+		// a townsman's talk: the player walks to his side, where his bubble (npc_info's Dialogue2) shows as he comes near,
+		// then his words (Dialogue); the talk over, the player stands beside him
 		GameHarness.Run("click Character/NPCRoot/NPC_Dorin");
-		Assert.Contains("words  \"Mind the forest road", GameHarness.WaitFor("words  \""));
+		tree = "";
+		for (int i = 0; i < 30 && !tree.Contains("UI_TaskPanel1") && !tree.Contains("Town_NPCDialog"); i++)
+			tree = GameHarness.Run("tree");
+		Assert.Matches("Town_NPCDialog\n(    .*\n)*\\s+words  \"Mind the forest road", tree);
+		Assert.Contains("words  \"Mind the forest road", GameHarness.WaitFor("UI_TaskPanel1"));
 		Assert.Contains("UI_MainUI", Run("click UI Root/UI_TaskPanel1/back/back_btn", "wait 2"));
+		Vector3 dorin = GameObject.Find("Character/NPCRoot/NPC_Dorin").transform.position;
+		Assert.InRange(Vector3.Distance(Town_Manager.PlayerCtrl.transform.position, dorin), 1f, GameData.FindNpcInfo(141).TalkDist);
 	}
 
 	// the missions: the achievements with their progress; a finished one is taken, its reward paid and the next of its
