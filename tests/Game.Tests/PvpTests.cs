@@ -489,7 +489,7 @@ public class PvpTests
 		GameHarness.Run("click UI Root/UI_MainUI/bottom/flex/flex_btn");
 		GameHarness.WaitFor("map_01");
 		GameHarness.Run("click worldmap/map_01/Tower");
-		Assert.Contains("\"·Defeat 1 enemies\"", GameHarness.WaitFor("UI_EchoChromeMain"));
+		Assert.Contains("\"·Defeat 1 or more enemies with one skill\"", GameHarness.WaitFor("UI_EchoChromeMain"));
 		// the tower fights with the campaign team, whose main hero cannot leave it (the client's message)
 		const string Team = "UI Curtain/UI_Formation_HeroList/UI_HeroFormation/";
 		GameHarness.Run("wait 2", "click UI Root/UI_EchoChromeMain/arouseten/arouseten_btn", "wait 2", "click " + Team + "fang/xingxi/ScrollView/10001");
@@ -503,7 +503,7 @@ public class PvpTests
 		Assert.Contains("num  \"×" + pay + "\"", GameHarness.WaitFor("huodeyaoshi"));
 		Assert.Equal(gold + pay, PlayerData.Coin);
 		GameHarness.Run("wait 2", "click UI Root/UI_EchoChromePass/huodeyaoshi/jixumaoxian/siliao");
-		Assert.Contains("\"·Defeat 2 enemies\"", GameHarness.WaitFor("UI_EchoChromeMain"));
+		Assert.Contains("\"·Defeat 2 or more enemies with one skill\"", GameHarness.WaitFor("UI_EchoChromeMain"));
 		// the tower's rank list: the player's floor reached today
 		string rank = GameHarness.Run("wait 2", "click UI Root/UI_EchoChromeMain/paihang/paihang_btn", "wait 3", "tree");
 		Assert.Contains("dachengshijian_shuzi  \"Reached: " + GlobalTools.GetDate(PlayerData.SystemTime) + "\"", rank);
