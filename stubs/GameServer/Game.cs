@@ -21,6 +21,8 @@ public static class Game
 		Dictionary<string, Func<Req, J>> r = Program.Routes;
 		r["/game/battle/pvebattlestart"] = q =>
 		{
+			if (Tries(q.P, q.Int("id")) == 0)
+				return Program.Err(1, "no tries left");
 			q.P.CurStage = q.Int("id");
 			return Program.Ok(new J { ["LootInfo"] = Loot(q.P.CurStage), ["GoblinRound"] = -1, ["Code"] = (long)s_Random.Next() });
 		};
@@ -53,12 +55,15 @@ public static class Game
 		};
 		r["/game/battle/pvebattleseckill"] = q =>
 		{
-			// type 0 sweeps once; type 1 up to three times on a stage with a daily limit, else ten times: a ticket (55002) each,
-			// the tickets missing bought at consumer_info's sweep price for so many (CostType.Sweep, as the buy dialog shows it)
+			// type 0 sweeps once; type 1 up to three times on a stage with a daily limit, else ten times; never more than the
+			// tries left: a ticket (55002) each, the tickets missing bought at consumer_info's sweep price for so many
+			// (CostType.Sweep, as the buy dialog shows it)
 			int stage = q.Int("id"), limit = Tables.Int(Tables.Row("stage_info", "StageID", stage), "DailyTimeLimit");
-			int times = q.Int("type") == 0 ? 1 : limit > 0 ? 3 : 10;
+			int times = Math.Min(q.Int("type") == 0 ? 1 : limit > 0 ? 3 : 10, Tries(q.P, stage));
 			if (!q.P.Stars.ContainsKey(stage))
 				return Program.Err(1, "stage not cleared");
+			if (times == 0)
+				return Program.Err(1, "no tries left");
 			int tickets = Math.Min(times, q.P.Count(Ticket));
 			int[] prices = Tables.Ints(Tables.Row("consumer_info", "Index", SweepPrice), "Value");
 			int price = times == tickets || prices.Length == 0 ? 0 : prices[Math.Min(times - tickets, prices.Length) - 1];
@@ -271,6 +276,13 @@ public static class Game
 	static int[][] Drop(int stage) => Tables.Ints(Tables.Row("stage_info", "StageID", stage), "Show_Loot").Where(id => id > 0).Select(id => new[] { id, 1 }).ToArray();
 
 	// a stage won (or swept): its stamina spent, its gold and experience (stage_info) given, its first-time loot once
+	// the tries left today at a stage with a daily limit (stage_info DailyTimeLimit; its wins of the day in StageCount)
+	static int Tries(Player p, int stage)
+	{
+		int limit = Tables.Int(Tables.Row("stage_info", "StageID", stage), "DailyTimeLimit");
+		return limit > 0 ? Math.Max(0, limit - p.StageCount.GetValueOrDefault(stage)) : int.MaxValue;
+	}
+
 	static bool StageWin(Player p, int stage, int first)
 	{
 		JsonObject row = Tables.Row("stage_info", "StageID", stage);

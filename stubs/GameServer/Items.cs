@@ -179,7 +179,15 @@ public static class Items
 		});
 		// a pet's new name, for the 100 diamonds UI_ChangeSkillName asks
 		r["/game/hero/setpetname"] = q => WithPet(q, p => { if (!q.P.Spend(Player.Diamond, 100)) return false; p.Name = q.Str("name"); return true; });
-		r["/game/hero/petonbattle"] = q => { q.P.PetLineup = q.Ints("lineup"); return Program.Ok(); };
+		// the pets of the lineup on battle (OnBattle 1, the one the client counts in power and in a fight), the others at rest;
+		// the pets changed go back in ItemChange
+		r["/game/hero/petonbattle"] = q =>
+		{
+			q.P.PetLineup = q.Ints("lineup");
+			foreach (Pet p in q.P.Pets.Where(p => p.OnBattle != (q.P.PetLineup.Contains(p.index) ? 1 : 0)))
+				q.P.Changed(p).OnBattle = 1 - p.OnBattle;
+			return Program.Ok();
+		};
 		r["/game/hero/petchangeskill"] = q => WithPet(q, p => true);
 		r["/game/hero/petgetnewskill"] = q => WithPet(q, p => true);
 		r["/game/hero/petconfirm"] = q => WithPet(q, p => true);

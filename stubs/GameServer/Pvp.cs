@@ -104,8 +104,17 @@ public static class Pvp
 		return (int)((mods[2] * 0.03f + mods[0] * 0.15f + mods[1] * 0.3f + mods[3] * 0.25f) * ratio) + 8 * (h.SkillLevel.Sum() - h.SkillLevel[4] - h.SkillLevel[5]);
 	}
 
-	// a lineup's fight point as the client counts a team (HeroWrapper.GetTargetCombatPower): its heroes' summed
-	public static int Power(Player p, int[] lineup) => lineup.Select(p.Hero).Where(h => h != null).Sum(h => Power(p, h));
+	// a lineup's fight point as the client counts a team (HeroWrapper.GetTargetCombatPower): its heroes' summed, and for
+	// each pet on battle the Pow (pet_skill_info) of its birth skill at its star and of each pool skill its star has opened
+	public static int Power(Player p, int[] lineup) => lineup.Select(p.Hero).Where(h => h != null).Sum(h => Power(p, h)) + p.Pets.Where(pet => pet.OnBattle != 0).Sum(Power);
+
+	static int Power(Pet pet)
+	{
+		JsonObject row = Tables.Row("pet_att_info", "ID", pet.id);
+		int[] unlock = Tables.Ints(row, "Unlockstar"), pool = Tables.Ints(row, "PoolID");
+		return pool.Take(unlock.TakeWhile(star => star <= pet.Star).Count()).Prepend(Tables.Ints(row, "BirthSkill")[pet.Star - 1])
+			.Sum(id => Tables.Int(Tables.Row("pet_skill_info", "SkillID", id), "Pow"));
+	}
 
 	public static bool IsRobot(Player p) => p.Uid == 0;
 

@@ -86,6 +86,8 @@ public static class Rewards
 		for (int i = 0; i < Pvp.Stops; i++)
 			p.FlagMap.Remove(Social.ExpeditionDrift + i);
 		p.VipCounts.Remove(Pvp.PlunderRefreshes);
+		// the stages' tries of the day (stage_info DailyTimeLimit)
+		p.StageCount.Clear();
 		foreach (Mission m in p.Missions.Values.Where(m => Tables.Int(Start.Quest(m.MissionID), "Genre") == 2).ToList())
 		{
 			m.Schedule = 0;
