@@ -275,7 +275,6 @@ public static class Game
 
 	static int[][] Drop(int stage) => Tables.Ints(Tables.Row("stage_info", "StageID", stage), "Show_Loot").Where(id => id > 0).Select(id => new[] { id, 1 }).ToArray();
 
-	// a stage won (or swept): its stamina spent, its gold and experience (stage_info) given, its first-time loot once
 	// the tries left today at a stage with a daily limit (stage_info DailyTimeLimit; its wins of the day in StageCount)
 	static int Tries(Player p, int stage)
 	{
@@ -283,6 +282,7 @@ public static class Game
 		return limit > 0 ? Math.Max(0, limit - p.StageCount.GetValueOrDefault(stage)) : int.MaxValue;
 	}
 
+	// a stage won (or swept): its stamina spent, its gold and experience (stage_info) given, its first-time loot once
 	static bool StageWin(Player p, int stage, int first)
 	{
 		JsonObject row = Tables.Row("stage_info", "StageID", stage);

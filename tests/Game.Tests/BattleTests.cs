@@ -119,7 +119,7 @@ public class CampaignTests
 	}
 
 	// the sweep's result closed; a level-up that it brings then shows over the stage detail, and its OK closes it
-	static void CloseSweep()
+	internal static void CloseSweep()
 	{
 		if (GameHarness.Run("wait 2", "click UI Curtain/UI_MopUpResult/close", "wait 1", "tree").Contains("UI_HeroLvUp"))
 			Assert.DoesNotContain("UI_HeroLvUp", GameHarness.Run("click UI Root/UI_HeroLvUp/ok_btn", "wait 1", "tree"));
@@ -208,7 +208,7 @@ public class CampaignOnTests
 {
 	const string Choose = "UI Root/UI_BattleChoose_New/";
 
-	static string Fight(int stage)
+	internal static string Fight(int stage)
 	{
 		GameHarness.Run("click " + Choose + "secondPanel/UI_BattleChooseLv2_New/map/" + stage);
 		GameHarness.WaitFor("chuji_button");
@@ -245,6 +245,63 @@ public class CampaignOnTests
 		Assert.Contains("110101  [button]", GameHarness.Run("click UI Curtain/thirdPanel/map_move1/kuang/shangyizhang/btn_shangyizhang", "wait 3", "tree"));
 		CampaignTests.FullStamina();
 		GameHarness.Run("click " + Choose + "fanhui/btn_fanhui");
+		GameHarness.WaitFor("liaolifanhui");
+		GameHarness.Run("click UI Root/UI_WorldMap/fanhui/liaolifanhui");
+		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
+	}
+}
+
+// The hard stages' tries of the day (stage_info DailyTimeLimit, 3 at each), after the heroes' jobs (their drops would be
+// in the way of the castle's and the rank rise's tests, and the rank rise takes a try of H1-1 the client does not count).
+[Collection("Game jobs zz stages hard")]
+public class HardStageTests
+{
+	const string Choose = "UI Root/UI_BattleChoose_New/", Detail = "UI Curtain/UI_BattleChooseLv3/";
+
+	// H1-2 (open once H1-1 is won) won twice leaves one try, which the multi-sweep (VIP 2's: the client's level set for it)
+	// sweeps once; then none is left, and a fight that the client still counts a try for (as another device would) is
+	// refused by the server
+	[Fact]
+	public void HardStageTriesRunOutAndTheSweepTakesWhatIsLeft()
+	{
+		CampaignTests.ToMainScreen();
+		GameHarness.Run("click UI Root/UI_MainUI/bottom/flex/flex_btn");
+		GameHarness.WaitFor("map_01");
+		GameHarness.Run("click worldmap/map_01/Forest");
+		GameHarness.WaitFor("secondPanel");
+		GameHarness.Run("click " + Choose + "map_stay2/nandu_jingying/biaoqian2/btn_putong", "wait 3");
+		CampaignTests.FullStamina();
+		CampaignOnTests.Fight(210101);
+		CampaignOnTests.Fight(210102);
+		CampaignOnTests.Fight(210102);
+		CampaignTests.FullStamina();
+		GameHarness.Run("click " + Choose + "secondPanel/UI_BattleChooseLv2_New/map/210102");
+		string detail = GameHarness.WaitFor("chuji_button");
+		Assert.Contains("tianzhaocishu  \"Tries left: 1\"", detail);
+		Assert.Contains("saodang10ci1  \"Sweep 1 times\"", detail);
+
+		// the tickets short are bought in the sweep's dialog
+		PlayerData.VipLevel = 2;
+		string buy = GameHarness.Run("wait 2", "click " + Detail + "shaodang/saodang10ci", "wait 2", "tree");
+		PlayerData.VipLevel = 0;
+		if (buy.Contains("UI_ConfirmDialogModel3"))
+			GameHarness.Run("click UI Curtain/UI_ConfirmDialogModel3/ok_btn/ok");
+		// the sweeps' rows shown one by one, to the last (sdwc, the finish)
+		string sweep = GameHarness.WaitFor("sdwc");
+		Assert.Contains("zhandou  \"Sweep 1\"", sweep);
+		Assert.DoesNotContain("zhandou  \"Sweep 2\"", sweep);
+		CampaignTests.CloseSweep();
+		Assert.Contains("tianzhaocishu  \"No tries left today\"", GameHarness.Run("tree"));
+
+		// a try that the client still counts (as another device's count would) is refused: its code shown, no battle
+		PlayerData.AllStages[210102].timesPlayed--;
+		GameHarness.Run("click " + Detail + "chuji_button");
+		string refused = GameHarness.WaitFor("pvebattlestart: 1", 10);
+		PlayerData.AllStages[210102].timesPlayed++;
+		Assert.Contains("tishiyu  \"/game/battle/pvebattlestart: 1\"", refused);
+		Assert.Contains("UI_BattleChooseLv3", refused);
+
+		GameHarness.Run("click " + Detail + "guanbi", "wait 1", "click " + Choose + "fanhui/btn_fanhui");
 		GameHarness.WaitFor("liaolifanhui");
 		GameHarness.Run("click UI Root/UI_WorldMap/fanhui/liaolifanhui");
 		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));

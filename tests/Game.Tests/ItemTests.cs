@@ -148,8 +148,8 @@ public class ItemTests
 		Assert.Contains("UI_MainUI", Run("click UI Root/UI_BackpackList/back"));
 	}
 
-	// pets: the Owl before the Fox is refused; the Fox called with its soul stones, then on guard; its star-up asks
-	// for more soul stones than there are; its culture kept
+	// pets: the Owl before the Fox is refused; the Fox called with its soul stones, then on guard, in the team's power;
+	// its star-up asks for more soul stones than there are; its culture kept
 	[Fact]
 	public void PetIsCalledAndGuards()
 	{
@@ -169,13 +169,18 @@ public class ItemTests
 		Assert.Contains("name  \"Fox\"", detail);
 		Assert.Contains(Text("UI_PetDetail", "soulStoneNotEnough"), Run("click UI Root/UI_PetDetail/info/btn/starup/shengxing_btn"));
 		Run("click UI Root/UI_HeroGetPath/guanbi");
+		int power = HeroWrapper.GetTeamCombatPower(false);
 		Assert.Contains(Text("UI_PetDetail", "rest"), Run("click UI Root/UI_PetDetail/info/btn/et/green_btn"));
 		Until(() => GameHarness.Run("tree").Contains("Fox" + GameData.GetLocalText("UI_PetDetail", "ProtectingYou")));
 		Assert.Equal(HeroWrapper.GetPetByID(40001).index, PlayerData.PetLineup[0]);
+		// on guard it fights: the team's power (the main screen's) gains its birth skill's, the Bite's 20
+		Assert.Equal(1, HeroWrapper.GetPetByID(40001).OnBattle);
+		Assert.Equal(power + 20, HeroWrapper.GetTeamCombatPower(false));
 		// back to rest, so that the battles of the jobs after fight without it
 		Run("click UI Root/UI_PetDetail/info/btn/et/yellow_btn");
 		Until(() => GameHarness.Run("tree").Contains("Fox" + GameData.GetLocalText("UI_PetDetail", "GoRest")));
 		Assert.Equal(0, PlayerData.PetLineup[0]);
+		Assert.Equal(power, HeroWrapper.GetTeamCombatPower(false));
 
 		// a new name for its 100 diamonds
 		int diamonds = PlayerData.Diamond;
