@@ -115,7 +115,23 @@ public static class Shops
 		};
 		// the alchemist: the gold that the next exchange gives (buyitem of VipConfigType 8), and the exchanges of the day
 		r["/game/shop/diamondcoin"] = q => Program.Ok(new J { ["Coin"] = Alchemy(q.P), ["Count"] = q.P.VipCounts.TryGetValue(8, out int n) ? n : 0 });
-		r["/game/shop/onekeydiamondcoin"] = q => Program.Ok(new J { ["Results"] = new object[0], ["Crits"] = new int[0], ["Count"] = q.P.VipCounts.TryGetValue(8, out int n) ? n : 0 });
+		// its exchanges at once: single exchanges, up to ten while the diamonds last (as UI_GoldStone counts them), each
+		// one's [diamonds, gold] and crit
+		r["/game/shop/onekeydiamondcoin"] = q =>
+		{
+			List<int[]> results = new List<int[]>();
+			List<object> crits = new List<object>();
+			for (int i = 0; i < 10; i++)
+			{
+				int diamonds = q.P.Count(Player.Diamond), coins = q.P.Count(Player.Coin);
+				J one = r["/game/shop/buyitem"](new Req { S = q.S, Form = { ["itemtype"] = "8" } });
+				if ((int)one["rt"] != 0)
+					break;
+				results.Add(new[] { diamonds - q.P.Count(Player.Diamond), q.P.Count(Player.Coin) - coins });
+				crits.Add(one["Crit"]);
+			}
+			return Program.Ok(new J { ["Results"] = results, ["Crits"] = crits, ["Count"] = q.P.VipCounts.GetValueOrDefault(8) });
+		};
 
 		// the tavern
 		r["/game/lottery/enterbar"] = q => Program.Ok(new J { ["NextFreeTime"] = q.P.NextFreeTime, ["FreeTimes"] = q.P.FreeTimes, ["SoulBox"] = SoulBox(), ["ProgressBar"] = 0, ["ProgressBarMax"] = -1, ["countremian"] = HeroIn(q.P) });

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -358,5 +359,41 @@ public class ShopJobTests
 		else
 			NoDiamonds();
 		BackToMain("UI Root/UI_LuckeyCat/guanbi");
+	}
+
+	// after the shop's tests, whose single exchange at the alchemist asks diamonds that the exchanges at once spend
+	[Collection("Game jobs zzzz alchemist")]
+	public class Alchemist
+	{
+		// the alchemist's exchanges at once (the VIP level set on the client, as above, high enough that the day's uses do
+		// not end them before the diamonds do: the server stand-in keeps no count of them): as many as its confirmation
+		// tells, for its diamonds, each with its row (its diamonds, its gold), and their gold comes; too few diamonds for
+		// one: the client's message
+		[Fact]
+		public void AlchemistExchangesAtOnceAsConfirmed()
+		{
+			ToMainScreen();
+			PlayerData.VipLevel = 15;
+			int coins = PlayerData.Coin, diamonds = PlayerData.Diamond, used = PlayerData.GetVipCountByKey(8);
+			Run("click " + Main + "UI_TopControl/money/plus", "wait 2");
+			GameHarness.WaitFor("stone1_btn");
+			string asked = Run("click UI Root/UI_GoldStone/stone1/stone1_btn", "wait 1");
+			if (diamonds >= GameData.GetCostByTypeAndTimes(8, used + 1))
+			{
+				Match n = Regex.Match(asked, Regex.Escape(GameData.GetLocalText("UI_GoldStone", "Des")).Replace("\\{0}", "(\\d+)").Replace("\\{1}", "(\\d+)"));
+				GameHarness.Run("click UI Curtain/UI_ConfirmDialogModel3/ok_btn/ok");
+				GameHarness.WaitFor("UI_EquipLvUpAim", 10f);
+				string rows = Run("wait 2");
+				int[] Shown(string label) => Regex.Matches(rows, "\n *" + label + "  \"(\\d+)\"").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
+				Assert.Equal(int.Parse(n.Groups[1].Value), Shown("gold_lbl").Length);
+				Assert.Equal(used + Shown("gold_lbl").Length, PlayerData.GetVipCountByKey(8));
+				Assert.Equal((diamonds - int.Parse(n.Groups[2].Value), coins + Shown("gold_lbl").Sum()), (PlayerData.Diamond, PlayerData.Coin));
+				Assert.Equal(int.Parse(n.Groups[2].Value), Shown("diamond_lbl").Sum());
+			}
+			else
+				NoDiamonds();
+			PlayerData.VipLevel = 0;
+			BackToMain("UI Root/UI_GoldStone/back");
+		}
 	}
 }
