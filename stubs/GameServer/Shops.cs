@@ -179,12 +179,12 @@ public static class Shops
 		return Program.Ok();
 	}
 
-	// the goods' coin type: the item's own CoinType (item_info), else the shop's money: gold in the gnome's and the mystery
-	// shop, skulls in the expedition's, fame in the arena's, guild coins in the guild's (the money each UI_Shop shows)
+	// the goods' coin type: the shop's money in the expedition's (skulls), the arena's (fame) and the guild's (guild coins),
+	// as each UI_Shop shows it; else the item's own CoinType (item_info), gold where it has none
 	static int CoinType(int shop, JsonObject item)
 	{
 		int own = Array.IndexOf(CoinItems, Tables.Int(item, "CoinType"));
-		return own >= 0 ? own : shop == 2 ? 4 : shop == 3 ? 2 : shop == 4 ? 3 : 0;
+		return shop == 2 ? 4 : shop == 3 ? 2 : shop == 4 ? 3 : Math.Max(own, 0);
 	}
 
 	static J Goods(int shop, int i)

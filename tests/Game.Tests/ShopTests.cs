@@ -216,6 +216,21 @@ public class ShopJobTests
 		BackToMain("UI Root/UI_GoldStone/back");
 	}
 
+	// the expedition's, the arena's and the guild's shops (right of the mystery shop, those open) price every good in their
+	// own money, the one they show: skulls, fame, guild coins
+	[Fact]
+	public void ShopsPriceTheirGoodsInTheirOwnMoney()
+	{
+		ToMainScreen();
+		Run("click " + Main + "bottom/bottom1/1602/obj_btn", "wait 3", "click UI Root/UI_AutoSell/cancel_btn");
+		string[] money = { "SkeletonCoin", "reputation", "DragonGold" };
+		int shops = 0;
+		for (string tree = Run("click UI Root/UI_Shop/right_arrow", "wait 2"); UIManager.FindUI<UI_Shop>()?.m_ShopType is int type && type >= 2 && type <= 4; tree = Run("click UI Root/UI_Shop/right_arrow", "wait 2"), shops++)
+			Assert.Equal(PlayerData.ShopInfo[type].ShopItems.Length, tree.Split("costname  " + Text("UI_Shop", money[type - 2])).Length - 1);
+		Assert.True(shops > 0);
+		BackToMain("UI Root/UI_Shop/fanhui/liaolifanhui");
+	}
+
 	// the box shop: the free box of the day shows what came and leaves a box fragment; the fragment buys the cheapest
 	// of the fragments' goods, and is spent; the soul merchant with no soul stones chosen gives the client's message
 	[Fact]
