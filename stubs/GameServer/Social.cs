@@ -313,7 +313,7 @@ public static class Social
 		return Program.Ok(more);
 	}
 
-	static List<int> Gifts(Player p) => s_Gifts.TryGetValue(p.Pid, out List<int> g) ? g : s_Gifts[p.Pid] = new List<int>();
+	public static List<int> Gifts(Player p) => s_Gifts.TryGetValue(p.Pid, out List<int> g) ? g : s_Gifts[p.Pid] = new List<int>();
 
 	static void Gift(Player from, int to)
 	{

@@ -226,10 +226,13 @@ public static class Start
 		};
 	}
 
+	// the stamina poll's hints: friends' stamina to take (Gift), requests of friendship (Apply), 1 or 0; mail not opened;
+	// private and guild lines (of others) not fetched yet
 	public static J PowerInfo(Req r) => new J
 	{
-		["CurPvEPower"] = r.P.CurPower(), ["LastPowerUpdate"] = r.P.PowerTime, ["Gift"] = 0, ["NewMail"] = r.P.Mails.Count(m => m.bOpened == 0),
-		["Apply"] = r.P.FriendApplies.Count, ["FreeTimes"] = r.P.FreeTimes, ["PM"] = World.Chats.Count(c => c.To == r.P.Pid && c.Seq > r.S.ChatSeen), ["GM"] = 0,
+		["CurPvEPower"] = r.P.CurPower(), ["LastPowerUpdate"] = r.P.PowerTime, ["Gift"] = Social.Gifts(r.P).Count > 0 ? 1 : 0, ["NewMail"] = r.P.Mails.Count(m => m.bOpened == 0),
+		["Apply"] = r.P.FriendApplies.Count > 0 ? 1 : 0, ["FreeTimes"] = r.P.FreeTimes, ["PM"] = World.Chats.Count(c => c.To == r.P.Pid && c.Seq > r.S.ChatSeen),
+		["GM"] = World.Chats.Count(c => c.Guild == Guilds.Of(r.P)?.Id && c.From != r.P.Pid && c.Seq > r.S.ChatSeen),
 		["NextFreeTime"] = r.P.NextFreeTime, ["Marquees"] = Social.Marquees, ["Time"] = Program.Now,
 	};
 

@@ -350,7 +350,7 @@ public class Player
 	public J Other(int type = 0) => new J
 	{
 		["pid"] = Pid, ["name"] = Name, ["major"] = HeadHero == null ? null : new J { ["id"] = HeadHero.id, ["level"] = Level, ["Rare"] = HeadHero.Rare, ["Star"] = HeadHero.Star }, ["fightpoint"] = FightPoint, ["viplv"] = VipLv, ["petid"] = GuardPet,
-		["exploit"] = Exploit, ["type"] = type, ["weaponstar"] = Equip(HeadHero?.Equipids[5] ?? 0)?.Star ?? 0, ["guildname"] = Guilds.Of(this)?.Name ?? "", ["guildicon"] = Guilds.Of(this)?.Icon ?? "",
+		["exploit"] = Exploit, ["type"] = type, ["weaponstar"] = Equip(HeadHero?.Equipids[5] ?? 0)?.Star ?? 0, ["guildname"] = Guilds.Of(this)?.Name, ["guildicon"] = Guilds.Of(this)?.Icon ?? "",
 	};
 
 	public J FriendInfo() => new J

@@ -53,16 +53,17 @@ public class SocialTests
 		return GameHarness.Run("wait 2", "tree");
 	}
 
-	// another player on the server, as a second client makes one: its account signs in and creates its character
+	// another player on the server, as a second client makes one: its account signs in and creates its character (an archer,
+	// or the class given)
 	class Other
 	{
 		readonly HttpClient m_Client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(HttpConfig.ZoneSvrUrl) };
 		public readonly int Pid;
 
-		public Other(string name)
+		public Other(string name, int type = 1)
 		{
 			Post("/login/login", "userid=" + name);
-			Pid = GameJson.ToObject<PELVATIA_InitPlayer>(Post("/game/startgame/newplayer", "name=" + name + "&type=1")).pid;
+			Pid = GameJson.ToObject<PELVATIA_InitPlayer>(Post("/game/startgame/newplayer", "name=" + name + "&type=" + type)).pid;
 		}
 
 		public string Post(string path, string form) =>
@@ -360,5 +361,42 @@ public class SocialTests
 		Assert.Contains("btn_4", GameHarness.Run("wait 2", "tree"));
 		GameHarness.Run("click UI Root/UI_ShareFriendSelect/duan/guanbi", "wait 1");
 		Assert.DoesNotContain("UI_Share", GameHarness.Run("tree"));
+	}
+
+	// the stamina poll's hints: a friend's gift of stamina and requests of friendship, waiting, light them at the town's next
+	// poll; here the town is entered anew as Town_Exit switches towns (the world map's town from another one; its story
+	// of the way, which no file ships, left out), which brings the players walking it anew: a warrior without a guild,
+	// whose card says so. Last of the class by its name: the town entered sets the game's clock back to the server's, which
+	// the marquee's next turn would wait out
+	[Fact]
+	public void WaitingFriendsLightTheHintsAndACardTellsNoGuild()
+	{
+		MainScreen();
+		Other giver = new Other("Giver17");
+		giver.Post("/game/friend/applyfriend", "id=" + PlayerData.PID);
+		GameHarness.Run("click " + Main + "playerInfo/1702/obj_btn", "wait 2", "click UI Root/UI_Friend/uicom/tag/BtnType2/anniu", "wait 2",
+			"click UI Root/UI_Friend/items/ScrollView/Item0/get/get_btn", "wait 1", "click UI Root/UI_Friend/back/back_btn", "wait 1");
+		giver.Post("/game/friend/friendgift", "id=" + PlayerData.PID);
+		foreach (string asker in new[] { "Asker17", "Asker18" })
+			new Other(asker).Post("/game/friend/applyfriend", "id=" + PlayerData.PID);
+		new Other("Walker17", 0);
+		// the highest picture quality, where the town shows the most players (kept as it was after)
+		GraphicsTypeEnum quality = GameSetting.GraphicsType;
+		GameHarness.Run("click " + Main + "top/1705/obj_btn", "wait 2", "click UI Root/UI_GameSetting/item/arrow_bg", "click UI Root/UI_GameSetting/guanbi", "wait 1");
+		UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(HttpCmd.CmdSwitchTown(0), (r, json) =>
+		{
+			PlayerData.SetLastLoginPlayers(GameJson.ToObject<PELVATIA_SwitchTown>(json).Players);
+			UIManager.GetCoroutineHost().StartCoroutine(SceneMgr.SceneSwitch("LV_Town01", true));
+		}));
+		GameHarness.Run("wait 3");
+		GameHarness.WaitFor("UI_MainUI", 60);
+		for (int i = 0; i < 30 && GameObject.Find("Character/OtherPlayers/Warrior") == null; i++)
+			FrameLoop.Run(1f);
+		GameSetting.SetGraphicsType(quality, true);
+		Assert.True(HeroWrapper.IsGetFriendPVEPower());
+		Assert.True(HeroWrapper.IsHaveFriendApply());
+		Assert.Contains("guild_lbl  " + Text("UI_AddFriendsDialog", "notInSociaty"), GameHarness.Run("click Character/OtherPlayers/Warrior", "wait 2", "tree"));
+		GameHarness.Run("click UI Root/UI_AddFriendsDialog/guanbi", "wait 1");
+		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
 	}
 }
