@@ -3,6 +3,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -215,6 +216,21 @@ public class ShopJobTests
 		BackToMain("UI Root/UI_GoldStone/back");
 	}
 
+	// the expedition's, the arena's and the guild's shops (right of the mystery shop, those open) price every good in their
+	// own money, the one they show: skulls, fame, guild coins
+	[Fact]
+	public void ShopsPriceTheirGoodsInTheirOwnMoney()
+	{
+		ToMainScreen();
+		Run("click " + Main + "bottom/bottom1/1602/obj_btn", "wait 3", "click UI Root/UI_AutoSell/cancel_btn");
+		string[] money = { "SkeletonCoin", "reputation", "DragonGold" };
+		int shops = 0;
+		for (string tree = Run("click UI Root/UI_Shop/right_arrow", "wait 2"); UIManager.FindUI<UI_Shop>()?.m_ShopType is int type && type >= 2 && type <= 4; tree = Run("click UI Root/UI_Shop/right_arrow", "wait 2"), shops++)
+			Assert.Equal(PlayerData.ShopInfo[type].ShopItems.Length, tree.Split("costname  " + Text("UI_Shop", money[type - 2])).Length - 1);
+		Assert.True(shops > 0);
+		BackToMain("UI Root/UI_Shop/fanhui/liaolifanhui");
+	}
+
 	// the box shop: the free box of the day shows what came and leaves a box fragment; the fragment buys the cheapest
 	// of the fragments' goods, and is spent; the soul merchant with no soul stones chosen gives the client's message
 	[Fact]
@@ -358,5 +374,41 @@ public class ShopJobTests
 		else
 			NoDiamonds();
 		BackToMain("UI Root/UI_LuckeyCat/guanbi");
+	}
+
+	// after the shop's tests, whose single exchange at the alchemist asks diamonds that the exchanges at once spend
+	[Collection("Game jobs zzzz alchemist")]
+	public class Alchemist
+	{
+		// the alchemist's exchanges at once (the VIP level set on the client, as above, high enough that the day's uses do
+		// not end them before the diamonds do: the server stand-in keeps no count of them): as many as its confirmation
+		// tells, for its diamonds, each with its row (its diamonds, its gold), and their gold comes; too few diamonds for
+		// one: the client's message
+		[Fact]
+		public void AlchemistExchangesAtOnceAsConfirmed()
+		{
+			ToMainScreen();
+			PlayerData.VipLevel = 15;
+			int coins = PlayerData.Coin, diamonds = PlayerData.Diamond, used = PlayerData.GetVipCountByKey(8);
+			Run("click " + Main + "UI_TopControl/money/plus", "wait 2");
+			GameHarness.WaitFor("stone1_btn");
+			string asked = Run("click UI Root/UI_GoldStone/stone1/stone1_btn", "wait 1");
+			if (diamonds >= GameData.GetCostByTypeAndTimes(8, used + 1))
+			{
+				Match n = Regex.Match(asked, Regex.Escape(GameData.GetLocalText("UI_GoldStone", "Des")).Replace("\\{0}", "(\\d+)").Replace("\\{1}", "(\\d+)"));
+				GameHarness.Run("click UI Curtain/UI_ConfirmDialogModel3/ok_btn/ok");
+				GameHarness.WaitFor("UI_EquipLvUpAim", 10f);
+				string rows = Run("wait 2");
+				int[] Shown(string label) => Regex.Matches(rows, "\n *" + label + "  \"(\\d+)\"").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
+				Assert.Equal(int.Parse(n.Groups[1].Value), Shown("gold_lbl").Length);
+				Assert.Equal(used + Shown("gold_lbl").Length, PlayerData.GetVipCountByKey(8));
+				Assert.Equal((diamonds - int.Parse(n.Groups[2].Value), coins + Shown("gold_lbl").Sum()), (PlayerData.Diamond, PlayerData.Coin));
+				Assert.Equal(int.Parse(n.Groups[2].Value), Shown("diamond_lbl").Sum());
+			}
+			else
+				NoDiamonds();
+			PlayerData.VipLevel = 0;
+			BackToMain("UI Root/UI_GoldStone/back");
+		}
 	}
 }
