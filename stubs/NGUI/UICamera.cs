@@ -1,5 +1,5 @@
 // Replacement for the NGUI interface kit: UICamera, the event camera that turns touches into messages. No screen is
-// read here: the stand-in-only Touch(go) does what a press and release on that object does.
+// read here: the stand-in-only Touch(go, finger) does what a press and release on that object does.
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
@@ -8,13 +8,17 @@ public class UICamera : MonoBehaviour
 	static GameObject s_Selected;
 
 	// Stand-in only (not NGUI API): a touch on go, at its place, where what lies topmost takes it. An inactive object, or
-	// one whose collider is off, is not hit.
-	public static void Touch(GameObject go)
+	// one whose collider is off, is not hit. The finger is handed on (its place, and what NGUI does as it is lifted: the
+	// release and click) to the host, which reports it to the others that see the screen (EasyTouch).
+	public static void Touch(GameObject go, System.Action<Vector3, System.Action> finger)
 	{
+		Vector3 place = go.transform.position;
 		go = Topmost(go);
 		Collider[] colliders = go.GetComponents<Collider>();
 		Collider c = colliders.Length > 0 ? colliders[0] : null;
 		if (!go.activeInHierarchy || (c != null && !c.enabled)) return;
+		// a blank placeholder's collider, which its prefab would hold, is made for the hit: of no size, so that no ray finds it
+		if (c == null && go.isPlaceholder) { BoxCollider box = go.AddComponent<BoxCollider>(); box.size = Vector3.zero; c = box; }
 		lastHit = new RaycastHit { collider = c, point = go.transform.position };
 		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		if (s_Selected != go)
@@ -23,8 +27,11 @@ public class UICamera : MonoBehaviour
 			s_Selected = go;
 			go.SendMessage("OnSelect", true, SendMessageOptions.DontRequireReceiver);
 		}
-		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		finger(place, () =>
+		{
+			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		});
 	}
 
 	// what lies topmost at go's place: a collider laid over go in a panel of its own inside it (a guide's copy of a button,

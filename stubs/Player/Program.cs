@@ -290,7 +290,8 @@ public static class Program
 			case "click":
 				GameObject target = Find(rest);
 				if (target != null && !InUI(target.transform) && target.GetComponents<Collider>().Length > 0) TouchScene(target);
-				else if (target != null) UICamera.Touch(target);
+				// a touch on the interface is a finger on the screen too, at its place (UI units are pixels from the centre)
+				else if (target != null) UICamera.Touch(target, (place, lifted) => EasyTouch.Touch(new Vector2(place.x + Screen.width / 2f, place.y + Screen.height / 2f), lifted));
 				break;
 			case "input":
 				// the text is the last word (the path may hold spaces: "UI Root/...")

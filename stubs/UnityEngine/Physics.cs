@@ -55,7 +55,8 @@ namespace UnityEngine
 					enter = Mathf.Max(enter, Mathf.Min(t1, t2));
 					exit = Mathf.Min(exit, Mathf.Max(t1, t2));
 				}
-				if (miss || enter > exit || exit < 0f) continue;
+				// (a box at no place, NaN, as a model put where the UI camera projected a UI point, is hit by none)
+				if (miss || !(enter <= exit) || exit < 0f) continue;
 				Vector3 point = t.TransformPoint(o + d * Mathf.Max(enter, 0f));
 				float distance = Vector3.Distance(ray.origin, point);
 				if (distance > best) continue;
