@@ -88,9 +88,11 @@ public class MissionJobTests
 
 		string tree = Run("click UI Root/UI_MainUI/taskInfo/task_frame", "wait 2");
 		Assert.Contains("\"You are back! Is the forest road clear?\"", tree);
-		// the report (a talk quest) taken on its detail panel: the talk with the captain goes on to hand it in
-		Run("click UI Root/UI_TaskPanel1/group1_button/anniu_di", "wait 1", "click UI Root/UI_TaskPanel2/heipian/tiaoguo/icon_skip", "wait 2");
-		Assert.Contains("wenzikuang1  \"Hand in\"", Run("click UI Root/UI_TaskPanel3/group2_button/jieshourenwu_button/jiehsourenwu2", "wait 3"));
+		// the report (a talk quest): a touch on the talk moves its lines on; at its end the quest is taken, and the captain
+		// takes it in
+		Assert.Contains("\"The goblins are gone.\"", Run("click UI Root/UI_TaskPanel2/heipian/jixuduihua/jixuduihua_wenzi"));
+		Assert.DoesNotContain("UI_TaskPanel2", Run("click UI Root/UI_TaskPanel2/heipian/jixuduihua/jixuduihua_wenzi", "wait 2"));
+		Assert.Contains("wenzikuang1  \"Hand in\"", Run("click UI Root/UI_MainUI/taskInfo/task_frame", "wait 3"));
 		Run("click UI Root/UI_TaskPanel1/group1_button/anniu_di", "wait 2", "click UI Root/UI_TaskPanel3/group2_button/lingqujiangli_button/jiehsourenwu2", "wait 3", "click UI Root/UI_HeroLvUp/ok_btn");
 		Assert.Equal(10003, QuestWrapper.MainQuestID);
 		Assert.Equal(diamonds + 20, PlayerData.Diamond);
