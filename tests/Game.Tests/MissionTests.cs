@@ -110,8 +110,11 @@ public class MissionJobTests
 		Assert.Contains("\"No reward to take yet.\"", GameHarness.Run("click UI Root/UI_ArenaScoreReward/items/ScrollView/First/lbl/yjlq_zu/yjlq", "wait 0.5", "tree"));
 		Assert.DoesNotContain("UI_ArenaScoreReward", Run("click UI Root/UI_ArenaScoreReward/back"));
 		Assert.Contains("UI_MainUI", Run("click UI Root/UI_Arena/fanhui/liaolifanhui", "wait 1"));
-		// a townsman's talk: the player walks to his side, where his bubble (npc_info's Dialogue2) shows as he comes near,
-		// then his words (Dialogue); the talk over, the player stands beside him
+		// a townsman's talk, from his neighbour Faulks's side: the player walks to his side, where his bubble (npc_info's
+		// Dialogue2) shows as he comes near, then his words (Dialogue); the talk over, the player stands beside him
+		GameHarness.Run("click Character/NPCRoot/NPC_Faulks");
+		Assert.Contains("mingzi  \"Faulks\"", GameHarness.WaitFor("UI_TaskPanel1"));
+		Assert.Contains("UI_MainUI", Run("click UI Root/UI_TaskPanel1/back/back_btn", "wait 2"));
 		GameHarness.Run("click Character/NPCRoot/NPC_Dorin");
 		tree = "";
 		for (int i = 0; i < 30 && !tree.Contains("UI_TaskPanel1") && !tree.Contains("Town_NPCDialog"); i++)
