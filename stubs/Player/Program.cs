@@ -354,17 +354,19 @@ public static class Program
 	}
 
 	// the box's centre, else the nearest to it of the points across the box (the top ones first) that no other collider hides
-	// from the camera (a figure that stands before it)
+	// from the camera (a figure that stands before it); while every one is hidden, frames go on a while, as a player waits for
+	// the figure before it to walk on
 	static Vector3 Shown(Camera camera, GameObject target, BoxCollider box)
 	{
 		List<Vector3> offsets = new List<Vector3>();
 		for (int i = 0; i < 27; i++) offsets.Add(new Vector3(i % 3 - 1, 1 - i / 9, i / 3 % 3 - 1) * 0.4f);
-		foreach (Vector3 offset in offsets.OrderBy(o => o.sqrMagnitude))
-		{
-			Vector3 point = target.transform.TransformPoint(box.center + Vector3.Scale(box.size, offset));
-			Ray ray = camera.ScreenPointToRay(camera.WorldToScreenPoint(point));
-			if (!Physics.Raycast(ray, out RaycastHit hit) || hit.collider.gameObject == target || hit.distance >= Vector3.Distance(ray.origin, point) - 0.01f) return point;
-		}
+		for (int wait = 0; wait < 75; wait++, FrameLoop.Run(0.2f))
+			foreach (Vector3 offset in offsets.OrderBy(o => o.sqrMagnitude))
+			{
+				Vector3 point = target.transform.TransformPoint(box.center + Vector3.Scale(box.size, offset));
+				Ray ray = camera.ScreenPointToRay(camera.WorldToScreenPoint(point));
+				if (!Physics.Raycast(ray, out RaycastHit hit) || hit.collider.gameObject == target || hit.distance >= Vector3.Distance(ray.origin, point) - 0.01f) return point;
+			}
 		return target.transform.TransformPoint(box.center);
 	}
 

@@ -203,16 +203,23 @@ public class ShopJobTests
 		BackToMain("UI Root/UI_Shop/fanhui/liaolifanhui");
 		// the alchemist (the top bar's gold): the gold that an exchange gives, a thousand a level at the day's first rate
 		// (an exchange asks a VIP level, which comes only with a paid recharge: set on the client for it); an
-		// exchange gives that gold, and its overlay ("+gold") goes once its animation has played
+		// exchange gives that gold, and its overlay ("+gold") goes once its animation has played (too few diamonds for it, as the
+		// lucky cat's payout may leave: the client's message)
 		PlayerData.VipLevel = 1;
-		int before = PlayerData.Coin, gold = 1000 * PlayerData.GetPlayerLv();
+		int before = PlayerData.Coin, gold = 1000 * PlayerData.GetPlayerLv(), diamonds = PlayerData.Diamond;
 		Assert.Contains("gold_num_lbl  \"" + gold + "\"", Run("click " + Main + "UI_TopControl/money/plus", "wait 2"));
 		GameHarness.WaitFor("stone_btn");
+		bool enough = diamonds >= GameData.GetCostByTypeAndTimes(8, PlayerData.GetVipCountByKey(8) + 1);
 		GameHarness.Run("click UI Root/UI_GoldStone/stone/stone_btn");
-		Assert.Contains("UI_EquipLvUpAim", GameHarness.WaitFor("UI_EquipLvUpAim", 10f));
+		if (enough)
+		{
+			Assert.Contains("UI_EquipLvUpAim", GameHarness.WaitFor("UI_EquipLvUpAim", 10f));
+			Assert.Equal(before + gold, PlayerData.Coin);
+			Assert.DoesNotContain("UI_EquipLvUpAim", Run("wait 2"));
+		}
+		else
+			NoDiamonds();
 		PlayerData.VipLevel = 0;
-		Assert.Equal(before + gold, PlayerData.Coin);
-		Assert.DoesNotContain("UI_EquipLvUpAim", Run("wait 2"));
 		BackToMain("UI Root/UI_GoldStone/back");
 	}
 

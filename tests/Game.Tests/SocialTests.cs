@@ -363,11 +363,20 @@ public class SocialTests
 		Assert.DoesNotContain("UI_Share", GameHarness.Run("tree"));
 	}
 
+	// a figure of the town stands clear where a touch at its centre reaches it: the first under the finger, and no townsman
+	// behind it (the town's touch takes a townsman first)
+	static bool Clear(GameObject figure)
+	{
+		if (figure == null) return false;
+		Ray ray = Camera.main.ScreenPointToRay(Camera.main.WorldToScreenPoint(figure.transform.TransformPoint(figure.GetComponent<BoxCollider>().center)));
+		return Physics.Raycast(ray, out RaycastHit hit) && hit.collider.gameObject == figure && !Physics.Raycast(ray, out hit, Mathf.Infinity, 1 << LayerMask.NameToLayer("NPC"));
+	}
+
 	// the stamina poll's hints: a friend's gift of stamina and requests of friendship, waiting, light them at the town's next
-	// poll; here the town is entered anew as Town_Exit switches towns (the world map's town from another one; its story
-	// of the way, which no file ships, left out), which brings the players walking it anew: a warrior without a guild,
-	// whose card says so. Last of the class by its name: the town entered sets the game's clock back to the server's, which
-	// the marquee's next turn would wait out
+	// poll; here the town is entered anew as Town_Exit switches towns (as the world map's Town does from another town; here
+	// from this one), which brings the players walking it anew: a warrior without a guild, touched as he stands clear, whose
+	// card says so. Last of the class by its name: the town entered sets the game's clock back to the server's, which the
+	// marquee's next turn would wait out
 	[Fact]
 	public void WaitingFriendsLightTheHintsAndACardTellsNoGuild()
 	{
@@ -383,14 +392,10 @@ public class SocialTests
 		// the highest picture quality, where the town shows the most players (kept as it was after)
 		GraphicsTypeEnum quality = GameSetting.GraphicsType;
 		GameHarness.Run("click " + Main + "top/1705/obj_btn", "wait 2", "click UI Root/UI_GameSetting/item/arrow_bg", "click UI Root/UI_GameSetting/guanbi", "wait 1");
-		UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(HttpCmd.CmdSwitchTown(0), (r, json) =>
-		{
-			PlayerData.SetLastLoginPlayers(GameJson.ToObject<PELVATIA_SwitchTown>(json).Players);
-			UIManager.GetCoroutineHost().StartCoroutine(SceneMgr.SceneSwitch("LV_Town01", true));
-		}));
+		Town_Exit.SwitchTown(1);
 		GameHarness.Run("wait 3");
 		GameHarness.WaitFor("UI_MainUI", 60);
-		for (int i = 0; i < 30 && GameObject.Find("Character/OtherPlayers/Warrior") == null; i++)
+		for (int i = 0; i < 120 && !Clear(GameObject.Find("Character/OtherPlayers/Warrior")); i++)
 			FrameLoop.Run(1f);
 		GameSetting.SetGraphicsType(quality, true);
 		Assert.True(HeroWrapper.IsGetFriendPVEPower());
