@@ -264,6 +264,9 @@ public class CampaignOnTests
 		Assert.Contains("goldNum  \"+240\"", win);
 		Assert.Contains("dian2", win);
 		Assert.True(StageWrapper.GetStageStar(110202) > 0);
+		// the river crossing is the last chapter: no arrow to a next one (config MaxWorldID lets a stage of world 103 pass, and
+		// no chapter 103 has stages)
+		Assert.DoesNotContain("btn_xiayizhang", GameHarness.Run("tree"));
 		Assert.Contains("210101  [button]", GameHarness.Run("click " + Choose + "map_stay2/nandu_jingying/biaoqian2/btn_putong", "wait 3", "tree"));
 		// back to the normal stages of the first chapter and the main screen, the stamina of the fights bought back for the jobs after
 		Assert.Contains("110201  [button]", GameHarness.Run("click " + Choose + "map_stay2/nandu_putong/biaoqian2/btn_putong", "wait 3", "tree"));

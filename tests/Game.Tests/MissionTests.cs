@@ -266,6 +266,39 @@ public class MissionJobTests
 		finally { PlayerData.StartServerTimeMs = clock; }
 	}
 
+	// the training grounds (weekends: open from Saturday 5:00 to Monday 5:00), their gate of level 10 put at the character's
+	// level, on the game's clock put back to small hours, which ask no new sign-in (then both back): at Saturday's 2:00 they
+	// are shut (the client's message); at Sunday's, Easy has no lock over it and starts its stage
+	[Fact]
+	public void TrainingGroundsOpenOnTheWeekend()
+	{
+		ToMainScreen();
+		long clock = PlayerData.StartServerTimeMs;
+		tbl_LimitedInfo training = GameData.GetLimitedInfoByIndex(2);
+		int gate = training.LimitLv;
+		training.LimitLv = Math.Min(gate, PlayerData.GetPlayerLv());
+		const string Item = "(item\\d+)  \\[button\\]\n *fubenming_wenzi  \"Training grounds\"";
+		try
+		{
+			while (GlobalTools.GetDayOfWeek(PlayerData.SystemTime) != DayOfWeek.Saturday || GlobalTools.GetDayHour(PlayerData.SystemTime) != 2)
+				PlayerData.StartServerTimeMs -= 3600000L;
+			string item = System.Text.RegularExpressions.Regex.Match(Run("click " + Top + "1806/obj_btn", "wait 1"), Item).Groups[1].Value;
+			Assert.Contains("tishiyu  \"Not open today.\"", GameHarness.Run("click UI Root/UI_Activity/fuben/ScrollView/" + item, "tree"));
+			Run("click UI Root/UI_Activity/back");
+			PlayerData.StartServerTimeMs += 24 * 3600000L;
+			item = System.Text.RegularExpressions.Regex.Match(Run("click " + Top + "1806/obj_btn", "wait 1"), Item).Groups[1].Value;
+			Run("click UI Root/UI_Activity/fuben/ScrollView/" + item);
+			Assert.Contains("meiguankabiaoti  \"Training grounds\"", Run("click UI Root/UI_ChooseDifficulty/nandu_icon/btn0/0_bg", "wait 2"));
+			Run("click UI Curtain/UI_BattleChooseLv3/guanbi", "wait 2", "click UI Root/UI_ChooseDifficulty/guanbi");
+			Assert.Contains("UI_MainUI", Run("click UI Root/UI_Activity/back", "wait 1"));
+		}
+		finally
+		{
+			PlayerData.StartServerTimeMs = clock;
+			training.LimitLv = gate;
+		}
+	}
+
 	// the world boss's blessings, from its lair on the world map (its gate put at the character's level, then back): the
 	// free one taken for nothing, another for its price in diamonds, both shown active
 	[Fact]
