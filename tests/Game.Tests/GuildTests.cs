@@ -235,7 +235,7 @@ public class GuildTests
 		Back();
 	}
 
-	// the hall: the guild's own town; a skill learnt there with the guild's points and saved
+	// the hall: the guild's own town; its shop with the guild's goods; a skill learnt there with the guild's points and saved
 	[Fact]
 	public void ASkillIsLearntInTheHall()
 	{
@@ -245,6 +245,11 @@ public class GuildTests
 		Assert.Contains("title  \"Wolves hall\"", GameHarness.WaitFor("UI_UnionHall"));
 		// the member walks in the guild's town, once
 		Assert.Single(Regex.Matches(Run("wait 1"), "Name  \"Cub2\""));
+		// the shop building: the guild shop, every good priced in guild coins; its back to the hall
+		string shop = Run("click UI Root/UI_UnionHall/xiamian/obj5/shangdian", "wait 2");
+		Assert.Contains("shenmishangdian  \"Guild shop\"", shop);
+		Assert.Equal(PlayerData.ShopInfo[(int)ShopTypeInfo.Guild].ShopItems.Length, Regex.Matches(shop, "costname  " + Text("UI_Shop", "DragonGold")).Count);
+		Assert.Contains("UI_UnionHall", Run("click UI Root/UI_Shop/fanhui/liaolifanhui", "wait 2"));
 		Run("click UI Root/UI_UnionHall/xiamian/obj6/jineng", "wait 1");
 		string skills = Run("click UI Root/UI_GuildSkill/skills/skill(Clone)", "click UI Root/UI_GuildSkill/save_btn", "wait 1");
 		Assert.Contains("point  \"0/1\"", skills);
