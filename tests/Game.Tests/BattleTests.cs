@@ -2,20 +2,22 @@ using UnityEngine;
 using Xunit;
 
 // The battle rules the campaign rests on, through the game's own battle classes: a hit's damage, a buff, a side
-// wiped out ending the fight.
+// wiped out ending the fight; a pet's bite, as the shipped tables give it.
 public class BattleRuleTests
 {
 	// two fighters (creatures: their stats straight from the table), a strike (100% of the attack), a war cry (the
 	// strike, and +20% attack on oneself for two turns), a blow that kills
-	static void Tables()
+	const string Skills = "[{\"ID\": 29001, \"SkillType\": 0, \"TargetType\": 0, \"EffectTarget\": [1901], \"EffectTargetCondtion\": [0], \"AttackPhase\": [100]},"
+		+ "{\"ID\": 29002, \"SkillType\": 1, \"TargetType\": 0, \"EffectSelf\": 1902, \"EffectTarget\": [1901], \"EffectTargetCondtion\": [0], \"AttackPhase\": [100]}]";
+	const string Effects = "[{\"ID\": 1901, \"EffectType\": 0, \"EffectParam\": [10000, 0, 0, 0, 0]},"
+		+ "{\"ID\": 1902, \"EffectType\": 100, \"EffectParam\": [0, 1, 2000, 0], \"Duration\": 2}]";
+
+	static void Tables(string skills = Skills, string effects = Effects)
 	{
 		GameTestEnv.Start(
 			("enemy_info", "[{\"ID\": 20901, \"Level\": 1, \"NAtk0\": 29001, \"Tag\": [], \"ATK\": 100, \"DEF\": 10, \"HP\": 500, \"SPD\": 100, \"Skill0\": [29002, 0, 0, 0]},"
 				+ "{\"ID\": 20902, \"Level\": 1, \"NAtk0\": 29001, \"Tag\": [], \"ATK\": 30, \"DEF\": 20, \"HP\": 200, \"SPD\": 50}]"),
-			("skill_info", "[{\"ID\": 29001, \"SkillType\": 0, \"TargetType\": 0, \"EffectTarget\": [1901], \"EffectTargetCondtion\": [0], \"AttackPhase\": [100]},"
-				+ "{\"ID\": 29002, \"SkillType\": 1, \"TargetType\": 0, \"EffectSelf\": 1902, \"EffectTarget\": [1901], \"EffectTargetCondtion\": [0], \"AttackPhase\": [100]}]"),
-			("effect_info", "[{\"ID\": 1901, \"EffectType\": 0, \"EffectParam\": [10000, 0, 0, 0, 0]},"
-				+ "{\"ID\": 1902, \"EffectType\": 100, \"EffectParam\": [0, 1, 2000, 0], \"Duration\": 2}]"));
+			("skill_info", skills), ("effect_info", effects));
 		GameData.HeroListToDict();
 		GameData.SkillListToDict();
 		GameData.EffectListToDict();
@@ -54,6 +56,22 @@ public class BattleRuleTests
 		int before = BattleMain.BattleMembers[6].CurHP;
 		new BattleSpell(BattleMain.BattleMembers[0], 29001, 1).Cast();
 		Assert.Equal(120 - 20, before - BattleMain.BattleMembers[6].CurHP);
+	}
+
+	// the shipped skills and effects, with the fighters' own
+	static string Shipped(string name, string own) => System.IO.File.ReadAllText(System.IO.Path.Combine(GameHarness.Root, "Resources", "Json", "GameData", name + ".json")).TrimEnd().TrimEnd(']') + "," + own.Substring(1);
+	static void ShippedSkills() => Tables(Shipped("skill_info", Skills), Shipped("effect_info", Effects));
+
+	// a guarding pet's bite (the Fox's birth skill), cast by the hero it guards: on the foe in front, a strike of the hero's
+	// attack; none of it on the hero's side
+	[Fact]
+	public void APetsBiteHurtsTheFoeInFront()
+	{
+		ShippedSkills();
+		Sides(20901, 20902);
+		new BattleSpell(BattleMain.BattleMembers[0], 1501, 1).Cast();
+		Assert.Equal(200 - (100 - 20), BattleMain.BattleMembers[6].CurHP);
+		Assert.Equal(500, BattleMain.BattleMembers[0].CurHP);
 	}
 
 	[Fact]
