@@ -1,8 +1,9 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
 // The battle rules the campaign rests on, through the game's own battle classes: a hit's damage, a buff, a side
-// wiped out ending the fight; a pet's bite, as the shipped tables give it.
+// wiped out ending the fight; a pet's bite and the guild's skills, as the shipped tables give them.
 public class BattleRuleTests
 {
 	// two fighters (creatures: their stats straight from the table), a strike (100% of the attack), a war cry (the
@@ -72,6 +73,22 @@ public class BattleRuleTests
 		new BattleSpell(BattleMain.BattleMembers[0], 1501, 1).Cast();
 		Assert.Equal(200 - (100 - 20), BattleMain.BattleMembers[6].CurHP);
 		Assert.Equal(500, BattleMain.BattleMembers[0].CurHP);
+	}
+
+	// the guild's skills (guild_skill's text): Sharp blades at level 3 raises the attack 6%, Stout hearts at level 2 the
+	// health 6%, for the whole fight (a turn's end leaves them)
+	[Fact]
+	public void GuildSkillsRaiseTheTeamByTheirLevel()
+	{
+		ShippedSkills();
+		Sides(20901, 20902);
+		new BattleSpell(BattleMain.BattleMembers[0], 1, 3).Cast();
+		new BattleSpell(BattleMain.BattleMembers[0], 3, 2).Cast();
+		List<BattleBuff> removed = new List<BattleBuff>();
+		BattleMain.BattleMembers[0].RemoveBuffOverTime(ref removed);
+		Assert.Equal(106f, BattleMain.BattleMembers[0].GetValue(ObjectFields.OBJECT_FIELD_ATK));
+		Assert.Equal(530, BattleMain.BattleMembers[0].MaxHP);
+		Assert.Equal(30f, BattleMain.BattleMembers[6].GetValue(ObjectFields.OBJECT_FIELD_ATK));
 	}
 
 	[Fact]

@@ -267,8 +267,9 @@ public class GuildTests
 		Back();
 	}
 
-	// a stage's drop: the chairman opens the guild's first stage, a member clears it; its drop is handed by the chairman to
-	// that member, then is in the hand-out log of the guild stages' screen
+	// a stage's drop: the chairman opens the guild's first stage and clears it, the skill learnt in the hall (Sharp blades)
+	// cast on the team at the fight's start; its drop is handed by the chairman to a member who asked for it, then is in
+	// the hand-out log of the guild stages' screen
 	[Fact]
 	public void AStagesDropIsHandedOutAndLogged()
 	{
@@ -280,8 +281,11 @@ public class GuildTests
 		if (StageHours) Run("click UI Root/UI_GuildBattle/fuben/ScrollView/item0/kaiqifuben/cancel_btn");
 		else UI_GuildBattle.OpenGuildStage(600100);
 		Assert.Contains("sycs  \"Tries left: 3\"", GameHarness.WaitFor("UI_UnionBattleMap"));
-		cub.Post("/game/guild/enterguildstage", "stage_id=600101");
-		cub.Post("/game/battle/guildstagebattleresult", "stage_id=600101&supers=[]&deltahp=[150,150,0,120,0,0]&remainhp=[0,0,0,0,0,0]");
+		Run("click UI Root/UI_UnionBattleMap/secondPanel/UI_BattleChooseLv2_New/map/600101", "wait 2", "click UI Curtain/UI_BattleChooseLv3/gonghui/chuji/chuji_button2");
+		Assert.Contains("shsz  \"420\"", GameHarness.WaitFor("shsz", 120));
+		Assert.Contains(BattleMain.BattleMembers[0].CurBuffs, b => b.SkillID == 1 && b.EffectInfo.EffectParam[0] == (int)ObjectMods.OBJECT_MOD_ATK);
+		Run("click UI Root/UI_UnionBattleEnd/jixumaoxian/zhizuoyici");
+		GameHarness.WaitFor("sycs");
 		// the drop asked for by the member, then by the player from the stage map's rewards: second in its queue, the two
 		// askers on its page
 		const string Drop = "UI Curtain/UI_ItemRewardList/items/ScrollView/0/";
