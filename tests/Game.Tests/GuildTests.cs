@@ -235,7 +235,7 @@ public class GuildTests
 		Back();
 	}
 
-	// the hall: the guild's own town; a skill learnt there with the guild's points and saved
+	// the hall: the guild's own town; its shop with the guild's goods; a skill learnt there with the guild's points and saved
 	[Fact]
 	public void ASkillIsLearntInTheHall()
 	{
@@ -245,6 +245,11 @@ public class GuildTests
 		Assert.Contains("title  \"Wolves hall\"", GameHarness.WaitFor("UI_UnionHall"));
 		// the member walks in the guild's town, once
 		Assert.Single(Regex.Matches(Run("wait 1"), "Name  \"Cub2\""));
+		// the shop building: the guild shop, every good priced in guild coins; its back to the hall
+		string shop = Run("click UI Root/UI_UnionHall/xiamian/obj5/shangdian", "wait 2");
+		Assert.Contains("shenmishangdian  \"Guild shop\"", shop);
+		Assert.Equal(PlayerData.ShopInfo[(int)ShopTypeInfo.Guild].ShopItems.Length, Regex.Matches(shop, "costname  " + Text("UI_Shop", "DragonGold")).Count);
+		Assert.Contains("UI_UnionHall", Run("click UI Root/UI_Shop/fanhui/liaolifanhui", "wait 2"));
 		Run("click UI Root/UI_UnionHall/xiamian/obj6/jineng", "wait 1");
 		string skills = Run("click UI Root/UI_GuildSkill/skills/skill(Clone)", "click UI Root/UI_GuildSkill/save_btn", "wait 1");
 		Assert.Contains("point  \"0/1\"", skills);
@@ -262,8 +267,9 @@ public class GuildTests
 		Back();
 	}
 
-	// a stage's drop: the chairman opens the guild's first stage, a member clears it; its drop is handed by the chairman to
-	// that member, then is in the hand-out log of the guild stages' screen
+	// a stage's drop: the chairman opens the guild's first stage and clears it, the skill learnt in the hall (Sharp blades)
+	// cast on the team at the fight's start; its drop is handed by the chairman to a member who asked for it, then is in
+	// the hand-out log of the guild stages' screen
 	[Fact]
 	public void AStagesDropIsHandedOutAndLogged()
 	{
@@ -275,8 +281,11 @@ public class GuildTests
 		if (StageHours) Run("click UI Root/UI_GuildBattle/fuben/ScrollView/item0/kaiqifuben/cancel_btn");
 		else UI_GuildBattle.OpenGuildStage(600100);
 		Assert.Contains("sycs  \"Tries left: 3\"", GameHarness.WaitFor("UI_UnionBattleMap"));
-		cub.Post("/game/guild/enterguildstage", "stage_id=600101");
-		cub.Post("/game/battle/guildstagebattleresult", "stage_id=600101&supers=[]&deltahp=[150,150,0,120,0,0]&remainhp=[0,0,0,0,0,0]");
+		Run("click UI Root/UI_UnionBattleMap/secondPanel/UI_BattleChooseLv2_New/map/600101", "wait 2", "click UI Curtain/UI_BattleChooseLv3/gonghui/chuji/chuji_button2");
+		Assert.Contains("shsz  \"420\"", GameHarness.WaitFor("shsz", 120));
+		Assert.Contains(BattleMain.BattleMembers[0].CurBuffs, b => b.SkillID == 1 && b.EffectInfo.EffectParam[0] == (int)ObjectMods.OBJECT_MOD_ATK);
+		Run("click UI Root/UI_UnionBattleEnd/jixumaoxian/zhizuoyici");
+		GameHarness.WaitFor("sycs");
 		// the drop asked for by the member, then by the player from the stage map's rewards: second in its queue, the two
 		// askers on its page
 		const string Drop = "UI Curtain/UI_ItemRewardList/items/ScrollView/0/";
