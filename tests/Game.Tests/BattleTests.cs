@@ -76,7 +76,8 @@ public class BattleRuleTests
 	}
 
 	// the guild's skills (guild_skill's text): Sharp blades at level 3 raises the attack 6%, Stout hearts at level 2 the
-	// health 6%, for the whole fight (a turn's end leaves them)
+	// health 6%, for the whole fight (a turn's end leaves them); a guarding Wolf's Fury adds its 10% to the guild's (a buff
+	// of the same effect would only renew the first)
 	[Fact]
 	public void GuildSkillsRaiseTheTeamByTheirLevel()
 	{
@@ -84,9 +85,10 @@ public class BattleRuleTests
 		Sides(20901, 20902);
 		new BattleSpell(BattleMain.BattleMembers[0], 1, 3).Cast();
 		new BattleSpell(BattleMain.BattleMembers[0], 3, 2).Cast();
+		new BattleSpell(BattleMain.BattleMembers[0], 1505, 1).Cast();
 		List<BattleBuff> removed = new List<BattleBuff>();
 		BattleMain.BattleMembers[0].RemoveBuffOverTime(ref removed);
-		Assert.Equal(106f, BattleMain.BattleMembers[0].GetValue(ObjectFields.OBJECT_FIELD_ATK));
+		Assert.Equal(116f, BattleMain.BattleMembers[0].GetValue(ObjectFields.OBJECT_FIELD_ATK));
 		Assert.Equal(530, BattleMain.BattleMembers[0].MaxHP);
 		Assert.Equal(30f, BattleMain.BattleMembers[6].GetValue(ObjectFields.OBJECT_FIELD_ATK));
 	}
