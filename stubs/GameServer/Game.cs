@@ -333,7 +333,7 @@ public static class Game
 
 	// purchases of times and stamina (VipConfigType), their diamond price from consumer_info by the times bought; the first
 	// aid heals a hero of the robbery, free as often as the VIP level gives (vip_info FreeHealHero); the alchemist gives its gold
-	// (no critical hit: Crit 1)
+	// (no critical hit: Crit 1), as often a day as the VIP level gives (vip_info AlchemyTimes, as UI_GoldStone counts them)
 	static J BuyItem(Req q)
 	{
 		int type = q.Int("itemtype");
@@ -346,6 +346,8 @@ public static class Game
 		int times = p.VipCounts.TryGetValue(type, out int t) ? t : 0;
 		int[] prices = Tables.Ints(Tables.Row("consumer_info", "Index", type), "Value");
 		int price = prices.Length == 0 ? 0 : prices[Math.Min(times, prices.Length - 1)];
+		if (type == Alchemy && times >= Tables.Int(Tables.Row("vip_info", "VIPLv", p.VipLv), "AlchemyTimes"))
+			return Program.Err(1, "no exchanges left today");
 		if (!p.Spend(Player.Diamond, price))
 			return Program.Err(1, "not enough diamonds");
 		if (type == Alchemy)

@@ -115,8 +115,8 @@ public static class Shops
 		};
 		// the alchemist: the gold that the next exchange gives (buyitem of VipConfigType 8), and the exchanges of the day
 		r["/game/shop/diamondcoin"] = q => Program.Ok(new J { ["Coin"] = Alchemy(q.P), ["Count"] = q.P.VipCounts.TryGetValue(8, out int n) ? n : 0 });
-		// its exchanges at once: single exchanges, up to ten while the diamonds last (as UI_GoldStone counts them), each
-		// one's [diamonds, gold] and crit
+		// its exchanges at once: single exchanges, up to ten while the diamonds and the day's exchanges of the VIP level last
+		// (as UI_GoldStone counts them), each one's [diamonds, gold] and crit
 		r["/game/shop/onekeydiamondcoin"] = q =>
 		{
 			List<int[]> results = new List<int[]>();

@@ -201,21 +201,20 @@ public class ShopJobTests
 		}
 		Assert.DoesNotContain("\"Mystery shop\"", Run("click UI Root/UI_Shop/left_arrow", "wait 2"));
 		BackToMain("UI Root/UI_Shop/fanhui/liaolifanhui");
-		// the alchemist (the top bar's gold): the gold that an exchange gives, a thousand a level at the day's first rate
-		// (an exchange asks a VIP level, which comes only with a paid recharge: set on the client for it); an
-		// exchange gives that gold, and its overlay ("+gold") goes once its animation has played (too few diamonds for it, as the
-		// lucky cat's payout may leave: the client's message)
+		// the alchemist (the top bar's gold): the gold that an exchange gives, a thousand a level at the day's first rate. An
+		// exchange asks a VIP level, which comes only with a paid recharge: with the client's set for it, the server refuses it,
+		// the day's exchanges of the VIP level it keeps (0) being none: nothing spent, given or counted (too few diamonds for
+		// it, as the lucky cat's payout may leave: the client's message)
 		PlayerData.VipLevel = 1;
-		int before = PlayerData.Coin, gold = 1000 * PlayerData.GetPlayerLv(), diamonds = PlayerData.Diamond;
+		int before = PlayerData.Coin, gold = 1000 * PlayerData.GetPlayerLv(), diamonds = PlayerData.Diamond, used = PlayerData.GetVipCountByKey(8);
 		Assert.Contains("gold_num_lbl  \"" + gold + "\"", Run("click " + Main + "UI_TopControl/money/plus", "wait 2"));
 		GameHarness.WaitFor("stone_btn");
-		bool enough = diamonds >= GameData.GetCostByTypeAndTimes(8, PlayerData.GetVipCountByKey(8) + 1);
+		bool enough = diamonds >= GameData.GetCostByTypeAndTimes(8, used + 1);
 		GameHarness.Run("click UI Root/UI_GoldStone/stone/stone_btn");
 		if (enough)
 		{
-			Assert.Contains("UI_EquipLvUpAim", GameHarness.WaitFor("UI_EquipLvUpAim", 10f));
-			Assert.Equal(before + gold, PlayerData.Coin);
 			Assert.DoesNotContain("UI_EquipLvUpAim", Run("wait 2"));
+			Assert.Equal((before, diamonds, used), (PlayerData.Coin, PlayerData.Diamond, PlayerData.GetVipCountByKey(8)));
 		}
 		else
 			NoDiamonds();
@@ -383,16 +382,15 @@ public class ShopJobTests
 		BackToMain("UI Root/UI_LuckeyCat/guanbi");
 	}
 
-	// after the shop's tests, whose single exchange at the alchemist asks diamonds that the exchanges at once spend
+	// after the shop's tests, whose single exchange at the alchemist comes first
 	[Collection("Game jobs zzzz alchemist")]
 	public class Alchemist
 	{
-		// the alchemist's exchanges at once (the VIP level set on the client, as above, high enough that the day's uses do
-		// not end them before the diamonds do: the server stand-in keeps no count of them): as many as its confirmation
-		// tells, for its diamonds, each with its row (its diamonds, its gold), and their gold comes; too few diamonds for
-		// one: the client's message
+		// the alchemist's exchanges at once (the VIP level set on the client, as above, high enough that its confirmation offers
+		// several): the server makes them only while the day's exchanges of the VIP level it keeps last, none at 0: no row,
+		// nothing spent, given or counted; too few diamonds for one: the client's message
 		[Fact]
-		public void AlchemistExchangesAtOnceAsConfirmed()
+		public void AlchemistExchangesAtOnceStopAtTheDaysExchanges()
 		{
 			ToMainScreen();
 			PlayerData.VipLevel = 15;
@@ -402,15 +400,10 @@ public class ShopJobTests
 			string asked = Run("click UI Root/UI_GoldStone/stone1/stone1_btn", "wait 1");
 			if (diamonds >= GameData.GetCostByTypeAndTimes(8, used + 1))
 			{
-				Match n = Regex.Match(asked, Regex.Escape(GameData.GetLocalText("UI_GoldStone", "Des")).Replace("\\{0}", "(\\d+)").Replace("\\{1}", "(\\d+)"));
+				Assert.Matches(Regex.Escape(GameData.GetLocalText("UI_GoldStone", "Des")).Replace("\\{0}", "\\d+").Replace("\\{1}", "\\d+"), asked);
 				GameHarness.Run("click UI Curtain/UI_ConfirmDialogModel3/ok_btn/ok");
-				GameHarness.WaitFor("UI_EquipLvUpAim", 10f);
-				string rows = Run("wait 2");
-				int[] Shown(string label) => Regex.Matches(rows, "\n *" + label + "  \"(\\d+)\"").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
-				Assert.Equal(int.Parse(n.Groups[1].Value), Shown("gold_lbl").Length);
-				Assert.Equal(used + Shown("gold_lbl").Length, PlayerData.GetVipCountByKey(8));
-				Assert.Equal((diamonds - int.Parse(n.Groups[2].Value), coins + Shown("gold_lbl").Sum()), (PlayerData.Diamond, PlayerData.Coin));
-				Assert.Equal(int.Parse(n.Groups[2].Value), Shown("diamond_lbl").Sum());
+				Assert.DoesNotMatch("\n *gold_lbl  \"\\d+\"", Run("wait 2"));
+				Assert.Equal((coins, diamonds, used), (PlayerData.Coin, PlayerData.Diamond, PlayerData.GetVipCountByKey(8)));
 			}
 			else
 				NoDiamonds();
