@@ -167,7 +167,7 @@ public static class Social
 		Guilds.Guild mine = GuildOf(q.P);
 		object[] list = q.Int("type") switch
 		{
-			1 => Pvp.Ladder.AsEnumerable().Reverse().Select(p => RankRow(p)).ToArray(),
+			1 => Pvp.Ladder.AsEnumerable().Reverse().Select(p => RankRow(p, guildless: "")).ToArray(),
 			2 => World.Players.Where(p => p.Main != null).OrderBy(p => p.Exploit).Select(p => RankRow(p)).ToArray(),
 			3 => TowerRanks(),
 			5 => Game.BossRanks(),
@@ -185,10 +185,12 @@ public static class Social
 			.Select(p => { J row = RankRow(p, "Layer", Game.TowerTop(p)); row["Time"] = p.TowerTime; return row; }).ToArray();
 	}
 
-	static J RankRow(Player p, string key = "Point", int value = 0) => new J
+	// a player's row: without a guild no guild name, which the card opened from the row reads as none (UI_AddFriendsDialog,
+	// UI_EchoChromeAddFriend); in the arena's list an empty one, which its row reads so (UI_RankList.SetArenaRankInfo)
+	static J RankRow(Player p, string key = "Point", int value = 0, string guildless = null) => new J
 	{
 		["id"] = p.Pid, ["Name"] = p.Name, ["Leader"] = p.HeadHero.id, ["Rare"] = p.HeadHero.Rare, ["Lv"] = p.Level, ["VipLv"] = p.VipLv, ["Exploit"] = p.Exploit,
-		["GuildName"] = GuildOf(p)?.Name ?? "", ["GuildIcon"] = GuildOf(p)?.Icon ?? "", [key] = value,
+		["GuildName"] = GuildOf(p)?.Name ?? guildless, ["GuildIcon"] = GuildOf(p)?.Icon ?? "", [key] = value,
 	};
 
 	static J GuildRow(Guilds.Guild g, string key, int value) => new J { ["GuildId"] = g.Id, ["GuildName"] = g.Name, ["GuildIcon"] = g.Icon, [key] = value };

@@ -253,7 +253,7 @@ public static class Start
 		List<Player> ranked = World.Players.Where(p => p.Main != null).OrderBy(p => all ? p.TotalFightPoint : p.FightPoint).ToList();
 		return Program.Ok(new J
 		{
-			["RankList"] = ranked.Select(p => new J { ["id"] = p.Pid, ["Name"] = p.Name, ["Leader"] = p.HeadHero.id, ["Rare"] = p.HeadHero.Rare, ["Lv"] = p.Level, ["Point"] = all ? p.TotalFightPoint : p.FightPoint, ["VipLv"] = p.VipLv, ["Exploit"] = p.Exploit, ["GuildName"] = Guilds.Of(p)?.Name ?? "", ["GuildIcon"] = Guilds.Of(p)?.Icon ?? "" }).ToArray(),
+			["RankList"] = ranked.Select(p => new J { ["id"] = p.Pid, ["Name"] = p.Name, ["Leader"] = p.HeadHero.id, ["Rare"] = p.HeadHero.Rare, ["Lv"] = p.Level, ["Point"] = all ? p.TotalFightPoint : p.FightPoint, ["VipLv"] = p.VipLv, ["Exploit"] = p.Exploit, ["GuildName"] = Guilds.Of(p)?.Name, ["GuildIcon"] = Guilds.Of(p)?.Icon ?? "" }).ToArray(),
 			["LastRank"] = ranked.Count - ranked.IndexOf(r.P), ["Point"] = all ? r.P.TotalFightPoint : r.P.FightPoint,
 		});
 	}

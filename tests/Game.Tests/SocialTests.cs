@@ -208,15 +208,19 @@ public class SocialTests
 		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
 	}
 
-	// rank lists: the plunder's list of exploits has the player on it, their own rank beside it
+	// rank lists: the plunder's list of exploits has the player on it, their own rank beside it; another player's card, of
+	// one without a guild, says so
 	[Fact]
 	public void RankListOfExploitsHasThePlayer()
 	{
 		MainScreen();
+		new Other("Lone17");
 		GameHarness.Run("click " + Main + "top/1703/obj_btn", "wait 3");
 		string ranks = GameHarness.Run("click UI Root/UI_RankList/items1/ScrollView/2/da/anniu", "wait 3", "tree");
-		System.Text.RegularExpressions.Match foe = System.Text.RegularExpressions.Regex.Match(ranks, "\n *(\\d+)  \\[button\\]\n(?:.*\n){4} *gonghuiming1  \"(?!" + PlayerData.NickName + "\")([^\"]*)\"");
-		Assert.Contains("name_lbl  \"" + foe.Groups[2].Value + "\"", GameHarness.Run("click UI Root/UI_RankList/items/ScrollView/" + foe.Groups[1].Value, "wait 2", "tree"));
+		System.Text.RegularExpressions.Match foe = System.Text.RegularExpressions.Regex.Match(ranks, "\n *(\\d+)  \\[button\\]\n(?:.*\n){4} *gonghuiming1  \"Lone17\"");
+		string card = GameHarness.Run("click UI Root/UI_RankList/items/ScrollView/" + foe.Groups[1].Value, "wait 2", "tree");
+		Assert.Contains("name_lbl  \"Lone17\"", card);
+		Assert.Contains("guild_lbl  " + Text("UI_AddFriendsDialog", "notInSociaty"), card);
 		GameHarness.Run("click UI Root/UI_AddFriendsDialog/guanbi", "wait 1");
 		Assert.Contains("gonghuiming1  \"" + PlayerData.NickName + "\"", ranks);
 		Assert.DoesNotContain(Text("UI_RankList", "NotOnRank"), ranks);
