@@ -27,6 +27,8 @@ public static class Guilds
 	// the kinds of log line (NTM_GuildLogInfo): left, kicked out, leader handed on, fastest clearance, founded
 	public const int LogLeft = 1, LogKicked = 2, LogLeader = 6, LogFastest = 7, LogFounded = 10;
 	public const int StageOpen = 2, StageCleared = 3;
+	// the mail of a stage's quick-clear bonus (system_mail_info)
+	const int BonusMail = 7;
 	static readonly List<Guild> s_Guilds = new List<Guild>();
 	static readonly Dictionary<int, Dictionary<int, int>> s_Skills = new Dictionary<int, Dictionary<int, int>>();
 	static int s_NextGuild = 1;
@@ -479,6 +481,12 @@ public static class Guilds
 				}
 				foreach (int item in Tables.Ints(row, "Loot").Where(i => i > 0))
 					s.Drops[item] = s.Drops.GetValueOrDefault(item) + 1;
+				// cleared within RapidClearanceTime hours of the stage's start (the bonus the stage screens count down): its
+				// RapidClearanceLoot to each member, by mail (system_mail_info 7, the hours in its text)
+				int[] bonus = Tables.Ints(row, "RapidClearanceLoot");
+				if (bonus.Length > 1 && Program.Now < s.StartTime + Tables.Int(row, "RapidClearanceTime") * 3600000L)
+					foreach (Player m in g.Members.Keys.Select(World.FindPlayer).Where(m => m != null))
+						m.Mails.Add(new Mail { Id = World.NextMail++, MailType = BonusMail, GetTime = Program.Now, Param = Tables.Int(row, "RapidClearanceTime"), Items = { bonus } });
 			}
 		}
 		return Program.Ok(new J { ["StageList"] = StageList(g, q.P), ["old_rank"] = oldRank, ["new_rank"] = Rank(s, q.P), ["AddGuildExp"] = 0 });

@@ -92,7 +92,8 @@ public class GuildTests
 	}
 
 	// a stage opened by the player, a member, and fought from the world map's guild place: its sub-stage, with a hero put
-	// in the guild team, is cleared, the fight's damage on the end screen; its detail closes to the map, as the fight ends
+	// in the guild team, is cleared, the fight's damage on the end screen; its detail closes to the map, as the fight ends;
+	// cleared within its bonus time (the map's "Bonus ends in"), its bonus comes to each member by mail, taken there
 	[Fact]
 	public void AStageIsFought()
 	{
@@ -124,6 +125,13 @@ public class GuildTests
 		Run("click " + Map + "fanhui/btn_fanhui");
 		GameHarness.WaitFor("UI_GuildBattle");
 		Leave("UI_GuildBattle");
+		int coins = ItemWrapper.GetItemCount(50010), bonus = GameData.GetGuildStageByID(600100).RapidClearanceLoot[1];
+		Run("click UI Root/UI_MainUI/playerInfo/1701/obj_btn", "wait 1");
+		string mail = Run("click UI Root/UI_MailBox/mail/mail_list/ScrollView/" + PlayerData.MailList.Last(m => m.MailType == 7).Id);
+		Assert.Contains("title  \"" + GameData.GetMailInfo(7).Theme + "\"", mail);
+		Assert.Contains("num  \"" + bonus + "\"", mail);
+		Run("click UI Root/UI_ReadMail/readmail/withattachment/get/get_btn", "wait 1", "click UI Root/UI_MailBox/mail/back");
+		Assert.Equal(coins + bonus, ItemWrapper.GetItemCount(50010));
 	}
 
 	// the stage's ranks (the calls of the stage map's and the stage's buttons): damage, with its first reward taken, the
@@ -179,10 +187,10 @@ public class GuildTests
 	{
 		ToMainScreen();
 		OpenGuild();
-		int diamonds = PlayerData.Diamond;
+		int diamonds = PlayerData.Diamond, coins = ItemWrapper.GetItemCount(50010);
 		string guild = Run("click " + Union + "gonghui_but/ok_btn", "wait 1", "click UI Root/UI_UnionDonate/result/item2/item1_bg", "click UI Root/UI_UnionDonate/stone/stone_btn", "wait 1");
 		Assert.Contains("exp  \"20/100\"", guild);
-		Assert.Contains("jinglongbi_shuzi  \"20\"", guild);
+		Assert.Contains("jinglongbi_shuzi  \"" + (coins + 20) + "\"", guild);
 		Assert.Contains("jrjx_sz  \"1/1\"", guild);
 		Assert.Equal(diamonds - 20, PlayerData.Diamond);
 		Back();
