@@ -10,6 +10,8 @@ public static class Game
 {
 	static readonly Random s_Random = new Random();
 	static readonly Dictionary<int, J> s_Replays = new Dictionary<int, J>();
+	// each stage's best combo and the player holding it
+	static readonly Dictionary<int, (int Combo, int Pid)> s_Combos = new Dictionary<int, (int Combo, int Pid)>();
 	static readonly List<J> s_WarReports = new List<J>();
 	// the world boss's damage by player, of each day (its date, as Rewards.Today) and of each week (from Monday: its Monday's date)
 	static readonly Dictionary<string, Dictionary<int, int>> s_BossDays = new Dictionary<string, Dictionary<int, int>>(), s_BossWeeks = new Dictionary<string, Dictionary<int, int>>();
@@ -31,6 +33,7 @@ public static class Game
 		{
 			int stars = q.Int("result");
 			Player p = q.P;
+			bool newCombo = false;
 			// a hired hero in the team has one fight less (Pvp.Hire); after his last he leaves the heroes and the team (as the
 			// client's CheckRentHeroIsLeave would)
 			foreach (Hero h in p.Lineup.Select(p.Hero).Where(h => h != null && h.limittime > 0).ToList())
@@ -51,8 +54,13 @@ public static class Game
 						p.TowerTime = Program.Now;
 				}
 				s_Replays[p.CurStage] = new J { ["Attacker"] = TargetInfo(p, p.Lineup, p.Leader), ["AttackerName"] = p.Name, ["AttackerID"] = p.Pid, ["GoblinRound"] = 0, ["StageID"] = p.CurStage, ["Time"] = Program.Now, ["Star"] = stars, ["Supers"] = new object[0] };
+				// the stage's best combo (the client's maxcombo of a won fight; a story battle sends -1) and who holds it
+				newCombo = q.Int("maxcombo") > s_Combos.GetValueOrDefault(p.CurStage).Combo;
+				if (newCombo)
+					s_Combos[p.CurStage] = (q.Int("maxcombo"), p.Pid);
 			}
-			return Program.Ok(new J { ["StageStar"] = p.StageStar, ["Loots"] = stars > 0 ? new[] { Loot(p.CurStage) } : new J[0], ["CurPvEPower"] = p.CurPower(), ["NewMail"] = p.Mails.Count(m => m.bOpened == 0), ["FirstComboName"] = "" });
+			(int best, int holder) = s_Combos.GetValueOrDefault(p.CurStage);
+			return Program.Ok(new J { ["StageStar"] = p.StageStar, ["Loots"] = stars > 0 ? new[] { Loot(p.CurStage) } : new J[0], ["CurPvEPower"] = p.CurPower(), ["NewMail"] = p.Mails.Count(m => m.bOpened == 0), ["FirstCombo"] = best, ["FirstComboName"] = World.FindPlayer(holder)?.Name ?? "", ["NewCombo"] = newCombo ? 1 : 0 });
 		};
 		r["/game/battle/pvebattleseckill"] = q =>
 		{
