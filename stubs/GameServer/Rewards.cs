@@ -140,8 +140,9 @@ public static class Rewards
 	}
 
 	// a quest's reward: its gold ([item, count]), its experience, its items (slots 1-4, or by the player's class with
-	// RewardType 1: slots 1-4 for class 0, 5-8 for class 2, as QuestWrapper.GetQuestRewardInfo shows them); a
-	// seven-day quest waits for its day, and its gift (tab 4) costs its price in diamonds
+	// RewardType 1: slots 1-4 for class 0, 5-8 for class 2, as QuestWrapper.GetQuestRewardInfo shows them; a main-line
+	// quest's by the main hero, as UI_TaskPanel3 shows them by HeroWrapper.PlayerIndex: slots 1-4 for 10001, 5-8 for
+	// another); a seven-day quest waits for its day, and its gift (tab 4) costs its price in diamonds
 	public static bool QuestReward(Player p, JsonObject q)
 	{
 		if (Tables.Int(q, "Genre") == 4 && (Tables.Int(q, "Days") > SevenDay(p) || Tables.Int(q, "Tabs") == 4 && !p.Spend(Player.Diamond, Tables.Int(q, "CompleteParam1"))))
@@ -151,8 +152,9 @@ public static class Rewards
 			p.Give(gold[0], gold[1]);
 		p.AddExp(p.Main, Tables.Int(q, "EXP"));
 		int heroClass = Tables.Int(Tables.Row("hero_info", "ID", p.Main?.id ?? 0), "Class");
-		int first = Tables.Int(q, "RewardType") == 1 && heroClass == 2 ? 5 : 1;
-		if (Tables.Int(q, "RewardType") == 0 || Tables.Int(q, "RewardType") == 1 && (heroClass == 0 || heroClass == 2))
+		bool mainLine = Tables.Int(q, "Genre") == 3;
+		int first = mainLine ? (p.Main?.id == 10001 ? 1 : 5) : Tables.Int(q, "RewardType") == 1 && heroClass == 2 ? 5 : 1;
+		if (mainLine || Tables.Int(q, "RewardType") == 0 || Tables.Int(q, "RewardType") == 1 && (heroClass == 0 || heroClass == 2))
 			for (int i = first; i < first + 4; i++)
 				p.GiveAll(new[] { Tables.Ints(q, "Reward" + i) });
 		return true;

@@ -128,6 +128,26 @@ public class MissionJobTests
 		Assert.InRange(Vector3.Distance(Town_Manager.PlayerCtrl.transform.position, dorin), 1f, GameData.FindNpcInfo(141).TalkDist);
 	}
 
+	// the captain's report handed in by an archer (another player, as a second client makes one): it is paid what its panel
+	// shows, the quest's Reward5 (UI_TaskPanel3 shows a main hero other than the warrior Reward5 to Reward8)
+	[Fact]
+	public void AnArcherIsPaidWhatItsQuestPanelShows()
+	{
+		ToMainScreen();
+		SocialTests.Other archer = new SocialTests.Other("Bowman17");
+		archer.Post("/game/town/missionaccept", "missionid=10001");
+		archer.Post("/game/battle/pvebattlestart", "type=1&id=110101");
+		string won = archer.Post("/game/battle/pvebattleresult", "result=3");
+		archer.Post("/game/town/missioncomplete", "missionid=10001");
+		archer.Post("/game/town/missionaccept", "missionid=10002");
+		archer.Post("/game/town/requestdialog", "dialogid=1");
+		string paid = archer.Post("/game/town/missioncomplete", "missionid=10002");
+		int[] shown = QuestWrapper.FindQuestInfo(10002).Reward5;
+		System.Func<string, int> diamonds = reply => int.Parse(System.Text.RegularExpressions.Regex.Match(reply, "\"50003\":(\\d+)").Groups[1].Value);
+		Assert.Equal(50003, shown[0]);
+		Assert.Equal(diamonds(won) + shown[1], diamonds(paid));
+	}
+
 	// the missions: the achievements with their progress; a finished one is taken, its reward paid and the next of its
 	// chain shown
 	[Fact]

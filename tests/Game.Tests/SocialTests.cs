@@ -55,7 +55,7 @@ public class SocialTests
 
 	// another player on the server, as a second client makes one: its account signs in and creates its character (an archer,
 	// or the class given)
-	class Other
+	internal class Other
 	{
 		readonly HttpClient m_Client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(HttpConfig.ZoneSvrUrl) };
 		public readonly int Pid;
