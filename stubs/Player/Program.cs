@@ -92,7 +92,8 @@ public static class Program
 	// what the prefab of that path holds where the game reads it: the battle ground, its battle camera looking across the
 	// line (own side at +z, the left of the screen) and twelve places (own 0-5, opponents 6-11, front rows first) with
 	// their points; a fighter's model, its points (top, centre, ...) and its clips (not shipped); a floating number, its label;
-	// the world map's places; the background texture's material; the story's root; the opening animation of a new function
+	// the world map's places; the background texture's material; the story's root; the opening animation of a new function;
+	// the main screen's button backgrounds; the curtain's camera
 	public static void LoadPrefab(string path, GameObject prefab)
 	{
 		if (path.StartsWith("Prefabs/Scenes/Battle/GroundPoints"))
@@ -250,6 +251,23 @@ public static class Program
 		{
 			for (int i = 0; i < 6; i++) Sprite(prefab.transform.Find("nandu_icon/btn" + i + "/" + i + "_bg"), 1);
 			Sprite(prefab.transform.Find("nandu_icon/nandu_weikaiqi/shenhua_bg"), 2);
+		}
+		// the main screen's buttons (the ones it copies for its functions, the chat's): their backgrounds, sprites that hold only
+		// what the game puts on them (a red point)
+		if (path == "Prefabs/UI/MainUI/UI_MainUI")
+			foreach (string button in new[] { "top/obj", "bottom/bottom1/obj", "playerInfo/obj" })
+				prefab.transform.Find(button + "/obj_btn/Background").GetComponent<UISprite>().gameObject.isPlaceholder = false;
+		if (path == "Prefabs/UI/MainUI/UI_Chat")
+			prefab.transform.Find("flex/btn_notice_flex/Background").GetComponent<UISprite>().gameObject.isPlaceholder = false;
+		// the curtain that the game makes from its prefab where a scene holds none (a battle's): as the town's, a root with its
+		// UI camera and what the game puts on it, no more (a path looked for under it, as the red points' rows, is not there)
+		if (path == "Prefabs/UI/Camera/UI_Curtain")
+		{
+			Camera camera = prefab.transform.Find("Camera").GetComponent<Camera>();
+			camera.cullingMask = 1 << (int)UICommon.UILayerName.Curtain | 1 << RenderLayer.ShaderMask;
+			camera.depth = 1f;
+			camera.GetComponent<UICamera>().gameObject.isPlaceholder = false;
+			prefab.isPlaceholder = false;
 		}
 		// an effect is its particles, which are not shipped: an empty object that has nothing more
 		if (path.StartsWith("Prefabs/Effects/"))

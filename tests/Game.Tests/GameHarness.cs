@@ -72,6 +72,8 @@ public static class GameHarness
 		HttpConfig.ZoneSvrUrl = "http://127.0.0.1:" + port;
 		FrameLoop.SceneLoaded = Program.LoadScene;
 		FrameLoop.PrefabLoaded = Program.LoadPrefab;
+		// the curtain's prefab that a test before made without the host (for a message) goes, so that the host fills it in
+		UnityEngine.Object.DestroyImmediate(Resources.Load("Prefabs/UI/Camera/UI_Curtain"));
 		Program.LoadScene(Application.loadedLevelName);
 	}
 
