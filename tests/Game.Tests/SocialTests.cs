@@ -80,11 +80,26 @@ public class SocialTests
 
 	static string Text(string file, string key) => "\"" + GameData.GetLocalText(file, key) + "\"";
 
-	// mail: the welcome mail is read and its gold and diamonds taken; the mail is gone then
+	// whether a button of the main screen (its name in the tree) shows its red point
+	static bool RedPoint(string tree, string button) =>
+		System.Text.RegularExpressions.Regex.IsMatch(tree, "\n( *)" + button + "( .*)?\n(\\1 +.*\n)*?\\1 +tipPoint  <red_point>");
+
+	// the stamina poll, as the game sends it every six minutes and on coming back to the foreground; the tree after its reply
+	static string Poll()
+	{
+		bool done = false;
+		UIManager.GetCoroutineHost().StartCoroutine(Town_SceneCtrl.UpdatePower(() => done = true));
+		for (int i = 0; i < 50 && !done; i++)
+			GameHarness.Run("wait 0.1");
+		return GameHarness.Run("wait 2", "tree");
+	}
+
+	// mail: the welcome mail (the main screen's mail button shows its red point) is read and its gold and diamonds taken; the
+	// mail and the red point are gone then
 	[Fact]
 	public void MailItemsAreTaken()
 	{
-		MainScreen();
+		Assert.True(RedPoint(MainScreen(), "1701"));
 		int coin = PlayerData.Coin, diamond = PlayerData.Diamond;
 		GameHarness.Run("click " + Main + "playerInfo/1701/obj_btn", "wait 2");
 		Assert.Contains("theme  \"Welcome\"", GameHarness.Run("tree"));
@@ -96,6 +111,7 @@ public class SocialTests
 		Assert.DoesNotContain("theme  \"Welcome\"", GameHarness.Run("tree"));
 		GameHarness.Run("click UI Root/UI_MailBox/mail/back", "wait 1");
 		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
+		Assert.False(RedPoint(GameHarness.Run("wait 2", "tree"), "1701"));
 	}
 
 	// friends: an empty id is refused on the search screen; the other player's id finds them (with the head they chose,
@@ -140,6 +156,15 @@ public class SocialTests
 		GameHarness.Run("click UI Root/UI_InviteKKFriend/bg/close", "wait 1");
 		GameHarness.Run("click " + Friend + "back/back_btn", "wait 1");
 		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
+
+		// a third player's request and the friend's stamina light the friends' red point on the main screen at the stamina
+		// poll; the stamina taken and the request declined, it goes
+		new Other("Fan17").Post("/game/friend/applyfriend", "id=" + PlayerData.PID);
+		Assert.True(RedPoint(Poll(), "1702"));
+		GameHarness.Run("click " + Main + "playerInfo/1702/obj_btn", "wait 2", "click " + Friend + "uicom/tag/BtnType0/anniu", "wait 1",
+			"click " + Friend + "uicom/onekeyget/green_btn", "wait 1", "click " + Friend + "uicom/tag/BtnType2/anniu", "wait 2",
+			"click " + Friend + "items/ScrollView/Item0/go/yellow1_btn", "wait 1", "click " + Friend + "back/back_btn", "wait 2");
+		Assert.False(RedPoint(GameHarness.Run("tree"), "1702"));
 	}
 
 	// chat: an empty line is refused; a line sent (the world's first) shows and reaches the other player; the world
@@ -165,6 +190,15 @@ public class SocialTests
 		Assert.Contains(Text("UI_Chat", "ChoosePrivate"), GameHarness.Run("tree"));
 		GameHarness.Run("click " + Main + "UI_Chat/flex/btn_notice_flex2", "wait 1");
 		Assert.DoesNotContain("btn_notice_flex2", GameHarness.Run("tree"));
+
+		// the other's private line lights the chat's red point on the main screen at the stamina poll; read in the private
+		// channel, it goes
+		Assert.False(RedPoint(GameHarness.Run("tree"), "btn_notice_flex"));
+		other.Post("/game/chat/privatechat", "id=" + PlayerData.PID + "&content=Anyone here");
+		Assert.True(RedPoint(Poll(), "btn_notice_flex"));
+		GameHarness.Run("click " + Main + "UI_Chat/flex/btn_notice_flex", "wait 2");
+		Assert.Contains("content  \"Anyone here\"", GameHarness.Run("click " + Chat + "guild1/anniu", "wait 1", "tree"));
+		Assert.False(RedPoint(GameHarness.Run("click " + Main + "UI_Chat/flex/btn_notice_flex2", "wait 2", "tree"), "btn_notice_flex"));
 	}
 
 	// notices: the marquee on the main screen, the server's announcement, and its notice with a gift of gold, taken once
