@@ -291,7 +291,7 @@ public class CampaignOnTests
 		GameHarness.Run("click worldmap/map_01/Forest");
 		GameHarness.WaitFor("110101");
 		// 1-2's best combo, held by another player (a second client, its fight's maxcombo reported): the win shows it and its
-		// holder, as the player's fight (no skill of the tables counts a combo) does not beat it
+		// holder, and the player's fight's own combo (its attack skills' hits), which does not beat it
 		System.Net.Http.HttpClient other = new System.Net.Http.HttpClient(new System.Net.Http.HttpClientHandler { CookieContainer = new System.Net.CookieContainer() }) { BaseAddress = new System.Uri(HttpConfig.ZoneSvrUrl) };
 		foreach (string[] post in new[] { new[] { "/login/login", "userid=Combo17" }, new[] { "/game/startgame/newplayer", "name=Combo17&type=1" }, new[] { "/game/battle/pvebattlestart", "id=110102" }, new[] { "/game/battle/pvebattleresult", "result=3&maxcombo=12" } })
 			other.PostAsync(post[0], new System.Net.Http.StringContent(post[1], System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Wait();
@@ -299,6 +299,7 @@ public class CampaignOnTests
 		Assert.Contains("dian2", second);
 		Assert.Contains("comboRecord  \"" + string.Format(GameData.GetLocalText("UI_BattleWin", "DoubleHit"), 12) + "\"", second);
 		Assert.Contains("wanjiamingi  \"Combo17\"", second);
+		Assert.InRange(int.Parse(System.Text.RegularExpressions.Regex.Match(second, "comboNum  \"\\D*(\\d+)").Groups[1].Value), 1, 11);
 		Assert.Contains("dian2", Fight(110103));
 		Assert.Contains("text_guanqianbiaoti  \"River crossing\"", GameHarness.Run("click UI Curtain/thirdPanel/map_stay1/xiayizhang/btn_xiayizhang", "wait 3", "tree"));
 		string river = Fight(110201);

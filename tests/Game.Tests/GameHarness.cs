@@ -110,8 +110,8 @@ public static class GameHarness
 	}
 
 	// runs frames until the screen shows the text (a name, a label text) with no loading or waiting screen over it (they take
-	// touches), or the game time runs out; the main hero's level-up, which a fight's experience may bring on the way, is
-	// closed as a player closes it
+	// touches), or the game time runs out; the main hero's level-up, which a fight's experience may bring on the way, and a
+	// won fight's new combo record (its banner) are closed as a player closes them
 	public static string WaitFor(string text, float seconds = 30f)
 	{
 		string tree = Run("tree");
@@ -119,6 +119,8 @@ public static class GameHarness
 		{
 			if (tree.Contains("UI_HeroLvUp") && !text.Contains("UI_HeroLvUp"))
 				Run("click UI Root/UI_HeroLvUp/ok_btn");
+			if (tree.Contains("UI_BreakRecord") && !text.Contains("UI_BreakRecord"))
+				Run("click UI Root/UI_BreakRecord/grayObj");
 			FrameLoop.Run(0.5f);
 			tree = Run("tree");
 		}
