@@ -1,6 +1,6 @@
-// Stand-in for the Unity engine: Physics. There is no physics scene here: a ray hits the box colliders of the active
-// objects on the layers asked for (by default all but "Ignore Raycast"; the nearest one), nothing else; a body moved by
-// its agent gets the trigger contacts of its colliders.
+// Stand-in for the Unity engine: Physics. There is no physics scene here: a ray hits the box and capsule colliders of the
+// active objects on the layers asked for (by default all but "Ignore Raycast"; the nearest one), nothing else; a body moved
+// by its agent gets the trigger contacts of its colliders.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -37,6 +37,14 @@ namespace UnityEngine
 		{
 			hitInfo = default(RaycastHit);
 			float best = maxDistance;
+			foreach (CapsuleCollider capsule in Object.FindObjectsOfType<CapsuleCollider>())
+			{
+				if (!capsule.enabled || (layerMask & (1 << capsule.gameObject.layer)) == 0) continue;
+				float distance = Capsule(ray, capsule);
+				if (!(distance <= best)) continue;
+				best = distance;
+				hitInfo = new RaycastHit { collider = capsule, point = ray.GetPoint(distance), distance = distance };
+			}
 			foreach (BoxCollider box in Object.FindObjectsOfType<BoxCollider>())
 			{
 				if (!box.enabled || (layerMask & (1 << box.gameObject.layer)) == 0) continue;
@@ -65,6 +73,33 @@ namespace UnityEngine
 			}
 			return hitInfo.collider != null;
 		}
+		// the distance along the ray to where it enters the capsule (NaN where it misses, or starts inside: the engine's ray does
+		// not see a collider it starts in): in world space, its axis along the object's up through its centre, its radius scaled
+		// by the larger of the other two scales, its height by up's; the side of the cylinder between the two ends' centres, and
+		// the two half spheres there
+		static float Capsule(Ray ray, CapsuleCollider capsule)
+		{
+			Transform t = capsule.transform;
+			Vector3 scale = t.lossyScale, up = t.TransformDirection(Vector3.up), c = t.TransformPoint(capsule.center);
+			float r = capsule.radius * Mathf.Max(Mathf.Abs(scale.x), Mathf.Abs(scale.z));
+			Vector3 a = c - up * Mathf.Max(capsule.height * Mathf.Abs(scale.y) / 2f - r, 0f), ab = (c - a) * 2f, ao = ray.origin - a;
+			float abab = Vector3.Dot(ab, ab), abd = Vector3.Dot(ab, ray.direction), abao = Vector3.Dot(ab, ao);
+			if ((ao - ab * (abab > 0f ? Mathf.Clamp01(abao / abab) : 0f)).sqrMagnitude < r * r) return float.NaN;
+			// the side: the point of the ray at distance s lies r from the axis where (ab x (ao + d s))^2 = r^2 ab^2
+			float qa = abab - abd * abd, qb = abab * Vector3.Dot(ao, ray.direction) - abao * abd, qc = abab * Vector3.Dot(ao, ao) - abao * abao - r * r * abab;
+			float s = qa > 1e-6f ? (-qb - Mathf.Sqrt(qb * qb - qa * qc)) / qa : float.NaN, along = abao + s * abd;
+			if (s >= 0f && along >= 0f && along <= abab) return s;
+			// the ends
+			float best = float.NaN;
+			foreach (Vector3 end in new[] { a, a + ab })
+			{
+				Vector3 eo = ray.origin - end;
+				float b = Vector3.Dot(eo, ray.direction), e = -b - Mathf.Sqrt(b * b - Vector3.Dot(eo, eo) + r * r);
+				if (e >= 0f && !(e >= best)) best = e;
+			}
+			return best;
+		}
+
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Raycast(new Ray(origin, direction), out hitInfo); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask); }
 	}

@@ -29,7 +29,7 @@ namespace UnityEngine
 			set { localRotation = m_Parent is null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		Vector3 lossyScale => m_Parent is null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
+		internal Vector3 lossyScale => m_Parent is null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
 		public Vector3 forward => rotation * Vector3.forward;
 		public Vector3 right => rotation * Vector3.right;
 		Matrix4x4 localToWorldMatrix
