@@ -91,8 +91,9 @@ public static class Program
 
 	// what the prefab of that path holds where the game reads it: the battle ground, its battle camera looking across the
 	// line (own side at +z, the left of the screen) and twelve places (own 0-5, opponents 6-11, front rows first) with
-	// their points; a fighter's model, its points (top, centre, ...) and its clips (not shipped); a floating number, its label;
-	// the world map's places; the background texture's material; the story's root; the opening animation of a new function
+	// their points; a fighter's model, its points (top, centre, ...), its collider (a capsule of the engine's plain size, on its
+	// feet) and its clips (not shipped); a floating number, its label; the world map's places; the background texture's
+	// material; the story's root; the opening animation of a new function
 	public static void LoadPrefab(string path, GameObject prefab)
 	{
 		if (path.StartsWith("Prefabs/Scenes/Battle/GroundPoints"))
@@ -128,9 +129,7 @@ public static class Program
 		if (path.StartsWith("Prefabs/Characters/") || path.StartsWith("Prefabs/Cannons/"))
 		{
 			prefab.AddComponent<BattleHero_PointsInfo>().PointsArray = Points(prefab.transform, 8, "Point_HP");
-			BoxCollider body = prefab.GetComponent<BoxCollider>();
-			body.center = new Vector3(0f, 3f, 0f);
-			body.size = new Vector3(3f, 6f, 3f);
+			prefab.GetComponent<CapsuleCollider>().center = new Vector3(0f, 1f, 0f);
 			prefab.GetComponent<Animation>().clipsNotShipped = true;
 			prefab.isPlaceholder = false;
 		}
@@ -314,19 +313,20 @@ public static class Program
 		}
 	}
 
-	// a touch on an object of the 3D scene: at its point on the screen (its box's centre, or where another object hides that, the
-	// part of it that shows), through the camera that shows it; the widest of the interface's surfaces under the finger (the
-	// gray shade, a drag area), or a full-screen one drawn above it (a dialog's shade, a guide's blocker), is pressed and
-	// released around it (a guide's copy of a button, sized through the UI camera, which projects no UI point here, is none)
+	// a touch on an object of the 3D scene: at its point on the screen (its collider's centre, or where another object hides that
+	// or it is off the screen, the part of it that shows), through the camera that shows it; the widest of the interface's
+	// surfaces under the finger (the gray shade, a drag area), or a full-screen one drawn above it (a dialog's shade, a guide's
+	// blocker), is pressed and released around it (a guide's copy of a button, sized through the UI camera, which projects no
+	// UI point here, is none)
 	static void TouchScene(GameObject target)
 	{
-		BoxCollider[] boxes = target.GetComponents<BoxCollider>();
-		Vector3 point = boxes.Length > 0 ? target.transform.TransformPoint(boxes[0].center) : target.transform.position;
+		Collider body = target.GetComponents<Collider>()[0];
 		foreach (Camera camera in UnityEngine.Object.FindObjectsOfType<Camera>())
 		{
-			Vector3 p = camera.WorldToScreenPoint(point);
-			if (!camera.enabled || camera.GetComponents<UICamera>().Length > 0 || (camera.cullingMask & (1 << target.layer)) == 0 || p.z <= 0f || p.x < 0f || p.y < 0f || p.x > Screen.width || p.y > Screen.height) continue;
-			if (boxes.Length > 0) p = camera.WorldToScreenPoint(Shown(camera, target, boxes[0]));
+			if (!camera.enabled || camera.GetComponents<UICamera>().Length > 0 || (camera.cullingMask & (1 << target.layer)) == 0) continue;
+			Vector3? shown = Shown(camera, target, body);
+			if (shown == null) continue;
+			Vector3 p = camera.WorldToScreenPoint(shown.Value);
 			GameObject cover = null;
 			float widest = 0f;
 			foreach (BoxCollider box in UnityEngine.Object.FindObjectsOfType<BoxCollider>())
@@ -353,21 +353,35 @@ public static class Program
 		s_Out.WriteLine("not on screen: " + target.name);
 	}
 
-	// the box's centre, else the nearest to it of the points across the box (the top ones first) that no other collider hides
-	// from the camera (a figure that stands before it); while every one is hidden, frames go on a while, as a player waits for
-	// the figure before it to walk on
-	static Vector3 Shown(Camera camera, GameObject target, BoxCollider box)
+	// of the points across the collider that are on the camera's screen (none: null), its centre, else the nearest to it (the
+	// top ones first) that no other collider hides from the camera (a figure that stands before it); while every one is
+	// hidden, frames go on a while, as a player waits for the figure before it to walk on
+	static Vector3? Shown(Camera camera, GameObject target, Collider collider)
 	{
+		(Vector3 center, Vector3 size) box = Body(collider);
 		List<Vector3> offsets = new List<Vector3>();
 		for (int i = 0; i < 27; i++) offsets.Add(new Vector3(i % 3 - 1, 1 - i / 9, i / 3 % 3 - 1) * 0.4f);
 		for (int wait = 0; wait < 75; wait++, FrameLoop.Run(0.2f))
+		{
+			bool onScreen = false;
 			foreach (Vector3 offset in offsets.OrderBy(o => o.sqrMagnitude))
 			{
-				Vector3 point = target.transform.TransformPoint(box.center + Vector3.Scale(box.size, offset));
-				Ray ray = camera.ScreenPointToRay(camera.WorldToScreenPoint(point));
+				Vector3 point = target.transform.TransformPoint(box.center + Vector3.Scale(box.size, offset)), p = camera.WorldToScreenPoint(point);
+				if (p.z <= 0f || p.x < 0f || p.y < 0f || p.x > Screen.width || p.y > Screen.height) continue;
+				onScreen = true;
+				Ray ray = camera.ScreenPointToRay(p);
 				if (!Physics.Raycast(ray, out RaycastHit hit) || hit.collider.gameObject == target || hit.distance >= Vector3.Distance(ray.origin, point) - 0.01f) return point;
 			}
+			if (!onScreen) return null;
+		}
 		return target.transform.TransformPoint(box.center);
+	}
+
+	// a box's centre and size, or a capsule's centre and a size whose points that Shown looks at lie within it
+	static (Vector3 center, Vector3 size) Body(Collider collider)
+	{
+		if (collider is CapsuleCollider capsule) return (capsule.center, new Vector3(capsule.radius, capsule.height - capsule.radius, capsule.radius));
+		return (((BoxCollider)collider).center, ((BoxCollider)collider).size);
 	}
 
 	// the interface's objects: under its root, or its curtain's, over it

@@ -368,15 +368,15 @@ public class SocialTests
 	static bool Clear(GameObject figure)
 	{
 		if (figure == null) return false;
-		Ray ray = Camera.main.ScreenPointToRay(Camera.main.WorldToScreenPoint(figure.transform.TransformPoint(figure.GetComponent<BoxCollider>().center)));
+		Ray ray = Camera.main.ScreenPointToRay(Camera.main.WorldToScreenPoint(figure.transform.TransformPoint(figure.GetComponent<CapsuleCollider>().center)));
 		return Physics.Raycast(ray, out RaycastHit hit) && hit.collider.gameObject == figure && !Physics.Raycast(ray, out hit, Mathf.Infinity, 1 << LayerMask.NameToLayer("NPC"));
 	}
 
 	// the stamina poll's hints: a friend's gift of stamina and requests of friendship, waiting, light them at the town's next
 	// poll; here the town is entered anew as Town_Exit switches towns (as the world map's Town does from another town; here
 	// from this one), which brings the players walking it anew: a warrior without a guild, touched as he stands clear, whose
-	// card says so. Last of the class by its name: the town entered sets the game's clock back to the server's, which the
-	// marquee's next turn would wait out
+	// card says so. Last of the class by its name but the next, which goes on in that town: the town entered sets the game's
+	// clock back to the server's, which the marquee's next turn would wait out
 	[Fact]
 	public void WaitingFriendsLightTheHintsAndACardTellsNoGuild()
 	{
@@ -403,5 +403,20 @@ public class SocialTests
 		Assert.Contains("guild_lbl  " + Text("UI_AddFriendsDialog", "notInSociaty"), GameHarness.Run("click Character/OtherPlayers/Warrior", "wait 2", "tree"));
 		GameHarness.Run("click UI Root/UI_AddFriendsDialog/guanbi", "wait 1");
 		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
+	}
+
+	// a touch on a figure that stands beside a townsman opens the figure's card, not his talk (the town's touch takes a townsman
+	// first, where the finger is on him): the warrior of the test before, walking the town, once he stops at a place, walks on
+	// to stand a step aside from Dorin as the camera sees them
+	[Fact]
+	public void WalkerBesideATownsmanShowsHisCardOnATouch()
+	{
+		MainScreen();
+		GameObject warrior = null;
+		for (int i = 0; i < 300 && ((warrior = GameObject.Find("Character/OtherPlayers/Warrior")) == null || warrior.GetComponent<NavMeshAgent>().remainingDistance > 0.5f); i++)
+			FrameLoop.Run(0.2f);
+		warrior.GetComponent<NavMeshAgent>().SetDestination(GameObject.Find("Character/NPCRoot/NPC_Dorin").transform.position + Camera.main.transform.right * 1.2f);
+		Assert.Contains("\"Walker17\"", GameHarness.Run("wait 2", "click Character/OtherPlayers/Warrior", "wait 2", "tree"));
+		GameHarness.Run("click UI Root/UI_AddFriendsDialog/guanbi", "wait 1");
 	}
 }
