@@ -16,6 +16,9 @@ public static class Game
 	// the world boss's revive time: a fight leaves the player down (a ghost in the lair) for ten minutes, until then
 	static readonly Dictionary<int, long> s_BossCD = new Dictionary<int, long>();
 	const long BossRevive = 10 * 60 * 1000;
+	// the activities' cooldowns by player: an activity's group (stage_info StageIndex, as the client keys PlayerData.StageCD)
+	// and the time it ends
+	static readonly Dictionary<int, Dictionary<int, long>> s_StageCD = new Dictionary<int, Dictionary<int, long>>();
 
 	public static void Register()
 	{
@@ -24,6 +27,12 @@ public static class Game
 		{
 			if (Tries(q.P, q.Int("id")) == 0)
 				return Program.Err(1, "no tries left");
+			// an activity's fight (type 1) inside its cooldown is paid: consumer_info 19 (VipConfigType.ClearLimitStageCD), its
+			// first price, as the client shows it (it counts no skip)
+			int group = Tables.Int(Tables.Row("stage_info", "StageID", q.Int("id")), "StageIndex");
+			if (q.Int("type") == 1 && StageCD(q.P).GetValueOrDefault(group) > Program.Now
+				&& !q.P.Spend(Player.Diamond, Tables.Ints(Tables.Row("consumer_info", "Index", SkipCD), "Value").FirstOrDefault()))
+				return Program.Err(1, "not enough diamonds");
 			q.P.CurStage = q.Int("id");
 			return Program.Ok(new J { ["LootInfo"] = Loot(q.P.CurStage), ["GoblinRound"] = -1, ["Code"] = (long)s_Random.Next() });
 		};
@@ -31,6 +40,11 @@ public static class Game
 		{
 			int stars = q.Int("result");
 			Player p = q.P;
+			// an activity's fight, won or lost, starts its cooldown (vip_info ActiveDungeonCooldown, in seconds), as the client
+			// starts it
+			int group = Tables.Int(Tables.Row("stage_info", "StageID", p.CurStage), "StageIndex");
+			if (group > 0)
+				StageCD(p)[group] = Program.Now + Tables.Int(Tables.Row("vip_info", "VIPLv", p.VipLv), "ActiveDungeonCooldown") * 1000L;
 			// a hired hero in the team has one fight less (Pvp.Hire); after his last he leaves the heroes and the team (as the
 			// client's CheckRentHeroIsLeave would)
 			foreach (Hero h in p.Lineup.Select(p.Hero).Where(h => h != null && h.limittime > 0).ToList())
@@ -234,7 +248,8 @@ public static class Game
 		r["/game/shop/setlengend"] = q => { q.P.FlagValueEx |= 1L << Pvp.LegendPassed; return Program.Ok(); };
 	}
 
-	public const int Ticket = 55002, SweepPrice = 31;
+	public const int Ticket = 55002, SweepPrice = 31, SkipCD = 19;
+	public static Dictionary<int, long> StageCD(Player p) => s_StageCD.TryGetValue(p.Pid, out Dictionary<int, long> cd) ? cd : s_StageCD[p.Pid] = new Dictionary<int, long>();
 	// VipConfigType: the tower's resets and resets bought, the salutes; the flag set of the best-rank rewards taken
 	public const int TowerResets = 10, TowerBought = 11;
 	const int Worships = 102, ArenaTopReward = 103;

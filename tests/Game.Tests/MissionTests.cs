@@ -308,3 +308,64 @@ public class MissionJobTests
 		Assert.Contains("UI_MainUI", Run("click UI Root/UI_DailyReward/back"));
 	}
 }
+
+// The gold cave's cooldown, after the jobs of the main screen: its wins' experience would change the level-ups that they
+// meet.
+[Collection("Game jobs activities")]
+public class ActivityCooldownTests
+{
+	// won, the gold cave (Easy) cools down (vip_info ActiveDungeonCooldown): its detail shows the time left and the price of a
+	// fight before then (consumer_info 19), which the fight costs; a new login (the game's own, its cooldowns forgotten
+	// before) brings the cooldown back. The cave is shut from Sunday 5:00 to Monday 5:00: the game's clock is put back to that
+	// Sunday's small hours then, as for the cave's difficulties
+	[Fact]
+	public void GoldCaveWinCoolsItDownAndAFightBeforeThenIsPaid()
+	{
+		CampaignTests.ToMainScreen();
+		const string Choose = "UI Root/UI_ChooseDifficulty/nandu_icon/", Detail = "UI Curtain/UI_BattleChooseLv3/";
+		long shift = 0;
+		void Saturday()
+		{
+			if (GlobalTools.GetDayOfWeek(PlayerData.SystemTime - 5 * 3600000L) == DayOfWeek.Sunday)
+				for (; GlobalTools.GetDayOfWeek(PlayerData.SystemTime - 4 * 3600000L) != DayOfWeek.Saturday; shift += 3600000L)
+					PlayerData.StartServerTimeMs -= 3600000L;
+		}
+		string Run(params string[] commands) { GameHarness.Run(commands); return GameHarness.Run("wait 1", "tree"); }
+		string Easy()
+		{
+			string list = Run("click UI Root/UI_MainUI/top/1806/obj_btn", "wait 1");
+			Run("click UI Root/UI_Activity/fuben/ScrollView/" + System.Text.RegularExpressions.Regex.Match(list, "(item\\d+)  \\[button\\]\n *fubenming_wenzi  \"Gold cave\"").Groups[1].Value);
+			return Run("click " + Choose + "btn0/0_bg", "wait 2");
+		}
+		void Fight()
+		{
+			GameHarness.Run("click " + Detail + "chuji_button");
+			GameHarness.WaitFor("zhizuoyici", 300);
+			GameHarness.Run("click UI Root/UI_BattleWin/jixumaoxian/zhizuoyici");
+			GameHarness.WaitFor("UI_ChooseDifficulty", 60);
+		}
+		Saturday();
+		try
+		{
+			Assert.DoesNotContain("tiaozhan_cd", Easy());
+			CampaignTests.FullStamina();
+			Fight();
+			string tree = Run("click " + Choose + "btn0/0_bg", "wait 2");
+			Assert.Contains("tiaozhan_cd  \"Ready in ", tree);
+			Assert.Contains("1350  \"10\"", tree);
+			int diamonds = PlayerData.Diamond;
+			Fight();
+			Assert.Equal(diamonds - 10, PlayerData.Diamond);
+			Run("click UI Root/UI_ChooseDifficulty/guanbi", "click UI Root/UI_Activity/back");
+			PlayerData.StageCD.Clear();
+			UI_CreateCharacter.InitPlayer(PlayerData.PID);
+			GameHarness.WaitFor("UI_MainUI", 60);
+			shift = 0;
+			Saturday();
+			Assert.Contains("tiaozhan_cd  \"Ready in ", Easy());
+			Run("click " + Detail + "guanbi", "wait 2", "click UI Root/UI_ChooseDifficulty/guanbi");
+			Assert.Contains("UI_MainUI", Run("click UI Root/UI_Activity/back", "wait 1"));
+		}
+		finally { PlayerData.StartServerTimeMs += shift; }
+	}
+}
