@@ -104,9 +104,10 @@ public static class Pvp
 		return (int)((mods[2] * 0.03f + mods[0] * 0.15f + mods[1] * 0.3f + mods[3] * 0.25f) * ratio) + 8 * (h.SkillLevel.Sum() - h.SkillLevel[4] - h.SkillLevel[5]);
 	}
 
-	// a lineup's fight point as the client counts a team (HeroWrapper.GetTargetCombatPower): its heroes' summed, and for
-	// each pet on battle the Pow (pet_skill_info) of its birth skill at its star and of each pool skill its star has opened
-	public static int Power(Player p, int[] lineup) => lineup.Select(p.Hero).Where(h => h != null).Sum(h => Power(p, h)) + p.Pets.Where(pet => pet.OnBattle != 0).Sum(Power);
+	// a lineup's fight point as the client counts a team (HeroWrapper.GetTargetCombatPower) as its arena fight fields it: its
+	// heroes' summed, less the hired ones (ids 19000-19999, whom BattleMain.CreatePlayerMember leaves out), and for each pet
+	// on battle the Pow (pet_skill_info) of its birth skill at its star and of each pool skill its star has opened
+	public static int Power(Player p, int[] lineup) => lineup.Select(p.Hero).Where(h => h != null && h.id / 1000 != 19).Sum(h => Power(p, h)) + p.Pets.Where(pet => pet.OnBattle != 0).Sum(Power);
 
 	static int Power(Pet pet)
 	{

@@ -74,6 +74,32 @@ public class BattleRuleTests
 		Assert.Equal(BattleState.BATTLE_STATE_LOST, BattleMain.Battlestate);
 		Assert.True(BattleMain.BattleMembers[0].IsDead());
 	}
+
+	// the arena's shown fight: the side its result names, where the fight went the other way, is strengthened by config's
+	// HP_Modify, Atk_Modify and Def_Modify (BattleHero): the swordsman at level 1, so named, beats the swordsman at level 10 (the
+	// game's own tables)
+	[Fact]
+	public void TheSideAnArenaResultNamesWinsTheShownFight()
+	{
+		FrameLoop.Reset();
+		FrameLoop.ResourcesPath = System.IO.Path.Combine(GameHarness.Root, "Resources");
+		ResourceMgr.ReleaseAllRes();
+		StaticData.InitData();
+		GameData.Init();
+		GameData.HeroListToDict();
+		GameData.SkillListToDict();
+		GameData.EffectListToDict();
+		BattleMember[] members = new BattleMember[12];
+		members[0] = new BattleMember { RoleID = 10201, Level = 10, Star = 1, Skill0 = 1, Skill1 = 1 };
+		members[6] = new BattleMember { RoleID = 10201, Level = 1, Star = 1, Skill0 = 1, Skill1 = 1, bCheat = true };
+		BattleMain.CreatePlayerMember(members, null, CampaignType.CAMPAIGN_TYPE_PVP);
+		BattleMain.MaxRound = 80;
+		BattleMain battle = new GameObject("battle").AddComponent<BattleMain>();
+		battle.StartCoroutine(battle.BattleStart(new BattleInitInfo(1, BattleType.BATTLE_TYPE_PVP, null, true)));
+		FrameLoop.Run(5f);
+		Assert.Equal(BattleState.BATTLE_STATE_LOST, BattleMain.Battlestate);
+		Assert.True(BattleMain.BattleMembers[0].IsDead());
+	}
 }
 
 // The campaign as a player goes through it with the Player's commands, from the main screen and back.

@@ -41,9 +41,11 @@ public class PvpTests
 		Assert.Contains("\"" + GameData.GetLocalText("UI_Formation_ArenaAttack", "OffLineTips2") + "\"", GameHarness.Run("tree"));
 		GameHarness.Run("wait 1", "click UI Root/UI_ArenaAttack/UI_Formation_ArenaAttack/anniu/tiaozhangannoiu/anniu/zhengxinganniu_bg", "wait 1",
 			"click UI Root/UI_ArenaAttack/ksjg_button/ksjg");
-		// the end screen: won, the rank taken from the one beaten, back in the arena with a try less, then the main screen
+		// the end screen: won, as the fight shown was, the rank taken from the one beaten, back in the arena with a try less,
+		// then the main screen
 		string end = GameHarness.WaitFor("jingjichang", 300);
 		Assert.Contains("title  \"" + GameData.GetLocalText("UI_PVPBattleEnd", "Win") + "\"", end);
+		Assert.Equal(BattleState.BATTLE_STATE_WIN, BattleMain.Battlestate);
 		Assert.Contains("shuju  \"20\"", end);
 		// the fight's fame, on the end screen and in the player's items
 		Assert.Contains("shuju  \"+10\"", end);
