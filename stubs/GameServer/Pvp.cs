@@ -86,7 +86,7 @@ public static class Pvp
 		float[] mods = new float[13];
 		string[] stats = { "ATK", "DEF", "HP", "SPD" }, rates = { "Crit", "AntiCrit", "CritPow", "Block", "Break", "BlockParam", "DamageUP", "DamageDown" };
 		for (int i = 0; i < stats.Length; i++)
-			mods[i] = Tables.Int(row, "Base" + stats[i]) + h.level * Tables.Int(row, "Ratio" + stats[i]) * (at(row, "StarInc" + stats[i], h.Star - 1) + at(row, "Quality" + stats[i], h.Rare));
+			mods[i] = Tables.Int(row, "Base" + stats[i]) + h.level * (row?["Ratio" + stats[i]]?.GetValue<float>() ?? 0) * (at(row, "StarInc" + stats[i], h.Star - 1) + at(row, "Quality" + stats[i], h.Rare));
 		for (int i = 0; i < rates.Length; i++)
 			mods[5 + i] = Tables.Int(row, rates[i]);
 		foreach (Equip e in p.Equips.Where(e => h.Equipids.Contains(e.index)))

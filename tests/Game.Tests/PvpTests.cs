@@ -25,6 +25,9 @@ public class PvpTests
 			GameHarness.Run("wait 0.1");
 		PELVATIA_ArenaPlayerInfo robot = GameJson.ToObject<PELVATIA_ArenaPlayerInfo>(reply);
 		Assert.Equal(HeroWrapper.GetTargetCombatPower(robot.targetinfo.lineup, robot.targetinfo.Pets), robot.FightPoint);
+		// and the first's, whose ranger's attack rises by a fraction a level (hero_info RatioATK 5.5)
+		robot = GameJson.ToObject<PELVATIA_ArenaPlayerInfo>(Reply(HttpCmd.CmdGetArenaPlayerInfo(1)));
+		Assert.Equal(HeroWrapper.GetTargetCombatPower(robot.targetinfo.lineup, robot.targetinfo.Pets), robot.FightPoint);
 		// another player's card (a second client's, his Fox called and on guard) shows his pet
 		System.Net.Http.HttpClient other = new System.Net.Http.HttpClient(new System.Net.Http.HttpClientHandler { CookieContainer = new System.Net.CookieContainer() }) { BaseAddress = new System.Uri(HttpConfig.ZoneSvrUrl) };
 		string Post(string path, string form) => other.PostAsync(path, new System.Net.Http.StringContent(form, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result;
