@@ -372,8 +372,9 @@ public static class Program
 	}
 
 	// of the points across the collider that are on the camera's screen (none: null), its centre, else the nearest to it (the
-	// top ones first) that no other collider hides from the camera (a figure that stands before it); while every one is
-	// hidden, frames go on a while, as a player waits for the figure before it to walk on
+	// top ones first) that no other collider hides from the camera (a figure that stands before it), first of those with no
+	// townsman behind them either (the town's touch takes a townsman first); while every one is hidden, frames go on a while,
+	// as a player waits for the figure before it to walk on
 	static Vector3? Shown(Camera camera, GameObject target, Collider collider)
 	{
 		(Vector3 center, Vector3 size) box = Body(collider);
@@ -382,14 +383,17 @@ public static class Program
 		for (int wait = 0; wait < 75; wait++, FrameLoop.Run(0.2f))
 		{
 			bool onScreen = false;
-			foreach (Vector3 offset in offsets.OrderBy(o => o.sqrMagnitude))
-			{
-				Vector3 point = target.transform.TransformPoint(box.center + Vector3.Scale(box.size, offset)), p = camera.WorldToScreenPoint(point);
-				if (p.z <= 0f || p.x < 0f || p.y < 0f || p.x > Screen.width || p.y > Screen.height) continue;
-				onScreen = true;
-				Ray ray = camera.ScreenPointToRay(p);
-				if (!Physics.Raycast(ray, out RaycastHit hit) || hit.collider.gameObject == target || hit.distance >= Vector3.Distance(ray.origin, point) - 0.01f) return point;
-			}
+			foreach (bool clear in new[] { true, false })
+				foreach (Vector3 offset in offsets.OrderBy(o => o.sqrMagnitude))
+				{
+					Vector3 point = target.transform.TransformPoint(box.center + Vector3.Scale(box.size, offset)), p = camera.WorldToScreenPoint(point);
+					if (p.z <= 0f || p.x < 0f || p.y < 0f || p.x > Screen.width || p.y > Screen.height) continue;
+					onScreen = true;
+					Ray ray = camera.ScreenPointToRay(p);
+					if ((!Physics.Raycast(ray, out RaycastHit hit) || hit.collider.gameObject == target || hit.distance >= Vector3.Distance(ray.origin, point) - 0.01f)
+						&& (!clear || !Physics.Raycast(ray, out hit, Mathf.Infinity, 1 << LayerMask.NameToLayer("NPC")) || hit.collider.gameObject == target))
+						return point;
+				}
 			if (!onScreen) return null;
 		}
 		return target.transform.TransformPoint(box.center);
