@@ -345,7 +345,9 @@ public class GuildTests
 		Assert.Contains("UI_GuildBattle", stages);
 		GameHarness.Run("click UI Root/UI_GuildBattle/back");
 		Assert.Contains("UI_UnionHall", GameHarness.WaitFor(" hall\""));
-		// a touch on another member walking the town opens their card
+		// a touch on another member walking the town, as he stands clear of the player's own figure, opens their card
+		for (int i = 0; i < 120 && !SocialTests.Clear(GameObject.Find("Character/OtherPlayers/Archer")); i++)
+			FrameLoop.Run(1f);
 		Assert.Contains("name_lbl  \"Cub2\"", Run("click Character/OtherPlayers/Archer"));
 		Run("click UI Root/UI_EchoChromeAddFriend/guanbi");
 		// a touch on the gate (where it shows past the other players walking the town) walks the player into it, to the war's screen

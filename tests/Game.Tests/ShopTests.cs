@@ -67,7 +67,8 @@ public class ShopJobTests
 	{
 		ToMainScreen();
 		int coins = PlayerData.Coin, diamonds = PlayerData.Diamond;
-		Run("click " + Main + "bottom/bottom1/1601/obj_btn", "wait 2", "click " + Pubs + "jiuguan/MainItem0/chakananniu/anniu1");
+		// (the tavern event's page, where it opens on the session's first entry with the soul box open, closed)
+		Run("click " + Main + "bottom/bottom1/1601/obj_btn", "wait 2", "click UI Root/UI_PubsActive/back", "click " + Pubs + "jiuguan/MainItem0/chakananniu/anniu1");
 		Assert.Contains("shuzhi  " + Text("UI_Pubs_New", "Free"), Tree());
 		// the tavern's scene behind it, with its two keepers
 		Assert.Contains("rolepos2\n    hero1", Tree());
@@ -100,13 +101,14 @@ public class ShopJobTests
 
 		// ten bronze calls for their gold: ten boxes, opened at once (a hero on its own screen first), each shows what
 		// came; too little gold opens the alchemist, and nothing is spent
-		Run("click " + Main + "bottom/bottom1/1601/obj_btn", "wait 2", "click " + Pubs + "jiuguan/MainItem0/chakananniu/anniu1");
+		Run("click " + Main + "bottom/bottom1/1601/obj_btn", "wait 2", "click UI Root/UI_PubsActive/back", "click " + Pubs + "jiuguan/MainItem0/chakananniu/anniu1");
 		coins = PlayerData.Coin;
 		Run("click " + Call + "shige/zhizuoshici", "wait 8");
 		if (coins >= GameConfig.drawCardPrice[1])
 		{
 			Run("click UI Root/UI_PubsTenPump/mai10ge/zaichouyici", "wait 10");
-			for (int i = 0; i < 12 && !Tree().Contains("fanhui_skip"); i++)
+			// till the ten's own back shows (a hero drawn shows on its own screen, with its back, the ten hidden meanwhile)
+			for (int i = 0; i < 12 && GameObject.Find("UI Root/UI_PubsTenPump/fanhui_button/fanhui_skip") == null; i++)
 				Run("click UI Root/UI_PubsBg/bg/bg_FBarV", "wait 5");
 			Transform ten = GameObject.Find("UI Root/UI_PubsTenPump").transform;
 			int[] shown = Enumerable.Range(0, ten.childCount).Select(ten.GetChild).Where(t => t.name.StartsWith("Item")).Select(t => int.Parse(t.name.Substring(4))).ToArray();

@@ -403,7 +403,7 @@ public class SocialTests
 
 	// a figure of the town stands clear where a touch at its centre reaches it: the first under the finger, and no townsman
 	// behind it (the town's touch takes a townsman first)
-	static bool Clear(GameObject figure)
+	internal static bool Clear(GameObject figure)
 	{
 		if (figure == null) return false;
 		Ray ray = Camera.main.ScreenPointToRay(Camera.main.WorldToScreenPoint(figure.transform.TransformPoint(figure.GetComponent<CapsuleCollider>().center)));
