@@ -319,7 +319,8 @@ public static class Pvp
 		s_Islands.Remove(p);
 	}
 
-	// the legendary mercenary's challenge: the hero itself, at the player's level and its own stars, alone against the team
+	// the legendary mercenary's challenge: the hero itself, at the player's level and its own stars, all eight skills at that
+	// level as the hire list shows him (UI_RentHeroMain.Gethero), alone against the team
 	public static J LegendLineup(Req q)
 	{
 		JsonObject row = Tables.Rows("hero_info").FirstOrDefault(Legendary);
@@ -329,6 +330,7 @@ public static class Pvp
 		Hero hero = legend.NewHero(Tables.Int(row, "ID"));
 		hero.level = q.P.Level;
 		hero.Star = Math.Max(1, Tables.Int(row, "InitStar"));
+		hero.SkillLevel = Enumerable.Repeat(hero.level, 8).ToArray();
 		legend.Lineup = new[] { hero.index, 0, 0, 0, 0, 0 };
 		return Program.Ok(new J { ["Lineup"] = Game.LineUps(legend, legend.Lineup), ["Leader"] = hero.index });
 	}
@@ -354,6 +356,8 @@ public static class Pvp
 		Hero hired = me.NewHero(id);
 		hired.level = me.Level;
 		hired.Star = (int)info["star"];
+		// all eight skills at his level, as the hire list shows him (UI_RentHeroMain.Gethero)
+		hired.SkillLevel = Enumerable.Repeat(hired.level, 8).ToArray();
 		hired.limittime = type == 1 ? 10 : 5;
 		return Program.Ok();
 	}

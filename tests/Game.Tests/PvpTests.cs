@@ -181,9 +181,10 @@ public class PvpTests
 		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
 	}
 
-	// hero renting: the sellsword for hire (its price on its page) hired for five fights, put in the team of stage 1-1 and
-	// fought with: a fight less on the hire list; after the fifth it leaves the team (the game's message) and is hired for
-	// the day. The legendary paladin's challenge: the paladin alone, beaten; the challenge won, he is hired at half price
+	// hero renting: the sellsword for hire (its price on its page) hired for five fights, put in the team of stage 1-1 (his
+	// power there the hire list's) and fought with: a fight less on the hire list; after the fifth it leaves the team (the
+	// game's message) and is hired for the day. The legendary paladin's challenge: the paladin alone (his power the hire
+	// list's), beaten; the challenge won, he is hired at half price
 	[Fact]
 	public void HiredHeroFightsForItsPay()
 	{
@@ -211,7 +212,10 @@ public class PvpTests
 			GameHarness.Run("click UI Root/UI_BattleChoose_New/secondPanel/UI_BattleChooseLv2_New/map/110101");
 			GameHarness.WaitFor("chuji_button");
 			if (fight == 0)
-				GameHarness.Run("wait 2", List, "wait 1", "click UI Curtain/UI_Formation_Hero/UI_HeroFormation/fang/xingxi/ScrollView/19003", List, "wait 1");
+			{
+				Assert.Matches("19003  \\[button\\]\\s+info\\s+zdl  \"[^\"]+\"\\s+Lv  " + Regex.Matches(rent, "power_lbl  (\"\\d+\")")[0].Groups[1].Value, GameHarness.Run("wait 2", List, "wait 1", "tree"));
+				GameHarness.Run("click UI Curtain/UI_Formation_Hero/UI_HeroFormation/fang/xingxi/ScrollView/19003", List, "wait 1");
+			}
 			GameHarness.Run("click UI Curtain/UI_BattleChooseLv3/chuji_button");
 			if (fight == 4)
 				Assert.Contains(GameData.GetLocalText("UI_RentHeroMain", "Leave"), GameHarness.WaitFor(GameData.GetLocalText("UI_RentHeroMain", "Leave"), 300));
@@ -226,12 +230,15 @@ public class PvpTests
 		GameHarness.Run("click UI Root/UI_WorldMap/fanhui/liaolifanhui");
 		GameHarness.WaitFor("UI_MainUI");
 		GameHarness.Run("click " + Main + "1904/obj_btn");
-		Assert.Contains("guyongzhong_lbl  \"Hired today\"", GameHarness.WaitFor("guyongzhong_lbl"));
+		rent = GameHarness.WaitFor("guyongzhong_lbl");
+		Assert.Contains("guyongzhong_lbl  \"Hired today\"", rent);
 		// the paladin's challenge: fought and won, back on his page with the challenge's popup, his price halved
 		GameHarness.Run("click UI Root/UI_RentHeroMain/1/go/jiechuguanxi");
 		GameHarness.WaitFor("UI_RentHeroChallenge");
 		GameHarness.Run("click UI Root/UI_RentHeroChallenge/ok_btn/ok");
 		Assert.Contains("difang_wenzi  \"Wandering paladin\"", GameHarness.WaitFor("ksjg_button"));
+		string power = Regex.Matches(rent, "power_lbl  (\"\\d+\")")[1].Groups[1].Value;
+		Assert.Matches("UI_Formation_Hero\\s+zhengxiing\\s+texParent\\s+fanwei\\s+power_tag_lbl  " + power, GameHarness.WaitFor("power_tag_lbl  " + power));
 		GameHarness.Run("click UI Root/UI_Mercenary_Panel/ksjg_button/ksjg");
 		Assert.Contains("title  \"Victory\"", GameHarness.WaitFor("UI_PVPBattleEnd", 300));
 		GameHarness.Run("click UI Root/UI_PVPBattleEnd/jixumaoxian/zhizuoyici");
