@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -183,8 +184,8 @@ public class PvpTests
 
 	// hero renting: the sellsword for hire (its price on its page) hired for five fights, put in the team of stage 1-1 (his
 	// power there the hire list's) and fought with: a fight less on the hire list; after the fifth it leaves the team (the
-	// game's message) and is hired for the day. The legendary paladin's challenge: the paladin alone (his power the hire
-	// list's), beaten; the challenge won, he is hired at half price
+	// game's message) and is hired for the day. The legendary paladin's challenge: the paladin alone (his skills at his
+	// level, as the hire list shows him), beaten; the challenge won, he is hired at half price
 	[Fact]
 	public void HiredHeroFightsForItsPay()
 	{
@@ -237,8 +238,10 @@ public class PvpTests
 		GameHarness.WaitFor("UI_RentHeroChallenge");
 		GameHarness.Run("click UI Root/UI_RentHeroChallenge/ok_btn/ok");
 		Assert.Contains("difang_wenzi  \"Wandering paladin\"", GameHarness.WaitFor("ksjg_button"));
-		string power = Regex.Matches(rent, "power_lbl  (\"\\d+\")")[1].Groups[1].Value;
-		Assert.Matches("UI_Formation_Hero\\s+zhengxiing\\s+texParent\\s+fanwei\\s+power_tag_lbl  " + power, GameHarness.WaitFor("power_tag_lbl  " + power));
+		for (int t = 0; t < 60 && UI_Formation_Mercenary.GetEnemyLineup() == null; t++)
+			GameHarness.Run("wait 0.5");
+		string level = Regex.Matches(rent, "level_lbl  \"Lv\\.(\\d+)\"")[1].Groups[1].Value;
+		Assert.Equal(Enumerable.Repeat(int.Parse(level), 8), UI_Formation_Mercenary.GetEnemyLineup().First(h => h != null).SkillLevel);
 		GameHarness.Run("click UI Root/UI_Mercenary_Panel/ksjg_button/ksjg");
 		Assert.Contains("title  \"Victory\"", GameHarness.WaitFor("UI_PVPBattleEnd", 300));
 		GameHarness.Run("click UI Root/UI_PVPBattleEnd/jixumaoxian/zhizuoyici");
