@@ -56,12 +56,19 @@ public static class Game
 					p.Heros.Remove(h);
 					p.Lineup = p.Lineup.Select(i => i == h.index ? 0 : i).ToArray();
 				}
+			// a tower floor new, or the top one short of three stars, ends on its pass screen (UI_EchoChromePass), which shows
+			// rewards only on a full-star pass: won short of three stars there, the floor pays nothing; any other floor ends on
+			// the win screen (UI_BattleWin), which shows its items and the gold picked up in the fight (none in the tower)
+			bool tower = p.CurStage / 10000 == 30, pass = tower && p.CurStage >= TowerTop(p) && p.Stars.GetValueOrDefault(p.CurStage) < 3;
+			bool pay = !tower || pass && stars == 3;
 			if (stars > 0)
 			{
-				StageWin(p, p.CurStage, 1);
+				StageWin(p, p.CurStage, 1, pay);
+				if (tower && !pass)
+					p.GiveAll(Drop(p.CurStage));
 				p.Stars[p.CurStage] = Math.Max(stars, p.Stars.TryGetValue(p.CurStage, out int old) ? old : 0);
 				p.StageStar = p.Stars.Values.Sum() - p.SpentStar;
-				if (p.CurStage / 10000 == 30)
+				if (tower)
 				{
 					p.TowerLayer = p.CurStage;
 					if (p.CurStage == TowerTop(p))
@@ -74,7 +81,7 @@ public static class Game
 					s_Combos[p.CurStage] = (q.Int("maxcombo"), p.Pid);
 			}
 			(int best, int holder) = s_Combos.GetValueOrDefault(p.CurStage);
-			return Program.Ok(new J { ["StageStar"] = p.StageStar, ["Loots"] = stars > 0 ? new[] { Loot(p.CurStage) } : new J[0], ["CurPvEPower"] = p.CurPower(), ["NewMail"] = p.Mails.Count(m => m.bOpened == 0), ["FirstCombo"] = best, ["FirstComboName"] = World.FindPlayer(holder)?.Name ?? "", ["NewCombo"] = newCombo ? 1 : 0 });
+			return Program.Ok(new J { ["StageStar"] = p.StageStar, ["Loots"] = stars > 0 && pay ? new[] { Loot(p.CurStage) } : new J[0], ["CurPvEPower"] = p.CurPower(), ["NewMail"] = p.Mails.Count(m => m.bOpened == 0), ["FirstCombo"] = best, ["FirstComboName"] = World.FindPlayer(holder)?.Name ?? "", ["NewCombo"] = newCombo ? 1 : 0 });
 		};
 		r["/game/battle/pvebattleseckill"] = q =>
 		{
@@ -308,17 +315,22 @@ public static class Game
 		return limit > 0 ? Math.Max(0, limit - p.StageCount.GetValueOrDefault(stage)) : int.MaxValue;
 	}
 
-	// a stage won (or swept): its stamina spent, its gold and experience (stage_info) given, its first-time loot once
-	static bool StageWin(Player p, int stage, int first)
+	// a stage won (or swept): its stamina spent, its gold and experience (stage_info) given, its first-time loot once (a
+	// tower floor's with its first full-star pass: the tower's floor list, UI_StarBox, shows it taken from then); a win that
+	// pays nothing (pay false) is only counted
+	static bool StageWin(Player p, int stage, int first, bool pay = true)
 	{
 		JsonObject row = Tables.Row("stage_info", "StageID", stage);
 		if (!p.SpendPower(Tables.Int(row, "CostPower")))
 			return false;
-		p.Give(Player.Coin, Tables.Int(row, "Show_Gold"));
-		p.GiveAll(Drop(stage));
-		foreach (int i in p.Lineup.Where(i => i > 0).OrderBy(i => p.Hero(i) != p.Main))
-			p.AddExp(p.Hero(i), Tables.Int(row, "Show_Exp"));
-		if (first == 1 && !p.Stars.ContainsKey(stage))
+		if (pay)
+		{
+			p.Give(Player.Coin, Tables.Int(row, "Show_Gold"));
+			p.GiveAll(Drop(stage));
+			foreach (int i in p.Lineup.Where(i => i > 0).OrderBy(i => p.Hero(i) != p.Main))
+				p.AddExp(p.Hero(i), Tables.Int(row, "Show_Exp"));
+		}
+		if (pay && first == 1 && p.Stars.GetValueOrDefault(stage) < (stage / 10000 == 30 ? 3 : 1))
 			for (int i = 1; i <= 4; i++)
 				p.GiveAll(new[] { Tables.Ints(row, "FirstTimeLoot" + i) });
 		p.StageCount[stage] = (p.StageCount.TryGetValue(stage, out int n) ? n : 0) + 1;

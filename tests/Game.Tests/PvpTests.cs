@@ -484,13 +484,23 @@ public class PvpTests
 		finally { gate.OpenParam = open; }
 	}
 
-	// the tower from the world map: its hall at the first floor with the floor's three goals, the floor fought and won,
-	// its reward on the pass screen and in the gold, the hall at the next floor; reset and swept; back to the world map
+	// the tower from the world map: its hall at the first floor with the floor's three goals, the floor fought and won
+	// (won before at two stars, unpaid), its reward on the pass screen and in the gold, the hall at the next floor; reset,
+	// swept and fought again (its loot alone); back to the world map
 	[Fact]
 	public void TowerFloorIsWonAndTheNextOpens()
 	{
 		CampaignTests.ToMainScreen();
 		int gold = PlayerData.Coin;
+		// the floor won first at two stars pays nothing (its pass screen shows no reward): its first reward comes with its
+		// full-star pass
+		void Won(int stars)
+		{
+			Reply(HttpCmd.CmdPveBattleStart(7, 300001));
+			string won = Reply(HttpCmd.CmdPveBattleResult(stars, 0, 0, new(), new()));
+			PlayerData.UpdateItemChange(GameJson.ToObject<PELVATIA_PveBattleResult>(won).ItemChange, won);
+		}
+		Won(2);
 		GameHarness.Run("click UI Root/UI_MainUI/bottom/flex/flex_btn");
 		GameHarness.WaitFor("map_01");
 		GameHarness.Run("click worldmap/map_01/Tower");
@@ -522,6 +532,11 @@ public class PvpTests
 		string sweep = GameHarness.WaitFor("zhandou");
 		Assert.Contains("zhandou  \"Floor 1\"", sweep);
 		Assert.Contains("huoyanwenzhang_icon  <item_" + StageWrapper.FindStage(300001).Show_Loot[0] + ">", sweep);
+		Assert.Equal(gold + StageWrapper.FindStage(300001).Show_Gold, PlayerData.Coin);
+		// fought again, it ends on the win screen, which shows its loot and the gold picked up in the fight (none in the
+		// tower): its loot alone
+		Won(3);
+		Assert.Equal(1, PlayerData.BattleRewardsItems[StageWrapper.FindStage(300001).Show_Loot[0]]);
 		Assert.Equal(gold + StageWrapper.FindStage(300001).Show_Gold, PlayerData.Coin);
 		GameHarness.Run("wait 1", "click UI Curtain/UI_AutoSweep/close", "wait 2", "click UI Root/UI_EchoChromeMain/fanhui/liaolifanhui");
 		GameHarness.WaitFor("liaolifanhui");
