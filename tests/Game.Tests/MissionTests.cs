@@ -362,8 +362,8 @@ public class MissionJobTests
 	}
 }
 
-// The gold cave's cooldown, after the jobs of the main screen: its wins' experience would change the level-ups that they
-// meet.
+// The activities' wins (the gold cave's cooldown, the border patrol's pay), after the jobs of the main screen: their
+// experience would change the level-ups that they meet.
 [Collection("Game jobs activities")]
 public class ActivityCooldownTests
 {
@@ -420,5 +420,27 @@ public class ActivityCooldownTests
 			Assert.Contains("UI_MainUI", Run("click UI Root/UI_Activity/back", "wait 1"));
 		}
 		finally { PlayerData.StartServerTimeMs += shift; }
+	}
+
+	// the border patrol's card shows what its stages pay (limited_info Loot: gold alone): Easy's detail shows its gold and no
+	// item, and a win pays that gold
+	[Fact]
+	public void BorderPatrolPaysWhatItsCardShows()
+	{
+		CampaignTests.ToMainScreen();
+		string card = GameHarness.Run("click UI Root/UI_MainUI/top/1807/obj_btn", "wait 1", "tree");
+		Assert.Equal(new[] { "50002" }, System.Linq.Enumerable.Select(System.Text.RegularExpressions.Regex.Matches(card, "(\\d+)\n *baoshi_icon"), m => m.Groups[1].Value));
+		CampaignTests.FullStamina();
+		int coins = PlayerData.Coin;
+		string detail = GameHarness.Run("click UI Root/UI_KingdomMission/fuben/ScrollView/item0", "wait 1", "click UI Root/UI_ChooseDifficulty/nandu_icon/btn0/0_bg", "wait 2", "tree");
+		Assert.Contains("jingbi_shuzi  \"+2000\"", detail);
+		Assert.DoesNotContain("zhuangbeikuang", detail);
+		GameHarness.Run("click UI Curtain/UI_BattleChooseLv3/chuji_button");
+		Assert.Contains("goldNum  \"+2000\"", GameHarness.WaitFor("zhizuoyici", 300));
+		Assert.Equal(coins + 2000, PlayerData.Coin);
+		GameHarness.Run("click UI Root/UI_BattleWin/jixumaoxian/zhizuoyici");
+		GameHarness.WaitFor("UI_ChooseDifficulty", 60);
+		GameHarness.Run("click UI Root/UI_ChooseDifficulty/guanbi", "click UI Root/UI_KingdomMission/back");
+		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
 	}
 }
