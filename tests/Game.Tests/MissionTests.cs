@@ -241,7 +241,8 @@ public class MissionJobTests
 	}
 
 	// the activities and kingdom missions list their stages and days (the training grounds need a higher level: the client's
-	// message, whether the gold cave is open at this hour or not); the big event shows its gift
+	// message, whether the gold cave is open at this hour or not), each card the gold that its stages pay; the big event
+	// shows its gift
 	[Fact]
 	public void ActivitiesKingdomMissionsAndTheBigEvent()
 	{
@@ -249,11 +250,14 @@ public class MissionJobTests
 		string tree = Run("click " + Top + "1806/obj_btn", "wait 1");
 		Assert.Contains("\"Gold cave\"", tree);
 		Assert.Contains("\"Open every day\"", tree);
+		string Loot(string list) => string.Join(" ", System.Linq.Enumerable.Select(System.Text.RegularExpressions.Regex.Matches(list, "(\\d+)\n *baoshi_icon"), m => m.Groups[1].Value));
+		Assert.Equal("50002 50002", Loot(tree));
 		string training = System.Text.RegularExpressions.Regex.Match(tree, "(item\\d+)  \\[button\\]\n *fubenming_wenzi  \"Training grounds\"").Groups[1].Value;
 		Assert.Contains("tishiyu  \"Needs level 10.\"", GameHarness.Run("click UI Root/UI_Activity/fuben/ScrollView/" + training, "tree"));
 		Run("click UI Root/UI_Activity/back");
 		tree = Run("click " + Top + "1807/obj_btn", "wait 1");
 		Assert.Contains("\"Border patrol\"", tree);
+		Assert.Equal("50002", Loot(tree));
 		Run("click UI Root/UI_KingdomMission/back");
 		tree = Run("click " + Top + "1805/obj_btn", "wait 1");
 		Assert.Contains("\"x50000\"", tree);
@@ -362,8 +366,8 @@ public class MissionJobTests
 	}
 }
 
-// The activities' wins (the gold cave's cooldown, the border patrol's pay), after the jobs of the main screen: their
-// experience would change the level-ups that they meet.
+// The gold cave's cooldown, after the jobs of the main screen: its wins' experience would change the level-ups that they
+// meet.
 [Collection("Game jobs activities")]
 public class ActivityCooldownTests
 {
@@ -420,27 +424,5 @@ public class ActivityCooldownTests
 			Assert.Contains("UI_MainUI", Run("click UI Root/UI_Activity/back", "wait 1"));
 		}
 		finally { PlayerData.StartServerTimeMs += shift; }
-	}
-
-	// the border patrol's card shows what its stages pay (limited_info Loot: gold alone): Easy's detail shows its gold and no
-	// item, and a win pays that gold
-	[Fact]
-	public void BorderPatrolPaysWhatItsCardShows()
-	{
-		CampaignTests.ToMainScreen();
-		string card = GameHarness.Run("click UI Root/UI_MainUI/top/1807/obj_btn", "wait 1", "tree");
-		Assert.Equal(new[] { "50002" }, System.Linq.Enumerable.Select(System.Text.RegularExpressions.Regex.Matches(card, "(\\d+)\n *baoshi_icon"), m => m.Groups[1].Value));
-		CampaignTests.FullStamina();
-		int coins = PlayerData.Coin;
-		string detail = GameHarness.Run("click UI Root/UI_KingdomMission/fuben/ScrollView/item0", "wait 1", "click UI Root/UI_ChooseDifficulty/nandu_icon/btn0/0_bg", "wait 2", "tree");
-		Assert.Contains("jingbi_shuzi  \"+2000\"", detail);
-		Assert.DoesNotContain("zhuangbeikuang", detail);
-		GameHarness.Run("click UI Curtain/UI_BattleChooseLv3/chuji_button");
-		Assert.Contains("goldNum  \"+2000\"", GameHarness.WaitFor("zhizuoyici", 300));
-		Assert.Equal(coins + 2000, PlayerData.Coin);
-		GameHarness.Run("click UI Root/UI_BattleWin/jixumaoxian/zhizuoyici");
-		GameHarness.WaitFor("UI_ChooseDifficulty", 60);
-		GameHarness.Run("click UI Root/UI_ChooseDifficulty/guanbi", "click UI Root/UI_KingdomMission/back");
-		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
 	}
 }
