@@ -94,6 +94,9 @@ public class TutorialTests
 		Assert.False(Story_Ctrl.InStory());
 		Assert.Equal(-1, GameCourse.GetCourseObj().GetCurCourseID());
 		Assert.Equal("1", GameSetting.GetValue("GameCourse_ID", "1"));
+		// a level-up that no screen has shown yet, as a talk quest's hand-in leaves it (the first quest's, where the missions'
+		// test handed it in before): the arena's guide waits for it (the next test)
+		PlayerData.LeaderLevelUp = 1;
 		GameHarness.Run("click UI Root/UI_WorldMap/fanhui/liaolifanhui");
 		GameHarness.WaitFor("UI_MainUI");
 		Assert.DoesNotContain("flex_btn(Clone)", GameHarness.Run("wait 1", "tree"));
@@ -101,7 +104,9 @@ public class TutorialTests
 	});
 
 	// the arena's button shows its condition until the first quest is done (taken, its stage won, handed in, as the
-	// missions do it where no job test has yet); then a guide flies the arena's icon in, and the button opens the arena
+	// missions do it where no job test has yet); then a guide flies the arena's icon in, and the button opens the arena.
+	// Handed in at level 1, the guide comes at once; handed in before with a level-up not shown, it waits, laying no
+	// blocker: the main screen takes touches, and the guide comes once the next fight is won (its level-up shown)
 	[Fact]
 	public void NewFunctionOpensWhenItsQuestIsDone() => WithLessons(() =>
 	{
@@ -113,8 +118,24 @@ public class TutorialTests
 			Won(110101);
 			GameHarness.Run("click " + Main + "taskInfo/task_frame", "wait 3");
 		}
+		else
+		{
+			Assert.DoesNotContain("courseObj", GameHarness.Run("wait 1", "tree"));
+			GameHarness.Run("click " + Map);
+			Assert.Contains("UI_WorldMap", GameHarness.WaitFor("map_01"));
+			GameHarness.Run("click worldmap/map_01/Forest");
+			CampaignTests.ToFirstChapter();
+			CampaignTests.FullStamina();
+			// 1-1 has its three stars (and 2-2 a star): the fights go on, and the win's return leads to the stage's detail
+			CampaignOnTests.Fight(110101);
+			GameHarness.Run("click UI Curtain/UI_BattleChooseLv3/guanbi", "wait 2", "click UI Root/UI_BattleChoose_New/fanhui/btn_fanhui");
+			GameHarness.WaitFor("liaolifanhui");
+			GameHarness.Run("click UI Root/UI_WorldMap/fanhui/liaolifanhui");
+		}
 		Assert.Contains("UI_NewFuncOpenAnim", GameHarness.WaitFor("function_tubiao  <Main_Arena>"));
-		string tree = WaitGone("UI_NewFuncOpenAnim");
+		WaitGone("UI_NewFuncOpenAnim");
+		// the main screen's buttons made anew, the arena's among them
+		string tree = GameHarness.WaitFor("obj_lbl2  \"Arena\"");
 		Assert.Equal("1", GameSetting.GetValue("GameCourse_ID", "2"));
 		Assert.Single(Regex.Matches(tree, "obj_lbl2  \"Arena\""));
 		Assert.DoesNotContain("After: The forest road", tree);
