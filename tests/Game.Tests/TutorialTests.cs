@@ -94,8 +94,8 @@ public class TutorialTests
 		Assert.False(Story_Ctrl.InStory());
 		Assert.Equal(-1, GameCourse.GetCourseObj().GetCurCourseID());
 		Assert.Equal("1", GameSetting.GetValue("GameCourse_ID", "1"));
-		// a level-up that no screen has shown yet, as a talk quest's hand-in leaves it (the first quest's, where the missions'
-		// test handed it in before): the arena's guide waits for it (the next test)
+		// a level-up that no screen has shown yet, as a hand-in with no panel leaves it (the first quest's, where the
+		// missions' test handed it in before): the arena's guide waits for it (the next test)
 		PlayerData.LeaderLevelUp = 1;
 		GameHarness.Run("click UI Root/UI_WorldMap/fanhui/liaolifanhui");
 		GameHarness.WaitFor("UI_MainUI");
