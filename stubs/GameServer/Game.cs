@@ -308,11 +308,15 @@ public static class Game
 
 	static int[][] Drop(int stage) => Tables.Ints(Tables.Row("stage_info", "StageID", stage), "Show_Loot").Where(id => id > 0).Select(id => new[] { id, 1 }).ToArray();
 
-	// the tries left today at a stage with a daily limit (stage_info DailyTimeLimit; its wins of the day in StageCount)
+	// the tries left today at a stage with a daily limit (stage_info DailyTimeLimit; its wins of the day in StageCount), with
+	// those bought (BuyLimit); an activity's are its stages' together (its limited_info row, by StageIndex), as the client
+	// adds each one's wins to every one of them (StageWrapper.AddActivityInfo)
 	static int Tries(Player p, int stage)
 	{
-		int limit = Tables.Int(Tables.Row("stage_info", "StageID", stage), "DailyTimeLimit");
-		return limit > 0 ? Math.Max(0, limit - p.StageCount.GetValueOrDefault(stage)) : int.MaxValue;
+		JsonObject row = Tables.Row("stage_info", "StageID", stage);
+		int limit = Tables.Int(row, "DailyTimeLimit"), group = Tables.Int(row, "StageIndex");
+		int played = group > 0 ? Tables.Ints(Tables.Row("limited_info", "StageIndex", group), "StageID").Sum(id => p.StageCount.GetValueOrDefault(id)) : p.StageCount.GetValueOrDefault(stage);
+		return limit > 0 ? Math.Max(0, limit + p.BuyLimit.GetValueOrDefault(group > 0 ? group : stage) - played) : int.MaxValue;
 	}
 
 	// a stage won (or swept): its stamina spent, its gold and experience (stage_info) given, its first-time loot once (a
@@ -365,10 +369,15 @@ public static class Game
 
 	// VipConfigType.AlchemyTimes: the alchemist's exchange of diamonds for gold (Shops.Alchemy)
 	const int Alchemy = 8;
+	// VipConfigType.BuyEliteDungeon, ActiveDungeonRefresh and ActiveDungeonRefresh2: tries bought for a hard stage (three)
+	// and for an activity (one), the kingdom missions' and the others'
+	const int EliteTries = 17, MissionTries = 16, ActivityTries = 24;
 
 	// purchases of times and stamina (VipConfigType), their diamond price from consumer_info by the times bought; the first
 	// aid heals a hero of the robbery, free as often as the VIP level gives (vip_info FreeHealHero); the alchemist gives its gold
-	// (no critical hit: Crit 1), as often a day as the VIP level gives (vip_info AlchemyTimes, as UI_GoldStone counts them)
+	// (no critical hit: Crit 1), as often a day as the VIP level gives (vip_info AlchemyTimes, as UI_GoldStone counts them); the
+	// tries, as often a day as the VIP level gives (vip_info BuyEliteTime, ActiveDungeonRefresh), counted as the client counts
+	// them: a hard stage's by its id, an activity's by the type
 	static J BuyItem(Req q)
 	{
 		int type = q.Int("itemtype");
@@ -378,17 +387,24 @@ public static class Game
 			return Program.Err(1, "nothing to heal");
 		if (type == TreatHero && p.VipCounts.GetValueOrDefault(FreeHeals) < Tables.Int(Tables.Row("vip_info", "VIPLv", p.VipLv), "FreeHealHero"))
 			type = FreeHeals;
-		int times = p.VipCounts.TryGetValue(type, out int t) ? t : 0;
+		int key = type == EliteTries ? q.Int("stageid") : type;
+		int times = p.VipCounts.TryGetValue(key, out int t) ? t : 0;
 		int[] prices = Tables.Ints(Tables.Row("consumer_info", "Index", type), "Value");
 		int price = prices.Length == 0 ? 0 : prices[Math.Min(times, prices.Length - 1)];
 		if (type == Alchemy && times >= Tables.Int(Tables.Row("vip_info", "VIPLv", p.VipLv), "AlchemyTimes"))
 			return Program.Err(1, "no exchanges left today");
+		if (type is EliteTries or MissionTries or ActivityTries && times >= Tables.Int(Tables.Row("vip_info", "VIPLv", p.VipLv), type == EliteTries ? "BuyEliteTime" : "ActiveDungeonRefresh"))
+			return Program.Err(1, "no tries to buy left today");
 		if (!p.Spend(Player.Diamond, price))
 			return Program.Err(1, "not enough diamonds");
 		if (type == Alchemy)
 			p.Give(Player.Coin, Shops.Alchemy(p));
-		p.VipCounts[type] = times + 1;
-		if (type == 1)
+		p.VipCounts[key] = times + 1;
+		if (type == EliteTries)
+			p.BuyLimit[key] = p.BuyLimit.GetValueOrDefault(key) + 3;
+		else if (type == MissionTries || type == ActivityTries)
+			p.BuyLimit[q.Int("stageindex")] = p.BuyLimit.GetValueOrDefault(q.Int("stageindex")) + 1;
+		else if (type == 1)
 			p.Power = p.CurPower() + p.PowerLimit;
 		else if (type == 2)
 			p.SkillPoint += 10;

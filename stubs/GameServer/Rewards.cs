@@ -78,9 +78,10 @@ public static class Rewards
 		if (dayBefore && Pvp.Ladder.Contains(p))
 			Game.ArenaMail(p);
 		// the tavern's free bronze calls and VIP gold calls, the shops' refreshes, the tower's resets, and the stamina, skill
-		// points, arena tries, gold exchanges and robbery target changes bought (VipConfigType 1-3, 8, 9), of the day
+		// points, arena tries, gold exchanges, robbery target changes and activities' tries bought (VipConfigType 1-3, 8, 9, 16,
+		// 24), of the day
 		p.FreeTimes = 0;
-		foreach (int k in new[] { 1, 2, 3, 8, 9, 4, 5, 6, 7, 29, 109, Game.TowerResets, Game.TowerBought })
+		foreach (int k in new[] { 1, 2, 3, 8, 9, 16, 24, 4, 5, 6, 7, 29, 109, Game.TowerResets, Game.TowerBought })
 			p.VipCounts.Remove(k);
 		// the drift bottles of the day (drift_bottle_info DailyLimit): the islands' back on them, the expedition's to open
 		// again; the plunder map's refreshes of the day
@@ -88,8 +89,11 @@ public static class Rewards
 		for (int i = 0; i < Pvp.Stops; i++)
 			p.FlagMap.Remove(Social.ExpeditionDrift + i);
 		p.VipCounts.Remove(Pvp.PlunderRefreshes);
-		// the stages' tries of the day (stage_info DailyTimeLimit)
+		// the stages' tries of the day (stage_info DailyTimeLimit), and those bought, a hard stage's counted by its id
 		p.StageCount.Clear();
+		p.BuyLimit.Clear();
+		foreach (int k in p.VipCounts.Keys.Where(k => Tables.Row("stage_info", "StageID", k) != null).ToList())
+			p.VipCounts.Remove(k);
 		foreach (Mission m in p.Missions.Values.Where(m => Tables.Int(Start.Quest(m.MissionID), "Genre") == 2).ToList())
 		{
 			m.Schedule = 0;

@@ -198,7 +198,7 @@ public static class Start
 			["BossLineup"] = p.BossLineup, ["BossLeader"] = p.BossLeader, ["Icon"] = p.Icon,
 			["RechargeMoney"] = 0, ["RechargeLimit"] = new J(),
 			["AllStages"] = new[] { p.Stars.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value) },
-			["StagesCount"] = p.StageCount.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value), ["StageCD"] = Game.StageCD(p).ToDictionary(kv => kv.Key.ToString(), kv => kv.Value), ["BuyLimitCount"] = new J(),
+			["StagesCount"] = p.StageCount.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value), ["StageCD"] = Game.StageCD(p).ToDictionary(kv => kv.Key.ToString(), kv => kv.Value), ["BuyLimitCount"] = p.BuyLimit.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value),
 			["SystemTime"] = Program.Now, ["TimeOffset"] = (int)TimeZoneInfo.Local.GetUtcOffset(DateTime.UtcNow).TotalMilliseconds,
 			["StageStar"] = p.StageStar, ["ActiveStar"] = p.ActiveStar, ["FlagValue"] = p.FlagValue, ["FlagValueEx"] = p.FlagValueEx,
 			["FlagMap"] = p.FlagMap.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value), ["FlagSetMap"] = p.FlagSets.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value.ToArray()),

@@ -103,6 +103,8 @@ public class Player
 	public int[] DefLeader = { 1 }, DefAura = new int[0];
 	public Dictionary<int, int> Stars = new Dictionary<int, int>();
 	public Dictionary<int, int> StageCount = new Dictionary<int, int>();
+	// the tries bought of the day (the client's BuyLimitCount): a hard stage's by its id, an activity's by its StageIndex
+	public Dictionary<int, int> BuyLimit = new Dictionary<int, int>();
 	public int CurStage, LastStage, StageStar, ActiveStar, SpentStar;
 	// the tower: the floor last won since its reset (CurTowerLayer), and when its highest floor was last reached
 	public int TowerLayer;
