@@ -360,7 +360,7 @@ public class HardStageTests
 
 	// H1-2 (open once H1-1 is won) won twice leaves one try, which the multi-sweep (VIP 2's: the client's level set for it)
 	// sweeps once; then none is left, and a fight that the client still counts a try for (as another device would) is
-	// refused by the server
+	// refused by the server, as is a purchase of tries (VIP 0's none)
 	[Fact]
 	public void HardStageTriesRunOutAndTheSweepTakesWhatIsLeft()
 	{
@@ -400,6 +400,17 @@ public class HardStageTests
 		PlayerData.AllStages[210102].timesPlayed++;
 		Assert.Contains("tishiyu  \"/game/battle/pvebattlestart: 1\"", refused);
 		Assert.Contains("UI_BattleChooseLv3", refused);
+
+		// the offer of tries (the client's VIP level set for it: VIP 1's BuyEliteTime) at consumer_info 17's first price, which
+		// the server, at VIP 0, refuses: no tries given, no diamonds taken
+		PlayerData.VipLevel = 1;
+		int diamonds = PlayerData.Diamond, price = GameData.GetCostByTypeAndTimes(17, 1);
+		Assert.InRange(price, 1, diamonds);
+		Assert.Contains("cost_lbl  \"" + price + "\"", GameHarness.Run("click " + Detail + "chuji_button", "wait 2", "tree"));
+		GameHarness.Run("click UI Curtain/UI_ConfirmDialogModel3/ok_btn/ok");
+		Assert.Contains("tishiyu  \"/game/shop/buyitem: 1\"", GameHarness.WaitFor("buyitem: 1", 10));
+		PlayerData.VipLevel = 0;
+		Assert.Equal((diamonds, false), (PlayerData.Diamond, PlayerData.BuyLimitCount.ContainsKey(210102)));
 
 		GameHarness.Run("click " + Detail + "guanbi", "wait 1", "click " + Choose + "fanhui/btn_fanhui");
 		GameHarness.WaitFor("liaolifanhui");
