@@ -301,9 +301,10 @@ public static class Pvp
 	static List<(int, J)> Mercenaries(Player p)
 	{
 		Dictionary<int, int> hired = s_Hired.TryGetValue(p, out Dictionary<int, int> h) ? h : new Dictionary<int, int>();
+		// one hired and still in the heroes at his own level, as the team has him
 		return Tables.Rows("hero_info").Where(r => Tables.Int(r, "Identity") == 9).OrderBy(Legendary).Select(r => (Tables.Int(r, "ID"), new J
 		{
-			["id"] = Tables.Int(r, "ID"), ["lv"] = p.Level, ["star"] = Math.Max(1, Tables.Int(r, "InitStar")), ["rare"] = 1, ["lengend"] = Legendary(r) ? 2 : 0,
+			["id"] = Tables.Int(r, "ID"), ["lv"] = p.Heros.FirstOrDefault(x => x.id == Tables.Int(r, "ID"))?.level ?? p.Level, ["star"] = Math.Max(1, Tables.Int(r, "InitStar")), ["rare"] = 1, ["lengend"] = Legendary(r) ? 2 : 0,
 			["cost"] = Legendary(r) && !p.FlagEx(LegendPassed) ? new[] { Player.Coin, 2000, 200 } : new[] { Player.Coin, 1000, 100 },
 			["type"] = hired.TryGetValue(Tables.Int(r, "ID"), out int type) ? type : -1, ["hotpot"] = 0,
 		})).ToList();
@@ -356,7 +357,7 @@ public static class Pvp
 		Hero hired = me.NewHero(id);
 		hired.level = me.Level;
 		hired.Star = (int)info["star"];
-		// all eight skills at his level, as the hire list shows him (UI_RentHeroMain.Gethero)
+		// all eight skills at his level, as the hire list shows him (UI_RentHeroMain.Gethero); they rise with it (Player.AddExp)
 		hired.SkillLevel = Enumerable.Repeat(hired.level, 8).ToArray();
 		hired.limittime = type == 1 ? 10 : 5;
 		return Program.Ok();

@@ -267,6 +267,9 @@ public class Player
 			if (h == Main)
 				Power += Tables.Int(Tables.Row("player_info", "Lv", h.level), "LvUpPower");
 		}
+		// a hired hero's eight skills follow his level, as at his hire (Pvp.Hire) and on the hire list
+		if (h.limittime > 0)
+			h.SkillLevel = Enumerable.Repeat(h.level, 8).ToArray();
 		Changed(h);
 	}
 

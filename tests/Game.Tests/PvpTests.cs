@@ -182,10 +182,11 @@ public class PvpTests
 		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
 	}
 
-	// hero renting: the sellsword for hire (its price on its page) hired for five fights, put in the team of stage 1-1 (his
-	// power there the hire list's) and fought with: a fight less on the hire list; after the fifth it leaves the team (the
-	// game's message) and is hired for the day. The legendary paladin's challenge: the paladin alone (his skills at his
-	// level, as the hire list shows him), beaten; the challenge won, he is hired at half price
+	// hero renting: the sellsword for hire (its price on its page) hired for five fights, put in the team of stage 2-1 (his
+	// power there the hire list's) and fought with: a fight less on the hire list, his row there as the team has him as the
+	// fights raise him; after the fifth it leaves the team (the game's message) and is hired for the day. The legendary
+	// paladin's challenge: the paladin alone (his skills at his level, as the hire list shows him), beaten; the challenge
+	// won, he is hired at half price
 	[Fact]
 	public void HiredHeroFightsForItsPay()
 	{
@@ -201,16 +202,17 @@ public class PvpTests
 		GameHarness.Run("click UI Root/UI_RentHeroCheck/zhiyeshuoming/guyong_zu/chakanzhengrong");
 		Assert.Contains("shengyushijian_cd  \"Fights left: 5/5\"", GameHarness.WaitFor("guyongzhong_lbl"));
 		Assert.Equal(gold - int.Parse(price), PlayerData.Coin);
-		Assert.Equal(PlayerData.GetPlayerLv(), HeroWrapper.GetHeroByID(19003).level);
+		int hiredAt = PlayerData.GetPlayerLv();
+		Assert.Equal(hiredAt, HeroWrapper.GetHeroByID(19003).level);
 		GameHarness.Run("click UI Root/UI_RentHeroMain/fanhui/liaolifanhui", "wait 2", "click UI Root/UI_MainUI/bottom/flex/flex_btn");
 		GameHarness.WaitFor("map_01");
 		GameHarness.Run("click worldmap/map_01/Forest");
-		CampaignTests.ToFirstChapter();
+		GameHarness.WaitFor("110201");
 		CampaignTests.FullStamina();
-		// stage 1-1 five times, the sellsword put in the team for the first
+		// stage 2-1 (the map opens on its chapter, the furthest) five times, the sellsword put in the team for the first
 		for (int fight = 0; fight < 5; fight++)
 		{
-			GameHarness.Run("click UI Root/UI_BattleChoose_New/secondPanel/UI_BattleChooseLv2_New/map/110101");
+			GameHarness.Run("click UI Root/UI_BattleChoose_New/secondPanel/UI_BattleChooseLv2_New/map/110201");
 			GameHarness.WaitFor("chuji_button");
 			if (fight == 0)
 			{
@@ -222,7 +224,16 @@ public class PvpTests
 				Assert.Contains(GameData.GetLocalText("UI_RentHeroMain", "Leave"), GameHarness.WaitFor(GameData.GetLocalText("UI_RentHeroMain", "Leave"), 300));
 			GameHarness.WaitFor("zhizuoyici", 300);
 			GameHarness.Run("click UI Root/UI_BattleWin/jixumaoxian/zhizuoyici");
-			GameHarness.WaitFor("110101");
+			GameHarness.WaitFor("110201");
+			// his row on the hire list as the team has him, his fights raising him (by the fourth): his level, his skills at it
+			NTM_Hero hired = HeroWrapper.GetHeroByID(19003);
+			if (fight < 4)
+			{
+				Assert.Equal(hired.level, GameJson.ToObject<PELVATIA_Mercenaries>(Reply(HttpCmd.CmdGethireinfo())).Mercenaries.First(m => m.id == 19003).lv);
+				Assert.Equal(Enumerable.Repeat(hired.level, 8), hired.SkillLevel);
+			}
+			if (fight == 3)
+				Assert.True(hired.level > hiredAt);
 		}
 		Assert.DoesNotContain(19003, HeroWrapper.GetHeroTeamID());
 		Assert.DoesNotContain(PlayerData.Heros, h => h.id == 19003);
