@@ -496,7 +496,8 @@ public class PvpTests
 
 	// the tower from the world map: its hall at the first floor with the floor's three goals, the floor fought and won
 	// (won before at two stars, unpaid), its reward on the pass screen and in the gold, the hall at the next floor; reset,
-	// swept and fought again (its loot alone); back to the world map
+	// swept and fought again (its loot alone); back to the world map; with floors 2 and 3 won, the hall at floor 4 and the
+	// floor list
 	[Fact]
 	public void TowerFloorIsWonAndTheNextOpens()
 	{
@@ -504,9 +505,9 @@ public class PvpTests
 		int gold = PlayerData.Coin;
 		// the floor won first at two stars pays nothing (its pass screen shows no reward): its first reward comes with its
 		// full-star pass
-		void Won(int stars)
+		void Won(int stars, int floor = 300001)
 		{
-			Reply(HttpCmd.CmdPveBattleStart(7, 300001));
+			Reply(HttpCmd.CmdPveBattleStart(7, floor));
 			string won = Reply(HttpCmd.CmdPveBattleResult(stars, 0, 0, new(), new()));
 			PlayerData.UpdateItemChange(GameJson.ToObject<PELVATIA_PveBattleResult>(won).ItemChange, won);
 		}
@@ -549,6 +550,17 @@ public class PvpTests
 		Assert.Equal(1, PlayerData.BattleRewardsItems[StageWrapper.FindStage(300001).Show_Loot[0]]);
 		Assert.Equal(gold + StageWrapper.FindStage(300001).Show_Gold, PlayerData.Coin);
 		GameHarness.Run("wait 1", "click UI Curtain/UI_AutoSweep/close", "wait 2", "click UI Root/UI_EchoChromeMain/fanhui/liaolifanhui");
+		GameHarness.WaitFor("liaolifanhui");
+		// floors 2 and 3 won at three stars (the client's floors set as its fight's end sets them): the hall at floor 4, and
+		// the floor list, whose first page shows the first two groups of five floors
+		Won(3, 300002);
+		Won(3, 300003);
+		PlayerData.CurTowerLayer = PlayerData.MaxTowerLayer = 300003;
+		PlayerData.MaxTowerStar = 3;
+		GameHarness.Run("click worldmap/map_01/Tower");
+		Assert.Contains("\"·Defeat 4 or more enemies with one skill\"", GameHarness.WaitFor("\"Floor 4\""));
+		Assert.Contains("cengshu  \"Tower floor 10\"", GameHarness.Run("wait 2", "click UI Root/UI_EchoChromeMain/3xingbaoxiang/3xingbaoxiang_btn", "wait 2", "tree"));
+		GameHarness.Run("click UI Root/UI_StarBox/back", "wait 2", "click UI Root/UI_EchoChromeMain/fanhui/liaolifanhui");
 		GameHarness.WaitFor("liaolifanhui");
 		GameHarness.Run("wait 2", "click worldmap/map_01/LV_Town01");
 		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI", 60));
