@@ -86,6 +86,7 @@ public static class Program
 		camera.transform.parent = root.transform;
 		camera.AddComponent<Camera>();
 		camera.AddComponent<UICamera>();
+		root.AddComponent<UIRoot>();
 		return root;
 	}
 
@@ -266,6 +267,7 @@ public static class Program
 			camera.cullingMask = 1 << (int)UICommon.UILayerName.Curtain | 1 << RenderLayer.ShaderMask;
 			camera.depth = 1f;
 			camera.GetComponent<UICamera>().gameObject.isPlaceholder = false;
+			prefab.AddComponent<UIRoot>();
 			prefab.isPlaceholder = false;
 		}
 		// an effect is its particles, which are not shipped: an empty object that has nothing more
@@ -307,8 +309,9 @@ public static class Program
 			case "click":
 				GameObject target = Find(rest);
 				if (target != null && !InUI(target.transform) && target.GetComponents<Collider>().Length > 0) TouchScene(target);
-				// a touch on the interface is a finger on the screen too, at its place (UI units are pixels from the centre)
-				else if (target != null) UICamera.Touch(target, (place, lifted) => EasyTouch.Touch(new Vector2(place.x + Screen.width / 2f, place.y + Screen.height / 2f), lifted));
+				// a touch on the interface is a finger on the screen too, at its place (the root's world units are half the screen's
+				// height, from its centre)
+				else if (target != null) UICamera.Touch(target, (place, lifted) => EasyTouch.Touch(new Vector2(place.x * Screen.height / 2f + Screen.width / 2f, (place.y + 1f) * Screen.height / 2f), lifted));
 				break;
 			case "input":
 				// the text is the last word (the path may hold spaces: "UI Root/...")
@@ -351,7 +354,7 @@ public static class Program
 			{
 				if (!box.enabled || !box.gameObject.activeInHierarchy || !InUI(box.transform) || float.IsInfinity(box.size.x)) continue;
 				Vector3 a = box.transform.TransformPoint(box.center - box.size * 0.5f), b = box.transform.TransformPoint(box.center + box.size * 0.5f);
-				float x = p.x - Screen.width / 2f, y = p.y - Screen.height / 2f;
+				float x = (p.x - Screen.width / 2f) * 2f / Screen.height, y = p.y * 2f / Screen.height - 1f;
 				if (x >= Mathf.Min(a.x, b.x) && x <= Mathf.Max(a.x, b.x) && y >= Mathf.Min(a.y, b.y) && y <= Mathf.Max(a.y, b.y) && Mathf.Abs(b.x - a.x) > widest)
 				{
 					cover = box.gameObject;

@@ -545,21 +545,27 @@ public class PvpTests
 		string rank = GameHarness.Run("wait 2", "click UI Root/UI_EchoChromeMain/paihang/paihang_btn", "wait 3", "tree");
 		Assert.Contains("dachengshijian_shuzi  \"Reached: " + GlobalTools.GetDate(PlayerData.SystemTime) + "\"", rank);
 		GameHarness.Run("click UI Root/UI_EchoChromeRankingList/back", "wait 1");
-		// reset to the first floor, then swept up to the second (the field's own value): the first floor cleared
+		// floors 2 to 7 won too; reset to the first floor, then swept up to the eighth (the field's own value): floors 1 to 7
+		// cleared
+		for (int floor = 300002; floor <= 300007; floor++) Won(3, floor);
+		PlayerData.MaxTowerLayer = 300007;
 		GameHarness.Run("wait 2", "click UI Root/UI_EchoChromeMain/chongzhi_but/congzhi", "wait 1", "click UI Curtain/UI_ConfirmDialogModel1/ok_btn/ok");
 		GameHarness.WaitFor("·Defeat 1");
 		gold = PlayerData.Coin;
 		GameHarness.Run("wait 2", "click UI Root/UI_EchoChromeMain/arouseone/arouseone_btn", "wait 1", "click UI Root/UI_EchoChromeSweep/search/ok_btn/ok");
-		// its pay: the floor's loot on its row, its gold in the player's
+		// their pay: the first floor's loot on its row, their gold in the player's; the list's six rows move on as it scrolls,
+		// down to the last floor's
 		string sweep = GameHarness.WaitFor("zhandou");
 		Assert.Contains("zhandou  \"Floor 1\"", sweep);
 		Assert.Contains("huoyanwenzhang_icon  <item_" + StageWrapper.FindStage(300001).Show_Loot[0] + ">", sweep);
-		Assert.Equal(gold + StageWrapper.FindStage(300001).Show_Gold, PlayerData.Coin);
+		gold += Enumerable.Range(300001, 7).Sum(f => StageWrapper.FindStage(f).Show_Gold);
+		Assert.Equal(gold, PlayerData.Coin);
+		Assert.Contains("zhandou  \"Floor 7\"", GameHarness.WaitFor("\"Floor 7\""));
 		// fought again, it ends on the win screen, which shows its loot and the gold picked up in the fight (none in the
 		// tower): its loot alone
 		Won(3);
 		Assert.Equal(1, PlayerData.BattleRewardsItems[StageWrapper.FindStage(300001).Show_Loot[0]]);
-		Assert.Equal(gold + StageWrapper.FindStage(300001).Show_Gold, PlayerData.Coin);
+		Assert.Equal(gold, PlayerData.Coin);
 		GameHarness.Run("wait 1", "click UI Curtain/UI_AutoSweep/close", "wait 2", "click UI Root/UI_EchoChromeMain/fanhui/liaolifanhui");
 		GameHarness.WaitFor("liaolifanhui");
 		// floors 2 and 3 won at three stars (the client's floors set as its fight's end sets them): the hall at floor 4, and
