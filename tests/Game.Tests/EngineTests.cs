@@ -19,6 +19,13 @@ public class EngineTests
 
 		FrameLoop.Run(0.4f, 0.05f);
 		Assert.Equal(new Vector3(1, 2, 3), cam.transform.position);
+
+		// so too after 2^20 s of game time (a Player left running, or waiting long), where a float sum of the frames stops
+		FrameLoop.RunFrame(1 << 20);
+		shake.Activate(0.5f, 4f);
+		FrameLoop.Run(0.6f);
+		Assert.Equal(new Vector3(1, 2, 3), cam.transform.position);
+		FrameLoop.Reset();
 	}
 
 	[Fact]
