@@ -86,8 +86,16 @@ public static class Program
 		camera.transform.parent = root.transform;
 		camera.AddComponent<Camera>();
 		camera.AddComponent<UICamera>();
-		root.AddComponent<UIRoot>();
+		root.AddComponent<RootScale>();
 		return root;
+	}
+
+	// the scale that NGUI's UIRoot, which a scene holds on its interface root, gives it at its start (its scaling style's
+	// default): 2 / the screen's height, so that the widgets' units are pixels and the screen is 2 world units high, from -1
+	// at the bottom to 1 at the top, as its UI camera sees it
+	class RootScale : MonoBehaviour
+	{
+		void Start() { transform.localScale = Vector3.one * (2f / Screen.height); }
 	}
 
 	// what the prefab of that path holds where the game reads it: the battle ground, its battle camera looking across the
@@ -267,7 +275,7 @@ public static class Program
 			camera.cullingMask = 1 << (int)UICommon.UILayerName.Curtain | 1 << RenderLayer.ShaderMask;
 			camera.depth = 1f;
 			camera.GetComponent<UICamera>().gameObject.isPlaceholder = false;
-			prefab.AddComponent<UIRoot>();
+			prefab.AddComponent<RootScale>();
 			prefab.isPlaceholder = false;
 		}
 		// an effect is its particles, which are not shipped: an empty object that has nothing more
