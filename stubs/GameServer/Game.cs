@@ -157,10 +157,13 @@ public static class Game
 			q.P.TowerLayer = 0;
 			return Program.Ok();
 		};
-		// the tower's sweep to a floor: each floor won before from the one stood on up to it, paid as a won floor pays
+		// the tower's sweep to a floor: each floor won before from the one stood on up to it, paid as a won floor pays; to the
+		// highest floor won, at three stars, up to the one below it, which the client then shows to fight (UI_EchoChromeSweep's
+		// sweep that does not pass its floor, s_IsSweepPass false)
 		r["/game/battle/towerseckill"] = q =>
 		{
-			int[] floors = q.P.Stars.Keys.Where(id => id / 10000 == 30 && id > q.P.TowerLayer && id <= q.Int("layer")).OrderBy(id => id).ToArray();
+			int layer = q.Int("layer"), to = layer == TowerTop(q.P) && q.P.Stars[layer] == 3 ? layer - 1 : layer;
+			int[] floors = q.P.Stars.Keys.Where(id => id / 10000 == 30 && id > q.P.TowerLayer && id <= to).OrderBy(id => id).ToArray();
 			if (floors.Length == 0)
 				return Program.Err(1, "no floor won");
 			q.P.TowerLayer = floors.Last();

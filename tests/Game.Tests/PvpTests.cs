@@ -545,10 +545,10 @@ public class PvpTests
 		string rank = GameHarness.Run("wait 2", "click UI Root/UI_EchoChromeMain/paihang/paihang_btn", "wait 3", "tree");
 		Assert.Contains("dachengshijian_shuzi  \"Reached: " + GlobalTools.GetDate(PlayerData.SystemTime) + "\"", rank);
 		GameHarness.Run("click UI Root/UI_EchoChromeRankingList/back", "wait 1");
-		// floors 2 to 7 won too; reset to the first floor, then swept up to the eighth (the field's own value): floors 1 to 7
-		// cleared
-		for (int floor = 300002; floor <= 300007; floor++) Won(3, floor);
-		PlayerData.MaxTowerLayer = 300007;
+		// floors 2 to 20 won too, the top one at three stars; reset to the first floor, then swept up to the top (the field's own
+		// value): floors 1 to 19 cleared, the top one left to fight, as the client then shows it
+		for (int floor = 300002; floor <= 300020; floor++) Won(3, floor);
+		PlayerData.MaxTowerLayer = 300020;
 		GameHarness.Run("wait 2", "click UI Root/UI_EchoChromeMain/chongzhi_but/congzhi", "wait 1", "click UI Curtain/UI_ConfirmDialogModel1/ok_btn/ok");
 		GameHarness.WaitFor("·Defeat 1");
 		gold = PlayerData.Coin;
@@ -558,9 +558,10 @@ public class PvpTests
 		string sweep = GameHarness.WaitFor("zhandou");
 		Assert.Contains("zhandou  \"Floor 1\"", sweep);
 		Assert.Contains("huoyanwenzhang_icon  <item_" + StageWrapper.FindStage(300001).Show_Loot[0] + ">", sweep);
-		gold += Enumerable.Range(300001, 7).Sum(f => StageWrapper.FindStage(f).Show_Gold);
+		gold += Enumerable.Range(300001, 19).Sum(f => StageWrapper.FindStage(f).Show_Gold);
 		Assert.Equal(gold, PlayerData.Coin);
-		Assert.Contains("zhandou  \"Floor 7\"", GameHarness.WaitFor("\"Floor 7\""));
+		Assert.Contains("zhandou  \"Floor 19\"", GameHarness.WaitFor("\"Floor 19\""));
+		Assert.Contains("\"Floor 20\"", GameHarness.Run("tree"));
 		// fought again, it ends on the win screen, which shows its loot and the gold picked up in the fight (none in the
 		// tower): its loot alone
 		Won(3);
