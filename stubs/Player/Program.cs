@@ -25,7 +25,8 @@ public static class Program
 
 		BlockingCollection<string> lines = new BlockingCollection<string>();
 		new Thread(() => { string l; while ((l = Console.In.ReadLine()) != null) lines.Add(l); lines.CompleteAdding(); }) { IsBackground = true }.Start();
-		while (!FrameLoop.QuitRequested)
+		// the end of the input (its last command taken) ends the Player as quit does
+		while (!FrameLoop.QuitRequested && !lines.IsCompleted)
 		{
 			// while no command comes, frames go on at their pace, so replies and timers come in
 			if (!lines.TryTake(out string line, (int)(Frame * 1000))) { FrameLoop.Run(Frame); continue; }
