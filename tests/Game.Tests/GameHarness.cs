@@ -84,6 +84,10 @@ public static class GameHarness
 		Program.s_Out = output;
 		foreach (string command in commands)
 		{
+			// a touch waits, as a player does, till the waiting screen of a request under way (a town's sync comes now and
+			// then) is gone: it takes touches
+			for (int i = 0; i < 180 && command.StartsWith("click ") && GameObject.Find("UI Curtain/UI_Waiting") != null; i++)
+				FrameLoop.Run(1f / 30f);
 			Program.Command(command);
 			FrameLoop.Run(0.1f);
 		}
