@@ -84,7 +84,7 @@ public class UI_HeroSkillPreview : MonoBehaviour
 		UISprite icon1 = this.transform.Find("jinengtubiao/jineng1/jinengtubiao").GetComponent<UISprite>();
 		NGuiHelper.ChangeSkillIconByID(icon1, heroInfo.Skill0[0]);
 		UISprite icon2 = this.transform.Find("jinengtubiao/jineng2/jinengtubiao").GetComponent<UISprite>();
-		NGuiHelper.ChangeSkillIconByID(icon2, heroInfo.Skill2[0]);
+		NGuiHelper.ChangeSkillIconByID(icon2, heroInfo.Skill1[0]);
 		UISprite icon3 = this.transform.Find("jinengtubiao/jineng3/jinengtubiao").GetComponent<UISprite>();
 		NGuiHelper.ChangeSkillIconByID(icon3, heroInfo.NAtk0);
 		// Slot order is Skill0 first entry, then Skill1 first entry, then the normal attack.

@@ -82,7 +82,7 @@ public static class World
 
 public class Player
 {
-	public const int Coin = 50002, Diamond = 50003;
+	public const int Coin = 50002, Diamond = 50003, Stamina = 50007;
 	public const int PvPTries = 5;
 	public int Pid, Uid, Type, VipLv, Icon, Power, FightPoint, TotalFightPoint, PvPPower = PvPTries, SkillPoint = 10, Exploit = 1000, Honor, ArenaPoint, Worshipped;
 	// the arena fights won (the Win of the player's card)
@@ -163,12 +163,15 @@ public class Player
 		return true;
 	}
 
-	// gives n of an item; heroes, pets, equipment, badges and cannons are each one new thing with its own index
+	// gives n of an item; heroes, pets, equipment, badges and cannons are each one new thing with its own index; the
+	// stamina given adds to the stamina, above its cap as its purchase may
 	public void Give(int id, int n)
 	{
 		if (id <= 0 || n <= 0)
 			return;
-		if (id >= 10001 && id < 20000)
+		if (id == Stamina)
+			Power = CurPower() + n;
+		else if (id >= 10001 && id < 20000)
 		{
 			for (int i = 0; i < n; i++)
 				NewHero(id);
