@@ -329,7 +329,9 @@ public class HeroJobTests
 	{
 		Home("1401");
 		Assert.Contains("jinengmingcheng  \"Finisher\"", Run("click " + List + "hero/items/ScrollView/10004", "wait 2"));
-		Assert.Contains("skillname  \"Guard\"", Run("click UI Root/UI_HeroPreview/anniu/huoqutujing_button/jnyl", "wait 2"));
+		string preview = Run("click UI Root/UI_HeroPreview/anniu/huoqutujing_button/jnyl", "wait 2");
+		Assert.Contains("skillname  \"Guard\"", preview);
+		Assert.Contains("jinengtubiao  <" + GameData.FindResInfo(SkillWrapper.FindSkillInfo(HeroWrapper.FindHeroInfo(10004).Skill1[0]).LookID).Icon_2D[1] + ">", preview);
 		Assert.Contains("Label1  \"-100\"", GameHarness.Run("click UI Root/UI_HeroSkillPreview/jinengtubiao/jineng2/jinengbg", "wait 0.6", "tree", "wait 1"));
 		Run("click UI Root/UI_HeroSkillPreview/fanhui/liaolifanhui", "wait 1", "click UI Root/UI_HeroPreview/anniu/fanhui/liaolifanhui", "wait 1");
 		AtHome(List + "back/back_btn");
