@@ -73,10 +73,29 @@ public class PvpTests
 		Assert.Contains("paiming  \"Your rank: 20\"", GameHarness.WaitFor("Your rank"));
 		GameHarness.Run("wait 1", "click UI Root/UI_ArenaRank/guanbi", "wait 1", "click UI Root/UI_Arena/jiemiananniu/chakanjiangl");
 		Assert.Contains("inputID  \"Best rank: " + PlayerData.ArenaTopRank + "\"", GameHarness.WaitFor("Best rank"));
-		// the best-rank reward of rank 20 taken: its diamonds given
-		int diamonds = PlayerData.Diamond;
+		// the best-rank reward of rank 20 taken: its diamonds given, its stamina (Reward4) added to the stamina, not to the
+		// backpack, as the town's stamina sync then brings it; the stamina first put at its cap at least (bought, if below),
+		// where it does not grow back meanwhile
+		int Stamina()
+		{
+			bool synced = false;
+			UIManager.GetCoroutineHost().StartCoroutine(Town_SceneCtrl.UpdatePower(() => synced = true));
+			for (int i = 0; i < 100 && !synced; i++)
+				GameHarness.Run("wait 0.1");
+			return PlayerData.PvEPower;
+		}
+		Stamina();
+		if (PlayerData.BasePvEPower < PlayerData.MaxPvEPower)
+		{
+			string bought = Reply(HttpCmd.CmdBuyItem((int)CostType.Power));
+			PlayerData.UpdateItemChange(GameJson.ToObject<PELVATIA_CommonReward>(bought).ItemChange, bought);
+		}
+		int diamonds = PlayerData.Diamond, stamina = Stamina(), kept = ItemWrapper.GetItemCount(50007);
+		Assert.True(PlayerData.BasePvEPower >= PlayerData.MaxPvEPower);
 		GameHarness.Run("click UI Root/UI_ArenaRankReward/items/0/4/lqbut/lqjl", "wait 1");
 		Assert.Equal(diamonds + GameData.GetAllArenaRankReward()[4].Reward2[1], PlayerData.Diamond);
+		Assert.Equal(stamina + GameData.GetAllArenaRankReward()[4].Reward4[1], Stamina());
+		Assert.Equal(kept, ItemWrapper.GetItemCount(50007));
 		GameHarness.Run("click UI Root/UI_MissionDialog/get/get_btn", "wait 1");
 		GameHarness.Run("wait 1", "click UI Root/UI_ArenaRankReward/back/back_btn");
 		GameHarness.WaitFor("three19");
