@@ -73,9 +73,8 @@ public class PvpTests
 		Assert.Contains("paiming  \"Your rank: 20\"", GameHarness.WaitFor("Your rank"));
 		GameHarness.Run("wait 1", "click UI Root/UI_ArenaRank/guanbi", "wait 1", "click UI Root/UI_Arena/jiemiananniu/chakanjiangl");
 		Assert.Contains("inputID  \"Best rank: " + PlayerData.ArenaTopRank + "\"", GameHarness.WaitFor("Best rank"));
-		// the best-rank reward of rank 20 taken: its diamonds given, its stamina (Reward4) added to the stamina, not to the
-		// backpack, as the town's stamina sync then brings it; the stamina first put at its cap at least (bought, if below),
-		// where it does not grow back meanwhile
+		// the best-rank reward of rank 20 taken: its diamonds given, its stamina (Reward4) to the stamina, as the town's
+		// stamina sync brings it, and not to the backpack (the stamina is above its cap here, where it does not grow back)
 		int Stamina()
 		{
 			bool synced = false;
@@ -83,12 +82,6 @@ public class PvpTests
 			for (int i = 0; i < 100 && !synced; i++)
 				GameHarness.Run("wait 0.1");
 			return PlayerData.PvEPower;
-		}
-		Stamina();
-		if (PlayerData.BasePvEPower < PlayerData.MaxPvEPower)
-		{
-			string bought = Reply(HttpCmd.CmdBuyItem((int)CostType.Power));
-			PlayerData.UpdateItemChange(GameJson.ToObject<PELVATIA_CommonReward>(bought).ItemChange, bought);
 		}
 		int diamonds = PlayerData.Diamond, stamina = Stamina(), kept = ItemWrapper.GetItemCount(50007);
 		Assert.True(PlayerData.BasePvEPower >= PlayerData.MaxPvEPower);
