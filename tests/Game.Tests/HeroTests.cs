@@ -332,6 +332,8 @@ public class HeroJobTests
 		string preview = Run("click UI Root/UI_HeroPreview/anniu/huoqutujing_button/jnyl", "wait 2");
 		Assert.Contains("skillname  \"Guard\"", preview);
 		Assert.Contains("jinengtubiao  <" + GameData.FindResInfo(SkillWrapper.FindSkillInfo(HeroWrapper.FindHeroInfo(10004).Skill1[0]).LookID).Icon_2D[1] + ">", preview);
+		Assert.Contains("jinengtubiao  <" + GameData.FindResInfo(SkillWrapper.FindSkillInfo(HeroWrapper.FindHeroInfo(10004).NAtk0).LookID).Icon_2D[1] + ">", preview);
+		Assert.DoesNotContain("goblin_icon", preview);
 		Assert.Contains("Label1  \"-100\"", GameHarness.Run("click UI Root/UI_HeroSkillPreview/jinengtubiao/jineng2/jinengbg", "wait 0.6", "tree", "wait 1"));
 		Run("click UI Root/UI_HeroSkillPreview/fanhui/liaolifanhui", "wait 1", "click UI Root/UI_HeroPreview/anniu/fanhui/liaolifanhui", "wait 1");
 		AtHome(List + "back/back_btn");
