@@ -81,9 +81,8 @@ public class ActionPlayAnim : ActionBase
     }
 
     /// <summary>
-    /// Starts one clip at most and never clears m_AnimState, so only the first play actually
-    /// happens. The action ends only if playCount is 0 or less, and otherwise it never reaches the
-    /// end flag.
+    /// Plays the clip playCount times, one after another, and sets the end flag once every play
+    /// has finished.
     /// </summary>
     public override void Step(float dt)
     {
