@@ -292,10 +292,10 @@ public class BattleCannon : BattleObject
 		{
 			if(rand < availSkills[i].Weight)
 			{
-				// A chosen skill goes on cooldown for its SkillCD. Add throws if the id is already
-				// there, so this relies on SPELL picks having been filtered above.
+				// A chosen skill goes on cooldown for its SkillCD. An id already there has its
+				// cooldown set again to SkillCD.
 				if(availSkills[i].SkillCD > 0) {
-					m_SkillCD.Add(availSkills[i].SkillID, availSkills[i].SkillCD);
+					m_SkillCD[availSkills[i].SkillID] = availSkills[i].SkillCD;
 				}
 				choiceSkills.Add(availSkills[i]);
 				break;
