@@ -293,12 +293,12 @@ public class BattleCreature : BattleObject
 		for(int i=0; i<3; ++i)
 		{
 			if(newskillA[i] != null && newskillA[i][0] > 0) {
-				// The new skills use the table Level and cast BUFF spells at level 1, not at this
-				// creature's Level as in InitSkillData.
-				m_Skills.Add(new OwnSkill(newskillA[i][0], info.Level, newskillA[i][2], newskillA[i][3]));
+				// The new skills use this creature's Level and cast BUFF spells at that Level, as
+				// in InitSkillData.
+				m_Skills.Add(new OwnSkill(newskillA[i][0], Level, newskillA[i][2], newskillA[i][3]));
 				tbl_SkillInfo skill = GameData.FindSkillInfo(newskillA[i][0]);
 				if(skill.SkillType == (int)SkillType.SKILL_TYPE_PASSIVE) {
-					BattleSpell spell = new BattleSpell(this, skill.ID, 1, 0);
+					BattleSpell spell = new BattleSpell(this, skill.ID, Level, 0);
 					spell.Cast();
 				}
 				if(newskillA[i][1] > 0) {
@@ -355,7 +355,7 @@ public class BattleCreature : BattleObject
 			if(rand < availSkills[i].Weight)
 			{
 				if(availSkills[i].SkillCD > 0) {
-					m_SkillCD.Add(availSkills[i].SkillID, availSkills[i].SkillCD);
+					m_SkillCD[availSkills[i].SkillID] = availSkills[i].SkillCD;
 				}
 				choiceSkills.Add(availSkills[i]);
 				break;
