@@ -1394,7 +1394,7 @@ public class BattleDisp_Manager : MonoBehaviour
                     Battle_Manager.PointsMgr.transform.localPosition += movement;
                     for (int i = 0; i < 12; ++i)
                     {
-                        if (m_HeroDatas[i] != null)
+                        if (GetHeroData(i) != null)
                         {
                             m_HeroDatas[i].transform.position += movement;
                         }
