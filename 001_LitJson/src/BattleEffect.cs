@@ -340,6 +340,12 @@ public class BattleEffect
     BattleMain.BattleMembers[newIndex] = BattleMain.BattleMembers[Target.Index];
     BattleMain.BattleMembers[newIndex].Index = newIndex;
     BattleMain.BattleMembers[Target.Index] = swapped;
+    BattleMember swappedMember = BattleMain.Members[newIndex];
+    BattleMain.Members[newIndex] = BattleMain.Members[Target.Index];
+    BattleMain.Members[newIndex].Index = newIndex;
+    BattleMain.Members[Target.Index] = swappedMember;
+    if (swappedMember != null)
+      swappedMember.Index = Target.Index;
     if (swapped != null)
       swapped.Index = Target.Index;
     else
