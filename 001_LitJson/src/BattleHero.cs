@@ -719,10 +719,10 @@ public class BattleHero : BattleObject
         foreach (tbl_FightTeamInfo info in list)
         {
             // For these types the Type value is used as an equipment slot index, so that slot must
-            // exist and be non-null.
+            // exist; an empty slot gives no bonus.
             if (info.Type < 10)
             {
-                if (member.Equips[info.Type].Star > 0)
+                if (member.Equips[info.Type] != null && member.Equips[info.Type].Star > 0)
                 {
                     // Type 5 upgrades the first skill of type 2 or 10 to SkillMax[0]. Without a
                     // SkillMax it casts SkillMax2 at the Skill3 level instead. This needs m_Skills
@@ -760,6 +760,10 @@ public class BattleHero : BattleObject
             }
         }
 
+        if (member.Combines == null)
+        {
+            return;
+        }
         // Team bonuses of type 10 come only from the active combine ids, and only when this hero
         // is listed in that team.
         foreach (int Id in member.Combines)
