@@ -597,11 +597,11 @@ public class BattleMain : MonoBehaviour {
             }
         }
 
-        // Drops the entry kept alive by the check above, so it is not replayed again in the next
-        // wave.
+        // Drops the null entry that closes this wave's recorded special skills, so the next wave
+        // starts at its own.
         if (battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_PLUNDER_REPLAY || battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_GOBLIN_REPLAY || battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_PVE_REPLAY)
         {
-            if (battleinitInfo.m_Supers != null)
+            if (battleinitInfo.m_Supers != null && battleinitInfo.m_Supers.Count > 0)
                 battleinitInfo.m_Supers.RemoveAt(0);
         }
 
@@ -936,7 +936,7 @@ public class BattleMain : MonoBehaviour {
                 }
                 else
                 {
-                    BattleMembers[i] = new BattleCreature(i, Members[i].RoleID, null);
+                    BattleMembers[i] = new BattleCreature(i < 12 ? i : (i - 12) % 6 + 6, Members[i].RoleID, null);
                 }
  			}
 			else
