@@ -221,7 +221,6 @@ public class BattleUI_HeroHp : MonoBehaviour {
             if (m_BarAnim != null)
             {
                 iAction.AddAction(m_BarAnim, new ActionSprWidthChange(0.5f, 106 * scale, 15));
-                Value = scale >= 1 ? 1 : scale;
             }
         }
         else
