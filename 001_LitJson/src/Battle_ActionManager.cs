@@ -1021,6 +1021,7 @@ public class Battle_ActionManager: MonoBehaviour
                         if (aState == null)
                         {
                             Debug.LogError("Error： not found anim - " + animName2);
+                            continue;
                         }
                         aState.layer = data.AnimLayer;
                         aState.speed = (float)data.AnimSpeed;
@@ -1075,6 +1076,8 @@ public class Battle_ActionManager: MonoBehaviour
                 if (anim[animName] == null)
                 {
                     Debug.LogError(tf.animation.name + " has no anim: " + animName);
+                    StartRelatedAction(actionData, actionStep, detailData, false);
+                    break;
                 }
 
                 // The weight is read here but not used by the fade-out.
