@@ -7,6 +7,10 @@ public class BillboardCtrl : MonoBehaviour {
 	
 	}
 	
+	void LateUpdate () {
+		OnPreRender();
+	}
+
 	void OnPreRender () {
 		// Turns the object so its forward axis points toward the main camera before each render.
 		// Within 0.001 units the direction is too short to use, so the rotation is left as it is.
