@@ -24,6 +24,8 @@ public class BundlePool
             www.assetBundle.Unload(false);
             www.Dispose();
         }
+        s_BundleDict.Clear();
+        s_ResRefDict.Clear();
     }
 
     //删除资源引用
