@@ -755,7 +755,7 @@ public class CampaignMain : MonoBehaviour
 			// When the local result disagrees with the recorded Replay.Result, the members on the
 			// side the record says won are flagged bCheat before the replayed battle runs. A
 			// recorded result of 1 marks slots 0-5, any other value marks slots 6-11.
-			if (PvPResult != Replay.Result)
+			if (Replay != null && PvPResult != Replay.Result)
 			{
 				int startindex = (Replay.Result == 1) ? 0 : 6;
 				for (int i = startindex; i < startindex + 6; ++i)
