@@ -212,7 +212,7 @@ public class EffectHelper
         particleObj.transform.position = startPos;
 
         iAction.AddAction(particleObj, actionBezierTo);
-        UICommon.SetLayerWithChild(particleObj, 9);
+        UICommon.SetLayerWithChild(particleObj, (int)layer);
         // Cleanup waits exactly the move duration. The object is destroyed whether or not the
         // action has finished.
         yield return new WaitForSeconds(duration);
