@@ -50,7 +50,10 @@ public class FormationCtrl : MonoBehaviour
     {
         GameObject go = ResourceMgr.CreateGameObject("Prefabs/Cutscenes/Formation/UI_Formation");
         go.name = "UI_Formation";
-        go.transform.parent = parent.transform;
+        if (parent != null)
+        {
+            go.transform.parent = parent.transform;
+        }
         return go.AddComponent<FormationCtrl>();
     }
 
@@ -109,17 +112,27 @@ public class FormationCtrl : MonoBehaviour
     {
     }
 
+    private void OnDestroy()
+    {
+        if (m_Tex != null)
+        {
+            m_Tex.Release();
+            Destroy(m_Tex);
+            m_Tex = null;
+        }
+    }
+
     /// <summary>
     /// Creates one slot per list entry and yields a frame between slots. Slot paths only go up to
     /// Points_06, so the list is assumed to hold at most six entries.
     /// </summary>
     private IEnumerator initFormation(List<PELVATIA_OtherPlayerHeroInfo> heroIdList)
     {
-        for (int i = 0; i < heroIdList.Count; i++)
+        for (int i = 0; heroIdList != null && i < heroIdList.Count; i++)
         {
             GameObject halo;
             // An id of -100 gets the "jinzhi" halo. Only ids above 0 get a model.
-            if (heroIdList[i].id == -100)
+            if (heroIdList[i] != null && heroIdList[i].id == -100)
             {
                 halo = ResourceMgr.CreateGameObject("Prefabs/Cutscenes/Formation/effect_3Dbuzhen_jinzhi");
             }
@@ -132,7 +145,7 @@ public class FormationCtrl : MonoBehaviour
             halo.transform.localScale = new Vector3(1f, 1f, 1f);
             halo.transform.localPosition = new Vector3(0f, 0.01f, 0f);
             UICommon.SetLayerWithChild(halo, gameObject.layer);
-            if (heroIdList[i].id > 0)
+            if (heroIdList[i] != null && heroIdList[i].id > 0)
             {
                 createModel(heroIdList[i].HeroLineup, i);
             }
@@ -169,6 +182,10 @@ public class FormationCtrl : MonoBehaviour
         }
         UIManager.GetCoroutineHost().StartCoroutine(ResourceMgr.LoadResBundle(hero3Dpath, () =>
                 {
+                    if (this == null)
+                    {
+                        return;
+                    }
                     m_HeroModelArr[index] = ResourceMgr.CreateGameObject(hero3Dpath);
                     m_HeroModelArr[index].animation.Play("standZD");
                     m_HeroModelArr[index].animation.wrapMode = WrapMode.Loop;
