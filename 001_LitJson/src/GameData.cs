@@ -3809,7 +3809,8 @@ public class GameData : GameDataBase {
                             herolist = HeroWrapper.GetHerosByStar(param1[i], herolist);
                             break;
                         case 7://tag
-                            herolist = new List<NTM_Hero>(HeroWrapper.GetHeroListByTagID(param1[i]));
+                            List<NTM_Hero> tagList = new List<NTM_Hero>(HeroWrapper.GetHeroListByTagID(param1[i]));
+                            herolist = i == 1 ? tagList : tagList.FindAll(h => herolist.Exists(x => x.id == h.id));
                             break;
                     }
                 }
