@@ -482,6 +482,7 @@ public class Hero3DDisplay:MonoBehaviour
         {
             return false;
         }
+        Destroy(model);
         return true;
     }
 
@@ -578,6 +579,7 @@ public class Hero3DDisplay:MonoBehaviour
            
         ReSetComponents();
         m_3DHero = Instantiate(heroGo) as GameObject;
+        Destroy(heroGo);
         m_3DHero.transform.parent = m_Spr3DHeroBg.transform;
         m_3DHero.transform.localScale = new Vector3(160, 160, 160);
         m_3DHero.transform.localPosition = new Vector3(0f, -100f, 0);
