@@ -440,9 +440,9 @@ public class HeroWrapper
                     // rest are ignored.
                     break;
                 }
-                // A skill level at or beyond the Rare array length reads entry 0; otherwise it
-                // reads entry level-1.
-                int skilllv = pet.SkillLv[i] >= skillAttr.Rare.Length ? 0 : pet.SkillLv[i] - 1;
+                // A skill level at or beyond the Rare array length reads the last entry; otherwise
+                // it reads entry level-1.
+                int skilllv = pet.SkillLv[i] >= skillAttr.Rare.Length ? skillAttr.Rare.Length - 1 : pet.SkillLv[i] - 1;
 
                 // A rarity value outside 0,1,3,6,10 leaves index at the previous skill's tier, or
                 // 0 for the first skill.
@@ -1690,7 +1690,8 @@ public class HeroWrapper
             {
                 continue;
             }
-            if (GetHeroByIndex(heroIndex).id == id)
+            NTM_Hero teamHero = GetHeroByIndex(heroIndex) ?? GetCannonByIndex(heroIndex);
+            if (teamHero.id == id)
             {
                 return true;
             }
@@ -2459,7 +2460,7 @@ public class HeroWrapper
         for (int i = 0; i < Team.Count; i++) 
         {
             if (Team[i] == 0) continue;
-            NTM_Hero info = GetHeroByIndex(Team[i]);//得到英雄信息
+            NTM_Hero info = GetHeroByIndex(Team[i]) ?? GetCannonByIndex(Team[i]);//得到英雄信息
             List<int[]> getSkill = SkillWrapper.GetHeroSkills(info.id);//得到英雄技能信息
             // Only the first four skills are counted.
             for (int j = 0; j < Mathf.Min(getSkill.Count, 4); j++) //activatedskillnum
@@ -2538,7 +2539,7 @@ public class HeroWrapper
         {
             if (Team[i] == 0) continue;
 
-            NTM_Hero info = GetHeroByIndex(Team[i]);//得到英雄信息
+            NTM_Hero info = GetHeroByIndex(Team[i]) ?? GetCannonByIndex(Team[i]);//得到英雄信息
             List<int[]> getSkill = SkillWrapper.GetHeroSkills(info.id);//得到英雄技能信息
             for (int j = 0; j < Mathf.Min(getSkill.Count, 4); j++) //activatedskillnum
             {
