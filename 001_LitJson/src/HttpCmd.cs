@@ -2010,13 +2010,13 @@ public class HttpCmd
 	}
 
 	/// <summary>
-	/// The path literal ends in a space, and that space is part of the URL that gets built.
+	/// Raises the star level of the cannon at the given index.
 	/// </summary>
 	public static HttpCmd CmdCannonStarUp(int index)
 	{
 		HttpCmd httpCmd = new HttpCmd
 		{
-			url = HttpConfig.GameSvrUrl + "/game/hero/cannonstarup ",
+			url = HttpConfig.GameSvrUrl + "/game/hero/cannonstarup",
 			param = new WWWForm()
 		};
 		httpCmd.param.AddField("index", index);
