@@ -86,7 +86,7 @@ public class ModelHelper
 
         string weaponEffect = "effect_wuqi";
 
-        // Model3D must have at least two entries here, unlike ChangeWeaponNPC, which checks the
+        // Model3D may have a single entry here; as in ChangeWeaponNPC, the second is checked by
         // length.
         if (res.Model3D[0] != "null")
         {
@@ -100,7 +100,7 @@ public class ModelHelper
             }
         }
 
-        if (res.Model3D[1] != "null")
+        if (res.Model3D.Length > 1 && res.Model3D[1] != "null")
         {
             Transform hand = GlobalTools.FindChild(root, "Bip001 Prop2");
             if (hand != null)
