@@ -213,7 +213,7 @@ public class NTM_LineUp
     {
         get
         {
-            if (Badge == null || Badge.Length == 0 || Badge[0][0] == 0)
+            if (Badge == null || Badge.Length == 0 || Badge[0] == null || Badge[0].Length == 0 || Badge[0][0] == 0)
             {
                 return 0;
             }
