@@ -41,6 +41,12 @@ public class PetFomationCtrl: MonoBehaviour {
 
     void OnDestroy()
     {
+        if (m_Tex != null)
+        {
+            m_Tex.Release();
+            Destroy(m_Tex);
+            m_Tex = null;
+        }
     }
 
     void Awake()
@@ -119,6 +125,10 @@ public class PetFomationCtrl: MonoBehaviour {
             int pointIndex = i;
             UIManager.GetCoroutineHost().StartCoroutine(ResourceMgr.LoadResBundle("Prefabs/Cutscenes/Formation/effect_3Dbuzhen", (LoadAssetBundle_Callback)(() =>
             {
+                if (this == null)
+                {
+                    return;
+                }
 				GameObject guangTXModel = ResourceMgr.CreateGameObject("Prefabs/Cutscenes/Formation/effect_3Dbuzhen");
 				guangTXModel.name = "halo";
                 guangTXModel.transform.parent = transform.Find("GroundPoints/Points_0" + (pointIndex + 1).ToString());
