@@ -48,6 +48,10 @@ public class QuestWrapper
         get
         {
             tbl_QuestInfo questInfo = FindQuestInfo(MainQuestID);
+            if (null == questInfo)
+            {
+                return string.Empty;
+            }
             tbl_NpcInfo npcInfo = GameData.FindNpcInfo(questInfo.StartNPC);
 
             return npcInfo.Level;
