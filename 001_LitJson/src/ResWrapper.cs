@@ -341,7 +341,7 @@ public class ResWrapper {
 
 		}
 		/// 物品
-		else if(50001 <= id && id < 60000)
+		else if(50001 <= id && id < 59000)
 		{
 			tbl_ItemInfo ltem = GameData.FindItemInfo(id);
 			name = ltem.Description;
