@@ -275,9 +275,8 @@ public class SkillWrapper
             return 3;
         }
 
-        // No match falls back to slot 0, not -1, so callers' -1 checks never fire from this
-        // method.
-        return 0;
+        // No match returns -1.
+        return -1;
     }
 
     public static tbl_SkillInfo FindSkillInfo(int skillID)
