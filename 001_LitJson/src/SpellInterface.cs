@@ -54,14 +54,16 @@ public class SpellInterface
             case TargetType.BackRow:
                 return GetBackRow(actionIndex);
             case TargetType.RandomRow:
+                return GetRandomRow(actionIndex);
             case TargetType.OppAll:
                 return GetOppAll(actionIndex);
             case TargetType.FrontalCell:
                 return GetFrontalCell(actionIndex);
             case TargetType.FrontalCellRandom:
                 return GetFrontalCellRandom(actionIndex);
-            case TargetType.MinHP:
             case TargetType.MaxHP:
+                return GetMaxHP(actionIndex);
+            case TargetType.MinHP:
             case TargetType.MinPCTHP:
                 return GetMinPCTHP(actionIndex);
             case TargetType.MaxPCTHP:
@@ -80,12 +82,14 @@ public class SpellInterface
                 return GetOurAll(actionIndex);
             case TargetType.SelfCell:
                 return GetSelfCell(actionIndex);
+            case TargetType.SelfMaxHP:
+                return GetSelfMaxHP(actionIndex);
             case TargetType.SelfCellRandom:
             case TargetType.SelfMinHP:
-            case TargetType.SelfMaxHP:
             case TargetType.SelfMinPCTHP:
                 return GetSelfMinPCTHP(actionIndex);
             case TargetType.SelfMaxPCTHP:
+                return GetSelfMaxPCTHP(actionIndex);
             case TargetType.BeUpon:
                 return GetBeUpon(actionIndex);
             case TargetType.MultiHit:
@@ -452,6 +456,52 @@ public class SpellInterface
         return list;
     }
 
+    private static System.Collections.Generic.List<int> GetRandomRow(int actionIndex)
+    {
+        int num = ((actionIndex >= 6) ? 0 : 6);
+        System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
+        System.Collections.Generic.List<int> list2 = new System.Collections.Generic.List<int>();
+        for (int i = num; i < num + 3; i++)
+        {
+            if (BattleMain.BattleMembers[i] != null && !BattleMain.BattleMembers[i].IsDead())
+            {
+                list.Add(i);
+            }
+            if (BattleMain.BattleMembers[i + 3] != null && !BattleMain.BattleMembers[i + 3].IsDead())
+            {
+                list2.Add(i + 3);
+            }
+        }
+        // A roll is taken only when both rows have living fighters.
+        if (list.Count > 0 && list2.Count > 0)
+        {
+            UnityEngine.Debug.Log("FindRandomRow");
+            return (RandPercent(2) == 0) ? list : list2;
+        }
+        return (list.Count > 0) ? list : list2;
+    }
+
+    private static System.Collections.Generic.List<int> GetMaxHP(int actionIndex)
+    {
+        int num = ((actionIndex >= 6) ? 0 : 6);
+        System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
+        float num2 = -1f;
+        for (int i = num; i < num + 6; i++)
+        {
+            if (BattleMain.BattleMembers[i] != null && !BattleMain.BattleMembers[i].IsDead())
+            {
+                float num3 = BattleMain.BattleMembers[i].CurHP * 1f;
+                if (num2 < num3)
+                {
+                    num2 = num3;
+                    list.Clear();
+                    list.Add(i);
+                }
+            }
+        }
+        return list;
+    }
+
     private static System.Collections.Generic.List<int> GetBeatBack(int actionIndex, int basetarget)
     {
         return new System.Collections.Generic.List<int> { basetarget };
@@ -572,6 +622,48 @@ public class SpellInterface
             {
                 float num3 = BattleMain.BattleMembers[i].CurHP * 1f / (float)BattleMain.BattleMembers[i].MaxHP;
                 if (num2 > num3)
+                {
+                    num2 = num3;
+                    list.Clear();
+                    list.Add(i);
+                }
+            }
+        }
+        return list;
+    }
+
+    private static System.Collections.Generic.List<int> GetSelfMaxHP(int actionIndex)
+    {
+        int num = ((actionIndex >= 6) ? 6 : 0);
+        System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
+        float num2 = -1f;
+        for (int i = num; i < num + 6; i++)
+        {
+            if (BattleMain.BattleMembers[i] != null && !BattleMain.BattleMembers[i].IsDead())
+            {
+                float num3 = BattleMain.BattleMembers[i].CurHP * 1f;
+                if (num2 < num3)
+                {
+                    num2 = num3;
+                    list.Clear();
+                    list.Add(i);
+                }
+            }
+        }
+        return list;
+    }
+
+    private static System.Collections.Generic.List<int> GetSelfMaxPCTHP(int actionIndex)
+    {
+        int num = ((actionIndex >= 6) ? 6 : 0);
+        System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
+        float num2 = 0f;
+        for (int i = num; i < num + 6; i++)
+        {
+            if (BattleMain.BattleMembers[i] != null && !BattleMain.BattleMembers[i].IsDead())
+            {
+                float num3 = BattleMain.BattleMembers[i].CurHP * 1f / (float)BattleMain.BattleMembers[i].MaxHP;
+                if (num2 < num3)
                 {
                     num2 = num3;
                     list.Clear();
