@@ -202,7 +202,7 @@ public class Story_Ctrl : MonoBehaviour
     void Init()
     {
         // The speed is reset on start because a Speed command in an earlier story may have left
-        // timeScale changed; the story does not reset it when it ends.
+        // timeScale changed; Restore also resets it when the story ends.
         Time.timeScale = 1.0f;
 
         TextAsset txt = ResourceMgr.GetRes<TextAsset>( "Json/Story/" + m_JsonPath, true );
@@ -322,6 +322,8 @@ public class Story_Ctrl : MonoBehaviour
         {
             Tools.StopBgm();
         }
+
+        Time.timeScale = 1.0f;
     }
 
     Transform CreateUIStory( Transform uiRoot )
@@ -666,18 +668,19 @@ public class Story_Ctrl : MonoBehaviour
             else if ( parent == "UI" )
             {
                 GameObject cameraUI = GetCameraUI().gameObject;
-                GameObject uiStory = GetUISubtitle();
-                for ( int i = 0; i < transform.childCount; ++i )
+                GameObject uiStory = GetUIStory();
+                Transform uiRootTrans = GetUIRoot().transform;
+                for ( int i = 0; i < uiRootTrans.childCount; ++i )
                 {
-                    GameObject childObj = transform.GetChild( i ).gameObject;
-                    // This compares children of the story root against the UI camera and subtitle,
-                    // which do not sit directly under the root, so in practice nothing is excluded
-                    // here.
+                    GameObject childObj = uiRootTrans.GetChild( i ).gameObject;
+                    // Children of the story UI root are hidden, except the UI camera and the
+                    // story UI itself, whose subtitle is hidden below.
                     if ( childObj != cameraUI && childObj != uiStory )
                     {
                         childObj.SetActive( false );
                     }
                 }
+                GetUISubtitle().SetActive( false );
             }
             else if ( parent == "Subtitle" )
             {
