@@ -107,11 +107,11 @@ public class TownBattle_GroundEffect : MonoBehaviour
             }
             m_OldPos = pos;
         }
-        // Entries still reserved as null while loading would throw here when their emission is
+        // Entries still reserved as null while loading are skipped here when emission is
         // switched off.
         foreach (var item in m_GroundEffects)
         {
-            if (item.Value != currentGround)
+            if (item.Value != null && item.Value != currentGround)
             {
                 item.Value.enableEmission = false;
             }
