@@ -133,7 +133,7 @@ public class Town_AIPet : MonoBehaviour
                     // Within 2 units of the end of the path the speed is pinned to 2 so the pet
                     // does not overshoot.
                     NavAgent.speed = NavAgent.remainingDistance > 2.0f ? NavAgent.speed : 2.0f;
-                    if (NavAgent.remainingDistance < m_FollowDist)
+                    if (!NavAgent.pathPending && NavAgent.remainingDistance < m_FollowDist)
                     {
                         SetState(State.Idle);
                     }
@@ -182,8 +182,8 @@ public class Town_AIPet : MonoBehaviour
                 StartCoroutine(Wander());
                 break;
             case State.Follow:
-                // Reuses the master's computed path instead of pathing separately.
-                NavAgent.SetPath(m_Master.path);
+                // Paths from the pet's own position to the master's current position.
+                NavAgent.SetDestination(m_Master.transform.position);
                 m_TransModel.animation.CrossFade("run", 0.2f);
                 StartCoroutine(Follow());
                 break;

@@ -27,6 +27,8 @@ namespace UnityEngine
 
 		public Vector3 destination { get { return m_Destination; } set { SetDestination(value); } }
 		public NavMeshPath path { get { return m_Path; } set { SetPath(value); } }
+		// a path is had at once (open ground)
+		public bool pathPending { get { return false; } }
 		public float remainingDistance { get { return m_HasDestination ? Vector3.Distance(transform.position, m_Destination) : 0f; } }
 
 		static readonly List<NavMeshAgent> s_Walking = new List<NavMeshAgent>();
