@@ -48,6 +48,7 @@ public class Town_Exit : MonoBehaviour
                     delegate()
                     {
                         UIManager.GetCoroutineHost().StartCoroutine(SceneMgr.SceneSwitch(town.Level, true));
+                        PlayerData.CurTown = town.Level;
                     },
                     delegate(Story_Ctrl ctrl)
                     {
@@ -61,8 +62,7 @@ public class Town_Exit : MonoBehaviour
             }
             else
             {
-                // CurTown is set only on this branch; the story branch leaves it to the switch
-                // started from the story callback.
+                // CurTown is set here and in the story callback when the story branch is taken.
                 UIManager.GetCoroutineHost().StartCoroutine(SceneMgr.SceneSwitch(town.Level, true));
                 PlayerData.CurTown = town.Level;
             }
