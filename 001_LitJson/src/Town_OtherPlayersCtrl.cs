@@ -196,8 +196,7 @@ public class Town_OtherPlayersCtrl : MonoBehaviour
             // Shuffled so each visit starts the rotation with different players.
             GlobalTools.RandomOrderList(m_PlayerList);
 
-            // The world boss scene spawns nothing up front, and the generator is only started by
-            // OnEnable.
+            // The world boss scene spawns nothing up front and only starts the generator.
             if (!SceneMgr.LoadedSceneName.Equals("LV_Battle_boss"))
             {
                 int cnt = Mathf.Min(m_PlayerLimit, m_PlayerList.Count);
@@ -226,6 +225,10 @@ public class Town_OtherPlayersCtrl : MonoBehaviour
                     }));
                 }
             }
+            else
+            {
+                StartCoroutine(GenerateOtherPlayers(m_PlayerLimit));
+            }
         }
     }
 
@@ -239,6 +242,7 @@ public class Town_OtherPlayersCtrl : MonoBehaviour
 
     void CreateOtherPlayer(NTM_OtherPlayer other, bool enterTown)
     {
+        m_ActivePlayers[other.pid] = other;
         List<NTM_OtherPlayer> newList = new List<NTM_OtherPlayer>();
         newList.Add(other);
         List<string> resPathList = ModelHelper.GetPlayerPrefabPathList(newList);
@@ -258,8 +262,8 @@ public class Town_OtherPlayersCtrl : MonoBehaviour
 					objModel.AddComponent<Town_AIWanderer>().Init(other, enterTown);
 				}
 
-                // Recorded after the load finishes, so a spawner tick during the load can still
-                // start a second load for the same pid.
+                // Already recorded before the load started, so a spawner tick during the load
+                // skips this pid.
                 m_ActivePlayers[other.pid] = other;
 
                 GameObject objPlayerName = ResourceMgr.CreateGameObject("Prefabs/UI/Task/UI_NpcName", m_ObjPlayerNames.transform, false, false, true, false);
@@ -287,6 +291,7 @@ public class Town_OtherPlayersCtrl : MonoBehaviour
             else
             {
                 Debug.LogError("Load model failed: " + other.major.id);
+                m_ActivePlayers.Remove(other.pid);
             }
         }));
     }
