@@ -30,6 +30,7 @@ public class Town_PlayerCtrl : MonoBehaviour
     /// Request set by UI or touch; Update turns it into m_DestNPCID on the next frame.
     /// </summary>
     int m_DesireDestNPCID = -1;     //UI’s click
+    float m_CustomSpeed = -1.0f;    //-1 uses the default run speed
     bool m_AcceptInput = true;
     UILabel m_WorldBossTimeLabel;
 
@@ -103,6 +104,7 @@ public class Town_PlayerCtrl : MonoBehaviour
     public void SetPlayerSpeed(float speed)
     {
         // Uses the field directly, so calling this before NavAgent has been accessed throws.
+        m_CustomSpeed = speed;
         m_NaviAgent.speed = speed;
     }
 
@@ -378,7 +380,8 @@ public class Town_PlayerCtrl : MonoBehaviour
         }
 
         // Slows to 2 within 2 units of the end of the path so the hero does not overshoot.
-        m_NaviAgent.speed = (NavAgent.remainingDistance > 2.0f ? 8.0f : 2.0f) * Town_SceneCtrl.SCENE_SCALE;
+        float runSpeed = m_CustomSpeed >= 0.0f ? m_CustomSpeed : 8.0f;
+        m_NaviAgent.speed = (NavAgent.remainingDistance > 2.0f ? runSpeed : 2.0f) * Town_SceneCtrl.SCENE_SCALE;
 
         if (m_DestNPCID != -1)
         {
