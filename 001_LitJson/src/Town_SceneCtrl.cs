@@ -696,11 +696,15 @@ public class Town_SceneCtrl : MonoBehaviour
             }
         }
 
-        // A start index of 1 means this is the player's own team. The leader's ID is removed once,
-        // by its first occurrence, and the remaining members fill Home1 onward.
+        // A start index of 1 means this is the player's own team. The leader's ID is set to 0 at
+        // its first occurrence, and the remaining members fill Home1 onward.
         if (1 == homeStartIndex)
         { //说明是世界地图阿克汉，那么需要将阿克汉本人的队伍排除
-            heroIdList.Remove(HeroWrapper.GetHeroInfoByIndex(HeroWrapper.GetTeamLeader()).ID);
+            int leaderIdx = heroIdList.IndexOf(HeroWrapper.GetHeroInfoByIndex(HeroWrapper.GetTeamLeader()).ID);
+            if (leaderIdx >= 0)
+            {
+                heroIdList[leaderIdx] = 0;
+            }
         }
 
         List<string> resNames = ModelHelper.GetPrefabPathList(heroIdList);
@@ -777,6 +781,7 @@ public class Town_SceneCtrl : MonoBehaviour
         if (null == npc)
         {
             yield return new WaitForSeconds(0.25f);
+            yield break;
         }
 
 
