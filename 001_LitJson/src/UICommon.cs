@@ -339,7 +339,10 @@ public class UICommon
 		while( queue.Count > 0 )
 		{
 			Transform tra = queue.Dequeue();
-			tra.gameObject.renderer.enabled = isRender;
+			if( tra.gameObject.renderer != null )
+			{
+				tra.gameObject.renderer.enabled = isRender;
+			}
 			
 			for( int i = 0; i < tra.childCount; i ++ )
 			{
@@ -844,6 +847,10 @@ public class UICommon
 					{
 						ModelHelper.ChangeWeapon(obj.transform, dataList[i].ModelID, dataList[i].WeaponStar, true);
 					}
+				}
+				if (obj == null)
+				{
+					continue;
 				}
 
 				obj.transform.parent = ui3dParent.transform;
