@@ -198,16 +198,22 @@ public class UIManager {
     /// <param name="force">If set to <c>true</c> force.</param>
     public static void DestroyAllUI(bool force = false)
     {
+		List<string> removeKeys = new List<string>();
 		foreach (var item in StaticData.s_UIManagerDicUI)
 		{
+			GameObject go = item.Value as GameObject;
+			if (go == null && (item.Value as MonoBehaviour) != null)
+				go = ((MonoBehaviour)item.Value).gameObject;
+			if (go != null && !force && go.activeInHierarchy)
+				continue;
+			removeKeys.Add(item.Key);
 			// Skips entries whose objects are already destroyed.
-			if ((MonoBehaviour)item.Value == null)
+			if (go == null)
 				continue;
-			if ( !force && ((MonoBehaviour)item.Value).gameObject.activeInHierarchy)
-				continue;
-			UnityEngine.Object.Destroy(((MonoBehaviour)item.Value).gameObject);
+			UnityEngine.Object.Destroy(go);
 		}
-        StaticData.s_UIManagerDicUI.Clear();
+        foreach (string key in removeKeys)
+            StaticData.s_UIManagerDicUI.Remove(key);
     }
 
 
