@@ -85,6 +85,16 @@ public class AlertParam
     {
         get { return this._message; }
     }
+
+    public string OKText
+    {
+        get { return this._OK; }
+    }
+
+    public string CancelText
+    {
+        get { return this._Cancel; }
+    }
 }
 
 public class UI_Alert : MonoBehaviour
@@ -163,6 +173,16 @@ public class UI_Alert : MonoBehaviour
     {
         _type = type;
         _param = param;
+        _label_Title.text = _param.Title;
+        _label_Message.text = _param.Message;
+        if (_param.OKText != null)
+        {
+            _label_OK.text = _param.OKText;
+        }
+        if (_param.CancelText != null)
+        {
+            _label_Cancel.text = _param.CancelText;
+        }
         switch (_type)
         {
             case AlertType.OK:
