@@ -972,6 +972,7 @@ public class UI_Arena : MonoBehaviour
 			}
 		}
 		this.setPlayerName();
+		this.SetCDTime();
 		this.CreateShipMod();
 		if (this.m_SendFlag)
 		{
