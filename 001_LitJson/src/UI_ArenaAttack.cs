@@ -311,6 +311,7 @@ public class UI_ArenaAttack : UI_RobGoldFormationAttack
                     PELVATIA_PvpBattleResult nWeiPvPResult = GameJson.ToObject<PELVATIA_PvpBattleResult>(strJson);
                     if (nWeiPvPResult.rt == 0)
                     {
+                        int prevTopRank = PlayerData.PvpTargetList.TopRank;
                         PlayerData.PvpTargetList.Rank = nWeiPvPResult.Rank;
                         PlayerData.PvpTargetList.TopRank = nWeiPvPResult.TopRank;
                         PlayerData.ArenaTopRank = nWeiPvPResult.TopRank;
@@ -333,7 +334,7 @@ public class UI_ArenaAttack : UI_RobGoldFormationAttack
                                     // Compares the previous top rank with the new list before it
                                     // is overwritten, so a first rise to rank 1 sets the arena's
                                     // top flag.
-                                    if (PlayerData.PvpTargetList.TopRank > 1 && nWeiPvPTarget.Rank == 1)
+                                    if (prevTopRank > 1 && nWeiPvPTarget.Rank == 1)
                                     {
                                         //UI监测
                                         UI_Arena.s_IsTop = true;
