@@ -376,6 +376,8 @@ public class UI_ArenaRankReward : MonoBehaviour
             reward2Obj.transform.localPosition = rewardObj.transform.localPosition + new Vector3(pos1PosDistanceWidth, 0, 0);
             setRewardItemObj(reward2Obj, info.Reward2[0], info.Reward2[1]);
         }
+        else if (rewardObj.transform.parent.Find("reward2") != null)
+            rewardObj.transform.parent.Find("reward2").gameObject.SetActive(false);
         if (info.Reward3[0] > 0)
         {
             Transform trans = rewardObj.transform.parent.Find("reward3");
@@ -389,6 +391,8 @@ public class UI_ArenaRankReward : MonoBehaviour
             reward3Obj.transform.localPosition = rewardObj.transform.localPosition + new Vector3(0, pos2PosDistanceHeight, 0);
             setRewardItemObj(reward3Obj, info.Reward3[0], info.Reward3[1]);
         }
+        else if (rewardObj.transform.parent.Find("reward3") != null)
+            rewardObj.transform.parent.Find("reward3").gameObject.SetActive(false);
         if (info.Reward4[0] > 0)
         {
             Transform trans = rewardObj.transform.parent.Find("reward4");
@@ -402,6 +406,8 @@ public class UI_ArenaRankReward : MonoBehaviour
             reward4Obj.transform.localPosition = rewardObj.transform.localPosition + new Vector3(pos1PosDistanceWidth, pos2PosDistanceHeight, 0);
             setRewardItemObj(reward4Obj, info.Reward4[0], info.Reward4[1]);
         }
+        else if (rewardObj.transform.parent.Find("reward4") != null)
+            rewardObj.transform.parent.Find("reward4").gameObject.SetActive(false);
     }
 
     void setRewardItemObj(GameObject obj, int ID, int num)
