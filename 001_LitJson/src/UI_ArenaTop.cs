@@ -27,7 +27,7 @@ public class UI_ArenaTop : MonoBehaviour {
 	}
 
 	private void OnDestroy() {
-		UIManager.RemoveDict<UI_WorldBoss>();
+		UIManager.RemoveDict<UI_ArenaTop>();
 
 		UICommon.ReleaseAssetFromDict(GetResName());
 	}
