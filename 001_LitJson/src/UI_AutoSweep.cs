@@ -557,8 +557,11 @@ public class UI_AutoSweep: MonoBehaviour
 			}
 		}
 		// The "sweep complete" marker is placed one row spacing below the last row.
-		m_GoSweepOver.transform.parent = m_Itemlist[m_Itemlist.Count - 1].transform.parent;
-		m_GoSweepOver.transform.localPosition = m_Itemlist[m_Itemlist.Count - 1].transform.localPosition - new Vector3(0.0f, 145.0f, 0.0f);
+		if(m_Itemlist.Count > 0)
+		{
+			m_GoSweepOver.transform.parent = m_Itemlist[m_Itemlist.Count - 1].transform.parent;
+			m_GoSweepOver.transform.localPosition = m_Itemlist[m_Itemlist.Count - 1].transform.localPosition - new Vector3(0.0f, 145.0f, 0.0f);
+		}
 		m_GoSweepOver.SetActive (true);
 		//扫荡完成特效
 		ActionBezierScaleTo _actionPopup = new ActionBezierScaleTo(0.2f, new Vector3(1.6f,1.6f,1.6f), new Vector3(1.0f,1.0f,1.0f));
