@@ -242,6 +242,7 @@ public class UI_BadgeImprovedLeft : MonoBehaviour
 		// (scale2). Otherwise its action is cleared so it stops flashing.
 		if(scale1 > scale2)
 		{
+			iAction.ClearAction(m_uiLucencyBar.gameObject,false);
 			iAction.AddAction(m_uiLucencyBar.gameObject,
 				new ActionForever(new ActionSequence(
 					new ActionFadeOutNGUI(1.5f,1),
