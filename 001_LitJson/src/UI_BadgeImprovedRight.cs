@@ -391,7 +391,7 @@ public class UI_BadgeImprovedRight : MonoBehaviour
                 tbl_BadgeInfo tmpInfo = GameData.GetBadgeInfoByID(PlayerData.Badges[i].id);
                 // Badges whose table ID is above 71100 are taken without the level, hero, exp and
                 // rarity checks below.
-                if (!m_CurBadgeList.Contains(PlayerData.Badges[i]) && tmpInfo.ID > 71100)
+                if (!m_CurBadgeList.Contains(PlayerData.Badges[i]) && tmpInfo.ID > 71100 && m_CurBadgeIndex != PlayerData.Badges[i].index)
                 {
                     m_CurBadgeList.Add(PlayerData.Badges[i]);
                     num++;
