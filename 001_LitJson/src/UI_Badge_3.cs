@@ -20,6 +20,7 @@ public class UI_Badge: MonoBehaviour
     private List<GameObject> m_BadgeTailList;                   //徽章的位置轨迹列表
     private List<GameObject> m_BadgeBageList;                   //徽章袋的位置列表
     private List<Transform> m_BadgeTransformList;
+    private List<Vector3> m_BadgeSlotPosList;
     private bool m_IsMakingTen =false;
 
     /// <summary>
@@ -52,11 +53,13 @@ public class UI_Badge: MonoBehaviour
         m_BadgeList = new List<GameObject>();
         m_BadgeTailList = new List<GameObject>();
         m_BadgeTransformList = new List<Transform>();
+        m_BadgeSlotPosList = new List<Vector3>();
         for (int i = 1; i <= 5; i++) 
         {
             var badgeTmp = transform.Find("effect_badge_shitou_P" + i).gameObject;
             m_BadgeList.Add(badgeTmp);
             m_BadgeTransformList.Add(badgeTmp.transform);
+            m_BadgeSlotPosList.Add(badgeTmp.transform.localPosition);
             badgeTmp.transform.Find("effect_badge_baozha_" + i).gameObject.SetActive(false);
             badgeTmp.transform.Find("effect_badge_P" + i + "_jihuo").gameObject.SetActive(false);
             badgeTmp.transform.Find("effect_badge_shitou_" + i + "_3").gameObject.SetActive(false);
@@ -278,7 +281,7 @@ public class UI_Badge: MonoBehaviour
             badge.GetComponent<Animator>().speed = 1;
             // Turning off puts the stone back at the slot position saved in Awake, undoing the
             // move made in MakeBadge.
-            obj.transform.localPosition = m_BadgeTransformList[index].localPosition;
+            obj.transform.localPosition = m_BadgeSlotPosList[index];
         }
         badge.SetActive(flag);
     }
