@@ -1099,7 +1099,8 @@ public class UI_BattleChooseLv3 : MonoBehaviour
             if (PlayerData.BuyLimitCount.ContainsKey(StageWrapper.FindStage(id).StageIndex))
                 buyTime = PlayerData.BuyLimitCount[StageWrapper.FindStage(id).StageIndex];
         }
-        timesPlayed = sd.timesPlayed;
+        if (sd != null)
+            timesPlayed = sd.timesPlayed;
         // Daily limit = DailyTimeLimit + event bonus + bought attempts.
         if (sd != null && StageWrapper.FindStage(id).DailyTimeLimit > -1
             && timesPlayed >= StageWrapper.FindStage(id).DailyTimeLimit + GetActiveAddedTime() + buyTime)
@@ -1604,7 +1605,8 @@ public class UI_BattleChooseLv3 : MonoBehaviour
         {
             sd = PlayerData.AllStages[stageID];
         }
-        timesPlayed = sd.timesPlayed;
+        if (sd != null)
+            timesPlayed = sd.timesPlayed;
 
         transform.Find("chuji/chuji1").gameObject.SetActive(true);
         transform.Find("chuji/lxzd_wenzi").gameObject.SetActive(false);
