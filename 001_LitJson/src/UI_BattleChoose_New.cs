@@ -535,7 +535,7 @@ public class UI_BattleChoose_New : MonoBehaviour
                 {
                     // Only entries with a count above zero go into the tip.
                     if(limitloot.Param[i].Param[1] > 0)//物品数量 > 0
-                        allItems.Add(limitloot.Param[i].Param[1]);
+                        allItems.Add(limitloot.Param[i].Param[0]);
                 }
                 if (pressed)
                 {
