@@ -214,13 +214,18 @@ public class UI_BattleComboSkillItem : MonoBehaviour {
         m_BtnList = new Dictionary<GameObject, int>();
     }
 
+    // Run counter per glow sprite. A loop keeps going only while the counter it started with is current.
+    Dictionary<UISprite, int> m_GlowRuns = new Dictionary<UISprite, int>();
+
     /// <summary>
     /// Steps the sprite through frames named "1" to "6", holding each frame for two rendered
-    /// frames. With flag set it restarts itself after frame 6 and loops for as long as the sprite
-    /// exists. Without flag it hides the sprite after one pass.
+    /// frames. With flag set it restarts itself after frame 6 and loops until the glow of that
+    /// sprite is turned off or started again. Without flag it hides the sprite after one pass.
     /// </summary>
     IEnumerator Dely(UISprite btn, bool flag = false)
     {
+        int run = 0;
+        m_GlowRuns.TryGetValue(btn, out run);
         for (int i = 1; i < 7; i++)
         {
             btn.spriteName = i.ToString();
@@ -232,7 +237,8 @@ public class UI_BattleComboSkillItem : MonoBehaviour {
         {
             if (flag)
             {
-                StartCoroutine(Dely(btn, true));
+                if (m_GlowRuns.ContainsKey(btn) && m_GlowRuns[btn] == run)
+                    StartCoroutine(Dely(btn, true));
             }
             else
             {
@@ -1015,6 +1021,11 @@ public class UI_BattleComboSkillItem : MonoBehaviour {
             btnMask.SetActive(flag);
             btnMask.GetComponent<UIButton>().isEnabled = flag;
 
+            UISprite img = btnMask.transform.Find("Background").gameObject.GetComponent<UISprite>();
+            int run;
+            m_GlowRuns.TryGetValue(img, out run);
+            m_GlowRuns[img] = run + 1;
+
             // The atlas is swapped to the loaded power animation and the frame loop starts.
             // StartCoroutine is skipped while this object is inactive, because Unity refuses to
             // start coroutines on inactive objects.
@@ -1022,7 +1033,6 @@ public class UI_BattleComboSkillItem : MonoBehaviour {
             {
                 UIAtlas atlas = UICommon.GetAssetFromDict("Icons/Frame/GetPowerAnim").GetComponent<UIAtlas>();
 
-                UISprite img = btnMask.transform.Find("Background").gameObject.GetComponent<UISprite>();
                 img.atlas = atlas;
                 if (gameObject.activeInHierarchy)
                     StartCoroutine(Dely(img, true));
