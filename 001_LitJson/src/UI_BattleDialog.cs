@@ -66,8 +66,9 @@ public class UI_BattleDialog : MonoBehaviour
 
             if (m_Callback != null)
             {
-                m_Callback();
+                System.Action callback = m_Callback;
                 m_Callback = null;
+                callback();
             }
             return;
         }
