@@ -723,6 +723,10 @@ public class UI_BattleWin : MonoBehaviour
 			// This pause lets the "waiting" dots play before the next battle starts automatically.
 			// If entering the next battle fails, the screen goes home.
 			yield return new WaitForSeconds(4);
+			if(!UI_BattleChooseLv3.s_IsContinuousFight)
+			{
+				yield break;
+			}
 			if(!UI_BattleChooseLv3.EnterBattle2(false))
 			{
 				UIManager.DestroyBattleWin();
