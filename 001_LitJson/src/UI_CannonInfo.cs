@@ -1167,9 +1167,12 @@ public class UI_CannonInfo : MonoBehaviour {
 			}
 		}
 						
-		// Requires the cannon's row to be in the live window; the dictionary indexer throws
-		// otherwise.
-		refreshCannonItem(m_CannonObjDict[id], m_CannonInfoDict[id]);
+		// The row is redrawn only when it is in the live window. Otherwise refreshCannonObj
+		// binds the stored data when the row scrolls back in.
+		if(m_CannonObjDict.ContainsKey(id))
+		{
+			refreshCannonItem(m_CannonObjDict[id], m_CannonInfoDict[id]);
+		}
 		initLeft(m_CannonInfoDict[id], m_CurLeftType);
 
 	}
