@@ -817,7 +817,7 @@ public class UI_ChangeBadge : MonoBehaviour
 		else
 		{
 			component.text = GameData.GetLocalText("UI_HeroBadgeInfo", "NoActiveUpanishads");
-			for (int i = 0; i < m_curHero.Badge[m_curIndex + 1].Length; i++)
+			for (int i = 0; m_curHero.Badge[m_curIndex + 1] != null && i < m_curHero.Badge[m_curIndex + 1].Length; i++)
 			{
 				if (m_curHero.Badge[m_curIndex + 1][i] > 0)
 				{
