@@ -275,10 +275,8 @@ public class UI_ChangeNameConfirm : MonoBehaviour
                 if (baseData.rt == 0)
                 {
                     PlayerData.UpdateItemChange(baseData.ItemChange, strJson);
-                    // Stores the raw input value, not the cut and trimmed name sent to the server,
-                    // so the two differ when the entry was longer than 14 characters or had spaces
-                    // at either end.
-                    PlayerData.NickName = this.m_uiInputSearchId.value;
+                    // Stores the cut and trimmed name that was sent to the server.
+                    PlayerData.NickName = nickName;
                     if (!PlayerData.GetFlagValueEx(44))
                     {
                         PlayerData.SetFlagValueEx(44, true);
