@@ -111,7 +111,7 @@ public class UI_ChangeSkillName : MonoBehaviour
             }
             // Compared before trimming, so an old name with extra spaces added passes this check
             // and then becomes the old name again after Trim.
-            if (m_uiInputName.value.Equals(m_LastName))
+            if (m_IsSearchIdFirst || m_uiInputName.value.Trim().Length == 0 || m_uiInputName.value.Equals(m_LastName))
             {
                 UI_Tips.MessageHint(null, GameData.GetLocalText("UI_ChangeSkillName", "NeedNewName"));
                 return;

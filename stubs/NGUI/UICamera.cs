@@ -7,6 +7,19 @@ public class UICamera : MonoBehaviour
 	public static RaycastHit lastHit;
 	static GameObject s_Selected;
 
+	// the object selected (the last touched; a field typed into): a new one is told OnSelect(true), the one before OnSelect(false)
+	public static GameObject selectedObject
+	{
+		get { return s_Selected; }
+		set
+		{
+			if (s_Selected == value) return;
+			if (s_Selected != null) s_Selected.SendMessage("OnSelect", false, SendMessageOptions.DontRequireReceiver);
+			s_Selected = value;
+			if (value != null) value.SendMessage("OnSelect", true, SendMessageOptions.DontRequireReceiver);
+		}
+	}
+
 	// Stand-in only (not NGUI API): a touch on go, at its place, where what lies topmost takes it. An inactive object, or
 	// one whose collider is off, is not hit. The finger is handed on (its place, and what NGUI does as it is lifted: the
 	// release and click) to the host, which reports it to the others that see the screen (EasyTouch).
@@ -21,12 +34,7 @@ public class UICamera : MonoBehaviour
 		if (c == null && go.isPlaceholder) { BoxCollider box = go.AddComponent<BoxCollider>(); box.size = Vector3.zero; c = box; }
 		lastHit = new RaycastHit { collider = c, point = go.transform.position };
 		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		if (s_Selected != go)
-		{
-			if (s_Selected != null) s_Selected.SendMessage("OnSelect", false, SendMessageOptions.DontRequireReceiver);
-			s_Selected = go;
-			go.SendMessage("OnSelect", true, SendMessageOptions.DontRequireReceiver);
-		}
+		selectedObject = go;
 		finger(place, () =>
 		{
 			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);

@@ -326,6 +326,8 @@ public static class Program
 				// the text is the last word (the path may hold spaces: "UI Root/...")
 				int cut = rest.LastIndexOf(' ');
 				GameObject field = cut < 0 ? null : Find(rest.Substring(0, cut));
+				// typing goes to the field once it is selected, as a touch on it does
+				if (field != null) UICamera.selectedObject = field;
 				if (field != null) foreach (UIInput input in field.GetComponents<UIInput>()) input.value = Typed(input, rest.Substring(cut + 1));
 				else if (cut > 0) s_Out.WriteLine("no input field: " + rest.Substring(0, cut));
 				break;
