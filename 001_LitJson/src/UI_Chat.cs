@@ -417,9 +417,9 @@ public class UI_Chat : MonoBehaviour
 			}
 			offset = 0f;
 			// Lays out the up to three rows above the anchor, moving upward by their own heights.
-			// The loop is skipped when index is 1, so row 0 is not repositioned in that case.
+			// The loop is skipped when index is 0, since no row lies above the anchor.
 			end = ((index - 3 > 0) ? (index - 3) : 0);
-			if (index - 1 > 0)
+			if (index - 1 >= 0)
 			{
 				for (int k = index - 1; k >= end; k--)
 				{
