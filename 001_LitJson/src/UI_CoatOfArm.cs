@@ -507,7 +507,7 @@ public class UI_CoatOfArm : MonoBehaviour
 						MakePropertyBadge_Result(result, strJson);
 						// A single request spends one free use; a ten-pull consumes all remaining
 						// free uses, matching the discount in the confirm dialog.
-						if(combo == 0)
+						if(combo == 0 && PlayerData.FreeBodgeCount > 0)
 						{
 							PlayerData.FreeBodgeCount--;
 						}
