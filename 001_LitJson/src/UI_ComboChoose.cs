@@ -145,6 +145,8 @@ public class UI_ComboChoose : MonoBehaviour {
 
         tbl_EffectInfo eInfo = SkillWrapper.GetEffectByComboSkill(csInfo.ID, ncsInfo.Star);
         int[] param = SkillWrapper.GetEffectParamByComboSkill(csInfo.ID, ncsInfo.Star);
+        transform.Find("foodLv3/shu").gameObject.SetActive(true);
+        transform.Find("foodLv3/lv").gameObject.SetActive(true);
         // Effect values are stored in hundredths and scale linearly with rarity; e.g. param[0] =
         // 500, param[1] = 100, Rare = 3 shows (500 + 300) / 100 = 8%. Integer division drops any
         // fraction.
@@ -164,8 +166,8 @@ public class UI_ComboChoose : MonoBehaviour {
         {
             transform.Find("foodLv3/lvv").GetComponent<UILabel>().text = GameData.GetLocalText("UI_ComboSkillInfo", "atkUp");
             transform.Find("foodLv3/shuzi").GetComponent<UILabel>().text = ((param[2] + param[3] * ncsInfo.Rare) / 100).ToString() + "%";
-            // These labels are hidden only in this branch and never re-enabled here, so after a
-            // type-100 skill they stay hidden when another skill is selected.
+            // These labels are hidden only in this branch; they are shown again above for every
+            // other skill.
             transform.Find("foodLv3/shu").gameObject.SetActive(false);
             transform.Find("foodLv3/lv").gameObject.SetActive(false);
         }
