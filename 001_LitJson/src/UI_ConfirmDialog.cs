@@ -243,7 +243,7 @@ public class UI_ConfirmDialog
                                                       CoinTypeInfo.diamond,
                                                       delegate
                                                       {
-                                                          if (cost > PlayerData.Diamond)
+                                                          if (cost * count > PlayerData.Diamond)
                                                           {
                                                               CreateNoDiamondGoRechargeUI(callback2);
                                                               // Runs right after the recharge dialog coroutine is
