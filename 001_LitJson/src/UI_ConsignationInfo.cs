@@ -759,9 +759,15 @@ public class UI_ConsignationInfo : MonoBehaviour
 		// The shade and effect only change on a transition. Reached conditions act only while the
 		// shade is still on, and unreached ones only while it is off, so a condition that stays
 		// met does not replay its effect.
+		int conditionIndex = -1;
 		for (int conIndex = 0; conIndex < this.m_ConObjs.Count; conIndex++)
 		{
-			bool isReached = (this.m_Reward & 1 << conIndex) != 0;
+			conditionIndex++;
+			while (this.m_Consignation.Condition[conditionIndex] == -1)
+			{
+				conditionIndex++;
+			}
+			bool isReached = (this.m_Reward & 1 << (conditionIndex & 31)) != 0;
 			GameObject shadeObj = this.m_ConObjs[conIndex].transform.Find("shade").gameObject;
 			UILabel desLabel = this.m_ConObjs[conIndex].transform.Find("des").GetComponent<UILabel>();
 			if (isReached)
