@@ -322,6 +322,8 @@ public class UI_CreateCharacter : MonoBehaviour
 
         StartCoroutine(ResourceMgr.LoadResBundle(pathList, delegate()
         {
+            if (m_PlayerModel != null)
+                Destroy(m_PlayerModel);
             m_PlayerModel = ModelHelper.CreateModel(heroID);
             m_PlayerModel.transform.parent = transform.Find("pos");
             m_PlayerModel.transform.localScale = new Vector3(210, 210, 210);
@@ -402,11 +404,12 @@ public class UI_CreateCharacter : MonoBehaviour
     }
 
     /// <summary>
-    /// After the server confirms, the local entry is removed by m_ChooseIndex, not by pid, so the
-    /// selection must not change while the request is pending.
+    /// After the server confirms, the local entry is removed by the index that was selected when
+    /// the request was sent, not by pid.
     /// </summary>
     void DelPlayerRole(int pid)
     {
+        int delIndex = m_ChooseIndex;
         HttpCmd cmd = HttpCmd.CmdRemovePlayer(pid);
         StartCoroutine(HttpBase.SendMsg(cmd, delegate(HttpResult ret, string strJson)
         {
@@ -416,8 +419,8 @@ public class UI_CreateCharacter : MonoBehaviour
                 PELVATIA_Common resInfo = GameJson.ToObject<PELVATIA_Common>(strJson);
                 if (resInfo.rt == (int)HttpResult.Success)
                 {
-                    Debug.Log("Delete Player:" + m_ChooseIndex);
-                    PlayerData.RemovePlayerInfo(m_ChooseIndex);
+                    Debug.Log("Delete Player:" + delIndex);
+                    PlayerData.RemovePlayerInfo(delIndex);
                     ShowChooseRole();
                 }
             }
