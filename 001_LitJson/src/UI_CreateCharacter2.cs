@@ -647,6 +647,8 @@ public class UI_CreateCharacter2 : MonoBehaviour
     private IEnumerator PlayStartAnim()
     {
         yield return new WaitForSeconds(0.9f);
+        if (m_Flag)
+            yield break;
 
         Tools.PlayBgm("ui_anima", false);
         m_StorySence.SetActive(true);
