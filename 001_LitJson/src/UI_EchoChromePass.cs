@@ -250,10 +250,7 @@ public class UI_EchoChromePass : MonoBehaviour
 				NGuiHelper.setLabelStyle(go.transform.Find("tongguantiaojian_lbl").GetComponent<UILabel>(), UIWidget.Pivot.Left, NGUIText.Alignment.Left, UILabel.Overflow.ResizeFreely);
 				go.transform.Find("tongguantiaojian_lbl").GetComponent<UILabel>().text = conditionlist[i];
 				
-				if(BattleMain.TowerStar[i] == 0)
-				{
-					go.transform.Find("star/star_pic").gameObject.SetActive(false);
-				}
+				go.transform.Find("star/star_pic").gameObject.SetActive(BattleMain.TowerStar[i] != 0);
 				
 				go.SetActive(false);
 				m_ConditionList.Add(go);
@@ -535,9 +532,10 @@ public class UI_EchoChromePass : MonoBehaviour
 	
 	private void CreatItem(int ID,int index,int Num)
 	{
-		// Fixed landing slots for the flight out of the chest. The index must be 0..3, or the
-		// array lookup throws, so at most four rewards can be created.
+		// Fixed landing slots for the flight out of the chest. An index past the last slot
+		// reuses the last slot.
 		Vector3[] endpos = new Vector3[4] {new Vector3(-226f,130f,0f),new Vector3(-75f,125f,0f),new Vector3(77f,126f,0f),new Vector3(241f,118f,0f)};		
+		int slot = Mathf.Min(index, endpos.Length - 1);
 		GameObject go = Instantiate(m_Actionitem) as GameObject;
 		m_Itemlist.Add(go);
 		m_itemNumdic.Add(go, Num);
@@ -574,11 +572,11 @@ public class UI_EchoChromePass : MonoBehaviour
 		{			
 			// The first two items start 100 units below and to the left of their slot, and the
 			// rest start below and to the right, so the paths fan outwards from the chest.
-			iAction.AddAction(go,new ActionBezierTo(0.2f, new Vector3(endpos[index].x - 100f, endpos[index].y - 100f, endpos[index].z), endpos[index]));
+			iAction.AddAction(go,new ActionBezierTo(0.2f, new Vector3(endpos[slot].x - 100f, endpos[slot].y - 100f, endpos[slot].z), endpos[slot]));
 		}
 		else
 		{
-			iAction.AddAction(go,new ActionBezierTo(0.2f, new Vector3(endpos[index].x + 100f, endpos[index].y - 100f, endpos[index].z), endpos[index]));
+			iAction.AddAction(go,new ActionBezierTo(0.2f, new Vector3(endpos[slot].x + 100f, endpos[slot].y - 100f, endpos[slot].z), endpos[slot]));
 		}
 	}
 	
