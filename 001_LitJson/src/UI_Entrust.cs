@@ -690,6 +690,8 @@ public class UI_Entrust : MonoBehaviour
                         // the icon positions keep a gap.
                         if (consignable.Condition[i] == -1)
                         {
+                            objs.Add(null);
+                            desList.Add(string.Empty);
                             continue;
                         }
                         tbl_ConsignationReward reward = GameData.GetConsignationReward(consignable.ExReward[i]);
@@ -774,8 +776,13 @@ public class UI_Entrust : MonoBehaviour
                 labelDoing.color = Color.white;
                 complete.SetActive(true);
             }
-            // Icon lists are appended only for running items, so an index in m_IconObjs matches an
-            // item index only while every earlier item was also running.
+            // Icon lists are appended only for running items. Earlier items get empty lists so an
+            // index in m_IconObjs matches the item index.
+            while (m_IconObjs.Count < index)
+            {
+                m_IconObjs.Add(new List<GameObject>());
+                m_IconDes.Add(new List<string>());
+            }
             if (m_IconObjs.Count < index + 1)
             {
                 m_IconObjs.Add(objs);
@@ -1257,7 +1264,7 @@ public class UI_Entrust : MonoBehaviour
                     }
 
                     // m_Items[i].ExReward[j] relies on m_IconObjs index i matching item i and icon
-                    // j matching reward j. Skipped rewards and non-running items break this match.
+                    // j matching reward j. Skipped rewards and non-running items keep placeholders.
                     tbl_ConsignationReward reward = GameData.GetConsignationReward(m_Items[i].ExReward[j]);
                     int num;
                     // These three LookIDs always show a count of 1. Other rewards show the amount
