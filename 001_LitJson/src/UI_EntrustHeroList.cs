@@ -240,8 +240,10 @@ public class UI_EntrustHeroList : MonoBehaviour
 			// After sorting, hero[0] has the lowest index. index2 starts as the second-lowest,
 			// then becomes the lowest-index hero whose class differs from hero[0]'s. Both heroes
 			// found this way are later given priority 0.
-			index1=hero[0].index;
-			index2=hero[1].index;//现在是后面两个武将是索引最少的，两个武将都不是同一国家的
+			if(hero.Count>0)
+				index1=hero[0].index;
+			if(hero.Count>1)
+				index2=hero[1].index;//现在是后面两个武将是索引最少的，两个武将都不是同一国家的
 			// With exactly two heroes, index2 stays hero[1]'s index even if both share a class.
 			if(hero.Count>2)
 			{
