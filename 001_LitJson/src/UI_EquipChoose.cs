@@ -19,6 +19,8 @@ public class UI_EquipChoose : MonoBehaviour
     List<int> m_ChoosedItemIDlist = new List<int>();
     List<GameObject> m_ItemObjs = new List<GameObject>();
     List<GameObject> m_SortItemObjs = new List<GameObject>();
+    List<int> m_ChoosedIndexes = new List<int>();
+    Dictionary<GameObject, int> m_ObjIndexes = new Dictionary<GameObject, int>();
     /// <summary>
     /// Four rows fill the visible area. Two more rows are kept in the pool to cover scrolling.
     /// </summary>
@@ -140,6 +142,7 @@ public class UI_EquipChoose : MonoBehaviour
         for (int i = 0; i < m_ChoosedItemIDlist.Count; i++)
         {
             m_ItemIDlist.Insert(0, m_ChoosedItemIDlist[i]);
+            m_ChoosedIndexes.Add(i);
         }
 
         int totalRowCount = Mathf.CeilToInt((float)m_ItemIDlist.Count / m_ColItemCount);
@@ -211,6 +214,7 @@ public class UI_EquipChoose : MonoBehaviour
                     // Removes the first matching entry only, so one copy of a duplicate ID stays
                     // selected.
                     m_ChoosedItemIDlist.Remove(m_ChoosedItemIDlist[i]);
+                    m_ChoosedIndexes.Remove(m_ObjIndexes[go]);
                     go.transform.Find("item6").gameObject.SetActive(false);
                     break;
                 }
@@ -224,6 +228,7 @@ public class UI_EquipChoose : MonoBehaviour
                 return;
             }
             m_ChoosedItemIDlist.Add(ID);
+            m_ChoosedIndexes.Add(m_ObjIndexes[go]);
             go.transform.Find("item6").gameObject.SetActive(true);
         }
         refreshChooseNum();
@@ -233,6 +238,7 @@ public class UI_EquipChoose : MonoBehaviour
     {
         int ID = m_ItemIDlist[index];
         obj.name = ID.ToString();
+        m_ObjIndexes[obj] = index;
         tbl_ItemInfo itemInfo = ItemWrapper.FindItemInfo(ID);
         UILabel chineseName = obj.transform.Find("wenzhangneirong/renwuzhiye_wenzi").GetComponent<UILabel>();
         UILabel exp = obj.transform.Find("wenzhangneirong/Lv").GetComponent<UILabel>();
@@ -240,9 +246,9 @@ public class UI_EquipChoose : MonoBehaviour
         UISprite quality = obj.transform.Find("zhuangbeikuang").GetComponent<UISprite>();
         GameObject IforC = obj.transform.Find("item6").gameObject;
         IforC.SetActive(false);
-        // The selection mark follows the position in the list: the first Count entries are the
+        // The selection mark follows the list positions recorded as chosen, starting with the
         // chosen items that Init placed at the front.
-        if (index + 1 <= m_ChoosedItemIDlist.Count)
+        if (m_ChoosedIndexes.Contains(index))
         {
             IforC.SetActive(true);
         }
