@@ -343,7 +343,7 @@ public class UI_Equipment : MonoBehaviour
                 m_SortItemObjs.AddRange(frontObjs);
                 // Remembers which pooled object is now at the front, as a slot in m_ItemObjs, so
                 // SaveData can rebuild the same order after the screen is recreated.
-                m_FrontItemIndex = idx % ((m_SceenRowCount + 2) * m_ColItemCount);
+                m_FrontItemIndex = (idx + m_ColItemCount) % ((m_SceenRowCount + 2) * m_ColItemCount);
                 m_FrontItemPos = m_SortItemObjs[0].transform.localPosition;
             }
             // This is the mirror case: the bottom row dropped below m_MaxPositionY, so it is moved
