@@ -301,8 +301,8 @@ public class UI_Events : MonoBehaviour
 	public void InitData( int index = 0 )
 	{
 		// Rebuilds the visible event list from scratch on every call, so the tab buttons and the
-		// selected page always reflect the current PlayerData state. index must be a valid
-		// position in the rebuilt list; SetDataByIndex indexes m_Events with it directly.
+		// selected page always reflect the current PlayerData state. An index past the end of the
+		// rebuilt list is moved to its last entry before SetDataByIndex indexes m_Events with it.
 		m_Events = new List<NTM_EventA>();
 		for ( int i = 0; i < PlayerData.EventsA.Length; i++ )
 		{
@@ -443,6 +443,10 @@ public class UI_Events : MonoBehaviour
 		m_Events.Sort( SortEventFunc );
 
 		//添加btn
+		for ( int i = 0; i < m_BtnList.Count; i++ )
+		{
+			Destroy( m_BtnList[i].transform.parent.parent.gameObject );
+		}
 		m_BtnList = new List<GameObject>();
 		// The gap between the template button and the btn_pos marker sets the row spacing; buttons
 		// are stacked downward by that amount times their index.
@@ -457,6 +461,8 @@ public class UI_Events : MonoBehaviour
 			_Obj.transform.localPosition = m_ObjBtn.transform.localPosition - new Vector3( 0 , i * offset , 0 );
 		}
 
+		if ( index >= m_Events.Count )
+			index = m_Events.Count - 1;
 		SetDataByIndex( index );
 	}
 
