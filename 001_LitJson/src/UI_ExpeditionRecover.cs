@@ -341,20 +341,24 @@ public class UI_ExpeditionRecover : MonoBehaviour
         GameObject srcStar = obj.transform.Find("xingxing/xingxing1").gameObject;
         srcStar.SetActive(false);
         float deltaX = obj.transform.Find("xingxing/xingxing_weizhi").localPosition.x - obj.transform.Find("xingxing/xingxing1").localPosition.x;
-        // Seven star slots are cloned from a hidden template on every refresh. Slots below Star
-        // keep only the lit sprite, and the rest keep only the dark one.
+        // Seven star slots are cloned from a hidden template once and reused on later refreshes.
+        // Slots below Star keep only the lit sprite, and the rest keep only the dark one.
         for (int i = 0; i < 7; ++i)
         {
-            GameObject starObj = GameObject.Instantiate(srcStar) as GameObject;
+            Transform oldStar = srcStar.transform.parent.Find("xingxing_slot" + i);
+            GameObject starObj = oldStar != null ? oldStar.gameObject : GameObject.Instantiate(srcStar) as GameObject;
+            starObj.name = "xingxing_slot" + i;
             starObj.transform.parent = srcStar.transform.parent;
             starObj.transform.localScale = new Vector3(1, 1, 1);
             starObj.transform.localPosition = srcStar.transform.localPosition + i * new Vector3(deltaX, 0, 0);
             if(i < dataList.Star)
             {
+                starObj.transform.Find("xingxing_liang").gameObject.SetActive(true);
                 starObj.transform.Find("xingxing_an").gameObject.SetActive(false);
             }
             else
             {
+                starObj.transform.Find("xingxing_an").gameObject.SetActive(true);
                 starObj.transform.Find("xingxing_liang").gameObject.SetActive(false);
             }
         }   
