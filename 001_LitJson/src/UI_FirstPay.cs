@@ -78,6 +78,11 @@ public partial class UI_FirstPay : MonoBehaviour
         // created. m_3DModel and m_3DCam stay null until this callback runs.
         UIManager.GetCoroutineHost().StartCoroutine(ResourceMgr.LoadResBundle(strList, delegate()
         {
+            if (this == null)
+            {
+                UnityEngine.Object.Destroy(halo);
+                return;
+            }
             GameObject go = ModelHelper.CreateModel(m_firstPay.HeroID, null, false);
             m_3DModel = go;
             ModelHelper.ChangeWeapon(go.transform, m_firstPay.HeroID);
@@ -229,6 +234,10 @@ public partial class UI_FirstPay : MonoBehaviour
     }
     void OnTouchUp(Gesture act)
     {
+        if (m_3DCam == null || m_3DModel == null)
+        {
+            return;
+        }
         // The ray length is 100 times the camera-to-model distance, so it always reaches the
         // model. Mask 2048 hits only layer 11, the hero.
         float Dis = Vector3.Distance(m_3DCam.transform.position, m_3DModel.transform.position);
