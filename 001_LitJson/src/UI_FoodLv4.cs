@@ -778,8 +778,7 @@ public class UI_FoodLv4 : MonoBehaviour
 
     /// <summary>
     /// Builds one row per positive LootStage entry. Row i sits at template y - 72 * i. Example:
-    /// entry 2 is 144 below the template. Entries that are zero or negative leave a gap and keep
-    /// their old m_StageIds value.
+    /// entry 2 is 144 below the template. Entries that are zero or negative leave a gap.
     /// </summary>
     private void showGameLv(int itemId)
     {
@@ -795,10 +794,9 @@ public class UI_FoodLv4 : MonoBehaviour
             {
                 temp = true;
                 tbl_StageInfo stageData = StageWrapper.FindStage(recipe.LootStage[i]);
-                // m_StageIds is indexed by the LootStage position, but BtnClick reads it by the
-                // m_LootList position. These agree only while every earlier LootStage entry is
-                // positive. The array holds 12 slots.
-                m_StageIds[i] = stageData.StageID;
+                // m_StageIds is indexed by the m_LootList position, the same index BtnClick
+                // reads it by. The array holds 12 slots.
+                m_StageIds[m_LootList.Count] = stageData.StageID;
                 GameObject gameLvObj = Instantiate(m_GameLvItem) as GameObject;
                 gameLvObj.transform.parent = m_GameLvItem.transform.parent;
                 gameLvObj.transform.localScale = m_GameLvItem.transform.localScale;
@@ -933,7 +931,7 @@ public class UI_FoodLv4 : MonoBehaviour
 
 
                 UISprite uiPic = gameLvObj.transform.Find("guanketubiao").GetComponent<UISprite>();
-                NGuiHelper.ChangeStageIcon(uiPic, m_StageIds[i]);
+                NGuiHelper.ChangeStageIcon(uiPic, stageData.StageID);
             }
         }
         
