@@ -219,8 +219,8 @@ public class UI_Formation_ArenaDef : UI_Formation_Hero
         {
             m_CurHeroId = heroId;
             List<int> ids = PlayerData.ArenaDefTeam;
-            // With no team yet, a local six-zero list is used for the slot search. It is not
-            // stored in PlayerData, and putModel still reads PlayerData.ArenaDefTeam.
+            // With no team yet, a six-zero list is used for the slot search. It is stored in
+            // PlayerData, because putModel reads PlayerData.ArenaDefTeam.
             if (ids == null || ids.Count == 0)
             {
                 ids = new List<int>();
@@ -230,6 +230,7 @@ public class UI_Formation_ArenaDef : UI_Formation_Hero
                 ids.Add(0);
                 ids.Add(0);
                 ids.Add(0);
+                PlayerData.ArenaDefTeam = ids;
             }
             // Heroes with Class below 2 take the first empty slot from the front. All others take
             // the first empty slot from the back (slot 6 first). When no slot is free, the finger
