@@ -1243,6 +1243,7 @@ public class UI_Formation_Hero : UI_Formation {
             }
         }
 
+        var _wasLeader = PlayerData.TeamLeader != 0 && _toHero == HeroWrapper.GetHeroByIndex(PlayerData.TeamLeader).id;
         if (_toHero > 0)
         {
             // The hero in the target slot is removed first; if removal is refused the whole
@@ -1271,7 +1272,7 @@ public class UI_Formation_Hero : UI_Formation {
             m_HeroPanel.SetHeroOnOrOff(m_CurHeroId, true);
         }
         // The new hero becomes leader when there was none or when it replaced the leader.
-        if (PlayerData.TeamLeader == 0 || _toHero == HeroWrapper.GetHeroByIndex(PlayerData.TeamLeader).id)
+        if (PlayerData.TeamLeader == 0 || _wasLeader)
         {
             refreshTeamLeader(m_CurHeroId);
         }
