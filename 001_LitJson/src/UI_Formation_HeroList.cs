@@ -293,7 +293,7 @@ public class UI_Formation_HeroList : UI_Formation_Hero
         m_CurHeroId = heroId;
         List<int> teamList = HeroWrapper.GetHeroTeamID();
         // With no team, six empty slots are assumed so the search below always has indices 0 to 5.
-        // This local list is not stored, but putModel reads the team again.
+        // This local list is stored, because putModel reads the team again.
         if (teamList == null || teamList.Count == 0)
         {
             teamList = new List<int>();
@@ -303,6 +303,7 @@ public class UI_Formation_HeroList : UI_Formation_Hero
             teamList.Add(0);
             teamList.Add(0);
             teamList.Add(0);
+            HeroWrapper.SetPlayerDataTeamByID(teamList);
         }
         tbl_HeroInfo heroInfo = HeroWrapper.FindHeroInfo(m_CurHeroId);
         // 如果是前排英雄找前排空余位
