@@ -927,9 +927,10 @@ public class UI_Friend : MonoBehaviour
         }
         m_KKObjList.Clear();
 
-        // The pool starts bound to entries 0 to 5, matching the six rows created below.
+        // The pool starts bound to entries 0 to 5, or up to the last entry when there are fewer,
+        // matching the rows created below.
         m_DataIndex1 = 0;
-        m_DataIndex2 = 5;
+        m_DataIndex2 = friends.AllFriend != null ? Mathf.Min(5, friends.AllFriend.Length - 1) : 5;
         // m_KKObj1Y and m_KKObj2Y track the positions of the first and last bound rows. Recycling
         // places the moved row one step beyond these positions.
         m_KKObj1Y = m_KKObj.transform.localPosition;
@@ -1000,9 +1001,8 @@ public class UI_Friend : MonoBehaviour
         {
             obj.transform.Find("shenqinghaoyou").gameObject.SetActive(false);
 
-            Vector3 temp = obj.transform.Find("yicengsong").localPosition;
-            obj.transform.Find("yicengsong").localPosition = obj.transform.Find("shenqinghaoyou").localPosition;
-            obj.transform.Find("chakan").localPosition = temp;
+            obj.transform.Find("yicengsong").localPosition = m_ObjBtnPos3;
+            obj.transform.Find("chakan").localPosition = m_ObjBtnPos2;
         }
         else
         {
@@ -1013,9 +1013,8 @@ public class UI_Friend : MonoBehaviour
                 {
                     obj.transform.Find("shenqinghaoyou").gameObject.SetActive(false);
 
-                    Vector3 temp = obj.transform.Find("yicengsong").localPosition;
-                    obj.transform.Find("yicengsong").localPosition = obj.transform.Find("shenqinghaoyou").localPosition;
-                    obj.transform.Find("chakan").localPosition = temp;
+                    obj.transform.Find("yicengsong").localPosition = m_ObjBtnPos3;
+                    obj.transform.Find("chakan").localPosition = m_ObjBtnPos2;
                     bIsFriend = true;
                     break;
                 }
