@@ -105,7 +105,7 @@ public class UI_FriendInfo : UI_PlayerInfo{
     void setVipPic(int lv)
     {
         // Only the label and level are stored here; the number is drawn later by
-        // NGuiHelper.SetVipNum, which is called only on the network path.
+        // NGuiHelper.SetVipNum, which is called after initInfo on both the cache and network paths.
         m_LblVipLv = gameObject.transform.Find("chakan/toubu1/vip/vip_lbl").gameObject.GetComponent<UILabel>();
         
         m_LblVipLv.pivot = UIWidget.Pivot.Left;
@@ -382,6 +382,9 @@ public class UI_FriendInfo : UI_PlayerInfo{
                 PELVATIA_FriendPlayerInfo tmpInfo = m_FriendDetailInfo[pid].info;
                 
                 initInfo(tmpInfo);
+
+                // Set vip number information
+                NGuiHelper.SetVipNum(m_LblVipLv, m_VipLv);
        
                 for (int i = 0; i < tmpInfo.TeamList.Count; i++)
                 {                    
