@@ -104,7 +104,7 @@ public class UI_GameServer : MonoBehaviour
 				s_ServerList.Sort(SortServerList);
 				if (callback != null)
 				{
-					callback(s_ServerList[0].ServerID);
+					callback(s_ServerList.Count > 0 ? s_ServerList[0].ServerID : -1);
 				}
 			}
 		}, 0));
