@@ -256,9 +256,8 @@ public class UI_GameSetting : MonoBehaviour
 
 	void SetOnOFF()
 	{
-		// Used when push settings already exist. The label is set to "On" even if push is
-		// currently off.
-		transform.Find("tuisongkaig/tuiskg1").GetComponent<UILabel>().text = GameData.GetLocalText("UI_GameSetting", "On");
+		// Used when push settings already exist. The label follows the current push state.
+		transform.Find("tuisongkaig/tuiskg1").GetComponent<UILabel>().text = GameData.GetLocalText("UI_GameSetting", Tools.PropellingEnabled ? "On" : "Off");
 		for (int i = 0; i < 5; i++)
 		{
 			bool display = GetHookState(i);
