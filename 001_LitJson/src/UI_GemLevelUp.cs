@@ -28,6 +28,8 @@ public class UI_GemLevelUp : MonoBehaviour
 
 	private bool m_IsFromBackPack = false;
 
+	private static bool m_LastIsFromBackPack = false;
+
 	private UnityEngine.GameObject m_ModelParent;
 
 	private System.Collections.Generic.List<UnityEngine.GameObject> m_GemModle;
@@ -91,7 +93,7 @@ public class UI_GemLevelUp : MonoBehaviour
 	{
 		if (id <= 0)
 		{
-			this.InitData(UI_GemLevelUp.m_GemID, this.m_IsFromBackPack);
+			this.InitData(UI_GemLevelUp.m_GemID, UI_GemLevelUp.m_LastIsFromBackPack);
 		}
 		else
 		{
@@ -108,6 +110,7 @@ public class UI_GemLevelUp : MonoBehaviour
 	{
 		UI_GemLevelUp.m_GemID = GemID;
 		this.m_IsFromBackPack = flag;
+		UI_GemLevelUp.m_LastIsFromBackPack = flag;
 		tbl_GemInfo gemInfo = GameData.GetGemInfo(UI_GemLevelUp.m_GemID);
 		// The old model root is destroyed before rebuilding, so repeated InitData calls do not
 		// stack 3D models. It is activated first because Update may have hidden it.
