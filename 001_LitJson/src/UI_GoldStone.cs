@@ -358,6 +358,7 @@ public class UI_GoldStone : MonoBehaviour
                 }
                 else
                 {
+                    m_AimIsPlaying = false;
                     Debug.Log(result.err);
                 }
             }
@@ -402,6 +403,7 @@ public class UI_GoldStone : MonoBehaviour
                 }
                 else
                 {
+                    m_AimIsPlaying = false;
                     Debug.Log(result.err);
                 }
             }
@@ -429,6 +431,7 @@ public class UI_GoldStone : MonoBehaviour
                 }
                 else
                 {
+                    StartCoroutine(MoveAnim(Crit, getgold, costs, m_Gold, m_Count));
                     Debug.Log(result.err);
                 }
             }
