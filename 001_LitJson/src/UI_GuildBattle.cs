@@ -175,7 +175,7 @@ public class UI_GuildBattle : MonoBehaviour
 
         // Integer division gives the last page index, not the page count. For example, 7 stages
         // give 2, so pages run 0..2 and the label shows "/3".
-        int maxPageNum = Mathf.CeilToInt((int)(m_StageList.Count/3));
+        int maxPageNum = Mathf.Max(0, (m_StageList.Count - 1) / 3);
         if (index >= maxPageNum)
         {
             index = maxPageNum;
@@ -251,15 +251,15 @@ public class UI_GuildBattle : MonoBehaviour
     }
 
     /// <summary>
-    /// Time is in milliseconds. Days are rounded up, so any value of at least one hour shows as
-    /// days: 90 minutes gives _hour 1 and _day 1, which prints the day text with 1.
+    /// Time is in milliseconds. Days count whole days only, so a value under 24 hours shows as
+    /// hours: 90 minutes gives _hour 1 and _day 0, which prints the hour text with 1.
     /// </summary>
     public static string GetLeftTime(long Time)
     {
         long _sec = Time / 1000;
         long _min = Time / 1000 / 60;
         long _hour = Time / 3600 / 1000;
-        long _day = Mathf.CeilToInt(_hour / 24f);
+        long _day = _hour / 24;
         if (_day > 0)
         {
             return string.Format(GameData.GetLocalText("UI_GuildBattle", "day"), _day);
@@ -859,7 +859,7 @@ public class UI_GuildBattle : MonoBehaviour
                         if (UIManager.UIExist<UI_UnionHall>())
                         {
                             s_LastUI = "UI_UnionHall";
-							UIManager.DestroyUnionMain();
+							UIManager.DestroyUnionHall();
                         }
                         else if (UIManager.UIExist<UI_WorldMap>())
                         {
