@@ -66,7 +66,7 @@ public class UI_GuildHeroTip : MonoBehaviour
     
     void OnDestroy()
     {
-        UIManager.RemoveDict<UI_ShoppingGuide>();
+        UIManager.RemoveDict<UI_GuildHeroTip>();
         UICommon.ReleaseAssetFromDict(GetResName());
     }
 	
