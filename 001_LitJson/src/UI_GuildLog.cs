@@ -60,10 +60,10 @@ public class UI_GuildLog : MonoBehaviour
 						for(int i=0; i<result.log.Length; i++)
 						{
 							List<int> _time = GlobalTools.GetMonthAndDay(result.log[i].log_time);
-							// This is the grouping key for a day. Because _time[0] and _time[1]
-							// are both multiplied by 100, different dates can collide. For
-							// example, (1, 2, 3) and (2, 1, 3) both give 303.
-							int _Date = _time[0]*100 + _time[1] * 100 + _time[2] ;
+							// This is the grouping key for a day. Each of _time[0], _time[1] and
+							// _time[2] takes its own decimal place range, so different dates
+							// give different keys.
+							int _Date = _time[0]*10000 + _time[1] * 100 + _time[2] ;
 							// A list is allocated for every entry, but it is only kept when this
 							// key is new.
 							List<NTM_GuildLogInfo> newlist = new List<NTM_GuildLogInfo>();
