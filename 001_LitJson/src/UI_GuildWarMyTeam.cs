@@ -158,7 +158,7 @@ public class UI_GuildWarMyTeam : MonoBehaviour
     {
         teamList.Sort(SortTeam);
 
-        int lastType = 0;
+        int lastType = teamList.Count > 0 ? teamList[0].TeamType : 0;
         int teamTypeCnt = 0;
 
         GameObject lastObj = m_TeamObj;
@@ -172,8 +172,7 @@ public class UI_GuildWarMyTeam : MonoBehaviour
             // then placed DeltaY2 below it.
             if (lastType != teamList[i].TeamType)
             {
-                // On the first change the template title gets the text for type 0 with a count of
-                // 0.
+                // The template title serves the first group, so a change always ends a real group.
                 titleObj.transform.Find("wd_lbl").GetComponent<UILabel>().text = string.Format(GameData.GetLocalText("UI_GuildWarMyTeam", "teamType" + lastType.ToString()), teamTypeCnt);
                 lastType = teamList[i].TeamType;
                 teamTypeCnt = 0;
@@ -187,8 +186,8 @@ public class UI_GuildWarMyTeam : MonoBehaviour
             }
 
             GameObject go2 = null;
-            // Row 0 reuses the template even if a new title was just cloned, so it stays at the
-            // template position and not below that title.
+            // Row 0 reuses the template row, which sits below the template title of the first
+            // group.
             if (i == 0)
             {
                 go2 = m_TeamObj;
@@ -204,8 +203,8 @@ public class UI_GuildWarMyTeam : MonoBehaviour
             lastObj = go2;
             go2.transform.Find("power_lbl").GetComponent<UILabel>().text = teamList[i].FightPower.ToString();
 
-            // All extra hero icons use this same offset from the first icon, so they overlap
-            // rather than line up one after another.
+            // Each extra hero icon is placed this offset times its index from the first icon, so
+            // they line up one after another.
             float offset = go2.transform.Find("pos").localPosition.x - go2.transform.Find("zhanlipingzu").localPosition.x;
             for (int j = 0; j < teamList[i].HeroList.Count; ++j)
             {
@@ -219,7 +218,7 @@ public class UI_GuildWarMyTeam : MonoBehaviour
                     icon = Instantiate(go2.transform.Find("zhanlipingzu").gameObject) as GameObject;
                     icon.transform.parent = go2.transform.Find("zhanlipingzu").parent;
                     icon.transform.localScale = new Vector3(1f, 1f, 1f);
-                    icon.transform.localPosition = go2.transform.Find("zhanlipingzu").localPosition + new Vector3(offset, 0, 0);
+                    icon.transform.localPosition = go2.transform.Find("zhanlipingzu").localPosition + new Vector3(offset * j, 0, 0);
                 }
 
                 NGuiHelper.ChangeIconByLookID(icon.transform.Find("touxiang_icon").GetComponent<UISprite>(), teamList[i].HeroList[j].IconID);
@@ -234,6 +233,10 @@ public class UI_GuildWarMyTeam : MonoBehaviour
             {
                 Dispatch(leader);
             };
+        }
+        if (teamList.Count > 0)
+        {
+            titleObj.transform.Find("wd_lbl").GetComponent<UILabel>().text = string.Format(GameData.GetLocalText("UI_GuildWarMyTeam", "teamType" + lastType.ToString()), teamTypeCnt);
         }
     }
     void Dispatch(int leaderid)
