@@ -67,13 +67,13 @@ public class UI_GuildWarSetTeam : MonoBehaviour
                 go = Instantiate(m_TeamObj) as GameObject;
                 go.transform.parent = m_TeamObj.transform.parent;
                 go.transform.localScale = new Vector3(1f, 1f, 1f);
-                // Every cloned row gets the same position, one deltaY from the template; rows are
-                // not stacked by index.
-                go.transform.localPosition = m_TeamObj.transform.localPosition + new Vector3(0, m_deltaY,0);
+                // Each cloned row is placed i deltaY steps from the template, so rows are
+                // stacked by index.
+                go.transform.localPosition = m_TeamObj.transform.localPosition + new Vector3(0, m_deltaY * i,0);
             }
             go.transform.Find("power_lbl").GetComponent<UILabel>().text = teamList[i].FightPower.ToString();
 
-            // As with the rows, every extra icon lands at the same single offset from the first.
+            // As with the rows, each extra icon is placed j offsets from the first.
             float offset = go.transform.Find("tb/pos").localPosition.x - go.transform.Find("tb/jiangli_icon").localPosition.x;
             for (int j = 0; j < teamList[i].HeroList.Count; ++j)
             {
@@ -87,7 +87,7 @@ public class UI_GuildWarSetTeam : MonoBehaviour
                     icon = Instantiate(go.transform.Find("tb/jiangli_icon").gameObject) as GameObject;
                     icon.transform.parent = go.transform.Find("tb/jiangli_icon").parent;
                     icon.transform.localScale = new Vector3(1f, 1f, 1f);
-                    icon.transform.localPosition = go.transform.Find("tb/jiangli_icon").localPosition + new Vector3(offset, 0, 0);
+                    icon.transform.localPosition = go.transform.Find("tb/jiangli_icon").localPosition + new Vector3(offset * j, 0, 0);
                 }
 
                 NGuiHelper.ChangeIconByLookID(icon.transform.Find("baoshi_icon").GetComponent<UISprite>(), teamList[i].HeroList[j].IconID);
