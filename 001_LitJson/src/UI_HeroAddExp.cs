@@ -622,7 +622,10 @@ public class UI_HeroAddExp : MonoBehaviour
             // past the delay at rate 7 gives (int)1.4 = 1, and BarAnim runs.
             int AddTimes = (int)((Time.realtimeSinceStartup - m_AddTime) * times);
             if (AddTimes > 0)
+            {
+                m_AddTime += 1.0f / times;
                 BarAnim(m_CurItemIndex);
+            }
         }
     }
 
@@ -636,10 +639,6 @@ public class UI_HeroAddExp : MonoBehaviour
     /// </summary>
     private void BarAnim(int index)
     {
-        // The scroll view is locked while feeding, and m_EatExpAim stops drags from being
-        // recognised. Both are released only in a successful server reply.
-        m_ScrollView.enabled = false;
-        m_EatExpAim = true;
         int count = ItemWrapper.GetItemCount(m_ItemId);
         if (count == 0)
         {
@@ -674,6 +673,10 @@ public class UI_HeroAddExp : MonoBehaviour
             }
             return;
         }
+        // The scroll view is locked while feeding, and m_EatExpAim stops drags from being
+        // recognised. Both are released only in a successful server reply.
+        m_ScrollView.enabled = false;
+        m_EatExpAim = true;
         // This counts potions used locally during this press. The total is sent in one request
         // when the press ends.
         m_AddExpCount++;
@@ -841,6 +844,7 @@ public class UI_HeroAddExp : MonoBehaviour
         // m_AddExpCount is the number of potions used in this press. The server applies them as
         // one batch.
         HttpCmd temp = HttpCmd.CmdEatExp(HeroIndex, m_ItemId, m_AddExpCount);
+        int itemIndex = m_CurItemIndex;
         StartCoroutine(HttpBase.SendMsg(temp, (HttpResult ret, string strJson) =>
         {
             Debug.Log("EatExp: " + strJson);
@@ -852,19 +856,18 @@ public class UI_HeroAddExp : MonoBehaviour
                     PlayerData.UpdateItemChange(nEat.ItemChange, strJson);
                     PlayerData.MaxPvEPower = HeroWrapper.PowerLimit;
 
-                    // The reply writes into m_CurItemIndex as it is when the reply arrives, not as
-                    // it was when the request was sent.
-                    m_HeroList[m_CurItemIndex] = HeroWrapper.GetHeroByIndex(HeroIndex);
-                    if (UIManager.UIExist<UI_Hero>() && UI_Hero.HeroID == m_HeroList[m_CurItemIndex].id)
+                    // The reply writes into the slot that was current when the request was sent.
+                    m_HeroList[itemIndex] = HeroWrapper.GetHeroByIndex(HeroIndex);
+                    if (UIManager.UIExist<UI_Hero>() && UI_Hero.HeroID == m_HeroList[itemIndex].id)
                     {
-                        UIManager.GetHero().SetHeroLvExpCombat(m_HeroList[m_CurItemIndex]);
+                        UIManager.GetHero().SetHeroLvExpCombat(m_HeroList[itemIndex]);
                     }
                     //弹出等级提升信息
                     if (m_HeroLvUpNum > 0)
                     {
                         List<string> destxt = HeroWrapper.GetHeroLevelUpDes(HeroIndex, m_HeroLvUpNum);
 
-                        UI_UpTips.CreateBuoyAim(m_ObjHeroList[m_CurItemIndex], destxt, null);
+                        UI_UpTips.CreateBuoyAim(m_ObjHeroList[itemIndex], destxt, null);
                         m_HeroLvUpNum = 0;
                         Tools.PlaySoundByObjPath("HeroLevelUp");
                     }
