@@ -447,9 +447,9 @@ public class UI_HeroBadgeInfo : MonoBehaviour {
 			attrAdd1.gameObject.SetActive (true);
 			attrNext1.gameObject.SetActive (true);
 			moreAttr.SetActive(true);
-			bool flag1 = badgeInfo.Property1 == 5 || badgeInfo.Property1 == 6 || badgeInfo.Property1 == 3 || 
-				badgeInfo.Property1 == 8 || badgeInfo.Property1 == 13 || badgeInfo.Property1 == 16 || badgeInfo.Property1 == 9 || badgeInfo.Property1 == 11
-					|| badgeInfo.Property1 == 12;
+			bool flag1 = badgeInfo.Property2 == 5 || badgeInfo.Property2 == 6 || badgeInfo.Property2 == 3 || 
+				badgeInfo.Property2 == 8 || badgeInfo.Property2 == 13 || badgeInfo.Property2 == 16 || badgeInfo.Property2 == 9 || badgeInfo.Property2 == 11
+					|| badgeInfo.Property2 == 12;
 			attr1.text = GameData.GetAttrIndexInfoByID (badgeInfo.Property2).Name + ":";
 			attrAdd1.text = flag1 ? (Mathf.Round (attrBefore [1] / 100f * 100) / 100).ToString () + "%" : ((int)attrBefore [1]).ToString ();
 			attrNext1.text = flag1 ? (Mathf.Round (attrAfter [1] / 100f * 100) / 100).ToString () + "%" : ((int)attrAfter [1]).ToString ();
@@ -696,6 +696,7 @@ public class UI_HeroBadgeInfo : MonoBehaviour {
 		}
 		tbl_HeroInfo heroInfo = HeroWrapper.FindHeroInfo (m_curHero.id);
 		//一个英雄可以有多个彷徨书
+		m_HeroUpanishads.Clear();
 		for(int i = 0 ; i < heroInfo.UpanishadsID.Length ; i++)
 		{
 			if(heroInfo.UpanishadsID[i] > 0)
