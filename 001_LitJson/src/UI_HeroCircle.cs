@@ -8,6 +8,8 @@ public class UI_HeroCircle : MonoBehaviour {
 	public GameObject m_BigObj;
 	public GameObject m_MidObj;
 	public GameObject m_SmallObj;
+
+	public bool m_IsClone = false;
 	
 	void Awake()
 	{
@@ -25,6 +27,7 @@ public class UI_HeroCircle : MonoBehaviour {
 		{
 			GameObject heroCircle = UIManager.GetHeroCircle(null).gameObject;
 			uiObj = Instantiate(heroCircle) as GameObject;
+			uiObj.GetComponent<UI_HeroCircle>().m_IsClone = true;
 			uiObj.transform.parent = parent.transform;
 			uiObj.transform.localPosition = new Vector3(0, 0, 0);
 		}
@@ -119,6 +122,10 @@ public class UI_HeroCircle : MonoBehaviour {
 	}
 	void OnDestroy()
 	{
+		if (m_IsClone)
+		{
+			return;
+		}
 		UIManager.RemoveDict<UI_HeroCircle>();
 		UICommon.ReleaseAssetFromDict(GetResName());
 	}
