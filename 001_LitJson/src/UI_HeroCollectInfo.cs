@@ -222,9 +222,8 @@ public class UI_HeroCollectInfo : MonoBehaviour {
             return;
         }
         s_HeroID = HeroID;
-        // Replaces the whole queue rather than appending, so entries still pending from an earlier
-        // hero are dropped.
-        s_NeedShowCollectInfos = NeedShowCollectInfos;
+        // Appends to the queue, so entries still pending from an earlier hero are kept.
+        s_NeedShowCollectInfos.AddRange(NeedShowCollectInfos);
         s_OpenFlag = true;
         UIManager.GetCoroutineHost().StartCoroutine(OpenUI());
     }
@@ -258,10 +257,8 @@ public class UI_HeroCollectInfo : MonoBehaviour {
         int unLockMedalCount = UI_HeroCollectMain.CalculateTagAddPro(info, hadHeroNum);
         m_LabTip.text = GetNextLvNeedHeroStr(info, hadHeroNum);
         int count = UI_HeroCollectMain.GetHeroStars(info);
-        // This path appends count * 0.005 without the * 100 that Init uses, so 12 stars print as
-        // 0.06%, and the format call receives only the star count.
-        m_LabStarTip.text = string.Format(GameData.GetLocalText("UI_HeroCollectInfo", "StarTip"), UI_HeroCollectMain.GetHeroStars(m_CollectInfo)) 
-            + (count * 0.005) + "%";
+        // Each star adds 0.005, shown as a percent: 12 stars give 0.06 * 100 = 6%.
+        m_LabStarTip.text = string.Format(GameData.GetLocalText("UI_HeroCollectInfo", "StarTip"), UI_HeroCollectMain.GetHeroStars(m_CollectInfo), (count * 0.005 * 100) + "%");
         m_LabCollectNum.text = hadHeroNum + "/" + maxHeroNum;
         NGuiHelper.ChangeIconByLookID(m_SprIcon, tag_info.LookID);
         m_LabName.text = tag_info.TagName;
