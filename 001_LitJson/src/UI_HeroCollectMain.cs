@@ -960,8 +960,8 @@ public class UI_HeroCollectMain : MonoBehaviour
 				result ++;
 			}
 		}
-		// The count in result is never used, so every caller gets 0 as the bonus.
-		return 0;
+		// The bonus is the number of Span thresholds that hadHeroNum reaches.
+		return result;
 	}
 	public static string GetProNameByIndex(int index)
 	{
