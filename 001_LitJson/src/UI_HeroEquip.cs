@@ -583,9 +583,13 @@ public partial class UI_HeroEquip : UnityEngine.MonoBehaviour
     {
         if (button == m_BtnAutoEquip)//一键强化
         {
+            if (m_Equips.Count == 0)
+            {
+                return;
+            }
             StartCoroutine(UICommon.LoadUIRes(UI_EquipPowerUp.GetResName(), delegate()
             {
-                // The enhance screen opens on the first equipment in m_Equips; this throws when
+                // The enhance screen opens on the first equipment in m_Equips; nothing opens when
                 // the hero has no equipment.
                 UI_EquipPowerUp.m_BtnIndex = 0;
                 UIManager.GetEquipPowerUP().initData(m_Equips[0].index);
