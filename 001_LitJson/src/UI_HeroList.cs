@@ -507,7 +507,7 @@ public class UI_HeroList : MonoBehaviour
     /// then lineup flag ascending (0 means in team), then combat, level and ID, all descending.
     /// </summary>
     private static int sortedFunc(HeroInfo item1, HeroInfo item2) {
-        if (item1.m_IsInSprite == 1)
+        if (item1.m_IsInSprite == 1 || item2.m_IsInSprite == 1)
         {
             if (item1.m_SpriteRatio < item2.m_SpriteRatio)
             {
@@ -717,6 +717,7 @@ public class UI_HeroList : MonoBehaviour
         else
         {
             m_TagLabel.gameObject.SetActive(false);
+            m_HeightY = 0;
             m_TagLabel2.transform.localPosition = m_TagLabel.transform.localPosition;
             nametaglbl.transform.localPosition = transform.Find("hero/items/ScrollView/name_bg2_FBarH").localPosition;
         }
