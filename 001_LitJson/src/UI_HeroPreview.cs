@@ -190,8 +190,8 @@ public class UI_HeroPreview : MonoBehaviour
         else if (obj == m_BtnLeft)
         {
             Debug.Log("m_BtnLeft");
-            // This screen's arrows are hidden at the ends of the list, so the index stays in range
-            // only while the current hero is in the list.
+            // This screen's arrows are hidden at the ends of the list, and the left one also when
+            // the current hero is not in the list, so the index stays in range.
             int newIndex = m_HeroIDs.IndexOf(m_HeroID) - 1;
             InitData(m_HeroIDs[newIndex], m_HeroIDs);
             // Keeps UI_Hero's selection in step with the hero now on screen.
@@ -269,7 +269,7 @@ public class UI_HeroPreview : MonoBehaviour
         if (m_HeroIDs != null)
         {
             int index = m_HeroIDs.IndexOf(m_HeroID);
-            if (index == 0)
+            if (index <= 0)
             {
                 m_BtnLeft.SetActive(false);
             }
