@@ -209,8 +209,8 @@ public class UI_HeroUpanishads : MonoBehaviour
 		};
 	}
     /// <summary>
-    /// Returns -1 whenever either entry has flag 123 set and 1 otherwise, so the order depends on
-    /// how List.Sort pairs its entries.
+    /// Orders claimable entries first, then claimed ones, then inactive ones; ties go by
+    /// UpanishadsID.
     /// </summary>
     private int SortUpanishads(tbl_BadgeUpanishadsInfo info1, tbl_BadgeUpanishadsInfo info2)
     {
@@ -220,15 +220,14 @@ public class UI_HeroUpanishads : MonoBehaviour
         bool hasUpanishads2 = PlayerData.GetFlagByKeyAndId(123, info2.UpanishadsID);
         bool isGetReward2 = PlayerData.GetFlagByKeyAndId(124, info2.UpanishadsID);
 
-        if ((hasUpanishads1 && !isGetReward1) || 
-			(hasUpanishads2 && !isGetReward2) ||
-			(hasUpanishads1 && isGetReward1) || 
-			(hasUpanishads2 && isGetReward2))
+        int rank1 = hasUpanishads1 ? (isGetReward1 ? 1 : 0) : 2;
+        int rank2 = hasUpanishads2 ? (isGetReward2 ? 1 : 0) : 2;
+        if (rank1 != rank2)
         {
-            return -1;
+            return rank1.CompareTo(rank2);
         }
 
-        return 1;
+        return info1.UpanishadsID.CompareTo(info2.UpanishadsID);
     }
 	/// <summary>
 	/// Scans badge sets from index 1 and returns the first whose badge types match info.BadgeType
