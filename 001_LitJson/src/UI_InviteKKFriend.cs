@@ -223,7 +223,7 @@ public class UI_InviteKKFriend : MonoBehaviour
 
             // Records the last pooled row: its data index and position are where the next recycled
             // row goes.
-            if (i == 5 || i == data.Count - 2)
+            if (i == 5 || i == data.Count - 1)
             {
                 m_KKDataIndex2 = i;
                 m_KKObj2Y = obj.transform.localPosition;
@@ -243,7 +243,7 @@ public class UI_InviteKKFriend : MonoBehaviour
             m_RewardObjList.Add(obj);
             setRewardObj(obj, i);
 
-            if (i == 4 || i == rewardData.Count - 2)
+            if (i == 4 || i == rewardData.Count - 1)
             {
                 m_RewardIndex2 = i;
                 m_RewardObj2Y = obj.transform.localPosition;
