@@ -131,10 +131,19 @@ public class UI_LimitTimeShop : MonoBehaviour
         uiData.ActionName = new List<string>();
         uiData.ActionName.Add("standTS");
 
-        // This callback runs asynchronously. It relies on this object still existing when the
-        // model finishes loading.
+        // This callback runs asynchronously. If this object is gone when the model finishes
+        // loading, the model is discarded.
         UICommon.CreateUI3DModel(new List<UICommon.UI3DData>() { uiData }, UIManager.GetCoroutineHost(), (GameObject obj) =>
         {
+            if (this == null)
+            {
+                if (obj != null)
+                {
+                    Destroy(obj);
+                }
+                return;
+            }
+
             UIManager.GrayShade(-1, this.gameObject, 0.01f);
             m_uiBg = UIManager.GetPubsBackground();
             m_uiBg.SetBgActive(true);
