@@ -17,6 +17,7 @@ public class UI_Loading : MonoBehaviour
     public bool Is3DLoading;
 
     private GameObject m_LoadingObj;
+    private RenderTexture m_RenderTexture;
 
     private UISprite m_SprBg;
     private UISprite m_SprBarFront;
@@ -41,6 +42,12 @@ public class UI_Loading : MonoBehaviour
         {
             GameObject.Destroy(m_LoadingObj);
             m_LoadingObj = null;
+        }
+        if (m_RenderTexture != null)
+        {
+            m_RenderTexture.Release();
+            GameObject.Destroy(m_RenderTexture);
+            m_RenderTexture = null;
         }
     }
 
@@ -108,6 +115,7 @@ public class UI_Loading : MonoBehaviour
             // The cutscene camera renders into this texture, which is then shown on the UI; it is
             // sized to the real screen, not the UI size.
             RenderTexture texture = new RenderTexture(Screen.width, Screen.height, 32, RenderTextureFormat.RGB565);
+            m_RenderTexture = texture;
             cmCutScene.targetTexture = texture;
             uiTexEcho.mainTexture = texture;
             // Set last so readers only see true once the backdrop is fully wired.
