@@ -115,13 +115,15 @@ public class UI_LoginPackage : MonoBehaviour {
                 index++;
             }
         }
-        // Only element 2 of each date list is compared, so it is treated as the day; the button
-        // shows only when today is neither the account creation day nor the event start day,
-        // otherwise the text label shows instead.
-        int crtTime = GlobalTools.GetMonthAndDay(PlayerData.CreateTime)[2];
-        int now = GlobalTools.GetNowMonthAndDay()[2];
-        int startTime = GlobalTools.GetMonthAndDay(m_Event.StartTime)[2];
-        if (crtTime != now && startTime != now)
+        // Elements 0 to 2 of each date list are compared together, so the whole date must match;
+        // the button shows only when today is neither the account creation day nor the event
+        // start day, otherwise the text label shows instead.
+        var crtTime = GlobalTools.GetMonthAndDay(PlayerData.CreateTime);
+        var now = GlobalTools.GetNowMonthAndDay();
+        var startTime = GlobalTools.GetMonthAndDay(m_Event.StartTime);
+        bool crtToday = crtTime[0] == now[0] && crtTime[1] == now[1] && crtTime[2] == now[2];
+        bool startToday = startTime[0] == now[0] && startTime[1] == now[1] && startTime[2] == now[2];
+        if (!crtToday && !startToday)
         {
             m_LabText.SetActive(false);
             m_Btn.transform.parent.gameObject.SetActive(true);

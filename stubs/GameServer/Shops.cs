@@ -417,12 +417,12 @@ public static class Shops
 		return Enumerable.Range(0, 6).Select(day => new J { ["Group"] = 0, ["Index"] = day, ["VipLv"] = 0, ["RewID"] = items.Count == 0 ? new int[0] : new[] { Tables.Int(items[day % items.Count], "ID") }, ["RewNum"] = items.Count == 0 ? new int[0] : new[] { Math.Max(1, day) } }).ToArray();
 	}
 
-	// the login gift bag (Rewards' eventaward of its index), taken once: its rewards, not on the day (of the month, as
+	// the login gift bag (Rewards' eventaward of its index), taken once: its rewards, not on the day (the date, as
 	// UI_LoginPackage compares them) that the player was made or the event began
 	public static J TakeGift(Req q)
 	{
 		J gift = Events().FirstOrDefault(e => (int)e["EventIndex"] == q.Int("index") && (int)e["EventID"] == LoginGift);
-		int Day(long ms) => DateTimeOffset.FromUnixTimeMilliseconds(ms).LocalDateTime.Day;
+		DateTime Day(long ms) => DateTimeOffset.FromUnixTimeMilliseconds(ms).LocalDateTime.Date;
 		if (gift == null || q.P.HasFlagSet(q.Int("index"), 0) || Day(Program.Now) == Day(q.P.CreateTime) || Day(Program.Now) == Day((long)gift["StartTime"]))
 			return Program.Err(1, "not reached");
 		q.P.FlagSet(q.Int("index"), 0);
