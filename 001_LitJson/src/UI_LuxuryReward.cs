@@ -583,6 +583,7 @@ public class UI_LuxuryReward : MonoBehaviour
     void SetSignAccumulation()
     {
         List<tbl_SignAccumulation> allInfo = GameData.GetAllSignAccumulation();
+        m_CurSignAccumulationInfo = null;
         for (int i = 0; i < allInfo.Count; i++)
         {
             if (PlayerData.GetFlagByKeyAndId(105, i) == false)
@@ -590,6 +591,11 @@ public class UI_LuxuryReward : MonoBehaviour
                 m_CurSignAccumulationInfo = allInfo[i];
                 break;
             }
+        }
+        if (m_CurSignAccumulationInfo == null)
+        {
+            transform.Find("libaomokuai").gameObject.SetActive(false);
+            return;
         }
         UILabel lb_curtimes = transform.Find("libaomokuai/cishu_lbl").GetComponent<UILabel>();
         // Shows total check-ins against the days required, for example "5/7". The grey button and
@@ -665,7 +671,13 @@ public class UI_LuxuryReward : MonoBehaviour
         NGuiHelper.ChangeIconBackground(sp_item_di, ID);
 
         sp_item.gameObject.AddComponent<BoxCollider>().size = new Vector3(sp_item.width, sp_item.height, 1);
-        UIEventListener.Get(sp_item.gameObject).onPress = OnPress;
+        UIEventListener.Get(sp_item.gameObject).onPress = (go, state) =>
+        {
+            if (state)
+                UI_PicTips.ShowSimpleTips(go, ID, num, PicTipsBgType.VerticalBottomRight, new Vector3(0, -30, 0));
+            else
+                UI_PicTips.OffAllTips();
+        };
     }
 
     void Start()
@@ -688,7 +700,6 @@ public class UI_LuxuryReward : MonoBehaviour
                 {
                     PlayerData.UpdateItemChange(ret_msg.ItemChange, strJson);
                     PlayerData.SetFlagByKeyAndId(105, index);
-                    SetSignAccumulation();
                     List<int> IDs = new List<int>();
                     List<int> Nums = new List<int>();
                     if (m_CurSignAccumulationInfo.Reward1[0] > 0)
@@ -708,6 +719,7 @@ public class UI_LuxuryReward : MonoBehaviour
                     }
                     UI_ConfirmDialog.RewardDialog(IDs, Nums,
                             GameData.GetLocalText("UI_PvPDailyReward", "GetReward"));
+                    SetSignAccumulation();
                 }
                 else
                 {
