@@ -1193,19 +1193,17 @@ public class UI_Mission : MonoBehaviour
         }
         for (int i = 0; i < Meilist.Count; i++)
         {
-            if (Meilist[i].m_State == QuestState.Finished)
+            if (Meilist[i].m_State == QuestState.Finished && !hasChainStep(missionInfos, Meilist[i], true))
             {
                 missionInfos.Add(Meilist[i]);
-                break;
             }
         }
         for (int i = 0; i < Meilist.Count; i++)
         {
             // State values 0 and 1 count as not yet finished.
-            if ((int)Meilist[i].m_State <= 1 && (int)Meilist[i].m_State >= 0)
+            if ((int)Meilist[i].m_State <= 1 && (int)Meilist[i].m_State >= 0 && !hasChainStep(missionInfos, Meilist[i], false))
             {
                 missionInfos.Add(Meilist[i]);
-                break;
             }
         }
         if (questType == 1)
@@ -1213,6 +1211,20 @@ public class UI_Mission : MonoBehaviour
             missionInfos.Sort(sortedFunc);
         }
         return missionInfos;
+    }
+
+    private bool hasChainStep(List<MissionInfo> list, MissionInfo step, bool finished)
+    {
+        for (int i = 0; i < list.Count; i++)
+        {
+            int state = (int)list[i].m_State;
+            bool match = finished ? list[i].m_State == QuestState.Finished : (state >= 0 && state <= 1);
+            if (list[i].m_MissionList == step.m_MissionList && match)
+            {
+                return true;
+            }
+        }
+        return false;
     }
 
     private int sortmissionlist(MissionInfo a, MissionInfo b)
