@@ -17,7 +17,7 @@ public class UI_MyTeams : MonoBehaviour {
 	/// Frees the assets listed by GetResName so the next open loads them again.
 	/// </summary>
 	private void OnDestroy() {
-		UIManager.RemoveDict<UI_ShoppingGuide> ();
+		UIManager.RemoveDict<UI_MyTeams> ();
 		UICommon.ReleaseAssetFromDict (GetResName ());
 	}
 
