@@ -60,12 +60,12 @@ public class UI_PVPBattleEnd : MonoBehaviour {
 					getRes = true;
 				}
 			}
+			getRes = true;
 			
 		}, 0, 6f, true));
 		
-		// The coroutine only finishes once a reply with rt == 0 has been stored; any other outcome
-		// leaves getRes false and this loop spins every frame, so a caller that yields on it waits
-		// indefinitely.
+		// The coroutine finishes once the reply callback has run; the result is stored only for a
+		// reply with rt == 0.
 		while(!getRes) {
 			yield return null;
 		}
@@ -558,6 +558,7 @@ public class UI_PVPBattleEnd : MonoBehaviour {
 		yield return new WaitForSeconds(0.5f);
 		GameObject spr = m_uiPlunder.transform.Find("touxiang/touxiang1").gameObject;
 		spr.SetActive(true);
+		spr.transform.Find("wanjiamingzi_wenzi").gameObject.SetActive(true);
 		spr.animation.Play();
 
 		yield return new WaitForSeconds(0.17f); 
