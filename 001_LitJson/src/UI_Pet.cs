@@ -858,6 +858,7 @@ public class UI_Pet : MonoBehaviour
                 }
                 else
                 {
+                    m_MakeHeroAim = false;
                     UnityEngine.Debug.Log(jo.err);
                 }
             }
