@@ -28,7 +28,7 @@ public class UI_PetNewSkill : MonoBehaviour
 
 	void OnDestroy ()
 	{
-		UIManager.RemoveDict<UI_WorldBoss> ();
+		UIManager.RemoveDict<UI_PetNewSkill> ();
 		UICommon.ReleaseAssetFromDict (GetResName ());
 	}
 
