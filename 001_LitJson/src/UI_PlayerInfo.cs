@@ -149,7 +149,7 @@ public class UI_PlayerInfo : MonoBehaviour
             {
                 // Raycasts hit only layer 0 (mask 1) within 100000 units. Only colliders whose
                 // name contains "campModel" start a hero close-up.
-                if (m_State == 1 || m_3DCamera == null)
+                if (m_State == 1 || m_3DCamera == null || m_Formation == null)
                 {
                     return;
                 }
