@@ -29,6 +29,7 @@ public class UI_PubsHero : MonoBehaviour
     private GameObject m_StarObj;//星星位置
     private GameObject m_RedStarObj;//红星位置
     private Vector3 m_StarOffset;//星间距
+    private List<GameObject> m_StarClones = new List<GameObject>();
     private UISprite m_money;
     private UISprite m_diam;
     private UISprite m_langmu;
@@ -440,11 +441,17 @@ public class UI_PubsHero : MonoBehaviour
     {
         // A starNum of 0 or less creates no stars. Each clone is placed i * m_StarOffset from the
         // template position.
+        foreach (GameObject oldStar in m_StarClones)
+        {
+            Destroy(oldStar);
+        }
+        m_StarClones.Clear();
         if (starNum <= 5)
         {
             for (int i = 0; i < starNum; i++)
             {
                 GameObject starClone = Instantiate(m_StarObj) as GameObject;
+                m_StarClones.Add(starClone);
                 starClone.transform.parent = m_StarObj.transform.parent;
                 starClone.transform.localScale = new Vector3(1, 1, 1);
                 starClone.transform.localPosition = m_StarObj.transform.localPosition + i * m_StarOffset;
@@ -466,6 +473,7 @@ public class UI_PubsHero : MonoBehaviour
                 {
                     starClone = Instantiate(m_StarObj) as GameObject;
                 }
+                m_StarClones.Add(starClone);
                 starClone.transform.parent = m_StarObj.transform.parent;
                 starClone.transform.localScale = new Vector3(1, 1, 1);
                 starClone.transform.localPosition = m_StarObj.transform.localPosition + i * m_StarOffset;
