@@ -868,7 +868,7 @@ public class UI_Pubs_New : MonoBehaviour
             // (fewer than 5 used and the timer below 0), or a 55007 voucher is held. The server
             // settles which of these is used.
             if (PlayerData.Coin >= GameConfig.drawCardPrice[0] || 
-                ((PlayerData.PubsInfo.FreeTimes <= 5 && m_BronzeFreeTime < 0) || ItemWrapper.GetItemCount(55007) > 0))
+                ((PlayerData.PubsInfo.FreeTimes < 5 && m_BronzeFreeTime < 0) || ItemWrapper.GetItemCount(55007) > 0))
             {
                 PickChest(0, 0);
             }
@@ -2276,8 +2276,7 @@ public class UI_Pubs_New : MonoBehaviour
     void PickChest(int type, int combo)
     {
         // m_AnimFlag blocks BtnClick and returnBack, and clickBg covers the screen. Both are
-        // cleared only in the final load callbacks, so a failed request or a non-zero rt leaves
-        // input blocked.
+        // cleared in the final load callbacks, or when the reply's rt is non-zero.
         m_AnimFlag = true;
         GameObject clickBg = NGuiHelper.CreateClickBg(gameObject);
         m_MoveFlag = false;
@@ -2458,6 +2457,9 @@ public class UI_Pubs_New : MonoBehaviour
                 else
                 {
                     Debug.Log(pubsChest.err);
+                    m_AnimFlag = false;
+                    Destroy(clickBg);
+                    m_MoveFlag = true;
                 }
             }
         }, 0, 6f));//PickChest END---------
@@ -2703,6 +2705,9 @@ public class UI_Pubs_New : MonoBehaviour
                         else
                         {
                             Debug.Log(pubsChest.err);
+                            m_AnimFlag = false;
+                            Destroy(clickBg);
+                            m_MoveFlag = true;
                         }
                     }
                 }, 0, 6f));//PickSoulBox END------
