@@ -195,7 +195,7 @@ public class UI_ReadMail : MonoBehaviour {
 												// however many of these paths run.
 												PlayerData.NewMailState--;
 										}
-										if(m_MailInfo.tbl_Info.Type == 1)
+										if(m_MailInfo.tbl_Info.Type == 0 || m_MailInfo.tbl_Info.Type == 1)
 										{//记录打开的抢夺战斗参数
 												PlayerData.SetPlunderParamInfo(m_MailInfo.PELVATIA_Info.Id, result.Param);
 										}
@@ -204,8 +204,8 @@ public class UI_ReadMail : MonoBehaviour {
 										// battle scene loads and before it is destroyed.
 										UIManager.AddLastUI<UI_ReadMail>();
 										// The parameters are read back from PlayerData, not from
-										// result.Param. On this path they were only stored there
-										// for type 1 mails.
+										// result.Param. On this path they were stored there just
+										// above for type 0 and type 1 mails.
 										m_ParamInfo = GameJson.ToObject<PELVATIA_MailPlunderParamInfo>(PlayerData.GetPlunderParamInfo(m_MailInfo.PELVATIA_Info.Id));
 										CampaignMain.Instance.SetInitialInfo(m_ParamInfo);
 										StageWrapper.LoadBattleScene("LV_Battle_siege",true);
