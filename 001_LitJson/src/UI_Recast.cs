@@ -140,10 +140,8 @@ public class UI_Recast : MonoBehaviour
             }
 
             GameObject zbObj;
-            // The template itself is reused only when the first slot is kept; if slot 0 is
-            // skipped, every shown item is a clone and the template stays in place with its old
-            // contents.
-            if(i == 0)
+            // The template itself is reused for the first shown item; every later item is a clone.
+            if(showIndex == 0)
             {
                 zbObj = refObj;
 
