@@ -37,7 +37,7 @@ public class UI_Recharge : MonoBehaviour
     //商品礼包数据缓存
     private List<GameObject> m_ObjShopGift = new List<GameObject>();
     private string PicPath = UI_ShoppingGuide.PicPath;
-    private int m_CurShopGiftIndex;
+    private int m_CurShopGiftIndex = -1;
     private static bool m_ReturnFlag = true;
     public static List<string> GetResName()
     {
