@@ -105,7 +105,7 @@ public class UI_RecommendUpanishads : MonoBehaviour
         }
 
         int itemIndex = 0;
-        // A set's length is its count of leading non-negative BadgeType entries; sets needing more
+        // A set's length is one past its last non-negative BadgeType entry; sets needing more
         // positions than are unlocked are skipped.
         for (int i = 0; i < m_BadgeUpanishadsInfos.Count; i++)
         {
@@ -114,9 +114,9 @@ public class UI_RecommendUpanishads : MonoBehaviour
             {
                 if (m_BadgeUpanishadsInfos[i].BadgeType[j] < 0)
                 {
-                    break;
+                    continue;
                 }
-                length++;
+                length = j + 1;
             }
             if (length > UnlockCount)
             {
