@@ -276,9 +276,9 @@ public class UI_Relationship : MonoBehaviour
 		   float delX = obj.transform.Find("touxiang_zu/tx_pos").localPosition.x - childobj.transform.localPosition.x;
 			for (int i = 0; i < relationArr.Count; ++i)
 			{
-				// This indexes info.HeroID while the loop runs over relationArr, which was
-				// reordered and filtered. The two can differ in position and in length.
-				if (info.HeroID[i] < 0) continue;
+				// This indexes relationArr, which was reordered and filtered, so positions match
+				// the icons being placed.
+				if (relationArr[i] < 0) continue;
 				NTM_Hero hero = HeroWrapper.GetHeroByID(relationArr[i]);
 				tbl_HeroInfo heroinfo = HeroWrapper.FindHeroInfo(relationArr[i]);
 				if (hero != null)
