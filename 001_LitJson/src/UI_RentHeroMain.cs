@@ -186,11 +186,12 @@ public class UI_RentHeroMain : MonoBehaviour
         ClearDic();
         m_ChangeBtnDic.Clear();
         m_ChangeRentHeroBtnDic.Clear();
-        // Removes every row that CreatItem cloned on an earlier refresh. Only objects named "1"
-        // match, so the template row and "pos" stay in place.
+        // Removes every row that CreatItem cloned on an earlier refresh, and the stars drawn into
+        // the template row. Only objects named "1" or "starobj" match, so the template row and
+        // "pos" stay in place.
         for (int j = 0; j < m_Goitem.transform.parent.GetComponentsInChildren<Transform>().Length; j++)
         {
-            if (m_Goitem.transform.parent.GetComponentsInChildren<Transform>()[j].name == "1")
+            if (m_Goitem.transform.parent.GetComponentsInChildren<Transform>()[j].name == "1" || m_Goitem.transform.parent.GetComponentsInChildren<Transform>()[j].name == "starobj")
             {
                 Destroy(m_Goitem.transform.parent.GetComponentsInChildren<Transform>()[j].gameObject);
             }
@@ -292,7 +293,10 @@ public class UI_RentHeroMain : MonoBehaviour
                     {
                         lab_CD.transform.parent.gameObject.SetActive(false);
                         GetObj.gameObject.SetActive(true);
-                        GoObj.gameObject.SetActive(true);
+                        if (m_RentHeroInfoList[i].lengend <= 0)
+                        {
+                            GoObj.gameObject.SetActive(true);
+                        }
                         s_HeroInfolist.Add(m_RentHeroInfoList[i]);
                     }
                     else
