@@ -281,11 +281,11 @@ public class UI_RobGold : MonoBehaviour
 							if (ret == HttpResult.Success)
 							{
 								PELVATIA_RobGoldTargetInfo targetInfo = GameJson.ToObject<PELVATIA_RobGoldTargetInfo>(strJson);
-								s_RobGoldInfo.Targets = targetInfo.Targets;
-								// Targets are replaced as soon as the reply parses. The map is
-								// redrawn and the reset is counted only when rt is 0.
-								if (s_RobGoldInfo.rt == 0)
+								// Targets are replaced, the map is redrawn and the reset is
+								// counted only when the reply's rt is 0.
+								if (targetInfo.rt == 0)
 								{
+									s_RobGoldInfo.Targets = targetInfo.Targets;
 									resetRobTarget();
 									PlayerData.AddVipCountByKey(104);
 								}
