@@ -96,7 +96,7 @@ public class UI_RobGoldCannonInfo : MonoBehaviour
         }
         transform.Find("jinduxinxi/teshuqingkuang").gameObject.SetActive(true);
 
-        skillnum = 4;
+        skillnum = 3;
 
         Color lightcolor = transform.Find("jinduxinxi/jindu20/jinduzhi_zu/jinduzhi_wenzi").GetComponent<UILabel>().color;
         // Hide any rows cloned by an earlier call before re-enabling only the skillnum rows below.
