@@ -174,7 +174,7 @@ public class UI_RobGoldFailure : MonoBehaviour
                 m_Block2.transform.Find("dyzl1_shuzi").GetComponent<UILabel>().text = (coin - thirdCoin - firstCoin).ToString();
                 m_Block2.transform.Find("dyzl2_shuzi").GetComponent<UILabel>().text = (jade - thirdJade - firstJade).ToString();
                 m_Block2.transform.Find("finishNum").GetComponent<UILabel>().text = 
-                    ((int)(((float)(jade - thirdJade - firstJade) / (float)fifthJade) * 100)).ToString() + "%";
+                    ((int)(((float)(coin - thirdCoin - firstCoin) / (float)fifthCoin) * 100)).ToString() + "%";
                 NGuiHelper.NGuiRebindFont(m_Block2.transform.Find("huode"), "Fonts/FZYHJT");
                 m_Block2.transform.Find("zzlp").GetComponent<UILabel>().text = GameData.GetLocalText("UI_RobGoldFailure", "TheTrophy3");
                 NGuiHelper.NGuiRebindFont(m_Block2.transform.Find("zzlp"), "Fonts/FZYHJT");
