@@ -547,9 +547,8 @@ public class UI_RobGoldFormation : MonoBehaviour
                 herobtn.name = HeroWrapper.Heros[i].id.ToString();
                 m_HeroBtnList.Add(herobtn);
                 m_HeroDict[HeroWrapper.Heros[i].id] = m_HeroBtnList.Count - 1;
-                // The new button is parented to this object here. The scroll view's grid is not
-                // involved at this point.
-                herobtn.transform.parent = gameObject.transform;
+                // The new button is parented beside the template inside the scroll view.
+                herobtn.transform.parent = init.transform.parent;
             }
             else
             {
@@ -599,8 +598,8 @@ public class UI_RobGoldFormation : MonoBehaviour
                     }
                     else
                     {
-                        // On a reused button these clones are created again each time, so calling
-                        // this more than once stacks extra stars under the same parent.
+                        // On a reused button the clone left in this slot by an earlier call is
+                        // removed before the new one is placed.
                         o = GameObject.Instantiate(init2) as GameObject;
 
                     }
@@ -615,6 +614,16 @@ public class UI_RobGoldFormation : MonoBehaviour
                     }
                 }
 
+                if (j > 0)
+                {
+                    Transform old = init2.transform.parent.Find("xingxing_clone" + j);
+                    if (old != null)
+                    {
+                        old.parent = null;
+                        Destroy(old.gameObject);
+                    }
+                    o.name = "xingxing_clone" + j;
+                }
                 o.transform.parent = init2.transform.parent;
                 o.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
                 o.transform.localPosition = init2.transform.localPosition + j * PosOffset2;
