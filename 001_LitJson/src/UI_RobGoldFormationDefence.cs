@@ -914,9 +914,9 @@ public partial class UI_RobGoldFormationDefence : UI_RobGoldFormation
                         Destroy(item);
                     }
                 }
-                // m_CurCannonID / 100 is the key passed to GetCannonById, the same division that
-                // SortCannon uses.
-                InitCannonObjInfo(m_CannonObjInfoList[i], HeroWrapper.GetCannonById(m_CurCannonID / 100), true);
+                // m_CurCannonID is the SiegeWeaponID, the same key createCannonObjInfo passes to
+                // GetCannonById.
+                InitCannonObjInfo(m_CannonObjInfoList[i], HeroWrapper.GetCannonById(m_CurCannonID), true);
             }
         }
     }
