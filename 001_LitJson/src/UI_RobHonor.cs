@@ -136,7 +136,7 @@ public class UI_RobHonor : MonoBehaviour
 					Transform TempTF = ItemClone.transform.parent;
 					TempTF.localPosition = TempTF.localPosition - new Vector3(0, (BeginPos + (i) * new Vector3(0, SpaceSize.y, 0) - (BeginPos + 4 * new Vector3(0, SpaceSize.y, 0)) ).y, 0);
 				}
-				else if(i >= titleList.Count - 4)
+				else if(i >= titleList.Count - 4 && titleList.Count > 8)
 				{
 					UIPanel uiPanel = ItemClone.transform.parent.GetComponent<UIPanel>();	
 					uiPanel.clipOffset = new Vector2(0, (BeginPos + (titleList.Count - 4) * new Vector3(0, SpaceSize.y, 0) - (BeginPos + 4 * new Vector3(0, SpaceSize.y, 0)) ).y);
