@@ -44,7 +44,14 @@ public class UI_ShareUtil
         UnityEngine.Object.Destroy(renderTex);
         UnityEngine.Object.Destroy(objCamera);
 
-        File.WriteAllBytes("aaa.png", mTexture.EncodeToPNG());
+        try
+        {
+            File.WriteAllBytes("aaa.png", mTexture.EncodeToPNG());
+        }
+        catch (Exception e)
+        {
+            Debug.LogWarning("Screenshot could not be saved: " + e.Message);
+        }
 
         if (callback != null)
         {
