@@ -1397,10 +1397,10 @@ public class UI_Shop : MonoBehaviour
 			Destroy(m_CurDialogObj);
 			m_CurDialogObj = null;
 		}
-		// Keeps asking for a line until it differs from the one shown, so the same line never
-		// plays twice in a row. The loop only ends if this dialog state has at least one other
-		// line.
-		while(true)
+		// Asks for a line that differs from the one shown, so the same line does not play twice
+		// in a row. After a limited number of tries the shown line is kept, so a dialog state
+		// with only one line still works.
+		for(int _try = 0; _try < 20; _try++)
 		{
 			string _dialogStr = ResWrapper.GetShopDialogDes(m_ShopType,dialogState);
 			if(!m_TalkDes.Equals(_dialogStr))
@@ -1654,7 +1654,7 @@ public class UI_Shop : MonoBehaviour
 				}
 				// Same rule as SetNpcDialog, using dialog state 1, which plays when the NPC is
 				// tapped.
-				while(true)
+				for(int _try = 0; _try < 20; _try++)
 				{
 					string _dialogStr = ResWrapper.GetShopDialogDes(m_ShopType,1);
 					if(!m_TalkDes.Equals(_dialogStr))
