@@ -181,9 +181,9 @@ public class UI_ShoppingGuide : MonoBehaviour
 				'|'
 			});
 			tbl_PackageControl packageBySpriteName = GameData.GetPackageBySpriteName(array[0]);
-			// This assumes every Desc has a level field and a known sprite, unlike
-			// CheckShoppingGuideValid, which guards both.
-			if (PlayerData.GetPlayerLv() >= int.Parse(array[2]))
+			// Entries without a level field or with an unknown sprite are skipped, as in
+			// CheckShoppingGuideValid.
+			if (array.Length >= 3 && packageBySpriteName != null && PlayerData.GetPlayerLv() >= int.Parse(array[2]))
 			{
 				if (packageBySpriteName.index == 0)
 				{
