@@ -135,6 +135,11 @@ public class UI_SkipEntrust : MonoBehaviour
 
 
 		UICommon.CreateUI3DModel(dataList,UIManager.GetCoroutineHost(),(GameObject obj)  => {
+			if(this == null)
+			{
+				GameObject.Destroy(obj);
+				return;
+			}
 			{
 				// The gray shade is added only once the model has loaded.
 				UIManager.GrayShade(-1,gameObject,0.7f);
