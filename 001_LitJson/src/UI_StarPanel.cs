@@ -61,12 +61,13 @@ public class UI_StarPanel : MonoBehaviour
         UIEventListener.Get(m_BtnBack).onClick = BtnClick;
         UIEventListener.Get(m_BtnActivate).onClick = BtnClick;
         // Holding the button sets m_ActivePress and starts the repeating unlock. The click handler
-        // skips its single unlock while this flag is set.
+        // skips its single unlock while this flag is set or after a hold has started repeating.
         UIEventListener.Get(m_BtnActivate).onPress = (_obj, state) =>
         {
             m_ActivePress = state;
             if (state)
             {
+                m_HoldRepeated = false;
                 StartCoroutine(ActiveStarAnim());
             }
         };
@@ -156,7 +157,7 @@ public class UI_StarPanel : MonoBehaviour
             }
             // A held press unlocks and reports through ActiveStarAnim. This branch only handles a
             // plain click, reported to the server as a count of 1.
-            if (!m_ActivePress)
+            if (!m_ActivePress && !m_HoldRepeated)
             {
                 if (GameData.checkStageStarNum(1))
                 {
@@ -209,6 +210,11 @@ public class UI_StarPanel : MonoBehaviour
     /// loop.
     /// </summary>
     private bool m_ActivePress;
+
+    /// <summary>
+    /// True once a hold has passed its initial delay, so the click that follows its release is skipped.
+    /// </summary>
+    private bool m_HoldRepeated;
 
     /// <summary>
     /// Shows the next tier (ActiveStar + 1) as the one to buy, and the totals for the current tier
@@ -568,6 +574,8 @@ public class UI_StarPanel : MonoBehaviour
         
         UIEventListener.Get(spritePlayer.gameObject).onClick = this.BtnClick;
         tbl_MorphInfo info = GameData.GetMorphInfoByIdAndRare(HeroWrapper.Player.id, HeroWrapper.Player.SuperClass);
+        if (info == null)
+            return;
         // The preview uses the MorphID for the current SuperClass, so the model matches the hero's
         // current transformation.
         CreatePlayerRole(spritePlayer.gameObject, info.MorphID);
@@ -647,6 +655,7 @@ public class UI_StarPanel : MonoBehaviour
     IEnumerator ActiveStarAnim()
     {
         yield return new WaitForSeconds(0.5f);
+        m_HoldRepeated = m_ActivePress;
         int count = 0;
         while (m_ActivePress)
         {
