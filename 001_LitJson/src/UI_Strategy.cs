@@ -213,8 +213,7 @@ public class UI_Strategy : MonoBehaviour {
             skillObjs.Add(skillItem);
         }
 
-		// Assumes at least one skill was added. If every id is -1, indexing the empty list throws.
-		skillDes = skillObjs[skillObjs.Count - 1].transform.Find("skill_des").GetComponent<UILabel>();
+		skillDes = (skillObjs.Count > 0 ? skillObjs[skillObjs.Count - 1] : skillObject).transform.Find("skill_des").GetComponent<UILabel>();
 		// The state section starts at least 100 below the last skill's text top, or the label's
 		// height plus 25 if that is larger.
 		float starOffset = Mathf.Min(-skillDes.height-25, -100);
@@ -254,7 +253,7 @@ public class UI_Strategy : MonoBehaviour {
         }
 
 		//故事
-		stateDes = stateObjs[stateObjs.Count - 1].transform.Find("state_des").GetComponent<UILabel>();
+		stateDes = (stateObjs.Count > 0 ? stateObjs[stateObjs.Count - 1] : stateObj).transform.Find("state_des").GetComponent<UILabel>();
 		stateDes.pivot = UIWidget.Pivot.Bottom;
 		m_StoryObj.transform.position = new Vector3(m_StoryObj.transform.position.x, stateDes.transform.position.y, 0f);
 		stateDes.pivot = UIWidget.Pivot.TopLeft;
