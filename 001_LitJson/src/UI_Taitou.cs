@@ -35,7 +35,10 @@ public class UI_Taitou : MonoBehaviour {
 		
 		// When a background already exists a copy is instantiated, so each banner owns its own
 		// background instead of re-parenting a shared one.
-		if (UIManager.UIExist<UI_PubsBackground>()) {
+		UI_PubsBackground[] copiedBg = transform.Find("taitou").GetComponentsInChildren<UI_PubsBackground>(true);
+		if (copiedBg.Length > 0) {
+			m_uiBg = copiedBg[0];
+		} else if (UIManager.UIExist<UI_PubsBackground>()) {
 			m_uiBg = Instantiate(UIManager.GetPubsBackground()) as UI_PubsBackground;
 		} else {
 			m_uiBg = UIManager.GetPubsBackground();
