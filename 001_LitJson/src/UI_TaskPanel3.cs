@@ -646,7 +646,7 @@ public class UI_TaskPanel3 : MonoBehaviour
                 if (QuestWrapper.FindQuestInfo(QuestWrapper.MainQuestID).NextID[0] == 99999)
                 {
                     Town_Manager.SceneCtrl.FinishTalk();
-                    StartCoroutine(UICommon.LoadUIRes(UI_ArenaRankUp.GetResName(), () =>
+                    UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(UI_ArenaRankUp.GetResName(), () =>
                     {
                         UI_ArenaRankUp panel = UIManager.GetArenaRankUp();
                         panel.MainQuestOver();
