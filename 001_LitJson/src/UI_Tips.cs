@@ -74,6 +74,7 @@ public class UI_Tips : MonoBehaviour {
 
 		// 放大、缩小的时候可以保证父物体在正确的位置
 		Vector3 parentPos = new Vector3(parent.transform.localPosition.x, parent.transform.localPosition.y, 0);
+		UIWidget.Pivot parentPivot = parent.GetComponent<UIWidget>().pivot;
 		
 		switch (dir) {
 		case TipsTriDir.BottomLeft:
@@ -114,9 +115,8 @@ public class UI_Tips : MonoBehaviour {
 		// temporary layout.
 		tips.setTips(pos, dir, des, maxW);
 
-        // Restores a Center pivot, not the pivot the widget had before, so widgets with other
-        // pivots come back with Center.
-        parent.GetComponent<UIWidget>().pivot = UIWidget.Pivot.Center;
+        // Restores the pivot the widget had before.
+        parent.GetComponent<UIWidget>().pivot = parentPivot;
 		parent.transform.localPosition = parentPos;
 	}
 	
