@@ -398,8 +398,8 @@ public class UI_UnionBattleMap : MonoBehaviour
                 if (pResult.rt == 0)
                 {
                     PlayerData.GuildInfo.ActiveValue = pResult.active_value;
-                    // The loop stops at the matching stage, so the new list holds only the entries
-                    // up to and including it.
+                    // The loop updates the matching stage and copies every entry into the new
+                    // list.
                     List<NTM_GetGuildStage> list = new List<NTM_GetGuildStage>();
                     for (int i = 0; i < UI_GuildBattle.s_StageStateList.Count; i++)
                     {
@@ -414,7 +414,7 @@ public class UI_UnionBattleMap : MonoBehaviour
                             UI_GuildBattle.s_StageStateList[i].hp_list = pResult.hp_list;
                             UI_GuildBattle.s_StageStateList[i].attack_count = pResult.attack_count;
 
-                            break;
+                            continue;
                         }
                     }
                     // Replaces the shared list with the copied list.
