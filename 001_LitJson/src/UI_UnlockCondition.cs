@@ -173,7 +173,7 @@ public class UI_UnlockCondition : MonoBehaviour
 
     void OnDestroy()
     {
-        UIManager.RemoveDict<UI_PubsHero>();
+        UIManager.RemoveDict<UI_UnlockCondition>();
 
         UICommon.ReleaseAssetFromDict(GetResName());
     }
