@@ -12,10 +12,11 @@ public class UI_UpTips : MonoBehaviour {
     GameObject m_Bg;
 
     /// <summary>
-    /// Static, so a second call before the first finishes replaces the callback; only the latest
-    /// one runs, and it may run twice.
+    /// Static hand-off of the latest callback; each sequence copies it when it starts.
     /// </summary>
     static System.Action m_Callback;
+
+    int m_RunningCount;
 	
 	void Awake () {
         UICommon.ScreenAutoFit(gameObject);
@@ -49,6 +50,7 @@ public class UI_UpTips : MonoBehaviour {
 
     static IEnumerator BuoyAim(GameObject parent, List<string> des)
     {
+        System.Action callback = m_Callback;
         GameObject curtain;
         if (GameObject.Find("UI Curtain") == null)
         {
@@ -62,6 +64,7 @@ public class UI_UpTips : MonoBehaviour {
         curtain.name = "UI Curtain";
 
         UI_UpTips tips = UIManager.GetUpTips();
+        tips.m_RunningCount++;
         tips.transform.parent = curtain.transform;
         tips.transform.position = parent.transform.position;
 
@@ -147,10 +150,13 @@ public class UI_UpTips : MonoBehaviour {
             Destroy(objs[i]);
         }
         
-        if (m_Callback != null)
-            m_Callback();
+        if (callback != null)
+            callback();
 
         // 销毁带有遮罩层的对象
-        UIManager.DestroyUpTips();
+        if (--tips.m_RunningCount <= 0)
+        {
+            UIManager.DestroyUpTips();
+        }
     }
 }
