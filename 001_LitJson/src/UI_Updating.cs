@@ -79,10 +79,13 @@ public class UI_Updating : MonoBehaviour {
                 NTM_UpdateInfo info = GameJson.ToObject<NTM_UpdateInfo>(strJson);
                 //判断是否需要强制用户去重新下载整包
                 string[] arr = VerCtrl.Version.Split('.');
-                float ver = 0;
-                if (float.TryParse(arr[0] + "." + arr[1], out ver))
+                string[] svrArr = info.Version.Split('.');
+                int major, minor, svrMajor, svrMinor = 0;
+                if (int.TryParse(arr[0], out major) && int.TryParse(arr[1], out minor) && int.TryParse(svrArr[0], out svrMajor))
                 {
-                    if(ver < float.Parse(info.Version))
+                    if (svrArr.Length > 1)
+                        int.TryParse(svrArr[1], out svrMinor);
+                    if(svrMajor > major || (svrMajor == major && svrMinor > minor))
                     {
                         UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(UI_ConfirmDialogModel1.GetResName(), () =>
                         {
