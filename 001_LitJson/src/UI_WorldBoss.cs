@@ -889,7 +889,7 @@ public class UI_WorldBoss : MonoBehaviour
         long diffTime = 0;
         if (s_WorldBossInfo != null)
         {
-            if (s_WorldBossInfo.BossInfo.OpenWeek >= curDay)
+            if (s_WorldBossInfo.BossInfo.OpenWeek > curDay || (s_WorldBossInfo.BossInfo.OpenWeek == curDay && CurTime[1] < s_WorldBossInfo.BossInfo.OpenTime[0]))
             {
                 // Milliseconds from today's midnight to the opening hour on the open weekday.
                 // Example: open day 5, today 3, opening hour 20 gives 2 days plus 20 hours.
@@ -897,14 +897,13 @@ public class UI_WorldBoss : MonoBehaviour
             }
             else
             {
-                // The open weekday has already passed this week, so 7 days are added to reach next
-                // week's opening.
+                // The open weekday, or today's opening hour, has already passed this week, so 7 days
+                // are added to reach next week's opening.
                 diffTime = ((s_WorldBossInfo.BossInfo.OpenWeek - curDay + 7) * 24 * 60 * 60 * 1000) + (s_WorldBossInfo.BossInfo.OpenTime[0] * 60 * 60 * 1000);
             }
             // Subtracting the time already elapsed today and adding the current time turns the
             // offset from midnight into an absolute timestamp in the same units as SystemTime. If
-            // today is the open day and the opening hour has passed, the offset is negative and
-            // Update opens the boss at once.
+            // today is the open day and the opening hour has passed, next week's opening is used.
             m_OpenTime = diffTime - (CurTime[1] * 60 * 60 + CurTime[2] * 60 + CurTime[3]) * 1000 + PlayerData.SystemTime;    
         }
         
