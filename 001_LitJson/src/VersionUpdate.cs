@@ -81,14 +81,17 @@ public class VersionUpdate
     public static bool CheckBigVersion(string rootVer)
     {
         string[] verInfo = VerCtrl.Version.Split('.');
-        float nowVer;
-        if (float.TryParse(verInfo[0] + "." + verInfo[1], out nowVer))
+        int nowMajor, nowMinor;
+        if (int.TryParse(verInfo[0], out nowMajor) && int.TryParse(verInfo[1], out nowMinor))
         {
             string root = rootVer.Replace("v", string.Empty);
             root = root.Split('_')[0];
 
             root = root.Replace("\r", string.Empty);
-            if (nowVer > float.Parse(root))
+            string[] rootInfo = root.Split('.');
+            int rootMajor = int.Parse(rootInfo[0]);
+            int rootMinor = rootInfo.Length > 1 ? int.Parse(rootInfo[1]) : 0;
+            if (nowMajor > rootMajor || (nowMajor == rootMajor && nowMinor > rootMinor))
             {
                 AssetBundleManage.ResetUpdateFolder();
                 return true;
@@ -391,6 +394,10 @@ public class VersionUpdate
             }
             else
             {
+                if (progress < www.progress)
+                {
+                    m_NetFlag = true;
+                }
                 progress = www.progress;
                 start = Time.realtimeSinceStartup;
 
