@@ -713,6 +713,7 @@ public class GameSetting
     public static string ABSavePath = string.Empty;                                    // ab包存储路径，默认为空
     private static ShadowTypeEnum m_ShadowType = ShadowTypeEnum.Simple;                 // 阴影类型
     private static GraphicsTypeEnum m_GraphicsType = GraphicsTypeEnum.Medium;           // 画质类型
+    private static float m_SavedShadowDistance = 0;
     public static Dictionary<string, string> m_StoreMap = new Dictionary<string, string>();		            // 游戏设置文件内容 (module-key =value)
     private static Dictionary<string, string> m_StoreMapCommon = new Dictionary<string, string>();
     // 仅存储跟渠道，账号无关的设置(module-key =value)
@@ -836,10 +837,11 @@ public class GameSetting
         // the device then forces simple shadows.
         SetValueCommon("Graphics", "Type", type.ToString(), saveFlag);
         m_GraphicsType = type;
+        if (QualitySettings.shadowDistance > 0)
+            m_SavedShadowDistance = QualitySettings.shadowDistance;
 
-        // Only High ever sets shadowDistance to anything but 0, and even then it is left as it
-        // was, so after a drop to Medium or Low a return to High on one of these GPUs keeps the
-        // distance at 0.
+        // Only High sets shadowDistance to anything but 0; it restores the last non-zero
+        // distance seen before shadows were turned off.
         if (m_GraphicsType == GraphicsTypeEnum.High)
         {
             m_ShadowType = ShadowTypeEnum.Hard;
@@ -848,6 +850,10 @@ public class GameSetting
             {
                 m_ShadowType = ShadowTypeEnum.Simple;          // iPad mini iPad4上面关闭阴影
                 QualitySettings.shadowDistance = 0;
+            }
+            else if (m_SavedShadowDistance > 0)
+            {
+                QualitySettings.shadowDistance = m_SavedShadowDistance;
             }
         }
         else if (m_GraphicsType == GraphicsTypeEnum.Medium)
