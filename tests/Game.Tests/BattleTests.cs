@@ -93,6 +93,17 @@ public class BattleRuleTests
 		Assert.Equal(30f, BattleMain.BattleMembers[6].GetValue(ObjectFields.OBJECT_FIELD_ATK));
 	}
 
+	// a creature's great skill (SkillType 2) with a cooldown after use, chosen again while that cooldown runs
+	[Fact]
+	public void ACreaturesGreatSkillIsChosenAgainOnItsCooldown()
+	{
+		Tables(Skills.TrimEnd(']') + ",{\"ID\": 29003, \"SkillType\": 2, \"TargetType\": 0, \"EffectTarget\": [1901], \"EffectTargetCondtion\": [0], \"AttackPhase\": [100]}]");
+		GameData.FindCharacterInfo(20902).Skill0 = new[] { 29003, 0, 100, 2 };
+		Sides(20901, 20902);
+		Assert.Equal(29003, BattleMain.BattleMembers[6].ChoiceSkill(2)[0].SkillID);
+		Assert.Equal(29003, BattleMain.BattleMembers[6].ChoiceSkill(2)[0].SkillID);
+	}
+
 	[Fact]
 	public void TheFightEndsWhenOneSideHasFallen()
 	{
