@@ -94,6 +94,16 @@ public class HeroRuleTests
 		Assert.Equal(20060, SkillWrapper.GetHeroSkills(10001)[0][0]);
 	}
 
+	// a bond on an equipment slot (fightteam_info Type 0 to 5) that the hero going into battle has left empty gives nothing
+	[Fact]
+	public void ABondOnAnEmptySlotGivesNothingInBattle()
+	{
+		Start(("hero_info", "[" + Hero + "]"), ("equip_info", "[" + Sword + "]"),
+			("fightteam_info", "[{\"ID\":100010,\"Type\":0,\"HeroID\":[10001],\"SetAttribute\":0,\"SetNum\":1000}]"));
+		BattleMember member = new BattleMember { RoleID = 10001, Level = 3, Star = 2, FoodRare = 2, Equips = new NTM_Equipment[6] };
+		Assert.Equal((int)(40 + 3 * 4 * (1.5f + 1)), new BattleHero(0, 10001, member, null).GetValue(ObjectFields.OBJECT_FIELD_ATK));
+	}
+
 	// a tag's medals as the server packs them: six bits a medal, four for the tiers bought, two for the tier worn
 	[Fact]
 	public void MedalsUnpackAsTheServerPacksThem()
