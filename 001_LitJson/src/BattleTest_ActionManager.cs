@@ -492,6 +492,11 @@ public class BattleTest_ActionManager : MonoBehaviour
             Animation anim = tf.animation;
 
             string animName = data.AnimName;
+            if (anim[animName] == null)
+            {
+                StartRelatedAction(actionData, actionStep, detailData, false);
+                break;
+            }
             float weight = anim[animName].weight;
             float timeElapsed = 0.0f;
             float timeLength = (float) data.AnimFadeOutLength;
