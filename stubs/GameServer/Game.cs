@@ -74,7 +74,7 @@ public static class Game
 					if (p.CurStage == TowerTop(p))
 						p.TowerTime = Program.Now;
 				}
-				s_Replays[p.CurStage] = new J { ["Attacker"] = TargetInfo(p, p.Lineup, p.Leader), ["AttackerName"] = p.Name, ["AttackerID"] = p.Pid, ["GoblinRound"] = 0, ["StageID"] = p.CurStage, ["Time"] = Program.Now, ["Star"] = stars, ["Supers"] = new object[0] };
+				s_Replays[p.CurStage] = new J { ["Attacker"] = TargetInfo(p, p.Lineup, p.Leader), ["AttackerName"] = p.Name, ["AttackerID"] = p.Pid, ["GoblinRound"] = -1, ["StageID"] = p.CurStage, ["Time"] = Program.Now, ["Star"] = stars, ["Supers"] = new object[0] };
 				// the stage's best combo (the client's maxcombo of a won fight; a story battle sends -1) and who holds it
 				newCombo = q.Int("maxcombo") > s_Combos.GetValueOrDefault(p.CurStage).Combo;
 				if (newCombo)
