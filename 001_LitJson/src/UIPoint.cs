@@ -1127,7 +1127,7 @@ public class UIPoint
 				} else {
 					for (int k = 0; k < PlayerData.Team.Count; k++) {
 						// Team entries of 0 or less are empty slots and are skipped.
-						if (PlayerData.Team[k] > 0 && HeroWrapper.IsHeroRareUp(HeroWrapper.GetHeroByIndex(PlayerData.Team[k]).id)) {
+						if (PlayerData.Team[k] > 0 && HeroWrapper.GetHeroByIndex(PlayerData.Team[k]) != null && HeroWrapper.IsHeroRareUp(HeroWrapper.GetHeroByIndex(PlayerData.Team[k]).id)) {
 							return true;
 						}
 					}
