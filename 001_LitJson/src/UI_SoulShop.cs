@@ -118,6 +118,7 @@ public class UI_SoulShop : MonoBehaviour
 		{
 			GameObject child = UIManager.GetHeroCircle().gameObject;
 			m_HeroCircle = GameObject.Instantiate(child) as GameObject;
+			m_HeroCircle.GetComponent<UI_HeroCircle>().m_IsClone = true;
 			m_HeroCircle.transform.parent = transform.Find("info1/xiaoyuan");
 			m_HeroCircle.transform.localPosition = new Vector3(0,0,0);
 		}
