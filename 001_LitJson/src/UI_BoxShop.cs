@@ -49,7 +49,7 @@ public class UI_BoxShop : MonoBehaviour
 
 	private void OnDestroy()
 	{
-		UIManager.RemoveDict<UI_ShoppingGuide>();
+		UIManager.RemoveDict<UI_BoxShop>();
 		UICommon.ReleaseAssetFromDict(UI_BoxShop.GetResName());
 	}
 
