@@ -63,11 +63,11 @@ public class UI_TaskPanel1 : MonoBehaviour {
             };
     }
     /// <summary>
-    /// On teardown, the pathfinding entry is dropped from the UI dictionary and this panel's asset
-    /// bundle is released.
+    /// On teardown, this panel's entry is dropped from the UI dictionary and its asset bundle is
+    /// released.
     /// </summary>
     private void OnDestroy() {
-        UIManager.RemoveDict<UI_PathFinding>();
+        UIManager.RemoveDict<UI_TaskPanel1>();
         UICommon.ReleaseAssetFromDict(GetResName());
     }
     private void Awake() {
