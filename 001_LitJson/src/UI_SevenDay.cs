@@ -55,9 +55,8 @@ public class UI_SevenDay : MonoBehaviour
 			m_CurtainItem = null;
 		}
 
-		// Removes the entry for UI_ComboSkillSet from the UI dictionary when this screen is
-		// destroyed.
-		UIManager.RemoveDict<UI_ComboSkillSet>();	
+		// Removes this screen's entry from the UI dictionary when it is destroyed.
+		UIManager.RemoveDict<UI_SevenDay>();	
 
 		// Releases the bundles listed by GetResName when the screen goes away.
 		UICommon.ReleaseAssetFromDict(GetResName());
