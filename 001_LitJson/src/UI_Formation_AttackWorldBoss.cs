@@ -552,9 +552,8 @@ public class UI_Formation_AttackWorldBoss : UI_Formation_Hero
         {
             UnityEngine.Object.Destroy(this.m_SkipComboSkillPanel.gameObject);
         }
-        // Removes the entry registered as UI_Formation_ArenaDef, then releases the assets listed
-        // by GetResName.
-        UIManager.RemoveDict<UI_Formation_ArenaDef>();
+        // Removes this screen's entry, then releases the assets listed by GetResName.
+        UIManager.RemoveDict<UI_Formation_AttackWorldBoss>();
         UICommon.ReleaseAssetFromDict(GetResName());
     }
 
