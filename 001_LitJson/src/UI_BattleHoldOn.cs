@@ -17,9 +17,9 @@ public class UI_BattleHoldOn : MonoBehaviour
 
 	private void OnDestroy()
 	{
-		// Releases the hero-morph UI listed in GetResName along with this screen's assets, so both
+		// Releases the hero-morph asset listed in GetResName along with this screen's, so both
 		// are freed together.
-		UIManager.RemoveDict<UI_HeroMorph>();
+		UIManager.RemoveDict<UI_BattleHoldOn>();
 		UICommon.ReleaseAssetFromDict(UI_BattleHoldOn.GetResName());
 	}
 
