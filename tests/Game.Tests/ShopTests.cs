@@ -217,6 +217,8 @@ public class ShopJobTests
 		{
 			Assert.DoesNotContain("UI_EquipLvUpAim", Run("wait 2"));
 			Assert.Equal((before, diamonds, used), (PlayerData.Coin, PlayerData.Diamond, PlayerData.GetVipCountByKey(8)));
+			// refused, the exchange still takes a touch: a second one is sent, and refused the same (the server's code shown)
+			Assert.Contains("tishiyu  \"/game/shop/buyitem: ", GameHarness.Run("click UI Root/UI_GoldStone/stone/stone_btn", "wait 0.5", "tree"));
 		}
 		else
 			NoDiamonds();
