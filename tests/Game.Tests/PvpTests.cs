@@ -477,12 +477,23 @@ public class PvpTests
 			// the fight leaves the player down for ten minutes (a ghost in the lair): the revive's price (3 diamonds a minute
 			// begun) paid, the fight button back
 			Assert.Contains("Player  [button]\n    Ghost", GameHarness.WaitFor("Ghost  [button]"));
+			// the ghost runs faster than the player's run (its speed set to 11 against the run's 8), at the run's again revived
+			float RunSpeed()
+			{
+				UnityEngine.NavMeshAgent agent = Town_Manager.PlayerCtrl.GetComponent<UnityEngine.NavMeshAgent>();
+				agent.SetDestination(agent.transform.position + UnityEngine.Vector3.right * 10f);
+				UnityEngine.FrameLoop.RunFrame(0.001f);
+				agent.SetDestination(agent.transform.position);
+				return agent.speed;
+			}
+			Assert.Equal(11f * Town_SceneCtrl.SCENE_SCALE, RunSpeed());
 			Assert.Contains("1350  \"30\"", lair);
 			int diamonds = PlayerData.Diamond;
 			string up = GameHarness.Run("click UI Root/UI_WorldBoss/fuhuo_bouttom/fuhuo_zu/fuhuo", "wait 2", "tree");
 			Assert.Equal(diamonds - 30, PlayerData.Diamond);
 			Assert.Contains("chuji", up);
 			Assert.DoesNotContain("fuhuo_zu", up);
+			Assert.Equal(8f * Town_SceneCtrl.SCENE_SCALE, RunSpeed());
 			// the rewards by damage: today's page (the next tier's damage and rows), the week's; closed
 			int today = (int)GlobalTools.GetDayOfWeek(PlayerData.SystemTime);
 			tbl_WorldBossDailyReward day = GameDataBase.GetData<tbl_WorldBossDailyReward>().Find(r => r.Weekday == today && r.Damage > damage);
