@@ -232,6 +232,17 @@ public class HeroJobTests
 		Back();
 	}
 
+	// the called Priest's strategy (his row lists no skills and no states): his story
+	[Fact]
+	public void C_StrategyOfThePriestShowsHisStory()
+	{
+		Home("1401");
+		Run("click " + List + "hero/items/ScrollView/10002", "wait 1");
+		Assert.Contains("story_des  \"" + HeroWrapper.GetHeroStrategyInfoByID(10002).Story + "\"", Run("click " + Page + "back/strategy/strategy_btn", "wait 1"));
+		Run("click UI Root/UI_Strategy/back", "wait 1");
+		Back();
+	}
+
 	// a skill wants a hero level above its own, then rises for a skill point and its gold
 	[Fact]
 	public void D_SkillRisesForAPointAndGold()
