@@ -19,6 +19,8 @@ namespace UnityEngine
 		internal MonoBehaviour m_Owner;
 		internal string m_MethodName;
 		internal bool m_Done;
+		// ended by an exception: as in Unity, a coroutine that waits on it (yield return StartCoroutine(...)) is never resumed
+		bool m_Failed;
 		readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
 		// what the routine waits for: the frame after m_Frame, a time, the end of the frame, an operation or another coroutine
 		int m_Frame;
@@ -51,7 +53,7 @@ namespace UnityEngine
 				IEnumerator top = m_Stack.Peek();
 				bool more;
 				try { more = top.MoveNext(); }
-				catch (Exception e) { Debug.LogException(e); m_Done = true; break; }
+				catch (Exception e) { Debug.LogException(e); m_Done = m_Failed = true; break; }
 				if (m_Owner.m_Destroyed || m_Done) { m_Done = true; break; }
 				if (!more)
 				{
@@ -64,7 +66,7 @@ namespace UnityEngine
 				switch (y)
 				{
 					case IEnumerator inner: m_Stack.Push(inner); continue;
-					case Coroutine other: if (other.m_Done) continue; m_Frame = int.MinValue; m_Until2 = () => other.m_Done; break;
+					case Coroutine other: if (other.m_Done && !other.m_Failed) continue; m_Frame = int.MinValue; m_Until2 = () => other.m_Done && !other.m_Failed; break;
 					case WaitForSeconds w: m_Until = Time.time + w.m_Seconds; break;
 					case WaitForEndOfFrame _: m_EndOfFrame = true; break;
 					case WWW www: if (www.isDone) continue; m_Frame = int.MinValue; m_Until2 = () => www.isDone; break;
