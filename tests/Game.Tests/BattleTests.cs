@@ -200,7 +200,7 @@ public class CampaignTests
 	}
 
 	// the world map from the main screen, the forest road's stages, stage 1-1 with the formation (the leader set on the
-	// first place), the fight to the win screen with its stars and gold, the first star chest, then a sweep of 1-1
+	// first place), the fight to the win screen with its stars and gold, its replay, the first star chest, then a sweep of 1-1
 	[Fact]
 	public void FirstStageIsFoughtWonSweptAndItsStarChestTaken()
 	{
@@ -218,6 +218,11 @@ public class CampaignTests
 		string win = GameHarness.WaitFor("zhizuoyici", 300);
 		Assert.Contains("dian2", win);
 		Assert.Contains("goldNum  \"+120\"", win);
+		// the win's replay: the fight played again from the stage's record (no special skills kept in it) through its waves
+		// to a win of its own, which gives no gold
+		GameHarness.Run("click UI Root/UI_BattleWin/huifang/huifang");
+		GameHarness.WaitFor("goldNum  \"+0\"", 300);
+		Assert.Contains("goldNum  \"+0\"", GameHarness.WaitFor("zhizuoyici"));
 
 		GameHarness.Run("click UI Root/UI_BattleWin/jixumaoxian/zhizuoyici");
 		Assert.Contains("\"X3\"", GameHarness.WaitFor("xingshu"));
