@@ -182,8 +182,15 @@ public class ItemTests
 		Assert.Equal(0, PlayerData.PetLineup[0]);
 		Assert.Equal(power, HeroWrapper.GetTeamCombatPower(false));
 
-		// a new name for its 100 diamonds
+		// the change pressed before a name is typed: the field's prompt is not taken for one (the client's message), nothing paid
 		int diamonds = PlayerData.Diamond;
+		string name = HeroWrapper.GetPetByID(40001).Name;
+		Assert.Contains(Text("UI_ChangeSkillName", "NeedNewName"), Run("click UI Root/UI_PetDetail/info/pet/changename/changename_btn", "wait 1",
+			"click UI Root/UI_ChangeSkillName/changename/changename_btn/search_btn", "wait 1"));
+		Assert.Equal((diamonds, name), (PlayerData.Diamond, HeroWrapper.GetPetByID(40001).Name));
+		Run("click UI Root/UI_ChangeSkillName/changename/back");
+
+		// a new name for its 100 diamonds
 		Run("click UI Root/UI_PetDetail/info/pet/changename/changename_btn", "wait 1", "input UI Root/UI_ChangeSkillName/changename/changename_dialog/name_edit Sly",
 			"click UI Root/UI_ChangeSkillName/changename/changename_btn/search_btn");
 		Until(() => PlayerData.Diamond == diamonds - 100);
