@@ -295,6 +295,10 @@ public class SocialTests
 		Assert.Equal((diamond - price, badges + 1), (PlayerData.Diamond, PlayerData.Badges.Count));
 		Assert.Contains("qianghauhou  \"" + GameData.GetBadgeInfoByID(PlayerData.Badges[badges].id).Name + "\"", made);
 		Assert.Contains("zhizuoshici", GameHarness.Run("click " + Coat + "grayObj", "wait 2", "tree"));
+		// the ten at once offered after it, none of them free: ten times the next maker's price
+		string ten = GameHarness.Run("click " + Coat + "yijianzhizuo/zhizuoshici/zhizuoshici", "wait 2", "tree");
+		Assert.Contains(string.Format(GameData.GetLocalText("UI_CoatOfArm", "Des"), GameData.GetBadgeNpcInfoByID(PlayerData.NextBodgeNPC + 1).Cost[1] * 10), ten);
+		GameHarness.Run("click UI Curtain/UI_ConfirmDialogModel3/cancel_btn/cancel", "wait 1");
 		GameHarness.Run("click " + Coat + "fanhui/liaolifanhui", "wait 2", "click UI Root/UI_HeroBadgeInfo/fanhui/liaolifanhui", "wait 2", "click UI Root/UI_BadgeHeros/back", "wait 2");
 		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
 	}
