@@ -154,6 +154,8 @@ public class PvpTests
 		Assert.Contains("shuzhi  \"+" + take + "\"\n          shuxing  \"" + GameData.GetLocalText("UI_PVPBattleEnd", "Coin") + "\"", end);
 		Assert.Contains("shuzhi  \"+1\"", end);
 		Assert.Contains("shuzhi  \"+" + jade + "\"\n          shuxing  \"" + GameData.GetLocalText("UI_PVPBattleEnd", "Gem") + "\"", end);
+		// the leader's head shown again after its reveal, with the player's name under it
+		Assert.Contains("wanjiamingzi_wenzi  \"" + PlayerData.NickName + "\"", end);
 		GameHarness.Run("click UI Root/UI_PVPBattleEnd/jixumaoxian/zhizuoyici");
 		// the island's drift bottle, when one was there: the first tap hands it out (its dialog, closed), a second leaves
 		if (bottle > 0)
