@@ -408,6 +408,9 @@ public class PvpTests
 		string page = GameHarness.WaitFor("yanjiu_but");
 		Assert.Contains("xuetiao2_wenzi  \"" + ballista.level * 20 + "%\"", page);
 		Assert.Contains("xiaohao_shuzi1  \"x" + ballista.Star * (ballista.level + 1) + "\"", page);
+		// its steps' bonuses: the three of its skills, no fourth row copied from the first
+		Assert.Contains("jinduzhi_zu2", page);
+		Assert.DoesNotContain("jinduzhi_zu3", page);
 		GameHarness.Run("click " + Info + "yanjiu_but/anniu", "wait 1");
 		Assert.Contains("\"" + string.Format(GameData.GetLocalText("UI_RobGoldCannonInfo", "LackItem2"), GameData.GetLocalText("UI_RobGoldCannonInfo", "LevelUp"), "Ballista parts") + "\"", GameHarness.Run("tree"));
 		Assert.Equal(ballista.level, HeroWrapper.GetCannonById(80001).level);
