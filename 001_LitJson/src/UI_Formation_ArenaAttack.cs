@@ -373,6 +373,7 @@ public class UI_Formation_ArenaAttack : UI_Formation_AttackRobGold
 		List<int> tempHero = HeroWrapper.GetHeroTeamID();
 
 		int id = tempHero[index];
+		bool wasLeader = id == HeroWrapper.GetHeroByIndex(PlayerData.TeamLeader).id;
 		if (id > 0)
 		{
 			// 武将下阵，技能引导下阵
@@ -399,7 +400,7 @@ public class UI_Formation_ArenaAttack : UI_Formation_AttackRobGold
 
 
 		// The new hero becomes leader when it replaces the leader or when no leader is set.
-		if (id == HeroWrapper.GetHeroByIndex(PlayerData.TeamLeader).id || PlayerData.TeamLeader == 0)
+		if (wasLeader || PlayerData.TeamLeader == 0)
 		{
 			refreshTeamLeader(m_CurHeroId); 
 		}
