@@ -533,6 +533,7 @@ public class UI_ExpeditionAtk : UI_Formation_AttackRobGold
 		}
 
 
+		bool wasLeader = 0 != PlayerData.TeamLeader && changeHeroId == HeroWrapper.GetHeroByIndex(PlayerData.TeamLeader).id && m_CurHeroId < 80000;
 		if (changeHeroId > 0)
 		{
 			// Removes the occupant first. This can fail, for example when removing it would leave
@@ -571,7 +572,7 @@ public class UI_ExpeditionAtk : UI_Formation_AttackRobGold
 		team[index] = m_CurHeroId;
 		m_ExpeditionHero.SetHeroOnOrOff(m_CurHeroId, true);
 		// The new unit becomes leader when there is no leader or when it replaced the leader.
-		if (0 == PlayerData.TeamLeader || changeHeroId == HeroWrapper.GetHeroByIndex(PlayerData.TeamLeader).id)
+		if (0 == PlayerData.TeamLeader || wasLeader)
 		{
 			refreshTeamLeader(m_CurHeroId);
 		}
