@@ -586,6 +586,7 @@ public class UI_Formation_AttackRobGold : UI_Formation
         List<int> heroIDList = PlayerData.RobGoldAttackTeam;
 
         int oldID = heroIDList[index];
+        bool wasLeader = oldID == PlayerData.RobGoldAttackTeamLeader;
         if (oldID > 0)
         {
 			if(!HeroOffFormation(oldID))
@@ -607,7 +608,7 @@ public class UI_Formation_AttackRobGold : UI_Formation
         heroIDList[index] = m_CurHeroId;
         m_RobGold.SetHeroOnOrOff(m_CurHeroId, true);
 
-        if (oldID == PlayerData.RobGoldAttackTeamLeader || 0 == PlayerData.RobGoldAttackTeamLeader)
+        if (wasLeader || 0 == PlayerData.RobGoldAttackTeamLeader)
         {
             refreshTeamLeader(m_CurHeroId);
         }
