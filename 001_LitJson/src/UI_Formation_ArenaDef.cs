@@ -144,6 +144,7 @@ public class UI_Formation_ArenaDef : UI_Formation_Hero
         // placement is dropped.
         List<int> dest = PlayerData.ArenaDefTeam;
         int orgId = dest[index];
+        bool wasLeader = orgId == PlayerData.ArenaDefTeamLeader;
         if (orgId > 0)
         {
             if (!HeroOffFormation(orgId))
@@ -173,7 +174,7 @@ public class UI_Formation_ArenaDef : UI_Formation_Hero
 
         // The new hero becomes leader when it replaces the current leader, or when no leader was
         // set yet (leader 0).
-        if (orgId == PlayerData.ArenaDefTeamLeader || PlayerData.ArenaDefTeamLeader == 0)
+        if (wasLeader || PlayerData.ArenaDefTeamLeader == 0)
         {
             refreshTeamLeader(m_CurHeroId);
         }
