@@ -199,6 +199,7 @@ public class UI_Formation_HeroList : UI_Formation_Hero
                 return;
             }
         }
+        bool wasLeader = oldID == HeroWrapper.GetTeamLeaderID();
         // HeroOffFormation also re-picks the leader if the leaving hero led, which is why it must
         // run before the new ID is written.
         if ((oldID > 0 && !HeroOffFormation(oldID)))
@@ -224,7 +225,7 @@ public class UI_Formation_HeroList : UI_Formation_Hero
             m_HeroPanel.SetHeroOnOrOff(m_CurHeroId, true);
         }
         // 如果可编辑模型为队长并且新上阵的英雄编号不为空则刷新队长选中状态
-        if (oldID == HeroWrapper.GetTeamLeaderID() || HeroWrapper.GetTeamLeaderID() == 0)
+        if (wasLeader || HeroWrapper.GetTeamLeaderID() == 0)
         {
             refreshTeamLeader(m_CurHeroId);
         }
