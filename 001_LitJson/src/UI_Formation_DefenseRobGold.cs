@@ -711,6 +711,8 @@ public class UI_Formation_DefenseRobGold : UI_Formation
         // An occupied slot is cleared first; if removing the current member is refused, the new
         // one is not placed.
         int lastHeroId = defPvpGoldTeam[index];
+        bool wasLeader = PlayerData.RobGoldDefenseTeamLeader != null && PlayerData.RobGoldDefenseTeamLeader.Count > (int)m_State
+            && lastHeroId == PlayerData.RobGoldDefenseTeamLeader[(int)m_State] && m_CurHeroId < 80000;
         if (lastHeroId > 0)
         {
             GameObject oldPanel = m_RobGold.GetObjPanelByIndex(index);
@@ -742,7 +744,7 @@ public class UI_Formation_DefenseRobGold : UI_Formation
         if (PlayerData.RobGoldDefenseTeamLeader == null
             || PlayerData.RobGoldDefenseTeamLeader.Count <= (int)m_State
             || PlayerData.RobGoldDefenseTeamLeader[(int)m_State] <= 0
-            || lastHeroId == PlayerData.RobGoldDefenseTeamLeader[(int)m_State])
+            || wasLeader)
         {
             refreshTeamLeader(m_CurHeroId);
         }
