@@ -422,6 +422,7 @@ public class UI_Formation_Mercenary : UI_Formation_AttackRobGold
     {
         List<int> teamId = HeroWrapper.GetHeroTeamID();
         int oldheroid = teamId[index];
+        bool wasLeader = oldheroid == HeroWrapper.GetHeroByIndex(PlayerData.TeamLeader).id;
         // Whoever holds the slot is taken off first; if that removal is refused, for example for
         // the hero of index 1, the new hero is not placed.
         if (oldheroid > 0)
@@ -446,7 +447,7 @@ public class UI_Formation_Mercenary : UI_Formation_AttackRobGold
 
         // The new hero becomes leader when it replaced the leader, or when no leader is set
         // (TeamLeader 0).
-        if (oldheroid == HeroWrapper.GetHeroByIndex(PlayerData.TeamLeader).id || PlayerData.TeamLeader == 0)
+        if (wasLeader || PlayerData.TeamLeader == 0)
         {
             refreshTeamLeader(m_CurHeroId);
         }
