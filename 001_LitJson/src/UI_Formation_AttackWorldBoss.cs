@@ -135,6 +135,7 @@ public class UI_Formation_AttackWorldBoss : UI_Formation_Hero
     {
         List<int> worldBossTeam = PlayerData.WorldBossTeam;
         int num = worldBossTeam[index];
+        bool wasLeader = num == PlayerData.WorldBossTeamLeader;
         // An occupied slot must be emptied first; if taking the old hero off fails, the new hero
         // is not placed and the team is left unchanged.
         if (num > 0 && !this.HeroOffFormation(num))
@@ -159,7 +160,7 @@ public class UI_Formation_AttackWorldBoss : UI_Formation_Hero
         }
         // The leader is re-chosen when the replaced hero was the leader or the slot was empty, so
         // the incoming hero takes leadership in those cases.
-        if (num == PlayerData.WorldBossTeamLeader || num == 0)
+        if (wasLeader || num == 0)
         {
             this.refreshTeamLeader(this.m_CurHeroId);
         }
