@@ -33,10 +33,10 @@ public partial class UI_HeroEquip : UnityEngine.MonoBehaviour
     {
         GameObject obj0 = this.transform.Find("yingxiongzhuangbei/zhuangbei/zhuangbeitubiao1").gameObject;
         GameObject objedit0 = this.transform.Find("yingxiongzhuangbei/zhuangbei/weizhuangbei").gameObject;
-        UISprite uia = objedit0.transform.Find("weizhuangbei_bg").GetComponent<UISprite>();
+        UISprite emptySlotBg = objedit0.transform.Find("weizhuangbei_bg").GetComponent<UISprite>();
 
         BoxCollider box = objedit0.AddComponent<BoxCollider>();
-        box.size = new Vector3(uia.width, uia.height, 1);
+        box.size = new Vector3(emptySlotBg.width, emptySlotBg.height, 1);
         // Slot positions are indexed by equipment Type, so this order (base slot, pos1, pos5,
         // pos6, pos2, pos4, pos3) must match the label order below: helmet, armor, ring, shoe,
         // necklace, weapon, wings.
