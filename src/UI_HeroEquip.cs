@@ -51,7 +51,7 @@ public partial class UI_HeroEquip : UnityEngine.MonoBehaviour
         };
         m_Pic = new GameObject();
         m_Pic.name = "equip";
-        UILabel[] objClps = new UILabel[7];
+        UILabel[] slotTypeLabels = new UILabel[7];
         for (int i = 0; i < 7; i++)
         {
             // Seven copies of the template slot are made; the template itself is hidden after the
@@ -87,24 +87,24 @@ public partial class UI_HeroEquip : UnityEngine.MonoBehaviour
             objedit.transform.parent = objedit0.transform.parent;
             objedit.transform.localScale = new Vector3(1, 1, 1);
             objedit.transform.localPosition = localPosArr[i];
-            objClps[i] = objedit.transform.Find("weizhuang").GetComponent<UILabel>();
+            slotTypeLabels[i] = objedit.transform.Find("weizhuang").GetComponent<UILabel>();
             m_BtnEquipTypes[i] = objedit;
             UIEventListener.Get(m_BtnEquipTypes[i]).onClick = BtnClick;
             UIEventListener.Get(m_BtnEquipTypes[i]).onPress = OnPress;
         }
-        objClps[0].text = GameData.GetLocalText("UI_HeroEquip", "helmet");
-        objClps[1].text = GameData.GetLocalText("UI_HeroEquip", "armor");
-        objClps[2].text = GameData.GetLocalText("UI_HeroEquip", "ring");
-        objClps[3].text = GameData.GetLocalText("UI_HeroEquip", "shoe");
-        objClps[4].text = GameData.GetLocalText("UI_HeroEquip", "necklace");
-        objClps[5].text = GameData.GetLocalText("UI_HeroEquip", "weapon");
-        objClps[6].text = GameData.GetLocalText("UI_HeroEquip", "wings");
+        slotTypeLabels[0].text = GameData.GetLocalText("UI_HeroEquip", "helmet");
+        slotTypeLabels[1].text = GameData.GetLocalText("UI_HeroEquip", "armor");
+        slotTypeLabels[2].text = GameData.GetLocalText("UI_HeroEquip", "ring");
+        slotTypeLabels[3].text = GameData.GetLocalText("UI_HeroEquip", "shoe");
+        slotTypeLabels[4].text = GameData.GetLocalText("UI_HeroEquip", "necklace");
+        slotTypeLabels[5].text = GameData.GetLocalText("UI_HeroEquip", "weapon");
+        slotTypeLabels[6].text = GameData.GetLocalText("UI_HeroEquip", "wings");
 
         // This color is built but not passed anywhere; the labels use black.
         Color color = new Color(0, 68f / 255f, 74f / 255f);
         for (int i = 0; i < 7; i++)
         {
-            NGuiHelper.SetLabelFont(objClps[i], 2, Color.black, "FZHTJW");
+            NGuiHelper.SetLabelFont(slotTypeLabels[i], 2, Color.black, "FZHTJW");
         }
         obj0.SetActive(false);
         objedit0.SetActive(false);
