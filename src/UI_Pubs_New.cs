@@ -759,12 +759,12 @@ public class UI_Pubs_New : MonoBehaviour
     {   
         MeshRenderer renderer = m_BlackCurtain.transform.Find("effect_gaojichouka_black/effect_gaojichouka_black_1").GetComponent<MeshRenderer>();
         Material material = renderer.sharedMaterial;
-        int xx = 0;
+        int alpha = 0;
         for (int i = 0; i < 11; ++i)
         {
             yield return 1;
-            xx += 6;
-            material.SetColor("_TintColor", new Color(0.4745098f, 0.4745098f, 0.4745098f, xx / 255f));
+            alpha += 6;
+            material.SetColor("_TintColor", new Color(0.4745098f, 0.4745098f, 0.4745098f, alpha / 255f));
         }
     }
 
@@ -777,20 +777,20 @@ public class UI_Pubs_New : MonoBehaviour
     {
         MeshRenderer renderer = m_BlackCurtain.transform.Find("effect_gaojichouka_black/effect_gaojichouka_black_1").GetComponent<MeshRenderer>();
         Material material = renderer.sharedMaterial;
-        float xx = material.GetColor("_TintColor").a;
-        float delta = xx / 10;
+        float alpha = material.GetColor("_TintColor").a;
+        float delta = alpha / 10;
         for (int i = 0; i < 10; ++i)
         {
             yield return 1;
-            if (xx > delta)
+            if (alpha > delta)
             {
-                xx -= delta;
+                alpha -= delta;
             }
             else
             {
-                xx = 0;
+                alpha = 0;
             }
-            material.SetColor("_TintColor",new Color(0.4745098f, 0.4745098f, 0.4745098f, xx / 255f));
+            material.SetColor("_TintColor",new Color(0.4745098f, 0.4745098f, 0.4745098f, alpha / 255f));
         }
     }
 
