@@ -624,9 +624,9 @@ public class UI_LuxuryReward : MonoBehaviour
         m_SignGiftObj.Clear();
         GameObject go_item = transform.Find("libaomokuai/icon").gameObject;
         go_item.SetActive(false);
-        // dex is the vertical step between gift rows. Reward2 sits one step and Reward3 two steps
+        // rowStep is the vertical step between gift rows. Reward2 sits one step and Reward3 two steps
         // from the first.
-        float dex = transform.Find("libaomokuai/pos1").localPosition.y - go_item.transform.localPosition.y;
+        float rowStep = transform.Find("libaomokuai/pos1").localPosition.y - go_item.transform.localPosition.y;
 
         // Each RewardN array is [item ID, count], and a non-positive ID leaves that slot empty.
         if (m_CurSignAccumulationInfo.Reward1[0] > 0)
@@ -641,7 +641,7 @@ public class UI_LuxuryReward : MonoBehaviour
         {
             GameObject tempGo = NGuiHelper.CopyObj(go_item, "Reward2");
             tempGo.SetActive(true);
-            tempGo.transform.localPosition = go_item.transform.localPosition + new Vector3(0, dex, 0);
+            tempGo.transform.localPosition = go_item.transform.localPosition + new Vector3(0, rowStep, 0);
             SetRewardItemObj(tempGo, m_CurSignAccumulationInfo.Reward2[0], m_CurSignAccumulationInfo.Reward2[1]);
             m_SignGiftObj.Add(tempGo);
         }
@@ -649,7 +649,7 @@ public class UI_LuxuryReward : MonoBehaviour
         {
             GameObject tempGo = NGuiHelper.CopyObj(go_item, "Reward3");
             tempGo.SetActive(true);
-            tempGo.transform.localPosition = go_item.transform.localPosition + new Vector3(0, dex * 2, 0);
+            tempGo.transform.localPosition = go_item.transform.localPosition + new Vector3(0, rowStep * 2, 0);
             SetRewardItemObj(tempGo, m_CurSignAccumulationInfo.Reward3[0], m_CurSignAccumulationInfo.Reward3[1]);
             m_SignGiftObj.Add(tempGo);
         }
