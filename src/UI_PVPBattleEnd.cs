@@ -365,8 +365,7 @@ public class UI_PVPBattleEnd : MonoBehaviour {
 		if (PlayerData.CurPVPBattleResult != null && PlayerData.BattleRewardsItems != null && PlayerData.BattleRewardsDiamond > 0)
 		{
 			m_ClickFlag = false;
-			List<string> lsrt = UI_ArenaRankUp.GetResName();
-			StartCoroutine(UICommon.LoadUIRes(lsrt, delegate() {
+			StartCoroutine(UICommon.LoadUIRes(UI_ArenaRankUp.GetResName(), delegate() {
 				// The best rank is overwritten before the popup opens, while TopRank keeps the old
 				// value for the popup to compare.
 				PlayerData.ArenaTopRank = CurRank;
