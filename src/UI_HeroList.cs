@@ -428,20 +428,20 @@ public class UI_HeroList : MonoBehaviour
         // moved.
         if (GameCourse.GetCourseObj().IsDoingCourse() || (PlayerData.GetFlagValue(42) && ! PlayerData.GetFlagValue(43)))
         {
-            int paramj = -1;
+            int guideHeroIndex = -1;
             HeroInfo tempheroinfo = null;
             for (int i = 0; i < m_CurHeroList.Count; i++)
             {
                 if (m_CurHeroList[i].m_Tbl_Hero.ID == 10014 || m_CurHeroList[i].m_Tbl_Hero.ID == 10012)
                 {
                     tempheroinfo = m_CurHeroList[i];
-                    paramj = i;
+                    guideHeroIndex = i;
                     break;
                 }
             }
-            if (paramj >= 0)
+            if (guideHeroIndex >= 0)
             {
-                m_CurHeroList.RemoveAt(paramj);
+                m_CurHeroList.RemoveAt(guideHeroIndex);
                 m_CurHeroList.Insert(0, tempheroinfo);
             }
         }
