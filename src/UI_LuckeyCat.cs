@@ -173,10 +173,10 @@ public class UI_LuckeyCat : MonoBehaviour
     /// 数字重复循环最后出结果
     /// </summary>
     /// <param name="go">数字对象</param>
-    /// <param name="innum">数字</param>
+    /// <param name="resultDigit">数字</param>
     /// <param name="numindex">第几位</param>
     /// <returns></returns>
-    private IEnumerator NumAction(GameObject go, int innum, int numindex)
+    private IEnumerator NumAction(GameObject go, int resultDigit, int numindex)
     {
         UISprite num = go.transform.Find("shuzi").GetComponent<UISprite>();
         int index = 0;
@@ -190,7 +190,7 @@ public class UI_LuckeyCat : MonoBehaviour
             // 70 (about 1.4 s), so the result appears left to right.
             if (index >= 50 + numindex*5)
             {
-                ChangeNum(num, innum);
+                ChangeNum(num, resultDigit);
                 // Only the last digit resets all five to 0, 1.2 s after it stops.
                 if (numindex == 4)
                 {
