@@ -134,9 +134,9 @@ public class UI_PetTeam : MonoBehaviour {
                 m_TouchObj[i].transform.localScale = new Vector3(1f, 1f, 1f);
                 // Slots are 144 units apart: slot 1 is at y 144, slot 2 at 0 and slot 3 at -144.
                 m_TouchObj[i].transform.localPosition = new Vector3(0f, 144 - i * 144, 0f);
-                UILabel ll = m_TouchObj[i].AddComponent<UILabel>();
-                ll.text = string.Empty;
-                ll.SetDimensions(324,144);
+                UILabel touchLabel = m_TouchObj[i].AddComponent<UILabel>();
+                touchLabel.text = string.Empty;
+                touchLabel.SetDimensions(324,144);
                 NGuiHelper.SetDragItem(m_TouchObj[i], (GameObject obj) =>
                 {
                     m_FormationCtrl.SetModelDrag(int.Parse(obj.name));
