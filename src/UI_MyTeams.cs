@@ -60,21 +60,21 @@ public class UI_MyTeams : MonoBehaviour {
 
 		UILabel power_lbl=obj.transform.Find ("power_lbl").GetComponent<UILabel>();
 
-		List<NTM_Hero> lhs = new List<NTM_Hero>();
+		List<NTM_Hero> heroes = new List<NTM_Hero>();
 		GameObject cell = obj.transform.Find ("zhanlipingzu").gameObject;
 		// The cell is only a template. It stays hidden and is copied once for each hero.
 		cell.SetActive (false);
 		float between = obj.transform.Find("pos").localPosition.x - cell.transform.localPosition.x;	
 
-		for ( int i = 0; i < lhs.Count; i++ ) {
+		for ( int i = 0; i < heroes.Count; i++ ) {
 			GameObject coder = NGuiHelper.CopyObj (cell,"hero" + i);
 			coder.SetActive (true);
 			coder.transform.localPosition = cell.transform.localPosition + new Vector3 (between * i,0,0);
 				
 			UISprite icon = coder.transform.Find ("touxiang_icon").GetComponent<UISprite> ();
-			NGuiHelper.ChangeIconByID (icon, lhs [i].id);
+			NGuiHelper.ChangeIconByID (icon, heroes [i].id);
 			UISprite frame = coder.transform.Find ("touxiangkuang_icon").GetComponent<UISprite>();	// 图标框
-			NGuiHelper.ChangeItemSmallFrameByRare (frame,lhs [i].Rare);
+			NGuiHelper.ChangeItemSmallFrameByRare (frame,heroes [i].Rare);
 		}
 	}
 		
