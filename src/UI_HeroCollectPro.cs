@@ -307,7 +307,7 @@ public class UI_HeroCollectPro : MonoBehaviour {
 			{
 				Debug.Log("BuyMedal:" + strJson);
 				PELVATIA_Medal ret = GameJson.ToObject<PELVATIA_Medal>(strJson);
-				if (ret.rt == 0) {
+				if (ret.rt == (int)HttpResult.Success) {
 					
 					PlayerData.UpdateItemChange(ret.ItemChange ,strJson);
 					
@@ -336,7 +336,7 @@ public class UI_HeroCollectPro : MonoBehaviour {
 			{
 				Debug.Log("SetMedal:" + strJson);
 				PELVATIA_Medal ret = GameJson.ToObject<PELVATIA_Medal>(strJson);
-				if (ret.rt == 0) {
+				if (ret.rt == (int)HttpResult.Success) {
 					
 					NTM_MedalData  medalData = PlayerData.GetTagMedalInfo (m_MedalInfo.collectinfo .ID );
 					medalData.ActiveIndex[m_MedalInfo.index] = index + 1 ;

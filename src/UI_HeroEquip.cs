@@ -469,7 +469,7 @@ public partial class UI_HeroEquip : UnityEngine.MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_EquipLvUp pelvatia = GameJson.ToObject<PELVATIA_EquipLvUp>(strJson);
-                if (pelvatia.rt == 0)
+                if (pelvatia.rt == (int)HttpResult.Success)
                 {
                     Tools.PlaySoundByObjPath("EquipLevelUp");
                     if (UIManager.UIExist<UI_EquipLvUpAim>())

@@ -1225,7 +1225,7 @@ public class UI_HeroList : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_CommonReward makeret = GameJson.ToObject<PELVATIA_CommonReward>(strJson);
-                if (makeret.rt == 0)
+                if (makeret.rt == (int)HttpResult.Success)
                 {
                     PlayerData.UpdateItemChange(makeret.ItemChange, strJson);
                     UIManager.GetCoroutineHost().StartCoroutine(MakeHeroAnim(heroId));

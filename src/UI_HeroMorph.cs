@@ -141,7 +141,7 @@ public class UI_HeroMorph : MonoBehaviour
 			{
 				PELVATIA_Common r = GameJson.ToObject<PELVATIA_Common>(strJson);
 
-				if (r.rt == 0)
+				if (r.rt == (int)HttpResult.Success)
 				{
 					UIManager.GetHero().heroStarUpgradeContent();
 					m_BtnMorph.GetComponent<UIButton>().isEnabled = false;

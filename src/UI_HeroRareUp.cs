@@ -271,7 +271,7 @@ public class UI_HeroRareUp : MonoBehaviour
 			{
 				PELVATIA_Common r = GameJson.ToObject<PELVATIA_Common>(strJson);
 
-				if (r.rt == 0)
+				if (r.rt == (int)HttpResult.Success)
 				{
 					Tools.PlaySoundByObjPath("HeroRareUp");
 

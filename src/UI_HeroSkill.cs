@@ -175,7 +175,7 @@ public class UI_HeroSkill : MonoBehaviour
 			if (ret == HttpResult.Success)
 			{
 				PELVATIA_BuySkillPoint pelvaTia_BuySkillPoint = GameJson.ToObject<PELVATIA_BuySkillPoint>(strJson);
-				if (pelvaTia_BuySkillPoint.rt == 0)
+				if (pelvaTia_BuySkillPoint.rt == (int)HttpResult.Success)
 				{
 					PlayerData.UpdateItemChange(pelvaTia_BuySkillPoint.ItemChange, strJson);
 					PlayerData.SkillPoint = pelvaTia_BuySkillPoint.SkillPoint;
@@ -270,7 +270,7 @@ public class UI_HeroSkill : MonoBehaviour
 						if (ret == HttpResult.Success)
 						{
 							PELVATIA_CommonItem pelvaTia_CommonItem = GameJson.ToObject<PELVATIA_CommonItem>(strJson);
-							if (pelvaTia_CommonItem.rt == 0)
+							if (pelvaTia_CommonItem.rt == (int)HttpResult.Success)
 							{
 								// heroSkills is fetched but not used afterwards.
 								List<int[]> heroSkills = SkillWrapper.GetHeroSkills(m_HeroId);
@@ -317,7 +317,7 @@ public class UI_HeroSkill : MonoBehaviour
 									if (ret == HttpResult.Success)
 									{
 										PELVATIA_BuySkillPoint pelvaTia_BuySkillPoint = GameJson.ToObject<PELVATIA_BuySkillPoint>(strJson);
-										if (pelvaTia_BuySkillPoint.rt == 0)
+										if (pelvaTia_BuySkillPoint.rt == (int)HttpResult.Success)
 										{
 											PlayerData.UpdateItemChange(pelvaTia_BuySkillPoint.ItemChange, strJson);
 											PlayerData.SkillPoint = pelvaTia_BuySkillPoint.SkillPoint;

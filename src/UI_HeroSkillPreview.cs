@@ -300,7 +300,7 @@ public class UI_HeroSkillPreview : MonoBehaviour
                     PELVATIA_Mercenaries request = GameJson.ToObject<PELVATIA_Mercenaries>(strJson);
                     // Only rt 0 leads back. Any other result, or a network failure, leaves this
                     // screen open.
-                    if (request.rt == 0)
+                    if (request.rt == (int)HttpResult.Success)
                     {
                         UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(UI_RentHeroCheck.GetResName(), () =>
                         {

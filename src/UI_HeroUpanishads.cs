@@ -192,7 +192,7 @@ public class UI_HeroUpanishads : MonoBehaviour
 					PELVATIA_EquipBadge json = GameJson.ToObject<PELVATIA_EquipBadge>(strJson);
 					// rt of 0 means success; the item change is applied, the dialog shown, flag
 					// 124 set, and the list rebuilt in that order, so the row turns to claimed.
-					if (json.rt == 0)
+					if (json.rt == (int)HttpResult.Success)
 					{
 						PlayerData.UpdateItemChange(json.ItemChange,strJson);
 						
