@@ -478,7 +478,7 @@ public class UI_InviteKKFriend : MonoBehaviour
                 PELVATIA_InviteFriendReward rsp = GameJson.ToObject<PELVATIA_InviteFriendReward>(strJson);
                 // Only rt 0 counts as a successful claim. Any other reply leaves the row
                 // unchanged.
-                if (rsp.rt == 0)
+                if (rsp.rt == (int)HttpResult.Success)
                 {
                     Dictionary<int, int> result = PlayerData.UpdateItemChange(rsp.ItemChange, strJson);
                     // The flag is set before the row is rebuilt, so the row switches to its

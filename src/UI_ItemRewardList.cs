@@ -90,7 +90,7 @@ public class UI_ItemRewardList : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_GuildRewardItems result = GameJson.ToObject<PELVATIA_GuildRewardItems>(strJson);
-                if(result.rt == 0)
+                if(result.rt == (int)HttpResult.Success)
                 {
                     UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(GetResName(), () =>
                     {
@@ -289,7 +289,7 @@ public class UI_ItemRewardList : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_GuildApplyItem result = GameJson.ToObject<PELVATIA_GuildApplyItem>(strJson);
-                if (result.rt == 0)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     // Only on rt 0 does the local claim state change; rt 3 shows a level hint, and
                     // other codes leave everything as it was.
@@ -317,7 +317,7 @@ public class UI_ItemRewardList : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_GuildCanceItem result = GameJson.ToObject<PELVATIA_GuildCanceItem>(strJson);
-                if (result.rt == 0)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     // The stage id is kept after a cancel; the item id of 0 is enough to match no
                     // row.

@@ -62,7 +62,7 @@ public class UI_LoginPackage : MonoBehaviour {
             if (ret == HttpResult.Success)
             {
                 PELVATIA_EventAward r = GameJson.ToObject<PELVATIA_EventAward>(strJson);
-                if (r.rt == 0)
+                if (r.rt == (int)HttpResult.Success)
                 {
                     UI_Tips.MessageHint(this.gameObject, GameData.GetLocalText("UI_ReadMail", "GetSuc"));
                     string key = string.Empty;

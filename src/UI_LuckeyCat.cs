@@ -265,7 +265,7 @@ public class UI_LuckeyCat : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_LuckeyCat r = GameJson.ToObject<PELVATIA_LuckeyCat>(strJson);
-                if (r.rt == 0)
+                if (r.rt == (int)HttpResult.Success)
                 {
                     // The local draw count goes up before Init so the cost and maximum shown are
                     // for the next draw.
@@ -357,7 +357,7 @@ public class UI_LuckeyCat : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_LuckeyCatNotice r = GameJson.ToObject<PELVATIA_LuckeyCatNotice>(strJson);
-                if (r.rt == 0)
+                if (r.rt == (int)HttpResult.Success)
                 {
                     UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(GetResName(), () =>
                         {

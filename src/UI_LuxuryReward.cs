@@ -509,7 +509,7 @@ public class UI_LuxuryReward : MonoBehaviour
                 if (ret == HttpResult.Success)
                 {
                     PELVATIA_RobGoldBattleResult ret_msg = GameJson.ToObject<PELVATIA_RobGoldBattleResult>(strJson);
-                    if (ret_msg.rt == 0)
+                    if (ret_msg.rt == (int)HttpResult.Success)
                     {
                         StartCoroutine(UICommon.LoadUIRes(UI_MissionDialog.GetResName(), delegate
                         {
@@ -696,7 +696,7 @@ public class UI_LuxuryReward : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_CommonItem ret_msg = GameJson.ToObject<PELVATIA_CommonItem>(strJson);
-                if (ret_msg.rt == 0)
+                if (ret_msg.rt == (int)HttpResult.Success)
                 {
                     PlayerData.UpdateItemChange(ret_msg.ItemChange, strJson);
                     PlayerData.SetFlagByKeyAndId(105, index);

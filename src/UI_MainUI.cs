@@ -298,7 +298,7 @@ public class UI_MainUI : MonoBehaviour
 					{
 						PELVATIA_Common result = GameJson.ToObject<PELVATIA_Common>(strJson);
 						
-						if (result.rt == 0)
+						if (result.rt == (int)HttpResult.Success)
 						{
 						}
 					}
@@ -1884,7 +1884,7 @@ public class UI_MainUI : MonoBehaviour
 							{
 								UnityEngine.Debug.Log("ranklist:" + strJson);
 								PELVATIA_Ranklist result = GameJson.ToObject<PELVATIA_Ranklist>(strJson);
-								if (result.rt == 0)
+								if (result.rt == (int)HttpResult.Success)
 								{
 									UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(UI_RankList.GetResName(), delegate() {
 										UI_RankList ui = UIManager.GetRankList();
@@ -1961,7 +1961,7 @@ public class UI_MainUI : MonoBehaviour
 				// rt 0 means the player is in a guild: the local guild data and member list are
 				// replaced and the guild screen opens. rt 1 means no guild: guild chat and guild
 				// info are reset and the recommendation screen opens.
-				if (result.rt == 0)
+				if (result.rt == (int)HttpResult.Success)
 				{
 					PlayerData.GuildInfo.GuildIcon = result.GuildIcon;
 					PlayerData.GuildInfo.GuildId = result.GuildId;

@@ -124,7 +124,7 @@ public class UI_MeltBadge : MonoBehaviour
 			{
 				var task = GameJson.ToObject<PELVATIA_MeltBadge>(strJson);
 				Debug.Log("MeltBadge: " + strJson);
-				if (task.rt == 0)
+				if (task.rt == (int)HttpResult.Success)
 				{
 					PlayerData.UpdateItemChange(task.ItemChange, strJson);
 					// Badges are dropped locally only after the server confirms, and the dialog

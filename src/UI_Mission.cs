@@ -1253,7 +1253,7 @@ public class UI_Mission : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_CommonReward content = GameJson.ToObject<PELVATIA_CommonReward>(strJson);
-                if (content.rt == 0)
+                if (content.rt == (int)HttpResult.Success)
                 {
                     PlayerData.UpdateItemChange(content.ItemChange, strJson);
 
@@ -1341,7 +1341,7 @@ public class UI_Mission : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_GetPowerInfo content = GameJson.ToObject<PELVATIA_GetPowerInfo>(strJson);
-                if (content.rt == 0)
+                if (content.rt == (int)HttpResult.Success)
                 {
                     PlayerData.FlagValueEx = content.FlagValueEx;
                     PlayerData.UpdateItemChange(content.ItemChange, strJson);
@@ -1406,7 +1406,7 @@ public class UI_Mission : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_GetPowerInfo content = GameJson.ToObject<PELVATIA_GetPowerInfo>(strJson);
-                if (content.rt == 0)
+                if (content.rt == (int)HttpResult.Success)
                 {
                     PlayerData.PvEPower = content.CurPvEPower;
                     PlayerData.FlagValueEx = content.FlagValueEx;
@@ -1458,7 +1458,7 @@ public class UI_Mission : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_GetPowerInfo content = GameJson.ToObject<PELVATIA_GetPowerInfo>(strJson);
-                if (content.rt == 0)
+                if (content.rt == (int)HttpResult.Success)
                 {
                     PlayerData.PvEPower = content.CurPvEPower;
                     PlayerData.UpdateItemChange(content.ItemChange, strJson);
@@ -1510,7 +1510,7 @@ public class UI_Mission : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_GetPowerInfo content = GameJson.ToObject<PELVATIA_GetPowerInfo>(strJson);
-                if (content.rt == 0)
+                if (content.rt == (int)HttpResult.Success)
                 {
                     PlayerData.SetFlagValueEx(37, true);
                     PlayerData.UpdateItemChange(content.ItemChange, strJson);
