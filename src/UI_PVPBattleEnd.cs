@@ -47,7 +47,7 @@ public class UI_PVPBattleEnd : MonoBehaviour {
 			if(ret == HttpResult.Success) 
 			{
 				PELVATIA_RobGoldBattleResult nb = GameJson.ToObject<PELVATIA_RobGoldBattleResult>(strJson);
-				if(nb.rt == 0) 
+				if(nb.rt == (int)HttpResult.Success) 
 				{
 					PlayerData.UpdateItemChange(nb.ItemChange, strJson);
 					s_PlunderResult = nb;

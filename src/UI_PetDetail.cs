@@ -465,7 +465,7 @@ public class UI_PetDetail : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_Common res = GameJson.ToObject<PELVATIA_Common>(strJson);
-                if (res.rt == 0)
+                if (res.rt == (int)HttpResult.Success)
                 {
                     PlayerData.UpdateItemChange(res.ItemChange, strJson);
                     tbl_PetAttr tblPetAttr = GameData.GetPetAttrInfo(m_Pet.id);
@@ -1064,7 +1064,7 @@ public class UI_PetDetail : MonoBehaviour
                                                 if (ret == HttpResult.Success)
                                                 {
                                                     var res = GameJson.ToObject<PELVATIA_PetInfo>(strJson);
-                                                    if (res.rt == 0)
+                                                    if (res.rt == (int)HttpResult.Success)
                                                     {
                                                         PlayerData.UpdateItemChange(res.ItemChange, strJson);
                                                         // The name label is refreshed after the item change,
@@ -1233,7 +1233,7 @@ public class UI_PetDetail : MonoBehaviour
                                         if (ret == HttpResult.Success)
                                         {
                                             var res = GameJson.ToObject<PELVATIA_PetInfo>(strJson);
-                                            if (res.rt == 0)
+                                            if (res.rt == (int)HttpResult.Success)
                                             {
                                                 PlayerData.UpdateItemChange(res.ItemChange, strJson);
                                                 SetPetRareLabel();
@@ -1389,7 +1389,7 @@ public class UI_PetDetail : MonoBehaviour
                                     if (ret == HttpResult.Success)
                                     {
                                         var res = GameJson.ToObject<PELVATIA_PetInfo>(strJson);
-                                        if (res.rt == 0)
+                                        if (res.rt == (int)HttpResult.Success)
                                         {
                                             PlayerData.UpdateItemChange(res.ItemChange, strJson);
                                             SetPetRareLabel();
@@ -1425,7 +1425,7 @@ public class UI_PetDetail : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 var res = GameJson.ToObject<PELVATIA_EquipBadge>(strJson);
-                if (res.rt == 0)
+                if (res.rt == (int)HttpResult.Success)
                 {
                     // This flag is set before the item change is applied. From here until
                     // MakePetAim clears it, BtnClick ignores every click and Update keeps moving

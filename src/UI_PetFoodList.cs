@@ -733,10 +733,10 @@ public class UI_PetFoodList : MonoBehaviour {
 		HttpCmd cmd = HttpCmd.CmdPetUpgrade(pet.index, GameJson.ToJson(m_ChoiceInfos));
 		StartCoroutine(HttpBase.SendMsg(cmd, (ret, strJson) => {
 			Debug.Log("PetLvUp: " + strJson);
-			if (ret == 0)
+			if (ret == HttpResult.Success)
 			{
 				PELVATIA_PetInfo Info = GameJson.ToObject<PELVATIA_PetInfo>(strJson);
-				if (Info.rt == 0)
+				if (Info.rt == (int)HttpResult.Success)
 				{
 					if (!PlayerData.GetFlagValue(26))
 					{
@@ -820,10 +820,10 @@ public class UI_PetFoodList : MonoBehaviour {
 		HttpCmd cmd = HttpCmd.CmdPetChangeSkill(pet.index, LockIndex, items);
 		StartCoroutine(HttpBase.SendMsg(cmd, (ret, strJson) => {
 			Debug.Log("PetChangeSkill: " + strJson);
-			if (ret == 0)
+			if (ret == HttpResult.Success)
 			{
 				PELVATIA_PetInfo Info = GameJson.ToObject<PELVATIA_PetInfo>(strJson);
-				if (Info.rt == 0)
+				if (Info.rt == (int)HttpResult.Success)
 				{
 					PlayerData.UpdateItemChange(Info.ItemChange, strJson);
 

@@ -227,7 +227,7 @@ public class UI_PetPage : MonoBehaviour
             {
                 PELVATIA_CulturePet pelvatia = GameJson.ToObject<PELVATIA_CulturePet>(strJson);
                 Debug.Log("CulturePetSave: "+ strJson);
-                if(pelvatia.rt == 0)
+                if(pelvatia.rt == (int)HttpResult.Success)
                 {
                     PlayerData.UpdateItemChange(pelvatia.ItemChange, strJson);
                     
@@ -267,7 +267,7 @@ public class UI_PetPage : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_CulturePet pelvatia = GameJson.ToObject<PELVATIA_CulturePet>(strJson);
-                if (pelvatia.rt == 0)
+                if (pelvatia.rt == (int)HttpResult.Success)
                 {
                     PlayerData.UpdateItemChange(pelvatia.ItemChange, strJson);
                     CulturePetSuccess(pelvatia.ActiveInfo);

@@ -134,7 +134,7 @@ public class UI_PetSkillChange : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_PetInfo petInfoJson = GameJson.ToObject<PELVATIA_PetInfo>(strJson);
-                if(petInfoJson.rt == 0)
+                if(petInfoJson.rt == (int)HttpResult.Success)
                 {
                     PlayerData.UpdateItemChange(petInfoJson.ItemChange,strJson);
 

@@ -256,7 +256,7 @@ public class UI_PlayerHead : MonoBehaviour {
                 PELVATIA_OpenBox pelvatia = GameJson.ToObject<PELVATIA_OpenBox>(strJson);
                 // rt of 0 is the only result treated as a grant. Any other value leaves the screen
                 // open with nothing changed.
-                if (pelvatia.rt == 0)
+                if (pelvatia.rt == (int)HttpResult.Success)
                 {
                     // Shows the reward before the item change is applied and before this screen is
                     // destroyed. The amount shown is the Num configured for the chosen entry.

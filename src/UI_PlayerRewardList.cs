@@ -81,7 +81,7 @@ public class UI_PlayerRewardList : MonoBehaviour {
 			if(ret == HttpResult.Success)
 			{
 				PELVATIA_GuildPlayerRewardList result = GameJson.ToObject<PELVATIA_GuildPlayerRewardList>(strJson);
-				if(result.rt == 0)
+				if(result.rt == (int)HttpResult.Success)
 				{
 					 // Fill the list and call Init only after the resource has loaded, because the
 					 // instance comes from UIManager.
@@ -178,7 +178,7 @@ public class UI_PlayerRewardList : MonoBehaviour {
 			if(ret == HttpResult.Success)
 			{
 				PELVATIA_GuildApplyPlayerReward result = GameJson.ToObject<PELVATIA_GuildApplyPlayerReward>(strJson);
-				if(result.rt == 0)
+				if(result.rt == (int)HttpResult.Success)
 				{
 					UI_ItemRewardList g_uiirl = UIManager.GetGuildItemRewardList();
 
@@ -211,7 +211,7 @@ public class UI_PlayerRewardList : MonoBehaviour {
 			if(ret == HttpResult.Success)
 			{
 				PELVATIA_GuildCanceItem result = GameJson.ToObject<PELVATIA_GuildCanceItem>(strJson);
-				if(result.rt == 0)
+				if(result.rt == (int)HttpResult.Success)
 				{
 					UI_ItemRewardList g_uiirl = UIManager.GetGuildItemRewardList();
 
