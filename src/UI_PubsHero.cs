@@ -652,7 +652,7 @@ public class UI_PubsHero : MonoBehaviour
                 PELVATIA_PubsChest result = GameJson.ToObject<PELVATIA_PubsChest>(strJson);
                 // An rt of 0 means success. Any other value only logs the error and the UI is left
                 // unchanged.
-                if (result.rt == 0)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     if (UIManager.UIExist<UI_Pubs_New>())
                     {
@@ -713,7 +713,7 @@ public class UI_PubsHero : MonoBehaviour
                       if (ret == HttpResult.Success)
                       {
                           PELVATIA_PubsChest result = GameJson.ToObject<PELVATIA_PubsChest>(strJson);
-                          if (result.rt == 0)
+                          if (result.rt == (int)HttpResult.Success)
                           {
                               // This uses the non-short-circuit &. Both sides are plain
                               // comparisons, so the result is the same as with &&. The count

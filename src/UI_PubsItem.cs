@@ -477,7 +477,7 @@ public class UI_PubsItem : MonoBehaviour
         {
             Debug.Log("PickSoulBox: " + strJson);
             PELVATIA_PubsChest pubsChest = GameJson.ToObject<PELVATIA_PubsChest>(strJson);
-            if (pubsChest.rt == 0)
+            if (pubsChest.rt == (int)HttpResult.Success)
             {
                 if (UIManager.UIExist<UI_Pubs_New>())
                 {
@@ -533,7 +533,7 @@ public class UI_PubsItem : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_PubsChest pubsChest = GameJson.ToObject<PELVATIA_PubsChest>(strJson);
-                if (pubsChest.rt == 0)
+                if (pubsChest.rt == (int)HttpResult.Success)
                 {
                     // Only a single draw (combo 0) of type 3 advances the key-109 counter. That
                     // counter drives the coin/diamond switch in InitData and BtnClick.

@@ -643,7 +643,7 @@ public class UI_PubsTenPump : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_PubsChest netZPC = GameJson.ToObject<PELVATIA_PubsChest>(strJson);
-                if (netZPC.rt == 0)
+                if (netZPC.rt == (int)HttpResult.Success)
                 {
                     PlayerData.UpdateItemChange(netZPC.ItemChange, strJson);
                     m_RewardHeroIdList = toIdList(strJson);
@@ -688,7 +688,7 @@ public class UI_PubsTenPump : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_PubsChest netZPC = GameJson.ToObject<PELVATIA_PubsChest>(strJson);
-                if (netZPC.rt == 0)
+                if (netZPC.rt == (int)HttpResult.Success)
                 {
                     if (UIManager.UIExist<UI_Pubs_New>())
                     {

@@ -434,7 +434,7 @@ public class UI_Pubs_New : MonoBehaviour
                 if (ret == HttpResult.Success)
                 {
                     PELVATIA_PubsInfo pubsInfo = GameJson.ToObject<PELVATIA_PubsInfo>(strJson);
-                    if (pubsInfo.rt == 0)
+                    if (pubsInfo.rt == (int)HttpResult.Success)
                     {
                         PlayerData.PubsInfo = pubsInfo;
                         PlayerData.FreeTimes = pubsInfo.FreeTimes;//免费机会
@@ -2289,7 +2289,7 @@ public class UI_Pubs_New : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_PubsChest pubsChest = GameJson.ToObject<PELVATIA_PubsChest>(strJson);
-                if (pubsChest.rt == 0)
+                if (pubsChest.rt == (int)HttpResult.Success)
                 {
                     // Server state has to be stored before SetPubDetail, which reads these fields
                     // to rebuild the buttons.
@@ -2499,7 +2499,7 @@ public class UI_Pubs_New : MonoBehaviour
                 {
                     Debug.Log("ranklist:" + strJson);
                     PELVATIA_Ranklist rankList = GameJson.ToObject<PELVATIA_Ranklist>(strJson);
-                    if (rankList.rt == 0)
+                    if (rankList.rt == (int)HttpResult.Success)
                     {
 						List<NTM_Ranklist> rankListTemp = new List<NTM_Ranklist>(rankList.RankList);
 						rankListTemp.Reverse();
@@ -2603,7 +2603,7 @@ public class UI_Pubs_New : MonoBehaviour
                     if (ret == HttpResult.Success)
                     {
                         PELVATIA_PubsChest pubsChest = GameJson.ToObject<PELVATIA_PubsChest>(strJson);
-                        if (pubsChest.rt == 0)
+                        if (pubsChest.rt == (int)HttpResult.Success)
                         {
                             // The progress bar scale is ProgressBar/ProgressBarMax. For example,
                             // 30 of 120 gives 0.25.

@@ -1632,7 +1632,7 @@ public class UI_RankList : MonoBehaviour
 					PELVATIA_Ranklist ranklist = GameJson.ToObject<PELVATIA_Ranklist>(strJson);
 					// Only rt == 0 replaces the data and redraws. Any other result leaves the
 					// previous list on screen.
-					if (ranklist.rt == 0) {
+					if (ranklist.rt == (int)HttpResult.Success) {
 						m_RankList = ranklist.RankList;
 						m_LastDamage = ranklist.LastDamage;
 						m_LastRank = ranklist.LastRank;

@@ -185,7 +185,7 @@ public class UI_ReadMail : MonoBehaviour {
 						if(ret == HttpResult.Success)
 						{
 								PELVATIA_OpenMailInfo result = GameJson.ToObject<PELVATIA_OpenMailInfo>(strJson);
-								if(result.rt == 0)
+								if(result.rt == (int)HttpResult.Success)
 								{
 										if(m_MailInfo.PELVATIA_Info.bOpened == 0)
 										{
@@ -627,7 +627,7 @@ public class UI_ReadMail : MonoBehaviour {
 								// The item change is applied before rt is checked, so it also
 								// happens on a failed result.
 								PlayerData.UpdateItemChange(result.ItemChange, strJson);
-								if(result.rt == 0)
+								if(result.rt == (int)HttpResult.Success)
 								{
 										if(m_MailInfo.PELVATIA_Info.bOpened == 0)
 										{
@@ -670,7 +670,7 @@ public class UI_ReadMail : MonoBehaviour {
 						{
 								PELVATIA_EquipBadge result = GameJson.ToObject<PELVATIA_EquipBadge>(strJson);
 								PlayerData.UpdateItemChange(result.ItemChange, strJson);
-								if(result.rt == 0)
+								if(result.rt == (int)HttpResult.Success)
 								{
 										if(m_MailInfo.PELVATIA_Info.bOpened == 0)
 										{
@@ -712,7 +712,7 @@ public class UI_ReadMail : MonoBehaviour {
 								if(ret == HttpResult.Success)
 								{
 										PELVATIA_OpenMailInfo result = GameJson.ToObject<PELVATIA_OpenMailInfo>(strJson);
-										if(result.rt == 0)
+										if(result.rt == (int)HttpResult.Success)
 										{
 												UI_MailBox mailUI = UIManager.GetMailBox();
 												mailUI.ResetData(m_MailInfo);
