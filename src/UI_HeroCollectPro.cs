@@ -129,7 +129,7 @@ public class UI_HeroCollectPro : MonoBehaviour {
 		m_MedalInfo = info;
 		m_OldPro = UI_HeroCollectMain.GetProsAllValue(m_MedalInfo.collectinfo );
 		for(int i = 0;i < 4;i++){
-			GameObject go = Instantiate(m_GoItem) as GameObject;
+			GameObject go = Instantiate(m_GoItem);
 			go.transform.parent = m_GoItem.transform.parent;
 			go.name = i.ToString();
 			go.transform.localScale = new Vector3(1,1,1);

@@ -56,7 +56,7 @@ public partial class UI_HeroEquip : UnityEngine.MonoBehaviour
         {
             // Seven copies of the template slot are made; the template itself is hidden after the
             // loop so only the copies are shown.
-            GameObject obj = Instantiate(obj0) as GameObject;
+            GameObject obj = Instantiate(obj0);
             obj.transform.parent = obj0.transform.parent;
             obj.transform.localScale = new Vector3(1, 1, 1);
             obj.transform.localPosition = localPosArr[i];
@@ -83,7 +83,7 @@ public partial class UI_HeroEquip : UnityEngine.MonoBehaviour
 
             // An "empty slot" button sits at the same position as each equipment slot; initData
             // shows one or the other per slot.
-            GameObject objedit = Instantiate(objedit0) as GameObject;
+            GameObject objedit = Instantiate(objedit0);
             objedit.transform.parent = objedit0.transform.parent;
             objedit.transform.localScale = new Vector3(1, 1, 1);
             objedit.transform.localPosition = localPosArr[i];
@@ -145,12 +145,12 @@ public partial class UI_HeroEquip : UnityEngine.MonoBehaviour
             GameObject obj = null;
             if (i < starnum)
             {
-                obj = Instantiate(star) as GameObject;
+                obj = Instantiate(star);
 
             }
             else
             {
-                obj = Instantiate(starbg) as GameObject;
+                obj = Instantiate(starbg);
             }
 
             obj.transform.parent = star.transform.parent;
@@ -550,7 +550,7 @@ public partial class UI_HeroEquip : UnityEngine.MonoBehaviour
         // attached to it before the sprite is moved under m_Pic.
         if (GameObject.Find("UI Curtain") == null)
         {
-            m_Curtain = Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain")) as GameObject;
+            m_Curtain = Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain"));
             m_Curtain.name = "UI Curtain";
             m_Pic.transform.parent = m_Curtain.transform;
         }

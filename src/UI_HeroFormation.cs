@@ -325,7 +325,7 @@ public class UI_HeroFormation : UI_RobGoldFormation
         // The "point" marker is cloned from template 1 only once and reused on later refreshes.
         if (ixinxi1.parent.Find("point") == null)
         {
-            GameObject pointGo = (GameObject)Instantiate(ixinxi1.gameObject);
+            GameObject pointGo = Instantiate(ixinxi1.gameObject);
             pointGo.name = "point";
             pointGo.transform.parent = ixinxi1.parent;
             pointGo.transform.localScale = new Vector3(1f, 1f, 1f);

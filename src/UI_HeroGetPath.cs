@@ -355,7 +355,7 @@ public class UI_HeroGetPath : MonoBehaviour
 			{
 				if (recipe.LootStage[i] > 0)
 				{
-					GameObject item = Instantiate(m_GameLvBlock) as GameObject;
+					GameObject item = Instantiate(m_GameLvBlock);
 					item.transform.parent = m_GameLvBlock.transform.parent;
 					item.transform.localScale = m_GameLvBlock.transform.localScale;
 					item.name = recipe.LootStage[i].ToString();

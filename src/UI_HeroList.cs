@@ -153,7 +153,7 @@ public class UI_HeroList : MonoBehaviour
         float offset = transform.Find("hero/class/btn_pos").localPosition.y - obj.transform.localPosition.y;
         for (int i = 1; i <= 3; i++)
         {
-            GameObject g = GameObject.Instantiate(obj) as GameObject;
+            GameObject g = GameObject.Instantiate(obj);
             g.transform.parent = obj.transform.parent;
             g.transform.localScale = Vector3.one;
             g.transform.localPosition = obj.transform.localPosition + new Vector3(0, offset * i, 0);
@@ -240,7 +240,7 @@ public class UI_HeroList : MonoBehaviour
             GameObject m_Star = null;
             if (i < starNum) //转身前的星星
             {
-                m_Star = GameObject.Instantiate(m_StarObj) as GameObject;
+                m_Star = GameObject.Instantiate(m_StarObj);
                 m_Star.transform.parent = m_StarObj.transform.parent;
                 m_Star.transform.localScale = new Vector3(1, 1, 1);
                 m_Star.transform.localPosition = m_StarObj.transform.localPosition + i * m_StarOffset;
@@ -378,7 +378,7 @@ public class UI_HeroList : MonoBehaviour
 
     private GameObject createObj(GameObject obj, Vector3 pos)
     {
-        GameObject m_Obj = GameObject.Instantiate(obj) as GameObject;
+        GameObject m_Obj = GameObject.Instantiate(obj);
         m_Obj.transform.parent = obj.transform.parent;
         m_Obj.transform.localScale = new Vector3(1, 1, 1);
         m_Obj.transform.localPosition = pos;
@@ -746,7 +746,7 @@ public class UI_HeroList : MonoBehaviour
 
     private GameObject createCurHeroObj(int index)
     {
-        GameObject obj = GameObject.Instantiate(m_HeroObj) as GameObject;
+        GameObject obj = GameObject.Instantiate(m_HeroObj);
         obj.transform.parent = m_HeroObj.transform.parent;
         obj.transform.localScale = Vector3.one;
         // Three columns. m_Width and m_Height come from the col_pos and row_pos markers, so index
@@ -760,7 +760,7 @@ public class UI_HeroList : MonoBehaviour
 
     private GameObject createOtherHeroObj(int index)
     {
-        GameObject obj = GameObject.Instantiate(m_HeroObj) as GameObject;
+        GameObject obj = GameObject.Instantiate(m_HeroObj);
         obj.transform.parent = m_HeroObj.transform.parent;
         obj.transform.localScale = Vector3.one;
         // Collecting items are laid out like owned ones but shifted by m_HeightY, so they sit

@@ -118,7 +118,7 @@ public class UI_HeroPreview : MonoBehaviour
         // the template to pos1) further along.
         for (int i = 1; i < 7; ++i)
         {
-            GameObject item = Instantiate(skill) as GameObject;
+            GameObject item = Instantiate(skill);
             item.transform.parent = skill.transform.parent;
             item.transform.localScale = skill.transform.localScale;
             item.transform.localPosition = skill.transform.localPosition + new Vector3(0, offsetY * (i - 1), 0);

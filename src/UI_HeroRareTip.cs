@@ -56,7 +56,7 @@ public class UI_HeroRareTip : MonoBehaviour
 
 	private void CreateHeroHead(int HeroID, int index)
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate(this.m_HeroHead) as GameObject;
+		GameObject gameObject = UnityEngine.Object.Instantiate(this.m_HeroHead);
 		gameObject.name = HeroID.ToString();
 		gameObject.SetActive(true);
 		UISprite component = gameObject.transform.FindChild("icon").GetComponent<UISprite>();

@@ -94,7 +94,7 @@ public class UI_HeroRareUp : MonoBehaviour
 	{
 		// Each call works on its own copy of the hidden template, so several circle effects can
 		// play at once and the template is never destroyed.
-		GameObject CircleAim = Instantiate(m_Circle.gameObject) as GameObject;
+		GameObject CircleAim = Instantiate(m_Circle.gameObject);
 		CircleAim.transform.parent = m_Circle.transform.parent;
 		CircleAim.transform.localScale = m_Circle.transform.localScale;
 		// The (-5, 6) offset centres the effect over the item's icon.
@@ -249,7 +249,7 @@ public class UI_HeroRareUp : MonoBehaviour
 			GameObject goIcons = m_ItemList[i].transform.Find("kuang").gameObject;
 			// These copies are the ones animated by rareUp; the originals under each item stay in
 			// place.
-			GameObject newIcon = Instantiate(goIcons) as GameObject;
+			GameObject newIcon = Instantiate(goIcons);
 			newIcon.transform.parent = goIcons.transform.parent;
 			newIcon.name = "icon";
 			newIcon.transform.localPosition = goIcons.transform.localPosition;

@@ -64,7 +64,7 @@ public class UI_HeroSkill : MonoBehaviour
 		Vector3 right = new Vector3(0f, base.transform.Find("jineng/jinengtiao1/items/ScrollView/jinenegneirong2").localPosition.y - gameObject.transform.localPosition.y, 0f);
 		for (int i = 0; i < m_SkillItems.Length; i++)
 		{
-			m_SkillItems[i] = (UnityEngine.Object.Instantiate(gameObject) as GameObject);
+			m_SkillItems[i] = UnityEngine.Object.Instantiate(gameObject);
 			m_SkillItems[i].transform.parent = gameObject.transform.parent;
 			m_SkillItems[i].transform.localScale = new Vector3(1f, 1f, 1f);
 			m_SkillItems[i].transform.localPosition = gameObject.transform.localPosition + (float)i * right;

@@ -35,7 +35,7 @@ public class UI_HeroStarUp:MonoBehaviour
         // and stars 1 to 5 take the positions of the "pos1" to "pos5" markers.
         for (int i = 0; i < 6; i++)
         {
-            GameObject tempObj = GameObject.Instantiate(m_SmallStar) as GameObject;
+            GameObject tempObj = GameObject.Instantiate(m_SmallStar);
             tempObj.transform.parent = m_SmallStar.transform.parent;
             tempObj.transform.localScale = new Vector3(1f, 1f, 1f);
 
