@@ -213,7 +213,7 @@ public class UI_InviteKKFriend : MonoBehaviour
         // data indexes while scrolling.
         for (int i = 0; i < 6 && i < data.Count; i++)
         {
-            GameObject obj = Instantiate(m_KKObj) as GameObject;
+            GameObject obj = Instantiate(m_KKObj);
             obj.transform.parent = m_KKObj.transform.parent;
             obj.transform.localScale = new Vector3(1, 1, 1);
             obj.transform.localPosition = m_KKObj.transform.localPosition + i * (new Vector3(0, m_KKDeltaY, 0));
@@ -235,7 +235,7 @@ public class UI_InviteKKFriend : MonoBehaviour
         // The reward list pools up to five rows in the same way.
         for (int i = 0; i < 5 && i < rewardData.Count; i++)
         {
-            GameObject obj = Instantiate(m_RewardObj) as GameObject;
+            GameObject obj = Instantiate(m_RewardObj);
             obj.transform.parent = m_RewardObj.transform.parent;
             obj.transform.localScale = new Vector3(1, 1, 1);
             obj.transform.localPosition = m_RewardObj.transform.localPosition + i * (new Vector3(0, m_RewardDeltaY, 0));
@@ -417,7 +417,7 @@ public class UI_InviteKKFriend : MonoBehaviour
         float deltaX = obj.transform.Find("pos2").localPosition.x - obj.transform.Find("icon").localPosition.x;
         for (int j = 0; j < m_RewardData[index].ID.Count; j++)
         {
-            GameObject item = Instantiate(icon) as GameObject;
+            GameObject item = Instantiate(icon);
             item.transform.parent = icon.transform.parent;
             item.transform.localScale = new Vector3(1, 1, 1);
             item.transform.localPosition = icon.transform.localPosition + j * (new Vector3(deltaX, 0, 0));

@@ -121,7 +121,7 @@ public class UI_ItemRewardList : MonoBehaviour
 
         for (int index = 0; index < m_ItemsInfo.Count; ++index)
         {
-            GameObject item = Instantiate(m_GoItem) as GameObject;
+            GameObject item = Instantiate(m_GoItem);
             item.name = index.ToString();
             item.transform.parent = m_GoItem.transform.parent;
             item.transform.localScale = new Vector3(1, 1, 1);

@@ -48,7 +48,7 @@ public class UI_LimitTimeShop : MonoBehaviour
         // object.
         if (GameObject.Find("UI Curtain") == null)
         {
-            curtain = Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain")) as GameObject;
+            curtain = Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain"));
             curtain.name = "UI Curtain";
         }
         else

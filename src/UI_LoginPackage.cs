@@ -140,7 +140,7 @@ public class UI_LoginPackage : MonoBehaviour {
     /// </summary>
     private void CreatItem(int id, int num, int index)
     {
-        GameObject go = Instantiate(m_GoItem) as GameObject;
+        GameObject go = Instantiate(m_GoItem);
         go.transform.parent = m_GoItem.transform.parent;
         go.transform.localScale = new Vector3(1,1,1);
         // Spacing is the x gap between item_pos and the template; with the template at x 0 and

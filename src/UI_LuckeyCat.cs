@@ -62,7 +62,7 @@ public class UI_LuckeyCat : MonoBehaviour
         //创建5个数字
         for (int i = 0; i < 5; i++)
         {
-            GameObject go = Instantiate(m_GoNum) as GameObject;
+            GameObject go = Instantiate(m_GoNum);
             go.transform.parent = m_GoNum.transform.parent;
             go.transform.localScale = new Vector3(1, 1, 1);
             // Slots are spaced by the x gap between pos1 and the template, as with the login pack
@@ -136,7 +136,7 @@ public class UI_LuckeyCat : MonoBehaviour
     /// </summary>
     private GameObject CreatNotice(NTM_FortuneInfos info)
     {
-        GameObject newobj = Instantiate(m_LabNotice.gameObject) as GameObject;
+        GameObject newobj = Instantiate(m_LabNotice.gameObject);
         newobj.transform.parent = m_LabNotice.transform.parent;
         newobj.transform.localScale = new Vector3(1, 1, 1);
         // New notices start at y -120, below the clip region set in Awake, and are moved up by

@@ -92,7 +92,7 @@ public class UI_MailBox : MonoBehaviour
         // Only two tabs are built, so the third name and the third mail bucket never get a button.
         for (int i = 0; i < 2; ++i)
         {
-            GameObject newObj = Instantiate(obj) as GameObject;
+            GameObject newObj = Instantiate(obj);
             newObj.transform.parent = obj.transform.parent;
             newObj.transform.localScale = new Vector3(1, 1, 1);
             newObj.transform.localPosition = obj.transform.localPosition + offSet * i;
@@ -538,7 +538,7 @@ public class UI_MailBox : MonoBehaviour
 
     private void CloneItemObj(int index)
     {
-        GameObject newObj = Instantiate(m_ItemObj) as GameObject;
+        GameObject newObj = Instantiate(m_ItemObj);
         newObj.transform.parent = m_ItemObj.transform.parent;
         newObj.transform.localScale = new Vector3(1, 1, 1);
         // Row i sits i row spacings from the template. This is the position that BtnClick and

@@ -1194,7 +1194,7 @@ public class UI_MainUI : MonoBehaviour
             {
                 //计算第一个rightbtn的偏移量
                 float rightObj1y = (transform.Find("bottom/right/right1_pos").localPosition - transform.Find("bottom/right/obj").localPosition).y;
-                parentgo = Instantiate(transform.Find("bottom/right/obj").gameObject) as GameObject;
+                parentgo = Instantiate(transform.Find("bottom/right/obj").gameObject);
                 parentgo.name = rightlist[i].mainUIControl.ID.ToString();
                 parentgo.transform.parent = transform.Find("bottom/right");
                 parentgo.transform.localScale = new Vector3(1, 1, 1);
@@ -1220,7 +1220,7 @@ public class UI_MainUI : MonoBehaviour
                 if (objBtnTimes == 0)
                 {
                     //创建空节点
-                    objGroup = Instantiate(transform.Find("bottom/bottom1").gameObject) as GameObject;
+                    objGroup = Instantiate(transform.Find("bottom/bottom1").gameObject);
                     objGroup.name = "objGroup";
                     // The container is parented to its right button first so that the bottom_pos x
                     // offset is applied relative to that button. Reparenting to "bottom" then
@@ -1238,7 +1238,7 @@ public class UI_MainUI : MonoBehaviour
                 }
                 //计算bottom1的偏移量
                 float bottom1Obj = (transform.Find("bottom/bottom1/package_pos1").localPosition - transform.Find("bottom/bottom1/obj").localPosition).x;
-                parentgo = Instantiate(transform.Find("bottom/bottom1/obj").gameObject) as GameObject;
+                parentgo = Instantiate(transform.Find("bottom/bottom1/obj").gameObject);
                 parentgo.name = rightlist[i].mainUIControl.ID.ToString();
                 parentgo.transform.parent = objGroup.transform;
                 parentgo.transform.localScale = new Vector3(1, 1, 1);
@@ -1285,7 +1285,7 @@ public class UI_MainUI : MonoBehaviour
         {
             //计算第一个顶上功能键的像素偏移量
             float chushi = (transform.Find("top/next_pos").localPosition - transform.Find("top/obj").localPosition).x;
-            GameObject parentgo = Instantiate(transform.Find("top/obj").gameObject) as GameObject;
+            GameObject parentgo = Instantiate(transform.Find("top/obj").gameObject);
             parentgo.name = toplist[i].mainUIControl.ID.ToString();
             parentgo.transform.parent = transform.Find("top");
             parentgo.transform.localScale = new Vector3(1, 1, 1);
@@ -1319,7 +1319,7 @@ public class UI_MainUI : MonoBehaviour
         {
             //计算初始左边距
             float chushi = (transform.Find("bottom/bottom1/package_pos1").localPosition - transform.Find("bottom/bottom1/obj").localPosition).x;
-            GameObject bottomgo = Instantiate(transform.Find("bottom/bottom1/obj").gameObject) as GameObject;
+            GameObject bottomgo = Instantiate(transform.Find("bottom/bottom1/obj").gameObject);
             bottomgo.name = bottomlist[i].mainUIControl.ID.ToString();
             bottomgo.transform.parent = transform.Find("bottom/bottom1");
             bottomgo.transform.localScale = new Vector3(1, 1, 1);
@@ -1358,7 +1358,7 @@ public class UI_MainUI : MonoBehaviour
         }
         for (int i = 0; i < leftlist.Count; i++)
         {
-            GameObject leftgo = Instantiate(transform.Find("leftblock/left/obj").gameObject) as GameObject;
+            GameObject leftgo = Instantiate(transform.Find("leftblock/left/obj").gameObject);
             leftgo.name = leftlist[i].mainUIControl.ID.ToString();
             leftgo.transform.parent = transform.Find("leftblock/left");
             leftgo.transform.localScale = new Vector3(1, 1, 1);
@@ -1394,7 +1394,7 @@ public class UI_MainUI : MonoBehaviour
         }
         for (int i = 0; i < topleftlist.Count; i++)
         {
-            GameObject topleftgo = Instantiate(transform.Find("playerInfo/obj").gameObject) as GameObject;
+            GameObject topleftgo = Instantiate(transform.Find("playerInfo/obj").gameObject);
             topleftgo.name = topleftlist[i].mainUIControl.ID.ToString();
             topleftgo.transform.parent = transform.Find("playerInfo");
             topleftgo.transform.localScale = new Vector3(1, 1, 1);

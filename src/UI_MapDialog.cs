@@ -41,7 +41,7 @@ public class UI_MapDialog : MonoBehaviour
 		// Reuses an existing curtain root, or creates one from the loaded asset.
 		if (GameObject.Find("UI Curtain") == null)
 		{
-			m_root = Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain")) as GameObject;
+			m_root = Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain"));
 			m_root.name = "UI Curtain";
 		}
 		else

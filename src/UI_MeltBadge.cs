@@ -44,7 +44,7 @@ public class UI_MeltBadge : MonoBehaviour
 	/// </summary>
 	float GetObjPosY(int index)
 	{
-		GameObject go = GameObject.Instantiate(m_ItemObj) as GameObject;
+		GameObject go = GameObject.Instantiate(m_ItemObj);
 		go.transform.parent = m_ItemObj.transform.parent;
 		go.transform.localScale = new Vector3(1f, 1f, 1f);
 		go.transform.localPosition = m_ItemObj.transform.localPosition + index * new Vector3(0f, m_OffsetY, 0f);
@@ -288,7 +288,7 @@ public class UI_MeltBadge : MonoBehaviour
 
 	void CloneItemObj(int index)
 	{
-		GameObject go = GameObject.Instantiate(m_ItemObj) as GameObject;
+		GameObject go = GameObject.Instantiate(m_ItemObj);
 		go.transform.parent = m_ItemObj.transform.parent;
 		go.transform.localScale = Vector3.one;
 		go.transform.localPosition = m_ItemObj.transform.localPosition + (index % m_ColItemCount) * new Vector3(m_OffsetX, 0f, 0f)+ (index / m_ColItemCount) * new Vector3(0f, m_OffsetY, 0f);

@@ -172,7 +172,7 @@ public class UI_Mission : MonoBehaviour
     // 克隆预设件
     private GameObject createObj(GameObject obj, Vector3 pos)
     {
-        GameObject item = Instantiate(obj) as GameObject;
+        GameObject item = Instantiate(obj);
         item.transform.parent = obj.transform.parent;
         item.transform.localScale = Vector3.one;
         item.transform.localPosition = pos;
@@ -185,7 +185,7 @@ public class UI_Mission : MonoBehaviour
     /// </summary>
     private float GetObjPosY(int index)
     {
-        GameObject tempMission = Instantiate(m_ItemObj) as GameObject;
+        GameObject tempMission = Instantiate(m_ItemObj);
         tempMission.transform.parent = m_ItemObj.transform.parent;
         tempMission.transform.localScale = new Vector3(1, 1, 1);
         tempMission.transform.localPosition = m_ItemObj.transform.localPosition + index * new Vector3(0, m_OffsetY, 0);
@@ -758,7 +758,7 @@ public class UI_Mission : MonoBehaviour
     // 克隆预设件
     private void CloneItemObj(int index)
     {
-        GameObject missionItem = Instantiate(m_ItemObj) as GameObject;
+        GameObject missionItem = Instantiate(m_ItemObj);
         missionItem.transform.parent = m_ItemObj.transform.parent;
         missionItem.transform.localScale = new Vector3(1, 1, 1);
         missionItem.transform.localPosition = m_ItemObj.transform.localPosition + new Vector3(0, index * m_OffsetY, 0);

@@ -108,7 +108,7 @@ public class UI_MopUpResult : MonoBehaviour
 		GameObject _currObj;
 		if(GameObject.Find("UI Curtain") == null)
 		{
-			_currObj = Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain")) as GameObject;
+			_currObj = Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain"));
 			_currObj.name = "UI Curtain";
 		}
 		else
@@ -170,7 +170,7 @@ public class UI_MopUpResult : MonoBehaviour
 				_coins = Loots[i].stagebonus[0]/100.0f;
 			}
 			
-			GameObject _battle = Instantiate(m_BattleSpoil.battle) as GameObject;
+			GameObject _battle = Instantiate(m_BattleSpoil.battle);
 			_battle.transform.parent = m_BattleSpoil.battle.transform.parent;
 			_battle.transform.localScale = m_BattleSpoil.battle.transform.localScale;
 			_battle.transform.localPosition = m_BattleSpoil.battle.transform.localPosition - i*new Vector3(0, 172.0f, 0);
@@ -266,7 +266,7 @@ public class UI_MopUpResult : MonoBehaviour
 					// clones offset by the template-to-pos spacing times the slot index.
 					if(num > 0)
 					{
-						GameObject _item2 = Instantiate(_item) as GameObject;
+						GameObject _item2 = Instantiate(_item);
 						_item2.transform.parent = _item.transform.parent;
 						_item2.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 						_item2.transform.localPosition = _item.transform.localPosition + new Vector3(_dis.x*num, 0, 0);
@@ -419,7 +419,7 @@ public class UI_MopUpResult : MonoBehaviour
 			}
 			else
 			{
-				GameObject _item1 = Instantiate(_itembonus) as GameObject;
+				GameObject _item1 = Instantiate(_itembonus);
 				_item1.name = "item_"+key;
 				_item1.transform.parent = _itembonus.transform.parent;
 				_item1.transform.localScale = new Vector3(1f, 1f, 1f);

@@ -538,7 +538,7 @@ public class UI_MyPlayerInfo : UI_PlayerInfo
             float __disX = (transform.Find(@"gerenxinxi/rightBottom/haiyou_pos").localPosition
                 - transform.Find(@"gerenxinxi/rightBottom/youjian").localPosition).x;
 
-            GameObject __btn = UnityEngine.Object.Instantiate(transform.Find(@"gerenxinxi/rightBottom/youjian").gameObject) as GameObject;
+            GameObject __btn = UnityEngine.Object.Instantiate(transform.Find(@"gerenxinxi/rightBottom/youjian").gameObject);
 
             // The clone is named with the table ID. btnClick parses the name back with int.Parse,
             // so the name must stay numeric.

@@ -343,7 +343,7 @@ public class UI_Notice : MonoBehaviour
     void createObj(int index)
     {
         // Button names are notice ids, while clicks are matched by object reference in btnClick.
-        GameObject item = Instantiate(m_BtnObj) as GameObject;                              //实力化按钮
+        GameObject item = Instantiate(m_BtnObj);                              //实力化按钮
         item.transform.parent = m_BtnObj.transform.parent;
         item.transform.localScale = Vector3.one;                                            //填充原始值
         item.transform.localPosition = m_BtnObj.transform.localPosition + index * m_BtnOffset;//设置位置

@@ -147,7 +147,7 @@ public class UI_OpenDrift : MonoBehaviour
             float x = transform.Find("pos2").localPosition.x - transform.Find("item").localPosition.x;
             for (int i = 0; i < rewardID.Count; i++)
             {
-                GameObject obj = Instantiate(baseObj) as GameObject;
+                GameObject obj = Instantiate(baseObj);
                 // The name stores "id|count", which the press handler splits to build the tooltip,
                 // so it must keep that format.
                 obj.name = rewardID[i] + "|" + rewardNum[i];
