@@ -237,7 +237,7 @@ public class UI_PVPBattleEnd : MonoBehaviour {
 		// sits 135 units lower; later code addresses rows only by index 0 to 3.
 		for (int i = 1; i <= 3; ++i)
 		{
-			GameObject ObjTemp = Instantiate(ObjList[0]) as GameObject;
+			GameObject ObjTemp = Instantiate(ObjList[0]);
 			ObjTemp.transform.parent = ObjList[0].transform.parent;
 			ObjTemp.transform.localScale = ObjList[0].transform.localScale;
 			ObjTemp.transform.localPosition = ObjList[0].transform.localPosition - new Vector3(0, i * 45, 0);
@@ -427,7 +427,7 @@ public class UI_PVPBattleEnd : MonoBehaviour {
 
 		for (int i = 1; i <= 3; ++i)
 		{
-			GameObject ObjTemp = Instantiate(ObjList[0]) as GameObject;
+			GameObject ObjTemp = Instantiate(ObjList[0]);
 			ObjTemp.transform.parent = ObjList[0].transform.parent;
 			ObjTemp.transform.localScale = ObjList[0].transform.localScale;
 			ObjTemp.transform.localPosition = ObjList[0].transform.localPosition - new Vector3(0, i * 45, 0);

@@ -166,7 +166,7 @@ public class UI_Pet : MonoBehaviour
 
         Town_Manager.SceneCtrl.GetCharacter().SetActive(true);
         GameObject NPCObj = GameObject.Find("Character/NPCRoot/NPC_Baily");
-        m_NpcObj = Instantiate(NPCObj) as GameObject;
+        m_NpcObj = Instantiate(NPCObj);
         m_NpcObj.transform.position = NPCObj.transform.position;
         m_NpcObj.transform.localScale = NPCObj.transform.localScale;
         CapsuleCollider CapsuleColliderDest = m_NpcObj.GetComponent<CapsuleCollider>();
@@ -182,7 +182,7 @@ public class UI_Pet : MonoBehaviour
 
     private GameObject createObj(GameObject obj, Vector3 pos)
     {
-        GameObject target = Instantiate(obj) as GameObject;
+        GameObject target = Instantiate(obj);
         target.transform.parent = obj.transform.parent;
         target.transform.localScale = new Vector3(1, 1, 1);
         target.transform.localPosition = pos;
@@ -435,7 +435,7 @@ public class UI_Pet : MonoBehaviour
         PetInfo temp_info = m_Items[index];
 
 
-        GameObject m_CurItemObj = Instantiate(m_ItemObj) as GameObject;
+        GameObject m_CurItemObj = Instantiate(m_ItemObj);
         m_CurItemObj.transform.parent = m_ItemObj.transform.parent;
         m_CurItemObj.transform.localScale = new Vector3(1, 1, 1);
         if (index == m_Items.Count - 1)
@@ -518,11 +518,11 @@ public class UI_Pet : MonoBehaviour
                     GameObject obj = null;
                     if (i < star2)
                     {
-                        obj = Instantiate(starSpr) as GameObject;
+                        obj = Instantiate(starSpr);
                     }
                     else
                     {
-                        obj = Instantiate(starBgSpr) as GameObject;
+                        obj = Instantiate(starBgSpr);
                     }
                     obj.transform.parent = starSpr.transform.parent;
                     obj.transform.localScale = new Vector3(1, 1, 1);
@@ -539,11 +539,11 @@ public class UI_Pet : MonoBehaviour
                     GameObject obj = null;
                     if (i < star3)
                     {
-                        obj = Instantiate(redStarSpr) as GameObject;
+                        obj = Instantiate(redStarSpr);
                     }
                     else
                     {
-                        obj = Instantiate(starSpr) as GameObject;
+                        obj = Instantiate(starSpr);
                     }
                     obj.transform.parent = starSpr.transform.parent;
                     obj.transform.localScale = new Vector3(1, 1, 1);

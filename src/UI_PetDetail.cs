@@ -379,7 +379,7 @@ public class UI_PetDetail : MonoBehaviour
 
     GameObject createObj(GameObject obj, Vector3 pos)
     {
-        GameObject newObj = Instantiate(obj) as GameObject;
+        GameObject newObj = Instantiate(obj);
         newObj.transform.parent = obj.transform.parent;
         newObj.transform.localScale = new Vector3(1f, 1f, 1f);
         newObj.transform.localPosition = pos;
@@ -598,11 +598,11 @@ public class UI_PetDetail : MonoBehaviour
                 GameObject createObj = null;
                 if (i < starNum)
                 {
-                    createObj = Instantiate(m_StarObj) as GameObject;
+                    createObj = Instantiate(m_StarObj);
                 }
                 else
                 {
-                    createObj = Instantiate(m_StarBg) as GameObject;
+                    createObj = Instantiate(m_StarBg);
                 }
 
                 createObj.transform.parent = m_StarObj.transform.parent;

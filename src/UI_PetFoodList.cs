@@ -136,7 +136,7 @@ public class UI_PetFoodList : MonoBehaviour {
 
 	GameObject createObj(GameObject obj, Vector3 pos)
 	{
-		GameObject baitiaoObj = ((GameObject)Instantiate(obj));
+		GameObject baitiaoObj = Instantiate(obj);
 		baitiaoObj.transform.parent = obj.transform.parent;
 		baitiaoObj.transform.localScale = new Vector3(1f, 1f, 1f);
 		baitiaoObj.transform.localPosition = pos;
@@ -145,7 +145,7 @@ public class UI_PetFoodList : MonoBehaviour {
 
 	float GetObjPosY(int index)
 	{
-		GameObject obj = ((GameObject)Instantiate(m_ItemObj));
+		GameObject obj = Instantiate(m_ItemObj);
 		obj.transform.parent = m_ItemObj.transform.parent;
 		obj.transform.localScale = new Vector3(1f, 1f, 1f);
 		obj.transform.localPosition = m_ItemObj.transform.localPosition + index * (new Vector3(0f, m_OffsetY));
@@ -342,7 +342,7 @@ public class UI_PetFoodList : MonoBehaviour {
 	
 	private void CloneItemObj(int index)
     {
-        GameObject itemObj = ((GameObject)Instantiate(m_ItemObj));
+        GameObject itemObj = Instantiate(m_ItemObj);
         itemObj.transform.parent = m_ItemObj.transform.parent;
         itemObj.transform.localScale = Vector3.one;
 		itemObj.transform.localPosition = m_ItemObj.transform.localPosition + ((index % 5) * (new Vector3(m_OffsetX, 0f, 0f))) + ((index/5) * (new Vector3(0f, m_OffsetY, 0f)));

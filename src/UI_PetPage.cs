@@ -195,7 +195,7 @@ public class UI_PetPage : MonoBehaviour
         m_ProOffset = new Vector3(0.0f, transform.Find("item/pos1").localPosition.y - m_ProObj.transform.localPosition.y, 0.0f);
         // The extra "resbar" is a copy of "bar" one depth lower. It previews the rolled value
         // behind the current bar, and both are cloned into every row below.
-        GameObject _bar = GameObject.Instantiate(m_ProObj.transform.Find("bar").gameObject) as GameObject;
+        GameObject _bar = GameObject.Instantiate(m_ProObj.transform.Find("bar").gameObject);
         _bar.name = "resbar";
         _bar.transform.parent = m_ProObj.transform;
         _bar.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -207,7 +207,7 @@ public class UI_PetPage : MonoBehaviour
         // PropertyBase, PropertyRatio and the server's ActiveInfo.
         for (int i = 0; i < 5; i++)
         {
-            GameObject obj = GameObject.Instantiate(m_ProObj) as GameObject;
+            GameObject obj = GameObject.Instantiate(m_ProObj);
             obj.transform.parent = m_ProObj.transform.parent;
             obj.transform.localScale = Vector3.one;
             obj.transform.localPosition = m_ProObj.transform.localPosition + i * m_ProOffset;
@@ -356,7 +356,7 @@ public class UI_PetPage : MonoBehaviour
         UILabel labnum = go.transform.Find("grow").GetComponent<UILabel>();
         // The brief delay lets the bar swap made by the caller show before the effects start.
         yield return new WaitForSeconds(0.1f);
-        GameObject _lab = GameObject.Instantiate(labnum.gameObject) as GameObject;
+        GameObject _lab = GameObject.Instantiate(labnum.gameObject);
         _lab.transform.parent = go.transform.Find("grow").parent;
         _lab.transform.localScale = new Vector3(1f, 1f, 1f);
         _lab.transform.localPosition = go.transform.Find("grow").localPosition;
@@ -370,7 +370,7 @@ public class UI_PetPage : MonoBehaviour
             Destroy(_lab);
         });
 
-        GameObject _effect = GameObject.Instantiate(go.transform.Find("hongtiao").gameObject) as GameObject;
+        GameObject _effect = GameObject.Instantiate(go.transform.Find("hongtiao").gameObject);
         _effect.transform.parent = go.transform.Find("hongtiao").parent;
         _effect.transform.localScale = new Vector3(1f, 1f, 1f);
         _effect.transform.localPosition = go.transform.Find("hongtiao").localPosition;
@@ -378,7 +378,7 @@ public class UI_PetPage : MonoBehaviour
         iAction.AddAction(_effect, new ActionScaleTo(0.4f, new Vector3(1.3f, 1.3f, 1.3f)));
         iAction.AddAction(_effect, new ActionFadeOutNGUI(0.4f, 1.0f));
 
-        GameObject _effectbar = GameObject.Instantiate(go.transform.Find("baitiao").gameObject) as GameObject;
+        GameObject _effectbar = GameObject.Instantiate(go.transform.Find("baitiao").gameObject);
         _effectbar.transform.parent = go.transform.Find("baitiao").parent;
         _effectbar.transform.localScale = new Vector3(1f, 1f, 1f);
         _effectbar.transform.localPosition = go.transform.Find("baitiao").localPosition;

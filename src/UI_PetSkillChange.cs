@@ -40,7 +40,7 @@ public class UI_PetSkillChange : MonoBehaviour
         GameObject curObj = transform.Find("item").gameObject;
         // The "to" panel is a runtime copy of the "item" prefab, so both panels always share the
         // same child names and layout.
-        GameObject toObj = (GameObject)GameObject.Instantiate(curObj);
+        GameObject toObj = GameObject.Instantiate(curObj);
         toObj.transform.parent = curObj.transform.parent;
         toObj.transform.localScale = Vector3.one;
         toObj.transform.localPosition = transform.Find("pos").localPosition;

@@ -67,7 +67,7 @@ public class UI_PetTeam : MonoBehaviour {
         Vector3[] arrPos = new Vector3[3]{new Vector3(52,278,0),new Vector3(52,165,0),new Vector3(52,37,0)};
         for(int i = 0; i < 3; i++)
         {
-            GameObject newobj = (GameObject)GameObject.Instantiate(lockObj);
+            GameObject newobj = GameObject.Instantiate(lockObj);
             newobj.transform.parent = lockObj.transform.parent;
             newobj.transform.localPosition = arrPos[i];
             newobj.transform.localScale = Vector3.one;
@@ -248,7 +248,7 @@ public class UI_PetTeam : MonoBehaviour {
 
                 m_TouchObj[i].GetComponent<UIDragDropItem2>().enabled = PlayerData.PetLineup[i] > 0;
 
-                GameObject tutor = (GameObject)GameObject.Instantiate(m_GameLvArrow.gameObject);
+                GameObject tutor = GameObject.Instantiate(m_GameLvArrow.gameObject);
                 UI_GameLvArrow arrow = tutor.AddComponent<UI_GameLvArrow>();
                 arrow.setFingerTo(m_TouchObj[i],new Vector3(0f,20f,0f),new Vector3(0.6f,0.6f,0.6f),UI_GameLvArrow.FingerDir.BottomLeft,false);
                 // Each finger hint starts hidden; Update shows or hides it when m_IsShowFinger
@@ -367,7 +367,7 @@ public class UI_PetTeam : MonoBehaviour {
             {
                 continue;
             }
-            GameObject itemObj = (GameObject)GameObject.Instantiate(m_ItemObj);
+            GameObject itemObj = GameObject.Instantiate(m_ItemObj);
             itemObj.transform.parent = m_ItemObj.transform.parent;
             itemObj.transform.localPosition = m_ItemObj.transform.localPosition + itemIndex * m_Offset;
             itemObj.transform.localScale = Vector3.one;

@@ -54,7 +54,7 @@ public class UI_PicTips : MonoBehaviour
         GameObject uiCurtain = GameObject.Find("UI Curtain");
         if (uiCurtain == null)
         {
-            uiCurtain = Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain")) as GameObject;
+            uiCurtain = Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain"));
             uiCurtain.name = "UI Curtain";
         }
         UI_PicTips tips = UIManager.GetPicTips();
@@ -98,7 +98,7 @@ public class UI_PicTips : MonoBehaviour
     {
         for (int i = 0; i < ids.Count && ids[i] >= 0; i++)
         {
-            GameObject obj = Instantiate(m_ItemObj) as GameObject;
+            GameObject obj = Instantiate(m_ItemObj);
             obj.transform.parent = m_ItemObj.transform.parent;
             obj.transform.localScale = Vector3.one;
             obj.transform.localPosition = m_ItemObj.transform.localPosition + i * m_ItemOffset;

@@ -146,7 +146,7 @@ public class UI_PlayerHead : MonoBehaviour {
         {
             return;
         }
-        GameObject go = Instantiate(m_Item) as GameObject;
+        GameObject go = Instantiate(m_Item);
         go.transform.parent = m_Item.transform.parent;
         go.transform.localScale = new Vector3(1, 1, 1);
         go.transform.Find("sprite").gameObject.SetActive(false);
@@ -179,7 +179,7 @@ public class UI_PlayerHead : MonoBehaviour {
 
     private void CreatItem(int ID, int index,int num)
     {
-        GameObject go = Instantiate(m_Item) as GameObject;
+        GameObject go = Instantiate(m_Item);
         go.transform.parent = m_Item.transform.parent;
         go.transform.localScale = new Vector3(1, 1, 1);
         go.transform.Find("jiangli_icon").gameObject.SetActive(false);

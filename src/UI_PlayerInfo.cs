@@ -683,7 +683,7 @@ public class UI_PlayerInfo : MonoBehaviour
         for (int i = 0; i < starNum; ++i)
         {
             GameObject copy = null;
-            copy = Instantiate(temp) as GameObject;
+            copy = Instantiate(temp);
             copy.transform.parent = temp.transform.parent;
             copy.transform.localScale = new Vector3(1, 1, 1);
             // Stars are spaced 52 apart around the template. Integer division centres an odd

@@ -256,7 +256,7 @@ public class UI_PlayerRewardList : MonoBehaviour {
 		m_LabName.text = ItemWrapper.FindItemInfo(m_ItemID).Name;
 
 		for ( int i = 0; i < m_PlayerInfoList.Count; i++ ) {
-			GameObject go = UnityEngine.Object.Instantiate(m_GoItem) as GameObject;
+			GameObject go = UnityEngine.Object.Instantiate(m_GoItem);
 			go.name = i.ToString();
 			go.transform.parent = m_GoItem.transform.parent;
 			go.transform.localScale = new Vector3(1,1,1);

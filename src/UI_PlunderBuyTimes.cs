@@ -55,7 +55,7 @@ public class UI_PlunderBuyTimes : MonoBehaviour
 		// creating duplicates.
 		if (GameObject.Find("UI Curtain") == null)
 		{
-			gameObject = (UnityEngine.Object.Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain")) as GameObject);
+			gameObject = UnityEngine.Object.Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain"));
 			gameObject.name = "UI Curtain";
 		}
 		else
