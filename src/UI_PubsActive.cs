@@ -108,7 +108,7 @@ public class UI_PubsActive : MonoBehaviour
 
             // Clones stay under the template's parent, so they share its layout and the template
             // itself stays hidden.
-            GameObject go = (GameObject)GameObject.Instantiate(m_GoItem);
+            GameObject go = GameObject.Instantiate(m_GoItem);
             go.name = i.ToString();
             go.transform.parent = m_GoItem.transform.parent;
             go.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -144,7 +144,7 @@ public class UI_PubsActive : MonoBehaviour
             // the n-th reward sits n gaps to the right of the template.
             float f = m_ItemPos.transform.localPosition.x - m_ItemClone.transform.localPosition.x;
 
-            GameObject itemclone = (GameObject)GameObject.Instantiate(m_ItemClone);
+            GameObject itemclone = GameObject.Instantiate(m_ItemClone);
             itemclone.name = m_ItemList[i].ToString();
 
             itemclone.transform.parent = m_ItemClone.transform.parent;
@@ -254,7 +254,7 @@ public class UI_PubsActive : MonoBehaviour
         for (int i = 0; i < starNum; i++)
         {
             GameObject go = null;
-            go = (GameObject)Instantiate(m_starcopy);
+            go = Instantiate(m_starcopy);
             go.transform.parent = m_starcopy.transform.parent;
             go.name = "starobj";
             go.transform.localScale = new Vector3(1f, 1f, 1f);

@@ -450,7 +450,7 @@ public class UI_PubsHero : MonoBehaviour
         {
             for (int i = 0; i < starNum; i++)
             {
-                GameObject starClone = Instantiate(m_StarObj) as GameObject;
+                GameObject starClone = Instantiate(m_StarObj);
                 m_StarClones.Add(starClone);
                 starClone.transform.parent = m_StarObj.transform.parent;
                 starClone.transform.localScale = new Vector3(1, 1, 1);
@@ -467,11 +467,11 @@ public class UI_PubsHero : MonoBehaviour
                 GameObject starClone = null;
                 if (i < blueNum)
                 {
-                    starClone = Instantiate(m_RedStarObj) as GameObject;
+                    starClone = Instantiate(m_RedStarObj);
                 }
                 else
                 {
-                    starClone = Instantiate(m_StarObj) as GameObject;
+                    starClone = Instantiate(m_StarObj);
                 }
                 m_StarClones.Add(starClone);
                 starClone.transform.parent = m_StarObj.transform.parent;

@@ -148,7 +148,7 @@ public class UI_PubsTenPump : MonoBehaviour
     /// </summary>
     GameObject CloneObj(Vector3 pos, GameObject item)
     {
-        GameObject temp = Instantiate(item) as GameObject;
+        GameObject temp = Instantiate(item);
         temp.transform.parent = item.transform.parent;
         temp.transform.localScale = item.transform.localScale;
         temp.transform.localPosition = pos;

@@ -1349,7 +1349,7 @@ public class UI_Pubs_New : MonoBehaviour
             m_CurDialogObj = null;
         }
 
-        m_CurDialogObj = Instantiate(m_DialogObj) as GameObject;
+        m_CurDialogObj = Instantiate(m_DialogObj);
         m_CurDialogObj.transform.parent = m_DialogObj.transform.parent;
         m_CurDialogObj.transform.localScale = new Vector3(1f, 1f, 1f);
         m_CurDialogObj.transform.localPosition = m_DialogObj.transform.localPosition;
@@ -1477,7 +1477,7 @@ public class UI_Pubs_New : MonoBehaviour
 
         for (int i = 0; i < m_MaxIndex; ++i)
         {
-            GameObject uiMainItemObj = Instantiate(m_MainItem) as GameObject;
+            GameObject uiMainItemObj = Instantiate(m_MainItem);
             uiMainItemObj.transform.parent = m_NormalItem.transform.parent;
             uiMainItemObj.transform.localScale = m_NormalItem.transform.localScale;
             uiMainItemObj.SetActive(true);
@@ -1489,7 +1489,7 @@ public class UI_Pubs_New : MonoBehaviour
         if (m_CurType == global::PubType.Korea_SoulBox || m_CurType == global::PubType.SoulBox)
         {
             m_MaxIndex ++;
-            GameObject uiMainItemObj = Instantiate(m_MainItem) as GameObject;
+            GameObject uiMainItemObj = Instantiate(m_MainItem);
             uiMainItemObj.transform.parent = m_NormalItem.transform.parent;
             uiMainItemObj.transform.localScale = m_NormalItem.transform.localScale;
             uiMainItemObj.SetActive(true);
@@ -1679,7 +1679,7 @@ public class UI_Pubs_New : MonoBehaviour
         // 87.
         for (int i = 0; i < 4; ++i)
         {
-            GameObject uiHead2 = Instantiate(uiHead) as GameObject;
+            GameObject uiHead2 = Instantiate(uiHead);
             uiHead2.transform.parent = uiHead.transform.parent;
             uiHead2.transform.localScale = uiHead.transform.localScale;
             uiHead2.transform.localPosition = uiHead.transform.localPosition + new Vector3((40+7)*i, 0f);
@@ -1720,7 +1720,7 @@ public class UI_Pubs_New : MonoBehaviour
         }
 
         GameObject jingrirendian = m_SecretItem.transform.Find("jingriredian").gameObject;
-        GameObject top = Instantiate(jingrirendian) as GameObject;
+        GameObject top = Instantiate(jingrirendian);
         top.transform.parent = jingrirendian.transform.parent;
         top.transform.localScale = jingrirendian.transform.localScale;
         top.transform.localPosition = m_SecretItem.transform.Find("zuobiaodian").localPosition;
@@ -1753,7 +1753,7 @@ public class UI_Pubs_New : MonoBehaviour
         head.SetActive(false);
         for (int i = 0; i < 3; ++i)
         {
-            GameObject uiHead = Instantiate(head) as GameObject;
+            GameObject uiHead = Instantiate(head);
             uiHead.transform.parent = head.transform.parent;
             uiHead.transform.localScale = head.transform.localScale;
             // The three box heads are spaced 84 units apart. The featured hero goes into the
@@ -1990,7 +1990,7 @@ public class UI_Pubs_New : MonoBehaviour
             }
 
             GameObject Effect0 = Trans[m_CurIndex].Find(CardAnimName[index]).gameObject;
-            GameObject effect = Instantiate(Effect0) as GameObject;
+            GameObject effect = Instantiate(Effect0);
             effect.transform.parent = Effect0.transform.parent;
             effect.transform.localPosition = Effect0.transform.localPosition;
             effect.SetActive(true);
@@ -2072,7 +2072,7 @@ public class UI_Pubs_New : MonoBehaviour
                 index--;
             }
             GameObject Effect0 = Trans[m_CurIndex].Find(TenCardAnimName[index]).gameObject;
-            GameObject effect = Instantiate(Effect0) as GameObject;
+            GameObject effect = Instantiate(Effect0);
             effect.transform.parent = Effect0.transform.parent;
             effect.transform.localPosition = Effect0.transform.localPosition;
             effect.SetActive(true);
@@ -2510,7 +2510,7 @@ public class UI_Pubs_New : MonoBehaviour
 						RefreshRankListTime(haveTime);
 						for (int i = 0; i < rankListTemp.Count; ++i)
 						{                          
-							GameObject uiRankEntry = Instantiate(uiRankEntryObj) as GameObject;
+							GameObject uiRankEntry = Instantiate(uiRankEntryObj);
 							uiRankEntry.transform.parent = m_RankList.transform.Find("items/ScrollView/paihang").parent;                           
 							uiRankEntry.transform.localScale = new Vector3(1f, 1f, 1f);
 							uiRankEntry.name = i.ToString();

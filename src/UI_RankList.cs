@@ -204,7 +204,7 @@ public class UI_RankList : MonoBehaviour
         // user scrolls.
         if (m_RankList.Count<=10) {
 			for (int i = 0; i < m_RankList.Count; i++) {
-				GameObject go = (GameObject)Instantiate(m_GoItem);
+				GameObject go = Instantiate(m_GoItem);
 				go.transform.parent = m_GoItem.transform.parent;
 				go.name = i.ToString();
 				go.transform.localScale = new Vector3(1, 1, 1);
@@ -221,7 +221,7 @@ public class UI_RankList : MonoBehaviour
 
 		} else {
 			for (int i = 0; i < 10; i++) {
-				GameObject go = (GameObject)Instantiate(m_GoItem);
+				GameObject go = Instantiate(m_GoItem);
 				go.transform.parent = m_GoItem.transform.parent;
 				go.name = i.ToString();
 				go.transform.localScale = new Vector3(1, 1, 1);
@@ -1293,7 +1293,7 @@ public class UI_RankList : MonoBehaviour
 			if (m_RankInfoBtnList[i] == null) {
 				m_BigBtnlist.Add(null);
 			} else {
-				GameObject gob = (GameObject)Instantiate(m_BtnBig);
+				GameObject gob = Instantiate(m_BtnBig);
 				gob.name = i.ToString();
 				gob.transform.parent = m_BtnBig.transform.parent;
 				gob.transform.localScale = new Vector3(1, 1, 1);
@@ -1436,7 +1436,7 @@ public class UI_RankList : MonoBehaviour
 	{
 		List<GameObject> smallbtnlist = new List<GameObject>();
 		for (int i = 0; i < rankinfo.m_SmallRankInfo.Count; i++) {
-			GameObject gob = (GameObject)Instantiate(m_BtnSmall);
+			GameObject gob = Instantiate(m_BtnSmall);
 			gob.name = rankinfo.m_SmallRankInfo[i].ID.ToString();
 			gob.transform.parent = parent;
 			gob.transform.localScale = new Vector3(1, 1, 1);

@@ -268,7 +268,7 @@ public class UI_ReadMail : MonoBehaviour {
 				// index must be a valid position in the mail's item array. The icon is named after
 				// the item id.
 				PELVATIA_MailItem item = m_MailInfo.PELVATIA_Info.item[index];
-        GameObject obj1 = Instantiate(m_ItemObj) as GameObject;
+        GameObject obj1 = Instantiate(m_ItemObj);
         obj1.transform.parent = m_ItemObj.transform.parent;
         obj1.transform.localPosition = m_ItemObj.transform.localPosition + index * m_ItemOffset;
 				obj1.transform.localScale = new Vector3(1, 1, 1);
@@ -530,7 +530,7 @@ public class UI_ReadMail : MonoBehaviour {
 						{
 								for(int i=0; i<m_ParamInfo_Content.Deads.Count; i++)
 								{
-										GameObject obj = Instantiate(m_HeroObj) as GameObject;
+										GameObject obj = Instantiate(m_HeroObj);
 										obj.transform.parent = m_HeroObj.transform.parent;
 										obj.transform.localScale = new Vector3(1f, 1f, 1f);
 										// Fallen heroes are laid out five to a row. For example,

@@ -148,7 +148,7 @@ public class UI_Recast : MonoBehaviour
             }
             else
             {
-                zbObj = Instantiate(refObj) as GameObject;
+                zbObj = Instantiate(refObj);
             }
             zbObj.transform.Find("dj_lbl").gameObject.GetComponent<UILabel>().text = "Lv." + equip.level;
             zbObj.transform.Find("zhuangbeiming").gameObject.GetComponent<UILabel>().text = EquipWrapper.FindEquipInfo(equip.id).Name;
@@ -195,7 +195,7 @@ public class UI_Recast : MonoBehaviour
 
             else
             {
-                refObj2 = Instantiate(refObj1) as GameObject;
+                refObj2 = Instantiate(refObj1);
             }
             NGuiHelper.ChangeIconByID(refObj2.transform.Find("wenzhang_icon").gameObject.GetComponent<UISprite>(), pair.Key);
             NGuiHelper.ChangeIconBackground(refObj2.transform.Find("zhuangbei_bg").gameObject.GetComponent<UISprite>(), pair.Key);
