@@ -561,11 +561,11 @@ public class UI_LuxuryReward : MonoBehaviour
     {
         if (flag)
         {
-            a |= (int)(1 << (_Mask & 31));
+            a |= 1 << (_Mask & 31);
         }
         else
         {
-            a &= (int)~(1 << (_Mask & 31));
+            a &= ~(1 << (_Mask & 31));
         }
         return a;
     }

@@ -139,7 +139,7 @@ public class UI_MissionDialog : MonoBehaviour {
 		CreateTitle (GameData.GetLocalText ("UI_MissionDialog", "congratulation"));
 		// Only the first notice item is shown; the notice must hold at least one item.
 		m_ItemsIDs.Add (notice.items [0].id);
-		m_ItemNums.Add ((int)notice.items [0].count);
+		m_ItemNums.Add (notice.items [0].count);
 		m_FirstPos = m_ItemObj.transform.localPosition + 1.5f*m_ItemOffset;
 		createObj (0, m_ItemsIDs [0], m_ItemNums [0]);
 	}

@@ -79,7 +79,7 @@ public class UI_PetEvo : MonoBehaviour
             if (index > 0)
                 petSkill = GameData.GetPetSkillInfo((Int16)petAttrInfo.PoolID[index - 1]);
 
-            string s = SkillWrapper.GetPetSkillDes(m_Pet.id, (int)petSkill.SkillID);
+            string s = SkillWrapper.GetPetSkillDes(m_Pet.id, petSkill.SkillID);
             UI_CommonTips.ShowVerticalTips(go.transform.Find("Background").gameObject, s, TipsBgType.HorizontalBottomLeft, go.transform.position);
         }
         else
@@ -130,7 +130,7 @@ public class UI_PetEvo : MonoBehaviour
             yongbing.SetActive(true);
         }
         name.text = skillinfo.Name;
-        miaoshu.text = SkillWrapper.GetPetSkillDes(m_Pet.id, (int)skillinfo.SkillID);
+        miaoshu.text = SkillWrapper.GetPetSkillDes(m_Pet.id, skillinfo.SkillID);
         miaoshu.gameObject.SetActive(true);
 
         tbl_PetAttr petAttrInfo = GameData.GetPetAttrInfo(m_Pet.id);

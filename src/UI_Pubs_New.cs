@@ -1359,11 +1359,11 @@ public class UI_Pubs_New : MonoBehaviour
         UILabel uiLable = m_CurDialogObj.transform.Find("talk_lbl").GetComponent<UILabel>();
         uiLable.color = Color.white;
         uiLable.text = getDialogID(index);
-        uiLable.SetDimensions((int)315, (int)48);
+        uiLable.SetDimensions(315, 48);
         uiLable.overflowMethod = UILabel.Overflow.ResizeHeight;
 
         UISprite uiBg = m_CurDialogObj.transform.Find("talk_bg").GetComponent<UISprite>();
-        uiBg.SetDimensions( (int)350, (int)80);
+        uiBg.SetDimensions( 350, 80);
         // The arrow sits 6 units past the right edge of the left-pivoted background. The whole
         // bubble is shifted left by its width plus 26. With the fixed width of 350, that puts it
         // at x -376.
@@ -2084,7 +2084,7 @@ public class UI_Pubs_New : MonoBehaviour
                 m_uiPubs3D.transform.Find("shuijing/BALL/BALL").gameObject.animation.Play("shilianchou");
             }
 
-            yield return new WaitForSeconds(1.4f - (float)0.3f * index);
+            yield return new WaitForSeconds(1.4f - 0.3f * index);
 
             float time = 0.2f;
             
