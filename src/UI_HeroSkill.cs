@@ -56,18 +56,18 @@ public class UI_HeroSkill : MonoBehaviour
 		// assumes no hero has more than six skills.
 		m_SkillItems = new GameObject[6];
 		m_SprSkillBg = new Transform[6];
-		GameObject gameObject = base.transform.Find("jineng/jinengtiao1/items/ScrollView/jinenegneirong1").gameObject;
-		UILabel component = gameObject.transform.Find("lvlimit_lbl").GetComponent<UILabel>();
-		component.pivot = UIWidget.Pivot.Left;
-		UILabel component2 = gameObject.transform.Find("pingzhitishi/pingzhif").GetComponent<UILabel>();
-		component2.pivot = UIWidget.Pivot.TopLeft;
-		Vector3 right = new Vector3(0f, base.transform.Find("jineng/jinengtiao1/items/ScrollView/jinenegneirong2").localPosition.y - gameObject.transform.localPosition.y, 0f);
+		GameObject templateRow = base.transform.Find("jineng/jinengtiao1/items/ScrollView/jinenegneirong1").gameObject;
+		UILabel levelLimitLabel = templateRow.transform.Find("lvlimit_lbl").GetComponent<UILabel>();
+		levelLimitLabel.pivot = UIWidget.Pivot.Left;
+		UILabel rareTipLabel = templateRow.transform.Find("pingzhitishi/pingzhif").GetComponent<UILabel>();
+		rareTipLabel.pivot = UIWidget.Pivot.TopLeft;
+		Vector3 rowStep = new Vector3(0f, base.transform.Find("jineng/jinengtiao1/items/ScrollView/jinenegneirong2").localPosition.y - templateRow.transform.localPosition.y, 0f);
 		for (int i = 0; i < m_SkillItems.Length; i++)
 		{
-			m_SkillItems[i] = UnityEngine.Object.Instantiate(gameObject);
-			m_SkillItems[i].transform.parent = gameObject.transform.parent;
+			m_SkillItems[i] = UnityEngine.Object.Instantiate(templateRow);
+			m_SkillItems[i].transform.parent = templateRow.transform.parent;
 			m_SkillItems[i].transform.localScale = new Vector3(1f, 1f, 1f);
-			m_SkillItems[i].transform.localPosition = gameObject.transform.localPosition + (float)i * right;
+			m_SkillItems[i].transform.localPosition = templateRow.transform.localPosition + (float)i * rowStep;
 			m_SprSkillBg[i] = m_SkillItems[i].transform.Find("jinengtiao_di");
 			// The collider on each copy is removed so presses reach the background and the upgrade
 			// button instead.
@@ -79,7 +79,7 @@ public class UI_HeroSkill : MonoBehaviour
 			m_SkillItems[i].transform.Find("kegaiming").gameObject.SetActive(value: false);
 			m_SprSkillBg[i].gameObject.AddComponent<UIDragScrollView>().scrollView = base.transform.Find("jineng/jinengtiao1/items/ScrollView").GetComponent<UIScrollView>();
 		}
-		gameObject.SetActive(value: false);
+		templateRow.SetActive(value: false);
 		base.transform.Find("jineng/jinengmiaoshu").gameObject.SetActive(value: false);
 		m_BtnBuy = base.transform.Find("jineng/jinengtiao1/goumaianniu/btn_buy").gameObject;
 		UIEventListener.Get(m_BtnBuy).onClick = BtnClick;
