@@ -595,44 +595,44 @@ public class UI_HeroSkill : MonoBehaviour
 		m_SkillGrowDes.Clear();
 		for (int i = 0; i < count; i++)
 		{
-			UILabel component = m_SkillItems[i].transform.Find("jinengmingcheng").GetComponent<UILabel>();
-			UILabel component2 = m_SkillItems[i].transform.Find("jinengdengji").GetComponent<UILabel>();
-			UILabel component3 = m_SkillItems[i].transform.Find("jibishu").GetComponent<UILabel>();
-			GameObject gameObject = m_SkillItems[i].transform.Find("qian_icon").gameObject;
-			UIButton component4 = m_SkillItems[i].transform.Find("jinengshengji").GetComponent<UIButton>();
-			UILabel component5 = m_SkillItems[i].transform.Find("pingzhitishi/pingzhif").GetComponent<UILabel>();
-			component5.color = Color.red;
+			UILabel nameLabel = m_SkillItems[i].transform.Find("jinengmingcheng").GetComponent<UILabel>();
+			UILabel levelLabel = m_SkillItems[i].transform.Find("jinengdengji").GetComponent<UILabel>();
+			UILabel costLabel = m_SkillItems[i].transform.Find("jibishu").GetComponent<UILabel>();
+			GameObject coinIcon = m_SkillItems[i].transform.Find("qian_icon").gameObject;
+			UIButton upgradeButton = m_SkillItems[i].transform.Find("jinengshengji").GetComponent<UIButton>();
+			UILabel rareTipLabel = m_SkillItems[i].transform.Find("pingzhitishi/pingzhif").GetComponent<UILabel>();
+			rareTipLabel.color = Color.red;
 			m_SkillItems[i].transform.Find("pingzhitishi/yingxiong").gameObject.SetActive(value: false);
 			m_SkillItems[i].transform.Find("pingzhitishi/miaoshu").gameObject.SetActive(value: false);
-			UILabel component6 = m_SkillItems[i].transform.Find("lvlimit_lbl").GetComponent<UILabel>();
-			UISprite component7 = m_SkillItems[i].transform.Find("xiaotubiao").GetComponent<UISprite>();
-			component7.gameObject.SetActive(value: false);
+			UILabel levelLimitLabel = m_SkillItems[i].transform.Find("lvlimit_lbl").GetComponent<UILabel>();
+			UISprite stateIcon = m_SkillItems[i].transform.Find("xiaotubiao").GetComponent<UISprite>();
+			stateIcon.gameObject.SetActive(value: false);
 			m_SkillGrowDes.Add(SkillWrapper.GetSkillLvUpDes(m_HeroSkill[i]));
 			// Rows past the activated count are locked. They show an unlock requirement instead of
 			// level and cost.
 			if (i > activateSkillCount - 1)
 			{
 				m_SkillDes[i] = SkillWrapper.GetSkillDes(m_HeroId, m_HeroSkill[i]);
-				component5.transform.parent.gameObject.SetActive(value: true);
-				component2.gameObject.SetActive(value: false);
-				component3.gameObject.SetActive(value: false);
-				gameObject.SetActive(value: false);
-				component4.gameObject.SetActive(value: false);
-				component6.gameObject.SetActive(value: false);
+				rareTipLabel.transform.parent.gameObject.SetActive(value: true);
+				levelLabel.gameObject.SetActive(value: false);
+				costLabel.gameObject.SetActive(value: false);
+				coinIcon.SetActive(value: false);
+				upgradeButton.gameObject.SetActive(value: false);
+				levelLimitLabel.gameObject.SetActive(value: false);
 				if (i == 2 || i == 3)
 				{
 					// Rows 2 and 3 name the quality needed, taken from array[i - 2].
-					component5.text = string.Format(GameData.GetLocalText("UI_HeroSkill", "LabelRare"), array[i - 2], i + 1);
+					rareTipLabel.text = string.Format(GameData.GetLocalText("UI_HeroSkill", "LabelRare"), array[i - 2], i + 1);
 				}
 				else
 				{
-					component5.text = string.Format(GameData.GetLocalText("UI_HeroSkill", "LabelRare2"), i + 1);
+					rareTipLabel.text = string.Format(GameData.GetLocalText("UI_HeroSkill", "LabelRare2"), i + 1);
 				}
 			}
 			else
 			{
-				component2.gameObject.SetActive(value: true);
-				component5.transform.parent.gameObject.SetActive(value: false);
+				levelLabel.gameObject.SetActive(value: true);
+				rareTipLabel.transform.parent.gameObject.SetActive(value: false);
 				if (m_HeroSkill[i].ID == 20060)
 				{
 					m_Level[i] = SkillWrapper.GetHeroSkillLevel(id, 70001);
@@ -650,64 +650,64 @@ public class UI_HeroSkill : MonoBehaviour
 				// as the cost table index.
 				int num = (i <= 3) ? i : (i + 2);
 				m_Coin[i] = EquipWrapper.GetSkillLvUpCost(m_Level[i] + m_HeroSkill[i].SkillPower, tbl_HeroInfo.Tier, num);
-				SetLabel(component2);
-				component2.text = "Lv." + m_Level[i];
-				component3.text = m_Coin[i].ToString();
+				SetLabel(levelLabel);
+				levelLabel.text = "Lv." + m_Level[i];
+				costLabel.text = m_Coin[i].ToString();
 				if (m_Level[i] + m_HeroSkill[i].SkillPower >= heroByID.level)
 				{
 					m_Flag[i] = false;
-					component3.gameObject.SetActive(value: false);
-					gameObject.SetActive(value: false);
+					costLabel.gameObject.SetActive(value: false);
+					coinIcon.SetActive(value: false);
 					// Below the level cap, the upgrade button stays visible so a click can explain
 					// the needed hero level. At the cap it is hidden.
 					if (heroByID.level < PlayerData.Lv_Max)
 					{
-						component6.gameObject.SetActive(value: true);
-						component6.text = string.Format(GameData.GetLocalText("UI_HeroSkill", "needHeroLv"), m_Level[i] + m_HeroSkill[i].SkillPower + 1);
-						component4.gameObject.SetActive(value: true);
+						levelLimitLabel.gameObject.SetActive(value: true);
+						levelLimitLabel.text = string.Format(GameData.GetLocalText("UI_HeroSkill", "needHeroLv"), m_Level[i] + m_HeroSkill[i].SkillPower + 1);
+						upgradeButton.gameObject.SetActive(value: true);
 					}
 					else
 					{
-						component6.gameObject.SetActive(value: true);
-						component6.text = GameData.GetLocalText("UI_BadgeImprovedLeft", "LevelMax");
-						component4.gameObject.SetActive(value: false);
+						levelLimitLabel.gameObject.SetActive(value: true);
+						levelLimitLabel.text = GameData.GetLocalText("UI_BadgeImprovedLeft", "LevelMax");
+						upgradeButton.gameObject.SetActive(value: false);
 					}
 				}
 				else
 				{
 					m_Flag[i] = false;
-					component6.gameObject.SetActive(value: false);
-					component3.gameObject.SetActive(value: true);
-					gameObject.SetActive(value: true);
-					component4.gameObject.SetActive(value: true);
-					component4.isEnabled = true;
+					levelLimitLabel.gameObject.SetActive(value: false);
+					costLabel.gameObject.SetActive(value: true);
+					coinIcon.SetActive(value: true);
+					upgradeButton.gameObject.SetActive(value: true);
+					upgradeButton.isEnabled = true;
 					m_SkillItems[i].transform.Find("jinengshengji/Background").GetComponent<UISprite>().color = m_SkillColorArr[i];
 				}
 				if (m_PlayerCoin < m_Coin[i])
 				{
 					m_Flag[i] = true;
-					component3.color = new Color(1f, 0f, 0f);
+					costLabel.color = new Color(1f, 0f, 0f);
 				}
 				else
 				{
-					component3.color = Color.white;
+					costLabel.color = Color.white;
 				}
 			}
-			SetLabel(component);
+			SetLabel(nameLabel);
 			if (i == 0)
 			{
-				component.text = SkillWrapper.GetSkillNameChange(m_HeroSkill[i].ID, m_HeroId, SkillWrapper.SkillNameChangeType.Player);
+				nameLabel.text = SkillWrapper.GetSkillNameChange(m_HeroSkill[i].ID, m_HeroId, SkillWrapper.SkillNameChangeType.Player);
 			}
 			else
 			{
-				component.text = m_HeroSkill[i].Name;
+				nameLabel.text = m_HeroSkill[i].Name;
 			}
 			int stateID = m_HeroSkill[i].StateID;
 			if (stateID != -1)
 			{
-				component7.gameObject.SetActive(value: true);
-				NGuiHelper.ChangeAbnormalStateIconByID(component7, stateID);
-				component7.transform.localPosition = new Vector3(component.width - 38, 33f, 0f);
+				stateIcon.gameObject.SetActive(value: true);
+				NGuiHelper.ChangeAbnormalStateIconByID(stateIcon, stateID);
+				stateIcon.transform.localPosition = new Vector3(nameLabel.width - 38, 33f, 0f);
 			}
 			NGuiHelper.ChangeSkillIconByID(m_SkillItems[i].transform.Find("jinengtubiao").GetComponent<UISprite>(), m_HeroSkill[i].ID);
 		}
