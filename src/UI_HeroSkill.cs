@@ -419,19 +419,19 @@ public class UI_HeroSkill : MonoBehaviour
 	{
 		// Only minutes within the hour and seconds are shown, each padded to two digits. Example:
 		// 3725000 ms shows as "02:05", and whole hours are dropped.
-		long num = longTime % 3600000 / 60000;
-		long num2 = longTime % 60000 / 1000;
-		string text = num.ToString();
-		string text2 = num2.ToString();
-		if (num < 10)
+		long minutes = longTime % 3600000 / 60000;
+		long seconds = longTime % 60000 / 1000;
+		string minuteText = minutes.ToString();
+		string secondText = seconds.ToString();
+		if (minutes < 10)
 		{
-			text = "0" + num;
+			minuteText = "0" + minutes;
 		}
-		if (num2 < 10)
+		if (seconds < 10)
 		{
-			text2 = "0" + num2;
+			secondText = "0" + seconds;
 		}
-		return text + ":" + text2;
+		return minuteText + ":" + secondText;
 	}
 
 	public void setScrollViewDepth()
