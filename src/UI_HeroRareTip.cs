@@ -56,32 +56,32 @@ public class UI_HeroRareTip : MonoBehaviour
 
 	private void CreateHeroHead(int HeroID, int index)
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate(this.m_HeroHead);
-		gameObject.name = HeroID.ToString();
-		gameObject.SetActive(true);
-		UISprite component = gameObject.transform.FindChild("icon").GetComponent<UISprite>();
-		UISprite component2 = gameObject.transform.FindChild("icon_bg").GetComponent<UISprite>();
-		UISprite component3 = gameObject.transform.FindChild("frame").GetComponent<UISprite>();
-		UISprite component4 = gameObject.transform.FindChild("class_icon").GetComponent<UISprite>();
-		component.gameObject.AddComponent<BoxCollider>().size = new Vector3(80f, 80f, 0f);
-		UIEventListener.Get(component.gameObject).onPress = new UIEventListener.BoolDelegate(this.ShowTip);
+		GameObject heroHead = UnityEngine.Object.Instantiate(this.m_HeroHead);
+		heroHead.name = HeroID.ToString();
+		heroHead.SetActive(true);
+		UISprite icon = heroHead.transform.FindChild("icon").GetComponent<UISprite>();
+		UISprite iconBg = heroHead.transform.FindChild("icon_bg").GetComponent<UISprite>();
+		UISprite frame = heroHead.transform.FindChild("frame").GetComponent<UISprite>();
+		UISprite classIcon = heroHead.transform.FindChild("class_icon").GetComponent<UISprite>();
+		icon.gameObject.AddComponent<BoxCollider>().size = new Vector3(80f, 80f, 0f);
+		UIEventListener.Get(icon.gameObject).onPress = new UIEventListener.BoolDelegate(this.ShowTip);
 		// Both maps are keyed by the icon object; a second Show on the same tip throws on the
 		// duplicate key.
-		this.m_HeroHeadDic.Add(component.gameObject, HeroID);
-		this.m_HeroHeadIndexDic.Add(component.gameObject, index);
-		gameObject.transform.parent = this.m_HeroHeadParent.transform;
-		gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+		this.m_HeroHeadDic.Add(icon.gameObject, HeroID);
+		this.m_HeroHeadIndexDic.Add(icon.gameObject, index);
+		heroHead.transform.parent = this.m_HeroHeadParent.transform;
+		heroHead.transform.localScale = new Vector3(1f, 1f, 1f);
 		// Portraits stack downward from y = 160 in steps of 114: 160, 46, -68, -182.
-		gameObject.transform.localPosition = new Vector3(this.m_HeroHead.transform.localPosition.x, (float)(160 - index * 114), 0f);
-		NGuiHelper.ChangeIconByID(component, HeroID, string.Empty, false, false);
-		NGuiHelper.ChangeIconByClass(component4, HeroWrapper.FindHeroInfo(HeroID).Class);
+		heroHead.transform.localPosition = new Vector3(this.m_HeroHead.transform.localPosition.x, (float)(160 - index * 114), 0f);
+		NGuiHelper.ChangeIconByID(icon, HeroID, string.Empty, false, false);
+		NGuiHelper.ChangeIconByClass(classIcon, HeroWrapper.FindHeroInfo(HeroID).Class);
 		// The frame rarity comes from the owned hero with this ID. A hero that is not owned keeps
 		// the template's frame.
 		for (int i = 0; i < PlayerData.Heros.Count; i++)
 		{
 			if (PlayerData.Heros[i].id == HeroID)
 			{
-				NGuiHelper.ChangeFoodOrEquipSmallFrameByRare(component3, PlayerData.Heros[i].Rare);
+				NGuiHelper.ChangeFoodOrEquipSmallFrameByRare(frame, PlayerData.Heros[i].Rare);
 			}
 		}
 	}
