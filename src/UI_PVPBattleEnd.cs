@@ -526,9 +526,9 @@ public class UI_PVPBattleEnd : MonoBehaviour {
 		UI_RobGold.s_RobJade = gem;
 	}
 
-	IEnumerator NumChange(int num1, int num2, UILabel label)
+	IEnumerator NumChange(int current, int target, UILabel label)
 	{
-		int coin = num2 - num1;
+		int gap = target - current;
 		// The count-up takes 50 frames whatever the size of the gap; a gap smaller than 50 in
 		// either direction adds 0 per step and the label stays at the start value until the final
 		// line.
@@ -537,13 +537,13 @@ public class UI_PVPBattleEnd : MonoBehaviour {
 			// Integer division drops the remainder on every step, so the running value can fall
 			// short of the target (e.g. 0 to 120 climbs by 2 and reaches only 100 after 50 steps);
 			// the line after the loop sets the exact target.
-			num1 += coin / 50;
+			current += gap / 50;
 			// Positive values get a leading "+"; zero and negatives print as they are, so a
 			// negative value keeps its own minus sign.
-			label.text = num1 > 0 ? "+" + num1.ToString() : string.Empty + num1.ToString();
+			label.text = current > 0 ? "+" + current.ToString() : string.Empty + current.ToString();
 			yield return 1;
 		}
-		label.text = num2 > 0 ? "+" + num2.ToString() : string.Empty + num2.ToString();
+		label.text = target > 0 ? "+" + target.ToString() : string.Empty + target.ToString();
 		yield return null;
 	}
 
