@@ -46,11 +46,11 @@ public class UI_PVPBattleEnd : MonoBehaviour {
 			Debug.Log ("CmdPlunderresult: " + strJson);
 			if(ret == HttpResult.Success) 
 			{
-				PELVATIA_RobGoldBattleResult nb = GameJson.ToObject<PELVATIA_RobGoldBattleResult>(strJson);
-				if(nb.rt == (int)HttpResult.Success) 
+				PELVATIA_RobGoldBattleResult plunderResult = GameJson.ToObject<PELVATIA_RobGoldBattleResult>(strJson);
+				if(plunderResult.rt == (int)HttpResult.Success) 
 				{
-					PlayerData.UpdateItemChange(nb.ItemChange, strJson);
-					s_PlunderResult = nb;
+					PlayerData.UpdateItemChange(plunderResult.ItemChange, strJson);
+					s_PlunderResult = plunderResult;
 					// Flag 11 is set only the first time, so a second plunder does not write the
 					// user data again.
 					if ( PlayerData.GetFlagValue(11) == false ) 	
