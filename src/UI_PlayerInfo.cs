@@ -320,8 +320,7 @@ public class UI_PlayerInfo : MonoBehaviour
         // The camera is placed 5 units above the main camera only so SetCameraFocusPoint can
         // compute focusRot. It is moved onto the main camera straight afterwards, and focusRot is
         // never used below.
-        Vector3 piexlPos = camera.transform.localPosition + new Vector3(0, 5, 0);
-        m_3DCamera.transform.position = piexlPos;
+        m_3DCamera.transform.position = camera.transform.localPosition + new Vector3(0, 5, 0);
 
         Quaternion focusRot = UICommon.SetCameraFocusPoint(m_3DCamera.GetComponent<Camera>(),
             Town_Manager.SceneCtrl.GetScene().transform.Find("Home").position);
