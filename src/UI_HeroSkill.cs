@@ -585,7 +585,7 @@ public class UI_HeroSkill : MonoBehaviour
 		// the hero qualifies.
 		SetChangeNameNoShow();
 		int count = m_HeroSkill.Count;
-		string[] array = new string[3]
+		string[] rareNames = new string[3]
 		{
 			GameData.GetLocalText("UI_HeroSkill", "nice"),
 			GameData.GetLocalText("UI_HeroSkill", "rare"),
@@ -621,8 +621,8 @@ public class UI_HeroSkill : MonoBehaviour
 				levelLimitLabel.gameObject.SetActive(value: false);
 				if (i == 2 || i == 3)
 				{
-					// Rows 2 and 3 name the quality needed, taken from array[i - 2].
-					rareTipLabel.text = string.Format(GameData.GetLocalText("UI_HeroSkill", "LabelRare"), array[i - 2], i + 1);
+					// Rows 2 and 3 name the quality needed, taken from rareNames[i - 2].
+					rareTipLabel.text = string.Format(GameData.GetLocalText("UI_HeroSkill", "LabelRare"), rareNames[i - 2], i + 1);
 				}
 				else
 				{
