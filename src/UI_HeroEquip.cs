@@ -560,7 +560,7 @@ public partial class UI_HeroEquip : UnityEngine.MonoBehaviour
             m_Pic.transform.parent = m_Curtain.transform;
         }
         obj.transform.parent = m_Pic.transform;
-        UICommon.SetLayerWithChild(obj, 10);
+        UICommon.SetLayerWithChild(obj, (int)UICommon.UILayerName.Curtain);
     }
     #endregion
 

@@ -61,13 +61,13 @@ public class UI_LimitTimeShop : MonoBehaviour
         this.transform.parent = curtain.transform;
 
         UICommon.ScreenAutoFit(gameObject, true);
-        UICommon.SetLayerWithChild(gameObject, 10);
+        UICommon.SetLayerWithChild(gameObject, (int)UICommon.UILayerName.Curtain);
 
         // The gray shade is attached to the curtain rather than this object, so OnDestroy removes
         // it explicitly.
         this.m_GrayBg = UIManager.GrayShadeBg(-2, transform.parent.gameObject, 0.7f);
         UIManager.SetDepth(this.m_GrayBg);
-        UICommon.SetLayerWithChild(this.m_GrayBg, 10);
+        UICommon.SetLayerWithChild(this.m_GrayBg, (int)UICommon.UILayerName.Curtain);
     }
 
     void Start()

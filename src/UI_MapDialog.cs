@@ -59,7 +59,7 @@ public class UI_MapDialog : MonoBehaviour
 		m_Words.GetComponent<UILabel>().text = string.Empty;
 		m_Words.GetComponent<UILabel>().width = 0;
 		m_Words.GetComponent<UILabel>().fontSize = 24;
-		UICommon.SetLayerWithChild(gameObject, 10);
+		UICommon.SetLayerWithChild(gameObject, (int)UICommon.UILayerName.Curtain);
 		// The bubble stays hidden until SetPosAndContent is called.
 		gameObject.SetActive(false);
 	}

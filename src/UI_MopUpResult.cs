@@ -119,7 +119,7 @@ public class UI_MopUpResult : MonoBehaviour
 		
 		UICommon.ScreenAutoFit(gameObject);
 		
-		UICommon.SetLayerWithChild(gameObject, 10);
+		UICommon.SetLayerWithChild(gameObject, (int)UICommon.UILayerName.Curtain);
 	}
 	
 	void Start ()

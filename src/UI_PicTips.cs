@@ -152,7 +152,7 @@ public class UI_PicTips : MonoBehaviour
         {
             uiSpr.transform.localPosition = sprPos;
         }
-        UICommon.SetLayerWithChild(gameObject, 10);
+        UICommon.SetLayerWithChild(gameObject, (int)UICommon.UILayerName.Curtain);
     }
 
     public static void ShowSimpleTips(GameObject parent, int id, int num, PicTipsBgType type, Vector3 sprPos = default(Vector3))

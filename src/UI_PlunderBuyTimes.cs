@@ -66,7 +66,7 @@ public class UI_PlunderBuyTimes : MonoBehaviour
 		// layout.
 		base.transform.parent = gameObject.transform;
 		UICommon.ScreenAutoFit(base.gameObject, true);
-		UICommon.SetLayerWithChild(base.gameObject, 10);
+		UICommon.SetLayerWithChild(base.gameObject, (int)UICommon.UILayerName.Curtain);
 	}
 
 	private void Start()
