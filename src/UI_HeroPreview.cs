@@ -136,7 +136,7 @@ public class UI_HeroPreview : MonoBehaviour
         UI_PubsBg bg = UIManager.GetPubsBg();
         bg.transform.parent = this.transform;
         // Puts the shared background and its children on layer 8.
-        UICommon.SetLayerWithChild(bg.gameObject, 8);
+        UICommon.SetLayerWithChild(bg.gameObject, (int)UICommon.UILayerName.GUI);
     }
 
     void BtnClick(GameObject obj)

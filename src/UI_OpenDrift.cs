@@ -217,7 +217,7 @@ public class UI_OpenDrift : MonoBehaviour
         pl.depth = transform.GetComponent<UIPanel>().depth;
         Destroy(transform.GetComponent<UIPanel>());
 
-        UICommon.SetLayerWithChild(pl.gameObject, 8);
+        UICommon.SetLayerWithChild(pl.gameObject, (int)UICommon.UILayerName.GUI);
 	}
 	
 	void Update () {

@@ -141,7 +141,7 @@ public class UI_Pet : MonoBehaviour
         m_ItemObj.transform.Find("name_bg_FBarH").GetComponent<UISprite>().depth = index;
         m_ItemObj.transform.Find("name").GetComponent<UILabel>().depth = index + 1;
 
-        UICommon.SetLayerWithChild(topPanelObj, 8);
+        UICommon.SetLayerWithChild(topPanelObj, (int)UICommon.UILayerName.GUI);
         //顶层UI的父节点，存在多个时，是并列关系的，渲染最上层
         m_ItemObj.transform.Find("pet").parent = topPanelObj.transform;
         m_ItemObj.transform.Find("name").parent = topPanelObj.transform;

@@ -100,7 +100,7 @@ public class UI_PetTeam : MonoBehaviour {
         // gives ceil(640 * 1.777...) = 1138.
         tex.SetDimensions((int)Mathf.Ceil(640 * ((float)Screen.width / (float)Screen.height)),(int)Mathf.Ceil(640));
 
-        UICommon.SetLayerWithChild(texParent, 8);
+        UICommon.SetLayerWithChild(texParent, (int)UICommon.UILayerName.GUI);
         UIManager.SetDepth(texParent);
     }
 
