@@ -129,7 +129,7 @@ public class UI_HeroAttr : MonoBehaviour
 
         #region 英雄介绍 简介 标签
         //英雄介绍
-        string a1 = ResWrapper.GetDescription(heroId);
+        string description = ResWrapper.GetDescription(heroId);
         UILabel tow_CardLable = m_uiScrv.transform.Find("js_zu/yingxiongjianjie").gameObject.GetComponent<UILabel>();
         tow_CardLable.pivot = UIWidget.Pivot.TopLeft;
         // The description label is anchored top-left at width 260 and grows in height only, so
@@ -137,25 +137,25 @@ public class UI_HeroAttr : MonoBehaviour
         tow_CardLable.SetDimensions(260, 80);
         tow_CardLable.overflowMethod = UILabel.Overflow.ResizeHeight;
         // The literal text "null" stands for no description, and the label is then left empty.
-        if (a1.Equals("null"))
+        if (description.Equals("null"))
         {
             tow_CardLable.text = string.Empty;
         }
         else
         {
-            tow_CardLable.text = a1;
+            tow_CardLable.text = description;
         }
 
         //简介
-        string a2 = heroInfo.Signature.ToString();
+        string signature = heroInfo.Signature.ToString();
         UILabel tow_RaceLable = m_uiScrv.transform.Find("js_zu/yingxiongzongjie").gameObject.GetComponent<UILabel>();
-        if (a2.Equals("null"))
+        if (signature.Equals("null"))
         {
             tow_RaceLable.text = string.Empty;
         }
         else
         {
-            tow_RaceLable.text = a2;;
+            tow_RaceLable.text = signature;;
         }
 
         //标签
