@@ -97,7 +97,7 @@ public class UI_Formation_ArenaAttack : UI_Formation_AttackRobGold
 
 		// Toggles the combo-skill panel. m_BtnLock stays set until the slide-in callback runs,
 		// which blocks double taps during the 0.1s move. Closing brings the enemy lineup back. The
-		// cbv method holds the same logic.
+		// clickComboSkill method holds the same logic.
 		UIEventListener.Get(transform.Find("anniu/zhuijiji/zj_bg").gameObject ).onClick = delegate(GameObject _obj)
 		{
 			if (m_BtnLock)
@@ -839,7 +839,7 @@ public class UI_Formation_ArenaAttack : UI_Formation_AttackRobGold
 
 	}
 
-	void cbv( GameObject _obj )
+	void clickComboSkill( GameObject _obj )
 	{
 		if (m_BtnLock)
 			return;
