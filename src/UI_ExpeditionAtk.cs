@@ -1062,7 +1062,7 @@ public class UI_ExpeditionAtk : UI_Formation_AttackRobGold
 	/// <summary>
 	/// Does the same as the combo-button handler set up in Awake.
 	/// </summary>
-	private void bzy(GameObject _obj)
+	private void clickComboSkill(GameObject _obj)
 	{
 		if (m_BtnLock) { return; }
 		if (!m_SkipComboSkillPanel.gameObject.activeInHierarchy)
