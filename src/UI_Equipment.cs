@@ -902,7 +902,7 @@ public class UI_Equipment : MonoBehaviour
         UICommon.ReleaseAssetFromDict(GetResName());
     }
 
-    static void bye()
+    static void showIntroduction()
     {
         UI_GameIntroduction gameIntroduction = UIManager.GetGameIntroduction();
         gameIntroduction.InitData("UI_EquipPowerUp");
