@@ -563,7 +563,7 @@ public class UI_EquipForge : MonoBehaviour {
 			if (ret == HttpResult.Success) {//发送的http消息成功
 				//解析成功的信息
 				PELVATIA_Common resultInfo = GameJson.ToObject<PELVATIA_Common> (strJson);
-				if(resultInfo.rt == 0)//成功
+				if(resultInfo.rt == (int)HttpResult.Success)//成功
 				{
 					//万事俱备，开始声效
 					Tools.PlaySoundByObjPath("EquipForge");
@@ -675,7 +675,7 @@ public class UI_EquipForge : MonoBehaviour {
 			if (ret == HttpResult.Success) {//发送的http消息成功
 				//解析成功的信息
 				PELVATIA_Common resultInfo = GameJson.ToObject<PELVATIA_Common> (strJson);
-				if(resultInfo.rt == 0)//成功
+				if(resultInfo.rt == (int)HttpResult.Success)//成功
 				{
 					//万事俱备，开始声效
 					Tools.PlaySoundByObjPath("EquipForge");

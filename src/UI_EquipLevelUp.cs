@@ -996,7 +996,7 @@ public class UI_EquipLevelUp : MonoBehaviour {
             if (ret == HttpResult.Success)
             {
                 PELVATIA_EquipLvUp pelvaTia_EquipLvUp = GameJson.ToObject<PELVATIA_EquipLvUp>(strJson);
-                if (pelvaTia_EquipLvUp.rt == 0)
+                if (pelvaTia_EquipLvUp.rt == (int)HttpResult.Success)
                 {
                     Tools.PlaySoundByObjPath("EquipLevelUp");
                     if (UIManager.UIExist<UI_EquipLvUpAim>())
@@ -1069,7 +1069,7 @@ public class UI_EquipLevelUp : MonoBehaviour {
             if (ret == HttpResult.Success)
             {
                 PELVATIA_EquipLvUp pelvaTia_EquipLvUp = GameJson.ToObject<PELVATIA_EquipLvUp>(strJson);
-                if (pelvaTia_EquipLvUp.rt == 0)
+                if (pelvaTia_EquipLvUp.rt == (int)HttpResult.Success)
                 {
                     Tools.PlaySoundByObjPath("EquipLevelUp");
                     if (UIManager.UIExist<UI_EquipLvUpAim>())
@@ -1168,7 +1168,7 @@ public class UI_EquipLevelUp : MonoBehaviour {
             if (ret == HttpResult.Success)
             {
                 PELVATIA_Common pelvaTia_EquipLvUp = GameJson.ToObject<PELVATIA_Common>(strJson);
-                if (pelvaTia_EquipLvUp.rt == 0)
+                if (pelvaTia_EquipLvUp.rt == (int)HttpResult.Success)
                 {
                     Tools.PlaySoundByObjPath("EquipForge");
                     PlayerData.UpdateItemChange(pelvaTia_EquipLvUp.ItemChange, strJson);

@@ -1737,7 +1737,7 @@ public class UI_Events : MonoBehaviour
 			if( ret == HttpResult.Success )
 			{
 				PELVATIA_EventAward response = GameJson.ToObject< PELVATIA_EventAward >( strJson );
-				if( response.rt == 0)
+				if( response.rt == (int)HttpResult.Success)
 				{
 					NTM_Hero NewHero = null;
 					// A hero reward that the player does not own yet plays the new hero animation
@@ -1886,7 +1886,7 @@ public class UI_Events : MonoBehaviour
 				if( ret == HttpResult.Success )
 				{
 					PELVATIA_EventAward response = GameJson.ToObject< PELVATIA_EventAward >( strJson );
-					if( response.rt == 0)
+					if( response.rt == (int)HttpResult.Success)
 					{
 						PlayerData.UpdateItemChange( response.ItemChange , strJson );
 						PlayerData.SetFlagValueEx(40 + type, true);
@@ -1915,7 +1915,7 @@ public class UI_Events : MonoBehaviour
 			if( ret == HttpResult.Success )
 			{
 				PELVATIA_CommonItem response = GameJson.ToObject< PELVATIA_CommonItem >( strJson );
-				if( response.rt == 0)
+				if( response.rt == (int)HttpResult.Success)
 				{
 					PlayerData.UpdateItemChange( response.ItemChange , strJson );
 					// 100 + type equals the 99 + Group key that SetFundContent and CheckFund read.

@@ -102,7 +102,7 @@ public class UI_Expedition : MonoBehaviour {
             if (ret == HttpResult.Success)
             {
                 PELVATIA_ExpeditonInfo pelvaTia_ExpeditonInfo = GameJson.ToObject<PELVATIA_ExpeditonInfo>(strJson);
-                if (pelvaTia_ExpeditonInfo.rt == 0)
+                if (pelvaTia_ExpeditonInfo.rt == (int)HttpResult.Success)
                 {
                     //set data step1
                     InitExpedition(pelvaTia_ExpeditonInfo.Schedule, pelvaTia_ExpeditonInfo.LockPos, pelvaTia_ExpeditonInfo.Target);
@@ -548,7 +548,7 @@ public class UI_Expedition : MonoBehaviour {
             if (ret == HttpResult.Success)
             {
                 PELVATIA_ExpeditionRequest request = GameJson.ToObject<PELVATIA_ExpeditionRequest>(strJson);
-                if (request.rt == 0)
+                if (request.rt == (int)HttpResult.Success)
                 {
                     UI_SkipComboSkill.s_FromType = FromType.Expedition;
                     StartCoroutine(UICommon.LoadUIRes(UI_ExpeditionAtk.GetResName(), delegate() {
@@ -586,7 +586,7 @@ public class UI_Expedition : MonoBehaviour {
             if (ret == HttpResult.Success)
             {
                 PELVATIA_ExpeditonInfo pelvaTia_ExpeditonInfo = GameJson.ToObject<PELVATIA_ExpeditonInfo>(strJson);
-                if (pelvaTia_ExpeditonInfo.rt == 0)
+                if (pelvaTia_ExpeditonInfo.rt == (int)HttpResult.Success)
                 {
                     // The server returns a new target for the current slot only. The index comes
                     // from the clicked slot's name, and the refresh count is increased locally
@@ -647,7 +647,7 @@ public class UI_Expedition : MonoBehaviour {
             if (ret == HttpResult.Success)
             {
                 PELVATIA_OpenDrift pelvaTia_OpenDrift = GameJson.ToObject<PELVATIA_OpenDrift>(strJson);
-                if (pelvaTia_OpenDrift.rt == 0)
+                if (pelvaTia_OpenDrift.rt == (int)HttpResult.Success)
                 {
                     List<int> rewardID = new List<int>();
                     List<int> rewardNum = new List<int>();

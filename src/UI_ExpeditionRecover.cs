@@ -441,7 +441,7 @@ public class UI_ExpeditionRecover : MonoBehaviour
                 {
                     PELVATIA_Cannon tr = GameJson.ToObject<PELVATIA_Cannon>(strJson);
 
-                    if (tr.rt == 0)
+                    if (tr.rt == (int)HttpResult.Success)
                     {
                         // Item counts are refreshed from the server's change list before the
                         // labels read them.

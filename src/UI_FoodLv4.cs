@@ -155,7 +155,7 @@ public class UI_FoodLv4 : MonoBehaviour
                 PELVATIA_Common objPELVATIA_Common = GameJson.ToObject<PELVATIA_Common>(strJson);
                 // A failed HTTP result or a nonzero rt only logs. Items and coins are left
                 // untouched, and the panel is not refreshed.
-                if (objPELVATIA_Common.rt == 0)
+                if (objPELVATIA_Common.rt == (int)HttpResult.Success)
                 {
                     makeFoodContent(Id);
                 }
