@@ -774,7 +774,7 @@ public class UI_Formation_ArenaAttack : UI_Formation_AttackRobGold
 					if (ret == HttpResult.Success)
 					{
 						PELVATIA_Common offBattle = GameJson.ToObject<PELVATIA_Common>(strJson);
-						if (offBattle.rt == 0)
+						if (offBattle.rt == (int)HttpResult.Success)
 						{
 							Town_Manager.SceneCtrl.CreateTeamMember(HeroWrapper.GetTeamHeroInfoOnlyWithEquip(), 1);
 							// The leader backup moves forward only after the server returns rt ==
@@ -804,7 +804,7 @@ public class UI_Formation_ArenaAttack : UI_Formation_AttackRobGold
 				if (ret == HttpResult.Success)
 				{
 					NTM_HeroOnBattle offBattle = GameJson.ToObject<NTM_HeroOnBattle>(strJson);
-					if (offBattle.rt == 0)
+					if (offBattle.rt == (int)HttpResult.Success)
 					{
 						PlayerData.TeamLeaderBak = PlayerData.TeamLeader;
 						// Copies the sent team into the backup in place, and grows it if it is

@@ -536,7 +536,7 @@ public class UI_Formation_ArenaDef : UI_Formation_Hero
                     if (_ret == HttpResult.Success)
                     {
                         PELVATIA_Common _object = GameJson.ToObject<PELVATIA_Common>(_strJson);
-                        if (_object.rt == 0)
+                        if (_object.rt == (int)HttpResult.Success)
                         {
                             Town_Manager.SceneCtrl.CreateTeamMember(HeroWrapper.GetTeamHeroInfoOnlyWithEquip(), 1);
                             m_OldDefTeamLeader = PlayerData.ArenaDefTeamLeader;
@@ -582,7 +582,7 @@ public class UI_Formation_ArenaDef : UI_Formation_Hero
                         // The snapshot is only refreshed after the server accepts the lineup. A
                         // rejected lineup keeps the old snapshot, so the next call detects the
                         // change again.
-                        if (_object.rt == 0)
+                        if (_object.rt == (int)HttpResult.Success)
                         {
                             //记得变化
                             m_OldDefTeam.Clear();

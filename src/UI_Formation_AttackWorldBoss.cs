@@ -468,7 +468,7 @@ public class UI_Formation_AttackWorldBoss : UI_Formation_Hero
                 if (ret == HttpResult.Success)
                 {
                     NTM_HeroOnBattle nTM_HeroOnBattle = GameJson.ToObject<NTM_HeroOnBattle>(strJson);
-                    if (nTM_HeroOnBattle.rt == 0)
+                    if (nTM_HeroOnBattle.rt == (int)HttpResult.Success)
                     {
                         // The snapshot is refreshed only after the server answers rt == 0, so a
                         // failed or rejected request leaves the old snapshot, and the next call

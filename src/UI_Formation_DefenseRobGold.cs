@@ -1022,7 +1022,7 @@ public class UI_Formation_DefenseRobGold : UI_Formation
             if (ret == HttpResult.Success)
             {
                 PELVATIA_Common result = GameJson.ToObject<PELVATIA_Common>(strJson);
-                if (result.rt == 0)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     UI_Tips.MessageHint(UIManager.GetUIRoot(), GameData.GetLocalText("UI_Formation_DefenseRobGold", "LineupTip4"));
                     // Sets user flag 12 after the first successful save.

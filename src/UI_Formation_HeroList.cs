@@ -622,7 +622,7 @@ public class UI_Formation_HeroList : UI_Formation_Hero
                     if (_ret == HttpResult.Success)
                     {
                         PELVATIA_Common data = GameJson.ToObject<PELVATIA_Common>(_strJson);
-                        if (data.rt == 0)
+                        if (data.rt == (int)HttpResult.Success)
                         {
                             Town_Manager.SceneCtrl.CreateTeamMember(HeroWrapper.GetTeamHeroInfoOnlyWithEquip(), 1);
                             // Only the leader snapshot is refreshed, because the slots matched
@@ -673,7 +673,7 @@ public class UI_Formation_HeroList : UI_Formation_Hero
                 if (ret == HttpResult.Success)
                 {
                     NTM_HeroOnBattle data = GameJson.ToObject<NTM_HeroOnBattle>(strJson);
-                    if (data.rt == 0)
+                    if (data.rt == (int)HttpResult.Success)
                     {
                         // The snapshot is replaced only after a confirmed rt == 0, so the next
                         // call compares against the server's state.

@@ -556,7 +556,7 @@ public class UI_Friend : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_MyFriendListInfo rankInfo = GameJson.ToObject<PELVATIA_MyFriendListInfo>(strJson);
-                if (rankInfo.rt == 0)
+                if (rankInfo.rt == (int)HttpResult.Success)
                 {
                     UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(GetResName(), () =>
                     {
@@ -592,7 +592,7 @@ public class UI_Friend : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_MyFriendListInfo rankInfo = GameJson.ToObject<PELVATIA_MyFriendListInfo>(strJson);
-                if (rankInfo.rt == 0)
+                if (rankInfo.rt == (int)HttpResult.Success)
                 {
                     PlayerData.MyFriendList = rankInfo;
                     PlayerData.LastGetMyFriendTime = Time.realtimeSinceStartup;
@@ -1611,7 +1611,7 @@ public class UI_Friend : MonoBehaviour
                 if (ret == HttpResult.Success)
                 {
                     PELVATIA_Common result = GameJson.ToObject<PELVATIA_Common>(strJson);
-                    if (result.rt == 0)
+                    if (result.rt == (int)HttpResult.Success)
                     {
                         if (callback != null)
                         {
@@ -1644,7 +1644,7 @@ public class UI_Friend : MonoBehaviour
                 if (ret == HttpResult.Success)
                 {
                     PELVATIA_Common result = GameJson.ToObject<PELVATIA_Common>(strJson);
-                    if (result.rt == 0)
+                    if (result.rt == (int)HttpResult.Success)
                     {
                         if (callback != null)
                         {
@@ -1673,7 +1673,7 @@ public class UI_Friend : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_Worship rankInfo = GameJson.ToObject<PELVATIA_Worship>(strJson);
-                if (rankInfo.rt == 0)
+                if (rankInfo.rt == (int)HttpResult.Success)
                 {
                     // The gain must be computed before PlayerData.PvEPower is overwritten. A local
                     // 40 and a server 52 show 12.
@@ -1711,7 +1711,7 @@ public class UI_Friend : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_AddFriendListInfo rankInfo = GameJson.ToObject<PELVATIA_AddFriendListInfo>(strJson);
-                if (rankInfo.rt == 0)
+                if (rankInfo.rt == (int)HttpResult.Success)
                 {
                     PELVATIA_FriendInfo[] infos = rankInfo.RecommandFriends;
 
@@ -1736,7 +1736,7 @@ public class UI_Friend : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_FriendApplyListInfo rankInfo = GameJson.ToObject<PELVATIA_FriendApplyListInfo>(strJson);
-                if (rankInfo.rt == 0)
+                if (rankInfo.rt == (int)HttpResult.Success)
                 {
                     PELVATIA_FriendInfo[] applyInfos = rankInfo.ApplyList;
                     PELVATIA_FriendInfo[] refusedInfos = rankInfo.RejectList;
@@ -1783,7 +1783,7 @@ public class UI_Friend : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_Common result = GameJson.ToObject<PELVATIA_Common>(strJson);
-                if (result.rt == 0)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     m_GiftList.Add(id);
                     if (type == 0)
@@ -1824,7 +1824,7 @@ public class UI_Friend : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_Common rankInfo = GameJson.ToObject<PELVATIA_Common>(strJson);
-                if (rankInfo.rt == 0)
+                if (rankInfo.rt == (int)HttpResult.Success)
                 {
                     if (callback != null)
                     {
@@ -1865,7 +1865,7 @@ public class UI_Friend : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_MyFriendListInfo rankInfo = GameJson.ToObject<PELVATIA_MyFriendListInfo>(strJson);
-                if (rankInfo.rt == 0)
+                if (rankInfo.rt == (int)HttpResult.Success)
                 {
                     UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(GetResName(), () =>
                     {
@@ -1892,7 +1892,7 @@ public class UI_Friend : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_Common rankInfo = GameJson.ToObject<PELVATIA_Common>(strJson);
-                if (rankInfo.rt == 0)
+                if (rankInfo.rt == (int)HttpResult.Success)
                 {
                     if (reply == 0)
                     {
@@ -1986,7 +1986,7 @@ public class UI_Friend : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_Common result = GameJson.ToObject<PELVATIA_Common>(strJson);
-                if (result.rt == 0)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     // Mirrors the server action locally, so every entry is shown as refused
                     // without fetching the list again.
@@ -2026,7 +2026,7 @@ public class UI_Friend : MonoBehaviour
                 if (ret == HttpResult.Success)
                 {
                     PELVATIA_KKFriendGameInfo result = GameJson.ToObject<PELVATIA_KKFriendGameInfo>(strJson);
-                    if (result.rt == 0)
+                    if (result.rt == (int)HttpResult.Success)
                     {
                         List<KK_FriendInfo> kk_FriendInfoList = new List<KK_FriendInfo>();
                         for (int i = 0; PlayerData.RegisteredFriends.AllFriend != null && i < PlayerData.RegisteredFriends.AllFriend.Length; i++)

@@ -436,7 +436,7 @@ public class UI_FriendInfo : UI_PlayerInfo{
             {
                 PELVATIA_FriendPlayerInfo pelvaTia_FriendPlayerInfo = GameJson.ToObject<PELVATIA_FriendPlayerInfo>(strJson);
 
-                if (pelvaTia_FriendPlayerInfo.rt == 0)
+                if (pelvaTia_FriendPlayerInfo.rt == (int)HttpResult.Success)
                 {
                     // The server value is offset by 1000 before the title lookup; cached entries
                     // store the already-shifted value, so the cache path must not subtract again.
