@@ -144,7 +144,7 @@ public class UI_GameRegister : MonoBehaviour
 			if (ret == HttpResult.Success) 
 			{
 				PELVATIA_Register protocal = GameJson.ToObject<PELVATIA_Register>( strJson );
-                if (protocal.rt == 0)
+                if (protocal.rt == (int)HttpResult.Success)
                 {
                     UI_GameStart.GetServerListCallback(serverID);
                 }

@@ -137,7 +137,7 @@ public class UI_GameServer : MonoBehaviour
 			if (ret == HttpResult.Success)
 			{
 				PELVATIA_GetPlayer result2 = GameJson.ToObject<PELVATIA_GetPlayer>(strJson);
-				if (result2.rt == 0)
+				if (result2.rt == (int)HttpResult.Success)
 				{
 					if (result2.data != null && result2.data.Length >= 1)
 					{
@@ -189,7 +189,7 @@ public class UI_GameServer : MonoBehaviour
 			if (ret == HttpResult.Success)
 			{
 				PELVATIA_Login pelvaTia_Login = GameJson.ToObject<PELVATIA_Login>(strJson);
-				if (pelvaTia_Login.rt == 0)
+				if (pelvaTia_Login.rt == (int)HttpResult.Success)
 				{
 					PlayerData.ChannelUserID = pelvaTia_Login.uname;
 					PlayerData.IP = pelvaTia_Login.ip;

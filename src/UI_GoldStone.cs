@@ -97,7 +97,7 @@ public class UI_GoldStone : MonoBehaviour
             if (HttpResult.Success == ret)
             {
                 PELVATIA_GoldStoneInfo result = GameJson.ToObject<PELVATIA_GoldStoneInfo>(strJson);
-                if (result.rt == 0)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     UIManager.GetCoroutineHost().StartCoroutine(ResourceMgr.LoadResBundle(GetResName(), () =>
                     {
@@ -340,7 +340,7 @@ public class UI_GoldStone : MonoBehaviour
             if (HttpResult.Success == ret)
             {
                 PELVATIA_GoldStoneItem result = GameJson.ToObject<PELVATIA_GoldStoneItem>(strJson);
-                if (result.rt == 0)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     PlayerData.UpdateItemChange(result.ItemChange, strJson);
                     // Advances the local use counter to match the use just spent, before the info
@@ -376,7 +376,7 @@ public class UI_GoldStone : MonoBehaviour
             if (HttpResult.Success == ret)
             {
                 PELVATIA_GoldOneKeyStoneItem result = GameJson.ToObject<PELVATIA_GoldOneKeyStoneItem>(strJson);
-                if (result.rt == 0)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     int allgold = 0;
                     PlayerData.UpdateItemChange(result.ItemChange, strJson);
@@ -424,7 +424,7 @@ public class UI_GoldStone : MonoBehaviour
             if (HttpResult.Success == ret)
             {
                 PELVATIA_GoldStoneInfo result = GameJson.ToObject<PELVATIA_GoldStoneInfo>(strJson);
-                if (result.rt == 0)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     Tools.PlaySoundByObjPath("GetGoldStoneInfo");
                     StartCoroutine(MoveAnim(Crit, getgold, costs, result.Coin, result.Count));

@@ -786,7 +786,7 @@ public class UI_GuildBattle : MonoBehaviour
             PELVATIA_GetGuildStage _info = GameJson.ToObject<PELVATIA_GetGuildStage>(strJson);
             if (ret == HttpResult.Success)
             {
-                if (_info.rt == 0) //成功
+                if (_info.rt == (int)HttpResult.Success) //成功
                 {
 					// The list must be set before the panel loads, because Start -> InitData reads
 					// it through GetStageState.

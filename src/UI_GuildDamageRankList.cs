@@ -155,7 +155,7 @@ public class UI_GuildDamageRankList : MonoBehaviour {
 				Debug.Log("GetGuildDamageReward: " + strJson);
 				if (ret == HttpResult.Success) {
 					PELVATIA_GuildDamageReward toObject = GameJson.ToObject<PELVATIA_GuildDamageReward>(strJson);
-					if (toObject.rt == 0) {
+					if (toObject.rt == (int)HttpResult.Success) {
 						// The server values are stored before SetRewardInfo runs, so the panel
 						// moves on to the next tier. The popup still uses the captured rewardinfo,
 						// which is the tier just claimed.
@@ -207,7 +207,7 @@ public class UI_GuildDamageRankList : MonoBehaviour {
 		Debug.Log("GetGuildDamageReward: " + strJson);
 		if (ret == HttpResult.Success) {
 			PELVATIA_GuildDamageReward toObject = GameJson.ToObject<PELVATIA_GuildDamageReward>(strJson);
-			if (toObject.rt == 0) {				
+			if (toObject.rt == (int)HttpResult.Success) {				
 				m_rewardIndex = toObject.reward_point;
 				m_SelfAllDamage = toObject.damage_value;
 				PlayerData.UpdateItemChange(toObject.ItemChange, strJson);
@@ -333,7 +333,7 @@ public class UI_GuildDamageRankList : MonoBehaviour {
 			if(ret == HttpResult.Success)
 			{
 				PELVATIA_GuildDamageList toObject = GameJson.ToObject<PELVATIA_GuildDamageList>(strJson);
-				if (toObject.rt == 0)
+				if (toObject.rt == (int)HttpResult.Success)
 				{
 					m_rewardIndex = toObject.reward_point;
 					m_SelfAllDamage = toObject.damage_value;
@@ -356,7 +356,7 @@ public class UI_GuildDamageRankList : MonoBehaviour {
 			Debug.Log ("GetGuildDamageList: " + strJson);
 			if (ret == HttpResult.Success) {
 				PELVATIA_GuildDamageList toObject = GameJson.ToObject <PELVATIA_GuildDamageList>(strJson);
-				if (toObject.rt == 0) {
+				if (toObject.rt == (int)HttpResult.Success) {
 					UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(GetResName(), delegate() {
 						UI_GuildDamageRankList tmpList = UIManager.GetGuildDamageRankList();
 						tmpList.m_rewardIndex = toObject.reward_point;

@@ -336,7 +336,7 @@ public class UI_GuildHeroTip : MonoBehaviour
                 PELVATIA_Common common = GameJson.ToObject<PELVATIA_Common>(strJson);
                 // rt values 0 to 4 each map to a hint. Any other value is only logged. On success
                 // the tip closes. On errors it stays open.
-                if (common.rt == 0)
+                if (common.rt == (int)HttpResult.Success)
                 {
                     UI_Tips.MessageHint(gameObject, String.Format(GameData.GetLocalText("UI_AddFriendsDialog", "successApplyForFriend"), m_Friend.Name));
                     UIManager.DestroyGuildHeroTip();
@@ -376,7 +376,7 @@ public class UI_GuildHeroTip : MonoBehaviour
             PELVATIA_Common common = GameJson.ToObject<PELVATIA_Common>(strJson);
             if (ret == HttpResult.Success)
             {
-                if (common.rt == 0)
+                if (common.rt == (int)HttpResult.Success)
                 {
                     // Both the local member list and the tip are updated only while the guild main
                     // screen exists. Otherwise the tip stays open after a successful expel.
@@ -410,7 +410,7 @@ public class UI_GuildHeroTip : MonoBehaviour
             PELVATIA_Common common = GameJson.ToObject<PELVATIA_Common>(strJson);
             if (ret == HttpResult.Success)
             {
-                if (common.rt == 0)
+                if (common.rt == (int)HttpResult.Success)
                 {
                     // Handing over position 1 moves the local player to position 2 locally, so
                     // that later tips use the reduced button set.

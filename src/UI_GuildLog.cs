@@ -52,7 +52,7 @@ public class UI_GuildLog : MonoBehaviour
 			if(HttpResult.Success == ret)
 			{
 				PELVATIA_GuildLog result = GameJson.ToObject<PELVATIA_GuildLog>(strJson);
-				if(result.rt == 0)
+				if(result.rt == (int)HttpResult.Success)
 				{
 					UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(UI_GuildLog.GetResName(), delegate()
 					{

@@ -65,7 +65,7 @@ public class UI_GuildPassTimeRankList : MonoBehaviour
 			if(HttpResult.Success == ret)
 			{
 				PELVATIA_GuildPassRankList result = GameJson.ToObject<PELVATIA_GuildPassRankList>(strJson);
-				if(result.rt == 0)
+				if(result.rt == (int)HttpResult.Success)
 				{
 					UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(UI_GuildPassTimeRankList.GetResName(), delegate()
 					{

@@ -65,7 +65,7 @@ public class UI_GuildPlayerKillDamageList : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_GuildPlayerDamageRank jd = GameJson.ToObject<PELVATIA_GuildPlayerDamageRank>(strJson);
-                if (jd.rt == 0)
+                if (jd.rt == (int)HttpResult.Success)
                 {
                     UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(GetResName(), delegate
                     {

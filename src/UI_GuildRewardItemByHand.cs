@@ -89,7 +89,7 @@ public class UI_GuildRewardItemByHand : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_GuildRewardHandItems jd = GameJson.ToObject<PELVATIA_GuildRewardHandItems>(strJson);
-                if (jd.rt == 0)
+                if (jd.rt == (int)HttpResult.Success)
                 {
                     UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(GetResName(), delegate
                     {
@@ -134,7 +134,7 @@ public class UI_GuildRewardItemByHand : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_GuildHandReward jd = GameJson.ToObject<PELVATIA_GuildHandReward>(strJson);
-                if (jd.rt == 0)
+                if (jd.rt == (int)HttpResult.Success)
                 {
                     returnback();
                     UI_Tips.MessageHint(gameObject, GameData.GetLocalText("UI_GuildRewardItemByHand", "Sucess"));

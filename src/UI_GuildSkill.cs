@@ -140,7 +140,7 @@ public class UI_GuildSkill : MonoBehaviour
         {
             Debug.Log("SetGuildSkill: " + strJson);
             PELVATIA_SkillInfo result = GameJson.ToObject<PELVATIA_SkillInfo>(strJson);
-            if (ret == HttpResult.Success && result.rt == 0)
+            if (ret == HttpResult.Success && result.rt == (int)HttpResult.Success)
             {
                 s_GuildSkillLv = new Dictionary<int, int>(m_Levels);
             }
@@ -154,7 +154,7 @@ public class UI_GuildSkill : MonoBehaviour
         {
             Debug.Log("ResetGuildSkill: " + strJson);
             PELVATIA_SkillInfo result = GameJson.ToObject<PELVATIA_SkillInfo>(strJson);
-            if (ret == HttpResult.Success && result.rt == 0)
+            if (ret == HttpResult.Success && result.rt == (int)HttpResult.Success)
             {
                 m_UsedPoint = 0;
                 m_Levels.Clear();

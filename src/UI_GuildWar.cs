@@ -391,7 +391,7 @@ public class UI_GuildWar : MonoBehaviour {
             PELVATIA_OpenGuildBattleUI result = GameJson.ToObject<PELVATIA_OpenGuildBattleUI>(strJson);
             if (ret == HttpResult.Success)
             {
-                if(result.rt == 0)
+                if(result.rt == (int)HttpResult.Success)
                 {
                     if (CallBack != null)
                     {
@@ -434,7 +434,7 @@ public class UI_GuildWar : MonoBehaviour {
             PELVATIA_OpenGuildBattleUI result = GameJson.ToObject<PELVATIA_OpenGuildBattleUI>(strJson);
             if (ret == HttpResult.Success)
             {
-                if(result.rt == 0)
+                if(result.rt == (int)HttpResult.Success)
                 {
                     if (CallBack != null)
                     {
