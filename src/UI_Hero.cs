@@ -1155,7 +1155,7 @@ public class UI_Hero : MonoBehaviour {
 			UnityEngine.Debug.Log("StarUp: " + strJson);
 			if (ret == HttpResult.Success) {
 				PELVATIA_Common pelvaTia_Common = GameJson.ToObject<PELVATIA_Common>(strJson);
-				if (pelvaTia_Common.rt == 0)
+				if (pelvaTia_Common.rt == (int)HttpResult.Success)
 				{
 					heroStarUpgradeContent();
 				}

@@ -851,7 +851,7 @@ public class UI_HeroAddExp : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 var nEat = GameJson.ToObject<PELVATIA_EquipBadge>(strJson);
-                if (nEat.rt == 0)
+                if (nEat.rt == (int)HttpResult.Success)
                 {
                     PlayerData.UpdateItemChange(nEat.ItemChange, strJson);
                     PlayerData.MaxPvEPower = HeroWrapper.PowerLimit;

@@ -994,7 +994,7 @@ public class UI_HeroBadgeInfo : MonoBehaviour {
 				if(ret == HttpResult.Success)
 				{
 					PELVATIA_CommonItem CommonItem = GameJson.ToObject <PELVATIA_CommonItem>(strJson);
-					if(CommonItem.rt == 0)
+					if(CommonItem.rt == (int)HttpResult.Success)
 					{
 						UI_Tips.MessageHint(null , GameData.GetLocalText("UI_HeroBadgeInfo" , "lvupsuccess"));
 						PlayerData.UpdateItemChange(CommonItem.ItemChange , strJson);
@@ -1030,7 +1030,7 @@ public class UI_HeroBadgeInfo : MonoBehaviour {
 				if(ret == HttpResult.Success)
 				{
 					PELVATIA_CommonItem CommonItem = GameJson.ToObject <PELVATIA_CommonItem>(strJson);
-					if(CommonItem.rt == 0)
+					if(CommonItem.rt == (int)HttpResult.Success)
 					{
 						UI_Tips.MessageHint(null , GameData.GetLocalText("UI_HeroBadgeInfo" , "breaksuccess"));
 						PlayerData.UpdateItemChange(CommonItem.ItemChange , strJson);
