@@ -200,7 +200,7 @@ public class UI_EquipDetail : MonoBehaviour
 		for(int i = 0; i < equipProperty.Count; ++i)
 		{
 			// Types 2 and 4 show their base values as percentages.
-			m_uiLabelEquipPropertyDes[i].text = (v_equipinfo.Type == 2 || v_equipinfo.Type == 4) ? equipProperty[i] + "%" : equipProperty[i];
+			m_uiLabelEquipPropertyDes[i].text = (v_equipinfo.Type == (int)EquipType.Ring || v_equipinfo.Type == (int)EquipType.Necklace) ? equipProperty[i] + "%" : equipProperty[i];
 		}
 
 		// Overwrites whatever property line went into slot 2 with the item's description.
