@@ -357,8 +357,8 @@ public class UI_EquipForge : MonoBehaviour {
 		m_uiLabelPro1Name.text = basePrograow[0] + "：";
 		// For equipment types 2 and 4 the stat is stored in hundredths of a percent, so 1250 shows
 		// as "12.5%". Other types show the value cut down to a whole number.
-		m_uiLabelPro1.text = (EI.Type != 2 && EI.Type != 4) ? ((int)m_BasePro[0]).ToString() : (m_BasePro[0]/100f).ToString() + "%";
-		m_uiLabelToPro1.text = (EI.Type != 2 && EI.Type != 4) ? ((int)m_NexPro[0]).ToString() : (m_NexPro[0]/100f).ToString() + "%";
+		m_uiLabelPro1.text = (EI.Type != (int)EquipType.Ring && EI.Type != (int)EquipType.Necklace) ? ((int)m_BasePro[0]).ToString() : (m_BasePro[0]/100f).ToString() + "%";
+		m_uiLabelToPro1.text = (EI.Type != (int)EquipType.Ring && EI.Type != (int)EquipType.Necklace) ? ((int)m_NexPro[0]).ToString() : (m_NexPro[0]/100f).ToString() + "%";
 		// Star reduction is offered only when there is at least one star to remove.
 		m_BtnDownStar.SetActive(ET.Star > 0);
 		setStar(m_StarGroup, ET.Star);
@@ -405,8 +405,8 @@ public class UI_EquipForge : MonoBehaviour {
 			m_uiLabelPro2.gameObject.SetActive(true);
 			m_uiLabelToPro2.gameObject.SetActive(true);
 			m_uiLabelPro2Name.text = basePrograow[1] + "：";
-			m_uiLabelPro2.text = (EI.Type != 2 && EI.Type != 4) ? ((int)m_BasePro[1]).ToString() : (m_BasePro[1]/100f).ToString() + "%";
-			m_uiLabelToPro2.text = (EI.Type != 2 && EI.Type != 4) ? ((int)m_NexPro[1]).ToString() : (m_NexPro[1]/100f).ToString() + "%";
+			m_uiLabelPro2.text = (EI.Type != (int)EquipType.Ring && EI.Type != (int)EquipType.Necklace) ? ((int)m_BasePro[1]).ToString() : (m_BasePro[1]/100f).ToString() + "%";
+			m_uiLabelToPro2.text = (EI.Type != (int)EquipType.Ring && EI.Type != (int)EquipType.Necklace) ? ((int)m_NexPro[1]).ToString() : (m_NexPro[1]/100f).ToString() + "%";
 			m_Arrow3.SetActive(true);
 		}
 
@@ -549,8 +549,8 @@ public class UI_EquipForge : MonoBehaviour {
 			m_uiLabelPro2.gameObject.SetActive(true);
 			m_uiLabelToPro2.gameObject.SetActive(true);
 			m_uiLabelPro2Name.text = basePrograow[1] + "：";
-			m_uiLabelPro2.text = (EI.Type != 2 && EI.Type != 4) ? ((int)m_BasePro[1]).ToString() : (m_BasePro[1]/100f).ToString() + "%";
-			m_uiLabelToPro2.text = (EI.Type != 2 && EI.Type != 4) ? ((int)m_NexPro[1]).ToString() : (m_NexPro[1]/100f).ToString() + "%";
+			m_uiLabelPro2.text = (EI.Type != (int)EquipType.Ring && EI.Type != (int)EquipType.Necklace) ? ((int)m_BasePro[1]).ToString() : (m_BasePro[1]/100f).ToString() + "%";
+			m_uiLabelToPro2.text = (EI.Type != (int)EquipType.Ring && EI.Type != (int)EquipType.Necklace) ? ((int)m_NexPro[1]).ToString() : (m_NexPro[1]/100f).ToString() + "%";
 			m_Arrow3.SetActive(true);
 		}
 	}
