@@ -247,15 +247,15 @@ public class UI_EquipLevelUp : MonoBehaviour {
     {
         if (m_PLayerCoin != null)
         {
-            if (m_EquipType != 2 && m_EquipType != 4)
+            if (m_EquipType != (int)EquipType.Ring && m_EquipType != (int)EquipType.Necklace)
             {
                 m_PLayerCoin.text = PlayerData.Coin.ToString();
             }
-            else if (m_EquipType == 4)
+            else if (m_EquipType == (int)EquipType.Necklace)
             {
                 m_PLayerCoin.text = PlayerData.Deathhead.ToString();
             }
-            else if (m_EquipType == 2)
+            else if (m_EquipType == (int)EquipType.Ring)
             {
                 m_PLayerCoin.text = PlayerData.Fame.ToString();
             }
@@ -577,14 +577,14 @@ public class UI_EquipLevelUp : MonoBehaviour {
         m_uiLabelPro1Name.text = baseProNameList[0] + "：";
         // Types 2 and 4 store stats in hundredths and show them as percentages. For example, 1250
         // is shown as "12.5%". Other types show the whole-number value.
-        m_uiLabelPro1.text = equipInfo.Type != 2 && equipInfo.Type != 4 ? ((int)baseProCurValList[0]).ToString() : baseProCurValList[0] / 100 + "%";
+        m_uiLabelPro1.text = equipInfo.Type != (int)EquipType.Ring && equipInfo.Type != (int)EquipType.Necklace ? ((int)baseProCurValList[0]).ToString() : baseProCurValList[0] / 100 + "%";
 
 
         if (baseProNameList.Count == 2)
         {
             m_Pro2.SetActive(true);
             m_uiLabelPro2Name.text = baseProNameList[1] + "：";
-            m_uiLabelPro2.text = equipInfo.Type != 2 && equipInfo.Type != 4 ? ((int)baseProCurValList[1]).ToString() : baseProCurValList[1] / 100 + "%";
+            m_uiLabelPro2.text = equipInfo.Type != (int)EquipType.Ring && equipInfo.Type != (int)EquipType.Necklace ? ((int)baseProCurValList[1]).ToString() : baseProCurValList[1] / 100 + "%";
         }
 
         // 满级提示
@@ -607,15 +607,15 @@ public class UI_EquipLevelUp : MonoBehaviour {
             return;
         }
 
-        m_uiLabelToPro1.text = equipInfo.Type != 2 && equipInfo.Type != 4 ? ((int)baseProLaterValList[0]).ToString() : baseProLaterValList[0] / 100 + "%";
+        m_uiLabelToPro1.text = equipInfo.Type != (int)EquipType.Ring && equipInfo.Type != (int)EquipType.Necklace ? ((int)baseProLaterValList[0]).ToString() : baseProLaterValList[0] / 100 + "%";
         m_uiLabelToEquipLevel.text = (m_Level + 1) + "/" + equipInfo.LvLimit;
 
         if (baseProNameList.Count == 2)
         {
             m_Pro2.SetActive(true);
             m_uiLabelPro2Name.text = baseProNameList[1] + "：";
-            m_uiLabelPro2.text = equipInfo.Type != 2 && equipInfo.Type != 4 ? ((int)baseProCurValList[1]).ToString() : baseProCurValList[1] / 100 + "%";
-            m_uiLabelToPro2.text = equipInfo.Type != 2 && equipInfo.Type != 4 ? ((int)baseProLaterValList[1]).ToString() : baseProLaterValList[1] / 100 + "%";
+            m_uiLabelPro2.text = equipInfo.Type != (int)EquipType.Ring && equipInfo.Type != (int)EquipType.Necklace ? ((int)baseProCurValList[1]).ToString() : baseProCurValList[1] / 100 + "%";
+            m_uiLabelToPro2.text = equipInfo.Type != (int)EquipType.Ring && equipInfo.Type != (int)EquipType.Necklace ? ((int)baseProLaterValList[1]).ToString() : baseProLaterValList[1] / 100 + "%";
         }
 
 
@@ -640,12 +640,12 @@ public class UI_EquipLevelUp : MonoBehaviour {
             tbl_EquipInfo rareEquipInfo = EquipWrapper.FindEquipInfo(rareUpEquipId);
             m_uiLabelToEquipLevel.text = m_Level + "/" + rareEquipInfo.LvLimit;
             List<float> rareUplaterValList = EquipWrapper.GetEquipRareUpLaterBasePro(m_EquipIndex);
-            m_uiLabelToPro1.text = equipInfo.Type != 2 && equipInfo.Type != 4 ? ((int)rareUplaterValList[0]).ToString() : rareUplaterValList[0] / 100 + "%";
+            m_uiLabelToPro1.text = equipInfo.Type != (int)EquipType.Ring && equipInfo.Type != (int)EquipType.Necklace ? ((int)rareUplaterValList[0]).ToString() : rareUplaterValList[0] / 100 + "%";
 
             if (baseProNameList.Count == 2)
             {
                 m_Pro2.SetActive(true);
-                m_uiLabelToPro2.text = equipInfo.Type != 2 && equipInfo.Type != 4 ? ((int)rareUplaterValList[1]).ToString() : rareUplaterValList[1] / 100 + "%";
+                m_uiLabelToPro2.text = equipInfo.Type != (int)EquipType.Ring && equipInfo.Type != (int)EquipType.Necklace ? ((int)rareUplaterValList[1]).ToString() : rareUplaterValList[1] / 100 + "%";
             }
             m_BtnRareUp.SetActive(true);
             transform.Find("zhuzhao/qianghua_button/shengpin_wenzi").gameObject.SetActive(true);
@@ -661,7 +661,7 @@ public class UI_EquipLevelUp : MonoBehaviour {
                 canRareUp = false;
             }
 
-            if (m_EquipType != 2 && m_EquipType != 4) //装备进化
+            if (m_EquipType != (int)EquipType.Ring && m_EquipType != (int)EquipType.Necklace) //装备进化
             {
                 m_LvUpCostGroup.SetActive(false);
                 m_RareUpCostGroup.SetActive(true);
@@ -816,11 +816,11 @@ public class UI_EquipLevelUp : MonoBehaviour {
                     };
                 }
                 m_uiLabelCoin.text = m_RareUpCost.ToString();
-                if (m_EquipType == 4)
+                if (m_EquipType == (int)EquipType.Necklace)
                 {
                     m_LabTitle.text = GameData.GetLocalText("UI_EquipLevelUp", "RareUpTitle1necklace");
                 }
-                else if (m_EquipType == 2)
+                else if (m_EquipType == (int)EquipType.Ring)
                 {
                     m_LabTitle.text = GameData.GetLocalText("UI_EquipLevelUp", "RareUpTitle1ring");
                 }
@@ -849,7 +849,7 @@ public class UI_EquipLevelUp : MonoBehaviour {
             // Unlike the exp-feed preview, this cost passes the hero id.
             m_Cost = EquipWrapper.GetEquipLvUpCost(m_Level, equipInfo, heroID);
 
-            if (m_EquipType != 2 && m_EquipType != 4)
+            if (m_EquipType != (int)EquipType.Ring && m_EquipType != (int)EquipType.Necklace)
             {
 
 
@@ -895,7 +895,7 @@ public class UI_EquipLevelUp : MonoBehaviour {
                 Transform item2 = m_RareUpCostGroup.transform.Find("pos1");
                 item.SetActive(false);
 
-                m_LabTitle.text = m_EquipType == 2 ? GameData.GetLocalText("UI_EquipLevelUp", "LvUpTitle1ring") : GameData.GetLocalText("UI_EquipLevelUp", "LvUpTitle1necklace");
+                m_LabTitle.text = m_EquipType == (int)EquipType.Ring ? GameData.GetLocalText("UI_EquipLevelUp", "LvUpTitle1ring") : GameData.GetLocalText("UI_EquipLevelUp", "LvUpTitle1necklace");
 
                 // Four fixed slots for exp feeding. Tapping a slot opens the chooser for the
                 // five-id range and shares m_ExpItems. Tapping "+" opens the source panel instead
@@ -911,7 +911,7 @@ public class UI_EquipLevelUp : MonoBehaviour {
                     item1.SetActive(true);
                     m_ItemsObj.Add(item1);
                     SetActionFade(item1.transform.Find("jiahao/+").gameObject);
-                    if (m_EquipType == 2)
+                    if (m_EquipType == (int)EquipType.Ring)
                     {
                         UIEventListener.Get(item1.transform.Find("e_icon").gameObject).onClick = (GameObject _btn) =>
                         {
@@ -1203,7 +1203,7 @@ public class UI_EquipLevelUp : MonoBehaviour {
     {
         if (obj == m_BtnLevelUp)
         {
-            if (m_EquipType != 2 && m_EquipType != 4)
+            if (m_EquipType != (int)EquipType.Ring && m_EquipType != (int)EquipType.Necklace)
             {
                 // The currency check comes before the animation check, so a short balance still
                 // opens the currency dialog while an animation is playing.
