@@ -151,11 +151,11 @@ public class UI_EquipDetail : MonoBehaviour
 			GameObject v_star = null;
 			if (i < starnum)
 			{
-				v_star = (GameObject)GameObject.Instantiate(star);
+				v_star = GameObject.Instantiate(star);
 			}
 			else
 			{
-				v_star = (GameObject)GameObject.Instantiate(starbg);
+				v_star = GameObject.Instantiate(starbg);
 			}
 
 			v_star.transform.parent = star.transform.parent;

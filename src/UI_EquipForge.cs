@@ -128,7 +128,7 @@ public class UI_EquipForge : MonoBehaviour {
 		// The "next star" icon is a runtime copy of the current icon, placed at the hidden
 		// "zhuangbeiweizi" marker. Its star group is looked up inside the copy, so the two groups
 		// never share children.
-		m_SprToEquipIcon = Instantiate(m_SprCurEquipIcon) as GameObject;
+		m_SprToEquipIcon = Instantiate(m_SprCurEquipIcon);
 		m_SprToEquipIcon.transform.parent = m_SprCurEquipIcon.transform.parent;
 		m_SprToEquipIcon.transform.localScale = new Vector3(1f, 1f, 1f);
 		m_SprToEquipIcon.transform.localPosition = this.transform.Find("zhuzhao/zhuangbei/zhuangbeiweizi").localPosition;
@@ -296,11 +296,11 @@ public class UI_EquipForge : MonoBehaviour {
 			GameObject star = null;
 			if(i < starnum)
 			{
-				star = Instantiate(starUp) as GameObject;
+				star = Instantiate(starUp);
 			}
 			else
 			{
-				star = Instantiate(starBG) as GameObject;
+				star = Instantiate(starBG);
 			}
 			star.transform.parent = starUp.transform.parent;
 			star.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -460,7 +460,7 @@ public class UI_EquipForge : MonoBehaviour {
 		for(int i = 0; i < itemIDs.Count; i++)
 		{
 			int itemid = itemIDs[i];
-			GameObject go =  Instantiate(m_StarUpCostGroup) as GameObject;
+			GameObject go =  Instantiate(m_StarUpCostGroup);
 			go.transform.parent = m_StarUpCostGroup.transform.parent;
 			go.transform.localScale = new Vector3(1f, 1f, 1f);
 			// Slots are laid out evenly. The step is the x distance from the template to the
@@ -518,7 +518,7 @@ public class UI_EquipForge : MonoBehaviour {
 			// material's slot index.
 			for(int j = 0; j < 3; j ++)
 			{
-				GameObject litChip = GameObject.Instantiate(go) as GameObject;
+				GameObject litChip = GameObject.Instantiate(go);
 				litChip.transform.parent = go.transform.parent;
 				litChip.transform.localPosition = go.transform.localPosition;
 				litChip.transform.localScale = new Vector3(1f,1f,1f);

@@ -89,7 +89,7 @@ public class UI_EquipGem : MonoBehaviour
 		if (UIManager.UIExist<UI_HeroCircle>())
 		{
 			GameObject gameObject = UIManager.GetHeroCircle(null).gameObject;
-			m_HeroCircle = UnityEngine.Object.Instantiate(gameObject) as GameObject;
+			m_HeroCircle = UnityEngine.Object.Instantiate(gameObject);
 			m_HeroCircle.GetComponent<UI_HeroCircle>().m_IsClone = true;
 			m_HeroCircle.transform.parent = base.transform.Find("info/xiaoyuan");
 			m_HeroCircle.transform.localPosition = new Vector3(0f, 0f, 0f);

@@ -695,7 +695,7 @@ public class UI_EquipLevelUp : MonoBehaviour {
                 for (int i = 0; i < itemIDs.Count; ++i)
                 {
                     int itemid = itemIDs[i];
-                    GameObject item1 = GameObject.Instantiate(item) as GameObject;
+                    GameObject item1 = GameObject.Instantiate(item);
                     item1.transform.parent = item.transform.parent;
                     item1.transform.localScale = new Vector3(1, 1, 1);
                     // Slots are spaced by the gap between the "iocn" template and the "pos1"
@@ -768,7 +768,7 @@ public class UI_EquipLevelUp : MonoBehaviour {
 
 
                 int itemid = equipInfo.EvoCost[0];
-                GameObject item1 = GameObject.Instantiate(item) as GameObject;
+                GameObject item1 = GameObject.Instantiate(item);
                 item1.transform.parent = item.transform.parent;
                 item1.transform.localScale = new Vector3(1, 1, 1);
                 item1.transform.localPosition = item.transform.localPosition;
@@ -869,7 +869,7 @@ public class UI_EquipLevelUp : MonoBehaviour {
                     DestroyObject(m_LvUpCostGroup.transform.Find("1").gameObject);
                 }
                 UISprite money = m_LvUpCostGroup.transform.Find("money").GetComponent<UISprite>();
-                GameObject money1 = GameObject.Instantiate(money.gameObject) as GameObject;
+                GameObject money1 = GameObject.Instantiate(money.gameObject);
                 money1.name = "1";
                 money1.transform.parent = money.transform.parent;
                 money1.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -902,7 +902,7 @@ public class UI_EquipLevelUp : MonoBehaviour {
                 // when none of the range is owned.
                 for (int i = 0; i < 4; ++i)
                 {
-                    GameObject item1 = GameObject.Instantiate(item) as GameObject;
+                    GameObject item1 = GameObject.Instantiate(item);
                     item1.transform.parent = item.transform.parent;
 
                     item1.transform.localScale = new Vector3(1f, 1f, 1f);

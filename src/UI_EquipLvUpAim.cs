@@ -50,7 +50,7 @@ public class UI_EquipLvUpAim : MonoBehaviour {
         // Only one curtain is created. Later overlays find it by name, so its name must stay "UI
         // Curtain".
         if (GameObject.Find("UI Curtain") == null) {
-            go = Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain")) as GameObject;
+            go = Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain"));
             go.name = "UI Curtain";
         } else {
             go = GameObject.Find("UI Curtain");
@@ -247,7 +247,7 @@ public class UI_EquipLvUpAim : MonoBehaviour {
         GameObject go = null;
         if (GameObject.Find("UI Curtain") == null)
         {
-            go = Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain")) as GameObject;
+            go = Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain"));
             go.name = "UI Curtain";
         }
         else

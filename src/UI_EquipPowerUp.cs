@@ -237,7 +237,7 @@ public class UI_EquipPowerUp : MonoBehaviour {
         m_Pic.name = "EquipPowerUp";
         item.AddComponent<UIPanel>();
         for (int i = 0; i < equips.Count; i++) {
-            GameObject equipObj = Instantiate(item) as GameObject;
+            GameObject equipObj = Instantiate(item);
             equipObj.name = i + "";
             equipObj.transform.parent = item.transform.parent;
             equipObj.transform.localScale = new Vector3(1, 1, 1);
@@ -257,7 +257,7 @@ public class UI_EquipPowerUp : MonoBehaviour {
     /// clone keeps template size.
     /// </summary>
     private GameObject createObj(GameObject obj, Vector3 pos) {
-        GameObject tempObj = Instantiate(obj) as GameObject;
+        GameObject tempObj = Instantiate(obj);
         tempObj.transform.parent = obj.transform.parent;
 
         tempObj.transform.localPosition = pos;
@@ -712,10 +712,10 @@ public class UI_EquipPowerUp : MonoBehaviour {
             for (int i = 0; i < 5; i++) {
                 GameObject obj = null;
                 if (i < starnum) {
-                    obj = UnityEngine.Object.Instantiate(light) as GameObject;
+                    obj = UnityEngine.Object.Instantiate(light);
                 }
                 else {
-                    obj = UnityEngine.Object.Instantiate(notLight) as GameObject;
+                    obj = UnityEngine.Object.Instantiate(notLight);
                 }
                 obj.transform.parent = light.transform.parent;
                 obj.transform.localScale = new Vector3(1, 1, 1);
@@ -802,7 +802,7 @@ public class UI_EquipPowerUp : MonoBehaviour {
     void SetUILayerCurtain() {
         // 创建灰色背景
         if (GameObject.Find("UI Curtain") == null) {
-            m_Curtain = Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain")) as GameObject;
+            m_Curtain = Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain"));
             m_Curtain.name = "UI Curtain";
             m_Pic.transform.parent = m_Curtain.transform;
         } else {

@@ -162,7 +162,7 @@ public class UI_Equipment : MonoBehaviour
 
         Town_Manager.SceneCtrl.GetCharacter().SetActive(true);
         GameObject tempNpc = GameObject.Find("Character/NPCRoot/NPC_Dorin");
-        m_NpcObj = Instantiate(tempNpc) as GameObject;
+        m_NpcObj = Instantiate(tempNpc);
         m_NpcObj.transform.position = tempNpc.transform.position;
         m_NpcObj.transform.localScale = tempNpc.transform.localScale;
         CapsuleCollider cc = m_NpcObj.GetComponent<CapsuleCollider>();
@@ -193,7 +193,7 @@ public class UI_Equipment : MonoBehaviour
 
     private GameObject createObj(GameObject obj, Vector3 pos)
     {
-        GameObject newObj = Instantiate(obj) as GameObject;
+        GameObject newObj = Instantiate(obj);
         newObj.transform.parent = obj.transform.parent;
         newObj.transform.localScale = new Vector3(1f, 1f, 1f);
         newObj.transform.localPosition = pos;
@@ -207,7 +207,7 @@ public class UI_Equipment : MonoBehaviour
     {
         // A throwaway clone is used so the local offset converts through the real parent transform
         // into a world Y value.
-        GameObject newObj = (GameObject)Instantiate(m_ItemObj);
+        GameObject newObj = Instantiate(m_ItemObj);
         newObj.transform.parent = m_ItemObj.transform.parent;
         newObj.transform.localScale = new Vector3(1f, 1f, 1f);
         newObj.transform.localPosition = m_ItemObj.transform.localPosition + index * new Vector3(0, m_OffsetY, 0);
@@ -516,7 +516,7 @@ public class UI_Equipment : MonoBehaviour
     /// <param name="index">第几个item</param>
     private void CloneItemObj(int index)
     {
-        GameObject newItemObj = (GameObject)Instantiate(m_ItemObj);
+        GameObject newItemObj = Instantiate(m_ItemObj);
         newItemObj.transform.parent = m_ItemObj.transform.parent;
         newItemObj.transform.localScale = new Vector3(1f, 1f, 1f);
         newItemObj.transform.localPosition = m_ItemObj.transform.localPosition + index * new Vector3(0, m_OffsetY, 0);
@@ -566,7 +566,7 @@ public class UI_Equipment : MonoBehaviour
         for (int i = 0; i < starnum; i++)
         {
             GameObject equipStar = null;
-            equipStar = Instantiate(stardemo) as GameObject;
+            equipStar = Instantiate(stardemo);
             equipStar.transform.parent = stardemo.transform.parent;
             equipStar.transform.localScale = new Vector3(1f, 1f, 1f);
             equipStar.transform.localPosition = stardemo.transform.localPosition + i * starOffset;
@@ -594,11 +594,11 @@ public class UI_Equipment : MonoBehaviour
             GameObject star = null;
             if (i < starnum)
             {
-                star = Instantiate(stardemo) as GameObject;
+                star = Instantiate(stardemo);
             }
             else
             {
-                star = Instantiate(nullstardemo) as GameObject;
+                star = Instantiate(nullstardemo);
             }
             star.transform.parent = stardemo.transform.parent;
             star.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -663,7 +663,7 @@ public class UI_Equipment : MonoBehaviour
         {
             if (eids[i] == 0) { continue; }
             NTM_Equipment equip = EquipWrapper.GetPlayerEquipByIndex(eids[i]);
-            GameObject equidobj = Instantiate(equipdemo) as GameObject;
+            GameObject equidobj = Instantiate(equipdemo);
             equidobj.transform.parent = equipdemo.transform.parent;
             equidobj.transform.localScale = new Vector3(1f, 1f, 1f);
             equidobj.transform.localPosition = equipdemo.transform.localPosition + i * m_EquipOffsetX;
