@@ -161,7 +161,7 @@ public class UI_Events : MonoBehaviour
 
 	GameObject createObj(GameObject obj, string name)
 	{
-		GameObject ret = Instantiate(obj) as GameObject;
+		GameObject ret = Instantiate(obj);
 		ret.transform.parent = obj.transform.parent;
 		ret.transform.localScale = new Vector3(1, 1, 1);
 		ret.name = name;
@@ -617,7 +617,7 @@ public class UI_Events : MonoBehaviour
 		}
 
 		UISprite spr = m_ObjTitle.transform.Find("huangdi_bg_FBarH").GetComponent<UISprite>();
-		spr.SetDimensions( 34 , (int)lblInfo.height + 66 );
+		spr.SetDimensions( 34 , lblInfo.height + 66 );
 
 		// 显示容器清空
 		EventParamListClear();

@@ -313,7 +313,7 @@ public class UI_Expedition : MonoBehaviour {
         // An existing curtain is reused so that reopening this screen does not stack duplicates.
         if (GameObject.Find("UI Curtain") == null)
         {
-            m_Curtain = Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain")) as GameObject;
+            m_Curtain = Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain"));
         }
         else
         {
@@ -401,7 +401,7 @@ public class UI_Expedition : MonoBehaviour {
 
         for (int i = 0; i < enemyDataList.Count; i++) {
 
-            GameObject obj = Instantiate(copyIcon) as GameObject;
+            GameObject obj = Instantiate(copyIcon);
             obj.name = i.ToString();
             obj.transform.parent = copyIcon.transform.parent;
             obj.transform.localScale = new Vector3(1, 1, 1);
@@ -418,7 +418,7 @@ public class UI_Expedition : MonoBehaviour {
         // 1 (14 vs 15). Bottle i uses enemy i's conquest state.
         for (int i = 0; i < DriftNum; i++) {
 
-            GameObject obj = Instantiate(copyIcon) as GameObject;
+            GameObject obj = Instantiate(copyIcon);
             obj.name = i.ToString();
             obj.transform.parent = copyIcon.transform.parent;
             obj.transform.localScale = new Vector3(1, 1, 1);

@@ -95,7 +95,7 @@ public class UI_ExpeditionHero : UI_RobGoldFormationAttack
 				m_HeroBtnList[btnIndex].transform.Find("mingzi").gameObject.SetActive(false);
 				m_HeroBtnList[btnIndex].transform.Find("info").gameObject.SetActive(false);
 				m_HeroBtnList[btnIndex].transform.Find("xingxing").gameObject.SetActive(false);
-				m_HeroBtnList[btnIndex].GetComponent<UIDragScrollView>().scrollView = (m_Panel.transform.Find("xingxi/ScrollView").GetComponent<UIScrollView>() as UIScrollView);
+				m_HeroBtnList[btnIndex].GetComponent<UIDragScrollView>().scrollView = m_Panel.transform.Find("xingxi/ScrollView").GetComponent<UIScrollView>();
 				m_HeroBtnList[btnIndex].transform.parent = m_Panel.transform.Find("xingxi/ScrollView");
 				m_HeroBtnList[btnIndex].transform.localScale = new Vector3(1f, 1f, 1f);
 				m_HeroBtnList[btnIndex].SetActive(true);
@@ -144,7 +144,7 @@ public class UI_ExpeditionHero : UI_RobGoldFormationAttack
 		// do not stack copies.
 		if (rowMarker.parent.Find("point") == null)
 		{
-			GameObject point = UnityEngine.Object.Instantiate(rowMarker.gameObject) as GameObject;
+			GameObject point = UnityEngine.Object.Instantiate(rowMarker.gameObject);
 			point.name = "point";
 			point.transform.parent = rowMarker.parent;
 			point.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -407,7 +407,7 @@ public class UI_ExpeditionHero : UI_RobGoldFormationAttack
 			// so the list must only ever be appended to.
 			if (!m_HeroDict.ContainsKey(heros[i].id))
 			{
-				heroObj = ((UnityEngine.Object.Instantiate(heroBtn) as GameObject) as GameObject);
+				heroObj = UnityEngine.Object.Instantiate(heroBtn);
 				heroObj.name = heros[i].id.ToString();
 				m_HeroBtnList.Add(heroObj);
 				m_HeroDict[heros[i].id] = m_HeroBtnList.Count - 1;
@@ -457,7 +457,7 @@ public class UI_ExpeditionHero : UI_RobGoldFormationAttack
 					}
 					else
 					{
-						star = (UnityEngine.Object.Instantiate(starLit) as GameObject);
+						star = UnityEngine.Object.Instantiate(starLit);
 					}
 				}
 				else if (j == 0)
@@ -466,7 +466,7 @@ public class UI_ExpeditionHero : UI_RobGoldFormationAttack
 				}
 				else
 				{
-					star = (UnityEngine.Object.Instantiate(starDark) as GameObject);
+					star = UnityEngine.Object.Instantiate(starDark);
 				}
 				star.transform.parent = starLit.transform.parent;
 				star.transform.localScale = new Vector3(1f, 1f, 1f);

@@ -138,7 +138,7 @@ public class UI_ExpeditionRecover : MonoBehaviour
 
     void createType(GameObject obj, float deltaY , int type)
     {
-        GameObject typeObj = GameObject.Instantiate(obj) as GameObject;
+        GameObject typeObj = GameObject.Instantiate(obj);
         typeObj.name = type.ToString() ;
         typeObj.transform.parent = obj.transform.parent;
         typeObj.transform.localScale = new Vector3(1, 1, 1);
@@ -188,7 +188,7 @@ public class UI_ExpeditionRecover : MonoBehaviour
 
     GameObject createItemIcon(GameObject obj)
     {
-        GameObject itemObj = GameObject.Instantiate(obj) as GameObject;
+        GameObject itemObj = GameObject.Instantiate(obj);
         itemObj.transform.parent = obj.transform.parent;
         itemObj.transform.localScale = new Vector3(1, 1, 1);
         itemObj.SetActive(true);
@@ -346,7 +346,7 @@ public class UI_ExpeditionRecover : MonoBehaviour
         for (int i = 0; i < 7; ++i)
         {
             Transform oldStar = srcStar.transform.parent.Find("xingxing_slot" + i);
-            GameObject starObj = oldStar != null ? oldStar.gameObject : GameObject.Instantiate(srcStar) as GameObject;
+            GameObject starObj = oldStar != null ? oldStar.gameObject : GameObject.Instantiate(srcStar);
             starObj.name = "xingxing_slot" + i;
             starObj.transform.parent = srcStar.transform.parent;
             starObj.transform.localScale = new Vector3(1, 1, 1);

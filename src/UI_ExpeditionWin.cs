@@ -129,15 +129,15 @@ public class UI_ExpeditionWin : MonoBehaviour
         // (including 0 or below) two lit. Lit copies start inactive until ShowStar turns them on.
         if (star == 1)
         {
-            star1 = Instantiate(baseObj) as GameObject;
-            star2 = Instantiate(baseObj) as GameObject;
+            star1 = Instantiate(baseObj);
+            star2 = Instantiate(baseObj);
 
             star1.SetActive(true); star2.SetActive(true);
         }
         else if (star == 2) 
         {
-            star1 = Instantiate(light_heidaxingxing) as GameObject;
-            star2 = Instantiate(baseObj) as GameObject;
+            star1 = Instantiate(light_heidaxingxing);
+            star2 = Instantiate(baseObj);
 
             star1.SetActive(false); star2.SetActive(true);
 
@@ -145,8 +145,8 @@ public class UI_ExpeditionWin : MonoBehaviour
         }
         else
         {
-            star1 = Instantiate(light_heidaxingxing) as GameObject;
-            star2 = Instantiate(light_heidaxingxing) as GameObject;
+            star1 = Instantiate(light_heidaxingxing);
+            star2 = Instantiate(light_heidaxingxing);
             m_LightStar.Add(star1); m_LightStar.Add(star2);
 
             star1.SetActive(false); star2.SetActive(false);
@@ -178,7 +178,7 @@ public class UI_ExpeditionWin : MonoBehaviour
             }
             else
             {
-                shuxingObj = Instantiate(baseShuxing) as GameObject;
+                shuxingObj = Instantiate(baseShuxing);
                 shuxingObj.transform.parent = baseShuxing.transform.parent;
                 shuxingObj.transform.localScale = new Vector3(1f, 1f, 1f);
                 shuxingObj.transform.localPosition = transform.Find("jiemian/qiangduo/huodeshuxing").localPosition + new Vector3(0f, i * yGap, 0f);

@@ -43,7 +43,7 @@ public class UI_FirstPayReward : MonoBehaviour
 	}
 
 	GameObject CopyObj(GameObject obj,string name){ 
-		GameObject ret = Instantiate(obj) as GameObject;
+		GameObject ret = Instantiate(obj);
 		ret.transform.parent = obj.transform.parent;
 		ret.transform.localScale = Vector3.one;
 		ret.name = name;

@@ -437,7 +437,7 @@ public class UI_FoodLv4 : MonoBehaviour
             bool temp = true;
             for (int i = 0; i < m_CookingObjList.Count; i++)
             {
-                objs[i] = Instantiate(m_CookingObjList[i]) as GameObject;
+                objs[i] = Instantiate(m_CookingObjList[i]);
                 objs[i].transform.Find("shiwutubiaoxinxi").gameObject.SetActive(true);
                 objs[i].transform.Find("liaolibaifengbi_wenzi").gameObject.SetActive(false);
                 objs[i].AddComponent<UIPanel>();
@@ -487,7 +487,7 @@ public class UI_FoodLv4 : MonoBehaviour
         bool temp = true;
         for (int i = 0; i < m_CookingObjList.Count; i++)
         {
-                objs[i] = Instantiate(m_CookingObjList[i]) as GameObject;
+                objs[i] = Instantiate(m_CookingObjList[i]);
                 objs[i].transform.Find("shiwutubiaoxinxi").gameObject.SetActive(true);
                 objs[i].transform.Find("liaolibaifengbi_wenzi").gameObject.SetActive(false);
                 objs[i].AddComponent<UIPanel>();
@@ -674,7 +674,7 @@ public class UI_FoodLv4 : MonoBehaviour
         {
             m_CompSrcCurItem.transform.Find("xunzhongkuang").gameObject.SetActive(false);
         }
-        m_CompSrcCurItem = Instantiate(m_CompSrcItem) as GameObject;
+        m_CompSrcCurItem = Instantiate(m_CompSrcItem);
         m_CompSrcCurItem.name = "scrollItem" + m_ItemList.Count;
         m_CompSrcCurItem.transform.parent = m_CompSrcItem.transform.parent;
         m_CompSrcCurItem.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -797,7 +797,7 @@ public class UI_FoodLv4 : MonoBehaviour
                 // m_StageIds is indexed by the m_LootList position, the same index BtnClick
                 // reads it by. The array holds 12 slots.
                 m_StageIds[m_LootList.Count] = stageData.StageID;
-                GameObject gameLvObj = Instantiate(m_GameLvItem) as GameObject;
+                GameObject gameLvObj = Instantiate(m_GameLvItem);
                 gameLvObj.transform.parent = m_GameLvItem.transform.parent;
                 gameLvObj.transform.localScale = m_GameLvItem.transform.localScale;
                 gameLvObj.transform.localPosition = m_GameLvItem.transform.localPosition + new Vector3(0, i*(-72), 0);
