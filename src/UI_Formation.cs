@@ -223,7 +223,7 @@ public class UI_Formation:MonoBehaviour
 			UILabel label = m_TouchObj[i].AddComponent<UILabel>();
 			label.text = string.Empty;
 			label.SetDimensions(162, 144);
-			GameObject plusObj = Instantiate(transform.Find("jiahaoweizhi/jiahao").gameObject) as GameObject;
+			GameObject plusObj = Instantiate(transform.Find("jiahaoweizhi/jiahao").gameObject);
 			plusObj.name = "jiahao";
 			plusObj.transform.parent = m_TouchObj[i].transform;
 			plusObj.transform.localScale	= new Vector3(1.0f, 1.0f, 1.0f);
@@ -392,7 +392,7 @@ public class UI_Formation:MonoBehaviour
 					UI_GameLvArrow gameLvArrow = UIManager.GetGameLvArrow();
 					for(int i = 0; i < 6; i ++)
 					{
-						GameObject arrowObj = Instantiate(gameLvArrow.gameObject) as GameObject;
+						GameObject arrowObj = Instantiate(gameLvArrow.gameObject);
 						UI_GameLvArrow ryornaLvArrow = arrowObj.AddComponent<UI_GameLvArrow>();
 						ryornaLvArrow.setFingerTo(m_TouchObj[i],
 						                          new Vector3(0.0f, 20f, 0.0f),

@@ -31,10 +31,10 @@ public class UI_Formation_AttackWorldBoss : UI_Formation_Hero
         this.m_PowerLbl = base.transform.Find("zhengxiing/icon_wo/power_tag_lbl").gameObject;
         this.m_PowerLbl.GetComponent<UILabel>().pivot = UIWidget.Pivot.Left;
         this.m_PowerLbl.GetComponent<UILabel>().overflowMethod = UILabel.Overflow.ResizeFreely;
-        UIEventListener.Get(m_FormatButton.transform.Find("zhengxinganniu_bg").gameObject).onClick = (UIEventListener.VoidDelegate)BtnClick;
-        UIEventListener.Get(m_FormatButton.transform.Find("zhengxinganniu_bg2").gameObject).onClick = (UIEventListener.VoidDelegate)BtnClick;
-        UIEventListener.Get(m_ComboSkillButton.transform.Find("zj_bg").gameObject).onClick = (UIEventListener.VoidDelegate)BtnClick;
-        UIEventListener.Get(m_ComboSkillButton.transform.Find("zj_bg2").gameObject).onClick = (UIEventListener.VoidDelegate)BtnClick;
+        UIEventListener.Get(m_FormatButton.transform.Find("zhengxinganniu_bg").gameObject).onClick = BtnClick;
+        UIEventListener.Get(m_FormatButton.transform.Find("zhengxinganniu_bg2").gameObject).onClick = BtnClick;
+        UIEventListener.Get(m_ComboSkillButton.transform.Find("zj_bg").gameObject).onClick = BtnClick;
+        UIEventListener.Get(m_ComboSkillButton.transform.Find("zj_bg2").gameObject).onClick = BtnClick;
         this.m_Close.SetActive(false);
         // Snapshot of the line-up and leader when the screen opens; SendCmdHeroOnBattle compares
         // against it and sends a request only when something changed.

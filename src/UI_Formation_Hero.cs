@@ -539,15 +539,15 @@ public class UI_Formation_Hero : UI_Formation {
         {
             UICommon.SetLayerWithChild(m_FormationCtrl.gameObject, RenderLayer.UI_ObjEffect);
 
-            m_FormationCtrl.transform.Find("GroundPoints/Camera").GetComponent<Camera>().cullingMask = (1 << (int)RenderLayer.UI_ObjEffect);
-            m_FormationCtrl.transform.Find("Directional light").GetComponent<Light>().cullingMask = (1 << (int)RenderLayer.UI_ObjEffect);
+            m_FormationCtrl.transform.Find("GroundPoints/Camera").GetComponent<Camera>().cullingMask = (1 << RenderLayer.UI_ObjEffect);
+            m_FormationCtrl.transform.Find("Directional light").GetComponent<Light>().cullingMask = (1 << RenderLayer.UI_ObjEffect);
         }
         else
         {
             UICommon.SetLayerWithChild(m_FormationCtrl.gameObject, RenderLayer.UI_Obj);
 
             UICommon.SetLayerWithChild(m_FormationCtrl.gameObject.transform.Find("3Dbuzhen_ground").gameObject, RenderLayer.UI_Effect);
-            m_FormationCtrl.transform.Find("GroundPoints/Camera").GetComponent<Camera>().cullingMask = (1 << (int)RenderLayer.UI_Obj) + (1 << (int)RenderLayer.UI_Effect);
+            m_FormationCtrl.transform.Find("GroundPoints/Camera").GetComponent<Camera>().cullingMask = (1 << RenderLayer.UI_Obj) + (1 << RenderLayer.UI_Effect);
         }
     }
 
@@ -868,7 +868,7 @@ public class UI_Formation_Hero : UI_Formation {
                     iAction.AddAction(_npc, new ActionForever(new ActionPlayModelAnim(_npc, _list)));
                     if (_npc.transform.Find("NpcEffect") == null)
                     {                        
-                        var _effect = Instantiate(Town_Manager.SceneCtrl.GetNPCEffect()) as GameObject;
+                        var _effect = Instantiate(Town_Manager.SceneCtrl.GetNPCEffect());
                         _effect.name = "NpcEffect";
                         _effect.transform.parent = _npc.transform;
                         _effect.transform.localPosition = new Vector3(0f, 0f, 0f);

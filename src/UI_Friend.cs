@@ -429,7 +429,7 @@ public class UI_Friend : MonoBehaviour
 
     float GetObjPosX(int index)
     {
-        GameObject go = Instantiate(m_ItemObj) as GameObject;
+        GameObject go = Instantiate(m_ItemObj);
         go.transform.parent = m_ItemObj.transform.parent;
         go.transform.localScale = new Vector3(1, 1, 1);
         go.transform.localPosition = m_ItemObj.transform.localPosition + index * new Vector3(m_OffsetX, 0, 0);
@@ -440,7 +440,7 @@ public class UI_Friend : MonoBehaviour
 
     GameObject createObj(GameObject obj, Vector3 pos)
     {
-        GameObject item = Instantiate(obj) as GameObject;
+        GameObject item = Instantiate(obj);
         item.transform.parent = obj.transform.parent;
         item.transform.localScale = new Vector3(1, 1, 1);
         item.transform.localPosition = obj.transform.localPosition + pos;
@@ -937,7 +937,7 @@ public class UI_Friend : MonoBehaviour
 
         for (int i = 0; friends.AllFriend != null && i < 6 && i < friends.AllFriend.Length; i++)
         {
-            GameObject iconObj = Instantiate(m_KKObj) as GameObject;
+            GameObject iconObj = Instantiate(m_KKObj);
             iconObj.transform.parent = m_KKObj.transform.parent;
             iconObj.transform.localScale = new Vector3(1, 1, 1);
             iconObj.transform.localPosition = m_KKObj.transform.localPosition + new Vector3(0, i * m_KKDeltaY, 0);
@@ -1234,7 +1234,7 @@ public class UI_Friend : MonoBehaviour
 
     void CloneItemObj(int index)
     {
-        GameObject item = Instantiate(m_ItemObj) as GameObject;
+        GameObject item = Instantiate(m_ItemObj);
         item.transform.parent = m_ItemObj.transform.parent;
         item.transform.localScale = new Vector3(1, 1, 1);
         item.transform.localPosition = m_ItemObj.transform.localPosition + index * new Vector3(m_OffsetX, 0, 0);
@@ -1246,7 +1246,7 @@ public class UI_Friend : MonoBehaviour
         List<GameObject> starobjlist = new List<GameObject>();
         for (int i = 0; i < 5; i++)
         {
-            GameObject star = Instantiate(m_StarObj) as GameObject;
+            GameObject star = Instantiate(m_StarObj);
             star.transform.parent = m_StarObj.transform.parent;
             star.transform.localScale = new Vector3(1, 1, 1);
             star.transform.localPosition = m_StarObj.transform.localPosition + (4 - i) * starObjOffset;
