@@ -44,7 +44,7 @@ public class UI_GameIntroduction : MonoBehaviour {
 	
 	void SetUILayer(){
 		if(GameObject.Find("UI Curtain")==null){
-			m_Curtain = GameObject.Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain")) as GameObject;
+			m_Curtain = GameObject.Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain"));
 		}else{
 			m_Curtain=GameObject.Find("UI Curtain").gameObject;
 		}
@@ -91,7 +91,7 @@ public class UI_GameIntroduction : MonoBehaviour {
 		
 		for(int i = 1; i < tInfo.Count; i++)
 		{
-			GameObject go = Instantiate(m_ItemObj) as GameObject;
+			GameObject go = Instantiate(m_ItemObj);
 			go.transform.parent = m_ItemObj.transform.parent;
 			go.transform.localPosition = m_LastLabelLocation;
 			go.transform.localScale = new Vector3(1, 1, 1);

@@ -146,7 +146,7 @@ public class UI_GameSeverList : MonoBehaviour
 		SetServerState(m_LoginServerState, nTM_Server.state);
 		for (int j = 0; j < m_ServerList.Count; j++)
 		{
-			GameObject gameObject = Object.Instantiate(m_ItemObj) as GameObject;
+			GameObject gameObject = Object.Instantiate(m_ItemObj);
 			gameObject.transform.parent = m_ItemObj.transform.parent;
 			gameObject.transform.localScale = Vector3.one;
 			gameObject.SetActive(true);

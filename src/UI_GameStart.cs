@@ -65,7 +65,7 @@ public class UI_GameStart : MonoBehaviour
     /// </summary>
     public void LoginResultDelegate(int success, string client_id, string blockState, string id, string accessToken, string refreshToken, string appkey)
     {
-        Debug.LogError((object)("LoginResultDelegate " + success + ", "+client_id+","+blockState+","+id+","+appkey));
+        Debug.LogError("LoginResultDelegate " + success + ", "+client_id+","+blockState+","+id+","+appkey);
         if (success == 0)
         {
             TalkingGameHelper.OnEvent("300002-登录SDK成功");
@@ -149,7 +149,7 @@ public class UI_GameStart : MonoBehaviour
         StartCoroutine(GameDataBase.LoadCommonRes(()=>
         {
             TalkingGameHelper.OnStart();
-            Debug.LogWarning((object)("DeviceID: " + TalkingGameHelper.GetDeviceID()));
+            Debug.LogWarning("DeviceID: " + TalkingGameHelper.GetDeviceID());
             TalkingGameHelper.OnEvent("100001-点击icon");
             List<string> res = UI_GameLogin.GetResName();
             res.AddRange(UI_QQLogin.GetResName());

@@ -57,7 +57,7 @@ public class UI_GemLevelUp : MonoBehaviour
 		UICommon.ScreenAutoFit(base.gameObject, true);
 		UIManager.GrayShade(-1, base.gameObject, 0.7f);
 		this.m_uiGemItem = base.transform.Find("baoshishengji_zu/baoshishengji").gameObject;
-		this.m_uiGemItem2 = UnityEngine.Object.Instantiate(this.m_uiGemItem) as GameObject;
+		this.m_uiGemItem2 = UnityEngine.Object.Instantiate(this.m_uiGemItem);
 		this.m_uiGemItem2.transform.parent = this.m_uiGemItem.transform.parent;
 		this.m_uiGemItem2.transform.localScale = this.m_uiGemItem.transform.localScale;
 		this.m_uiGemItem2.transform.localPosition = base.transform.Find("baoshishengji_zu/baoshishengji_first").transform.localPosition;

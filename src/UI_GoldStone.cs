@@ -249,7 +249,7 @@ public class UI_GoldStone : MonoBehaviour
 
     private void cloneItem(int crit,int goldgetnum, int cost)
     {
-        GameObject newItemObj = Instantiate(m_ItemObj) as GameObject;
+        GameObject newItemObj = Instantiate(m_ItemObj);
         newItemObj.transform.parent = m_ItemObj.transform.parent;
         newItemObj.transform.localScale = Vector3.one;
         // New rows start one spacing away from the template. MoveAnim then slides every row to its
