@@ -216,7 +216,7 @@ public class UI_GuildBattle : MonoBehaviour
             {
                 if (m_StageItemList[i] == null)
                 {
-                    GameObject _obj = Instantiate(m_Item) as GameObject;
+                    GameObject _obj = Instantiate(m_Item);
                     _obj.transform.parent = m_Item.transform.parent;
                     _obj.transform.localScale = m_Item.transform.localScale;
                     // Items are laid out by absolute stage index, not by position within the page,
@@ -377,7 +377,7 @@ public class UI_GuildBattle : MonoBehaviour
             }
             else
             {
-                _ShowLoot_item = Instantiate(joyCard) as GameObject;
+                _ShowLoot_item = Instantiate(joyCard);
                 _ShowLoot_item.transform.parent = joyCard.transform.parent;
                 _ShowLoot_item.transform.localScale = new Vector3(1, 1, 1);
                 _ShowLoot_item.transform.localPosition = joyCard.transform.localPosition + i * new Vector3(posScale, 0, 0);

@@ -299,7 +299,7 @@ public class UI_GuildDamageRankList : MonoBehaviour {
 
 		for (int i = 0; i < m_DamageList.Count; ++i) {
 
-			GameObject _item = Instantiate (m_GoItem) as GameObject;
+			GameObject _item = Instantiate (m_GoItem);
 			_item.transform.parent = m_GoItem.transform.parent;
 			_item.name = i.ToString ();
 			_item.transform.localScale = new Vector3 (1, 1, 1);

@@ -95,7 +95,7 @@ public class UI_GuildLog : MonoBehaviour
 		List<int> timelist = new List<int>();
 		foreach(int time in m_LogInfoDic.Keys)
 		{
-			GameObject obj   					= (GameObject)UnityEngine.Object.Instantiate( m_GoItem );
+			GameObject obj   					= UnityEngine.Object.Instantiate( m_GoItem );
 			obj.transform.parent				= m_GoItem.transform.parent;
 			obj.transform.localScale			= new Vector3(1,1,1);
 
@@ -125,8 +125,8 @@ public class UI_GuildLog : MonoBehaviour
 				GameObject go_sj   					= obj.transform.Find("sj").gameObject;
 				go_sm.SetActive(false);
 				go_sj.SetActive(false);
-				GameObject lab_sm   				= (GameObject)UnityEngine.Object.Instantiate( go_sm );
-				GameObject lab_sj   				= (GameObject)UnityEngine.Object.Instantiate( go_sj );
+				GameObject lab_sm   				= UnityEngine.Object.Instantiate( go_sm );
+				GameObject lab_sj   				= UnityEngine.Object.Instantiate( go_sj );
 
 				lab_sm.transform.parent				= obj.transform.Find("sm").parent;
 				lab_sj.transform.parent				= obj.transform.Find("sm").parent;

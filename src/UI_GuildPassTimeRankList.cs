@@ -100,7 +100,7 @@ public class UI_GuildPassTimeRankList : MonoBehaviour
 
 		for(int i=0; i<m_Fastestlist.Count; i++)
 		{
-			GameObject obj   					= (GameObject)UnityEngine.Object.Instantiate( m_GoItem );
+			GameObject obj   					= UnityEngine.Object.Instantiate( m_GoItem );
 			obj.transform.parent				= m_GoItem.transform.parent;
 			obj.name							= i.ToString();
 			obj.transform.localScale			= new Vector3(1,1,1);

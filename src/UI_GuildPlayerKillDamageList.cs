@@ -94,7 +94,7 @@ public class UI_GuildPlayerKillDamageList : MonoBehaviour
         {
             m_GoFirstPass.SetActive(true);
             transform.Find("herotips1").gameObject.SetActive(false);
-            UISprite iconSprite = (UISprite)m_GoFirstPass.transform.Find("iconInfo/icon").GetComponent<UISprite>();
+            UISprite iconSprite = m_GoFirstPass.transform.Find("iconInfo/icon").GetComponent<UISprite>();
             NGuiHelper.ChangeIconByID(iconSprite, m_FirstInfo[0].leader_id, string.Empty);
             m_GoFirstPass.transform.Find("huizhangmingzi").GetComponent<UILabel>().text = GameData.GetLocalText("UI_GuildPlayerKillDamageList", "Guild") + m_FirstInfo[0].guild_name;
             m_GoFirstPass.transform.Find("gonghuiming").GetComponent<UILabel>().text = m_FirstInfo[0].player_name;
@@ -139,7 +139,7 @@ public class UI_GuildPlayerKillDamageList : MonoBehaviour
         }
         for (int i = 0; i < m_Damagelist.Count; i++)
         {
-            GameObject obj = GameObject.Instantiate(m_GoItem) as GameObject;
+            GameObject obj = GameObject.Instantiate(m_GoItem);
             obj.transform.parent = m_GoItem.transform.parent;
             obj.name = i.ToString();
             obj.transform.localScale = new Vector3(1, 1, 1);
@@ -178,7 +178,7 @@ public class UI_GuildPlayerKillDamageList : MonoBehaviour
                     if (m_LineUpList[index - 1][i] != null && m_LineUpList[index - 1][i].id > 0)
                     {
                         
-                        GameObject obj = GameObject.Instantiate(goTeam) as GameObject;
+                        GameObject obj = GameObject.Instantiate(goTeam);
                         obj.SetActive(true);
                         obj.transform.parent = goTeam.transform.parent;
                         obj.transform.localScale = new Vector3(1, 1, 1);
@@ -270,11 +270,11 @@ public class UI_GuildPlayerKillDamageList : MonoBehaviour
                 GameObject newStar = null;
                 if (i < starNum)
                 {
-                    newStar = GameObject.Instantiate(sp) as GameObject;
+                    newStar = GameObject.Instantiate(sp);
                 }
                 else
                 {
-                    newStar = GameObject.Instantiate(sp_bg) as GameObject;
+                    newStar = GameObject.Instantiate(sp_bg);
 
                 }
                 newStar.transform.parent = sp.transform.parent;
@@ -295,11 +295,11 @@ public class UI_GuildPlayerKillDamageList : MonoBehaviour
                 GameObject newStar = null;
                 if (i < num_star2)
                 {
-                    newStar = GameObject.Instantiate(red_sp) as GameObject;
+                    newStar = GameObject.Instantiate(red_sp);
                 }
                 else
                 {
-                    newStar = GameObject.Instantiate(sp) as GameObject;
+                    newStar = GameObject.Instantiate(sp);
 
                 }
                 newStar.transform.parent = sp.transform.parent;

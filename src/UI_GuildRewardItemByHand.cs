@@ -108,7 +108,7 @@ public class UI_GuildRewardItemByHand : MonoBehaviour
     {
         for (int i = 0; i < m_PlayerInfoList.Count; i++)
         {
-            GameObject obj = GameObject.Instantiate(m_GoPlayerItem) as GameObject;
+            GameObject obj = GameObject.Instantiate(m_GoPlayerItem);
             obj.transform.parent = m_GoPlayerItem.transform.parent;
             obj.name = i.ToString();
             obj.transform.localScale = new Vector3(1, 1, 1);
@@ -211,7 +211,7 @@ public class UI_GuildRewardItemByHand : MonoBehaviour
                     // Loop values are copied into locals so each item button captures its own
                     // stage and item.
                     int stageid = i;
-                    GameObject obj = GameObject.Instantiate(m_GoItem) as GameObject;
+                    GameObject obj = GameObject.Instantiate(m_GoItem);
                     obj.transform.parent = m_GoItem.transform.parent;
                     obj.transform.localScale = new Vector3(1, 1, 1);
                     obj.transform.Find("bt").gameObject.SetActive(false);

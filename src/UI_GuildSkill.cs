@@ -94,7 +94,7 @@ public class UI_GuildSkill : MonoBehaviour
             {
                 continue;
             }
-            GameObject obj = Instantiate(m_ItemObj) as GameObject;
+            GameObject obj = Instantiate(m_ItemObj);
             obj.transform.parent = m_ItemObj.transform.parent;
             obj.transform.localScale = Vector3.one;
             obj.transform.localPosition = m_ItemObj.transform.localPosition + (i % 3) * m_OffsetX + (i / 3) * m_OffsetY;

@@ -60,7 +60,7 @@ public class UI_GuildWarDispatch : MonoBehaviour
         HttpCmd cmd = HttpCmd.CmdChangeSitePoint(PlayerData.PID,m_Leader,m_CurPoint,sitepoint);
         UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(cmd, (HttpResult ret, string strJson) =>
         {
-            Debug.Log((object)("Login: " + strJson));
+            Debug.Log("Login: " + strJson);
             if (ret == HttpResult.Success)
             {
                 //更换界面

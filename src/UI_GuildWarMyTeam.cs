@@ -176,7 +176,7 @@ public class UI_GuildWarMyTeam : MonoBehaviour
                 titleObj.transform.Find("wd_lbl").GetComponent<UILabel>().text = string.Format(GameData.GetLocalText("UI_GuildWarMyTeam", "teamType" + lastType.ToString()), teamTypeCnt);
                 lastType = teamList[i].TeamType;
                 teamTypeCnt = 0;
-                GameObject go = Instantiate(m_TitleObj) as GameObject;
+                GameObject go = Instantiate(m_TitleObj);
                 go.transform.parent = m_uiScrv.transform;
                 go.transform.localScale = new Vector3(1f, 1f, 1f);
                 go.transform.localPosition = lastObj.transform.localPosition - new Vector3(0, m_DeltaY1, 0);
@@ -194,7 +194,7 @@ public class UI_GuildWarMyTeam : MonoBehaviour
             }
             else
             {
-                go2 = Instantiate(m_TeamObj) as GameObject;
+                go2 = Instantiate(m_TeamObj);
                 go2.transform.parent = m_TeamObj.transform.parent;
                 go2.transform.localScale = new Vector3(1f, 1f, 1f);
                 go2.transform.localPosition = lastObj.transform.localPosition - new Vector3(0, delta, 0);
@@ -215,7 +215,7 @@ public class UI_GuildWarMyTeam : MonoBehaviour
                 }
                 else
                 {
-                    icon = Instantiate(go2.transform.Find("zhanlipingzu").gameObject) as GameObject;
+                    icon = Instantiate(go2.transform.Find("zhanlipingzu").gameObject);
                     icon.transform.parent = go2.transform.Find("zhanlipingzu").parent;
                     icon.transform.localScale = new Vector3(1f, 1f, 1f);
                     icon.transform.localPosition = go2.transform.Find("zhanlipingzu").localPosition + new Vector3(offset * j, 0, 0);

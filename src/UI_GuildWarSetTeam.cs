@@ -64,7 +64,7 @@ public class UI_GuildWarSetTeam : MonoBehaviour
             }
             else
             {
-                go = Instantiate(m_TeamObj) as GameObject;
+                go = Instantiate(m_TeamObj);
                 go.transform.parent = m_TeamObj.transform.parent;
                 go.transform.localScale = new Vector3(1f, 1f, 1f);
                 // Each cloned row is placed i deltaY steps from the template, so rows are
@@ -84,7 +84,7 @@ public class UI_GuildWarSetTeam : MonoBehaviour
                 }
                 else
                 {
-                    icon = Instantiate(go.transform.Find("tb/jiangli_icon").gameObject) as GameObject;
+                    icon = Instantiate(go.transform.Find("tb/jiangli_icon").gameObject);
                     icon.transform.parent = go.transform.Find("tb/jiangli_icon").parent;
                     icon.transform.localScale = new Vector3(1f, 1f, 1f);
                     icon.transform.localPosition = go.transform.Find("tb/jiangli_icon").localPosition + new Vector3(offset * j, 0, 0);
