@@ -201,22 +201,22 @@ public class UI_Hero : MonoBehaviour {
 		}, base.gameObject, null, true);
 		UIManager.CreateUIBg(-1, base.gameObject, 1f);
 		m_BtnBack = base.transform.Find("back/back_btn").gameObject;
-		UIEventListener.Get(m_BtnBack).onClick = (UIEventListener.VoidDelegate)BtnClick;
+		UIEventListener.Get(m_BtnBack).onClick = BtnClick;
 		m_uiLabelCoin = base.transform.Find("money/yingxiongjieshao").GetComponent<UILabel>();
 		m_BtnLabelCoin = base.transform.Find("money/plus").gameObject;
-		UIEventListener.Get(m_BtnLabelCoin).onClick = (UIEventListener.VoidDelegate)BtnClick;
+		UIEventListener.Get(m_BtnLabelCoin).onClick = BtnClick;
 		m_BtnGuide = base.transform.Find("back/des/des_btn").gameObject;
-		UIEventListener.Get(m_BtnGuide).onClick = (UIEventListener.VoidDelegate)BtnClick;
+		UIEventListener.Get(m_BtnGuide).onClick = BtnClick;
 		UILabel component = base.transform.Find("back/des/des_lbl").GetComponent<UILabel>();
 		NGuiHelper.SetLabelFont(component, 2, Color.black, "FZHTJW");
 		base.transform.Find("info/yuanfen").gameObject.AddComponent<BoxCollider>().size = new Vector3(440f, 80f, 0);
 		m_BtnRelationship = base.transform.Find("info/yuanfen").gameObject;
-		UIEventListener.Get(m_BtnRelationship).onClick = (UIEventListener.VoidDelegate)delegate(GameObject go)
+		UIEventListener.Get(m_BtnRelationship).onClick = delegate(GameObject go)
 		{
 			StartCoroutine(UI_Relationship.OpenUIRelationShip(m_heroId, false, false, true, -1));
 		};
 		m_BtnStrategy = base.transform.Find("back/strategy/strategy_btn").gameObject;
-		UIEventListener.Get(m_BtnStrategy).onClick = (UIEventListener.VoidDelegate)BtnClick;
+		UIEventListener.Get(m_BtnStrategy).onClick = BtnClick;
 		UILabel component2 = base.transform.Find("back/strategy/strategy_lbl").GetComponent<UILabel>();
 		NGuiHelper.SetLabelFont(component2, 2, Color.black, "FZHTJW");
 		UILabel component3 = base.transform.Find("tag/hero_tag").GetComponent<UILabel>();
@@ -228,50 +228,50 @@ public class UI_Hero : MonoBehaviour {
 		// 0, equip at 1, star-up at 2, skill at 3 and details at 4.
 		Vector3 vector = base.transform.Find("info/btn/rareup/pos").localPosition - gameObject.transform.localPosition;
 		m_BtnHeroRareUp = gameObject.transform.Find("biaoqian2").gameObject;
-		UIEventListener.Get(m_BtnHeroRareUp).onClick = (UIEventListener.VoidDelegate)BtnClick;
+		UIEventListener.Get(m_BtnHeroRareUp).onClick = BtnClick;
 		UILabel component4 = gameObject.transform.Find("rareup_lbl").GetComponent<UILabel>();
 		NGuiHelper.SetLabelFont(component4, 1, Color.black, "FZHTJW");
 		GameObject gameObject2 = createObj(gameObject, gameObject.transform.localPosition + vector);
 		gameObject2.name = "item2";
 		m_BtnHeroEquip = gameObject2.transform.Find("biaoqian2").gameObject;
-		UIEventListener.Get(m_BtnHeroEquip).onClick = (UIEventListener.VoidDelegate)BtnClick;
+		UIEventListener.Get(m_BtnHeroEquip).onClick = BtnClick;
 		UILabel component5 = gameObject2.transform.Find("rareup_lbl").GetComponent<UILabel>();
 		component5.text = GameData.GetLocalText("UI_Hero", "Equip");
 		NGuiHelper.SetLabelFont(component5, 1, Color.black, "FZHTJW");
 		gameObject2 = createObj(gameObject, gameObject.transform.localPosition + vector * 3f);
 		gameObject2.name = "item3";
 		m_BtnHeroSkill = gameObject2.transform.Find("biaoqian2").gameObject;
-		UIEventListener.Get(m_BtnHeroSkill).onClick = (UIEventListener.VoidDelegate)BtnClick;
+		UIEventListener.Get(m_BtnHeroSkill).onClick = BtnClick;
 		UILabel component6 = gameObject2.transform.Find("rareup_lbl").GetComponent<UILabel>();
 		component6.text = GameData.GetLocalText("UI_Hero", "Skill");
 		NGuiHelper.SetLabelFont(component6, 1, Color.black, "FZHTJW");
 		gameObject2 = createObj(gameObject, gameObject.transform.localPosition + vector * 4f);
 		gameObject2.name = "item4";
 		m_BtnDetails = gameObject2.transform.Find("biaoqian2").gameObject;
-		UIEventListener.Get(m_BtnDetails).onClick = (UIEventListener.VoidDelegate)BtnClick;
+		UIEventListener.Get(m_BtnDetails).onClick = BtnClick;
 		UILabel component7 = gameObject2.transform.Find("rareup_lbl").GetComponent<UILabel>();
 		component7.text = GameData.GetLocalText("UI_Hero", "detail");
 		NGuiHelper.SetLabelFont(component7, 1, Color.black, "FZHTJW");
 		gameObject2 = createObj(gameObject, gameObject.transform.localPosition + vector * 2f);
 		gameObject2.name = "item5";
 		m_BtnHeroStarUp = gameObject2.transform.Find("biaoqian2").gameObject;
-		UIEventListener.Get(m_BtnHeroStarUp).onClick = (UIEventListener.VoidDelegate)BtnClick;
+		UIEventListener.Get(m_BtnHeroStarUp).onClick = BtnClick;
 		UILabel component8 = gameObject2.transform.Find("rareup_lbl").GetComponent<UILabel>();
 		component8.text = GameData.GetLocalText("UI_Hero", "Starup");
 		NGuiHelper.SetLabelFont(component8, 1, Color.black, "FZHTJW");
 		m_BtnHeroEnterTeam = base.transform.Find("info/btn/et/green_btn").gameObject;
-		UIEventListener.Get(m_BtnHeroEnterTeam).onClick = (UIEventListener.VoidDelegate)BtnClick;
+		UIEventListener.Get(m_BtnHeroEnterTeam).onClick = BtnClick;
 		m_uiLabelEnterTeam = base.transform.Find("info/btn/et/et_lbl").GetComponent<UILabel>();
 		m_BtnHeroBook = base.transform.Find("info/btn/skip").gameObject;
-		UIEventListener.Get(m_BtnHeroBook).onClick = (UIEventListener.VoidDelegate)BtnClick;
+		UIEventListener.Get(m_BtnHeroBook).onClick = BtnClick;
 		m_BtnHeroBook.SetActive(true);
 		m_BtnEvo = base.transform.Find("info/btn/starup/shengxing_btn").gameObject;
 		base.transform.Find("info/btn/starup/starup_lbl").GetComponent<UILabel>().text = GameData.GetLocalText("UI_Hero", "lvUp");
-		UIEventListener.Get(m_BtnEvo).onClick = (UIEventListener.VoidDelegate)BtnClick;
+		UIEventListener.Get(m_BtnEvo).onClick = BtnClick;
 		UILabel component9 = base.transform.Find("info/btn/starup/starup_lbl").GetComponent<UILabel>();
 		NGuiHelper.SetLabelFont(component9, 2, Color.black, "FZHTJW");
 		m_BtnAddSoulStone = base.transform.Find("info/btn/plus").gameObject;
-		UIEventListener.Get(m_BtnAddSoulStone).onClick = (UIEventListener.VoidDelegate)BtnClick;
+		UIEventListener.Get(m_BtnAddSoulStone).onClick = BtnClick;
 		m_uiSprTriggerIcons = new List<UISprite>();
 		m_uiSprTriggerIconBgs = new List<UISprite>();
 		UISprite component10 = base.transform.Find("info/hero/trigger/trigger_bg1").GetComponent<UISprite>();
@@ -280,8 +280,8 @@ public class UI_Hero : MonoBehaviour {
 		component11.gameObject.AddComponent<BoxCollider>().size = new Vector3(component11.width, component11.height, 1f);
 		m_uiSprTriggerIconBgs.Add(component10);
 		m_uiSprTriggerIconBgs.Add(component11);
-		UIEventListener.Get(component10.gameObject).onPress = (UIEventListener.BoolDelegate)OnPress;
-		UIEventListener.Get(component11.gameObject).onPress = (UIEventListener.BoolDelegate)OnPress;
+		UIEventListener.Get(component10.gameObject).onPress = OnPress;
+		UIEventListener.Get(component11.gameObject).onPress = OnPress;
 		m_uiSprTriggerIcons.Add(base.transform.Find("info/hero/trigger/trigger_icon1").GetComponent<UISprite>());
 		m_uiSprTriggerIcons.Add(base.transform.Find("info/hero/trigger/trigger_icon2").GetComponent<UISprite>());
 		m_uiSprEvolutionBar = base.transform.Find("info/bar/bar").GetComponent<UISprite>();
@@ -315,7 +315,7 @@ public class UI_Hero : MonoBehaviour {
 		SetUILabel2(m_uiLabelTitle);
 		m_uiSpriteClass = base.transform.Find("info/hero/class_icon").GetComponent<UISprite>();
 		m_uiSpriteClass.gameObject.AddComponent<BoxCollider>().size = new Vector3(m_uiSpriteClass.width, m_uiSpriteClass.height, 1f);
-		UIEventListener.Get(m_uiSpriteClass.gameObject).onPress = (UIEventListener.BoolDelegate)OnPress;
+		UIEventListener.Get(m_uiSpriteClass.gameObject).onPress = OnPress;
 		m_BattleTag = base.transform.Find("info/hero/inteam").gameObject;
 		m_NoBattleTag = base.transform.Find("info/hero/noteam").gameObject;
 		m_StarBg = base.transform.Find("info/star/star_bg_pic").gameObject;
@@ -326,14 +326,14 @@ public class UI_Hero : MonoBehaviour {
 		m_StarObjList = new List<GameObject>();
 		m_3DHeroBg = base.transform.Find("info/mode_bg").gameObject;
 		m_3DHeroBg.AddComponent<BoxCollider>().size = new Vector3(m_3DHeroBg.GetComponent<UISprite>().width, m_3DHeroBg.GetComponent<UISprite>().height, 1f);
-		UIEventListener.Get(m_3DHeroBg).onClick = (UIEventListener.VoidDelegate)BtnClick;
-		UIEventListener.Get(m_3DHeroBg).onDrag = (UIEventListener.VectorDelegate)BtnDrag;
+		UIEventListener.Get(m_3DHeroBg).onClick = BtnClick;
+		UIEventListener.Get(m_3DHeroBg).onDrag = BtnDrag;
 		GameObject parent = base.transform.Find("info/aim_pos").gameObject;
 		m_uiHeroCircle = UI_HeroCircle.CreateCircle(parent, true, true);
 		m_LeftArrow = base.transform.Find("left_arrow").gameObject;
 		m_RightArrow = base.transform.Find("right_arrow").gameObject;
-		UIEventListener.Get(m_LeftArrow).onClick = (UIEventListener.VoidDelegate)BtnClick;
-		UIEventListener.Get(m_RightArrow).onClick = (UIEventListener.VoidDelegate)BtnClick;
+		UIEventListener.Get(m_LeftArrow).onClick = BtnClick;
+		UIEventListener.Get(m_RightArrow).onClick = BtnClick;
 		m_AnimationNameList = new List<string>();
 		base.transform.Find("info/pet").gameObject.SetActive(false);
 		base.transform.Find("diamond").gameObject.SetActive(false);
@@ -373,7 +373,7 @@ public class UI_Hero : MonoBehaviour {
 	}
 
 	private GameObject createObj(GameObject obj, Vector3 pos) {
-		GameObject gameObject = UnityEngine.Object.Instantiate(obj) as GameObject;
+		GameObject gameObject = UnityEngine.Object.Instantiate(obj);
 		gameObject.transform.parent = obj.transform.parent;
 		gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
 		gameObject.transform.localPosition = pos;
@@ -573,7 +573,7 @@ public class UI_Hero : MonoBehaviour {
 			if (j == 0)
 				continue;
 			tbl_HeroTagInfo heroTagByID = GameData.GetHeroTagByID(tbl_HeroInfo.Tag[j]);
-			GameObject _obj = UnityEngine.Object.Instantiate(gameObject) as GameObject;
+			GameObject _obj = UnityEngine.Object.Instantiate(gameObject);
 			_obj.name = tbl_HeroInfo.Tag[j].ToString();
 			_obj.transform.parent = gameObject.transform.parent;
 			_obj.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -606,7 +606,7 @@ public class UI_Hero : MonoBehaviour {
 		m_StarObjList.Clear();
 		for (int j = 0; j < 7; j++) {
 			GameObject gameObject = null;
-			gameObject = ((j >= starNum) ? (UnityEngine.Object.Instantiate(m_StarBg) as GameObject) : (UnityEngine.Object.Instantiate(m_StarObj) as GameObject));
+			gameObject = ((j >= starNum) ? UnityEngine.Object.Instantiate(m_StarBg) : UnityEngine.Object.Instantiate(m_StarObj));
 			gameObject.transform.parent = m_StarObj.transform.parent;
 			gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
 			gameObject.transform.localPosition = m_StarObj.transform.localPosition + (float)(6 - j) * m_StarOffset;
