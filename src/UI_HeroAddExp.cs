@@ -142,7 +142,7 @@ public class UI_HeroAddExp : MonoBehaviour
     private GameObject createObj(GameObject obj, string name, bool isShow = true)
     {
         //克隆一个控件用来显示刷新list
-        var it = Instantiate(obj) as GameObject;
+        var it = Instantiate(obj);
         it.transform.parent = obj.transform.parent;
         it.transform.localScale = new Vector3(1, 1, 1);
         it.name = name;
@@ -305,7 +305,7 @@ public class UI_HeroAddExp : MonoBehaviour
         var lblName = obj.transform.Find("hero_name").GetComponent<UILabel>();
         lblName.overflowMethod = UILabel.Overflow.ResizeFreely;
         lblName.text = heroInfo.Name;
-        NGuiHelper.SetItemRareWithOutline(lblName, (int)hero.Rare);
+        NGuiHelper.SetItemRareWithOutline(lblName, hero.Rare);
 
 
         var sprClass = obj.transform.Find("class_icon").GetComponent<UISprite>();
@@ -421,7 +421,7 @@ public class UI_HeroAddExp : MonoBehaviour
             GameObject ObjClone = null;
             if (i < starNum)
             {
-                ObjClone = Instantiate(m_StarObj) as GameObject;
+                ObjClone = Instantiate(m_StarObj);
                 ObjClone.transform.parent = m_StarObj.transform.parent;
                 ObjClone.transform.localScale = new Vector3(1, 1, 1);
                 ObjClone.transform.localPosition = m_StarObj.transform.localPosition + new Vector3(i * m_StarOffset.x, 0, 0);
@@ -765,7 +765,7 @@ public class UI_HeroAddExp : MonoBehaviour
                         alist[i] = new ActionCallback(delegate()
                         {
                             //每提升一级特效升高一级
-                            var obj = Instantiate(m_LvUpEffect) as GameObject;
+                            var obj = Instantiate(m_LvUpEffect);
                             obj.transform.parent = obj.transform.parent;
                             obj.transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
                             obj.name = this.name;

@@ -26,7 +26,7 @@ public class UI_HeroCircle : MonoBehaviour {
 		if (UIManager.UIExist<UI_HeroCircle>())
 		{
 			GameObject heroCircle = UIManager.GetHeroCircle(null).gameObject;
-			uiObj = Instantiate(heroCircle) as GameObject;
+			uiObj = Instantiate(heroCircle);
 			uiObj.GetComponent<UI_HeroCircle>().m_IsClone = true;
 			uiObj.transform.parent = parent.transform;
 			uiObj.transform.localPosition = new Vector3(0, 0, 0);

@@ -103,7 +103,7 @@ public class UI_HeroCollectInfo : MonoBehaviour {
         RichTextHelper.CreateRichText(m_LabStarTip.transform.parent, tip, m_LabStarTip);
         //create medal
         for (int i = 0; i < 5; i++) {
-            GameObject medalObj = Instantiate(m_Medal) as GameObject;
+            GameObject medalObj = Instantiate(m_Medal);
             medalObj.name = i.ToString();
             medalObj.transform.parent = m_Medal.transform.parent;
             medalObj.transform.localScale = new Vector3(1, 1, 1);
@@ -115,7 +115,7 @@ public class UI_HeroCollectInfo : MonoBehaviour {
         }
         //instant item
         for (int i = 0; i < info.Hero.Length; i++) {
-            GameObject item = Instantiate(m_GoHeroItem) as GameObject;
+            GameObject item = Instantiate(m_GoHeroItem);
             item.transform.parent = m_GoHeroItem.transform.parent;
             item.name = info.Hero[i].ToString();
             item.transform.localScale = new Vector3(1, 1, 1);
@@ -265,7 +265,7 @@ public class UI_HeroCollectInfo : MonoBehaviour {
     }
     IEnumerator ShowIconEffect(GameObject go) {
         yield return new WaitForSeconds(0.8f);
-        GameObject obj = GameObject.Instantiate(m_LvUpEffect) as GameObject;
+        GameObject obj = GameObject.Instantiate(m_LvUpEffect);
         obj.transform.parent = obj.transform.parent;
         obj.transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
         obj.name = this.name;
@@ -341,10 +341,10 @@ public class UI_HeroCollectInfo : MonoBehaviour {
         for (int i = 0; i < 7; i++) {
             GameObject tmp = null;
             if (i < starnum) {
-                tmp = Instantiate(star) as GameObject;
+                tmp = Instantiate(star);
             }
             else {
-                tmp = Instantiate(star_bg) as GameObject;
+                tmp = Instantiate(star_bg);
             }
             tmp.transform.parent = star.transform.parent;
             tmp.transform.localScale = new Vector3(1, 1, 1);
@@ -444,7 +444,7 @@ public class UI_HeroCollectInfo : MonoBehaviour {
                 m_LvUpEffect.SetActive(false);
                 UICommon.Set3DLayerCutscenes(obj);
                 for (int i = 0; i < info.Hero.Length; i++) {
-                    GameObject item = Instantiate(m_GoHeroItem) as GameObject;
+                    GameObject item = Instantiate(m_GoHeroItem);
                     item.transform.parent = m_GoHeroItem.transform.parent;
                     item.name = info.Hero[i].ToString();
                     item.transform.localScale = new Vector3(1, 1, 1);

@@ -243,7 +243,7 @@ public class UI_HeroCollectMain : MonoBehaviour
 		for(int i = 0;i < m_HeroCollectInfos.Count;i++)
 		{
 
-			GameObject item = Instantiate(m_GoItem) as GameObject;
+			GameObject item = Instantiate(m_GoItem);
 			item.name = m_HeroCollectInfos[i].ID.ToString();
 			item.transform.parent = m_GoItem.transform.parent;
 			item.transform.localScale = new Vector3(1f,1f,1f);
@@ -277,7 +277,7 @@ public class UI_HeroCollectMain : MonoBehaviour
 
 	private GameObject createObj(GameObject obj,string name,bool isShow = true)
 	{
-		GameObject go = Instantiate(obj) as GameObject;
+		GameObject go = Instantiate(obj);
 		go.transform.parent = obj.transform.parent;
 		go.transform.localScale = new Vector3(1f,1f,1f);
 		go.name = name;
@@ -512,7 +512,7 @@ public class UI_HeroCollectMain : MonoBehaviour
 		for(int i = 0;i < 5;i++)
 		{
 
-			GameObject go1 = Instantiate(medal) as GameObject;
+			GameObject go1 = Instantiate(medal);
 			go1.name = i.ToString();
 			go1.transform.parent = medal.transform.parent;
 			go1.transform.localScale = new Vector3(1f,1f,1f);
