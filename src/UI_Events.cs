@@ -1690,8 +1690,8 @@ public class UI_Events : MonoBehaviour
 		if (m_TipsHeight < 20)
 		{
 		
-			float success = m_ScrollView.transform.GetComponent<UIPanel>().clipOffset.y;
-			if (Mathf.Abs(success - m_TipsHeight) > 5)
+			float clipY = m_ScrollView.transform.GetComponent<UIPanel>().clipOffset.y;
+			if (Mathf.Abs(clipY - m_TipsHeight) > 5)
 			{
 				UI_PicTips.OffAllTips();
 				m_TipsHeight = 99;
