@@ -376,8 +376,8 @@ public class UI_FriendInfo : UI_PlayerInfo{
             // Cache check: an entry is reused only while the span from GetSpanTimeMin stays above
             // -10, so the sign convention of that helper decides expiry. An expired entry is
             // removed here and the profile is fetched again below.
-            int ticketSpanSeconds = GlobalTools.GetSpanTimeMin(m_FriendDetailInfo[pid].ticks);
-            if (ticketSpanSeconds > -10)
+            int spanMinutes = GlobalTools.GetSpanTimeMin(m_FriendDetailInfo[pid].ticks);
+            if (spanMinutes > -10)
             {
                 PELVATIA_FriendPlayerInfo tmpInfo = m_FriendDetailInfo[pid].info;
                 
