@@ -393,8 +393,8 @@ public class UI_Formation:MonoBehaviour
 					for(int i = 0; i < 6; i ++)
 					{
 						GameObject arrowObj = Instantiate(gameLvArrow.gameObject);
-						UI_GameLvArrow ryornaLvArrow = arrowObj.AddComponent<UI_GameLvArrow>();
-						ryornaLvArrow.setFingerTo(m_TouchObj[i],
+						UI_GameLvArrow arrow = arrowObj.AddComponent<UI_GameLvArrow>();
+						arrow.setFingerTo(m_TouchObj[i],
 						                          new Vector3(0.0f, 20f, 0.0f),
 						                          new Vector3(0.6f, 0.6f, 0.6f),
 						                            UI_GameLvArrow.FingerDir.BottomLeft,
