@@ -1183,7 +1183,7 @@ public class UI_Hero : MonoBehaviour {
 		m_SpriteEffectObjs[0].SetActive(true);
 		GameObject aimObj = base.transform.Find("info/aim_pos").gameObject;
 		Vector3 endPos = aimObj.transform.position;
-		ActionSprWidthChange dogaction = new ActionSprWidthChange(0.7f, 0f, 30);
+		ActionSprWidthChange emptyBar = new ActionSprWidthChange(0.7f, 0f, 30);
 		GameObject posObject = m_uiSprEvolutionBar.transform.Find("pos").gameObject;
 		float XOffset = 0f;
 		int count = 1;
@@ -1217,7 +1217,7 @@ public class UI_Hero : MonoBehaviour {
 			}) }));
 		}
 		yield return new WaitForSeconds(0.3f);
-		iAction.AddAction(m_uiSprEvolutionBar.gameObject, dogaction);
+		iAction.AddAction(m_uiSprEvolutionBar.gameObject, emptyBar);
 		yield return new WaitForSeconds(0.5f);
 		m_SpriteEffectObjs[6].transform.position = endPos;
 		m_SpriteEffectObjs[6].SetActive(true);
