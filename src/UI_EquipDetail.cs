@@ -118,8 +118,7 @@ public class UI_EquipDetail : MonoBehaviour
 
 	public static List<string> GetResName()
 	{
-		List<string> resName = new List<string>{ "Hero/UI_EquipDetail" } ;
-		return resName;
+		return new List<string>{ "Hero/UI_EquipDetail" } ;
 	}
 
 	void OnDestroy()

@@ -38,8 +38,7 @@ public class UI_GuildWar : MonoBehaviour {
     private long m_PrepareTime;
     public static List<string> GetResName()
     {
-        List<string> strAssetBundleNameList = new List<string>() { "Union/UI_GuildWar" };
-        return strAssetBundleNameList;
+        return new List<string>() { "Union/UI_GuildWar" };
     }
 
     void OnDestroy()
