@@ -52,19 +52,19 @@ public class UI_GameServer : MonoBehaviour
 		Color color = new Color(0.9764706f, 0.9647059f, 0.04313726f);
 		Color color2 = new Color(1f, 0.3921569f, 0f);
 		m_BtnStartGame = base.transform.Find("jingruyouxi/kaishou_button/kaishi").gameObject;
-		UILabel component = base.transform.Find("jingruyouxi/kaishou_button/kaishiyouxi_wenzi").GetComponent<UILabel>();
+		UILabel startGameLabel = base.transform.Find("jingruyouxi/kaishou_button/kaishiyouxi_wenzi").GetComponent<UILabel>();
 		UIEventListener.Get(m_BtnStartGame).onClick = BtnClick;
 		m_BtnChangeServer = base.transform.Find("jingruyouxi/anniu2").gameObject;
 		UIEventListener.Get(m_BtnChangeServer).onClick = BtnClick;
 		m_uiLabelServerName = base.transform.Find("jingruyouxi/mingzi").GetComponent<UILabel>();
-		UILabel component2 = base.transform.Find("jingruyouxi/fuwuqi_wenzi").GetComponent<UILabel>();
-		UILabel component3 = base.transform.Find("jingruyouxi/huanfu_wenzi").GetComponent<UILabel>();
-		UILabel component4 = base.transform.Find("jingruyouxi/zhanghaodenglu_wenzi").GetComponent<UILabel>();
+		UILabel serverLabel = base.transform.Find("jingruyouxi/fuwuqi_wenzi").GetComponent<UILabel>();
+		UILabel changeServerLabel = base.transform.Find("jingruyouxi/huanfu_wenzi").GetComponent<UILabel>();
+		UILabel accountLoginLabel = base.transform.Find("jingruyouxi/zhanghaodenglu_wenzi").GetComponent<UILabel>();
 		string path = "Fonts/FZYHJT";
-		NGuiHelper.NGuiRebindFont(component2.transform, path);
-		NGuiHelper.NGuiRebindFont(component3.transform, path);
-		NGuiHelper.NGuiRebindFont(component.transform, path);
-		NGuiHelper.NGuiRebindFont(component4.transform, path);
+		NGuiHelper.NGuiRebindFont(serverLabel.transform, path);
+		NGuiHelper.NGuiRebindFont(changeServerLabel.transform, path);
+		NGuiHelper.NGuiRebindFont(startGameLabel.transform, path);
+		NGuiHelper.NGuiRebindFont(accountLoginLabel.transform, path);
 	}
 
 	public static NTM_Server FindServerByID(List<NTM_Server> serverList, int serverID)
