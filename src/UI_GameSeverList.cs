@@ -65,21 +65,21 @@ public class UI_GameSeverList : MonoBehaviour
 		m_ItemObj = base.transform.Find("list/items/ScrollView/item").gameObject;
 		m_ItemObj.GetComponent<BoxCollider>().enabled = false;
 		m_ItemObj.transform.Find("bg1").gameObject.AddComponent<UIDragScrollView>();
-		UILabel component = m_ItemObj.transform.Find("name").GetComponent<UILabel>();
-		component.transform.localPosition -= new Vector3(88f, 0f, 0f);
-		component.pivot = UIWidget.Pivot.Left;
-		component.alignment = NGUIText.Alignment.Left;
-		component.overflowMethod = UILabel.Overflow.ResizeFreely;
+		UILabel nameLabel = m_ItemObj.transform.Find("name").GetComponent<UILabel>();
+		nameLabel.transform.localPosition -= new Vector3(88f, 0f, 0f);
+		nameLabel.pivot = UIWidget.Pivot.Left;
+		nameLabel.alignment = NGUIText.Alignment.Left;
+		nameLabel.overflowMethod = UILabel.Overflow.ResizeFreely;
 		m_ItemObj.SetActive(false);
 		m_ColOffSet = new Vector3(base.transform.Find("list/items/ScrollView/pos1").localPosition.x - m_ItemObj.transform.localPosition.x, 0f, 0f);
 		m_RowOffSet = new Vector3(0f, base.transform.Find("list/items/ScrollView/pos2").localPosition.y - m_ItemObj.transform.localPosition.y, 0f);
 		m_BtnBack = base.transform.Find("list/back").gameObject;
 		UIEventListener.Get(m_BtnBack).onClick = BtnClick;
-		UILabel component2 = base.transform.Find("list/lately/tag").GetComponent<UILabel>();
-		NGuiHelper.NGuiRebindFont(component2.transform, "Fonts/FZYHJT");
+		UILabel latelyTagLabel = base.transform.Find("list/lately/tag").GetComponent<UILabel>();
+		NGuiHelper.NGuiRebindFont(latelyTagLabel.transform, "Fonts/FZYHJT");
 		m_SprBar = base.transform.Find("list/bar").GetComponent<UISprite>();
-		UILabel component3 = base.transform.Find("list/server_tag").GetComponent<UILabel>();
-		component3.transform.localPosition = new Vector3(-291f, 107f, 0f);
+		UILabel serverTagLabel = base.transform.Find("list/server_tag").GetComponent<UILabel>();
+		serverTagLabel.transform.localPosition = new Vector3(-291f, 107f, 0f);
 	}
 
 	private void Start()
@@ -158,13 +158,13 @@ public class UI_GameSeverList : MonoBehaviour
 			{
 				gameObject.transform.localPosition = m_ItemObj.transform.localPosition + j / 2 * m_RowOffSet + m_ColOffSet;
 			}
-			UILabel component = gameObject.transform.Find("num").GetComponent<UILabel>();
-			component.text = "S" + m_ServerList[j].ServerID;
-			UILabel component2 = gameObject.transform.Find("name").GetComponent<UILabel>();
-			component2.text = m_ServerList[j].name;
+			UILabel numLabel = gameObject.transform.Find("num").GetComponent<UILabel>();
+			numLabel.text = "S" + m_ServerList[j].ServerID;
+			UILabel nameLabel = gameObject.transform.Find("name").GetComponent<UILabel>();
+			nameLabel.text = m_ServerList[j].name;
 			gameObject.transform.Find("num").gameObject.SetActive(false);
-			UILabel component3 = gameObject.transform.Find("state").GetComponent<UILabel>();
-			SetServerState(component3, m_ServerList[j].state);
+			UILabel stateLabel = gameObject.transform.Find("state").GetComponent<UILabel>();
+			SetServerState(stateLabel, m_ServerList[j].state);
 			gameObject.transform.Find("state1").gameObject.SetActive(false);
 			UIEventListener.Get(gameObject.transform.Find("bg1").gameObject).onClick = BtnClick;
 			m_ItemObjs.Add(gameObject);
