@@ -594,18 +594,18 @@ public class UI_Formation_AttackWorldBoss : UI_Formation_Hero
                 }
                 else
                 {
-                    Transform transform2 = UIManager.GetCurtain().transform.Find("UI_BattleChooseLv3");
-                    if (transform2 != null)
+                    Transform battleChooseLv3 = UIManager.GetCurtain().transform.Find("UI_BattleChooseLv3");
+                    if (battleChooseLv3 != null)
                     {
-                        for (int i = 0; i < transform2.GetChildCount(); i++)
+                        for (int i = 0; i < battleChooseLv3.GetChildCount(); i++)
                         {
-                            if (transform2.GetChild(i).name != "grayObj")
+                            if (battleChooseLv3.GetChild(i).name != "grayObj")
                             {
-                                iAction.AddAction(transform2.GetChild(i).gameObject, new ActionMoveBy(0.2f, new Vector3(751f, 0f, 0f)));
+                                iAction.AddAction(battleChooseLv3.GetChild(i).gameObject, new ActionMoveBy(0.2f, new Vector3(751f, 0f, 0f)));
                             }
-                            if (transform2.GetChild(i).name == "UI3D")
+                            if (battleChooseLv3.GetChild(i).name == "UI3D")
                             {
-                                transform2.GetChild(i).gameObject.SetActive(value: true);
+                                battleChooseLv3.GetChild(i).gameObject.SetActive(value: true);
                             }
                         }
                     }
@@ -639,20 +639,20 @@ public class UI_Formation_AttackWorldBoss : UI_Formation_Hero
             this.m_ComboSkillButton.transform.Find("zj_you").gameObject.SetActive(value: true);
             this.m_ComboSkillButton.transform.Find("zj_zuo").gameObject.SetActive(value: false);
             base.moveBtnBattleChoose(false);
-            Transform transform3 = UIManager.GetCurtain().transform.Find("UI_BattleChooseLv3");
-            if (transform3 != null)
+            Transform battleChooseLv3 = UIManager.GetCurtain().transform.Find("UI_BattleChooseLv3");
+            if (battleChooseLv3 != null)
             {
-                for (int j = 0; j < transform3.GetChildCount(); j++)
+                for (int j = 0; j < battleChooseLv3.GetChildCount(); j++)
                 {
-                    if (transform3.GetChild(j).name != "grayObj")
+                    if (battleChooseLv3.GetChild(j).name != "grayObj")
                     {
                         // Closing the combo-skill panel slides the curtain back by -751, undoing
                         // the +751 applied when it opened.
-                        iAction.AddAction(transform3.GetChild(j).gameObject, new ActionMoveBy(0.2f, new Vector3(-751f, 0f, 0f)));
+                        iAction.AddAction(battleChooseLv3.GetChild(j).gameObject, new ActionMoveBy(0.2f, new Vector3(-751f, 0f, 0f)));
                     }
-                    if (transform3.GetChild(j).name == "UI3D")
+                    if (battleChooseLv3.GetChild(j).name == "UI3D")
                     {
-                        transform3.GetChild(j).gameObject.SetActive(value: true);
+                        battleChooseLv3.GetChild(j).gameObject.SetActive(value: true);
                     }
                 }
             }
@@ -670,18 +670,18 @@ public class UI_Formation_AttackWorldBoss : UI_Formation_Hero
             }
             else
             {
-                Transform transform4 = UIManager.GetCurtain().transform.Find("UI_BattleChooseLv3");
-                if (transform4 != null)
+                Transform battleChooseLv3 = UIManager.GetCurtain().transform.Find("UI_BattleChooseLv3");
+                if (battleChooseLv3 != null)
                 {
-                    for (int k = 0; k < transform4.GetChildCount(); k++)
+                    for (int k = 0; k < battleChooseLv3.GetChildCount(); k++)
                     {
-                        if (transform4.GetChild(k).name != "grayObj")
+                        if (battleChooseLv3.GetChild(k).name != "grayObj")
                         {
-                            iAction.AddAction(transform4.GetChild(k).gameObject, new ActionMoveBy(0.2f, new Vector3(751f, 0f, 0f)));
+                            iAction.AddAction(battleChooseLv3.GetChild(k).gameObject, new ActionMoveBy(0.2f, new Vector3(751f, 0f, 0f)));
                         }
-                        if (transform4.GetChild(k).name == "UI3D")
+                        if (battleChooseLv3.GetChild(k).name == "UI3D")
                         {
-                            transform4.GetChild(k).gameObject.SetActive(value: false);
+                            battleChooseLv3.GetChild(k).gameObject.SetActive(value: false);
                         }
                     }
                 }
