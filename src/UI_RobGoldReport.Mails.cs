@@ -5,7 +5,7 @@ public partial class UI_RobGoldReport : MonoBehaviour
 {
 	/// <summary>
 	/// One row per plunder mail, cloned from the hidden "zhanbao_body" template, newest at the top: mail k is row
-	/// Count-1-k and the row is named k, which ddy reads back. Rows stack down by the height of the selection frame.
+	/// Count-1-k and the row is named k, which MailRowClick reads back. Rows stack down by the height of the selection frame.
 	/// </summary>
 	void CreateMailObjs(List<PELVATIA_MailInfo> mails)
 	{
@@ -22,7 +22,7 @@ public partial class UI_RobGoldReport : MonoBehaviour
 			row.transform.localPosition = template.transform.localPosition - new Vector3(0, rowHeight * m_MailObj.Count, 0);
 			row.SetActive(true);
 			row.transform.Find("xingxi_bg1").gameObject.SetActive(false);
-			UIEventListener.Get(row).onClick = ddy;
+			UIEventListener.Get(row).onClick = MailRowClick;
 			m_MailObj.Add(row);
 		}
 	}

@@ -156,10 +156,10 @@ public partial class UI_RobGoldReport : MonoBehaviour
 		return string.Format (GameData.GetLocalText ("UI_RobGoldReport", "Time"), strH, strM);
 	}
 
-	void ddy(GameObject __obj)
+	void MailRowClick(GameObject obj)
 	{
 		// Each mail row's object name must be its index in PlunderMailList.
-		s_CurMail = int.Parse (__obj.name);
+		s_CurMail = int.Parse (obj.name);
 		
 		OpenMail();
 	}
