@@ -942,8 +942,8 @@ public partial class UI_RobGoldFormationDefence : UI_RobGoldFormation
 	/// </summary>
 	protected override void RefreshHeroIcon()
 	{
-		float aaa = m_Panel.transform.Find ("xingxi/ScrollView").GetComponent<UIPanel> ().clipOffset.y;
-		m_Panel.transform.Find ("xingxi/ScrollView").localPosition += new Vector3 (0f, aaa, 0f);
+		float heroClipOffsetY = m_Panel.transform.Find ("xingxi/ScrollView").GetComponent<UIPanel> ().clipOffset.y;
+		m_Panel.transform.Find ("xingxi/ScrollView").localPosition += new Vector3 (0f, heroClipOffsetY, 0f);
 		m_Panel.transform.Find ("xingxi/ScrollView").GetComponent<UIPanel> ().clipOffset = new Vector2 (0f, 0f);
 		Transform infoObj = m_Panel.transform.Find ("xingxi/ScrollView/ixingxi");
 		infoObj.gameObject.SetActive (false);
@@ -1006,8 +1006,8 @@ public partial class UI_RobGoldFormationDefence : UI_RobGoldFormation
             obj.transform.localPosition = new Vector3(0f, -190, 0f);
             obj.SetActive(true);
         }
-        float cpt = m_CannonPanel.transform.Find("xingxi/ScrollView").GetComponent<UIPanel>().clipOffset.y;
-        m_CannonPanel.transform.Find("xingxi/ScrollView").localPosition += new Vector3(0f, cpt, 0f);
+        float cannonClipOffsetY = m_CannonPanel.transform.Find("xingxi/ScrollView").GetComponent<UIPanel>().clipOffset.y;
+        m_CannonPanel.transform.Find("xingxi/ScrollView").localPosition += new Vector3(0f, cannonClipOffsetY, 0f);
         m_CannonPanel.transform.Find("xingxi/ScrollView").GetComponent<UIPanel>().clipOffset = new Vector2(0f, 0f);
         Transform cInfoObj = m_CannonPanel.transform.Find("xingxi/ScrollView/ixingxi");
         cInfoObj.gameObject.SetActive(false);
@@ -1054,8 +1054,8 @@ public partial class UI_RobGoldFormationDefence : UI_RobGoldFormation
         }
 
 
-        float cipt = m_CannonInfoPanel.transform.Find("huopaofenye/ScrollView").GetComponent<UIPanel>().clipOffset.y;
-        m_CannonInfoPanel.transform.Find("huopaofenye/ScrollView").localPosition += new Vector3(0f, cipt, 0f);
+        float cannonInfoClipOffsetY = m_CannonInfoPanel.transform.Find("huopaofenye/ScrollView").GetComponent<UIPanel>().clipOffset.y;
+        m_CannonInfoPanel.transform.Find("huopaofenye/ScrollView").localPosition += new Vector3(0f, cannonInfoClipOffsetY, 0f);
         m_CannonInfoPanel.transform.Find("huopaofenye/ScrollView").GetComponent<UIPanel>().clipOffset = new Vector2(0f, 0f);
         Transform ciInfoObj = m_CannonInfoPanel.transform.Find("huopaofenye/ScrollView/huopaixinxi");
         Transform ciStart1 = m_CannonInfoPanel.transform.Find("huopaofenye/ScrollView/pos");
@@ -1470,11 +1470,11 @@ public partial class UI_RobGoldFormationDefence : UI_RobGoldFormation
         }
         if (refreshIcon)
         {
-            float aaa = m_Panel.transform.Find("xingxi/ScrollView").GetComponent<UIPanel>().clipOffset.y;
-            m_Panel.transform.Find("xingxi/ScrollView").localPosition += new Vector3(0f, aaa, 0f);
+            float clipOffsetY = m_Panel.transform.Find("xingxi/ScrollView").GetComponent<UIPanel>().clipOffset.y;
+            m_Panel.transform.Find("xingxi/ScrollView").localPosition += new Vector3(0f, clipOffsetY, 0f);
             m_Panel.transform.Find("xingxi/ScrollView").GetComponent<UIPanel>().clipOffset = new Vector2(0f, 0f);
-            aaa = m_CannonPanel.transform.Find("xingxi/ScrollView").GetComponent<UIPanel>().clipOffset.y;
-            m_CannonPanel.transform.Find("xingxi/ScrollView").localPosition += new Vector3(0f, aaa, 0f);
+            clipOffsetY = m_CannonPanel.transform.Find("xingxi/ScrollView").GetComponent<UIPanel>().clipOffset.y;
+            m_CannonPanel.transform.Find("xingxi/ScrollView").localPosition += new Vector3(0f, clipOffsetY, 0f);
             m_CannonPanel.transform.Find("xingxi/ScrollView").GetComponent<UIPanel>().clipOffset = new Vector2(0f, 0f);
         }
 		m_FormationBtnList [0].transform.Find ("shangzhen_but/shangzhen1_1").gameObject.SetActive (true);
