@@ -311,16 +311,16 @@ public partial class UI_RobGoldFormationDefence : UI_RobGoldFormation
             return PlayerData.SortHero(a, b);
         }
         // Heroes are matched by their raw id. Cannons are matched through the name prefix.
-        bool bOn = PlayerData.RobGoldDefenseTeam[s_State].Contains(a.id);
-        bool bOn2 = PlayerData.RobGoldDefenseTeam[s_State].Contains(b.id);
+        bool aOn = PlayerData.RobGoldDefenseTeam[s_State].Contains(a.id);
+        bool bOn = PlayerData.RobGoldDefenseTeam[s_State].Contains(b.id);
         int aFightPower = a.FightPower;
         int bFightPower = b.FightPower;
         //大于，向后排序，小于，向前排序，相等不动
-        if (bOn2 && !bOn)
+        if (bOn && !aOn)
         {
             return 1;
         }
-        else if (bOn2 && bOn)
+        else if (bOn && aOn)
         {
             int aRank = PlayerData.RobGoldDefenseTeam[s_State].IndexOf(a.id);
             int bRank = PlayerData.RobGoldDefenseTeam[s_State].IndexOf(b.id);
@@ -379,7 +379,7 @@ public partial class UI_RobGoldFormationDefence : UI_RobGoldFormation
                 return -1;
             }
         }
-        else if (!bOn2 && !bOn)
+        else if (!bOn && !aOn)
         {
 
             return PlayerData.SortHero(a, b);
