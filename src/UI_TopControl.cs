@@ -141,23 +141,23 @@ public class UI_TopControl : MonoBehaviour {
 	void Update()
 	{
 		// Each label is written only when its text differs, so it is not reset every frame.
-		string _temp = PlayerData.Coin.ToString();
-		if(!m_uiLabelCoin.text.Equals(_temp))
+		string coinText = PlayerData.Coin.ToString();
+		if(!m_uiLabelCoin.text.Equals(coinText))
 		{
-			m_uiLabelCoin.text = _temp;
+			m_uiLabelCoin.text = coinText;
 		}
 
-		string _temp2 = PlayerData.Diamond.ToString();
-		if(!m_uiLabelDiamond.text.Equals(_temp2))
+		string diamondText = PlayerData.Diamond.ToString();
+		if(!m_uiLabelDiamond.text.Equals(diamondText))
 		{
-			m_uiLabelDiamond.text = _temp2;
+			m_uiLabelDiamond.text = diamondText;
 		}
 
 		// Shown as current over max, e.g. 35 of 120 reads "35/120".
-		string _temp3 = PlayerData.PvEPower + "/" + PlayerData.MaxPvEPower;
-		if(!m_uiLabelPowerPvE.text.Equals(_temp3))
+		string powerPvEText = PlayerData.PvEPower + "/" + PlayerData.MaxPvEPower;
+		if(!m_uiLabelPowerPvE.text.Equals(powerPvEText))
 		{
-			m_uiLabelPowerPvE.text = _temp3;
+			m_uiLabelPowerPvE.text = powerPvEText;
 		}
 		if(m_GoItemGroup.activeInHierarchy && m_ItemID > 0)
 		{
