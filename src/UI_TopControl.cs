@@ -253,8 +253,8 @@ public class UI_TopControl : MonoBehaviour {
 						UIManager.DestroyMainUI();
 					}
 					
-					UI_Recharge pubs = UIManager.GetRecharge();
-					pubs.InitData(1);
+					UI_Recharge recharge = UIManager.GetRecharge();
+					recharge.InitData(1);
 					UI_Recharge.SetReturnFlag(false);
 				}));
 		}
