@@ -209,7 +209,7 @@ public class UI_TaskPanel2 : MonoBehaviour
 			UILabel text2 = group.transform.Find("words2").GetComponent<UILabel>();
 			UISprite dikuang = group.transform.Find("dikuang").GetComponent<UISprite>();	
 			UISprite jiantou = group.transform.Find("jiantou").GetComponent<UISprite>();
-			UISprite iron = group.transform.Find("role2").GetComponent<UISprite>();
+			UISprite talkerIcon = group.transform.Find("role2").GetComponent<UISprite>();
 			int ruleID = talk.TalkerID;
 			// A TalkerID of -1 stands for the player's own character.
 			if (ruleID == -1)
@@ -217,7 +217,7 @@ public class UI_TaskPanel2 : MonoBehaviour
 				ruleID = HeroWrapper.Player.id;
 			}
 			name1.text = ResWrapper.GetName(ruleID, false, -1);
-			NGuiHelper.ChangeTalkIconByID(iron, ruleID, "L");
+			NGuiHelper.ChangeTalkIconByID(talkerIcon, ruleID, "L");
 
 			string content = talk.Content;
 			Vector2 rect = new Vector2(text2.width, text2.height);
@@ -252,7 +252,7 @@ public class UI_TaskPanel2 : MonoBehaviour
 			UILabel text4 = group.transform.Find("words4").GetComponent<UILabel>();
 			UISprite dikuang1 = group.transform.Find("dikuang1").GetComponent<UISprite>();	
 			UISprite jiantou = group.transform.Find("jiantou").GetComponent<UISprite>();
-			UISprite angle = group.transform.Find("role4").GetComponent<UISprite>();
+			UISprite talkerIcon = group.transform.Find("role4").GetComponent<UISprite>();
 			UISprite dikuang_jiantou = group.transform.Find("dikuang_jiantou").GetComponent<UISprite>();
 			int ruleID = talk.TalkerID;
 			if( ruleID == -1)
@@ -260,7 +260,7 @@ public class UI_TaskPanel2 : MonoBehaviour
 				ruleID = HeroWrapper.Player.id;
 			}
 			name3.text = ResWrapper.GetName(ruleID, false, -1);
-			NGuiHelper.ChangeTalkIconByID(angle, ruleID,"R");
+			NGuiHelper.ChangeTalkIconByID(talkerIcon, ruleID,"R");
 			dikuang1.color = new Color(150f/255, 1, 150f/255);
 			dikuang_jiantou.color = new Color(150f/255, 1, 150f/255);
 
