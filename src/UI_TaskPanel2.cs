@@ -210,14 +210,14 @@ public class UI_TaskPanel2 : MonoBehaviour
 			UISprite dikuang = group.transform.Find("dikuang").GetComponent<UISprite>();	
 			UISprite jiantou = group.transform.Find("jiantou").GetComponent<UISprite>();
 			UISprite talkerIcon = group.transform.Find("role2").GetComponent<UISprite>();
-			int ruleID = talk.TalkerID;
+			int talkerID = talk.TalkerID;
 			// A TalkerID of -1 stands for the player's own character.
-			if (ruleID == -1)
+			if (talkerID == -1)
 			{
-				ruleID = HeroWrapper.Player.id;
+				talkerID = HeroWrapper.Player.id;
 			}
-			name1.text = ResWrapper.GetName(ruleID, false, -1);
-			NGuiHelper.ChangeTalkIconByID(talkerIcon, ruleID, "L");
+			name1.text = ResWrapper.GetName(talkerID, false, -1);
+			NGuiHelper.ChangeTalkIconByID(talkerIcon, talkerID, "L");
 
 			string content = talk.Content;
 			Vector2 rect = new Vector2(text2.width, text2.height);
@@ -254,13 +254,13 @@ public class UI_TaskPanel2 : MonoBehaviour
 			UISprite jiantou = group.transform.Find("jiantou").GetComponent<UISprite>();
 			UISprite talkerIcon = group.transform.Find("role4").GetComponent<UISprite>();
 			UISprite dikuang_jiantou = group.transform.Find("dikuang_jiantou").GetComponent<UISprite>();
-			int ruleID = talk.TalkerID;
-			if( ruleID == -1)
+			int talkerID = talk.TalkerID;
+			if( talkerID == -1)
 			{
-				ruleID = HeroWrapper.Player.id;
+				talkerID = HeroWrapper.Player.id;
 			}
-			name3.text = ResWrapper.GetName(ruleID, false, -1);
-			NGuiHelper.ChangeTalkIconByID(talkerIcon, ruleID,"R");
+			name3.text = ResWrapper.GetName(talkerID, false, -1);
+			NGuiHelper.ChangeTalkIconByID(talkerIcon, talkerID,"R");
 			dikuang1.color = new Color(150f/255, 1, 150f/255);
 			dikuang_jiantou.color = new Color(150f/255, 1, 150f/255);
 
