@@ -168,8 +168,8 @@ public class UI_SetUnionIcon : MonoBehaviour
             UIEventListener.Get(Icon).onClick = BtnClick;
 
             UISprite sp = Icon.GetComponent<UISprite>();
-            string[] sds = { GuildBadgeList[i].Prefabs, GuildBadgeList[i].Icon_2D, "C" };
-            NGuiHelper.ChangeSpriteByAtlas(sp, sds);
+            string[] atlasInfo = { GuildBadgeList[i].Prefabs, GuildBadgeList[i].Icon_2D, "C" };
+            NGuiHelper.ChangeSpriteByAtlas(sp, atlasInfo);
 
             if(i == index)
             {
