@@ -1050,7 +1050,7 @@ public class UI_Recharge : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_Recharge result = GameJson.ToObject<PELVATIA_Recharge>(strJson);
-                if (result.rt == 0)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     if (orderID != null)
                     {
@@ -1284,7 +1284,7 @@ public class UI_Recharge : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_CommonItem result = GameJson.ToObject<PELVATIA_CommonItem>(strJson);
-                if (result.rt == 0)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     // 标记已领取
                     PlayerData.SetFlagValueEx(20 + viplevel, true);

@@ -285,7 +285,7 @@ public class UI_RecommendUpanishads : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 var task = GameJson.ToObject<PELVATIA_EquipBadge>(strJson);
-                if (task.rt == 0)
+                if (task.rt == (int)HttpResult.Success)
                 {
                     PlayerData.UpdateItemChange(task.ItemChange, strJson);
                     // The badge change screen is told about the new set after the server confirms,

@@ -647,7 +647,7 @@ public class UI_RentHeroCheck : MonoBehaviour
                  // An rt of 0 means hired, 2 means already hired and 4 means not enough of the
                  // cost item. Any other rt, or a failed request, leaves the screen unchanged with
                  // no message.
-                 if (res.rt == 0)
+                 if (res.rt == (int)HttpResult.Success)
                  {
                      UI_Tips.MessageHint(gameObject, GameData.GetLocalText("UI_RentHeroCheck", "HireSuccess"));
                      PlayerData.UpdateItemChange(res.ItemChange, strJson);
@@ -727,7 +727,7 @@ public class UI_RentHeroCheck : MonoBehaviour
                  Debug.Log("CmdHire:" + strJson);
                  PELVATIA_RentHero res = GameJson.ToObject<PELVATIA_RentHero>(strJson);
 
-                 if (res.rt == 0)
+                 if (res.rt == (int)HttpResult.Success)
                  {
                      UI_Tips.MessageHint(gameObject, GameData.GetLocalText("UI_RentHeroCheck", "HireSuccess"));
                      PlayerData.UpdateItemChange(res.ItemChange, strJson);
@@ -858,7 +858,7 @@ public class UI_RentHeroCheck : MonoBehaviour
                    Debug.Log("GetRentList:" + strJson);
                    PELVATIA_Mercenaries res = GameJson.ToObject<PELVATIA_Mercenaries>(strJson);
 
-                   if (res.rt == 0)
+                   if (res.rt == (int)HttpResult.Success)
                    {
                        // The new candidate is read from the response at s_RentheroIndex, so the
                        // server list must cover that slot.
@@ -914,7 +914,7 @@ public class UI_RentHeroCheck : MonoBehaviour
                                                       Debug.Log("changeRentHero:" + strJson);
                                                       PELVATIA_ChangeRentHero res = GameJson.ToObject<PELVATIA_ChangeRentHero>(strJson);
 
-                                                      if (res.rt == 0)
+                                                      if (res.rt == (int)HttpResult.Success)
                                                       {
                                                           // The local counter only goes up when the server
                                                           // reports rt 0, so a failed swap does not use up a
@@ -971,7 +971,7 @@ public class UI_RentHeroCheck : MonoBehaviour
                                                       Debug.Log("changeRentHero:" + strJson);
                                                       PELVATIA_ChangeRentHero res = GameJson.ToObject<PELVATIA_ChangeRentHero>(strJson);
 
-                                                      if (res.rt == 0)
+                                                      if (res.rt == (int)HttpResult.Success)
                                                       {
                                                           PlayerData.VipCounts[106]++;
 

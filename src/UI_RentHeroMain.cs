@@ -128,7 +128,7 @@ public class UI_RentHeroMain : MonoBehaviour
                 {
                     Debug.Log("GetRentList:" + strJson);
                     PELVATIA_Mercenaries _PELVATIA_Mercenaries = GameJson.ToObject<PELVATIA_Mercenaries>(strJson);
-                    if (_PELVATIA_Mercenaries.rt == 0)
+                    if (_PELVATIA_Mercenaries.rt == (int)HttpResult.Success)
                     {
                         NTM_RentHeroInfo[] mertable;
                         mertable = _PELVATIA_Mercenaries.Mercenaries;
@@ -152,7 +152,7 @@ public class UI_RentHeroMain : MonoBehaviour
                 {
                     Debug.Log("GetRentList:" + strJson);
                     PELVATIA_Mercenaries _PELVATIA_Mercenaries = GameJson.ToObject<PELVATIA_Mercenaries>(strJson);
-                    if (_PELVATIA_Mercenaries.rt == 0)
+                    if (_PELVATIA_Mercenaries.rt == (int)HttpResult.Success)
                     {
                         // The whole list is replaced from the server reply, and then every row and
                         // the NPC are rebuilt. This runs only when the request succeeds with rt 0.
@@ -821,7 +821,7 @@ public class UI_RentHeroMain : MonoBehaviour
                                             {
                                                 Debug.Log("changeRentHero:" + strJson);
                                                 PELVATIA_ChangeRentHero _PELVATIA_ChangeRentHero = GameJson.ToObject<PELVATIA_ChangeRentHero>(strJson);
-                                                if (_PELVATIA_ChangeRentHero.rt == 0)
+                                                if (_PELVATIA_ChangeRentHero.rt == (int)HttpResult.Success)
                                                 {
                                                     // The local swap counter rises only after the server
                                                     // accepts, and then the list is fetched again to
@@ -877,7 +877,7 @@ public class UI_RentHeroMain : MonoBehaviour
                                     {
                                         Debug.Log("changeRentHero:" + strJson);
                                         PELVATIA_ChangeRentHero _PELVATIA_ChangeRentHero = GameJson.ToObject<PELVATIA_ChangeRentHero>(strJson);
-                                        if (_PELVATIA_ChangeRentHero.rt == 0)
+                                        if (_PELVATIA_ChangeRentHero.rt == (int)HttpResult.Success)
                                         {
                                             PlayerData.VipCounts[106]++;
                                             PlayerData.UpdateItemChange(_PELVATIA_ChangeRentHero.ItemChange, strJson);

@@ -97,7 +97,7 @@ public class UI_RentHeroPassChallenge : MonoBehaviour
                 Debug.Log("setLengend:" + strJson);
 
                 PELVATIA_PassLengend resSvr = GameJson.ToObject<PELVATIA_PassLengend>(strJson);
-                if (resSvr.rt == 0)
+                if (resSvr.rt == (int)HttpResult.Success)
                 {
                     PlayerData.SetFlagValueEx(43, true);
                 }
