@@ -283,7 +283,7 @@ public class UI_RobGold : MonoBehaviour
 								PELVATIA_RobGoldTargetInfo targetInfo = GameJson.ToObject<PELVATIA_RobGoldTargetInfo>(strJson);
 								// Targets are replaced, the map is redrawn and the reset is
 								// counted only when the reply's rt is 0.
-								if (targetInfo.rt == 0)
+								if (targetInfo.rt == (int)HttpResult.Success)
 								{
 									s_RobGoldInfo.Targets = targetInfo.Targets;
 									resetRobTarget();
@@ -379,7 +379,7 @@ public class UI_RobGold : MonoBehaviour
 			if (ret == HttpResult.Success)
 			{
 				PELVATIA_BuyRobRefreshTime result = GameJson.ToObject<PELVATIA_BuyRobRefreshTime>(strJson);
-				if (result.rt == 0)
+				if (result.rt == (int)HttpResult.Success)
 				{
 					UI_Tips.MessageHint(UIManager.GetUIRoot(), GameData.GetLocalText("UI_RobGold", "RefreshSuccess"));
 					PlayerData.UpdateItemChange(result.ItemChange, strJson);
@@ -1365,7 +1365,7 @@ public class UI_RobGold : MonoBehaviour
 			if (ret == HttpResult.Success)
 			{
 				PELVATIA_Common result = GameJson.ToObject<PELVATIA_Common>(strJson);
-				if (result.rt == 0)
+				if (result.rt == (int)HttpResult.Success)
 				{
 				}
 			}
@@ -1395,7 +1395,7 @@ public class UI_RobGold : MonoBehaviour
 			if (ret == HttpResult.Success)
 			{
 				PELVATIA_GetRobGoldTargetInfo s_Target_ = GameJson.ToObject<PELVATIA_GetRobGoldTargetInfo>(strJson);
-				if (s_Target_.rt == 0)
+				if (s_Target_.rt == (int)HttpResult.Success)
 				{
 					// The six returned team slots are swapped half for half: 0<->3, 1<->4, 2<->5.
 					// This needs at least six entries in TeamList.
@@ -1572,7 +1572,7 @@ public class UI_RobGold : MonoBehaviour
 			if (ret == HttpResult.Success)
 			{
 				PELVATIA_RobRefreshTarget result = GameJson.ToObject<PELVATIA_RobRefreshTarget>(strJson);
-				if (result.rt == 0)
+				if (result.rt == (int)HttpResult.Success)
 				{
 					// The new target is stored at the index the server returned. The label updates
 					// below read the locally parsed Index, so the two are expected to match.
@@ -1690,7 +1690,7 @@ public class UI_RobGold : MonoBehaviour
 					// 2500. Against a threshold of 3000 the check is 2500 + 1000 >= 3000, which
 					// passes, and the locked-island text shows 3000 - 1000 = 2000.
 					s_RobGoldInfo.Exploit -= 1000;
-					if (s_RobGoldInfo.rt == 0)
+					if (s_RobGoldInfo.rt == (int)HttpResult.Success)
 					{
 						UIManager.GetCoroutineHost().StartCoroutine(initData(callback));
 					}

@@ -525,7 +525,7 @@ public class UI_RobGoldCannonInfo : MonoBehaviour
                 if (ret == HttpResult.Success)
                 {
                     PELVATIA_Cannon rsp = GameJson.ToObject<PELVATIA_Cannon>(strJson);
-                    if (rsp.rt == 0)
+                    if (rsp.rt == (int)HttpResult.Success)
                     {
 						cannon.level = 0;
 						cannon.Star++;
@@ -573,7 +573,7 @@ public class UI_RobGoldCannonInfo : MonoBehaviour
                 if (ret == HttpResult.Success)
                 {
                     PELVATIA_Cannon rsp = GameJson.ToObject<PELVATIA_Cannon>(strJson);
-                    if (rsp.rt == 0)
+                    if (rsp.rt == (int)HttpResult.Success)
                     {
 						cannon.level++;
 						

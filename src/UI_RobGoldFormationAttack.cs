@@ -308,7 +308,7 @@ public class UI_RobGoldFormationAttack : UI_RobGoldFormation
                                     if (ret == HttpResult.Success)
                                     {
                                         PELVATIA_RobGoldBattleResult back = GameJson.ToObject<PELVATIA_RobGoldBattleResult>(strJson);
-                                        if (back.rt == 0)
+                                        if (back.rt == (int)HttpResult.Success)
                                         {
                                             // The callback is set before this screen is destroyed,
                                             // so it returns home once the formation has closed.
@@ -776,7 +776,7 @@ public class UI_RobGoldFormationAttack : UI_RobGoldFormation
                     {
                         UI_Tips.MessageHint(this.gameObject, GameData.GetLocalText("UI_RobGoldFormationAttack", "CannotRob"));
                     }
-                    else if (robGoldAttack.rt == 0)
+                    else if (robGoldAttack.rt == (int)HttpResult.Success)
                     {
                         PlayerData.UpdateItemChange(robGoldAttack.ItemChange, strJson);
                         startAttack(robGoldAttack, CampaignType.CAMPAIGN_TYPE_PLUNDER);
@@ -1454,7 +1454,7 @@ public class UI_RobGoldFormationAttack : UI_RobGoldFormation
             {
                 PELVATIA_TreatHero back = GameJson.ToObject<PELVATIA_TreatHero>(strJson);
                 Debug.Log("treathero" + strJson);
-                if (back.rt == 0)
+                if (back.rt == (int)HttpResult.Success)
                 {
                     PlayerData.UpdateItemChange(back.ItemChange, strJson);
 
@@ -1498,7 +1498,7 @@ public class UI_RobGoldFormationAttack : UI_RobGoldFormation
             if (ret == HttpResult.Success)
             {
                 PELVATIA_RobGoldRecover back = GameJson.ToObject<PELVATIA_RobGoldRecover>(strJson);
-                if (back.rt == 0)
+                if (back.rt == (int)HttpResult.Success)
                 {
                     PlayerData.UpdateItemChange(back.ItemChange, strJson);
 
@@ -1558,7 +1558,7 @@ public class UI_RobGoldFormationAttack : UI_RobGoldFormation
             if (ret == HttpResult.Success)
             {
                 PELVATIA_RobGoldRecover back = GameJson.ToObject<PELVATIA_RobGoldRecover>(strJson);
-                if (back.rt == 0)
+                if (back.rt == (int)HttpResult.Success)
                 {
                     PlayerData.UpdateItemChange(back.ItemChange, strJson);
 
