@@ -118,7 +118,7 @@ public class UI_SearchId : MonoBehaviour
             {
                 PELVATIA_SearchFriendInfo info = GameJson.ToObject<PELVATIA_SearchFriendInfo>(strJson);
                 // rt 0 means found, and rt 1 means no such player. Any other code is only logged.
-                if (info.rt == 0)
+                if (info.rt == (int)HttpResult.Success)
                 {
                     // 搜索结果
                     StartCoroutine(ResourceMgr.LoadResBundle(UI_Friend.GetResName(), delegate
@@ -173,7 +173,7 @@ public class UI_SearchId : MonoBehaviour
                 PELVATIA_Cdkeyaward info = GameJson.ToObject<PELVATIA_Cdkeyaward>(strJson);
                 // rt 0 grants items. Codes 1, 2, 3, 5 and 6 each map to their own hint. Any other
                 // code shows nothing.
-                if (info.rt == 0)
+                if (info.rt == (int)HttpResult.Success)
                 {
                     // 礼包领取
                     List<int> Itemlist = new List<int>();
@@ -365,7 +365,7 @@ public class UI_SearchId : MonoBehaviour
             PELVATIA_FindGuild info = GameJson.ToObject<PELVATIA_FindGuild>(strJson);
             if (ret == HttpResult.Success)
             {
-                if(info.rt == 0)
+                if(info.rt == (int)HttpResult.Success)
                 {
                     // A found guild is used only when UI_UnionRecommend is open. Otherwise a
                     // successful reply does nothing.

@@ -927,7 +927,7 @@ public class UI_SevenDay : MonoBehaviour
 				PELVATIA_CommonReward ntf = GameJson.ToObject<PELVATIA_CommonReward>(strJson);	
 				// rt 0 is success. Player data is updated before the list is rebuilt so that the
 				// new quest states are shown.
-				if(ntf.rt == 0)
+				if(ntf.rt == (int)HttpResult.Success)
 				{
 					PlayerData.UpdateItemChange(ntf.ItemChange, strJson);
 					PlayerData.UpdateQuests(ntf.missions, ntf.MissionsToAccept);

@@ -480,7 +480,7 @@ public class UI_Shop : MonoBehaviour
 				if (ret == HttpResult.Success) 
 				{
 					PELVATIA_ShopInfo _ret = GameJson.ToObject<PELVATIA_ShopInfo>(strJson);
-					if(_ret.rt == 0)
+					if(_ret.rt == (int)HttpResult.Success)
 					{
                         if (!m_isBackFromRobShop)
                         {
@@ -1244,7 +1244,7 @@ public class UI_Shop : MonoBehaviour
 			if (ret == HttpResult.Success) 
 			{
 				PELVATIA_ShopInfo _ret = GameJson.ToObject<PELVATIA_ShopInfo>(strJson);
-				if(_ret.rt == 0)
+				if(_ret.rt == (int)HttpResult.Success)
 				{
 					if(PlayerData.ShopInfo.ContainsKey(m_ShopType))
 					{
@@ -1280,7 +1280,7 @@ public class UI_Shop : MonoBehaviour
 			if (ret == HttpResult.Success) 
 			{
 				PELVATIA_ShopGridInfo _ret = GameJson.ToObject<PELVATIA_ShopGridInfo>(strJson);
-				if(_ret.rt == 0)
+				if(_ret.rt == (int)HttpResult.Success)
 				{
 					PlayerData.UpdateItemChange(_ret.ItemChange,strJson);
 					InitGrid(_ret.NewItem);
@@ -1421,7 +1421,7 @@ public class UI_Shop : MonoBehaviour
 			if (ret == HttpResult.Success) 
 			{
 				PELVATIA_ShopInfo _ret = GameJson.ToObject<PELVATIA_ShopInfo>(strJson);
-				if(_ret.rt == 0)
+				if(_ret.rt == (int)HttpResult.Success)
 				{
 					if(PlayerData.ShopInfo.ContainsKey(m_ShopType))
 					{
@@ -1480,7 +1480,7 @@ public class UI_Shop : MonoBehaviour
 								if (ret == HttpResult.Success)
 								{
 									PELVATIA_ShopInfo _ret = GameJson.ToObject<PELVATIA_ShopInfo>(strJson);
-									if (_ret.rt == 0)
+									if (_ret.rt == (int)HttpResult.Success)
 									{
 										if (PlayerData.ShopInfo.ContainsKey(m_ShopType))
 										{

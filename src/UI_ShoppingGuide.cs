@@ -56,7 +56,7 @@ public class UI_ShoppingGuide : MonoBehaviour
 				if (ret == HttpResult.Success)
 				{
 					PELVATIA_Common pelvaTia_Common = GameJson.ToObject<PELVATIA_Common>(strJson);
-					if (pelvaTia_Common.rt == 0)
+					if (pelvaTia_Common.rt == (int)HttpResult.Success)
 					{
 						PlayerData.SetFlagValue(30, true);
 					}
@@ -73,7 +73,7 @@ public class UI_ShoppingGuide : MonoBehaviour
 				if (ret == HttpResult.Success)
 				{
 					PELVATIA_Common pelvaTia_Common = GameJson.ToObject<PELVATIA_Common>(strJson);
-					if (pelvaTia_Common.rt == 0)
+					if (pelvaTia_Common.rt == (int)HttpResult.Success)
 					{
 						PlayerData.SetFlagValue(34, true);
 					}

@@ -682,7 +682,7 @@ public class UI_SoulShop : MonoBehaviour
 			{
 				PELVATIA_SoulShopGet data = GameJson.ToObject<PELVATIA_SoulShopGet>(strJson);
 
-				if(data.rt == 0)
+				if(data.rt == (int)HttpResult.Success)
 				{
 					// The counter is raised only on success. InitUI then reads the next exchange
 					// row, with its new cost and reward, and clears the selection.

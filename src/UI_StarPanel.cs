@@ -505,7 +505,7 @@ public class UI_StarPanel : MonoBehaviour
             {
                 PELVATIA_ActiveStar result = GameJson.ToObject<PELVATIA_ActiveStar>(strJson);
                 // rt 0 means accepted. The ActiveStar user flag is written only the first time.
-                if (result.rt == 0)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     if (!PlayerData.GetFlagValue((int)GameFlags.StarPanelFunc_Open))
                     {
