@@ -559,7 +559,7 @@ public class UI_TaskPanel3 : MonoBehaviour
                     if (ret == HttpResult.Success)
                     {
                         var _rec = GameJson.ToObject<PELVATIA_CommonQuest>(strJson);
-                        if (_rec.rt == 0)
+                        if (_rec.rt == (int)HttpResult.Success)
                         {
                             //保存已接主线到数据管理器
                             PlayerData.UpdateQuests(_rec.missions, _rec.MissionsToAccept);
@@ -632,7 +632,7 @@ public class UI_TaskPanel3 : MonoBehaviour
         if (ret == HttpResult.Success)
         {
             var _rec = GameJson.ToObject<PELVATIA_CommonReward>(strJson);
-            if (_rec.rt == 0)
+            if (_rec.rt == (int)HttpResult.Success)
             {
                 //保存已接主线到数据管理器
                 PlayerData.UpdateItemChange(_rec.ItemChange, strJson);

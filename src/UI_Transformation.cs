@@ -760,7 +760,7 @@ public class UI_Transformation : MonoBehaviour
 							if (ret == HttpResult.Success)
 							{
 								PELVATIA_CommonItem itemRes = GameJson.ToObject<PELVATIA_CommonItem>(strJson);
-								if (itemRes.rt == 0)
+								if (itemRes.rt == (int)HttpResult.Success)
 								{
 									List<int[]> skillList = SkillWrapper.GetHeroSkills(MorphInfo.MorphID);
 									SkillWrapper.AddPlayerSkillNameChange(MorphInfo.MorphID, value);
@@ -819,7 +819,7 @@ public class UI_Transformation : MonoBehaviour
 			if (ret == HttpResult.Success)
 			{
 				PELVATIA_CommonItem itemRes = GameJson.ToObject<PELVATIA_CommonItem>(strJson);
-				if (itemRes.rt == 0)
+				if (itemRes.rt == (int)HttpResult.Success)
 				{
 					PlayerData.UpdateItemChange(itemRes.ItemChange, strJson);
 
