@@ -195,7 +195,7 @@ public class UI_UnionApply : MonoBehaviour
             PELVATIA_Common rsp = GameJson.ToObject<PELVATIA_Common>(strJson);
             if (ret == HttpResult.Success)
             {
-                if (rsp.rt == 0)
+                if (rsp.rt == (int)HttpResult.Success)
                 {
                     for(int i = 0; i < m_PlayerList.Count; i ++)
                     {

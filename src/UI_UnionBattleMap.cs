@@ -395,7 +395,7 @@ public class UI_UnionBattleMap : MonoBehaviour
 
             if (ret == HttpResult.Success)
             {
-                if (pResult.rt == 0)
+                if (pResult.rt == (int)HttpResult.Success)
                 {
                     PlayerData.GuildInfo.ActiveValue = pResult.active_value;
                     // The loop updates the matching stage and copies every entry into the new

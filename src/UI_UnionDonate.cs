@@ -170,7 +170,7 @@ public class UI_UnionDonate : MonoBehaviour
             PELVATIA_GuildDonate pResult = GameJson.ToObject<PELVATIA_GuildDonate>(strJson);
             if (ret == HttpResult.Success)
             {
-                if (pResult.rt == 0)
+                if (pResult.rt == (int)HttpResult.Success)
                 {
                     PlayerData.GuildInfo.GuildLev = pResult.GuildLev;
                     PlayerData.GuildInfo.GuildMaxExp = pResult.GuildMaxExp;

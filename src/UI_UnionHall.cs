@@ -127,7 +127,7 @@ public class UI_UnionHall : MonoBehaviour {
 			// silently.
 			if(ret == HttpResult.Success)
 			{
-				if(result.rt == 0)
+				if(result.rt == (int)HttpResult.Success)
 				{
 					// Replaced wholesale with each reply; Add throws if the server sends the same
 					// skill_id twice.
@@ -158,7 +158,7 @@ public class UI_UnionHall : MonoBehaviour {
 			PELVATIA_OpenGuildBattleUI result = GameJson.ToObject<PELVATIA_OpenGuildBattleUI>(strJson);
 			if(ret == HttpResult.Success)
 			{
-				if(result.rt == 0)
+				if(result.rt == (int)HttpResult.Success)
 				{
 					UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(UI_GuildWar.GetResName(), delegate{
 						UIManager.GetGuildWar().InitData(result);
@@ -191,7 +191,7 @@ public class UI_UnionHall : MonoBehaviour {
 			if(ret == HttpResult.Success)
 			{
 				PELVATIA_GuildNoticeList result = GameJson.ToObject<PELVATIA_GuildNoticeList>(strJson);
-				if(result.rt == 0)
+				if(result.rt == (int)HttpResult.Success)
 				{
 					List<string> noticeContIDList = new List<string>();
 					for(int i = 0; i < result.LogNotice.Count; i ++)

@@ -149,7 +149,7 @@ public class UI_UnionItemRewardLog : MonoBehaviour
             PELVATIA_GetSendLog result = GameJson.ToObject<PELVATIA_GetSendLog>(strJson);
             if (ret == HttpResult.Success)
             {
-                if (result.rt == 0)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(GetResName(), delegate
                     {

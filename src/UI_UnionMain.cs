@@ -542,7 +542,7 @@ public class UI_UnionMain : MonoBehaviour {
                     {
                         Debug.Log("ranklist:" + strJson);
                         PELVATIA_Ranklist rt = GameJson.ToObject<PELVATIA_Ranklist>(strJson);
-                        if (rt.rt == 0)
+                        if (rt.rt == (int)HttpResult.Success)
                         {
                             UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(UI_RankList.GetResName(), delegate()
                                                                                            {
@@ -757,7 +757,7 @@ public class UI_UnionMain : MonoBehaviour {
 			PELVATIA_Common result = GameJson.ToObject<PELVATIA_Common> (strJson);
 			if(ret == HttpResult.Success)
 			{
-				if(result.rt == 0)
+				if(result.rt == (int)HttpResult.Success)
 				{
 					// The guild UI is reopened first and this screen is destroyed only in its
 					// callback.
@@ -782,7 +782,7 @@ public class UI_UnionMain : MonoBehaviour {
 			PELVATIA_Common result = GameJson.ToObject<PELVATIA_Common> (strJson);
 			if(ret == HttpResult.Success)
 			{
-				if(result.rt == 0)
+				if(result.rt == (int)HttpResult.Success)
 				{
                     UI_MainUI.OpenGuildUI(delegate() {
                         UIManager.DestroyUnionMain();
@@ -805,7 +805,7 @@ public class UI_UnionMain : MonoBehaviour {
             PELVATIA_OpenGuildBattleUI result = GameJson.ToObject<PELVATIA_OpenGuildBattleUI>(strJson);
             if (ret == HttpResult.Success)
             {
-                if (result.rt == 0)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(UI_GuildWar.GetResName(), delegate()
                     {
@@ -837,7 +837,7 @@ public class UI_UnionMain : MonoBehaviour {
             PELVATIA_SkillInfo result = GameJson.ToObject<PELVATIA_SkillInfo>(strJson);
             if (ret == HttpResult.Success)
             {
-                if (result.rt == 0)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     // The skill level table is replaced each time; a duplicate skill_id in one
                     // reply would throw from Add.

@@ -164,7 +164,7 @@ public class UI_UnionManage : MonoBehaviour
 			PELVATIA_GetApplyList result = GameJson.ToObject<PELVATIA_GetApplyList>(strJson);
 			if(ret == HttpResult.Success)
 			{
-				if(result.rt == 0)
+				if(result.rt == (int)HttpResult.Success)
 				{
 					StartCoroutine(UICommon.LoadUIRes(UI_UnionApply.GetResName(), ()=>{
 						UI_UnionApply apply = UIManager.GetUnionApply();

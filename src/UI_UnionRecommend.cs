@@ -372,7 +372,7 @@ public class UI_UnionRecommend : MonoBehaviour
             PELVATIA_OpenGuildUI result = GameJson.ToObject<PELVATIA_OpenGuildUI>(strJson);
             if (ret == HttpResult.Success)
             {
-                if (result.rt == 0)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     InitData(result);
                     // GuildList is dereferenced without a null check on a successful reply.
@@ -397,7 +397,7 @@ public class UI_UnionRecommend : MonoBehaviour
             PELVATIA_ApplyGuild result = GameJson.ToObject<PELVATIA_ApplyGuild>(strJson);
             if (ret == HttpResult.Success)
             {
-                if (result.rt == 0)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     // On success, the matching row is found by GuildId; if the list has since been
                     // replaced and no row matches, the application is not counted locally.

@@ -224,7 +224,7 @@ public class UI_UnionSet : MonoBehaviour
         // succeed. On rt != 0 nothing is shown or changed.
         if (ret == HttpResult.Success)
         {
-            if (common_msg.rt == 0)
+            if (common_msg.rt == (int)HttpResult.Success)
             {
                 UI_Tips.MessageHint(null, GameData.GetLocalText(GetType().Name, "ChangeSuccess"));
                 PlayerData.GuildInfo.GuildIcon = m_GuildIcon;

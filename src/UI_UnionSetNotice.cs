@@ -165,7 +165,7 @@ public class UI_UnionSetNotice : MonoBehaviour
             PELVATIA_Common common_msg = GameJson.ToObject<PELVATIA_Common>(strJson);
             if (ret == HttpResult.Success)
             {
-                if (common_msg.rt == 0)
+                if (common_msg.rt == (int)HttpResult.Success)
                 {
                     // The local notice changes only after the server confirms with rt == 0.
                     PlayerData.GuildInfo.Notice = notice;
