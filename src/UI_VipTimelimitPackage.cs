@@ -405,7 +405,7 @@ public class UI_VipTimelimitPackage : MonoBehaviour
 						PELVATIA_BuyVipPackage pelvatia_BuyVipPackage = GameJson.ToObject<PELVATIA_BuyVipPackage>(strJson);
 						// A return code of 0 means the purchase went through. Item changes and the
 						// bought flag are applied only after that.
-						if (pelvatia_BuyVipPackage.rt == 0)
+						if (pelvatia_BuyVipPackage.rt == (int)HttpResult.Success)
 						{
 							tbl_VipConfig vipConfig = GameData.GetVipConfig(this.m_VipLv);
 							PlayerData.UpdateItemChange(pelvatia_BuyVipPackage.ItemChange, strJson);

@@ -430,7 +430,7 @@ public class UI_WorldBoss : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_BuyPVPTimes result = GameJson.ToObject<PELVATIA_BuyPVPTimes>(strJson);
-                if (result.rt == 0)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     UI_Tips.MessageHint(gameObject, GameData.GetLocalText("UI_Arena", "BuyTimeSuccese"));
                     PlayerData.UpdateItemChange(result.ItemChange, strJson);
@@ -799,7 +799,7 @@ public class UI_WorldBoss : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_WorldBossInfo result = GameJson.ToObject<PELVATIA_WorldBossInfo>(strJson);
-                if (result.rt == 0)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     s_WorldBossInfo = result;
 
@@ -972,7 +972,7 @@ public class UI_WorldBoss : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_CommonItem result = GameJson.ToObject<PELVATIA_CommonItem>(strJson);
-                if (result.rt == 0)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     PlayerData.UpdateItemChange(result.ItemChange, strJson);
                     // Zeroing CD makes Update take its else branch next frame, which restores the
@@ -1000,7 +1000,7 @@ public class UI_WorldBoss : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_BossRankList result = GameJson.ToObject<PELVATIA_BossRankList>(strJson);
-                if (result.rt == 0)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     // With an empty list, the cached RankList is kept and a hint is shown instead.
                     if (result.RankList.Length > 0)
