@@ -1414,7 +1414,7 @@ public class UI_RobGoldFormationAttack : UI_RobGoldFormation
 
         if (GetFreeTreatHeroCount() <= 0)
         {
-            int count = PlayerData.GetVipCountByKey(28);
+            int count = PlayerData.GetVipCountByKey((int)VipConfigType.TreatHero);
             // The price depends on how many paid heals were already bought; count + 1 is the
             // purchase about to be made.
             int cost = GameData.GetCostByTypeAndTimes(28, count + 1);

@@ -89,9 +89,9 @@ public class UI_UnionDonate : MonoBehaviour
 
     private void SetDonateCount()
     {
-        // Key 0x70 holds today's donation count; the same key is incremented after a successful
+        // The DonateCount key holds today's donation count; the same key is incremented after a successful
         // donation.
-        int vipCountByKey = PlayerData.GetVipCountByKey(0x70);
+        int vipCountByKey = PlayerData.GetVipCountByKey((int)VipConfigType.DonateCount);
         int vipTimes = GameData.GetVipTimes(PlayerData.VipLevel, VipConfigType.DonateCount);
         this.transform.Find("jrjx_sz").GetComponent<UILabel>().text = vipCountByKey + "/" + vipTimes;
     }
@@ -184,7 +184,7 @@ public class UI_UnionDonate : MonoBehaviour
                     {
                         UIManager.GetUnionMain().RefreshDonateCountAndGuildLv();
                     }
-                    int vipCountByKey = PlayerData.GetVipCountByKey(0x70);
+                    int vipCountByKey = PlayerData.GetVipCountByKey((int)VipConfigType.DonateCount);
                     int vipTimes = GameData.GetVipTimes(PlayerData.VipLevel, VipConfigType.DonateCount);
                     // The dialog closes when the daily limit is reached, so no further donation
                     // can be started from it.

@@ -390,7 +390,7 @@ public class UI_UnionMain : MonoBehaviour {
 
 	private void SetDonateCount()
 	{
-		int donateCount = PlayerData.GetVipCountByKey(112);
+		int donateCount = PlayerData.GetVipCountByKey((int)VipConfigType.DonateCount);
 		int donateMax = GameData.GetVipTimes(PlayerData.VipLevel, VipConfigType.DonateCount);
 		UILabel lable = transform.Find("jinlongbi/jrjx_sz").GetComponent<UILabel>();
 		lable.text = donateCount + "/" + donateMax;
@@ -442,7 +442,7 @@ public class UI_UnionMain : MonoBehaviour {
 		else if (obj == m_BtnUnionContribute)
 		{
 			Debug.Log("m_BtnUnionContribute");
-			int donateCount = PlayerData.GetVipCountByKey(112);
+			int donateCount = PlayerData.GetVipCountByKey((int)VipConfigType.DonateCount);
 			int donateMax = GameData.GetVipTimes(PlayerData.VipLevel, VipConfigType.DonateCount);
 			// Donation is allowed only while today's count is below the VIP-based daily maximum;
 			// the same check drives GetUnionContribute.
@@ -727,7 +727,7 @@ public class UI_UnionMain : MonoBehaviour {
 
 	public static bool GetUnionContribute()
 	{
-		int donateCount = PlayerData.GetVipCountByKey(112);
+		int donateCount = PlayerData.GetVipCountByKey((int)VipConfigType.DonateCount);
 		int donateMax = GameData.GetVipTimes(PlayerData.VipLevel, VipConfigType.DonateCount);
 		// A guild id of 0 or less means no guild, so no donate prompt is shown.
 		if (PlayerData.GuildInfo.GuildId > 0 && donateCount < donateMax)
