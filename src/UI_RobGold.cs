@@ -259,7 +259,7 @@ public class UI_RobGold : MonoBehaviour
 				}
 				// Key 104 counts resets used today against the tier allowance for
 				// ResetRobStateTime.
-				if (PlayerData.GetVipCountByKey(104) < GameData.GetVipTimes(PlayerData.VipLevel, VipConfigType.ResetRobStateTime))
+				if (PlayerData.GetVipCountByKey((int)VipConfigType.ResetRobStateTime) < GameData.GetVipTimes(PlayerData.VipLevel, VipConfigType.ResetRobStateTime))
 				{
 					string content = GameData.GetLocalText("UI_RobGold", "resetAttack");
 					// The "give up attack" warning is added once if any target slot still holds a
@@ -287,7 +287,7 @@ public class UI_RobGold : MonoBehaviour
 								{
 									s_RobGoldInfo.Targets = targetInfo.Targets;
 									resetRobTarget();
-									PlayerData.AddVipCountByKey(104);
+									PlayerData.AddVipCountByKey((int)VipConfigType.ResetRobStateTime);
 								}
 							}
 						}));
@@ -357,9 +357,9 @@ public class UI_RobGold : MonoBehaviour
 
 	public void AddRobRefreshTimes()
 	{
-		// Key 9 counts purchases already made. At the limit the player is told whether a higher
+		// The BuyRobTargetRefresh key counts purchases already made. At the limit the player is told whether a higher
 		// tier allows more, or that no more can be bought.
-		if (PlayerData.GetVipCountByKey(9) >= GameData.GetVipTimes(PlayerData.VipLevel, VipConfigType.BuyRobTargetRefresh))
+		if (PlayerData.GetVipCountByKey((int)VipConfigType.BuyRobTargetRefresh) >= GameData.GetVipTimes(PlayerData.VipLevel, VipConfigType.BuyRobTargetRefresh))
 		{
 			for (int i = PlayerData.VipLevel; i < GameDataBase.GetData<tbl_VipConfig>().Count - 1; i++)
 			{
@@ -383,17 +383,17 @@ public class UI_RobGold : MonoBehaviour
 				{
 					UI_Tips.MessageHint(UIManager.GetUIRoot(), GameData.GetLocalText("UI_RobGold", "RefreshSuccess"));
 					PlayerData.UpdateItemChange(result.ItemChange, strJson);
-					PlayerData.AddVipCountByKey(9);
+					PlayerData.AddVipCountByKey((int)VipConfigType.BuyRobTargetRefresh);
 					int vipTimes = GameData.GetVipTimes(PlayerData.VipLevel, VipConfigType.RefreshNum);
-					// Same remaining-refresh formula as ChangeTargetBtnClick. Key 9 has just been
+					// Same remaining-refresh formula as ChangeTargetBtnClick. The BuyRobTargetRefresh key has just been
 					// incremented, so each purchase raises the shown number by 10 against an
 					// unchanged denominator.
-					m_LblRefreshTime.text = (vipTimes - s_RobGoldInfo.PlunderTimes + PlayerData.GetVipCountByKey(9) * 10).ToString() + "/" + vipTimes;
+					m_LblRefreshTime.text = (vipTimes - s_RobGoldInfo.PlunderTimes + PlayerData.GetVipCountByKey((int)VipConfigType.BuyRobTargetRefresh) * 10).ToString() + "/" + vipTimes;
 					foreach (KeyValuePair<GameObject, GameObject> item in m_BtnIconDict)
 					{
 						if (item.Value.activeInHierarchy)
 						{
-							item.Value.transform.Find("huanrenbutton/cost1").GetComponent<UILabel>().text = (vipTimes - s_RobGoldInfo.PlunderTimes + PlayerData.GetVipCountByKey(9) * 10).ToString() + "/" + vipTimes;
+							item.Value.transform.Find("huanrenbutton/cost1").GetComponent<UILabel>().text = (vipTimes - s_RobGoldInfo.PlunderTimes + PlayerData.GetVipCountByKey((int)VipConfigType.BuyRobTargetRefresh) * 10).ToString() + "/" + vipTimes;
 						}
 					}
 				}
@@ -856,7 +856,7 @@ public class UI_RobGold : MonoBehaviour
 		int vipTimes = GameData.GetVipTimes(PlayerData.VipLevel, VipConfigType.RefreshNum);
 		// Label format is remaining/allowance. The remaining part can exceed the allowance once
 		// purchases are counted. For example, allowance 20, used 0, bought 1 shows "30/20".
-		m_LblRefreshTime.text = (vipTimes - s_RobGoldInfo.PlunderTimes + PlayerData.GetVipCountByKey(9) * 10).ToString() + "/" + vipTimes;
+		m_LblRefreshTime.text = (vipTimes - s_RobGoldInfo.PlunderTimes + PlayerData.GetVipCountByKey((int)VipConfigType.BuyRobTargetRefresh) * 10).ToString() + "/" + vipTimes;
 		refreshHonorInfo();
 		m_MyIslandObj.transform.Find("pathFinding/zdcost").GetComponent<UILabel>().alignment = NGUIText.Alignment.Left;
 		m_MyIslandObj.transform.Find("pathFinding/zdcost").GetComponent<UILabel>().pivot = UIWidget.Pivot.Left;
@@ -1295,7 +1295,7 @@ public class UI_RobGold : MonoBehaviour
 	private void ClickHeadIcon(GameObject _obj)
 	{
 		int vipTimes = GameData.GetVipTimes(PlayerData.VipLevel, VipConfigType.RefreshNum);
-		m_BtnIconDict[_obj].transform.Find("huanrenbutton/cost1").GetComponent<UILabel>().text = (vipTimes - s_RobGoldInfo.PlunderTimes + PlayerData.GetVipCountByKey(9) * 10).ToString() + "/" + vipTimes;
+		m_BtnIconDict[_obj].transform.Find("huanrenbutton/cost1").GetComponent<UILabel>().text = (vipTimes - s_RobGoldInfo.PlunderTimes + PlayerData.GetVipCountByKey((int)VipConfigType.BuyRobTargetRefresh) * 10).ToString() + "/" + vipTimes;
 		foreach (KeyValuePair<GameObject, GameObject> item in m_BtnIconDict)
 		{
 			// All other panels close. Clicking the same icon again closes its own panel, and
@@ -1544,10 +1544,10 @@ public class UI_RobGold : MonoBehaviour
 	private void ChangeTargetBtnClick(GameObject obj)
 	{
 		int vipTimes = GameData.GetVipTimes(PlayerData.VipLevel, VipConfigType.RefreshNum);
-		// Refreshes left = tier allowance - refreshes used + 10 for every purchase (key 9). For
+		// Refreshes left = tier allowance - refreshes used + 10 for every purchase (key BuyRobTargetRefresh). For
 		// example, allowance 20, used 12, bought 1 gives 20 - 12 + 10 = 18. At 0 or below the
 		// purchase dialog opens instead of sending a refresh.
-		if (vipTimes - s_RobGoldInfo.PlunderTimes + PlayerData.GetVipCountByKey(9) * 10 <= 0)
+		if (vipTimes - s_RobGoldInfo.PlunderTimes + PlayerData.GetVipCountByKey((int)VipConfigType.BuyRobTargetRefresh) * 10 <= 0)
 		{
 			UI_ConfirmDialog.CreateBuyRobTargetRefresh(delegate
 			{
@@ -1941,8 +1941,8 @@ public class UI_RobGold : MonoBehaviour
 		PlayerData.AddVipCountByKey(100);
 		s_RobGoldInfo.PlunderTimes = PlayerData.GetVipCountByKey(100);
 		int vipTimes = GameData.GetVipTimes(PlayerData.VipLevel, VipConfigType.RefreshNum);
-		m_BtnIconDict[m_EnemyIslandObjList[index].transform.Find("pathFinding/btn_pf").gameObject].transform.Find("huanrenbutton/cost1").GetComponent<UILabel>().text = (vipTimes - s_RobGoldInfo.PlunderTimes + PlayerData.GetVipCountByKey(9) * 10).ToString() + "/" + vipTimes;
-		m_LblRefreshTime.text = (vipTimes - s_RobGoldInfo.PlunderTimes + PlayerData.GetVipCountByKey(9) * 10).ToString() + "/" + vipTimes;
+		m_BtnIconDict[m_EnemyIslandObjList[index].transform.Find("pathFinding/btn_pf").gameObject].transform.Find("huanrenbutton/cost1").GetComponent<UILabel>().text = (vipTimes - s_RobGoldInfo.PlunderTimes + PlayerData.GetVipCountByKey((int)VipConfigType.BuyRobTargetRefresh) * 10).ToString() + "/" + vipTimes;
+		m_LblRefreshTime.text = (vipTimes - s_RobGoldInfo.PlunderTimes + PlayerData.GetVipCountByKey((int)VipConfigType.BuyRobTargetRefresh) * 10).ToString() + "/" + vipTimes;
 	}
 
 	public void MoveCamToTarget(int index)

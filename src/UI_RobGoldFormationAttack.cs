@@ -1472,7 +1472,7 @@ public class UI_RobGoldFormationAttack : UI_RobGoldFormation
 
                     // The free counter (key 107) is used while free heals remain; after that the
                     // paid counter (key 28) goes up, which raises the next diamond price.
-                    if (GetFreeTreatHeroCount() <= 0) PlayerData.AddVipCountByKey(28);
+                    if (GetFreeTreatHeroCount() <= 0) PlayerData.AddVipCountByKey((int)VipConfigType.TreatHero);
                     else PlayerData.AddVipCountByKey(107);
 
                     // Clearing the flag stops RefreshHeroIcon from moving the scroll view again,

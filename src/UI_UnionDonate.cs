@@ -178,7 +178,7 @@ public class UI_UnionDonate : MonoBehaviour
                     UI_Tips.MessageHint(null, GameData.GetLocalText("UI_UnionDonate", "DonateSuccess"));
                     PlayerData.UpdateItemChange(pResult.ItemChange, strJson);
                     // The count is bumped locally instead of being read back from the server.
-                    PlayerData.AddVipCountByKey(0x70);
+                    PlayerData.AddVipCountByKey((int)VipConfigType.DonateCount);
                     this.SetDonateCount();
                     if (UIManager.UIExist<UI_UnionMain>())
                     {

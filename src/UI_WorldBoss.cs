@@ -272,10 +272,10 @@ public class UI_WorldBoss : MonoBehaviour
             return;
         }
 
-        int vipCount = PlayerData.GetVipCountByKey(108);
+        int vipCount = PlayerData.GetVipCountByKey((int)VipConfigType.WorldBossTime);
         int vipTimes = GameData.GetVipTimes(PlayerData.VipLevel, VipConfigType.WorldBossTime);
-        int itemTimes = PlayerData.GetVipCountByKey(22);
-        // Remaining challenges: base VIP allowance minus used, plus 5 per purchase (key 22).
+        int itemTimes = PlayerData.GetVipCountByKey((int)VipConfigType.BuyWorldBossTime);
+        // Remaining challenges: base VIP allowance minus used, plus 5 per purchase (key BuyWorldBossTime).
         // Example: allowance 10, used 12, two purchases gives 10 - 12 + 10 = 8. Only exactly zero
         // leads to the purchase path.
         if ((vipTimes - vipCount + itemTimes * 5) == 0)
@@ -364,9 +364,9 @@ public class UI_WorldBoss : MonoBehaviour
 
     private void SetChanllengeTimes()
     {
-        int vipCount = PlayerData.GetVipCountByKey(108);
+        int vipCount = PlayerData.GetVipCountByKey((int)VipConfigType.WorldBossTime);
         int vipTimes = GameData.GetVipTimes(PlayerData.VipLevel, VipConfigType.WorldBossTime);
-        int itemTimes = PlayerData.GetVipCountByKey(22);
+        int itemTimes = PlayerData.GetVipCountByKey((int)VipConfigType.BuyWorldBossTime);
         UILabel cost1Lbl = this.transform.Find("tiaozhancizhu/cost1").GetComponent<UILabel>();
         cost1Lbl.overflowMethod = UILabel.Overflow.ResizeFreely;
         cost1Lbl.text = (vipTimes - vipCount + itemTimes * 5) + "/" + vipTimes;
@@ -391,9 +391,9 @@ public class UI_WorldBoss : MonoBehaviour
             return;
         }
 
-        int vipCount = PlayerData.GetVipCountByKey(108);
+        int vipCount = PlayerData.GetVipCountByKey((int)VipConfigType.WorldBossTime);
         int vipTimes = GameData.GetVipTimes(PlayerData.VipLevel, VipConfigType.WorldBossTime);
-        int itemTimes = PlayerData.GetVipCountByKey(22);
+        int itemTimes = PlayerData.GetVipCountByKey((int)VipConfigType.BuyWorldBossTime);
         // A purchase is refused once 20 challenges are available.
         if ((vipTimes - vipCount + itemTimes * 5) >= 20)
         {
@@ -414,7 +414,7 @@ public class UI_WorldBoss : MonoBehaviour
 
     private void AddTimes()
     {
-        int buyCount = PlayerData.GetVipCountByKey(22);
+        int buyCount = PlayerData.GetVipCountByKey((int)VipConfigType.BuyWorldBossTime);
         tbl_VipConfig vipConfigTb = GameData.GetVipConfig(PlayerData.VipLevel);
         // Purchases per day are capped by the VIP level's BuyWorldBossTime.
         if (buyCount >= vipConfigTb.BuyWorldBossTime)
@@ -436,7 +436,7 @@ public class UI_WorldBoss : MonoBehaviour
                     PlayerData.UpdateItemChange(result.ItemChange, strJson);
                     // Kept in step locally so SetChanllengeTimes shows the new total without a
                     // refetch.
-                    PlayerData.AddVipCountByKey(22);
+                    PlayerData.AddVipCountByKey((int)VipConfigType.BuyWorldBossTime);
                     SetChanllengeTimes();
                     UIManager.DestroyConfirmDialogModel3();
                 }
