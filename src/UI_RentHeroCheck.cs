@@ -485,7 +485,7 @@ public class UI_RentHeroCheck : MonoBehaviour
             return;
         }
 
-        Init(UI_RentHeroMain.s_HeroInfolist[UI_RentHeroMain.s_HeroInfolist.IndexOf(m_Heroinfo) - 1], PlayerData.GetFlagValueEx(43));
+        Init(UI_RentHeroMain.s_HeroInfolist[UI_RentHeroMain.s_HeroInfolist.IndexOf(m_Heroinfo) - 1], PlayerData.GetFlagValueEx(e_Flag_Extend.RENT_HERO_GUIDE));
     }
 
     private void GoRight(GameObject go)
@@ -495,7 +495,7 @@ public class UI_RentHeroCheck : MonoBehaviour
             return;
         }
 
-        Init(UI_RentHeroMain.s_HeroInfolist[UI_RentHeroMain.s_HeroInfolist.IndexOf(m_Heroinfo) + 1], PlayerData.GetFlagValueEx(43));
+        Init(UI_RentHeroMain.s_HeroInfolist[UI_RentHeroMain.s_HeroInfolist.IndexOf(m_Heroinfo) + 1], PlayerData.GetFlagValueEx(e_Flag_Extend.RENT_HERO_GUIDE));
     }
 
     private void ItemTip(GameObject go, bool isPressed)
@@ -569,7 +569,7 @@ public class UI_RentHeroCheck : MonoBehaviour
         {
             // A legendary hero can be hired once flag 43 is set. Without the flag, VIP level 6 or
             // higher is needed.
-            if (PlayerData.GetFlagValueEx(43))
+            if (PlayerData.GetFlagValueEx(e_Flag_Extend.RENT_HERO_GUIDE))
             {
                 foreach (int s in UI_RentHeroMain.s_ChangeBtnIndexDic.Keys)
                 {
@@ -781,7 +781,7 @@ public class UI_RentHeroCheck : MonoBehaviour
         }
         else
         {
-            if (PlayerData.GetFlagValueEx(43))
+            if (PlayerData.GetFlagValueEx(e_Flag_Extend.RENT_HERO_GUIDE))
             {
                 foreach (int s in UI_RentHeroMain.s_ChangeBtnIndexDic.Keys)
                 {
@@ -867,7 +867,7 @@ public class UI_RentHeroCheck : MonoBehaviour
                            UI_RentHeroMain.s_ChangeBtnDic.Add(res.Mercenaries[s_RentheroIndex], s_RentheroIndex);
                        }
                        UI_RentHeroMain.s_HeroInfolist.Add(res.Mercenaries[s_RentheroIndex]);
-                       Init(res.Mercenaries[s_RentheroIndex], PlayerData.GetFlagValueEx(43));
+                       Init(res.Mercenaries[s_RentheroIndex], PlayerData.GetFlagValueEx(e_Flag_Extend.RENT_HERO_GUIDE));
 
                    }
 

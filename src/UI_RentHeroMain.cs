@@ -256,7 +256,7 @@ public class UI_RentHeroMain : MonoBehaviour
                     {
                         GoObj.gameObject.SetActive(false);
                     }
-                    else if(PlayerData.GetFlagValueEx(43) == true)
+                    else if(PlayerData.GetFlagValueEx(e_Flag_Extend.RENT_HERO_GUIDE) == true)
                     {
                         GoObj.gameObject.SetActive(false);
                     }
@@ -582,7 +582,7 @@ public class UI_RentHeroMain : MonoBehaviour
             {
                 GoObj.gameObject.SetActive(false);
             }
-            else if(PlayerData.GetFlagValueEx(43) == true)
+            else if(PlayerData.GetFlagValueEx(e_Flag_Extend.RENT_HERO_GUIDE) == true)
             {
                 GoObj.gameObject.SetActive(false);
             }
@@ -772,7 +772,7 @@ public class UI_RentHeroMain : MonoBehaviour
                 // The button object is the key into m_ChangeBtnDic. The check screen receives the
                 // hire entry and the flag-43 state, and this screen is then recorded for return
                 // and destroyed.
-                RentHeroCheckComponent.Init(m_ChangeBtnDic[go], PlayerData.GetFlagValueEx(43), false);
+                RentHeroCheckComponent.Init(m_ChangeBtnDic[go], PlayerData.GetFlagValueEx(e_Flag_Extend.RENT_HERO_GUIDE), false);
                 
 				
                 UIManager.AddLastUI<UI_RentHeroMain>();

@@ -99,7 +99,7 @@ public class UI_RentHeroPassChallenge : MonoBehaviour
                 PELVATIA_PassLengend resSvr = GameJson.ToObject<PELVATIA_PassLengend>(strJson);
                 if (resSvr.rt == (int)HttpResult.Success)
                 {
-                    PlayerData.SetFlagValueEx(43, true);
+                    PlayerData.SetFlagValueEx(e_Flag_Extend.RENT_HERO_GUIDE, true);
                 }
             }
 
