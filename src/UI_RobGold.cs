@@ -1132,9 +1132,9 @@ public class UI_RobGold : MonoBehaviour
 			// cleared to "0" first and then only today's is set to "1". This way a key left at "1"
 			// from a week ago does not suppress the show next week.
 			string dayKey = GlobalTools.GetNowDayOfWeek().ToString();
-			// The new-bottle animation also needs flags 11, 12 and 21. Without them the bottles
+			// The new-bottle animation also needs flags RobGoldCourse1, RobGoldCourse2 and RobGoldCourse3. Without them the bottles
 			// are just shown in place with no animation.
-			if (GameSetting.GetValue("DriftBottle", dayKey) != "1" && PlayerData.GetFlagValue(11) && PlayerData.GetFlagValue(12) && PlayerData.GetFlagValue(21))
+			if (GameSetting.GetValue("DriftBottle", dayKey) != "1" && PlayerData.GetFlagValue((int)GameFlags.RobGoldCourse1) && PlayerData.GetFlagValue((int)GameFlags.RobGoldCourse2) && PlayerData.GetFlagValue((int)GameFlags.RobGoldCourse3))
 			{
 				GameSetting.SetValue("DriftBottle", "Sunday", "0", saveFlag: true);
 				GameSetting.SetValue("DriftBottle", "Monday", "0", saveFlag: true);
@@ -1167,11 +1167,11 @@ public class UI_RobGold : MonoBehaviour
 				};
 			}
 		}
-		// At tier 10 or above, once flag 12 is set, a single "all unlocked" notice replaces the
-		// per-island ones. Flag 35 keeps it to one showing.
-		if (PlayerData.VipLevel >= 10 && PlayerData.GetFlagValue(12))
+		// At tier 10 or above, once RobGoldCourse2 is set, a single "all unlocked" notice replaces the
+		// per-island ones. RobGoldIslandAll keeps it to one showing.
+		if (PlayerData.VipLevel >= 10 && PlayerData.GetFlagValue((int)GameFlags.RobGoldCourse2))
 		{
-			if (!PlayerData.GetFlagValue(35))
+			if (!PlayerData.GetFlagValue((int)GameFlags.RobGoldIslandAll))
 			{
 				showUI(isShow: false);
 				base.StartCoroutine(UICommon.LoadUIRes(UI_RentHeroPassChallenge.GetResName(), delegate
@@ -1183,7 +1183,7 @@ public class UI_RobGold : MonoBehaviour
 						showUI(isShow: true);
 					}, null, null);
 				}));
-				SetFlag(35);
+				SetFlag((int)GameFlags.RobGoldIslandAll);
 			}
 		}
 		else if (PlayerData.VipLevel >= 5)
@@ -1410,10 +1410,10 @@ public class UI_RobGold : MonoBehaviour
 					s_Target_.TeamList[5] = temp;
 					UI_RobGoldFormationAttack.s_DefLineUp[0] = s_Target_.targetinfo.lineup[0];
 					s_CamOldPos = transform.Find("RobGold/Main Camera").localPosition;
-					// Before flag 11 is set, the defender's first lineup is overwritten from story
+					// Before RobGoldCourse1 is set, the defender's first lineup is overwritten from story
 					// team 10. Only hero slots with an id above 0 are replaced. Each replaced slot
 					// gets skill levels of 1, empty equipment arrays of 6, and one badge entry.
-					if (!PlayerData.GetFlagValue(11))
+					if (!PlayerData.GetFlagValue((int)GameFlags.RobGoldCourse1))
 					{
 						tbl_StoryFightTeam storyTeam = StageWrapper.FindStoryFightTeam(10);
 						if (storyTeam.Hero1 > 0)

@@ -563,9 +563,9 @@ public class UI_RobGoldFormationAttack : UI_RobGoldFormation
     {
         m_Formation.SendCmdHeroOnBattle(() =>
         {
-            // With flag 11 set, the raid costs coins based on the level of hero index 1; if there
+            // With RobGoldCourse1 set, the raid costs coins based on the level of hero index 1; if there
             // are too few coins, the player is sent to the buy-coins screen.
-            if (PlayerData.GetFlagValue(11) && GameData.GetRobGoldConsume(HeroWrapper.GetHeroByIndex(1).level) > PlayerData.Coin)
+            if (PlayerData.GetFlagValue((int)GameFlags.RobGoldCourse1) && GameData.GetRobGoldConsume(HeroWrapper.GetHeroByIndex(1).level) > PlayerData.Coin)
             {
                 UI_GoldStone.CreateNoCoinGoGoldUI(null, null);
                 return;
@@ -644,9 +644,9 @@ public class UI_RobGoldFormationAttack : UI_RobGoldFormation
                         }
                     }
 
-                    // When flag 11 is off, the server's defenders are replaced by the fixed story
+                    // When RobGoldCourse1 is off, the server's defenders are replaced by the fixed story
                     // team 10 as a single lineup.
-                    if (!PlayerData.GetFlagValue(11))
+                    if (!PlayerData.GetFlagValue((int)GameFlags.RobGoldCourse1))
                     {
                         Debug.LogError("rob attack course");
                         PELVATIA_DefTargetInfo courseLineUp = new PELVATIA_DefTargetInfo();
@@ -1073,7 +1073,7 @@ public class UI_RobGoldFormationAttack : UI_RobGoldFormation
     {
         m_StartAttack.SetActive(true);
 
-        if (PlayerData.GetFlagValue(11))
+        if (PlayerData.GetFlagValue((int)GameFlags.RobGoldCourse1))
         {
             m_StartAttack.transform.Find("shuzhi").GetComponent<UILabel>().text = GameData.GetRobGoldConsume(HeroWrapper.GetHeroByIndex(1).level).ToString();
         }

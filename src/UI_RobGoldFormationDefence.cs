@@ -448,7 +448,7 @@ public partial class UI_RobGoldFormationDefence : UI_RobGoldFormation
 			this.transform.Find ("taitoubiaoti").gameObject.SetActive (false);
             // The one-time popup is tracked through a stored setting. It is seeded to "0" if
             // absent, and set to "1" right after the load starts, so it shows at most once.
-            if (PlayerData.VipLevel >= 10 && PlayerData.GetFlagValue(12))
+            if (PlayerData.VipLevel >= 10 && PlayerData.GetFlagValue((int)GameFlags.RobGoldCourse2))
             {//旗舰以上弹窗提示
                 string str = "UI_RobGold-All_island";
                 if (!GameSetting.m_StoreMap.ContainsKey(str))
