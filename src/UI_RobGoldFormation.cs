@@ -468,7 +468,7 @@ public class UI_RobGoldFormation : MonoBehaviour
         if (HeroWrapper.GetHeroByID(hero.id) != null)
             member.HP = HeroWrapper.GetHeroByID(hero.id).HP;
         member.Equips = EquipWrapper.GetHeroEquipsByID(hero.id).ToArray();
-        member.PropertyBadges = SkillWrapper.GetHeroBadgesArryByID((int)hero.id);
+        member.PropertyBadges = SkillWrapper.GetHeroBadgesArryByID(hero.id);
         member.SkillBadge = hero.Badge[0][0];
         member.SuperClass = hero.SuperClass;
     }

@@ -97,7 +97,7 @@ public class UI_ShareFriendSelect : MonoBehaviour
 		WWW www = new WWW(url);
 		yield return www;
 
-        Texture2D tex2d = new Texture2D((int)width, (int)height, TextureFormat.ATF_RGB_JPG, false);
+        Texture2D tex2d = new Texture2D(width, height, TextureFormat.ATF_RGB_JPG, false);
         www.LoadImageIntoTexture(tex2d);
         uiTex.mainTexture = tex2d;
         

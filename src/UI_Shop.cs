@@ -1135,7 +1135,7 @@ public class UI_Shop : MonoBehaviour
 			{
 				item.transform.Find("condition").gameObject.SetActive(false);
 				item.transform.Find("open/open1/cost1").GetComponent<UILabel>().text = GameData.GetOpenShopGridCost(m_ShopType,m_ShopItems.Count).ToString();
-				GameObject btnOpen = (GameObject)item.transform.Find("open/open1/open_btn").gameObject;
+				GameObject btnOpen = item.transform.Find("open/open1/open_btn").gameObject;
 				UIEventListener.Get(btnOpen).onClick = BtnClick;
 				m_BtnOpenList.Add(btnOpen);
 				UILabel lbl = item.transform.Find("open/open1/open_lbl").GetComponent<UILabel> ();

@@ -178,7 +178,7 @@ public class UI_TaskPanel2 : MonoBehaviour
 
 		if (talk.Direction == 0)
 		{
-			group = (GameObject)Instantiate(m_LeftGroup);
+			group = Instantiate(m_LeftGroup);
 			group.transform.parent = m_uiPanel.transform;
 			group.transform.localScale = Vector3.one;
 
@@ -190,7 +190,7 @@ public class UI_TaskPanel2 : MonoBehaviour
 		}
 		else
 		{
-			group = (GameObject)Instantiate(m_RightGroup);
+			group = Instantiate(m_RightGroup);
 			group.transform.parent = m_uiPanel.transform;
 			group.transform.localScale = Vector3.one;
 

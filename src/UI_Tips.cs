@@ -198,7 +198,7 @@ public class UI_Tips : MonoBehaviour {
 		tips.gameObject.SetActive(true);
 		
 		// Background is the label size plus padding: a 200x54 label gives a 240x74 background.
-		bg.SetDimensions((int)tips.width + 40, (int)tips.height + 20);
+		bg.SetDimensions(tips.width + 40, tips.height + 20);
 	}
 	
 	public void setTips(Vector3 parentPos, TipsTriDir dir, string des, int maxW) {

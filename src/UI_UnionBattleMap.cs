@@ -180,7 +180,7 @@ public class UI_UnionBattleMap : MonoBehaviour
         this.transform.Find("thirdPanel/onekeyget/xiaohao_lbl").GetComponent<UILabel>().text = cfg.FollowupCost.ToString();
         // The bonus window is RapidClearanceTime hours from the stage start in milliseconds; for
         // example, 2 hours gives 7,200,000 ms minus the time elapsed since start_time.
-        SetBonusNum(cfg.RapidClearanceLoot[1], cfg.RapidClearanceTime * 3600 * 1000 + (long)GuildStage.start_time - PlayerData.SystemTime);
+        SetBonusNum(cfg.RapidClearanceLoot[1], cfg.RapidClearanceTime * 3600 * 1000 + GuildStage.start_time - PlayerData.SystemTime);
 
         SetTitleName(cfg.Name);
 

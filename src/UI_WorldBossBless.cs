@@ -75,7 +75,7 @@ public class UI_WorldBossBless : MonoBehaviour
 			// Heroes fill a grid of 6 columns with 114-unit spacing, growing downward. For
 			// example, i = 7 gives row 1, column 1, placed at (+114, -114) from the template.
 			int c = i % 6;
-			int r = (int)(i / 6);
+			int r = i / 6;
 
 			GameObject obj = Instantiate(m_ObjItem) as GameObject;
 			// The name encodes the row and column, so names are unique only within this grid.
