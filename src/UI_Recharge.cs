@@ -178,7 +178,7 @@ public class UI_Recharge : MonoBehaviour
             {
                 obj = m_Item;
             }
-            GameObject iobj = Instantiate(obj) as GameObject;
+            GameObject iobj = Instantiate(obj);
             iobj.transform.parent = obj.transform.parent;
             iobj.transform.localScale = obj.transform.localScale;
             iobj.name = "Recharge" + i;
@@ -332,7 +332,7 @@ public class UI_Recharge : MonoBehaviour
 
         // 文字的两种背景
         GameObject formal = obj.transform.Find("tequanbiaoti/tuquan").gameObject;
-        GameObject copy = Instantiate(formal) as GameObject;
+        GameObject copy = Instantiate(formal);
         copy.transform.parent = formal.transform.parent;
         copy.transform.localScale = formal.transform.localScale;
         copy.transform.localPosition = obj.transform.Find("tequanbiaoti/pos2").localPosition;
@@ -411,7 +411,7 @@ public class UI_Recharge : MonoBehaviour
                 break;
             }
             int iRewardId = info.RewardID[i];
-            GameObject rewardItem = UnityEngine.Object.Instantiate(itemTemplate) as GameObject;
+            GameObject rewardItem = UnityEngine.Object.Instantiate(itemTemplate);
             rewardItem.transform.parent = itemTemplate.transform.parent;
             rewardItem.transform.localScale = itemTemplate.transform.localScale;
             if (info.RewardID.Length > 4)
@@ -558,7 +558,7 @@ public class UI_Recharge : MonoBehaviour
         float height = 0;
         for (int i = 0; i < infolist.Count; ++i)
         {
-            GameObject objcopy = Instantiate(obj1) as GameObject;
+            GameObject objcopy = Instantiate(obj1);
             objcopy.transform.parent = obj1.transform.parent;
             objcopy.transform.localScale = obj1.transform.localScale;
             objcopy.transform.localPosition = obj1.transform.localPosition + new Vector3(0, -height, 0);
@@ -743,7 +743,7 @@ public class UI_Recharge : MonoBehaviour
             {
                 if (m_VipRights[i - 1] == null)
                 {
-                    GameObject iobj = Instantiate(obj1) as GameObject;
+                    GameObject iobj = Instantiate(obj1);
                     iobj.transform.parent = obj1.transform.parent;
 					iobj.transform.localScale = obj1.transform.localScale;
                     iobj.name = i.ToString();

@@ -122,7 +122,7 @@ public class UI_RecommendUpanishads : MonoBehaviour
             {
                 continue;
             }
-            GameObject go = GameObject.Instantiate(m_GoItem) as GameObject;
+            GameObject go = GameObject.Instantiate(m_GoItem);
             go.name = m_BadgeUpanishadsInfos[i].UpanishadsID.ToString();
             go.transform.parent = m_GoItem.transform.parent;
             go.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -205,7 +205,7 @@ public class UI_RecommendUpanishads : MonoBehaviour
             {
                 continue;
             }
-            GameObject badge = GameObject.Instantiate(Template_icon) as GameObject;
+            GameObject badge = GameObject.Instantiate(Template_icon);
             badge.name = i.ToString();
             badge.transform.parent = Template_icon.transform.parent;
             badge.transform.localScale = new Vector3(1f, 1f, 1f);

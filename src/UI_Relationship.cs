@@ -180,7 +180,7 @@ public class UI_Relationship : MonoBehaviour
         float DeltaX = _iconobj.transform.Find("star/star_pos").localPosition.x - _iconobj.transform.Find("star/star_pic").localPosition.x;
 		for (int i = 0; i < star; ++i)
 		{
-			GameObject obj = GameObject.Instantiate(_iconobj.transform.Find("star/star_pic").gameObject) as GameObject;
+			GameObject obj = GameObject.Instantiate(_iconobj.transform.Find("star/star_pic").gameObject);
 			obj.transform.parent = _iconobj.transform.Find("star");
 			obj.transform.localScale = new Vector3(1,1,1);
 		    obj.transform.localPosition = new Vector3(DeltaX, 0, 0) * i + _iconobj.transform.Find("star/star_pic").localPosition;
@@ -228,7 +228,7 @@ public class UI_Relationship : MonoBehaviour
 	//////////////////////////////////////////////////////////////////////////
     void createItemObj(int heroid,tbl_FightTeamInfo info, Vector3 pos, Transform parent, bool anim = false, int animIndex = -1)
 	{
-		GameObject obj			= GameObject.Instantiate(m_ItemObj) as GameObject;
+		GameObject obj			= GameObject.Instantiate(m_ItemObj);
 		obj.transform.parent     = parent;
 		obj.transform.localScale = new Vector3(1,1,1);
 		obj.transform.localPosition = pos;
@@ -283,7 +283,7 @@ public class UI_Relationship : MonoBehaviour
 				tbl_HeroInfo heroinfo = HeroWrapper.FindHeroInfo(relationArr[i]);
 				if (hero != null)
 				{
-					GameObject tempobj		= GameObject.Instantiate(childobj.gameObject) as GameObject;
+					GameObject tempobj		= GameObject.Instantiate(childobj.gameObject);
 					tempobj.transform.parent     = childobj.transform.parent;
 					tempobj.transform.localScale = new Vector3(1,1,1);
 					tempobj.transform.localPosition = new Vector3(delX,0,0) * i + childobj.transform.localPosition;
@@ -295,7 +295,7 @@ public class UI_Relationship : MonoBehaviour
 				}
 				else
 				{
-					GameObject tempobj		= GameObject.Instantiate(childobj.gameObject) as GameObject;
+					GameObject tempobj		= GameObject.Instantiate(childobj.gameObject);
 					tempobj.transform.parent     = childobj.transform.parent;
 					tempobj.transform.localScale = new Vector3(1,1,1);
 					tempobj.transform.localPosition = new Vector3(delX,0,0) * i + childobj.transform.localPosition;
@@ -326,7 +326,7 @@ public class UI_Relationship : MonoBehaviour
 			}
 			tbl_EquipInfo equipInfo = EquipWrapper.FindEquipInfo(equipID);
 			
-			GameObject tempobj		= GameObject.Instantiate(childobj.gameObject) as GameObject;
+			GameObject tempobj		= GameObject.Instantiate(childobj.gameObject);
 			tempobj.transform.parent     = childobj.transform.parent;
 			tempobj.transform.localScale = new Vector3(1,1,1);
 			tempobj.transform.localPosition = childobj.transform.localPosition;
@@ -337,7 +337,7 @@ public class UI_Relationship : MonoBehaviour
 			
 			// The second icon shows the same equipment at the star the bonus requires, two slots
 			// to the right. The first icon shows the current star.
-			tempobj = GameObject.Instantiate(childobj.gameObject) as GameObject;
+			tempobj = GameObject.Instantiate(childobj.gameObject);
 			tempobj.transform.parent     = childobj.transform.parent;
 			tempobj.transform.localScale = new Vector3(1,1,1);
 			tempobj.transform.localPosition = new Vector3(obj.transform.Find("touxiang_zu/tx_pos").localPosition.x - childobj.transform.localPosition.x,0,0) * 2
@@ -349,7 +349,7 @@ public class UI_Relationship : MonoBehaviour
 	//////////////////////////////////////////////////////////////////////////
 	void createTagObj(Vector3 pos, Transform parent)
 	{
-		GameObject tagobj		 = GameObject.Instantiate(m_TagObj) as GameObject;
+		GameObject tagobj		 = GameObject.Instantiate(m_TagObj);
 		tagobj.transform.parent     = parent;
 		tagobj.transform.localScale = new Vector3(1,1,1);
 		tagobj.transform.localPosition = pos;

@@ -105,7 +105,7 @@ public class UI_RentHeroCheck : MonoBehaviour
         // must stay equal.
         for (int i = 1; i < 5; i++)
         {
-            GameObject go = Instantiate(m_GoSkill) as GameObject;
+            GameObject go = Instantiate(m_GoSkill);
             go.transform.parent = m_GoSkill.transform.parent;
             go.transform.localScale = m_GoSkill.transform.localScale;
             // Each clone is spaced by the gap between the template row and the "jinene2" marker.
@@ -304,7 +304,7 @@ public class UI_RentHeroCheck : MonoBehaviour
         // texts and badges are refreshed after that.
         if (!m_RichRentGroup)
         {
-            m_RichRentGroup = Instantiate(m_GoRentGroup) as GameObject;
+            m_RichRentGroup = Instantiate(m_GoRentGroup);
             m_RichRentGroup.transform.parent = m_GoRentGroup.transform.parent;
             m_RichRentGroup.transform.localScale = new Vector3(1, 1, 1);
             m_RichRentGroup.transform.localPosition = m_TranRentGroupPos.localPosition;

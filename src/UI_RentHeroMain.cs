@@ -417,7 +417,7 @@ public class UI_RentHeroMain : MonoBehaviour
         for (int i = 0; i < starNum; i++)
         {
             GameObject _StarObj = null;
-            _StarObj = Instantiate(_CurStarObj) as GameObject;
+            _StarObj = Instantiate(_CurStarObj);
             _StarObj.transform.parent = _CurStarObj.transform.parent;
             _StarObj.name = "starobj";
             _StarObj.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -507,7 +507,7 @@ public class UI_RentHeroMain : MonoBehaviour
 
     private void CreatItem(NTM_RentHeroInfo heroinfo, int index)
     {
-        GameObject tmp = Instantiate(m_GoitemClone) as GameObject;
+        GameObject tmp = Instantiate(m_GoitemClone);
         // Clones are named "1" so that Init can find and destroy every generated row before
         // rebuilding. The template row keeps its own name, so it survives and is reused for list
         // entry 0.
