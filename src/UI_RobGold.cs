@@ -313,7 +313,7 @@ public class UI_RobGold : MonoBehaviour
 		// renames it to the name this lookup uses.
 		if (GameObject.Find("UI Curtain") == null)
 		{
-			m_Curtain = UnityEngine.Object.Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain")) as GameObject;
+			m_Curtain = UnityEngine.Object.Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain"));
 		}
 		else
 		{
@@ -753,7 +753,7 @@ public class UI_RobGold : MonoBehaviour
 			}
 			else
 			{
-				GameObject island = UnityEngine.Object.Instantiate(m_MyIslandObj) as GameObject;
+				GameObject island = UnityEngine.Object.Instantiate(m_MyIslandObj);
 				island.name = i.ToString();
 				island.transform.parent = base.transform;
 				island.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -833,7 +833,7 @@ public class UI_RobGold : MonoBehaviour
 				if (bottleInfo != null)
 				{
 					Vector3 pos = m_DriftBottleObj.transform.Find("pos").localPosition;
-					GameObject bottleObj = UnityEngine.Object.Instantiate(m_DriftBottleObj.transform.Find("item").gameObject) as GameObject;
+					GameObject bottleObj = UnityEngine.Object.Instantiate(m_DriftBottleObj.transform.Find("item").gameObject);
 					bottleObj.name = item.Value.index.ToString();
 					bottleObj.transform.parent = m_DriftBottleObj.transform;
 					bottleObj.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -915,7 +915,7 @@ public class UI_RobGold : MonoBehaviour
 			{
 				continue;
 			}
-			GameObject island = UnityEngine.Object.Instantiate(m_MyIslandObj) as GameObject;
+			GameObject island = UnityEngine.Object.Instantiate(m_MyIslandObj);
 			island.name = j.ToString();
 			island.transform.parent = base.transform;
 			island.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -1095,7 +1095,7 @@ public class UI_RobGold : MonoBehaviour
 		});
 		if (GameObject.Find("UI Curtain") == null)
 		{
-			m_Curtain = UnityEngine.Object.Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain")) as GameObject;
+			m_Curtain = UnityEngine.Object.Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain"));
 		}
 		else
 		{
@@ -1861,7 +1861,7 @@ public class UI_RobGold : MonoBehaviour
 
 	private IEnumerator FireWorkEffect(int pos, int index)
 	{
-		GameObject Effect = UnityEngine.Object.Instantiate(m_FireworksEffect[index]) as GameObject;
+		GameObject Effect = UnityEngine.Object.Instantiate(m_FireworksEffect[index]);
 		Effect.transform.parent = m_RobGoldMap.transform.Find("daoyu/Island_" + pos);
 		Effect.transform.localPosition = Vector3.zero;
 		Effect.transform.Find("Islands_yanhua_fly_" + (index + 1)).gameObject.SetActive(value: true);

@@ -120,7 +120,7 @@ public class UI_RobGoldCannonInfo : MonoBehaviour
                 Transform tf = transform.Find("jinduxinxi/jindu20/jinduzhi_zu" + i);
                 if (tf == null)
                 {
-                    rarezu = Instantiate(transform.Find("jinduxinxi/jindu20/jinduzhi_zu").gameObject) as GameObject;
+                    rarezu = Instantiate(transform.Find("jinduxinxi/jindu20/jinduzhi_zu").gameObject);
                     rarezu.name = "jinduzhi_zu" + i;
                     rarezu.transform.parent = transform.Find("jinduxinxi/jindu20");
                     rarezu.transform.localScale = new Vector3(1, 1, 1);
@@ -194,12 +194,12 @@ public class UI_RobGoldCannonInfo : MonoBehaviour
 		
 		transform.Find("xiaohao/item").gameObject.SetActive(false);
 		
-		GameObject leftGo = Instantiate(transform.Find("xiaohao/item").gameObject) as GameObject;
+		GameObject leftGo = Instantiate(transform.Find("xiaohao/item").gameObject);
 		leftGo.SetActive(true);
 		leftGo.transform.parent = transform.Find("xiaohao");
 		leftGo.transform.localScale = new Vector3(1,1,1);
 		leftGo.transform.localPosition = transform.Find("xiaohao/item").localPosition;
-		GameObject rightGo = Instantiate(transform.Find("xiaohao/item").gameObject) as GameObject;
+		GameObject rightGo = Instantiate(transform.Find("xiaohao/item").gameObject);
 		rightGo.SetActive(true);
 		rightGo.transform.parent = leftGo.transform.parent;
 		rightGo.transform.localScale = leftGo.transform.localScale;
@@ -400,12 +400,12 @@ public class UI_RobGoldCannonInfo : MonoBehaviour
             GameObject go = null;
             if (i < cannon.Star)
             {
-                go = Instantiate(starglod) as GameObject;
+                go = Instantiate(starglod);
                 go.name = "star_bright" + i;
             }
             else
             {
-                go = Instantiate(starglod2) as GameObject;
+                go = Instantiate(starglod2);
                 go.name = "star_dark" + i;
             }
             go.transform.parent = starglod.transform.parent;
@@ -421,7 +421,7 @@ public class UI_RobGoldCannonInfo : MonoBehaviour
 			GameObject go = null;
 			if (i < cannon.Star)
 			{
-				go = Instantiate(starred) as GameObject;
+				go = Instantiate(starred);
 				go.name = "red_star_pic" + i;
 			}
 			else
@@ -451,7 +451,7 @@ public class UI_RobGoldCannonInfo : MonoBehaviour
 		CreateRareUpEffect();
         for (int i = 0; i < curCost.CostInfo[1] && i < 5; ++i)
 		{
-            GameObject icon = Instantiate(m_ItemList[0]) as GameObject;
+            GameObject icon = Instantiate(m_ItemList[0]);
             icon.transform.Find("xiaohao_shuzi1").gameObject.SetActive(false);
             // Its own panel with a high depth draws the flying copy above the rest of the screen.
             icon.AddComponent<UIPanel>().depth += 999;
@@ -484,7 +484,7 @@ public class UI_RobGoldCannonInfo : MonoBehaviour
 		
         for (int i = 0; i < curCost.CostInfo[3] && i < 5; ++i)
         {
-            GameObject icon = Instantiate(m_ItemList[1]) as GameObject;
+            GameObject icon = Instantiate(m_ItemList[1]);
             icon.transform.Find("xiaohao_shuzi1").gameObject.SetActive(false);
             icon.AddComponent<UIPanel>().depth += 999;
             icon.transform.parent = m_ItemList[1].transform.parent;

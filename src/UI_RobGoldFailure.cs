@@ -68,7 +68,7 @@ public class UI_RobGoldFailure : MonoBehaviour
         oneLine.transform.Find("shuzhi").GetComponent<UILabel>().overflowMethod = UILabel.Overflow.ShrinkContent;
         // The clones are made after every icon is hidden and the value label is set to shrink, so
         // each row starts blank. Each row then turns on only its own icon below.
-        GameObject obj2 = Instantiate(oneLine) as GameObject;
+        GameObject obj2 = Instantiate(oneLine);
         obj2.name = "getObj2";
         obj2.transform.parent = oneLine.transform.parent;
         obj2.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
@@ -76,13 +76,13 @@ public class UI_RobGoldFailure : MonoBehaviour
         // sit 1, 2 and 3 pitches below the first.
         obj2.transform.localPosition = oneLine.transform.localPosition 
             + new Vector3(0, transform.Find("Panel/weizhi2").localPosition.y - oneLine.transform.localPosition.y, 0) * 1f;
-        GameObject obj3 = Instantiate(oneLine) as GameObject;
+        GameObject obj3 = Instantiate(oneLine);
         obj3.name = "getObj3";
         obj3.transform.parent = oneLine.transform.parent;
         obj3.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
         obj3.transform.localPosition = oneLine.transform.localPosition
             + new Vector3(0, transform.Find("Panel/weizhi2").localPosition.y - oneLine.transform.localPosition.y, 0) * 2f;
-        GameObject obj4 = Instantiate(oneLine) as GameObject;
+        GameObject obj4 = Instantiate(oneLine);
         obj4.name = "getObj4";
         obj4.transform.parent = oneLine.transform.parent;
         obj4.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
@@ -148,7 +148,7 @@ public class UI_RobGoldFailure : MonoBehaviour
         {
             // Block0 is cloned before its own labels are filled, so every copy starts from the
             // untouched template text.
-            m_Block1 = Instantiate(m_Block0) as GameObject;
+            m_Block1 = Instantiate(m_Block0);
             m_Block1.name = "block1";
             m_Block1.transform.parent = transform.Find("Panel/weizhi").parent;
             m_Block1.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
@@ -159,7 +159,7 @@ public class UI_RobGoldFailure : MonoBehaviour
             int forthJade = 0;
             if (curRound > 2)
             {
-                m_Block2 = Instantiate(m_Block0) as GameObject;
+                m_Block2 = Instantiate(m_Block0);
                 m_Block2.name = "block2";
                 m_Block2.transform.parent = transform.Find("Panel/weizhi").parent;
                 m_Block2.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);

@@ -90,7 +90,7 @@ public class UI_RobGoldFormation : MonoBehaviour
 
             // Cloning happens before "All" gets its selected look below, so every clone starts in
             // the unselected state (biaoqian2 shown, biaoqian1 hidden).
-            GameObject job = GameObject.Instantiate(m_JobBtnList[0]) as GameObject;
+            GameObject job = GameObject.Instantiate(m_JobBtnList[0]);
             job.transform.parent = m_JobBtnList[0].transform.parent;
             job.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
             // Clones step away from the "All" tab by one spacing per index: the tab at list index
@@ -543,7 +543,7 @@ public class UI_RobGoldFormation : MonoBehaviour
             // reuses the existing button instead of creating a duplicate.
             if (!m_HeroDict.ContainsKey(HeroWrapper.Heros[i].id))
             {
-                herobtn = GameObject.Instantiate(init) as GameObject;
+                herobtn = GameObject.Instantiate(init);
                 herobtn.name = HeroWrapper.Heros[i].id.ToString();
                 m_HeroBtnList.Add(herobtn);
                 m_HeroDict[HeroWrapper.Heros[i].id] = m_HeroBtnList.Count - 1;
@@ -600,7 +600,7 @@ public class UI_RobGoldFormation : MonoBehaviour
                     {
                         // On a reused button the clone left in this slot by an earlier call is
                         // removed before the new one is placed.
-                        o = GameObject.Instantiate(init2) as GameObject;
+                        o = GameObject.Instantiate(init2);
 
                     }
                 }
@@ -609,7 +609,7 @@ public class UI_RobGoldFormation : MonoBehaviour
                     if (j == 0) o = init3;
                     else
                     {
-                        o = GameObject.Instantiate(init3) as GameObject;
+                        o = GameObject.Instantiate(init3);
 
                     }
                 }

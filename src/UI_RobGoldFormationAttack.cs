@@ -151,7 +151,7 @@ public class UI_RobGoldFormationAttack : UI_RobGoldFormation
         {
             // Two copies of the formation-switch widget are made, so there are three buttons in
             // all (index 0..2), matching the three defender formation slots.
-            GameObject tempBtn = Instantiate(transform.Find("dazhengying_xiao/zhen").gameObject) as GameObject;
+            GameObject tempBtn = Instantiate(transform.Find("dazhengying_xiao/zhen").gameObject);
             tempBtn.transform.parent = transform.Find("dazhengying_xiao");
             tempBtn.transform.localScale = new Vector3(1, 1, 1);
             if (i == 1)
@@ -1296,7 +1296,7 @@ public class UI_RobGoldFormationAttack : UI_RobGoldFormation
         // The extra "point" marker is made only once, on the first refresh.
         if (heroObj2.parent.Find("point") == null)
         {
-            GameObject picPoint = Instantiate(heroObj2.gameObject) as GameObject;
+            GameObject picPoint = Instantiate(heroObj2.gameObject);
             picPoint.name = "point";
             picPoint.transform.parent = heroObj2.parent;
             picPoint.transform.localScale = new Vector3(1, 1, 1);

@@ -11,11 +11,11 @@ public partial class UI_RobGoldFormationDefence : UI_RobGoldFormation
     /// </summary>
     void Awake()
     {
-        m_CannonClassPanel = Instantiate(transform.Find("zhiyebutton").gameObject) as GameObject;
+        m_CannonClassPanel = Instantiate(transform.Find("zhiyebutton").gameObject);
         base.Awake();
 
         m_Panel = transform.Find("gong").gameObject;
-        m_CannonPanel = Instantiate(m_Panel) as GameObject;
+        m_CannonPanel = Instantiate(m_Panel);
         m_CannonInfoPanel = transform.Find("fang").gameObject;
         transform.Find("zhiyebutton").parent = m_Panel.transform;
         for (int i = 0; i < m_JobBtnList.Count; i++)
@@ -48,7 +48,7 @@ public partial class UI_RobGoldFormationDefence : UI_RobGoldFormation
         m_FormationBtnList.Add(team);
         foreach (string pos in new string[] { "zhen_pos", "zhen_pos1" })
         {
-            GameObject copy = Instantiate(team) as GameObject;
+            GameObject copy = Instantiate(team);
             copy.transform.parent = team.transform.parent;
             copy.transform.localScale = new Vector3(1f, 1f, 1f);
             copy.transform.localPosition = team.transform.parent.Find(pos).localPosition;

@@ -743,7 +743,7 @@ public partial class UI_RobGoldFormationDefence : UI_RobGoldFormation
 		{
 			// Each copy is made from the second job button, so it takes that button's look and
 			// child layout.
-			GameObject obj = Instantiate (m_JobBtnList [1]) as GameObject;
+			GameObject obj = Instantiate (m_JobBtnList [1]);
 			obj.name = i.ToString();
 			obj.transform.parent = m_CannonClassPanel.transform;
 			obj.transform.localScale = new Vector3 (1f, 1f, 1f);
@@ -783,7 +783,7 @@ public partial class UI_RobGoldFormationDefence : UI_RobGoldFormation
             GameObject obj = null;
             tbl_CannonInfo cannonInfo = GameData.FindCannonInfo(PlayerData.Cannons[i].id);
             tbl_HeroInfo heroInfo = GameData.FindCharacterInfo(cannonInfo.ID);
-            obj = Instantiate(infoObj) as GameObject;
+            obj = Instantiate(infoObj);
             obj.name = cannonInfo.ID.ToString() + "_" + j;
             m_CannonObjList.Add(obj);
             obj.transform.parent = this.transform;
@@ -811,14 +811,14 @@ public partial class UI_RobGoldFormationDefence : UI_RobGoldFormation
                     if (k == 0)
                         star = star1;
                     else
-                        star = Instantiate(star1) as GameObject;
+                        star = Instantiate(star1);
                 }
                 else
                 {
                     if (k == 0)
                         star = star2;
                     else
-                        star = Instantiate(star2) as GameObject;
+                        star = Instantiate(star2);
                 }
                 star.transform.parent = star1.transform.parent;
                 star.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -836,7 +836,7 @@ public partial class UI_RobGoldFormationDefence : UI_RobGoldFormation
                     if (k == 5)
                         star = star3;
                     else
-                        star = Instantiate(star3) as GameObject;
+                        star = Instantiate(star3);
                 }
                 else
                 {
@@ -999,7 +999,7 @@ public partial class UI_RobGoldFormationDefence : UI_RobGoldFormation
         // reach past the last row.
         if (start1.parent.Find("point") == null)
         {
-            GameObject obj = Instantiate(start1.gameObject) as GameObject;
+            GameObject obj = Instantiate(start1.gameObject);
             obj.name = "point";
             obj.transform.parent = start1.parent;
             obj.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -1045,7 +1045,7 @@ public partial class UI_RobGoldFormationDefence : UI_RobGoldFormation
         }
         if (cStart1.parent.Find("point") == null)
         {
-            GameObject obj = Instantiate(cStart1.gameObject) as GameObject;
+            GameObject obj = Instantiate(cStart1.gameObject);
             obj.name = "point";
             obj.transform.parent = cStart1.parent;
             obj.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -1078,7 +1078,7 @@ public partial class UI_RobGoldFormationDefence : UI_RobGoldFormation
         }
         if (ciStart1.parent.Find("point") == null)
         {
-            GameObject obj = Instantiate(ciStart1.gameObject) as GameObject;
+            GameObject obj = Instantiate(ciStart1.gameObject);
             obj.name = "point";
             obj.transform.parent = ciStart1.parent;
             obj.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -1744,7 +1744,7 @@ public partial class UI_RobGoldFormationDefence : UI_RobGoldFormation
             {
                 break;
             }
-            GameObject star = Instantiate(k >= 5 ? star3 : (k < starNum ? star1 : star2)) as GameObject;
+            GameObject star = Instantiate(k >= 5 ? star3 : (k < starNum ? star1 : star2));
             star.transform.parent = star1.transform.parent;
             star.transform.localScale = new Vector3(1f, 1f, 1f);
             star.transform.localPosition = star1.transform.localPosition + (k % 5) * Length;
@@ -1774,7 +1774,7 @@ public partial class UI_RobGoldFormationDefence : UI_RobGoldFormation
                     continue;
                 }
             }
-            GameObject obj = Instantiate(infoObj) as GameObject;
+            GameObject obj = Instantiate(infoObj);
             obj.name = cannonUIInfo.SiegeWeaponID.ToString();
             m_CannonObjInfoList.Add(obj);
             obj.transform.parent = this.transform;

@@ -69,7 +69,7 @@ public class UI_RobHonor : MonoBehaviour
 		// i and j always advance together, so row j is the row for title i.
 		for(int i = 0, j = 0; i < titleList.Count; i++, j++)
 		{
-			GameObject Item = Instantiate(ItemClone) as GameObject;
+			GameObject Item = Instantiate(ItemClone);
 			Item.transform.parent = ItemClone.transform.parent;
 			Item.transform.localScale = new Vector3(1, 1, 1);
 			Item.transform.localPosition = BeginPos + (j) * new Vector3(0, SpaceSize.y, 0);
