@@ -166,7 +166,7 @@ public class UI_SevenDay : MonoBehaviour
 	private GameObject CopyObj(GameObject _obj, string name) 
 	{
 		GameObject _newObj;		
-		_newObj					= UnityEngine.Object.Instantiate(_obj) as GameObject;
+		_newObj					= UnityEngine.Object.Instantiate(_obj);
 		// Copies share the template's parent so they sit in the same panel. Scale is reset because
 		// Instantiate followed by reparenting can change it.
 		_newObj.transform.parent = _obj.transform.parent;

@@ -57,7 +57,7 @@ public class UI_ShareArena : MonoBehaviour
 			int foodRare = battleMember.FoodRare;
 			int star = battleMember.Star;
 			
-			GameObject heroObj = Instantiate(m_ObjHeroIcon) as GameObject;
+			GameObject heroObj = Instantiate(m_ObjHeroIcon);
 			heroObj.name = i.ToString();
 			heroObj.SetActive(true);
 			heroObj.transform.parent = m_ObjHeroIcon.transform.parent;
@@ -77,7 +77,7 @@ public class UI_ShareArena : MonoBehaviour
 			starObj.SetActive(false);
 			for(int j = 0; j < star; j++)
 			{
-				GameObject star1Obj = Instantiate(starObj) as GameObject;
+				GameObject star1Obj = Instantiate(starObj);
 				star1Obj.SetActive(true);
 				star1Obj.transform.parent = starObj.transform.parent;
 				star1Obj.transform.localScale = Vector3.one;

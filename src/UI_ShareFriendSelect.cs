@@ -56,7 +56,7 @@ public class UI_ShareFriendSelect : MonoBehaviour
 		// Builds five rows, 121 units apart, going downward.
 		for(int i = 0; i < 5; i++)
 		{
-			GameObject obj = Instantiate (m_ObjItem) as GameObject;
+			GameObject obj = Instantiate (m_ObjItem);
 			obj.name = i.ToString();
 			obj.SetActive (true);
 			obj.transform.parent = m_ObjItem.transform.parent;

@@ -1076,7 +1076,7 @@ public class UI_Shop : MonoBehaviour
 	
 	void CreateItem(int index)
 	{
-		GameObject item = Instantiate(m_ItemObj) as GameObject;
+		GameObject item = Instantiate(m_ItemObj);
 		//群组
 		GameObject group = new GameObject();
 		group.transform.parent = m_ItemObj.transform.parent;

@@ -462,7 +462,7 @@ public class UI_SkipComboSkill : MonoBehaviour
         for (int m = 0; m < m_SkillComboInfoList.Count; m++)
         {
             SkillComboInfo scInfo = m_SkillComboInfoList[m];
-            GameObject copyObj = Instantiate(m_ItemObj) as GameObject;
+            GameObject copyObj = Instantiate(m_ItemObj);
             copyObj.transform.parent = m_ItemObj.transform.parent;
             // Scale is reset to 1 after reparenting. Without this the entry would keep whatever
             // scale the reparent produced.
@@ -593,7 +593,7 @@ public class UI_SkipComboSkill : MonoBehaviour
             }
             for (int k = 0; k < scInfo.m_TriggerHeroIds.Count; k++)
             {
-                GameObject itemGmCopyObj = Instantiate(itemCopyObj) as GameObject;
+                GameObject itemGmCopyObj = Instantiate(itemCopyObj);
                 itemGmCopyObj.transform.parent = itemCopyObj.transform.parent;
                 itemGmCopyObj.transform.localScale = new Vector3(1f, 1f, 1f);
 

@@ -46,7 +46,7 @@ public class UI_SkipEntrust : MonoBehaviour
 		// stacking copies.
 		if(GameObject.Find("UI Curtain") == null)
 		{
-			curtain = GameObject.Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain")) as GameObject;
+			curtain = GameObject.Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain"));
 			curtain.name = "UI Curtain";
 		} else {
 			curtain = GameObject.Find("UI Curtain").gameObject;

@@ -117,7 +117,7 @@ public class UI_SoulShop : MonoBehaviour
 		if(UIManager.UIExist<UI_HeroCircle>())
 		{
 			GameObject child = UIManager.GetHeroCircle().gameObject;
-			m_HeroCircle = GameObject.Instantiate(child) as GameObject;
+			m_HeroCircle = GameObject.Instantiate(child);
 			m_HeroCircle.GetComponent<UI_HeroCircle>().m_IsClone = true;
 			m_HeroCircle.transform.parent = transform.Find("info1/xiaoyuan");
 			m_HeroCircle.transform.localPosition = new Vector3(0,0,0);
@@ -205,7 +205,7 @@ public class UI_SoulShop : MonoBehaviour
 
 	GameObject createObj(GameObject obj, Vector3 pos)
 	{
-		GameObject newObj = GameObject.Instantiate(obj) as GameObject;
+		GameObject newObj = GameObject.Instantiate(obj);
 		newObj.transform.parent = obj.transform.parent;
 		newObj.transform.localScale = new Vector3(1,1,1);
 		newObj.transform.localPosition = pos;
@@ -213,7 +213,7 @@ public class UI_SoulShop : MonoBehaviour
 	}
 	float GetObjPosY(int index)
 	{
-		GameObject lab = GameObject.Instantiate(m_ItemObj) as GameObject;
+		GameObject lab = GameObject.Instantiate(m_ItemObj);
 		lab.transform.parent = m_ItemObj.transform.parent;
 		lab.transform.localScale = new Vector3(1,1,1);
 		lab.transform.localPosition = m_ItemObj.transform.localPosition + index * new Vector3(0, m_OffsetY, 0);
@@ -357,7 +357,7 @@ public class UI_SoulShop : MonoBehaviour
 	// 克隆道具对象
 	void CloneItemObj(int index)
 	{
-		GameObject obj = GameObject.Instantiate(m_ItemObj) as GameObject;
+		GameObject obj = GameObject.Instantiate(m_ItemObj);
 		obj.transform.parent = m_ItemObj.transform.parent;
 		obj.transform.localScale = Vector3.one;
 		obj.transform.localPosition = m_ItemObj.transform.localPosition + ((index % 5) * new Vector3(m_OffsetX, 0, 0)) + ((index / 5) * new Vector3(0, m_OffsetY, 0));

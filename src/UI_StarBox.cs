@@ -66,7 +66,7 @@ public class UI_StarBox : MonoBehaviour
     void CreateItem(int ID, tbl_StageInfo twoersinfo, int index, bool isCloseUpbtn)
     {
         Dictionary<int, int> items = new Dictionary<int, int>();
-        GameObject item = Instantiate(m_GoItem) as GameObject;
+        GameObject item = Instantiate(m_GoItem);
         item.name = ID.ToString();
         item.transform.parent = transform.Find("items/ScrollView");
         item.SetActive(true);
@@ -152,7 +152,7 @@ public class UI_StarBox : MonoBehaviour
         int index2 = 0;
         foreach (int iKey in items.Keys)
         {
-            GameObject goo = Instantiate(goiItem) as GameObject;
+            GameObject goo = Instantiate(goiItem);
             goo.SetActive(true);
             goo.transform.parent = item_pos;
             // Icons are laid out left to right 100 units apart, first at -93.

@@ -107,7 +107,7 @@ public class UI_StarPanel : MonoBehaviour
     /// </summary>
     private void setBuffMove()
     {
-        GameObject buff = Instantiate(m_uiAddBuff) as GameObject;
+        GameObject buff = Instantiate(m_uiAddBuff);
         buff.transform.parent = m_uiAddBuff.transform.parent;
         buff.transform.localPosition = m_uiAddBuff.transform.localPosition;
         buff.transform.localScale = m_uiAddBuff.transform.localScale;

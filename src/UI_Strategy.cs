@@ -116,7 +116,7 @@ public class UI_Strategy : MonoBehaviour {
 	{
 		// The clone shares the template's parent and is set active, so a template that stays
 		// hidden is never shown itself.
-		GameObject tempObj = GameObject.Instantiate(obj) as GameObject;
+		GameObject tempObj = GameObject.Instantiate(obj);
 		tempObj.transform.parent = obj.transform.parent;
 		tempObj.transform.localScale = new Vector3(1f, 1f, 1f);
 		tempObj.SetActive(true);

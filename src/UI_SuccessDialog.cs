@@ -96,7 +96,7 @@ public class UI_SuccessDialog : MonoBehaviour
 		GameObject uiItem = transform.Find("zhuangbei/zhuangbei").gameObject;
 		// The after-upgrade slot is a clone of the before slot, so both share the same layout,
 		// including the star group used by setStar.
-		GameObject uiToItem = Instantiate(uiItem) as GameObject;
+		GameObject uiToItem = Instantiate(uiItem);
 		//set parent
 		uiToItem.transform.parent = uiItem.transform.parent;
 		uiToItem.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -123,7 +123,7 @@ public class UI_SuccessDialog : MonoBehaviour
 
 		transform.Find("yingxiongtouxiang/touxiangweizi").gameObject.SetActive(false);
 		GameObject uiHeroItem = transform.Find("yingxiongtouxiang/touxiang").gameObject;
-		GameObject uiToHeroItem = Instantiate(uiHeroItem) as GameObject;
+		GameObject uiToHeroItem = Instantiate(uiHeroItem);
 		//set parent
 		uiToHeroItem.transform.parent = uiHeroItem.transform.parent;
 		uiToHeroItem.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -238,9 +238,9 @@ public class UI_SuccessDialog : MonoBehaviour
 				GameObject ui = null;
 				if (i < starnum)
 				{
-					ui = Instantiate(uiStar) as GameObject;
+					ui = Instantiate(uiStar);
 				} else {
-					ui = Instantiate(uiBgStar) as GameObject;
+					ui = Instantiate(uiBgStar);
 				}
 				// Clones are parented beside the templates and never removed here, so calling this
 				// twice on the same group stacks a second row.
@@ -259,9 +259,9 @@ public class UI_SuccessDialog : MonoBehaviour
 				GameObject ui = null;
 				if (i < redstarnum)
 				{
-					ui = Instantiate(uiRedStar) as GameObject;
+					ui = Instantiate(uiRedStar);
 				} else {
-					ui = Instantiate(uiStar) as GameObject;
+					ui = Instantiate(uiStar);
 				}
 				ui.transform.parent = uiStar.transform.parent;
 				ui.transform.localScale = new Vector3(1f, 1f, 1f);

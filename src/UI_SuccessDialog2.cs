@@ -65,7 +65,7 @@ public class UI_SuccessDialog2 : MonoBehaviour
 		Vector3 vector = base.transform.Find("yingxiongtouxiang/touxiangweizi").localPosition;
 		// The second portrait is a runtime copy of the first, placed at the "touxiangweizi"
 		// marker, so both share one prefab layout.
-		this.m_ObjHero2 = (UnityEngine.Object.Instantiate(this.m_ObjHero1) as GameObject);
+		this.m_ObjHero2 = UnityEngine.Object.Instantiate(this.m_ObjHero1);
 		this.m_ObjHero2.transform.parent = this.m_ObjHero1.transform.parent;
 		this.m_ObjHero2.transform.localScale = new Vector3(1f, 1f, 1f);
 		this.m_ObjHero2.transform.localPosition = vector;
@@ -183,7 +183,7 @@ public class UI_SuccessDialog2 : MonoBehaviour
 			GameObject gameObject = null;
 			if (i < starNum)
 			{
-				gameObject = (UnityEngine.Object.Instantiate(StarObj) as GameObject);
+				gameObject = UnityEngine.Object.Instantiate(StarObj);
 				gameObject.transform.parent = StarObj.transform.parent;
 				gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
 				gameObject.transform.localPosition = StarObj.transform.localPosition + (float)i * StarOffset;

@@ -45,7 +45,7 @@ public class UI_SuccessDialog3 : MonoBehaviour
 			GameObject gameObject = null;
 			if (i < starNum)
 			{
-				gameObject = (UnityEngine.Object.Instantiate(StarObj) as GameObject);
+				gameObject = UnityEngine.Object.Instantiate(StarObj);
 				gameObject.transform.parent = StarObj.transform.parent;
 				gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
 				gameObject.transform.localPosition = StarObj.transform.localPosition + (float)i * StarOffset;
@@ -85,7 +85,7 @@ public class UI_SuccessDialog3 : MonoBehaviour
 		this.m_SprFrame1 = base.transform.Find("yingxiongtouxiang/touxiang/touxiangkuang").GetComponent<UISprite>();
 		// Clones the first portrait for the after side and places it at the "touxiangweizi"
 		// marker.
-		GameObject gameObject2 = UnityEngine.Object.Instantiate(this.m_SprIcon1.transform.parent.gameObject) as GameObject;
+		GameObject gameObject2 = UnityEngine.Object.Instantiate(this.m_SprIcon1.transform.parent.gameObject);
 		gameObject2.transform.parent = this.m_SprIcon1.transform.parent.parent;
 		gameObject2.transform.localScale = new Vector3(1f, 1f, 1f);
 		gameObject2.transform.localPosition = this.m_SprIcon1.transform.parent.parent.Find("touxiangweizi").localPosition;
