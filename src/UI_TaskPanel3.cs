@@ -132,9 +132,9 @@ public class UI_TaskPanel3 : MonoBehaviour
         // Slots 1 to 3 are clones of the first slot, placed at the positions of the prefab's
         // second, third and fourth boxes, which are then hidden. This way all four slots share one
         // layout.
-        m_RewardItem[1] = UnityEngine.Object.Instantiate(m_RewardItem[0]) as GameObject;
-        m_RewardItem[2] = UnityEngine.Object.Instantiate(m_RewardItem[0]) as GameObject;
-        m_RewardItem[3] = UnityEngine.Object.Instantiate(m_RewardItem[0]) as GameObject;
+        m_RewardItem[1] = UnityEngine.Object.Instantiate(m_RewardItem[0]);
+        m_RewardItem[2] = UnityEngine.Object.Instantiate(m_RewardItem[0]);
+        m_RewardItem[3] = UnityEngine.Object.Instantiate(m_RewardItem[0]);
 
         GameObject[] temp = { transform.Find("renwukuang/bottom/props box/second").gameObject,
                              transform.Find("renwukuang/bottom/props box/third").gameObject,

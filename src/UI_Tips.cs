@@ -134,11 +134,11 @@ public class UI_Tips : MonoBehaviour {
 		GameObject tipsRoot = uiTips.getTipsObj();
 		// The tooltip body is cloned so the fade acts on the copy; the original is hidden below
 		// and destroyed with the tips object.
-		GameObject go = Instantiate(tipsRoot) as GameObject;
+		GameObject go = Instantiate(tipsRoot);
 
 		if (GameObject.Find("UI Curtain") == null)
         {
-            parent = Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain")) as GameObject;
+            parent = Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain"));
         }
         else
         {
@@ -210,7 +210,7 @@ public class UI_Tips : MonoBehaviour {
 		GameObject curtain;
 		if (GameObject.Find("UI Curtain") == null)
 		{
-			curtain = Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain")) as GameObject;
+			curtain = Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain"));
 			curtain.name = "UI Curtain";
 		}
 		else

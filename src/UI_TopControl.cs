@@ -112,7 +112,7 @@ public class UI_TopControl : MonoBehaviour {
 		{
 			GameObject o = UIManager.GetTopControl(null).gameObject;
 			
-			obj = Object.Instantiate(o) as GameObject;
+			obj = Object.Instantiate(o);
 			obj.transform.parent = parent.transform;
 			obj.transform.localPosition = o.transform.localPosition;
 			obj.name = "UI_TopControl";

@@ -111,7 +111,7 @@ public class UI_TopTeam : MonoBehaviour
                 GameObject newStar = null;
                 if (i < starNum)
                 {
-                    newStar = Instantiate(m_StarObj) as GameObject;
+                    newStar = Instantiate(m_StarObj);
                     newStar.transform.parent =  m_StarObj.transform.parent;
                     newStar.transform.localScale = new Vector3(1f, 1f, 1f);
                     newStar.transform.localPosition = m_StarObj.transform.localPosition + i * m_StarOffset;
@@ -131,11 +131,11 @@ public class UI_TopTeam : MonoBehaviour
                 GameObject newStar = null;
                 if (i < redStarNum)
                 {
-                    newStar = Instantiate(m_RedStarObj) as GameObject;
+                    newStar = Instantiate(m_RedStarObj);
                 }
                 else
                 {
-                    newStar = Instantiate(m_StarObj) as GameObject;
+                    newStar = Instantiate(m_StarObj);
                 }
                 newStar.transform.parent = m_StarObj.transform.parent;
                 newStar.transform.localScale = new Vector3(1f, 1f, 1f);

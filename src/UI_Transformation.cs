@@ -176,7 +176,7 @@ public class UI_Transformation : MonoBehaviour
 
 		// The skill tab is a clone of the rank-up tab placed 80 units below it. Both tabs share
 		// the same child names, so the Find calls work on either.
-		m_uiSkillBtn = Instantiate(btn) as GameObject;
+		m_uiSkillBtn = Instantiate(btn);
 		m_uiSkillBtn.transform.parent = btn.transform.parent;
 		m_uiSkillBtn.transform.localPosition = btn.transform.localPosition - new Vector3(0, 80, 0);
 		m_uiSkillBtn.transform.localScale = btn.transform.localScale;
@@ -323,7 +323,7 @@ public class UI_Transformation : MonoBehaviour
 
 		for (int i = 0; i < m_HeroSkill.Count; i++)
 		{
-			m_SkillItems[i] = Instantiate(m_Item) as GameObject;
+			m_SkillItems[i] = Instantiate(m_Item);
 			m_SkillItems[i].transform.parent = m_Item.transform.parent;
 			m_SkillItems[i].transform.localScale = new Vector3(1, 1, 1);
 			m_SkillItems[i].transform.localPosition = m_Item.transform.localPosition + (float)i * offset;

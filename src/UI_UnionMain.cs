@@ -208,7 +208,7 @@ public class UI_UnionMain : MonoBehaviour {
 	public static IEnumerator GetGuildPhoto(GameObject obj)
 	{
 		Vector2 vec = UICommon.GetScreenSize ();
-		GameObject iconObj = UnityEngine.Object.Instantiate (obj) as GameObject;
+		GameObject iconObj = UnityEngine.Object.Instantiate (obj);
 		iconObj.AddComponent<UIPanel> ();
 		UISprite spr = iconObj.GetComponent<UISprite>();
 		iconObj.transform.parent = UIManager.GetUnionMain().transform;
@@ -217,7 +217,7 @@ public class UI_UnionMain : MonoBehaviour {
 		iconObj.transform.localScale = new Vector3 (vec.y / spr.height, vec.y / spr.height, 1.0f);
 		iconObj.transform.localPosition = Vector3.zero;
 
-		GameObject camObj = UnityEngine.Object.Instantiate (UIManager.GetUICamera().gameObject) as GameObject;
+		GameObject camObj = UnityEngine.Object.Instantiate (UIManager.GetUICamera().gameObject);
 		Camera uiCamera = camObj.GetComponent<Camera> ();
 
 		// Waits one frame so the new panel and clone exist before their layer is changed.

@@ -190,7 +190,7 @@ public class UI_UnlockCondition : MonoBehaviour
     // 生成Item
     private void CreateItem(UnlockData dataList,int index)
     {
-        GameObject obj = Instantiate(m_Item) as GameObject;
+        GameObject obj = Instantiate(m_Item);
         obj.transform.parent = m_Item.transform.parent;
         obj.transform.localScale = new Vector3(1, 1, 1);
         // Row i sits i spacings below the template, e.g. a spacing of -60 puts row 2 at template y

@@ -54,7 +54,7 @@ public class UI_UpTips : MonoBehaviour {
         GameObject curtain;
         if (GameObject.Find("UI Curtain") == null)
         {
-            curtain = Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain")) as GameObject;
+            curtain = Instantiate(UICommon.GetAssetFromDict("Camera/UI_Curtain"));
         }
         else
         {
@@ -81,7 +81,7 @@ public class UI_UpTips : MonoBehaviour {
         for (int i = 0; i < des.Count; i++)
         {
             if (tips.m_Obj != null) {
-                GameObject obj = Instantiate(tips.m_Obj) as GameObject;
+                GameObject obj = Instantiate(tips.m_Obj);
                 obj.transform.parent = tips.m_Obj.transform.parent;
                 obj.transform.localPosition = tips.m_Obj.transform.localPosition;
                 obj.SetActive(true);

@@ -78,7 +78,7 @@ public class UI_UserEvaluation : MonoBehaviour {
             // Ids of zero or less are skipped, but their slot index still advances, leaving a gap
             // in the row.
             if (GameConfig.commentGift[i] > 0) {
-                GameObject itemObj = Instantiate(m_GoItem) as GameObject;
+                GameObject itemObj = Instantiate(m_GoItem);
                 itemObj.transform.parent = m_GoItem.transform.parent;
                 itemObj.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
                 float itemWidth = m_TranItemPos.transform.localPosition.x - m_GoItem.transform.localPosition.x;

@@ -108,7 +108,7 @@ public class UI_VipTimelimitPackage : MonoBehaviour
 	{
 		// Instantiate copies the template's current active state. CreatVipBtn then sets each
 		// child's visibility explicitly.
-		GameObject gameObject = UnityEngine.Object.Instantiate(this.m_VipBtn) as GameObject;
+		GameObject gameObject = UnityEngine.Object.Instantiate(this.m_VipBtn);
 		gameObject.name = (index + 1).ToString();
 		gameObject.transform.parent = this.m_VipBtn.transform.parent;
 		gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -332,7 +332,7 @@ public class UI_VipTimelimitPackage : MonoBehaviour
 
 	public void CreatItem(int ID, int index, int Num)
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate(this.m_GoItem) as GameObject;
+		GameObject gameObject = UnityEngine.Object.Instantiate(this.m_GoItem);
 		gameObject.transform.parent = this.m_GoItem.transform.parent;
 		gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
 		gameObject.transform.localPosition = new Vector3((float)index * (this.m_itempos.localPosition.x - this.m_GoItem.transform.localPosition.x) + this.m_itempos.localPosition.x, this.m_itempos.localPosition.y, this.m_itempos.localPosition.z);

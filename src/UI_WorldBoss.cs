@@ -207,7 +207,7 @@ public class UI_WorldBoss : MonoBehaviour
 
             // SetBuffs clones every ID on each call without removing earlier clones, so callers
             // pass the full list. AddBuff appends to it and calls SetBuffs again.
-            var go = UnityEngine.Object.Instantiate(m_ItemBuff) as GameObject;
+            var go = UnityEngine.Object.Instantiate(m_ItemBuff);
             go.transform.parent = m_ItemBuff.transform.parent;
             go.transform.localScale = Vector3.one;
             go.transform.localPosition = m_ItemBuff.transform.localPosition + new Vector3(distance * i, 0, 0);

@@ -68,7 +68,7 @@ public class UI_WorldBossBattleEnd : MonoBehaviour
 		int num = 0;
 		foreach(KeyValuePair<int, int> pair in dic)
 		{
-			GameObject obj = Instantiate(m_ObjItem) as GameObject;
+			GameObject obj = Instantiate(m_ObjItem);
 
 			obj.name = pair.Key.ToString();
 			obj.SetActive(true);

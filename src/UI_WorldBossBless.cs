@@ -77,7 +77,7 @@ public class UI_WorldBossBless : MonoBehaviour
 			int c = i % 6;
 			int r = i / 6;
 
-			GameObject obj = Instantiate(m_ObjItem) as GameObject;
+			GameObject obj = Instantiate(m_ObjItem);
 			// The name encodes the row and column, so names are unique only within this grid.
 			obj.name = r.ToString() + "_" + c.ToString();
 			obj.SetActive(true);

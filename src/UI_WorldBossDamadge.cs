@@ -48,7 +48,7 @@ public class UI_WorldBossDamadge : MonoBehaviour
 
 		// Every row gets its own copy of the "1/neirong" content block, including the player's
 		// row. Rows 2 and 3 and the scroll template place it at their "pos" child.
-		GameObject obj = Instantiate (objOriginal) as GameObject;
+		GameObject obj = Instantiate (objOriginal);
 		obj.transform.parent = m_MyRank.transform;
 		obj.transform.localPosition = m_NamePos;
 		obj.transform.localScale = Vector3.one;
@@ -59,7 +59,7 @@ public class UI_WorldBossDamadge : MonoBehaviour
 		for (int i = 2; i <= 3; i ++) {
 			GameObject obji = transform.Find(i.ToString()).gameObject;
 			
-			GameObject objj = Instantiate (objOriginal) as GameObject;
+			GameObject objj = Instantiate (objOriginal);
 			objj.transform.parent = obji.transform;
 			objj.transform.localPosition = obji.transform.Find("pos").localPosition;
 			objj.transform.localScale = Vector3.one;
@@ -70,7 +70,7 @@ public class UI_WorldBossDamadge : MonoBehaviour
 
 		m_ObjItem = transform.Find ("items/ScrollView/4").transform.gameObject;
 
-		GameObject objit = Instantiate (objOriginal) as GameObject;
+		GameObject objit = Instantiate (objOriginal);
 		objit.transform.parent = m_ObjItem.transform;
 		objit.transform.localPosition = m_ObjItem.transform.Find("pos").transform.localPosition;
 		objit.transform.localScale = Vector3.one;

@@ -244,7 +244,7 @@ public class UI_WorldBossWeekAward : MonoBehaviour
             {
                 continue;
             }
-            GameObject objCopy = Instantiate(m_Item) as GameObject;
+            GameObject objCopy = Instantiate(m_Item);
             objCopy.transform.parent = m_Item.transform.parent;
             objCopy.transform.localScale = Vector3.one;
             objCopy.transform.localPosition = pos + new Vector3(i * 72, 0, 0);

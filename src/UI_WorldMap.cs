@@ -161,7 +161,7 @@ public class UI_WorldMap : MonoBehaviour
             // Every PrefabName in the table must exist under map_01 and must not end with a
             // trailing slash.
             li.obj = m_WorldMap.transform.Find("map_01/" + tbl_Datas[i].PrefabName).gameObject;
-            li.ui = Instantiate(transform.Find("func").gameObject) as GameObject;
+            li.ui = Instantiate(transform.Find("func").gameObject);
             li.ui.name = tbl_Datas[i].PrefabName;
             li.ui.transform.parent = transform.Find("func").parent;
             li.ui.transform.localScale = new Vector3(1, 1, 1);
