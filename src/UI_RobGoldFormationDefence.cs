@@ -1287,7 +1287,7 @@ public partial class UI_RobGoldFormationDefence : UI_RobGoldFormation
 					{
 						if (tempTran == null) 
 						{
-							tempTran = Instantiate (m_FormationBtnList [i].transform.Find ("touxiang/icon")) as Transform;
+							tempTran = Instantiate (m_FormationBtnList [i].transform.Find ("touxiang/icon"));
 							tempTran.name = "icon" + j;
 							tempTran.transform.parent = m_FormationBtnList [i].transform.Find ("touxiang/icon").parent;
 							tempTran.transform.localScale = new Vector3 (1f, 1f, 1f);

@@ -39,7 +39,7 @@ public class UI_Taitou : MonoBehaviour {
 		if (copiedBg.Length > 0) {
 			m_uiBg = copiedBg[0];
 		} else if (UIManager.UIExist<UI_PubsBackground>()) {
-			m_uiBg = Instantiate(UIManager.GetPubsBackground()) as UI_PubsBackground;
+			m_uiBg = Instantiate(UIManager.GetPubsBackground());
 		} else {
 			m_uiBg = UIManager.GetPubsBackground();
 		}
@@ -60,7 +60,7 @@ public class UI_Taitou : MonoBehaviour {
 		
 		UI_Taitou uiTaitou = null;
 		if (UIManager.UIExist<UI_Taitou>()) {
-			uiTaitou = Instantiate(UIManager.GetTaitou()) as UI_Taitou;
+			uiTaitou = Instantiate(UIManager.GetTaitou());
 		} else {
 			uiTaitou = UIManager.GetTaitou();
 		}
