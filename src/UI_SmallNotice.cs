@@ -41,8 +41,8 @@ public class UI_SmallNotice : MonoBehaviour
 		this.transform.Find("notice/content1_lbl").localPosition = new Vector3(-2f,-100f,0f);
 		this.transform.Find("notice/content2_lbl").localPosition = new Vector3(-2f,-100f,0f);
 		this.transform.Find("notice/content3_lbl").localPosition = new Vector3(-2f,-100f,0f);
-		((UISprite)this.transform.Find("notice/notice_bg_FBarH").GetComponent<UISprite>()).height = 8;
-		((UISprite)this.transform.Find("notice/notice_bg_FBarH").GetComponent<UISprite>()).width = 504;
+		this.transform.Find("notice/notice_bg_FBarH").GetComponent<UISprite>().height = 8;
+		this.transform.Find("notice/notice_bg_FBarH").GetComponent<UISprite>().width = 504;
 	}
 	
 	// Use this for initialization
@@ -282,7 +282,7 @@ public class UI_SmallNotice : MonoBehaviour
 			m_Notice.transform.Find("notice/content1_lbl").localPosition = new Vector3(-2f,-100f,0f);
 			m_Notice.transform.Find("notice/content2_lbl").localPosition = new Vector3(-2f,-100f,0f);
 			m_Notice.transform.Find("notice/content3_lbl").localPosition = new Vector3(-2f,-100f,0f);
-			((UISprite)m_Notice.transform.Find("notice/notice_bg_FBarH").GetComponent<UISprite>()).height = 8;
+			m_Notice.transform.Find("notice/notice_bg_FBarH").GetComponent<UISprite>().height = 8;
 			m_Notice.SetActive(true);
 			// This short wait lets the newly activated panel settle before the bar and labels
 			// animate.
@@ -291,7 +291,7 @@ public class UI_SmallNotice : MonoBehaviour
 			{
 				// One line needs a shorter clip height of 62.
 				m_Notice.GetComponent<UIPanel>().baseClipRegion = new Vector4(0f,4f,600f,62f);
-				((UILabel)m_Notice.transform.Find("notice/content1_lbl").GetComponent<UILabel>()).text= Noticelist[0];
+				m_Notice.transform.Find("notice/content1_lbl").GetComponent<UILabel>().text= Noticelist[0];
 			
 
 				iAction.AddAction(m_Notice.transform.Find("notice/notice_bg_FBarH").gameObject,
@@ -311,8 +311,8 @@ public class UI_SmallNotice : MonoBehaviour
 			}else if(Noticelist.Count == 2)
 			{
 				m_Notice.GetComponent<UIPanel>().baseClipRegion = new Vector4(0f,4f,600f,82f);
-				((UILabel)m_Notice.transform.Find("notice/content1_lbl").GetComponent<UILabel>()).text= Noticelist[0];
-				((UILabel)m_Notice.transform.Find("notice/content2_lbl").GetComponent<UILabel>()).text= Noticelist[1];
+				m_Notice.transform.Find("notice/content1_lbl").GetComponent<UILabel>().text= Noticelist[0];
+				m_Notice.transform.Find("notice/content2_lbl").GetComponent<UILabel>().text= Noticelist[1];
 				
 				
 				iAction.AddAction(m_Notice.transform.Find("notice/notice_bg_FBarH").gameObject,
@@ -335,9 +335,9 @@ public class UI_SmallNotice : MonoBehaviour
 			}else if(Noticelist.Count == 3)
 			{
 				m_Notice.GetComponent<UIPanel>().baseClipRegion = new Vector4(0f,4f,600f,82f);
-				((UILabel)m_Notice.transform.Find("notice/content1_lbl").GetComponent<UILabel>()).text= Noticelist[0];
-				((UILabel)m_Notice.transform.Find("notice/content2_lbl").GetComponent<UILabel>()).text= Noticelist[1];
-				((UILabel)m_Notice.transform.Find("notice/content3_lbl").GetComponent<UILabel>()).text= Noticelist[2];
+				m_Notice.transform.Find("notice/content1_lbl").GetComponent<UILabel>().text= Noticelist[0];
+				m_Notice.transform.Find("notice/content2_lbl").GetComponent<UILabel>().text= Noticelist[1];
+				m_Notice.transform.Find("notice/content3_lbl").GetComponent<UILabel>().text= Noticelist[2];
 				
 				
 				
