@@ -145,8 +145,8 @@ public class UI_Strategy : MonoBehaviour {
         }
 
 		NGuiHelper.ChangeIconByID(m_SprIcon, heroId);
-        NTM_Hero itemp = HeroWrapper.GetHeroByID(heroId);
-        if (itemp == null)
+        NTM_Hero ownedHero = HeroWrapper.GetHeroByID(heroId);
+        if (ownedHero == null)
 		{
 			NGuiHelper.ChangeHeroSmallFrameByRare(m_SprFrame, 0);
 		}
