@@ -346,8 +346,8 @@ public class UI_Transformation : MonoBehaviour
 		m_StateSkill = new List<tbl_SkillInfo>();
 		for (int i = 0; i < m_SkillItems.Length; i++)
 		{
-			UISprite sBg = m_SkillItems[i].transform.Find("jinengtubiao").GetComponent<UISprite>();
-			NGuiHelper.ChangeSkillIconByID(sBg, m_HeroSkill[i].ID);
+			UISprite skillIcon = m_SkillItems[i].transform.Find("jinengtubiao").GetComponent<UISprite>();
+			NGuiHelper.ChangeSkillIconByID(skillIcon, m_HeroSkill[i].ID);
 			UILabel skillLel = m_SkillItems[i].transform.Find("jinengdengji").GetComponent<UILabel>();
 			skillLel.pivot = UIWidget.Pivot.TopLeft;
 
@@ -556,13 +556,13 @@ public class UI_Transformation : MonoBehaviour
 
 
 		//方块
-		UISprite sBg = m_uiTrans.transform.Find("diamondIcon/zhuangbei_icon").GetComponent<UISprite>();
+		UISprite costIcon = m_uiTrans.transform.Find("diamondIcon/zhuangbei_icon").GetComponent<UISprite>();
 		UILabel fkLabel = m_uiTrans.transform.Find("baoshi_shuzi").GetComponent<UILabel>();
 		// Cost_Info_1 and Cost_Info_2 hold [0] the item id and [1] the required count. A count of
 		// 0 hides that cost slot entirely.
 		if (MorphInfo.Cost_Info_1[1] > 0)
 		{
-			NGuiHelper.ChangeIconByID(sBg, MorphInfo.Cost_Info_1[0]);
+			NGuiHelper.ChangeIconByID(costIcon, MorphInfo.Cost_Info_1[0]);
 			tbl_ItemInfo tii = ItemWrapper.FindItemInfo(MorphInfo.Cost_Info_1[0]);
 			NGuiHelper.ChangeItemSmallFrameByRare(m_FramePic1, tii.Rare);
 			fkLabel.text = 'x' + MorphInfo.Cost_Info_1[1].ToString();
@@ -575,7 +575,7 @@ public class UI_Transformation : MonoBehaviour
 		}
 		else
 		{
-			sBg.transform.parent.gameObject.SetActive(false);
+			costIcon.transform.parent.gameObject.SetActive(false);
 			fkLabel.gameObject.SetActive(false);
 		}
 
