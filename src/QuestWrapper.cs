@@ -520,7 +520,7 @@ public class QuestWrapper
             {
                 Debug.Log("QuestAccept: missionId " + missionId);
                 PELVATIA_CommonQuest retCommonQuest = GameJson.ToObject<PELVATIA_CommonQuest>(strJson);
-                if (retCommonQuest.rt == 0)
+                if (retCommonQuest.rt == (int)HttpResult.Success)
                 {
                     // 返回附属任务
                     PlayerData.UpdateQuests(retCommonQuest.missions, retCommonQuest.MissionsToAccept, false);
@@ -552,7 +552,7 @@ public class QuestWrapper
             {
                 Debug.Log("QuestComplete: missionId " + missionId);
                 PELVATIA_CommonReward retCommonQuest = GameJson.ToObject<PELVATIA_CommonReward>(strJson);
-                if (retCommonQuest.rt == 0)
+                if (retCommonQuest.rt == (int)HttpResult.Success)
                 {
                     PlayerData.UpdateItemChange(retCommonQuest.ItemChange, strJson);
                     // 返回附属任务

@@ -1514,7 +1514,7 @@ public class StageWrapper
 
             if (ret == HttpResult.Success)
             {
-                if (result.rt == 0)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     // The attack count is lowered locally to match the server without a refresh.
                     NTM_GetGuildStage st = UI_GuildBattle.GetStageState(StageID / 100);
@@ -2043,7 +2043,7 @@ public class StageWrapper
             {
                 hasReturn = true;
                 PELVATIA_BossBattleResult result = GameJson.ToObject<PELVATIA_BossBattleResult>(strJson);
-                if(result.rt == 0)
+                if(result.rt == (int)HttpResult.Success)
                 {
                     UI_WorldBoss.WorldBossInfo.CD = result.BossCD;
                     UI_WorldBoss.WorldBossInfo.RecentDamage = result.Damage;
@@ -2082,7 +2082,7 @@ public class StageWrapper
             {
                 hasReturn = true;
                 PELVATIA_ExpeditionResult comResult = GameJson.ToObject<PELVATIA_ExpeditionResult>(strJson);
-                if(comResult.rt == 0)
+                if(comResult.rt == (int)HttpResult.Success)
                 {
                     PlayerData.UpdateItemChange(comResult.ItemChange, strJson);
                     // The honor gain is taken before PlayerData.Honor is overwritten.
@@ -2140,7 +2140,7 @@ public class StageWrapper
 			{
 				hasReturn = true;
 				PELVATIA_GetGuildStage result = GameJson.ToObject<PELVATIA_GetGuildStage>(strJson);
-				if (result.rt == 0)
+				if (result.rt == (int)HttpResult.Success)
 				{
 					UI_GuildBattle.s_StageStateList = new List<NTM_GetGuildStage>(result.StageList);
 					UI_UnionBattleEnd.s_NewRank = result.new_rank;

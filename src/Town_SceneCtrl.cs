@@ -1144,7 +1144,7 @@ public class Town_SceneCtrl : MonoBehaviour
                     PELVATIA_PowerInfo powerInfo = GameJson.ToObject<PELVATIA_PowerInfo>(strJson);
                     // Only a reply with rt 0 updates player state or calls the callback. Other
                     // codes are only logged.
-                    if (0 == powerInfo.rt)
+                    if ((int)HttpResult.Success == powerInfo.rt)
                     {
                         PlayerData.BasePvEPower = powerInfo.CurPvEPower;
                         // The server's update time is taken only when it is above the same -6 span

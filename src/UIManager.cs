@@ -1229,7 +1229,7 @@ public class UIManager {
                                      {
                                          Debug.Log("GetRentList:" + strJson);
                                          PELVATIA_Mercenaries pelvaTia_Mercenaries = GameJson.ToObject<PELVATIA_Mercenaries>(strJson);
-                                         if (pelvaTia_Mercenaries.rt == 0)
+                                         if (pelvaTia_Mercenaries.rt == (int)HttpResult.Success)
                                          {
                                              UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(UI_RentHeroCheck.GetResName(),
                                                                                                      delegate
