@@ -1106,7 +1106,7 @@ public class UI_Arena : MonoBehaviour
 			if (ret == HttpResult.Success)
 			{
 				PELVATIA_PvpTargetList pelvatia_PvpTargetList = GameJson.ToObject<PELVATIA_PvpTargetList>(strJson);
-				if (pelvatia_PvpTargetList.rt == 0)
+				if (pelvatia_PvpTargetList.rt == (int)HttpResult.Success)
 				{
 					PlayerData.PvpTargetList = pelvatia_PvpTargetList;
 					Debug.Log("CDTime:" + PlayerData.PvpTargetList.PvPCD);
@@ -1174,7 +1174,7 @@ public class UI_Arena : MonoBehaviour
 			if (ret == HttpResult.Success)
 			{
 				PELVATIA_PvpTargetList pelvatia_PvpTargetList = GameJson.ToObject<PELVATIA_PvpTargetList>(strJson);
-				if (pelvatia_PvpTargetList.rt == 0)
+				if (pelvatia_PvpTargetList.rt == (int)HttpResult.Success)
 				{
 					PlayerData.PvpTargetList = pelvatia_PvpTargetList;
 					Debug.Log("CDTime:" + PlayerData.PvpTargetList.PvPCD);
@@ -1201,7 +1201,7 @@ public class UI_Arena : MonoBehaviour
 			if (ret == HttpResult.Success)
 			{
 				PELVATIA_PvpTargetList pelvatia_PvpTargetList = GameJson.ToObject<PELVATIA_PvpTargetList>(strJson);
-				if (pelvatia_PvpTargetList.rt == 0)
+				if (pelvatia_PvpTargetList.rt == (int)HttpResult.Success)
 				{
 					PlayerData.PvpTargetList = pelvatia_PvpTargetList;
 					Debug.Log("CDTime:" + PlayerData.PvpTargetList.PvPCD);
@@ -1248,7 +1248,7 @@ public class UI_Arena : MonoBehaviour
 				if (ret == HttpResult.Success)
 				{
 					PELVATIA_PvpBattleResult pelvatia_PvpBattleResult = GameJson.ToObject<PELVATIA_PvpBattleResult>(strJson);
-					if (pelvatia_PvpBattleResult.rt == 0)
+					if (pelvatia_PvpBattleResult.rt == (int)HttpResult.Success)
 					{
 						PlayerData.PvpTargetList.Rank = pelvatia_PvpBattleResult.Rank;
 						PlayerData.PvpTargetList.TopRank = pelvatia_PvpBattleResult.TopRank;
@@ -1388,7 +1388,7 @@ public class UI_Arena : MonoBehaviour
 			if (ret == HttpResult.Success)
 			{
 				PELVATIA_RankAward pelvatia_RankAward = GameJson.ToObject<PELVATIA_RankAward>(strJson);
-				if (pelvatia_RankAward.rt == 0)
+				if (pelvatia_RankAward.rt == (int)HttpResult.Success)
 				{
 					long systemTime = PlayerData.SystemTime;
 					if (GlobalTools.GetDayHour(systemTime) >= 21)
@@ -1415,7 +1415,7 @@ public class UI_Arena : MonoBehaviour
 			if (ret == HttpResult.Success)
 			{
 				PELVATIA_Worship pelvatia_Worship = GameJson.ToObject<PELVATIA_Worship>(strJson);
-				if (pelvatia_Worship.rt == 0)
+				if (pelvatia_Worship.rt == (int)HttpResult.Success)
 				{
 					PlayerData.UpdateItemChange(pelvatia_Worship.ItemChange, strJson);
 					UILabel component = base.transform.Find("jiemiananniu/chakanjiangli_wz").GetComponent<UILabel>();
@@ -1458,7 +1458,7 @@ public class UI_Arena : MonoBehaviour
 			if (ret == HttpResult.Success)
 			{
 				PELVATIA_WarReport pelvatia_WarReport = GameJson.ToObject<PELVATIA_WarReport>(strJson);
-				if (pelvatia_WarReport.rt == 0)
+				if (pelvatia_WarReport.rt == (int)HttpResult.Success)
 				{
 					PlayerData.WarReportList = new List<NTM_PvpBattleResult>(pelvatia_WarReport.WarReports);
 					List<string> resName = UI_ArenaReport.GetResName();
@@ -1490,7 +1490,7 @@ public class UI_Arena : MonoBehaviour
 			if (ret == HttpResult.Success)
 			{
 				PELVATIA_ShopInfo result = GameJson.ToObject<PELVATIA_ShopInfo>(strJson);
-				if (result.rt == 0)
+				if (result.rt == (int)HttpResult.Success)
 				{
 					base.StartCoroutine(UICommon.LoadUIRes(UI_Shop.GetResName(), delegate
 					{
@@ -1586,7 +1586,7 @@ public class UI_Arena : MonoBehaviour
 				if (ret == HttpResult.Success)
 				{
 					PELVATIA_BuyPVPTimes pelvatia_BuyPVPTimes = GameJson.ToObject<PELVATIA_BuyPVPTimes>(strJson);
-					if (pelvatia_BuyPVPTimes.rt == 0)
+					if (pelvatia_BuyPVPTimes.rt == (int)HttpResult.Success)
 					{
 						UI_Tips.MessageHint(base.gameObject, GameData.GetLocalText("UI_Arena", "BuyTimeSuccese"));
 						PlayerData.UpdateItemChange(pelvatia_BuyPVPTimes.ItemChange, strJson);
@@ -1621,7 +1621,7 @@ public class UI_Arena : MonoBehaviour
 				if (ret == HttpResult.Success)
 				{
 					PELVATIA_CommonItem pelvatia_CommonItem = GameJson.ToObject<PELVATIA_CommonItem>(strJson);
-					if (pelvatia_CommonItem.rt == 0)
+					if (pelvatia_CommonItem.rt == (int)HttpResult.Success)
 					{
 						PlayerData.UpdateItemChange(pelvatia_CommonItem.ItemChange, strJson);
 						PlayerData.AddVipCountByKey(23);

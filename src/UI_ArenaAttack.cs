@@ -279,7 +279,7 @@ public class UI_ArenaAttack : UI_RobGoldFormationAttack
             if (ret == HttpResult.Success)
             {
                 PELVATIA_BuyPVPTimes nWeiBuy = GameJson.ToObject<PELVATIA_BuyPVPTimes>(strJson);
-                if (nWeiBuy.rt == 0)
+                if (nWeiBuy.rt == (int)HttpResult.Success)
                 {
                     PlayerData.UpdateItemChange(nWeiBuy.ItemChange, strJson);
                     PlayerData.PvPPower = nWeiBuy.CurPvPPower;
@@ -309,7 +309,7 @@ public class UI_ArenaAttack : UI_RobGoldFormationAttack
                 if (ret == HttpResult.Success)
                 {
                     PELVATIA_PvpBattleResult nWeiPvPResult = GameJson.ToObject<PELVATIA_PvpBattleResult>(strJson);
-                    if (nWeiPvPResult.rt == 0)
+                    if (nWeiPvPResult.rt == (int)HttpResult.Success)
                     {
                         int prevTopRank = PlayerData.PvpTargetList.TopRank;
                         PlayerData.PvpTargetList.Rank = nWeiPvPResult.Rank;
@@ -329,7 +329,7 @@ public class UI_ArenaAttack : UI_RobGoldFormationAttack
                             if (_ret == HttpResult.Success)
                             {
                                 PELVATIA_PvpTargetList nWeiPvPTarget = GameJson.ToObject<PELVATIA_PvpTargetList>(_strJson);
-                                if (nWeiPvPTarget.rt == 0)
+                                if (nWeiPvPTarget.rt == (int)HttpResult.Success)
                                 {
                                     // Compares the previous top rank with the new list before it
                                     // is overwritten, so a first rise to rank 1 sets the arena's

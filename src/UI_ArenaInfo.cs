@@ -356,7 +356,7 @@ public class UI_ArenaInfo : UI_PlayerInfo {
                         if (ret == HttpResult.Success)
                         {
                             PELVATIA_Worship worship = GameJson.ToObject<PELVATIA_Worship>(strJson);
-                            if (worship.rt == 0)
+                            if (worship.rt == (int)HttpResult.Success)
                             {
                                 PlayerData.UpdateItemChange(worship.ItemChange, strJson);
                                 PlayerData.PvEPower = worship.CurPvEPower;
@@ -513,7 +513,7 @@ public class UI_ArenaInfo : UI_PlayerInfo {
                 if (ret == HttpResult.Success)
                 {
                     PELVATIA_ArenaPlayerInfo info = GameJson.ToObject<PELVATIA_ArenaPlayerInfo>(strJson);
-                    if (info.rt == 0)
+                    if (info.rt == (int)HttpResult.Success)
                     {
                         // The 1000 is taken off Exploit before initInfo looks up the title. This
                         // happens only on fetched data, because the adjusted object is then cached
@@ -572,7 +572,7 @@ public class UI_ArenaInfo : UI_PlayerInfo {
                 if (ret == HttpResult.Success)
                 {
                     PELVATIA_ArenaPlayerInfo info = GameJson.ToObject<PELVATIA_ArenaPlayerInfo>(strJson);
-                    if (info.rt == 0)
+                    if (info.rt == (int)HttpResult.Success)
                     {
                         // The last challenge target is kept in a static field so other screens can
                         // read it after this one closes.
@@ -637,7 +637,7 @@ public class UI_ArenaInfo : UI_PlayerInfo {
             if (ret == HttpResult.Success)
             {
                 PELVATIA_BuyPVPTimes add = GameJson.ToObject<PELVATIA_BuyPVPTimes>(strJson);
-                if (add.rt == 0)
+                if (add.rt == (int)HttpResult.Success)
                 {
                     PlayerData.UpdateItemChange(add.ItemChange, strJson);
                     PlayerData.PvPPower = add.CurPvPPower;
@@ -675,7 +675,7 @@ public class UI_ArenaInfo : UI_PlayerInfo {
             if (ret == HttpResult.Success)
             {
                 PELVATIA_PvpBattleResult result = GameJson.ToObject<PELVATIA_PvpBattleResult>(strJson);
-                if (result.rt == 0)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     // The server result is the only source of the new rank and top rank. The local
                     // values are overwritten, not added to.
@@ -700,7 +700,7 @@ public class UI_ArenaInfo : UI_PlayerInfo {
                         if (_ret == HttpResult.Success)
                         {
                             PELVATIA_PvpTargetList targetList = GameJson.ToObject<PELVATIA_PvpTargetList>(_strJson);
-                            if (targetList.rt == 0)
+                            if (targetList.rt == (int)HttpResult.Success)
                             {
                                 PlayerData.PvpTargetList = targetList;
                                 UIManager.AddLastUI<UI_Arena>();
@@ -782,7 +782,7 @@ public class UI_ArenaInfo : UI_PlayerInfo {
             if (ret == HttpResult.Success)
             {
                 PELVATIA_ArenaPlayerInfo info = GameJson.ToObject<PELVATIA_ArenaPlayerInfo>(strJson);
-                if (info.rt == 0)
+                if (info.rt == (int)HttpResult.Success)
                 {
                     info.Exploit -= 1000;
                     initInfo(info);

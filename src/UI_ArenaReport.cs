@@ -382,7 +382,7 @@ public class UI_ArenaReport : MonoBehaviour {
             if (ret == HttpResult.Success)
             {
                 PELVATIA_PvpBattleResult result = GameJson.ToObject<PELVATIA_PvpBattleResult>(strJson);
-                if (result.rt == 0)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     if (result.Rank > 0)
                     {

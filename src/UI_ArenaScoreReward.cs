@@ -241,7 +241,7 @@ public class UI_ArenaScoreReward : MonoBehaviour {
             if (ret == HttpResult.Success)
             {
                 PELVATIA_CommonItem result = GameJson.ToObject<PELVATIA_CommonItem>(strJson);
-                if (result.rt == 0)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     PlayerData.UpdateItemChange(result.ItemChange, strJson);
                     // An empty Multi list means there was nothing to claim, so no flags are set.
