@@ -163,7 +163,7 @@ public class UI_ActiveBuff : MonoBehaviour {
             Debug.Log("BuyBossBuff: " + strJson);
             if (ret == HttpResult.Success) {
                 PELVATIA_CommonItem res = GameJson.ToObject<PELVATIA_CommonItem>(strJson);
-                if (res.rt == 0) {
+                if (res.rt == (int)HttpResult.Success) {
                     UI_Tips.MessageHint(gameObject, GameData.GetLocalText("UI_ActiveBuff", "ActiveBuffSuccess"));
                     PlayerData.UpdateItemChange(res.ItemChange, strJson);
                     // The world boss screen is updated before ResetData, because ResetData reads

@@ -294,7 +294,7 @@ public class UI_AddFriendsDialog : MonoBehaviour
                 PELVATIA_Common rs = GameJson.ToObject<PELVATIA_Common>(strJson);
                 // rt 0 is success and closes the dialog. Codes 1 to 4 each show their own hint,
                 // and any other code only logs err.
-                if (rs.rt == 0)
+                if (rs.rt == (int)HttpResult.Success)
                 {
                     UI_Tips.MessageHint(this.gameObject, string.Format(GameData.GetLocalText("UI_AddFriendsDialog","successApplyForFriend"), m_Name));
                    UIManager.DestroyAddFriendDialog();

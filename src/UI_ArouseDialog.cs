@@ -367,7 +367,7 @@ public class UI_ArouseDialog : MonoBehaviour
 			Debug.Log("EquipArouse: " + strJson);
 			PELVATIA_EquipArouse r = GameJson.ToObject<PELVATIA_EquipArouse>(strJson);
 			if(ret == HttpResult.Success) {
-				if(r.rt == 0){
+				if(r.rt == (int)HttpResult.Success){
 					PlayerData.UpdateItemChange(r.ItemChange, strJson);
 					m_ActiveInfo = r.ActiveInfo;
 
@@ -391,7 +391,7 @@ public class UI_ArouseDialog : MonoBehaviour
 			Debug.Log("EquipLvup: " + strJson);
 			PELVATIA_EquipArouse r = GameJson.ToObject<PELVATIA_EquipArouse>(strJson);
 			if(ret == HttpResult.Success) {
-				if(r.rt == 0){
+				if(r.rt == (int)HttpResult.Success){
 					PlayerData.UpdateItemChange(r.ItemChange, strJson);
 
 					// The dialog goes back to awaken mode and the equipment panel next to it is

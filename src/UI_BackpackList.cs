@@ -165,7 +165,7 @@ public class UI_BackpackList : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_OpenBox result = GameJson.ToObject<PELVATIA_OpenBox>(strJson);
-                if (result.rt == 0)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     PlayerData.UpdateItemChange(result.ItemChange, strJson);
                     PlayerData.PvEPower = GameJson.ToObject<PELVATIA_UseStrPotion>(strJson).CurPvEPower;

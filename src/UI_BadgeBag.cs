@@ -844,7 +844,7 @@ public class UI_BadgeBag : MonoBehaviour
 			if(ret == HttpResult.Success)
 			{
 				PELVATIA_EquipBadge response = GameJson.ToObject<PELVATIA_EquipBadge>(strJson);
-				if (response.rt ==0)  
+				if (response.rt ==(int)HttpResult.Success)  
 				{
 					Debug.Log ("EquipBadge: " + index+"  pos:"+UI_BadgeSet.GetBadgePosIndex ()+"  HeroIndex:"+hero.index);
 					// A successful equip sets user flag 18, which ends the id-71001 preselection
@@ -877,7 +877,7 @@ public class UI_BadgeBag : MonoBehaviour
 			if(ret == HttpResult.Success)
 			{
 				PELVATIA_EquipBadge response = GameJson.ToObject<PELVATIA_EquipBadge>(strJson);
-				if (response.rt == 0) 
+				if (response.rt == (int)HttpResult.Success) 
 				{
 					// The item change from the reply is applied to PlayerData before leaving the
 					// screen.
