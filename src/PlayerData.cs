@@ -1907,7 +1907,7 @@ public class PlayerData
             foreach (KeyValuePair<string, long> keyValue in result.StageCD)
             {
                 int id = int.Parse(keyValue.Key);
-                m_StageCD[id] = (long)keyValue.Value;
+                m_StageCD[id] = keyValue.Value;
             }
         }
 
@@ -1966,7 +1966,7 @@ public class PlayerData
         TalkingGameHelper.SetAccount(Django_channelID);
         TalkingGameHelper.SetGameServer(UI_GameServer.s_ServerID.ToString());
         TalkingGameHelper.SetAccountName(NickName);
-        TalkingGameHelper.SetLevel((int)HeroWrapper.Player.level);
+        TalkingGameHelper.SetLevel(HeroWrapper.Player.level);
 
         string Django_AccountID = ChannelUserID;
         string Django_GameUserID = PID.ToString();

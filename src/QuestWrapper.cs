@@ -436,7 +436,7 @@ public class QuestWrapper
     /// </summary>
     public static int GetQuestDialogID(tbl_QuestInfo questInfo, int dialogueIndex)
     {
-        int playerLevel = (int)HeroWrapper.PlayerIndex / 2;
+        int playerLevel = HeroWrapper.PlayerIndex / 2;
         int dialogID = -1;
 
         switch (dialogueIndex)

@@ -410,7 +410,7 @@ public class UIManager {
 																						UIManager.GetWorldMap().SetLightMap();
                                                                                     UI_Activity activity = GetActivity();
                                                                                     activity.InitData(ActivityMode.Activity);
-                                                                                    long curTime = (long)PlayerData.SystemTime;
+                                                                                    long curTime = PlayerData.SystemTime;
                                                                                     int curHour = GlobalTools.GetDayHour(curTime);
                                                                                     List<string> resName1 = UI_ChooseDifficulty.GetResName();
                                                                                     // Difficulty selection is loaded after the activity
@@ -443,7 +443,7 @@ public class UIManager {
                                                                                     UI_KingdomMission kingdomMission = UIManager.GetKingdomMission();
                                                                                     kingdomMission.InitData(ActivityMode.KingdomMission);
                                                                                     
-																						long curTime = (long)PlayerData.SystemTime;
+																						long curTime = PlayerData.SystemTime;
                                                                                         int curHour = GlobalTools.GetDayHour(curTime);
                                                                                         List<string> resName1 = UI_ChooseDifficulty.GetResName();
                                                                                         UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(resName1

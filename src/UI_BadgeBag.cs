@@ -260,7 +260,7 @@ public class UI_BadgeBag : MonoBehaviour
 		NTM_Badge badge = SkillWrapper.GetBadgeByIndex (UI_BadgeImprovedRight.GetCurBadgeIndex());
 		tbl_BadgeInfo info = GameData.GetBadgeInfoByID (badge.id);
 		m_uiImprovedLeft.setBadgeCost (cost);
-		int curlvExp = (int)GameData.GetBadgeExpByLevelAndRare (badge.level, info.Rare);
+		int curlvExp = GameData.GetBadgeExpByLevelAndRare (badge.level, info.Rare);
 		m_uiImprovedLeft.setExpColorA();
 		// This predicts the level the target badge reaches after absorbing all chosen badges. The
 		// overflow past the current level's requirement is spent level by level until it runs
@@ -273,7 +273,7 @@ public class UI_BadgeBag : MonoBehaviour
 			int cuicost=cost+badge.exp-curlvExp;
 			for(int i =m_BadgeLevel2;i<GameConfig.maxBadgeLv;i++)
 			{
-				int _addExp = (int)GameData.GetBadgeExpByLevelAndRare (i, info.Rare);
+				int _addExp = GameData.GetBadgeExpByLevelAndRare (i, info.Rare);
 				if(cuicost<_addExp){break;}
 				m_BadgeLevel2++;
 				cuicost-=_addExp;
