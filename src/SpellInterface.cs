@@ -37,7 +37,7 @@ public class SpellInterface
         BattleObject battleObject = BattleMain.BattleMembers[actionIndex];
         // State 8 overrides every rule below, so a living actor with it never uses the skill's own
         // rule. A null or dead actor skips this check and falls through to the switch.
-        if (battleObject != null && !battleObject.IsDead() && battleObject.HasState(8u))
+        if (battleObject != null && !battleObject.IsDead() && battleObject.HasState((uint)State.Chaos))
         {
             return GetChaos(actionIndex);
         }
@@ -189,7 +189,7 @@ public class SpellInterface
                 // A living fighter with state 1024 takes the hit alone, wherever it sits in the
                 // search order. So the whole side is still scanned after the first living fighter
                 // is found.
-                if (BattleMain.BattleMembers[num3].HasState(1024u))
+                if (BattleMain.BattleMembers[num3].HasState((uint)State.Transformation))
                 {
                     list.Clear();
                     list.Add(num3);
@@ -231,7 +231,7 @@ public class SpellInterface
             int num3 = array[num, i] + num2;
             if (BattleMain.BattleMembers[num3] != null && !BattleMain.BattleMembers[num3].IsDead())
             {
-                if (BattleMain.BattleMembers[num3].HasState(1024u))
+                if (BattleMain.BattleMembers[num3].HasState((uint)State.Transformation))
                 {
                     list.Clear();
                     list.Add(num3);
@@ -257,7 +257,7 @@ public class SpellInterface
             {
                 // A state-1024 fighter short-circuits the random pick, so no roll is consumed in
                 // that case.
-                if (BattleMain.BattleMembers[num2].HasState(1024u))
+                if (BattleMain.BattleMembers[num2].HasState((uint)State.Transformation))
                 {
                     list.Clear();
                     list.Add(num2);
