@@ -163,7 +163,7 @@ public class SpellInterface
         System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
         // Each row is the search order for an attacker in one column: its own column first, front
         // before back. Example: an attacker in column 1 checks offsets 1, 0, 2, then 4, 3, 5.
-        int[,] array = new int[3, 6]
+        int[,] search = new int[3, 6]
         {
             { 0, 1, 2, 3, 4, 5 },
             { 1, 0, 2, 4, 3, 5 },
@@ -171,35 +171,35 @@ public class SpellInterface
         };
         // The column is the same on both sides because each side is six slots, a multiple of
         // three.
-        int num = actionIndex % 3;
-        int num2;
+        int column = actionIndex % 3;
+        int side;
         if (actionIndex >= 6)
         {
-            num2 = 0;
+            side = 0;
         }
         else
         {
-            num2 = 6;
+            side = 6;
         }
         for (int i = 0; i < 6; i++)
         {
-            int num3 = array[num, i] + num2;
-            if (BattleMain.BattleMembers[num3] != null && !BattleMain.BattleMembers[num3].IsDead())
+            int target = search[column, i] + side;
+            if (BattleMain.BattleMembers[target] != null && !BattleMain.BattleMembers[target].IsDead())
             {
                 // A living fighter with state 1024 takes the hit alone, wherever it sits in the
                 // search order. So the whole side is still scanned after the first living fighter
                 // is found.
-                if (BattleMain.BattleMembers[num3].HasState((uint)State.Transformation))
+                if (BattleMain.BattleMembers[target].HasState((uint)State.Transformation))
                 {
                     list.Clear();
-                    list.Add(num3);
+                    list.Add(target);
                     return list;
                 }
                 // Only the first living fighter in search order is kept unless a state-1024
                 // fighter turns up later.
                 if (list.Count == 0)
                 {
-                    list.Add(num3);
+                    list.Add(target);
                 }
             }
         }
@@ -210,36 +210,36 @@ public class SpellInterface
     {
         System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
         // Same as the frontal table but back row first, so the back row is hit unless it is empty.
-        int[,] array = new int[3, 6]
+        int[,] search = new int[3, 6]
         {
             { 3, 4, 5, 0, 1, 2 },
             { 4, 3, 5, 1, 0, 2 },
             { 5, 4, 3, 2, 1, 0 }
         };
-        int num = actionIndex % 3;
-        int num2;
+        int column = actionIndex % 3;
+        int side;
         if (actionIndex >= 6)
         {
-            num2 = 0;
+            side = 0;
         }
         else
         {
-            num2 = 6;
+            side = 6;
         }
         for (int i = 0; i < 6; i++)
         {
-            int num3 = array[num, i] + num2;
-            if (BattleMain.BattleMembers[num3] != null && !BattleMain.BattleMembers[num3].IsDead())
+            int target = search[column, i] + side;
+            if (BattleMain.BattleMembers[target] != null && !BattleMain.BattleMembers[target].IsDead())
             {
-                if (BattleMain.BattleMembers[num3].HasState((uint)State.Transformation))
+                if (BattleMain.BattleMembers[target].HasState((uint)State.Transformation))
                 {
                     list.Clear();
-                    list.Add(num3);
+                    list.Add(target);
                     return list;
                 }
                 if (list.Count == 0)
                 {
-                    list.Add(num3);
+                    list.Add(target);
                 }
             }
         }
@@ -248,22 +248,22 @@ public class SpellInterface
 
     private static System.Collections.Generic.List<int> GetRandomOne(int actionIndex)
     {
-        int num = ((actionIndex >= 6) ? 0 : 6);
+        int side = ((actionIndex >= 6) ? 0 : 6);
         System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
         for (int i = 0; i < 6; i++)
         {
-            int num2 = i + num;
-            if (BattleMain.BattleMembers[num2] != null && !BattleMain.BattleMembers[num2].IsDead())
+            int target = i + side;
+            if (BattleMain.BattleMembers[target] != null && !BattleMain.BattleMembers[target].IsDead())
             {
                 // A state-1024 fighter short-circuits the random pick, so no roll is consumed in
                 // that case.
-                if (BattleMain.BattleMembers[num2].HasState((uint)State.Transformation))
+                if (BattleMain.BattleMembers[target].HasState((uint)State.Transformation))
                 {
                     list.Clear();
-                    list.Add(num2);
+                    list.Add(target);
                     return list;
                 }
-                list.Add(num2);
+                list.Add(target);
             }
         }
         // The roll happens only when there is at least one candidate, which keeps RandPercent's
@@ -281,20 +281,20 @@ public class SpellInterface
 
     private static System.Collections.Generic.List<int> GetFrontalRow(int actionIndex)
     {
-        int num = ((actionIndex >= 6) ? 0 : 6);
+        int rowStart = ((actionIndex >= 6) ? 0 : 6);
         System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
         // Takes the first non-empty row: front, then back. The loop stops as soon as a row has
         // anyone in it.
         for (int i = 0; list.Count == 0 && i < 2; i++)
         {
-            for (int j = num; j < num + 3; j++)
+            for (int j = rowStart; j < rowStart + 3; j++)
             {
                 if (BattleMain.BattleMembers[j] != null && !BattleMain.BattleMembers[j].IsDead())
                 {
                     list.Add(j);
                 }
             }
-            num += 3;
+            rowStart += 3;
         }
         return list;
     }
@@ -303,27 +303,27 @@ public class SpellInterface
     {
         // Starts at the enemy back row, offset 3 or 9, and steps back to the front row only if the
         // back row is empty.
-        int num = ((actionIndex >= 6) ? 3 : 9);
+        int rowStart = ((actionIndex >= 6) ? 3 : 9);
         System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
         for (int i = 0; list.Count == 0 && i < 2; i++)
         {
-            for (int j = num; j < num + 3; j++)
+            for (int j = rowStart; j < rowStart + 3; j++)
             {
                 if (BattleMain.BattleMembers[j] != null && !BattleMain.BattleMembers[j].IsDead())
                 {
                     list.Add(j);
                 }
             }
-            num -= 3;
+            rowStart -= 3;
         }
         return list;
     }
 
     private static System.Collections.Generic.List<int> GetOppAll(int actionIndex)
     {
-        int num = ((actionIndex >= 6) ? 0 : 6);
+        int side = ((actionIndex >= 6) ? 0 : 6);
         System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
-        for (int i = num; i < num + 6; i++)
+        for (int i = side; i < side + 6; i++)
         {
             if (BattleMain.BattleMembers[i] != null && !BattleMain.BattleMembers[i].IsDead())
             {
@@ -338,21 +338,21 @@ public class SpellInterface
         // Each row holds column offsets relative to the attacker's column, giving the order own
         // column, then the others nearest first. Example: actionIndex 7 gives column 1 and base
         // slot 1, so it checks slots 1 and 4, then 0 and 3, then 2 and 5.
-        int[,] array = new int[3, 3]
+        int[,] columnOffsets = new int[3, 3]
         {
             { 0, 1, 2 },
             { 0, -1, 1 },
             { 0, -1, -2 }
         };
-        int num = actionIndex % 3;
-        int num2;
+        int column = actionIndex % 3;
+        int baseSlot;
         if (actionIndex >= 6)
         {
-            num2 = num;
+            baseSlot = column;
         }
         else
         {
-            num2 = num + 6;
+            baseSlot = column + 6;
         }
         System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
         for (int i = 0; i < 3; i++)
@@ -361,10 +361,10 @@ public class SpellInterface
             {
                 // j walks the column front then back. Both living fighters in the first non-empty
                 // column are returned.
-                int num3 = j * 3 + num2 + array[num, i];
-                if (BattleMain.BattleMembers[num3] != null && !BattleMain.BattleMembers[num3].IsDead())
+                int target = j * 3 + baseSlot + columnOffsets[column, i];
+                if (BattleMain.BattleMembers[target] != null && !BattleMain.BattleMembers[target].IsDead())
                 {
-                    list.Add(num3);
+                    list.Add(target);
                 }
             }
             if (list.Count > 0)
@@ -377,54 +377,54 @@ public class SpellInterface
 
     private static System.Collections.Generic.List<int> GetFrontalCellRandom(int actionIndex)
     {
-        int num = ((actionIndex >= 6) ? 0 : 6);
+        int side = ((actionIndex >= 6) ? 0 : 6);
         System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
-        System.Collections.Generic.List<int> list2 = new System.Collections.Generic.List<int>();
+        System.Collections.Generic.List<int> columns = new System.Collections.Generic.List<int>();
         // Candidate columns 0-2 are drawn without replacement. An empty column is removed and
         // another is drawn, so the loop ends after at most three rolls even if the side is empty.
         for (int i = 0; i < 3; i++)
         {
-            list2.Add(i);
+            columns.Add(i);
         }
-        while (list2.Count > 0)
+        while (columns.Count > 0)
         {
             UnityEngine.Debug.Log("FindFrontalCellRandom");
-            int num2 = list2[RandPercent(list2.Count)];
+            int column = columns[RandPercent(columns.Count)];
             for (int j = 0; j < 2; j++)
             {
-                int num3 = j * 3 + num + num2;
-                if (BattleMain.BattleMembers[num3] != null && !BattleMain.BattleMembers[num3].IsDead())
+                int target = j * 3 + side + column;
+                if (BattleMain.BattleMembers[target] != null && !BattleMain.BattleMembers[target].IsDead())
                 {
-                    list.Add(num3);
+                    list.Add(target);
                 }
             }
             if (list.Count > 0)
             {
                 break;
             }
-            list2.Remove(num2);
+            columns.Remove(column);
         }
         return list;
     }
 
     private static System.Collections.Generic.List<int> GetMinPCTHP(int actionIndex)
     {
-        int num = ((actionIndex >= 6) ? 0 : 6);
+        int side = ((actionIndex >= 6) ? 0 : 6);
         System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
         // The start value 999 is above any health ratio, so the first living fighter always sets
         // it. The strict comparison keeps the lowest slot on ties.
-        float num2 = 999f;
-        for (int i = num; i < num + 6; i++)
+        float minRatio = 999f;
+        for (int i = side; i < side + 6; i++)
         {
             if (BattleMain.BattleMembers[i] != null && !BattleMain.BattleMembers[i].IsDead())
             {
                 // Multiplying by 1f forces float division so a ratio like 30/100 is 0.3, not 0. A
                 // MaxHP of 0 gives infinity or NaN. A NaN ratio fails every comparison, so that
                 // fighter is never picked.
-                float num3 = BattleMain.BattleMembers[i].CurHP * 1f / (float)BattleMain.BattleMembers[i].MaxHP;
-                if (num2 > num3)
+                float ratio = BattleMain.BattleMembers[i].CurHP * 1f / (float)BattleMain.BattleMembers[i].MaxHP;
+                if (minRatio > ratio)
                 {
-                    num2 = num3;
+                    minRatio = ratio;
                     list.Clear();
                     list.Add(i);
                 }
