@@ -435,19 +435,19 @@ public class SpellInterface
 
     private static System.Collections.Generic.List<int> GetMaxPCTHP(int actionIndex)
     {
-        int num = ((actionIndex >= 6) ? 0 : 6);
+        int side = ((actionIndex >= 6) ? 0 : 6);
         System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
         // Starting at 0 means a living fighter at exactly 0 health ratio is never chosen. Ties
         // keep the lowest slot.
-        float num2 = 0f;
-        for (int i = num; i < num + 6; i++)
+        float maxRatio = 0f;
+        for (int i = side; i < side + 6; i++)
         {
             if (BattleMain.BattleMembers[i] != null && !BattleMain.BattleMembers[i].IsDead())
             {
-                float num3 = BattleMain.BattleMembers[i].CurHP * 1f / (float)BattleMain.BattleMembers[i].MaxHP;
-                if (num2 < num3)
+                float ratio = BattleMain.BattleMembers[i].CurHP * 1f / (float)BattleMain.BattleMembers[i].MaxHP;
+                if (maxRatio < ratio)
                 {
-                    num2 = num3;
+                    maxRatio = ratio;
                     list.Clear();
                     list.Add(i);
                 }
@@ -458,42 +458,42 @@ public class SpellInterface
 
     private static System.Collections.Generic.List<int> GetRandomRow(int actionIndex)
     {
-        int num = ((actionIndex >= 6) ? 0 : 6);
-        System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
-        System.Collections.Generic.List<int> list2 = new System.Collections.Generic.List<int>();
-        for (int i = num; i < num + 3; i++)
+        int side = ((actionIndex >= 6) ? 0 : 6);
+        System.Collections.Generic.List<int> frontRow = new System.Collections.Generic.List<int>();
+        System.Collections.Generic.List<int> backRow = new System.Collections.Generic.List<int>();
+        for (int i = side; i < side + 3; i++)
         {
             if (BattleMain.BattleMembers[i] != null && !BattleMain.BattleMembers[i].IsDead())
             {
-                list.Add(i);
+                frontRow.Add(i);
             }
             if (BattleMain.BattleMembers[i + 3] != null && !BattleMain.BattleMembers[i + 3].IsDead())
             {
-                list2.Add(i + 3);
+                backRow.Add(i + 3);
             }
         }
         // A roll is taken only when both rows have living fighters.
-        if (list.Count > 0 && list2.Count > 0)
+        if (frontRow.Count > 0 && backRow.Count > 0)
         {
             UnityEngine.Debug.Log("FindRandomRow");
-            return (RandPercent(2) == 0) ? list : list2;
+            return (RandPercent(2) == 0) ? frontRow : backRow;
         }
-        return (list.Count > 0) ? list : list2;
+        return (frontRow.Count > 0) ? frontRow : backRow;
     }
 
     private static System.Collections.Generic.List<int> GetMaxHP(int actionIndex)
     {
-        int num = ((actionIndex >= 6) ? 0 : 6);
+        int side = ((actionIndex >= 6) ? 0 : 6);
         System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
-        float num2 = -1f;
-        for (int i = num; i < num + 6; i++)
+        float highestHP = -1f;
+        for (int i = side; i < side + 6; i++)
         {
             if (BattleMain.BattleMembers[i] != null && !BattleMain.BattleMembers[i].IsDead())
             {
-                float num3 = BattleMain.BattleMembers[i].CurHP * 1f;
-                if (num2 < num3)
+                float hp = BattleMain.BattleMembers[i].CurHP * 1f;
+                if (highestHP < hp)
                 {
-                    num2 = num3;
+                    highestHP = hp;
                     list.Clear();
                     list.Add(i);
                 }
@@ -521,16 +521,16 @@ public class SpellInterface
     public static System.Collections.Generic.List<int> GetRandomSelf(int actionIndex, bool excludeSelf = false)
     {
         // Unlike the enemy rules, this offset selects the actor's own side.
-        int num = ((actionIndex >= 6) ? 6 : 0);
+        int side = ((actionIndex >= 6) ? 6 : 0);
         System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
         for (int i = 0; i < 6; i++)
         {
-            int num2 = i + num;
+            int target = i + side;
             // With excludeSelf the actor is left out of the pool, so a lone living actor yields an
             // empty list and no roll.
-            if (BattleMain.BattleMembers[num2] != null && !BattleMain.BattleMembers[num2].IsDead() && (!excludeSelf || actionIndex != num2))
+            if (BattleMain.BattleMembers[target] != null && !BattleMain.BattleMembers[target].IsDead() && (!excludeSelf || actionIndex != target))
             {
-                list.Add(num2);
+                list.Add(target);
             }
         }
         if (list.Count > 0)
@@ -546,19 +546,19 @@ public class SpellInterface
 
     public static System.Collections.Generic.List<int> GetSelfFrontalRow(int actionIndex)
     {
-        int num = ((actionIndex >= 6) ? 6 : 0);
+        int rowStart = ((actionIndex >= 6) ? 6 : 0);
         System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
         // Own front row first, falling back to the own back row if the front row is empty.
         for (int i = 0; list.Count == 0 && i < 2; i++)
         {
-            for (int j = num; j < num + 3; j++)
+            for (int j = rowStart; j < rowStart + 3; j++)
             {
                 if (BattleMain.BattleMembers[j] != null && !BattleMain.BattleMembers[j].IsDead())
                 {
                     list.Add(j);
                 }
             }
-            num += 3;
+            rowStart += 3;
         }
         return list;
     }
@@ -566,27 +566,27 @@ public class SpellInterface
     public static System.Collections.Generic.List<int> GetSelfBackRow(int actionIndex)
     {
         // Own back row first, falling back to the own front row.
-        int num = ((actionIndex >= 6) ? 9 : 3);
+        int rowStart = ((actionIndex >= 6) ? 9 : 3);
         System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
         for (int i = 0; list.Count == 0 && i < 2; i++)
         {
-            for (int j = num; j < num + 3; j++)
+            for (int j = rowStart; j < rowStart + 3; j++)
             {
                 if (BattleMain.BattleMembers[j] != null && !BattleMain.BattleMembers[j].IsDead())
                 {
                     list.Add(j);
                 }
             }
-            num -= 3;
+            rowStart -= 3;
         }
         return list;
     }
 
     private static System.Collections.Generic.List<int> GetOurAll(int actionIndex)
     {
-        int num = ((actionIndex >= 6) ? 6 : 0);
+        int side = ((actionIndex >= 6) ? 6 : 0);
         System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
-        for (int i = num; i < num + 6; i++)
+        for (int i = side; i < side + 6; i++)
         {
             if (BattleMain.BattleMembers[i] != null && !BattleMain.BattleMembers[i].IsDead())
             {
@@ -603,27 +603,27 @@ public class SpellInterface
         list.Add(actionIndex);
         // Finds the slot in the other row of the same column. Examples: 4 gives 1, and 8 gives (11
         // % 6) + 6 = 11.
-        int num = (actionIndex + 3) % 6 + ((actionIndex < 6) ? 0 : 6);
-        if (BattleMain.BattleMembers[num] != null && !BattleMain.BattleMembers[num].IsDead())
+        int partner = (actionIndex + 3) % 6 + ((actionIndex < 6) ? 0 : 6);
+        if (BattleMain.BattleMembers[partner] != null && !BattleMain.BattleMembers[partner].IsDead())
         {
-            list.Add(num);
+            list.Add(partner);
         }
         return list;
     }
 
     private static System.Collections.Generic.List<int> GetSelfMinPCTHP(int actionIndex)
     {
-        int num = ((actionIndex >= 6) ? 6 : 0);
+        int side = ((actionIndex >= 6) ? 6 : 0);
         System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
-        float num2 = 999f;
-        for (int i = num; i < num + 6; i++)
+        float minRatio = 999f;
+        for (int i = side; i < side + 6; i++)
         {
             if (BattleMain.BattleMembers[i] != null && !BattleMain.BattleMembers[i].IsDead())
             {
-                float num3 = BattleMain.BattleMembers[i].CurHP * 1f / (float)BattleMain.BattleMembers[i].MaxHP;
-                if (num2 > num3)
+                float ratio = BattleMain.BattleMembers[i].CurHP * 1f / (float)BattleMain.BattleMembers[i].MaxHP;
+                if (minRatio > ratio)
                 {
-                    num2 = num3;
+                    minRatio = ratio;
                     list.Clear();
                     list.Add(i);
                 }
@@ -634,17 +634,17 @@ public class SpellInterface
 
     private static System.Collections.Generic.List<int> GetSelfMaxHP(int actionIndex)
     {
-        int num = ((actionIndex >= 6) ? 6 : 0);
+        int side = ((actionIndex >= 6) ? 6 : 0);
         System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
-        float num2 = -1f;
-        for (int i = num; i < num + 6; i++)
+        float highestHP = -1f;
+        for (int i = side; i < side + 6; i++)
         {
             if (BattleMain.BattleMembers[i] != null && !BattleMain.BattleMembers[i].IsDead())
             {
-                float num3 = BattleMain.BattleMembers[i].CurHP * 1f;
-                if (num2 < num3)
+                float hp = BattleMain.BattleMembers[i].CurHP * 1f;
+                if (highestHP < hp)
                 {
-                    num2 = num3;
+                    highestHP = hp;
                     list.Clear();
                     list.Add(i);
                 }
@@ -655,17 +655,17 @@ public class SpellInterface
 
     private static System.Collections.Generic.List<int> GetSelfMaxPCTHP(int actionIndex)
     {
-        int num = ((actionIndex >= 6) ? 6 : 0);
+        int side = ((actionIndex >= 6) ? 6 : 0);
         System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
-        float num2 = 0f;
-        for (int i = num; i < num + 6; i++)
+        float maxRatio = 0f;
+        for (int i = side; i < side + 6; i++)
         {
             if (BattleMain.BattleMembers[i] != null && !BattleMain.BattleMembers[i].IsDead())
             {
-                float num3 = BattleMain.BattleMembers[i].CurHP * 1f / (float)BattleMain.BattleMembers[i].MaxHP;
-                if (num2 < num3)
+                float ratio = BattleMain.BattleMembers[i].CurHP * 1f / (float)BattleMain.BattleMembers[i].MaxHP;
+                if (maxRatio < ratio)
                 {
-                    num2 = num3;
+                    maxRatio = ratio;
                     list.Clear();
                     list.Add(i);
                 }
@@ -677,7 +677,7 @@ public class SpellInterface
     private static System.Collections.Generic.List<int> GetBeUpon(int actionIndex)
     {
         System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
-        int[,] array = new int[3, 6]
+        int[,] search = new int[3, 6]
         {
             { 0, 1, 2, 3, 4, 5 },
             { 1, 0, 2, 4, 3, 5 },
@@ -685,23 +685,23 @@ public class SpellInterface
         };
         // Same column-first search as the frontal rule, but it stops at the first living fighter
         // and adds its row neighbours.
-        int num = ((actionIndex >= 6) ? 0 : 6);
-        int num2 = actionIndex % 3;
+        int side = ((actionIndex >= 6) ? 0 : 6);
+        int column = actionIndex % 3;
         for (int i = 0; i < 6; i++)
         {
-            int num3 = array[num2, i] + num;
-            if (BattleMain.BattleMembers[num3] != null && !BattleMain.BattleMembers[num3].IsDead())
+            int target = search[column, i] + side;
+            if (BattleMain.BattleMembers[target] != null && !BattleMain.BattleMembers[target].IsDead())
             {
-                list.Add(num3);
+                list.Add(target);
                 // The same-row checks keep neighbours from wrapping into the next row. Example:
                 // slot 3 adds 4 but not 2, and slot 5 adds 4 but not 6.
-                if (num3 - 1 >= 0 && (num3 - 1) / 3 == num3 / 3)
+                if (target - 1 >= 0 && (target - 1) / 3 == target / 3)
                 {
-                    list.Add(num3 - 1);
+                    list.Add(target - 1);
                 }
-                if ((num3 + 1) / 3 == num3 / 3)
+                if ((target + 1) / 3 == target / 3)
                 {
-                    list.Add(num3 + 1);
+                    list.Add(target + 1);
                 }
                 break;
             }
@@ -716,29 +716,29 @@ public class SpellInterface
 
     private static System.Collections.Generic.List<int> GetMultiHit(int actionIndex, int count)
     {
-        int num = ((actionIndex >= 6) ? 0 : 6);
+        int side = ((actionIndex >= 6) ? 0 : 6);
         System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
         for (int i = 0; i < 6; i++)
         {
-            int num2 = i + num;
-            if (BattleMain.BattleMembers[num2] != null && !BattleMain.BattleMembers[num2].IsDead())
+            int target = i + side;
+            if (BattleMain.BattleMembers[target] != null && !BattleMain.BattleMembers[target].IsDead())
             {
-                list.Add(num2);
+                list.Add(target);
             }
         }
-        System.Collections.Generic.List<int> list2 = new System.Collections.Generic.List<int>();
+        System.Collections.Generic.List<int> targets = new System.Collections.Generic.List<int>();
         // The hit count is capped at the number of living enemies. A count of zero or less gives
         // an empty list.
-        int num3 = System.Math.Min(list.Count, count);
-        for (int j = 0; j < num3; j++)
+        int hitCount = System.Math.Min(list.Count, count);
+        for (int j = 0; j < hitCount; j++)
         {
             UnityEngine.Debug.Log("FindMultiHit");
             // Removing each pick means no fighter is hit twice. Each hit takes one roll.
             int index = RandPercent(list.Count);
-            list2.Add(list[index]);
+            targets.Add(list[index]);
             list.RemoveAt(index);
         }
-        return list2;
+        return targets;
     }
 
     private static System.Collections.Generic.List<int> GetRandomFrontal(int actionIndex)
