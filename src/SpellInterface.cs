@@ -743,7 +743,7 @@ public class SpellInterface
 
     private static System.Collections.Generic.List<int> GetRandomFrontal(int actionIndex)
     {
-        int num = (actionIndex < 6 ? 6 : 0);
+        int side = (actionIndex < 6 ? 6 : 0);
         System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
         for (int i = 0; i < 6; i++)
         {
@@ -768,25 +768,25 @@ public class SpellInterface
             list[i] = list[index];
             list[index] = value;
         }
-        System.Collections.Generic.List<int> list2 = new System.Collections.Generic.List<int>();
+        System.Collections.Generic.List<int> targets = new System.Collections.Generic.List<int>();
         for (int i = 0; i < list.Count; i++)
         {
-            int num2 = list[i] + num;
+            int target = list[i] + side;
             // Only the first living fighter in the shuffled order is kept, so the front row is
             // preferred and the pick within a row is random.
-            if (BattleMain.BattleMembers[num2] != null && !BattleMain.BattleMembers[num2].IsDead() && list2.Count <= 0)
+            if (BattleMain.BattleMembers[target] != null && !BattleMain.BattleMembers[target].IsDead() && targets.Count <= 0)
             {
-                list2.Add(num2);
+                targets.Add(target);
             }
         }
-        return list2;
+        return targets;
     }
 
     private static System.Collections.Generic.List<int> GetOwnMales(int actionIndex)
     {
         System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
-        int num = ((actionIndex >= 6) ? 6 : 0);
-        for (int i = num; i < num + 6; i++)
+        int side = ((actionIndex >= 6) ? 6 : 0);
+        for (int i = side; i < side + 6; i++)
         {
             // Gender 1 is selected here and 0 in the female rule. Other values match neither.
             if (BattleMain.BattleMembers[i] != null && !BattleMain.BattleMembers[i].IsDead() && BattleMain.BattleMembers[i].GetGender() == 1)
@@ -800,8 +800,8 @@ public class SpellInterface
     private static System.Collections.Generic.List<int> GetOwnFemales(int actionIndex)
     {
         System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
-        int num = ((actionIndex >= 6) ? 6 : 0);
-        for (int i = num; i < num + 6; i++)
+        int side = ((actionIndex >= 6) ? 6 : 0);
+        for (int i = side; i < side + 6; i++)
         {
             if (BattleMain.BattleMembers[i] != null && !BattleMain.BattleMembers[i].IsDead() && BattleMain.BattleMembers[i].GetGender() == 0)
             {
@@ -814,8 +814,8 @@ public class SpellInterface
     private static System.Collections.Generic.List<int> GetOwnTitle(int actionIndex, int title)
     {
         System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
-        int num = ((actionIndex >= 6) ? 6 : 0);
-        for (int i = num; i < num + 6; i++)
+        int side = ((actionIndex >= 6) ? 6 : 0);
+        for (int i = side; i < side + 6; i++)
         {
             if (BattleMain.BattleMembers[i] != null && !BattleMain.BattleMembers[i].IsDead() && BattleMain.BattleMembers[i].GetTitle() == title)
             {
@@ -833,18 +833,18 @@ public class SpellInterface
         {
             // Own partner in the other row of the same column. Example: 2 gives 5, and 7 gives 4 +
             // 6 = 10. basetarget itself is added unchecked.
-            int num = (basetarget + 3) % 6;
-            if (BattleMain.BattleMembers[num] != null && !BattleMain.BattleMembers[num].IsDead())
+            int partner = (basetarget + 3) % 6;
+            if (BattleMain.BattleMembers[partner] != null && !BattleMain.BattleMembers[partner].IsDead())
             {
-                list.Add(num);
+                list.Add(partner);
             }
         }
         else
         {
-            int num = (basetarget - 3) % 6 + 6;
-            if (BattleMain.BattleMembers[num] != null && !BattleMain.BattleMembers[num].IsDead())
+            int partner = (basetarget - 3) % 6 + 6;
+            if (BattleMain.BattleMembers[partner] != null && !BattleMain.BattleMembers[partner].IsDead())
             {
-                list.Add(num);
+                list.Add(partner);
             }
         }
         return list;
@@ -856,15 +856,15 @@ public class SpellInterface
         list.Add(basetarget);
         // These are the other two slots in basetarget's row, not its column. Example: 4 gives 5
         // and then 3.
-        int num = (basetarget + 1) % 3 + basetarget / 3 * 3;
-        if (BattleMain.BattleMembers[num] != null && !BattleMain.BattleMembers[num].IsDead())
+        int rowMate = (basetarget + 1) % 3 + basetarget / 3 * 3;
+        if (BattleMain.BattleMembers[rowMate] != null && !BattleMain.BattleMembers[rowMate].IsDead())
         {
-            list.Add(num);
+            list.Add(rowMate);
         }
-        num = (basetarget + 2) % 3 + basetarget / 3 * 3;
-        if (BattleMain.BattleMembers[num] != null && !BattleMain.BattleMembers[num].IsDead())
+        rowMate = (basetarget + 2) % 3 + basetarget / 3 * 3;
+        if (BattleMain.BattleMembers[rowMate] != null && !BattleMain.BattleMembers[rowMate].IsDead())
         {
-            list.Add(num);
+            list.Add(rowMate);
         }
         return list;
     }
@@ -878,15 +878,15 @@ public class SpellInterface
     {
         System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
         // Same row mates as the specific-column rule, but without basetarget itself.
-        int num = (basetarget + 1) % 3 + basetarget / 3 * 3;
-        if (BattleMain.BattleMembers[num] != null && !BattleMain.BattleMembers[num].IsDead())
+        int rowMate = (basetarget + 1) % 3 + basetarget / 3 * 3;
+        if (BattleMain.BattleMembers[rowMate] != null && !BattleMain.BattleMembers[rowMate].IsDead())
         {
-            list.Add(num);
+            list.Add(rowMate);
         }
-        num = (basetarget + 2) % 3 + basetarget / 3 * 3;
-        if (BattleMain.BattleMembers[num] != null && !BattleMain.BattleMembers[num].IsDead())
+        rowMate = (basetarget + 2) % 3 + basetarget / 3 * 3;
+        if (BattleMain.BattleMembers[rowMate] != null && !BattleMain.BattleMembers[rowMate].IsDead())
         {
-            list.Add(num);
+            list.Add(rowMate);
         }
         return list;
     }
@@ -909,9 +909,9 @@ public class SpellInterface
 
     private static System.Collections.Generic.List<int> GetSelfAllExTarget(int actionIndex)
     {
-        int num = ((actionIndex >= 6) ? 6 : 0);
+        int side = ((actionIndex >= 6) ? 6 : 0);
         System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
-        for (int i = num; i < num + 6; i++)
+        for (int i = side; i < side + 6; i++)
         {
             if (actionIndex != i && BattleMain.BattleMembers[i] != null && !BattleMain.BattleMembers[i].IsDead())
             {
@@ -940,9 +940,9 @@ public class SpellInterface
 
     private static System.Collections.Generic.List<int> GetSelfAsheTarget(int actionIndex)
     {
-        int num = ((actionIndex >= 6) ? 6 : 0);
+        int side = ((actionIndex >= 6) ? 6 : 0);
         System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
-        for (int i = num; i < num + 6; i++)
+        for (int i = side; i < side + 6; i++)
         {
             // This picks dead allies, not living ones, excluding the actor.
             if (actionIndex != i && BattleMain.BattleMembers[i] != null && BattleMain.BattleMembers[i].IsDead())
@@ -955,10 +955,10 @@ public class SpellInterface
 
     private static System.Collections.Generic.List<int> GetFrontSelfTarget(int actionIndex)
     {
-        int num = ((actionIndex >= 6) ? 6 : 0);
+        int side = ((actionIndex >= 6) ? 6 : 0);
         System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
         // Own front row only, with no fallback to the back row.
-        for (int i = num; i < num + 3; i++)
+        for (int i = side; i < side + 3; i++)
         {
             if (BattleMain.BattleMembers[i] != null && !BattleMain.BattleMembers[i].IsDead())
             {
@@ -970,9 +970,9 @@ public class SpellInterface
 
     private static System.Collections.Generic.List<int> GetBackSelfTarget(int actionIndex)
     {
-        int num = ((actionIndex >= 6) ? 9 : 3);
+        int side = ((actionIndex >= 6) ? 9 : 3);
         System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
-        for (int i = num; i < num + 3; i++)
+        for (int i = side; i < side + 3; i++)
         {
             if (BattleMain.BattleMembers[i] != null && !BattleMain.BattleMembers[i].IsDead())
             {
@@ -984,23 +984,23 @@ public class SpellInterface
 
     private static System.Collections.Generic.List<int> GetSelfMinHPsTarget(int actionIndex, int count)
     {
-        int num = ((actionIndex >= 6) ? 6 : 0);
+        int side = ((actionIndex >= 6) ? 6 : 0);
         System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
         // Picks the lowest health ratio repeatedly, skipping slots already taken. It ends early
         // when no living ally is left, so the count is capped at the living allies. Ties go to the
         // lower slot.
         for (int i = 0; i < count; i++)
         {
-            float num2 = 999f;
+            float minRatio = 999f;
             int value = -1;
-            for (int j = num; j < num + 6; j++)
+            for (int j = side; j < side + 6; j++)
             {
                 if (BattleMain.BattleMembers[j] != null && !BattleMain.BattleMembers[j].IsDead() && !list.Contains(j))
                 {
-                    float num3 = BattleMain.BattleMembers[j].CurHP * 1f / (float)BattleMain.BattleMembers[j].MaxHP;
-                    if (num2 > num3)
+                    float ratio = BattleMain.BattleMembers[j].CurHP * 1f / (float)BattleMain.BattleMembers[j].MaxHP;
+                    if (minRatio > ratio)
                     {
-                        num2 = num3;
+                        minRatio = ratio;
                         value = j;
                     }
                 }
@@ -1016,9 +1016,9 @@ public class SpellInterface
 
     private static System.Collections.Generic.List<int> GetSelfTag(int actionIndex, int tag)
     {
-        int num = ((actionIndex >= 6) ? 6 : 0);
+        int side = ((actionIndex >= 6) ? 6 : 0);
         System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
-        for (int i = num; i < num + 6; i++)
+        for (int i = side; i < side + 6; i++)
         {
             if (BattleMain.BattleMembers[i] != null && !BattleMain.BattleMembers[i].IsDead() && BattleMain.BattleMembers[i].IsTag(tag))
             {
@@ -1030,9 +1030,9 @@ public class SpellInterface
 
     private static System.Collections.Generic.List<int> GetTargetTag(int actionIndex, int tag)
     {
-        int num = ((actionIndex >= 6) ? 0 : 6);
+        int side = ((actionIndex >= 6) ? 0 : 6);
         System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
-        for (int i = num; i < num + 6; i++)
+        for (int i = side; i < side + 6; i++)
         {
             if (BattleMain.BattleMembers[i] != null && !BattleMain.BattleMembers[i].IsDead() && BattleMain.BattleMembers[i].IsTag(tag))
             {
@@ -1045,8 +1045,8 @@ public class SpellInterface
     private static System.Collections.Generic.List<int> GetSelfJobs(int actionIndex, int jobs)
     {
         System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
-        int num = ((actionIndex >= 6) ? 6 : 0);
-        for (int i = num; i < num + 6; i++)
+        int side = ((actionIndex >= 6) ? 6 : 0);
+        for (int i = side; i < side + 6; i++)
         {
             // jobs is a bit mask over GetClass. Example: class 2 matches when bit value 4 is set
             // in jobs.
