@@ -144,20 +144,19 @@ public class UI_Arena : MonoBehaviour
 		this.m_BtnDescription = base.transform.Find("shuoming/shuoming_icon").gameObject;
 		this.m_BtnAddTimes = base.transform.Find("tiaozhancizhu/plus").gameObject;
 		this.m_BtnTowerBox = base.transform.Find("huadongquyu").gameObject;
-		BoxCollider component = this.m_BtnTowerBox.GetComponent<BoxCollider>();
-		component.size = new Vector3(500f, 650f, 1f);
+		this.m_BtnTowerBox.GetComponent<BoxCollider>().size = new Vector3(500f, 650f, 1f);
 		UIEventListener.Get(this.m_BtnTowerBox).onDrag = new UIEventListener.VectorDelegate(this.BtnDrag);
 		UIEventListener.Get(this.m_BtnTowerBox).onClick = new UIEventListener.VoidDelegate(this.BtnClick);
 		// An alpha of 0.01 keeps the drag area invisible while its sprite stays in place.
 		this.m_BtnTowerBox.GetComponent<UISprite>().color = new Color(1f, 1f, 1f, 0.01f);
 		this.m_uiHeroName = base.transform.Find("duishouxianshi").gameObject;
 		this.m_uiHeroName.SetActive(false);
-		UILabel component2 = this.m_uiHeroName.transform.Find("duishoumingzi").GetComponent<UILabel>();
-		component2.fontSize = 20;
-		component2.overflowMethod = UILabel.Overflow.ResizeFreely;
-		component2 = this.m_uiHeroName.transform.Find("duishoumingci").GetComponent<UILabel>();
-		component2.fontSize = 24;
-		component2.overflowMethod = UILabel.Overflow.ResizeFreely;
+		UILabel label = this.m_uiHeroName.transform.Find("duishoumingzi").GetComponent<UILabel>();
+		label.fontSize = 20;
+		label.overflowMethod = UILabel.Overflow.ResizeFreely;
+		label = this.m_uiHeroName.transform.Find("duishoumingci").GetComponent<UILabel>();
+		label.fontSize = 24;
+		label.overflowMethod = UILabel.Overflow.ResizeFreely;
 		this.m_CDTimeLabel = base.transform.Find("chongzhi/mobai/zhujie_weizi").GetComponent<UILabel>();
 		this.m_BtnClearCD = base.transform.Find("chongzhi/siliao").gameObject;
 		this.m_BtnDefTeam = base.transform.Find("zhenrong/anniu/fangshou").gameObject;
@@ -175,15 +174,15 @@ public class UI_Arena : MonoBehaviour
 		UIEventListener.Get(this.m_BtnCheckReward).onClick = new UIEventListener.VoidDelegate(this.BtnClick);
 		UIEventListener.Get(base.transform.Find("kongbai").gameObject).onClick = new UIEventListener.VoidDelegate(this.BtnClick);
 		this.m_BtnPlayers = new List<GameObject>();
-		GameObject gameObject = base.transform.Find("qiansanming/jinse/1").gameObject;
-		this.m_BtnPlayers.Add(gameObject);
-		UIEventListener.Get(gameObject).onClick = new UIEventListener.VoidDelegate(this.BtnClick);
-		gameObject = base.transform.Find("qiansanming/yingse/2").gameObject;
-		this.m_BtnPlayers.Add(gameObject);
-		UIEventListener.Get(gameObject).onClick = new UIEventListener.VoidDelegate(this.BtnClick);
-		gameObject = base.transform.Find("qiansanming/tongse/3").gameObject;
-		this.m_BtnPlayers.Add(gameObject);
-		UIEventListener.Get(gameObject).onClick = new UIEventListener.VoidDelegate(this.BtnClick);
+		GameObject playerButton = base.transform.Find("qiansanming/jinse/1").gameObject;
+		this.m_BtnPlayers.Add(playerButton);
+		UIEventListener.Get(playerButton).onClick = new UIEventListener.VoidDelegate(this.BtnClick);
+		playerButton = base.transform.Find("qiansanming/yingse/2").gameObject;
+		this.m_BtnPlayers.Add(playerButton);
+		UIEventListener.Get(playerButton).onClick = new UIEventListener.VoidDelegate(this.BtnClick);
+		playerButton = base.transform.Find("qiansanming/tongse/3").gameObject;
+		this.m_BtnPlayers.Add(playerButton);
+		UIEventListener.Get(playerButton).onClick = new UIEventListener.VoidDelegate(this.BtnClick);
 		this.m_ModelCamera = UI_ArenaItem.GetArenaItem().transform.Find("Main_Camera").gameObject;
 		// Scales the field of view to the screen aspect, relative to 16:9 (1.7777778). At
 		// 1920x1080 the inner term is 0, so FOV = (0*0.5+1)*5 = 5. At 1024x768 it is
@@ -192,19 +191,19 @@ public class UI_Arena : MonoBehaviour
 		this.m_ModTower2 = UI_ArenaItem.GetArenaItem().transform.Find("Arena_tower/Arena_tower2").gameObject;
 		this.m_ModTower3 = UI_ArenaItem.GetArenaItem().transform.Find("Arena_tower/Arena_tower3").gameObject;
 		this.m_ModTower3.SetActive(false);
-		GameObject gameObject2 = base.transform.Find("zhenrong/icon").gameObject;
-		float num = base.transform.Find("zhenrong/icon_pos").localPosition.x - gameObject2.transform.localPosition.x;
-		gameObject2.SetActive(false);
+		GameObject iconTemplate = base.transform.Find("zhenrong/icon").gameObject;
+		float iconSpacing = base.transform.Find("zhenrong/icon_pos").localPosition.x - iconTemplate.transform.localPosition.x;
+		iconTemplate.SetActive(false);
 		// Six clones of the hidden template icon, spaced by the template-to-icon_pos x distance.
 		// SetDefTeam indexes them 0..5 and assumes PlayerData.ArenaDefTeam has at least six
 		// entries.
 		for (int i = 0; i < 6; i++)
 		{
-			GameObject gameObject3 = UnityEngine.Object.Instantiate(gameObject2) as GameObject;
-			gameObject3.transform.parent = gameObject2.transform.parent;
-			gameObject3.transform.localScale = Vector3.one;
-			gameObject3.transform.localPosition = gameObject2.transform.localPosition + new Vector3(num * (float)i, 0f, 0f);
-			this.m_DefObjList.Add(gameObject3);
+			GameObject icon = UnityEngine.Object.Instantiate(iconTemplate) as GameObject;
+			icon.transform.parent = iconTemplate.transform.parent;
+			icon.transform.localScale = Vector3.one;
+			icon.transform.localPosition = iconTemplate.transform.localPosition + new Vector3(iconSpacing * (float)i, 0f, 0f);
+			this.m_DefObjList.Add(icon);
 		}
 	}
 	
@@ -337,9 +336,9 @@ public class UI_Arena : MonoBehaviour
 		}
 		else if (obj == this.m_BtnRefresh)
 		{
-			long num = this.m_ClickTime[0];
+			long firstClickTime = this.m_ClickTime[0];
 			long systemTime = PlayerData.SystemTime;
-			if (systemTime - num > 5000L)
+			if (systemTime - firstClickTime > 5000L)
 			{
 				this.m_ClickTime.RemoveAt(0);
 				this.m_ClickTime.Add(PlayerData.SystemTime);
@@ -418,9 +417,9 @@ public class UI_Arena : MonoBehaviour
 	
 	private void setPlayerName()
 	{
-		UILabel component = base.transform.Find("tiaozhancizhu/cost1").GetComponent<UILabel>();
+		UILabel costLabel = base.transform.Find("tiaozhancizhu/cost1").GetComponent<UILabel>();
 		// The display assumes a cap of 5 attempts, the same limit checked when buying.
-		component.text = PlayerData.PvPPower + "/5";
+		costLabel.text = PlayerData.PvPPower + "/5";
 	}
 	
 	/// <summary>
@@ -491,10 +490,10 @@ public class UI_Arena : MonoBehaviour
 		int rank = PlayerData.PvpTargetList.Rank;
 		// 13 + 3 + 2 = 18. Segments 4 through 17 are built for players outside the top ten.
 		// Top-ten players get only segments 4 through 11.
-		int num = 13 + this.MiddleTower + 2;
+		int segmentEnd = 13 + this.MiddleTower + 2;
 		if (rank > 10)
 		{
-			for (int i = 4; i < num; i++)
+			for (int i = 4; i < segmentEnd; i++)
 			{
 				this.CreateTowerMod(i);
 			}
@@ -524,12 +523,12 @@ public class UI_Arena : MonoBehaviour
 		}
 		this.setTop3(this.m_heroID10);
 		this.m_ModelCamera = UI_ArenaItem.GetArenaItem().transform.Find("Main_Camera").gameObject;
-		GameObject gameObject = this.m_ModelCamera.transform.Find("Arena_tower/pos").gameObject;
+		GameObject playerPos = this.m_ModelCamera.transform.Find("Arena_tower/pos").gameObject;
 		// Players ranked 1 to 3 have no separate player figure or name tag. They already stand
 		// among the top three.
 		if (rank < 4)
 		{
-			gameObject.transform.parent.gameObject.SetActive(false);
+			playerPos.transform.parent.gameObject.SetActive(false);
 			base.transform.Find("darenwu").gameObject.SetActive(false);
 		}
 		else
@@ -539,20 +538,20 @@ public class UI_Arena : MonoBehaviour
 				this.m_TorgetY = this.m_TowerHeightY;
 			}
 			this.ResetTeamLeaderMod();
-			UILabel component = base.transform.Find("darenwu/mingzi").GetComponent<UILabel>();
-			component.text = PlayerData.NickName;
-			component.transform.localPosition = Vector3.zero;
-			UILabel component2 = base.transform.Find("darenwu/mingci").GetComponent<UILabel>();
-			component2.text = string.Format(GameData.GetLocalText("UI_Arena", "Rank"), PlayerData.PvpTargetList.Rank);
-			NGuiHelper.SetLabelFont(component2, 1, Color.black, "FZHTJW");
-			component2.transform.localPosition = new Vector3(120f, -120f, 0f);
+			UILabel nameLabel = base.transform.Find("darenwu/mingzi").GetComponent<UILabel>();
+			nameLabel.text = PlayerData.NickName;
+			nameLabel.transform.localPosition = Vector3.zero;
+			UILabel rankLabel = base.transform.Find("darenwu/mingci").GetComponent<UILabel>();
+			rankLabel.text = string.Format(GameData.GetLocalText("UI_Arena", "Rank"), PlayerData.PvpTargetList.Rank);
+			NGuiHelper.SetLabelFont(rankLabel, 1, Color.black, "FZHTJW");
+			rankLabel.transform.localPosition = new Vector3(120f, -120f, 0f);
 			base.transform.Find("darenwu/wenzi_bg_FBarH").localPosition = new Vector3(0f, 0f, 0f);
 			// Converts screen pixels to NGUI units on an 1136-wide reference, measured from screen
-			// centre. Example: vector.x = 960 on a 1280-wide screen gives (960-640)*0.8875 = 284.
-			float num2 = 1136f / (float)Screen.width;
-			BattleHero_PointsInfo component3 = this.m_uiPlayerMod.GetComponent<BattleHero_PointsInfo>();
-			Vector3 vector = this.m_ModelCamera.GetComponent<Camera>().WorldToScreenPoint(component3.PointsArray[2].position);
-			base.transform.Find("darenwu").transform.localPosition = new Vector3(((float)vector.x - (float)(Screen.width / 2)) * num2, ((float)vector.y - (float)(Screen.height / 2)) * num2, -1f);
+			// centre. Example: screenPos.x = 960 on a 1280-wide screen gives (960-640)*0.8875 = 284.
+			float unitsPerPixel = 1136f / (float)Screen.width;
+			BattleHero_PointsInfo pointsInfo = this.m_uiPlayerMod.GetComponent<BattleHero_PointsInfo>();
+			Vector3 screenPos = this.m_ModelCamera.GetComponent<Camera>().WorldToScreenPoint(pointsInfo.PointsArray[2].position);
+			base.transform.Find("darenwu").transform.localPosition = new Vector3(((float)screenPos.x - (float)(Screen.width / 2)) * unitsPerPixel, ((float)screenPos.y - (float)(Screen.height / 2)) * unitsPerPixel, -1f);
 		}
 		this.SetDefTeam();
 		this.SetClearCDCost(PlayerData.GetVipCountByKey(23));
@@ -562,26 +561,26 @@ public class UI_Arena : MonoBehaviour
 	
 	private void CreateHeroMod(NTM_Target heroInfo, GameObject pos, int Type, string objName = "")
 	{
-		float num = 1.3f;
-		// If loading fails, gameObject is null. The Type branches below still dereference it.
-		GameObject gameObject = ResourceMgr.CreateGameObject(HeroWrapper.FindHero3DPath(heroInfo.Leader), pos.transform, false, false, true, false);
-		if (gameObject != null)
+		float modelScale = 1.3f;
+		// If loading fails, model is null. The Type branches below still dereference it.
+		GameObject model = ResourceMgr.CreateGameObject(HeroWrapper.FindHero3DPath(heroInfo.Leader), pos.transform, false, false, true, false);
+		if (model != null)
 		{
-			gameObject.transform.parent = pos.transform;
-			ModelHelper.ChangeWeapon(gameObject.transform, heroInfo.Leader, heroInfo.WeaponStar, false);
-			gameObject.transform.localPosition = Vector3.zero;
-			gameObject.transform.localRotation = Quaternion.Euler(new Vector3(0f, 35f, 0f));
-			gameObject.name = objName + heroInfo.Rank;
+			model.transform.parent = pos.transform;
+			ModelHelper.ChangeWeapon(model.transform, heroInfo.Leader, heroInfo.WeaponStar, false);
+			model.transform.localPosition = Vector3.zero;
+			model.transform.localRotation = Quaternion.Euler(new Vector3(0f, 35f, 0f));
+			model.name = objName + heroInfo.Rank;
 			List<string> anims = new List<string>
 			{
 				"standZD"
 			};
 			for (int i = 0; i < anims.Count; i++)
 			{
-				gameObject.animation.Play(anims[i]);
-				gameObject.animation.wrapMode = WrapMode.Once;
+				model.animation.Play(anims[i]);
+				model.animation.wrapMode = WrapMode.Once;
 			}
-			iAction.AddAction(gameObject, new ActionForever(new ActionPlayModelAnim(gameObject, anims)));
+			iAction.AddAction(model, new ActionForever(new ActionPlayModelAnim(model, anims)));
 		}
 		else
 		{
@@ -591,21 +590,21 @@ public class UI_Arena : MonoBehaviour
 		// opponents and get name labels. Type 3 is the player's standalone figure.
 		if (Type == 4)
 		{
-			this.m_ModHeroList[heroInfo.Rank - 1] = gameObject;
+			this.m_ModHeroList[heroInfo.Rank - 1] = model;
 			// Negating z mirrors the model, then the whole scale is multiplied by 1.3.
-			gameObject.transform.localScale = new Vector3(gameObject.transform.localScale.x, gameObject.transform.localScale.y, -gameObject.transform.localScale.z) * num;
+			model.transform.localScale = new Vector3(model.transform.localScale.x, model.transform.localScale.y, -model.transform.localScale.z) * modelScale;
 		}
 		else if (Type < 3)
 		{
-			this.m_ModHeroList.Add(gameObject);
+			this.m_ModHeroList.Add(model);
 			this.setNameInfo(heroInfo, Type, 100);
-			gameObject.transform.localScale = new Vector3(gameObject.transform.localScale.x, gameObject.transform.localScale.y, -gameObject.transform.localScale.z) * num;
+			model.transform.localScale = new Vector3(model.transform.localScale.x, model.transform.localScale.y, -model.transform.localScale.z) * modelScale;
 		}
 		else
 		{
-			gameObject.transform.localScale *= num;
-			gameObject.transform.localRotation = Quaternion.Euler(new Vector3(0f, 120f, 0f));
-			this.m_uiPlayerMod = gameObject;
+			model.transform.localScale *= modelScale;
+			model.transform.localRotation = Quaternion.Euler(new Vector3(0f, 120f, 0f));
+			this.m_uiPlayerMod = model;
 		}
 	}
 	
@@ -616,33 +615,33 @@ public class UI_Arena : MonoBehaviour
 	/// </summary>
 	private void setNameInfo(NTM_Target HeroInfo, int Type, int Index = 100)
 	{
-		GameObject gameObject;
+		GameObject nameTag;
 		if (this.m_HeroNameList.Count > Index)
 		{
-			gameObject = this.m_HeroNameList[Index];
+			nameTag = this.m_HeroNameList[Index];
 		}
 		else
 		{
-			gameObject = (UnityEngine.Object.Instantiate(this.m_uiHeroName) as GameObject);
-			gameObject.transform.parent = this.m_uiHeroName.transform.parent;
-			gameObject.transform.localScale = Vector3.one;
-			gameObject.SetActive(true);
-			gameObject.name = "enemy" + Index;
+			nameTag = (UnityEngine.Object.Instantiate(this.m_uiHeroName) as GameObject);
+			nameTag.transform.parent = this.m_uiHeroName.transform.parent;
+			nameTag.transform.localScale = Vector3.one;
+			nameTag.SetActive(true);
+			nameTag.name = "enemy" + Index;
 		}
-		UILabel component = gameObject.transform.Find("duishoumingci").GetComponent<UILabel>();
-		component.effectStyle = UILabel.Effect.Outline;
-		component.text = string.Format(GameData.GetLocalText("UI_Arena", "Rank"), HeroInfo.Rank);
-		NGuiHelper.SetLabelFont(component, "FZHTJW");
-		UILabel component2 = gameObject.transform.Find("duishoumingzi").GetComponent<UILabel>();
-		component2.text = HeroInfo.Name;
+		UILabel rankLabel = nameTag.transform.Find("duishoumingci").GetComponent<UILabel>();
+		rankLabel.effectStyle = UILabel.Effect.Outline;
+		rankLabel.text = string.Format(GameData.GetLocalText("UI_Arena", "Rank"), HeroInfo.Rank);
+		NGuiHelper.SetLabelFont(rankLabel, "FZHTJW");
+		UILabel nameLabel = nameTag.transform.Find("duishoumingzi").GetComponent<UILabel>();
+		nameLabel.text = HeroInfo.Name;
 		if (Type < 3)
 		{
-			UILabel component3 = gameObject.transform.Find("mobaicishu").GetComponent<UILabel>();
-			component3.gameObject.SetActive(false);
-			component.transform.localPosition += new Vector3(-80f, -80f, 0f);
+			UILabel worshipLabel = nameTag.transform.Find("mobaicishu").GetComponent<UILabel>();
+			worshipLabel.gameObject.SetActive(false);
+			rankLabel.transform.localPosition += new Vector3(-80f, -80f, 0f);
 			if (Type > 0)
 			{
-				this.m_HeroNameList.Add(gameObject);
+				this.m_HeroNameList.Add(nameTag);
 			}
 		}
 	}
@@ -650,28 +649,28 @@ public class UI_Arena : MonoBehaviour
 	private void CreateTowerMod(int index)
 	{
 		this.m_ModTower3 = UI_ArenaItem.GetArenaItem().transform.Find("Arena_tower/Arena_tower3").gameObject;
-		GameObject gameObject = UnityEngine.Object.Instantiate(this.m_ModTower3) as GameObject;
-		gameObject.SetActive(true);
-		gameObject.transform.parent = this.m_ModTower3.transform.parent;
-		gameObject.transform.localScale = Vector3.one;
-		gameObject.transform.localRotation = this.m_ModTower3.transform.localRotation;
+		GameObject segment = UnityEngine.Object.Instantiate(this.m_ModTower3) as GameObject;
+		segment.SetActive(true);
+		segment.transform.parent = this.m_ModTower3.transform.parent;
+		segment.transform.localScale = Vector3.one;
+		segment.transform.localRotation = this.m_ModTower3.transform.localRotation;
 		// Each segment sits 9.5 units below the previous one, starting at the template. Segment 4
 		// is at offset 0 and segment 10 at -57.
-		gameObject.transform.localPosition = this.m_ModTower3.transform.localPosition - new Vector3(0f, 9.5f * (float)(index - 4), 0f);
+		segment.transform.localPosition = this.m_ModTower3.transform.localPosition - new Vector3(0f, 9.5f * (float)(index - 4), 0f);
 		// Segments 11 to 13 (10+MiddleTower) get no hero slot, and neither does anything at 17 or
 		// above. Odd segments use pos1 and even segments use pos2, so heroes alternate sides.
 		if ((index < 11 || index > 10 + this.MiddleTower) && index < 10 + this.MiddleTower + 4 + 2)
 		{
 			if (index % 2 == 1)
 			{
-				this.m_ModPosList.Add(gameObject.transform.Find("pos1").gameObject);
+				this.m_ModPosList.Add(segment.transform.Find("pos1").gameObject);
 			}
 			else
 			{
-				this.m_ModPosList.Add(gameObject.transform.Find("pos2").gameObject);
+				this.m_ModPosList.Add(segment.transform.Find("pos2").gameObject);
 			}
 		}
-		this.m_CopyTowerList.Add(gameObject);
+		this.m_CopyTowerList.Add(segment);
 	}
 	
 	private void setTop3(List<NTM_Target> heroID10)
@@ -679,9 +678,9 @@ public class UI_Arena : MonoBehaviour
 		// Assumes Top10List has at least three entries.
 		for (int i = 0; i < 3; i++)
 		{
-			UISprite component = this.m_BtnPlayers[i].transform.parent.Find("duizhangtouxiang1").GetComponent<UISprite>();
-			NGuiHelper.ChangeIconByID(component, heroID10[i].Leader, string.Empty, false, false);
-			NGuiHelper.SetSpriteMask2(component, "mask_MainUI");
+			UISprite leaderIcon = this.m_BtnPlayers[i].transform.parent.Find("duizhangtouxiang1").GetComponent<UISprite>();
+			NGuiHelper.ChangeIconByID(leaderIcon, heroID10[i].Leader, string.Empty, false, false);
+			NGuiHelper.SetSpriteMask2(leaderIcon, "mask_MainUI");
 		}
 	}
 	
@@ -689,10 +688,10 @@ public class UI_Arena : MonoBehaviour
 	{
 		// PvPCD is an absolute server time. A positive remainder means the cooldown is still
 		// running, so the challenge is blocked and the time left is shown.
-		long num = PlayerData.PvpTargetList.PvPCD - PlayerData.SystemTime;
-		if (num > 0L)
+		long timeLeft = PlayerData.PvpTargetList.PvPCD - PlayerData.SystemTime;
+		if (timeLeft > 0L)
 		{
-			UI_Tips.MessageHint(null, this.FormatTime(num));
+			UI_Tips.MessageHint(null, this.FormatTime(timeLeft));
 			return false;
 		}
 		return true;
