@@ -928,8 +928,8 @@ public class UI_Arena : MonoBehaviour
 			// Step per frame is 0.6 plus 1/20 of the remaining distance, plus 1 inside the middle
 			// band. Example: 20 units away gives 1.6. Once the distance is within the step, the
 			// camera snaps to the target.
-			float num = 0.6f + Mathf.Abs(this.m_TorgetY - localY) / 20f + this.setMidllePartCamera(localY);
-			if (Mathf.Abs(this.m_TorgetY - localY) <= num)
+			float step = 0.6f + Mathf.Abs(this.m_TorgetY - localY) / 20f + this.setMidllePartCamera(localY);
+			if (Mathf.Abs(this.m_TorgetY - localY) <= step)
 			{
 				this.m_ModelCamera.transform.localPosition = new Vector3(this.m_ModelCamera.transform.localPosition.x, this.m_TorgetY, this.m_ModelCamera.transform.localPosition.z);
 				// If the target is below the base, it is reset to just above the base, which gives
@@ -941,31 +941,31 @@ public class UI_Arena : MonoBehaviour
 			}
 			else if (this.m_TorgetY > localY)
 			{
-				this.m_ModelCamera.transform.localPosition += new Vector3(0f, num, 0f);
+				this.m_ModelCamera.transform.localPosition += new Vector3(0f, step, 0f);
 			}
 			else if (this.m_TorgetY < localY)
 			{
-				this.m_ModelCamera.transform.localPosition += new Vector3(0f, -num, 0f);
+				this.m_ModelCamera.transform.localPosition += new Vector3(0f, -step, 0f);
 			}
 			this.setTop3Camera(this.m_ModelCamera.transform);
 			for (int i = 0; i < 3; i++)
 			{
 				this.setIcoinEffect(localY, i);
 			}
-			float num2 = 1136f / (float)Screen.width;
+			float unitsPerPixel = 1136f / (float)Screen.width;
 			if (this.m_HeroNameList != null && this.m_ModPosList != null)
 			{
 				// Assumes m_ModHeroList and m_HeroNameList are in the same order. Both are filled
 				// together for Types 1 and 2.
 				for (int j = 0; j < this.m_HeroNameList.Count; j++)
 				{
-					BattleHero_PointsInfo component = this.m_ModHeroList[j].GetComponent<BattleHero_PointsInfo>();
-					Vector3 vector = this.m_ModelCamera.GetComponent<Camera>().WorldToScreenPoint(component.PointsArray[2].position);
-					this.m_HeroNameList[j].transform.localPosition = new Vector3(((float)vector.x - (float)(Screen.width / 2)) * num2, ((float)vector.y - (float)(Screen.height / 2)) * num2, -1f);
+					BattleHero_PointsInfo pointsInfo = this.m_ModHeroList[j].GetComponent<BattleHero_PointsInfo>();
+					Vector3 screenPos = this.m_ModelCamera.GetComponent<Camera>().WorldToScreenPoint(pointsInfo.PointsArray[2].position);
+					this.m_HeroNameList[j].transform.localPosition = new Vector3(((float)screenPos.x - (float)(Screen.width / 2)) * unitsPerPixel, ((float)screenPos.y - (float)(Screen.height / 2)) * unitsPerPixel, -1f);
 					if (j < 3)
 					{
-						GameObject gameObject = this.m_HeroNameList[j].transform.Find("duishoumingci").gameObject;
-						gameObject.transform.localPosition = new Vector3(100f * num2, -120f * num2, 0f);
+						GameObject rankObj = this.m_HeroNameList[j].transform.Find("duishoumingci").gameObject;
+						rankObj.transform.localPosition = new Vector3(100f * unitsPerPixel, -120f * unitsPerPixel, 0f);
 					}
 				}
 			}
@@ -982,22 +982,22 @@ public class UI_Arena : MonoBehaviour
 	private void SetCDTime()
 	{
 		this.m_CDTime = PlayerData.PvpTargetList.PvPCD - PlayerData.SystemTime;
-		bool flag = false;
+		bool canChallenge = false;
 		if (this.m_CDTime > 0L)
 		{
 			this.m_CDTimeLabel.text = this.FormatTime(this.m_CDTime);
-			flag = false;
+			canChallenge = false;
 		}
 		else
 		{
-			flag = true;
+			canChallenge = true;
 		}
 		// The panel and buttons are toggled only when the state changes, not every frame.
-		if (flag != this.m_IsCanChallenge)
+		if (canChallenge != this.m_IsCanChallenge)
 		{
-			this.m_IsCanChallenge = flag;
-			base.transform.Find("chongzhi").gameObject.SetActive(!flag);
-			this.SetChangeBtnShow(flag);
+			this.m_IsCanChallenge = canChallenge;
+			base.transform.Find("chongzhi").gameObject.SetActive(!canChallenge);
+			this.SetChangeBtnShow(canChallenge);
 		}
 	}
 	
@@ -1012,26 +1012,26 @@ public class UI_Arena : MonoBehaviour
 	{
 		// Minutes within the hour and seconds, each padded to two digits. Example: 125000 ms gives
 		// "02" and "05". Whole hours are dropped.
-		long num = longTime % 3600000L / 60000L;
-		long num2 = longTime % 60000L / 1000L;
-		string text = num.ToString();
-		string text2 = num2.ToString();
-		if (num < 10L)
+		long minutes = longTime % 3600000L / 60000L;
+		long seconds = longTime % 60000L / 1000L;
+		string minutesText = minutes.ToString();
+		string secondsText = seconds.ToString();
+		if (minutes < 10L)
 		{
-			text = "0" + num;
+			minutesText = "0" + minutes;
 		}
-		if (num2 < 10L)
+		if (seconds < 10L)
 		{
-			text2 = "0" + num2;
+			secondsText = "0" + seconds;
 		}
-		return string.Format(GameData.GetLocalText("UI_Arena", "CDTime"), text, text2);
+		return string.Format(GameData.GetLocalText("UI_Arena", "CDTime"), minutesText, secondsText);
 	}
 	
 	private void SetClearCDCost(int time)
 	{
 		int costByTypeAndTimes = GameData.GetCostByTypeAndTimes(23, time + 1);
-		UILabel component = base.transform.Find("chongzhi/mobai/lbl").GetComponent<UILabel>();
-		component.text = costByTypeAndTimes.ToString();
+		UILabel costLabel = base.transform.Find("chongzhi/mobai/lbl").GetComponent<UILabel>();
+		costLabel.text = costByTypeAndTimes.ToString();
 	}
 	
 	public void SetDefTeam()
@@ -1051,9 +1051,9 @@ public class UI_Arena : MonoBehaviour
 		for (int j = 0; j < list.Count; j++)
 		{
 			this.m_DefObjList[j].SetActive(true);
-			UISprite component = this.m_DefObjList[j].transform.Find("icon_di1").GetComponent<UISprite>();
-			NGuiHelper.ChangeIconByID(component, list[j], string.Empty, false, false);
-			NGuiHelper.SetSpriteMask2(component, "mask_MainUI");
+			UISprite icon = this.m_DefObjList[j].transform.Find("icon_di1").GetComponent<UISprite>();
+			NGuiHelper.ChangeIconByID(icon, list[j], string.Empty, false, false);
+			NGuiHelper.SetSpriteMask2(icon, "mask_MainUI");
 		}
 	}
 	
@@ -1070,7 +1070,7 @@ public class UI_Arena : MonoBehaviour
 	
 	private void setIcoinEffect(float height, int index)
 	{
-		float[] array = new float[]
+		float[] stopHeights = new float[]
 		{
 			this.LocalPos2.y + 5f,
 			this.LocalPos1.y + 5f,
@@ -1079,15 +1079,15 @@ public class UI_Arena : MonoBehaviour
 		// A top-three badge shows only when the camera is more than 5 below its stop. Beyond 10 it
 		// scales and rotates in over the next 10 units. Example: 15 below gives a scale of about
 		// 0.5 and a rotation of -45 degrees.
-		float num = array[index] - height;
-		if (num > 5f)
+		float distanceBelow = stopHeights[index] - height;
+		if (distanceBelow > 5f)
 		{
 			this.m_BtnPlayers[index].transform.parent.gameObject.SetActive(true);
-			if (num > 10f)
+			if (distanceBelow > 10f)
 			{
-				float num3 = Mathf.Min((num - 10.02f) / 10f, 1f);
-				this.m_BtnPlayers[index].transform.parent.localScale = new Vector3(num3, num3, num3);
-				this.m_BtnPlayers[index].transform.parent.localRotation = Quaternion.Euler(new Vector3(0f, 0f, -90f + 90f * num3));
+				float scale = Mathf.Min((distanceBelow - 10.02f) / 10f, 1f);
+				this.m_BtnPlayers[index].transform.parent.localScale = new Vector3(scale, scale, scale);
+				this.m_BtnPlayers[index].transform.parent.localRotation = Quaternion.Euler(new Vector3(0f, 0f, -90f + 90f * scale));
 			}
 		}
 		else
@@ -1341,9 +1341,9 @@ public class UI_Arena : MonoBehaviour
 	
 	public void ResetTeamLeaderMod()
 	{
-		UILabel component = base.transform.Find("darenwu/mingzi").GetComponent<UILabel>();
-		component.text = PlayerData.NickName;
-		GameObject gameObject = this.m_ModelCamera.transform.Find("Arena_tower/pos").gameObject;
+		UILabel nameLabel = base.transform.Find("darenwu/mingzi").GetComponent<UILabel>();
+		nameLabel.text = PlayerData.NickName;
+		GameObject playerPos = this.m_ModelCamera.transform.Find("Arena_tower/pos").gameObject;
 		NTM_Target ntm_Target = new NTM_Target();
 		ntm_Target.Leader = PlayerData.Icon;
 		ntm_Target.Rank = PlayerData.PvpTargetList.Rank;
@@ -1353,12 +1353,12 @@ public class UI_Arena : MonoBehaviour
 		{
 			UnityEngine.Object.Destroy(this.m_uiPlayerMod);
 		}
-		this.CreateHeroMod(ntm_Target, gameObject, 3, string.Empty);
+		this.CreateHeroMod(ntm_Target, playerPos, 3, string.Empty);
 		if (ntm_Target.Rank < 11)
 		{
 			// Destroys the old model in the player's own top-ten slot before putting the player's
 			// figure there.
-			for (int num = 0; num < this.m_ModPosList[ntm_Target.Rank - 1].transform.childCount; num++)
+			for (int i = 0; i < this.m_ModPosList[ntm_Target.Rank - 1].transform.childCount; i++)
 			{
 				UnityEngine.Object.Destroy(this.m_ModHeroList[ntm_Target.Rank - 1]);
 			}
@@ -1394,8 +1394,8 @@ public class UI_Arena : MonoBehaviour
 					{
 						this.m_SendFlag = false;
 					}
-					UILabel component = base.transform.Find("jiemiananniu/chakanjiangli_wz").GetComponent<UILabel>();
-					component.text = GameData.GetLocalText("UI_Arena", "CheckReward");
+					UILabel checkRewardLabel = base.transform.Find("jiemiananniu/chakanjiangli_wz").GetComponent<UILabel>();
+					checkRewardLabel.text = GameData.GetLocalText("UI_Arena", "CheckReward");
 				}
 				else
 				{
@@ -1417,9 +1417,9 @@ public class UI_Arena : MonoBehaviour
 				if (pelvatia_Worship.rt == (int)HttpResult.Success)
 				{
 					PlayerData.UpdateItemChange(pelvatia_Worship.ItemChange, strJson);
-					UILabel component = base.transform.Find("jiemiananniu/chakanjiangli_wz").GetComponent<UILabel>();
-					component.text = GameData.GetLocalText("UI_Arena", "CheckReward");
-					NGuiHelper.SetLabelStyle(component, 2, Color.black, Color.white, Color.white, "FZHTJW");
+					UILabel checkRewardLabel = base.transform.Find("jiemiananniu/chakanjiangli_wz").GetComponent<UILabel>();
+					checkRewardLabel.text = GameData.GetLocalText("UI_Arena", "CheckReward");
+					NGuiHelper.SetLabelStyle(checkRewardLabel, 2, Color.black, Color.white, Color.white, "FZHTJW");
 					PlayerData.ArenaReward = 0;
 					List<string> resName = UI_PvPDailyReward.GetResName();
 					base.StartCoroutine(UICommon.LoadUIRes(resName, delegate
@@ -1521,8 +1521,7 @@ public class UI_Arena : MonoBehaviour
 		if (PlayerData.SystemTime - this.CreateShipTime > 40000L)
 		{
 			this.CreateShipTime = PlayerData.SystemTime;
-			int num = UnityEngine.Random.Range(0, 2);
-			if (num > 0)
+			if (UnityEngine.Random.Range(0, 2) > 0)
 			{
 				this.FlyShip();
 			}
