@@ -551,7 +551,7 @@ public class UI_Arena : MonoBehaviour
 			float unitsPerPixel = 1136f / (float)Screen.width;
 			BattleHero_PointsInfo pointsInfo = this.m_uiPlayerMod.GetComponent<BattleHero_PointsInfo>();
 			Vector3 screenPos = this.m_ModelCamera.GetComponent<Camera>().WorldToScreenPoint(pointsInfo.PointsArray[2].position);
-			base.transform.Find("darenwu").transform.localPosition = new Vector3(((float)screenPos.x - (float)(Screen.width / 2)) * unitsPerPixel, ((float)screenPos.y - (float)(Screen.height / 2)) * unitsPerPixel, -1f);
+			base.transform.Find("darenwu").transform.localPosition = new Vector3((screenPos.x - (float)(Screen.width / 2)) * unitsPerPixel, (screenPos.y - (float)(Screen.height / 2)) * unitsPerPixel, -1f);
 		}
 		this.SetDefTeam();
 		this.SetClearCDCost(PlayerData.GetVipCountByKey(23));
@@ -961,7 +961,7 @@ public class UI_Arena : MonoBehaviour
 				{
 					BattleHero_PointsInfo pointsInfo = this.m_ModHeroList[j].GetComponent<BattleHero_PointsInfo>();
 					Vector3 screenPos = this.m_ModelCamera.GetComponent<Camera>().WorldToScreenPoint(pointsInfo.PointsArray[2].position);
-					this.m_HeroNameList[j].transform.localPosition = new Vector3(((float)screenPos.x - (float)(Screen.width / 2)) * unitsPerPixel, ((float)screenPos.y - (float)(Screen.height / 2)) * unitsPerPixel, -1f);
+					this.m_HeroNameList[j].transform.localPosition = new Vector3((screenPos.x - (float)(Screen.width / 2)) * unitsPerPixel, (screenPos.y - (float)(Screen.height / 2)) * unitsPerPixel, -1f);
 					if (j < 3)
 					{
 						GameObject rankObj = this.m_HeroNameList[j].transform.Find("duishoumingci").gameObject;
