@@ -336,7 +336,7 @@ public class UI_ArenaInfo : UI_PlayerInfo {
                 {
                     // Salutes are counted under VIP count key 102, and only one is allowed. Any
                     // count of 1 or more shows the "already done" hint, and no request is sent.
-                    int num = PlayerData.GetVipCountByKey(102);
+                    int num = PlayerData.GetVipCountByKey((int)VipConfigType.Worship_Count);
                     if (num >= 1)
                     {
                         UI_Tips.MessageHint(gameObject, GameData.GetLocalText("UI_ArenaInfo", "Worship"));
@@ -362,7 +362,7 @@ public class UI_ArenaInfo : UI_PlayerInfo {
                                 PlayerData.PvEPower = worship.CurPvEPower;
                                 // The salute count is raised only after the server confirms with
                                 // rt 0, so a failed request can be tried again.
-                                PlayerData.AddVipCountByKey(102);
+                                PlayerData.AddVipCountByKey((int)VipConfigType.Worship_Count);
 
                                 UI_Tips.MessageHint(gameObject, GameData.GetLocalText("UI_ArenaInfo", "Recover"));
                                 UI_Arena.UI_ArenaMainHandler.AddWorshipById(m_Pid);
