@@ -237,11 +237,11 @@ public class QuestWrapper
         return questInfo;
     }
 
-    // 副本挑战任务的关卡是否已通关，num为该关卡的星数
-    public static bool IsCompleteBattleQuest(tbl_QuestInfo quest, out int num)
+    // 副本挑战任务的关卡是否已通关，stars为该关卡的星数
+    public static bool IsCompleteBattleQuest(tbl_QuestInfo quest, out int stars)
     {
-        num = StageWrapper.GetStageStar(quest.StageID);
-        return num > 0;
+        stars = StageWrapper.GetStageStar(quest.StageID);
+        return stars > 0;
     }
 
     /// <summary>

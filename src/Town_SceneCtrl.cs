@@ -316,10 +316,10 @@ public class Town_SceneCtrl : MonoBehaviour
             return ;
         }
 
-        int num = 0;
+        int stars = 0;
         // The exit is shown when the limit battle quest is complete. Otherwise it is shown only
         // right after returning from an opening or battle scene.
-        bool isComplete = QuestWrapper.IsCompleteBattleQuest(quest, out num);
+        bool isComplete = QuestWrapper.IsCompleteBattleQuest(quest, out stars);
         //当前副本挑战任务已经完成就显示传送口
         if (isComplete)
         {
@@ -387,7 +387,7 @@ public class Town_SceneCtrl : MonoBehaviour
             // The value is 0 to 199 and is compared with a member index, so on a given frame at
             // most one member is picked, and only when its index equals the roll. With six members
             // that is roughly 3% per frame.
-            int num = UnityEngine.Random.RandomRange(0, 200);
+            int roll = UnityEngine.Random.RandomRange(0, 200);
             int st = 0;
             for (int i = 0; i < s_TeamMemberCtrl.Count; ++i)
             {
@@ -398,7 +398,7 @@ public class Town_SceneCtrl : MonoBehaviour
                     ++st;
                 }
 
-                if (num == i && st < 2)
+                if (roll == i && st < 2)
                 {
                     int anmNum = UnityEngine.Random.RandomRange(0, 2);
                     if (0 == anmNum)
