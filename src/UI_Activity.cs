@@ -606,12 +606,12 @@ public class UI_Activity : MonoBehaviour
         m_MoveFlag = false;
         // This is ceiling division for three per page. For example, 7 stages give (6/3)+1 = 3
         // pages. With zero stages it still gives 1 page.
-        int num = (m_StageIDList.Count - 1) / 3 + 1;
+        int totalPage = (m_StageIDList.Count - 1) / 3 + 1;
         // A request past either end is clamped without animating, and the flag is released right
         // away.
-        if (page > num)
+        if (page > totalPage)
         {
-            m_CurPage = num;
+            m_CurPage = totalPage;
             m_MoveFlag = true;
         }
         else if (page < 1)
@@ -630,8 +630,8 @@ public class UI_Activity : MonoBehaviour
     private void SetCurPage()
     {
         int totalPage = (m_StageIDList.Count - 1) / 3 + 1;
-        UILabel num = transform.Find("page/page_fonts1").GetComponent<UILabel>();
-        num.text = m_CurPage + "/" + totalPage;
+        UILabel pageLabel = transform.Find("page/page_fonts1").GetComponent<UILabel>();
+        pageLabel.text = m_CurPage + "/" + totalPage;
 
         if (totalPage < 2)
         {

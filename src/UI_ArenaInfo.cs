@@ -255,7 +255,7 @@ public class UI_ArenaInfo : UI_PlayerInfo {
         NGuiHelper.ChangeIconByID(transform.Find("wanjiajingjichang/toubu/touxiang/touxiang_icon").GetComponent<UISprite>(), info.Leader);
         NGuiHelper.ChangeHeroSmallFrameByRare(transform.Find("wanjiajingjichang/toubu/touxiang/youxiangkuang_icon").GetComponent<UISprite>(), info.Rare);
 
-        GameObject obj1 = transform.Find("wanjiajingjichang").gameObject;
+        GameObject playerPanel = transform.Find("wanjiajingjichang").gameObject;
         GameObject cha = Town_Manager.SceneCtrl.GetCharacter();
         GameObject scene = Town_Manager.SceneCtrl.GetScene();
         scene.SetActive(true);
@@ -336,8 +336,8 @@ public class UI_ArenaInfo : UI_PlayerInfo {
                 {
                     // Salutes are counted under VIP count key 102, and only one is allowed. Any
                     // count of 1 or more shows the "already done" hint, and no request is sent.
-                    int num = PlayerData.GetVipCountByKey((int)VipConfigType.Worship_Count);
-                    if (num >= 1)
+                    int worshipCount = PlayerData.GetVipCountByKey((int)VipConfigType.Worship_Count);
+                    if (worshipCount >= 1)
                     {
                         UI_Tips.MessageHint(gameObject, GameData.GetLocalText("UI_ArenaInfo", "Worship"));
                         return;
@@ -431,8 +431,8 @@ public class UI_ArenaInfo : UI_PlayerInfo {
                     m_HeroEquip.setEquipShow(false);
                     // The panel is placed off to the left first, then slides to -195 over 0.2
                     // seconds, while the camera moves back over 0.5 seconds.
-                    obj1.transform.localPosition = new Vector3(-550f, obj1.transform.localPosition.y, 0f);
-                    obj1.SetActive(true);
+                    playerPanel.transform.localPosition = new Vector3(-550f, playerPanel.transform.localPosition.y, 0f);
+                    playerPanel.SetActive(true);
                     scene.transform.Find("SceneStaticRoot/yingdi_01").gameObject.SetActive(true);
                     m_State = 0;
                     CloseArrow();
@@ -446,7 +446,7 @@ public class UI_ArenaInfo : UI_PlayerInfo {
                             m_PlayerTeamName.gameObject.SetActive(true);
                         })));
                     iAction.AddAction(m_3DCamera, new ActionRotateTo(0.5f, m_CamOriginalRot));
-                    iAction.AddAction(obj1, new ActionMoveTo(0.2f, new Vector3(-195f, obj1.transform.localPosition.y, 0f)));
+                    iAction.AddAction(playerPanel, new ActionMoveTo(0.2f, new Vector3(-195f, playerPanel.transform.localPosition.y, 0f)));
                     Town_Manager.SceneCtrl.ShowTeamMember(true);
                 }
             };
