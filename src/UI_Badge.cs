@@ -336,8 +336,7 @@ public class UI_Badge: MonoBehaviour
             }
         }
         GameObject badge = m_BadgeList[index];
-        GameObject obj2 = m_BadgeList[index].transform.Find("effect_badge_shitou_" + (index + 1)).gameObject;
-        obj2.SetActive(true);
+        m_BadgeList[index].transform.Find("effect_badge_shitou_" + (index + 1)).gameObject.SetActive(true);
         return badge;
     }
 
