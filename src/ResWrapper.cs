@@ -139,8 +139,8 @@ public class ResWrapper {
 		/// 碎片物品
 		else if(50001 <= id && id < 59000)
 		{
-			tbl_ItemInfo ltem = GameData.FindItemInfo(id);
-			lookId = ltem.LookID;
+			tbl_ItemInfo itemInfo = GameData.FindItemInfo(id);
+			lookId = itemInfo.LookID;
 		}
 		
 		/// 人物
@@ -251,8 +251,8 @@ public class ResWrapper {
 		/// 物品
 		else if(50001 <= id && id < 59000)
 		{
-			tbl_ItemInfo ltem = GameData.FindItemInfo(id);
-			name = ltem.Name;
+			tbl_ItemInfo itemInfo = GameData.FindItemInfo(id);
+			name = itemInfo.Name;
 		}
 		/// 变色虫
 		else if(59001 <= id && id < 60000)
@@ -343,8 +343,8 @@ public class ResWrapper {
 		/// 物品
 		else if(50001 <= id && id < 59000)
 		{
-			tbl_ItemInfo ltem = GameData.FindItemInfo(id);
-			name = ltem.Description;
+			tbl_ItemInfo itemInfo = GameData.FindItemInfo(id);
+			name = itemInfo.Description;
 		}
 		/// 塔娃
 		else if(60001 <= id && id < 70000)
@@ -405,8 +405,8 @@ public class ResWrapper {
 		/// 物品
 		else if(50001 <= id && id < 59000)
 		{
-			tbl_ItemInfo ltem = GameData.FindItemInfo(id);
-			rare = ltem.Rare;
+			tbl_ItemInfo itemInfo = GameData.FindItemInfo(id);
+			rare = itemInfo.Rare;
 		}
 		else if(59001 <= id && id < 60000)
 		{
@@ -535,11 +535,11 @@ public class ResWrapper {
 		
 		// When no row matches shopType, shopDiaId stays 0, so a dialog entry with ID 0 would be
 		// returned.
-		List<tbl_DialogInfo> list2 = GameDataBase.GetData<tbl_DialogInfo>();
+		List<tbl_DialogInfo> dialogs = GameDataBase.GetData<tbl_DialogInfo>();
 
-        for (int i = 0; i < list2.Count; i++)
+        for (int i = 0; i < dialogs.Count; i++)
         {
-            tbl_DialogInfo info = list2[i];
+            tbl_DialogInfo info = dialogs[i];
             if (info.ID == shopDiaId)
             {
                 return info.Content;

@@ -327,29 +327,29 @@ class RichTextUtil
   	/// </summary>
   	public static int Hex2Int(string str)
   	{
-    		int num = 0;
+    		int value = 0;
 
     		for (int i = 0; i < str.Length; i++)
     		{
       			char ch = str[i];
 
-      			num = num * 0x10;
+      			value = value * 0x10;
       			
       			if (ch >= '0' && ch <= '9')
       			{
-        				num += ch - 48;
+        				value += ch - 48;
       			}
       			else if (ch >= 'a' && ch <= 'f')
       			{
-        				num += ch - 87;
+        				value += ch - 87;
       			}
       			else if (ch >= 'A' && ch <= 'F')
       			{
-        				num += ch - 55;
+        				value += ch - 55;
       			}
     		}
 
-    		return num;
+    		return value;
   	}
   
   	public static Font GetFont(string fontName)

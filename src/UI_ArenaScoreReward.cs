@@ -50,16 +50,16 @@ public class UI_ArenaScoreReward : MonoBehaviour {
         m_ObjItem.transform.Find("icon/ylq_zu/yilingqu").localRotation = Quaternion.Euler(new Vector3(0, 0, 18));
 
         //图标
-        GameObject obj0 = m_ObjItem.transform.Find("icon/icon").gameObject;
-        obj0.SetActive(false);
-        float Offset = m_ObjItem.transform.Find("icon/icon_pos").localPosition.x - obj0.transform.localPosition.x;
+        GameObject iconTemplate = m_ObjItem.transform.Find("icon/icon").gameObject;
+        iconTemplate.SetActive(false);
+        float Offset = m_ObjItem.transform.Find("icon/icon_pos").localPosition.x - iconTemplate.transform.localPosition.x;
         // Makes five icon slots spaced by the template's icon_pos offset. SetRewardObj fills up to
         // five and hides the rest, so rewards past five never show.
         for (int i = 0; i < 5; i++)
         {
-            GameObject obj = NGuiHelper.CopyObj(obj0, "item"+i);
+            GameObject obj = NGuiHelper.CopyObj(iconTemplate, "item"+i);
             obj.SetActive(true);
-            obj.transform.localPosition = obj0.transform.localPosition + new Vector3(Offset * i, 0, 0);
+            obj.transform.localPosition = iconTemplate.transform.localPosition + new Vector3(Offset * i, 0, 0);
         }
 
         //领取按钮
