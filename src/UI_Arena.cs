@@ -415,7 +415,7 @@ public class UI_Arena : MonoBehaviour
 		}
 	}
 	
-	private void setPlayerName()
+	private void setPvPPowerLabel()
 	{
 		UILabel costLabel = base.transform.Find("tiaozhancizhu/cost1").GetComponent<UILabel>();
 		// The display assumes a cap of 5 attempts, the same limit checked when buying.
@@ -970,7 +970,7 @@ public class UI_Arena : MonoBehaviour
 				}
 			}
 		}
-		this.setPlayerName();
+		this.setPvPPowerLabel();
 		this.SetCDTime();
 		this.CreateShipMod();
 		if (this.m_SendFlag)
