@@ -116,11 +116,11 @@ public class UI_ArenaAttack : UI_RobGoldFormationAttack
         point2.gameObject.SetActive(false);
 
         // Grid step vectors: wenzhi moves down one row, daynaicha moves across one column. Visible
-        // heroes fill two columns, so the 5th visible hero (iindex 4) is at row 2, column 0.
+        // heroes fill two columns, so the 5th visible hero (visibleIndex 4) is at row 2, column 0.
         Vector3 wenzhi = point1.localPosition - root.localPosition;
         Vector3 daynaicha = point2.localPosition - root.localPosition;
 
-        int iindex = 0;
+        int visibleIndex = 0;
         for (int i = 0; i < m_HeroBtnList.Count; ++i)
         {
             // HeroClassMode values after "all" are hero class + 1, so mode n shows heroes whose
@@ -140,7 +140,7 @@ public class UI_ArenaAttack : UI_RobGoldFormationAttack
 
                 m_HeroBtnList[i].SetActive(true);
 
-                m_HeroBtnList[i].transform.localPosition = root.localPosition + daynaicha * (iindex % 2) + wenzhi * (iindex / 2);
+                m_HeroBtnList[i].transform.localPosition = root.localPosition + daynaicha * (visibleIndex % 2) + wenzhi * (visibleIndex / 2);
 
                 m_HeroBtnList[i].transform.Find("sanzheng").gameObject.SetActive(false);
                 m_HeroBtnList[i].transform.Find("liangzheng").gameObject.SetActive(false);
@@ -167,7 +167,7 @@ public class UI_ArenaAttack : UI_RobGoldFormationAttack
                 m_HeroBtnList[i].transform.Find("info").gameObject.SetActive(true);
                 m_HeroBtnList[i].transform.Find("xingxing").gameObject.SetActive(true);
 
-                ++iindex;
+                ++visibleIndex;
             }
             else
             {

@@ -277,28 +277,28 @@ public class UI_ArouseDialog : MonoBehaviour
 		for (int i = 0; i < m_uiLabelResults.Count; i++) {
 			// Gain = displayed value after minus displayed value before, each truncated
 			// separately. With ratio 1.5, pool 3 and change 1: (int)6 - (int)4.5 = 2.
-			int demwei = (int)((m_ActiveInfo[i] + PotentialPool[i]) * m_Ratios[i]) - (int)(PotentialPool[i] * m_Ratios[i]);
+			int delta = (int)((m_ActiveInfo[i] + PotentialPool[i]) * m_Ratios[i]) - (int)(PotentialPool[i] * m_Ratios[i]);
 
 			// A zero change hides its result row and adds no floating tip.
-			if (demwei != 0) {
+			if (delta != 0) {
 				string strDesTmp = string.Empty;
 
 				m_UpArrows[i].transform.parent.gameObject.SetActive (true);
-				if (demwei > 0) {
+				if (delta > 0) {
 					m_UpArrows[i].SetActive (true);
 					m_LowArrows[i].SetActive (false);
-					m_uiLabelResults[i].text = "+" + demwei;
+					m_uiLabelResults[i].text = "+" + delta;
 					m_uiLabelResults[i].color = NGuiHelper.ColorTransform(0x0D5500);
 
-					strDesTmp = m_uiLabelPros[i].text + "+" + demwei;
+					strDesTmp = m_uiLabelPros[i].text + "+" + delta;
 				} else {
 					m_UpArrows[i].SetActive (false);
 					m_LowArrows[i].SetActive (true);
-					m_uiLabelResults[i].text = demwei.ToString ();
+					m_uiLabelResults[i].text = delta.ToString ();
 					m_uiLabelResults[i].color = Color.red;
 
 					// NGUI color markup makes a loss show red in the tip.
-					strDesTmp = "[ff3b3b]" + m_uiLabelPros[i].text + demwei + "[-]";
+					strDesTmp = "[ff3b3b]" + m_uiLabelPros[i].text + delta + "[-]";
 				}
 
 				m_ProDes.Add(strDesTmp);
