@@ -1244,7 +1244,7 @@ public class StageWrapper
             }
 
             List<int> MyTeam = HeroWrapper.GetHeroTeam();
-            List<BattleMember> array = new List<BattleMember>();
+            List<BattleMember> members = new List<BattleMember>();
             BattleMember Me = null;
             BattleMember Leader = null;
             for (int i = 0; i < 6 && i < MyTeam.Count; i++)
@@ -1321,15 +1321,15 @@ public class StageWrapper
                 }
                 if (!hasFind)
                 {
-                    array.Add(member);
+                    members.Add(member);
                 }
             }
             // Comp never returns 0 and sorts by ascending level. Leader and then the player's hero
             // are put in front afterwards.
-            array.Sort(Comp);
+            members.Sort(Comp);
             if (Leader != null)
             {
-                array.Insert(0, Leader);
+                members.Insert(0, Leader);
             }
             if (Me != null)
             {
@@ -1347,17 +1347,17 @@ public class StageWrapper
                 }
                 if (!findEmpty)
                 {
-                    array.Insert(0, Me);
+                    members.Insert(0, Me);
                 }
             }
 
-            for (int i = 0; i < array.Count; i++)
+            for (int i = 0; i < members.Count; i++)
             {
                 // A hero keeps its own lineup position when that slot is free. Otherwise it takes
                 // the first free slot in 0-5, and placement stops once all six are full.
-                if (Team[array[i].Index] == null)
+                if (Team[members[i].Index] == null)
                 {
-                    Team[array[i].Index] = array[i];
+                    Team[members[i].Index] = members[i];
                 }
                 else
                 {
@@ -1366,7 +1366,7 @@ public class StageWrapper
                     {
                         if (Team[j] == null)
                         {
-                            Team[j] = array[i];
+                            Team[j] = members[i];
                             findEmpty = true;
                             break;
                         }

@@ -1065,9 +1065,9 @@ public class UIPoint
 				}
 				break;
 			case 110:
-				List<tbl_SignAccumulation> list2 = GameData.GetAllSignAccumulation();
-				for (int k = 0; k < list2.Count; k++) {
-					if (!PlayerData.GetFlagByKeyAndId(105, k) && list2[k].Days <= UI_DailyReward.s_TotalSignTimes)
+				List<tbl_SignAccumulation> signAccumulations = GameData.GetAllSignAccumulation();
+				for (int k = 0; k < signAccumulations.Count; k++) {
+					if (!PlayerData.GetFlagByKeyAndId(105, k) && signAccumulations[k].Days <= UI_DailyReward.s_TotalSignTimes)
 					{
 						return true;
 					}
@@ -1092,17 +1092,17 @@ public class UIPoint
 				return UI_BadgeHeros.IsHaveInTeamHeroCanUpBadge();
 			case 113:
 				if (typeDataList != null && typeDataList[0] != -1) {
-					List<tbl_BadgeUpanishadsInfo> list3 = SkillWrapper.GetHeroUpanishadsList(typeDataList[0]);
-					for (int k = 0; k < list3.Count; k++) {
-						if (UI_HeroUpanishads.IsCanGetReward(typeDataList[0], list3[k].UpanishadsID)) {
+					List<tbl_BadgeUpanishadsInfo> upanishadsList = SkillWrapper.GetHeroUpanishadsList(typeDataList[0]);
+					for (int k = 0; k < upanishadsList.Count; k++) {
+						if (UI_HeroUpanishads.IsCanGetReward(typeDataList[0], upanishadsList[k].UpanishadsID)) {
 							return true;
 						}
 					}
 				} else {
 					for (int k = 0; k < PlayerData.Heros.Count; k++) {
-						List<tbl_BadgeUpanishadsInfo> list3 = SkillWrapper.GetHeroUpanishadsList(PlayerData.Heros[k].id);
-						for (int m = 0; m < list3.Count; m++) {
-							if (UI_HeroUpanishads.IsCanGetReward(PlayerData.Heros[k].id, list3[m].UpanishadsID)) {
+						List<tbl_BadgeUpanishadsInfo> upanishadsList = SkillWrapper.GetHeroUpanishadsList(PlayerData.Heros[k].id);
+						for (int m = 0; m < upanishadsList.Count; m++) {
+							if (UI_HeroUpanishads.IsCanGetReward(PlayerData.Heros[k].id, upanishadsList[m].UpanishadsID)) {
 								return true;
 							}
 						}
