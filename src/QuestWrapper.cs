@@ -613,7 +613,7 @@ public class QuestWrapper
             profileInfo.m_Exp = info.EXP;
             profileInfo.m_CompleteParam3 = info.CompleteParam3;
             // mission和achivement进度
-            if (profileInfo.m_State == QuestState.Error || (int)profileInfo.m_State == 0 || (profileInfo.m_State == QuestState.Rewarded && info.Genre != 4))
+            if (profileInfo.m_State == QuestState.Error || profileInfo.m_State == QuestState.Started || (profileInfo.m_State == QuestState.Rewarded && info.Genre != 4))
                 continue;
             // For these types, progress is shown as done or not done: Finished is 1/1 and Accepted
             // is 0/1. Any other state leaves both schedule values unset.
