@@ -2084,7 +2084,7 @@ public class PlayerData
                 // for later changes.
                 if (!initFlag && isChanged)
                 {
-                    if (mission.State == 1)//任务接受
+                    if (mission.State == (int)QuestState.Accepted)//任务接受
                         TalkingGameHelper.OnEvent(String.Format("{0}-任务{1}号", 800000 + mission.MissionID, mission.MissionID), "Accept");
                     else
                         TalkingGameHelper.OnEvent(String.Format("{0}-任务{1}号", 800000 + mission.MissionID, mission.MissionID), "Finish");
@@ -2118,7 +2118,7 @@ public class PlayerData
                             }
                             if (!initFlag && isChanged)
                             {
-                                if (mission.State == 1)//任务接受
+                                if (mission.State == (int)QuestState.Accepted)//任务接受
                                     TalkingGameHelper.OnEvent(String.Format("{0}-任务{1}号", 800000 + mission.MissionID, mission.MissionID), "Accept");
                                 else
                                     TalkingGameHelper.OnEvent(String.Format("{0}-任务{1}号", 800000 + mission.MissionID, mission.MissionID), "Finish");
