@@ -803,12 +803,12 @@ public class SkillWrapper
 
 	public static tbl_EffectInfo FindEffectInfo(int id)
     {
-        List<tbl_EffectInfo> effectss = GameDataBase.GetData<tbl_EffectInfo>();
-        for (int i = 0; i < effectss.Count; i++)
+        List<tbl_EffectInfo> effects = GameDataBase.GetData<tbl_EffectInfo>();
+        for (int i = 0; i < effects.Count; i++)
         {
-            if (effectss[i].ID == id)
+            if (effects[i].ID == id)
             {
-                return effectss[i];
+                return effects[i];
             }
         }
         return null;
