@@ -898,8 +898,7 @@ public class SkillWrapper
                 // that skill's lines are added to the same list by recursion. A cycle between
                 // skills would never end.
                 int skillID = effectParam[effectParam.Length - 1];
-                tbl_SkillInfo tmpinfo = FindSkillInfo(skillID);
-                SkillLvUpDes(tmpinfo, ret);
+                SkillLvUpDes(FindSkillInfo(skillID), ret);
             }
             else
             {
