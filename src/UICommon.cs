@@ -187,14 +187,14 @@ public class UICommon
 		DirectoryInfo di = new DirectoryInfo(path);
 		// Depth-first search. The current folder's match wins; otherwise the first match found in
 		// subfolder order is returned, or an empty string if there is none.
-		FileInfo[] exeFile = di.GetFiles(filname);
+		FileInfo[] matches = di.GetFiles(filname);
 		//判断文件是否已经存在
-		if (exeFile.Length == 0)
+		if (matches.Length == 0)
 		{
-			DirectoryInfo[] diA = di.GetDirectories();
-			for (int i = 0; i < diA.Length; i++)
+			DirectoryInfo[] subDirs = di.GetDirectories();
+			for (int i = 0; i < subDirs.Length; i++)
 			{
-				string path2 = SearchFile(diA[i].FullName, filname);
+				string path2 = SearchFile(subDirs[i].FullName, filname);
 				if (!path2.Equals(string.Empty))
 				{
 					return path2;
@@ -204,7 +204,7 @@ public class UICommon
 		}
 		else
 		{
-			return exeFile[0].FullName;
+			return matches[0].FullName;
 		}
 	}
 	
@@ -1153,15 +1153,15 @@ public class UICommon
 	/// <returns>返回将要变成的旋转值</returns>
 	public static Quaternion SetCameraFocusPoint(Camera cam, Vector3 focus)
 	{
-		Vector3 tv1 = new Vector3(0,0,1);
-		Vector3 tv2 = focus - cam.transform.position;
-		Vector3 tv3 = Vector3.Cross(tv1, tv2);
+		Vector3 forward = new Vector3(0,0,1);
+		Vector3 toFocus = focus - cam.transform.position;
+		Vector3 axis = Vector3.Cross(forward, toFocus);
 		
-		float tangle = Vector3.Angle(tv1,tv2);
+		float angle = Vector3.Angle(forward,toFocus);
 		
 		// Roll is cleared so the camera turns toward the focus point without tilting sideways.
 		cam.transform.rotation = Quaternion.Euler(
-			new Vector3(Quaternion.AngleAxis(tangle, tv3).eulerAngles.x, Quaternion.AngleAxis(tangle, tv3).eulerAngles.y, 0));
+			new Vector3(Quaternion.AngleAxis(angle, axis).eulerAngles.x, Quaternion.AngleAxis(angle, axis).eulerAngles.y, 0));
 		
 		return cam.transform.rotation;
 		
