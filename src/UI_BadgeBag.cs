@@ -270,13 +270,13 @@ public class UI_BadgeBag : MonoBehaviour
 		if(cost+badge.exp>curlvExp && badge.level<GameConfig.maxBadgeLv)
 		{
 			m_BadgeLevel2=badge.level+1;
-			int cuicost=cost+badge.exp-curlvExp;
+			int overflowExp=cost+badge.exp-curlvExp;
 			for(int i =m_BadgeLevel2;i<GameConfig.maxBadgeLv;i++)
 			{
 				int _addExp = GameData.GetBadgeExpByLevelAndRare (i, info.Rare);
-				if(cuicost<_addExp){break;}
+				if(overflowExp<_addExp){break;}
 				m_BadgeLevel2++;
-				cuicost-=_addExp;
+				overflowExp-=_addExp;
 
 			}
 			m_uiImprovedLeft.setLevel (GameData.GetLocalText("UI_BadgeImprovedLeft","IntensifyLv"),badge.level,m_BadgeLevel2);
