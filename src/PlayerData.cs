@@ -1635,9 +1635,9 @@ public class PlayerData
                     m_WorldBossTeam[i] = hero.id;
             }
         }
-        NTM_Hero heroAss = HeroWrapper.GetHeroByIndex(result.BossLeader);
-        if (heroAss != null)
-            m_WorldBossTeamLeader = heroAss.id;
+        NTM_Hero bossLeader = HeroWrapper.GetHeroByIndex(result.BossLeader);
+        if (bossLeader != null)
+            m_WorldBossTeamLeader = bossLeader.id;
 
         Debug.Log("result.PvPLeader" + result.PvPLeader);
         m_ArenaDefTeamLeader = HeroWrapper.GetHeroByIndex(result.PvPLeader).id;

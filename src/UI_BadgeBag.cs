@@ -45,10 +45,10 @@ public class UI_BadgeBag : MonoBehaviour
 	/// </summary>
 	public static List<string>  GetResName()
 	{
-		List<string> assenList = new List<string> ();
-		assenList.Add ("CoatOfArm/UI_BadgeBag");
-		assenList.AddRange (UI_BadgeImprovedLeft.GetResName ());
-		return  assenList;
+		List<string> assetList = new List<string> ();
+		assetList.Add ("CoatOfArm/UI_BadgeBag");
+		assetList.AddRange (UI_BadgeImprovedLeft.GetResName ());
+		return  assetList;
 		}
 
 	private void Awake ()
