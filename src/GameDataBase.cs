@@ -75,18 +75,18 @@ public class GameDataBase
                     Debug.Log(s);
                     // Rows from every registered file of a type are appended into one list, in
                     // registration order.
-                    List<T> Arcarda = GameJson.ToObject<List<T>>(txt.text);
+                    List<T> rows = GameJson.ToObject<List<T>>(txt.text);
                     if (StaticData.s_GameDataBaseDicData.ContainsKey(tType))
                     {
-                        List<T> arcarda = (List<T>)StaticData.s_GameDataBaseDicData[tType];
-                        for (int j = 0; j < Arcarda.Count; j++)
+                        List<T> loadedRows = (List<T>)StaticData.s_GameDataBaseDicData[tType];
+                        for (int j = 0; j < rows.Count; j++)
                         {
-                            arcarda.Add(Arcarda[j]);
+                            loadedRows.Add(rows[j]);
                         }
                     }
                     else
                     {
-                        StaticData.s_GameDataBaseDicData.Add(tType, Arcarda); //Arcarda是List<T>类型
+                        StaticData.s_GameDataBaseDicData.Add(tType, rows); //Arcarda是List<T>类型
                     }
                 }
                 // The text asset is released even when it failed to load.
