@@ -282,8 +282,7 @@ public class GameDataBase
         }
         yield return UIManager.GetCoroutineHost().StartCoroutine(CloseCompanyLogo());
 
-        bool tmpBool = CheckDeviceSpec();
-        if (tmpBool == false)
+        if (CheckDeviceSpec() == false)
         {
             yield break;
         }
