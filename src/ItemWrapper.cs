@@ -718,12 +718,12 @@ public class ItemWrapper
     public static List<int> GetRecipeNums(int[] idList, int[] countList)
     {
         List<int> shiwuNums = new List<int>();    //list的下标和ingredients的下标是相互对应的。
-        Dictionary<int, int> diclchahe = new Dictionary<int, int>();
+        Dictionary<int, int> stockLeft = new Dictionary<int, int>();
         for (int i = 0; i < idList.Length; i++)
         {
-            if (idList[i] != -1 && !diclchahe.ContainsKey(idList[i]))
+            if (idList[i] != -1 && !stockLeft.ContainsKey(idList[i]))
             {
-                diclchahe.Add(idList[i], ItemWrapper.GetItemCount(idList[i]));
+                stockLeft.Add(idList[i], ItemWrapper.GetItemCount(idList[i]));
             }
         }
 
@@ -731,7 +731,7 @@ public class ItemWrapper
         {
             if (idList[i] != -1)
             {
-                if (countList[i] <= diclchahe[idList[i]])
+                if (countList[i] <= stockLeft[idList[i]])
                 {
                     shiwuNums.Add(countList[i]);
                 }
@@ -739,9 +739,9 @@ public class ItemWrapper
                 {
                     // A slot that earlier slots have overdrawn reports 0 instead of a negative
                     // number.
-                    shiwuNums.Add(Mathf.Max(diclchahe[idList[i]], 0));
+                    shiwuNums.Add(Mathf.Max(stockLeft[idList[i]], 0));
                 }
-                diclchahe[idList[i]] = diclchahe[idList[i]] - countList[i];
+                stockLeft[idList[i]] = stockLeft[idList[i]] - countList[i];
             }
         }
 
