@@ -195,10 +195,10 @@ public class BattleUI_FloatLabelMgr : MonoBehaviour
                 var comboText = obj.transform.Find("Label1").gameObject;
                 if (comboText != null)
                 {
-                    GameObject mziObj = UIManager.GetBattleComboSkillItem().CreateObjKezhi();
-                    mziObj.transform.parent = comboText.transform;
-                    mziObj.transform.localScale = Vector3.one;
-                    mziObj.transform.localPosition = new Vector3(0, 60, 0);
+                    GameObject kezhiObj = UIManager.GetBattleComboSkillItem().CreateObjKezhi();
+                    kezhiObj.transform.parent = comboText.transform;
+                    kezhiObj.transform.localScale = Vector3.one;
+                    kezhiObj.transform.localPosition = new Vector3(0, 60, 0);
                 }
             }
         }
