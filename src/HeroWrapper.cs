@@ -522,24 +522,24 @@ public class HeroWrapper
         NTM_LineUp[] lineup = new NTM_LineUp[6];
         for (int index = 0; index < teamIndexs.Count; index++)
         {
-            int herIndex = teamIndexs[index];
-            if (herIndex <= 0)
+            int heroIndex = teamIndexs[index];
+            if (heroIndex <= 0)
             {
                 lineup[index] = null;
             }
             else
             {
-                NTM_Hero Hthero = GetHeroByIndex(herIndex);
+                NTM_Hero hero = GetHeroByIndex(heroIndex);
                 // An index that is not a hero is read as a war machine index. When isCheck is set,
                 // a failed integrity check forces a relogin and the method returns 0.
-                if (Hthero == null)
-                    Hthero = GetCannonByIndex(herIndex);
-                if (isCheck && !Hthero.checkData())
+                if (hero == null)
+                    hero = GetCannonByIndex(heroIndex);
+                if (isCheck && !hero.checkData())
                 {
                     CoroutineHost.DataErrForceRelogin();
                     return 0;
                 }
-                List<NTM_Equipment> tempequips = EquipWrapper.GetHeroEquipsByID(Hthero.id);
+                List<NTM_Equipment> tempequips = EquipWrapper.GetHeroEquipsByID(hero.id);
                 for (int i = 0; i < tempequips.Count; i++)
                 {
                     if (!tempequips[i].checkData())
@@ -549,7 +549,7 @@ public class HeroWrapper
                     }
                 }
 
-                lineup[index] = GetHeroLineupInfo(Hthero.id);
+                lineup[index] = GetHeroLineupInfo(hero.id);
             }
         }
 
@@ -586,14 +586,14 @@ public class HeroWrapper
         NTM_LineUp[] lineup = new NTM_LineUp[6];
         for (int index = 0; index < teamIds.Count; index++)
         {
-            int herIndex = teamIds[index];
-            if (herIndex == 0)
+            int heroId = teamIds[index];
+            if (heroId == 0)
             {
                 lineup[index] = null;
             }
             else
             {
-                lineup[index] = GetHeroLineupInfo(herIndex);
+                lineup[index] = GetHeroLineupInfo(heroId);
             }
         }
 
