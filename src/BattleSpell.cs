@@ -371,8 +371,8 @@ public class BattleSpell
 		}
 		else if (SkillData.EffectSelfCondtion == (int)EffectConditionEnum.TARGET_HPRANTO)
 		{
-			int parrent = Caster.CurHP * 100 / Caster.MaxHP;
-			if (parrent > SkillData.EffectSelfCondtionParam2)
+			int hpPercent = Caster.CurHP * 100 / Caster.MaxHP;
+			if (hpPercent > SkillData.EffectSelfCondtionParam2)
 				return;
 		}
 		else if (SkillData.EffectSelfCondtion == (int)EffectConditionEnum.CASTER_LEADER)
