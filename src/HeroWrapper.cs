@@ -3804,7 +3804,7 @@ public class HeroWrapper
     /// </summary>
     public static List<NTM_Hero> GetHerosByRare(int rare, List<NTM_Hero> herolist = null)
     {
-        List<NTM_Hero> rerult = new List<NTM_Hero>();
+        List<NTM_Hero> result = new List<NTM_Hero>();
         List<NTM_Hero> heros;
         if (herolist == null || herolist.Count == 0)
         {
@@ -3819,11 +3819,11 @@ public class HeroWrapper
         {
             if (heros[i].Rare >= rare)
             {
-                rerult.Add(heros[i]);
+                result.Add(heros[i]);
             }
         }
 
-        return rerult;
+        return result;
     }
 
     /// <summary>
@@ -3831,7 +3831,7 @@ public class HeroWrapper
     /// </summary>
     public static List<NTM_Hero> GetHerosByStar(int star, List<NTM_Hero> herolist = null)
     {
-        List<NTM_Hero> rerult = new List<NTM_Hero>();
+        List<NTM_Hero> result = new List<NTM_Hero>();
         List<NTM_Hero> heros;
         if (herolist == null || herolist.Count == 0)
         {
@@ -3845,10 +3845,10 @@ public class HeroWrapper
         {
             if (heros[i].Star >= star)
             {
-                rerult.Add(heros[i]);
+                result.Add(heros[i]);
             }
         }
-        return rerult;
+        return result;
     }
 
     /// <summary>
