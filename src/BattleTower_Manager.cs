@@ -275,8 +275,8 @@ public class BattleTower_Manager : MonoBehaviour
 		}
 		else if (PlayerData.CurTowerLayer == PlayerData.MaxTowerLayer && PlayerData.MaxTowerStar >= 3)
 		{
-			List<tbl_towers_info> tmp= GameDataBase.GetData<tbl_towers_info>();
-			if(PlayerData.CurTowerLayer >= 300000+tmp.Count)
+			List<tbl_towers_info> towers= GameDataBase.GetData<tbl_towers_info>();
+			if(PlayerData.CurTowerLayer >= 300000+towers.Count)
 			{
 				
 				if(PlayerData.CurTowerLayer!=0)
