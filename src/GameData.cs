@@ -3523,7 +3523,7 @@ public class GameData : GameDataBase {
             for (int i = 0; i < list.Count; ++i)
             {
                 tbl_FightTeamInfo fightInfo = null;
-                int GuildID = 0;
+                int mainHeroId = 0;
                 for (int j = 0; j < list[i].HeroID.Length; j++)
                 {
                     if (list[i].HeroID[j] == HeroID)
@@ -3532,12 +3532,12 @@ public class GameData : GameDataBase {
                     }
                     if(list[i].HeroID[j] == 10001 || list[i].HeroID[j] == 10003)
                     {
-                        GuildID = list[i].HeroID[j];
+                        mainHeroId = list[i].HeroID[j];
                     }
                 }
-                if(GuildID > 0)
+                if(mainHeroId > 0)
                 {
-                    if(HeroWrapper.GetHeroByIndex(1).id != GuildID)
+                    if(HeroWrapper.GetHeroByIndex(1).id != mainHeroId)
                     {
                         continue;
                     }
