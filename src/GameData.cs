@@ -3560,7 +3560,6 @@ public class GameData : GameDataBase {
             for (int i = 0; i < list.Count; ++i)
             {
                 tbl_FightTeamInfo fightInfo = null;
-                int GuildID = 0;
                 for (int j = 0; j < list[i].HeroID.Length; j++)
                 {
                     if (list[i].HeroID[j] == HeroID)
