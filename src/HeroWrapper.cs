@@ -185,10 +185,8 @@ public class HeroWrapper
     public static int GetTargetCombatPower(NTM_LineUp[] lineup, NTM_Pet[] petlineup, Dictionary<int, List<int>> Tags = null, int ActiveStar = 0, Dictionary<int, int> TagStar = null)
     {
         int totalPower = 0;
-        float val = 0;
         for (int index = 0; index < lineup.Length; index++)
         {
-            val = 0f;
             NTM_LineUp hero = lineup[index];
             if (hero == null)
             {
