@@ -105,14 +105,12 @@ public class HttpBase
         }
         else
         {
-            bool clickReconnect = false;
             // m_WorkFlag stays true until the user reconnects, so every other request is held in
             // the wait loop of SendMsgA while the error dialog is open.
             UI_ConfirmDialogModel2.NetError(delegate()
             {
                 m_WorkFlag = false;
                 UIManager.GetCoroutineHost().StartCoroutine(SendMsgA(cmd, callback, 0, m_StartTimeOutTime, seqID, isShowWaiting));
-                clickReconnect = true;
             }    );
         }
     }
