@@ -82,7 +82,6 @@ public class FormationCtrl : MonoBehaviour
 
     private void Start()
     {
-        GameObject tempGo = gameObject;
         var heroIDs = new List<int>();
         // Always builds exactly six ids, using 0 for a missing or null entry, so the prefab list
         // covers every slot.
@@ -279,7 +278,6 @@ public class FormationCtrl : MonoBehaviour
     public void PutNewModel(NTM_LineUp hero, int star, int posIndex, LoadAssetBundle_Callback<int> callback = null)
     {
         var idList = new List<int>{hero.id};
-        GameObject tempGo = gameObject;
         var hasLoadNames = ModelHelper.GetPrefabPathList(idList);
         StartCoroutine(ResourceMgr.LoadResBundle(hasLoadNames, () =>
         {
