@@ -763,11 +763,11 @@ public class HeroWrapper
             // FightPower is not updated.
             if (hero.limittime == 0)
             {
-                int tempCom = (int)GetHeroCombatPower(GetHeroLineupInfo(PlayerData.Heros[i].id), PlayerData.Pets.ToArray(),
+                int heroPower = (int)GetHeroCombatPower(GetHeroLineupInfo(PlayerData.Heros[i].id), PlayerData.Pets.ToArray(),
                     UI_HeroCollectMain.HeroTagCollectDic, PlayerData.ActiveStar,
                     UI_HeroCollectMain.HeroTagCollectHeroStarsDic);
-                combatpower += tempCom;
-                PlayerData.Heros[i].FightPower = tempCom;
+                combatpower += heroPower;
+                PlayerData.Heros[i].FightPower = heroPower;
             }
         }
         return combatpower;
