@@ -171,7 +171,7 @@ public abstract class BattleObject
 		{
 			// The bit is cleared only when the last source is gone. The count can go below 0 if
 			// ClearState is called more times than AddState.
-			m_nSpecStats &= ~(uint)(1 << ((int)state));
+			m_nSpecStats &= ~(uint)(1 << state);
 		}
 		return m_arrStateCount[state];
 	}
@@ -240,28 +240,28 @@ public abstract class BattleObject
 			HandleStatsModifer(ObjectMods.OBJECT_MOD_SPD, ModifierType.ROBOT_PCT, (globalrobot.Ratio - 1.0f), true);
 		}
 
-		SetValue(ObjectFields.OBJECT_FIELD_MAXHP, (int)m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_HP].Final());
-		SetValue(ObjectFields.OBJECT_FIELD_ATK, (int)m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_ATK].Final());
-		SetValue(ObjectFields.OBJECT_FIELD_DEF, (int)m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_DEF].Final());
-		SetValue(ObjectFields.OBJECT_FIELD_CRIT, (int)m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_CRIT].Final());
-		SetValue(ObjectFields.OBJECT_FIELD_ANTICRIT, (int)m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_ANTICRIT].Final());
-		SetValue(ObjectFields.OBJECT_FIELD_CRITSTR, (int)m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_CRITPOW].Final());
-		SetValue(ObjectFields.OBJECT_FIELD_SPD, (int)m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_SPD].Final());
-		SetValue(ObjectFields.OBJECT_FIELD_HEAL, (int)m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_HEAL].Final());
-		SetValue(ObjectFields.OBJECT_FIELD_HEALPCT, (int)m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_HEALPCT].Final());
-		SetValue(ObjectFields.OBJECT_FIELD_BLOCK, (int)m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_BLOCK].Final());
-		SetValue(ObjectFields.OBJECT_FIELD_ANTIBLOCK, (int)m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_ANTIBLOCK].Final());
-		SetValue(ObjectFields.OBJECT_FIELD_BLOCKSTR, (int)m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_BLOCKPOW].Final());
-		SetValue(ObjectFields.OBJECT_FIELD_NODEF, (int)m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_NODEF].Final());
-		SetValue(ObjectFields.OBJECT_FIELD_INITSP, (int)m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_INITSP].Final());
-		SetValue(ObjectFields.OBJECT_FIELD_DAMAGEUP, (int)m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_DAMAGEUP].Final());
-		SetValue(ObjectFields.OBJECT_FIELD_DAMAGEDOWN, (int)m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_DAMAGEDOWN].Final());
-		SetValue(ObjectFields.OBJECT_FIELD_DAMAGEUPPCT, (int)m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_DAMAGEUPPCT].Final());
-		SetValue(ObjectFields.OBJECT_FIELD_DAMAGEDOWNPCT, (int)m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_DAMAGEDOWNPCT].Final());
-		SetValue(ObjectFields.OBJECT_FIELD_FOLLOWDAMAGEUPPCT, (int)m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_FOLLOWDAMAGEUPPCT].Final());
+		SetValue(ObjectFields.OBJECT_FIELD_MAXHP, m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_HP].Final());
+		SetValue(ObjectFields.OBJECT_FIELD_ATK, m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_ATK].Final());
+		SetValue(ObjectFields.OBJECT_FIELD_DEF, m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_DEF].Final());
+		SetValue(ObjectFields.OBJECT_FIELD_CRIT, m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_CRIT].Final());
+		SetValue(ObjectFields.OBJECT_FIELD_ANTICRIT, m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_ANTICRIT].Final());
+		SetValue(ObjectFields.OBJECT_FIELD_CRITSTR, m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_CRITPOW].Final());
+		SetValue(ObjectFields.OBJECT_FIELD_SPD, m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_SPD].Final());
+		SetValue(ObjectFields.OBJECT_FIELD_HEAL, m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_HEAL].Final());
+		SetValue(ObjectFields.OBJECT_FIELD_HEALPCT, m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_HEALPCT].Final());
+		SetValue(ObjectFields.OBJECT_FIELD_BLOCK, m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_BLOCK].Final());
+		SetValue(ObjectFields.OBJECT_FIELD_ANTIBLOCK, m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_ANTIBLOCK].Final());
+		SetValue(ObjectFields.OBJECT_FIELD_BLOCKSTR, m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_BLOCKPOW].Final());
+		SetValue(ObjectFields.OBJECT_FIELD_NODEF, m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_NODEF].Final());
+		SetValue(ObjectFields.OBJECT_FIELD_INITSP, m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_INITSP].Final());
+		SetValue(ObjectFields.OBJECT_FIELD_DAMAGEUP, m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_DAMAGEUP].Final());
+		SetValue(ObjectFields.OBJECT_FIELD_DAMAGEDOWN, m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_DAMAGEDOWN].Final());
+		SetValue(ObjectFields.OBJECT_FIELD_DAMAGEUPPCT, m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_DAMAGEUPPCT].Final());
+		SetValue(ObjectFields.OBJECT_FIELD_DAMAGEDOWNPCT, m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_DAMAGEDOWNPCT].Final());
+		SetValue(ObjectFields.OBJECT_FIELD_FOLLOWDAMAGEUPPCT, m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_FOLLOWDAMAGEUPPCT].Final());
 
-		SetValue(ObjectFields.OBJECT_FIELD_GETBLOOD, (int)m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_GETBLOOD].Final());
-		SetValue(ObjectFields.OBJECT_FIELD_EXTRASP, (int)m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_EXTRASP].Final());
+		SetValue(ObjectFields.OBJECT_FIELD_GETBLOOD, m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_GETBLOOD].Final());
+		SetValue(ObjectFields.OBJECT_FIELD_EXTRASP, m_infoProperty.arrProps[(int)ObjectMods.OBJECT_MOD_EXTRASP].Final());
 	}
 
     //修改Buff类型
@@ -291,7 +291,7 @@ public abstract class BattleObject
 					// Read the old max before SetValue overwrites it; the ratio below needs both
 					// the old and the new max.
 					int prehp = MaxHP;
-					SetValue(ObjectFields.OBJECT_FIELD_MAXHP, (int)m_infoProperty.arrProps[(int)unitMod].Final());
+					SetValue(ObjectFields.OBJECT_FIELD_MAXHP, m_infoProperty.arrProps[(int)unitMod].Final());
 					// Current HP keeps the same fraction of max HP when max HP changes. Example:
 					// 500 of 1000 becomes 600 of 1200. This divides by the old max, so prehp must
 					// not be 0. It runs after MAXHP is written, so MaxHP already reads the new
@@ -301,89 +301,89 @@ public abstract class BattleObject
 				}
             //攻击力修改
 			case ObjectMods.OBJECT_MOD_ATK:
-				SetValue(ObjectFields.OBJECT_FIELD_ATK, (int)m_infoProperty.arrProps[(int)unitMod].Final());
+				SetValue(ObjectFields.OBJECT_FIELD_ATK, m_infoProperty.arrProps[(int)unitMod].Final());
 				break;
 
             //防御力修改
 			case ObjectMods.OBJECT_MOD_DEF:
-				SetValue(ObjectFields.OBJECT_FIELD_DEF, (int)m_infoProperty.arrProps[(int)unitMod].Final());
+				SetValue(ObjectFields.OBJECT_FIELD_DEF, m_infoProperty.arrProps[(int)unitMod].Final());
 				break;
 
             //暴击
 			case ObjectMods.OBJECT_MOD_CRIT:
-				SetValue(ObjectFields.OBJECT_FIELD_CRIT, (int)m_infoProperty.arrProps[(int)unitMod].Final());
+				SetValue(ObjectFields.OBJECT_FIELD_CRIT, m_infoProperty.arrProps[(int)unitMod].Final());
 				break;
 
             //防暴击
 			case ObjectMods.OBJECT_MOD_ANTICRIT:
-				SetValue(ObjectFields.OBJECT_FIELD_ANTICRIT, (int)m_infoProperty.arrProps[(int)unitMod].Final());
+				SetValue(ObjectFields.OBJECT_FIELD_ANTICRIT, m_infoProperty.arrProps[(int)unitMod].Final());
 				break;
 
             //速度
 			case ObjectMods.OBJECT_MOD_SPD:
-				SetValue(ObjectFields.OBJECT_FIELD_SPD, (int)m_infoProperty.arrProps[(int)unitMod].Final());
+				SetValue(ObjectFields.OBJECT_FIELD_SPD, m_infoProperty.arrProps[(int)unitMod].Final());
 				break;
 				
             //增益
 			case ObjectMods.OBJECT_MOD_HEAL:
-				SetValue(ObjectFields.OBJECT_FIELD_HEAL, (int)m_infoProperty.arrProps[(int)unitMod].Final());
+				SetValue(ObjectFields.OBJECT_FIELD_HEAL, m_infoProperty.arrProps[(int)unitMod].Final());
 				break;
             //增益百分比
 			case ObjectMods.OBJECT_MOD_HEALPCT:
-				SetValue(ObjectFields.OBJECT_FIELD_HEALPCT, (int)m_infoProperty.arrProps[(int)unitMod].Final());
+				SetValue(ObjectFields.OBJECT_FIELD_HEALPCT, m_infoProperty.arrProps[(int)unitMod].Final());
 				break;
 
             //暴击比例 
 			case ObjectMods.OBJECT_MOD_CRITPOW:
-				SetValue(ObjectFields.OBJECT_FIELD_CRITSTR, (int)m_infoProperty.arrProps[(int)unitMod].Final());
+				SetValue(ObjectFields.OBJECT_FIELD_CRITSTR, m_infoProperty.arrProps[(int)unitMod].Final());
 				break;
 
             //闪避
 			case ObjectMods.OBJECT_MOD_BLOCK:
-				SetValue(ObjectFields.OBJECT_FIELD_BLOCK, (int)m_infoProperty.arrProps[(int)unitMod].Final());
+				SetValue(ObjectFields.OBJECT_FIELD_BLOCK, m_infoProperty.arrProps[(int)unitMod].Final());
 				break;
 
             //命中
 			case ObjectMods.OBJECT_MOD_ANTIBLOCK:
-				SetValue(ObjectFields.OBJECT_FIELD_ANTIBLOCK, (int)m_infoProperty.arrProps[(int)unitMod].Final());
+				SetValue(ObjectFields.OBJECT_FIELD_ANTIBLOCK, m_infoProperty.arrProps[(int)unitMod].Final());
 				break;
 
             //闪避比例
 			case ObjectMods.OBJECT_MOD_BLOCKPOW:
-				SetValue(ObjectFields.OBJECT_FIELD_BLOCKSTR, (int)m_infoProperty.arrProps[(int)unitMod].Final());
+				SetValue(ObjectFields.OBJECT_FIELD_BLOCKSTR, m_infoProperty.arrProps[(int)unitMod].Final());
 				break;
 			case ObjectMods.OBJECT_MOD_NODEF:	//穿透
-				SetValue(ObjectFields.OBJECT_FIELD_NODEF, (int)m_infoProperty.arrProps[(int)unitMod].Final());
+				SetValue(ObjectFields.OBJECT_FIELD_NODEF, m_infoProperty.arrProps[(int)unitMod].Final());
 				break;
 
             //初始怒气
 			case ObjectMods.OBJECT_MOD_INITSP:
-				SetValue(ObjectFields.OBJECT_FIELD_INITSP, (int)m_infoProperty.arrProps[(int)unitMod].Final());
+				SetValue(ObjectFields.OBJECT_FIELD_INITSP, m_infoProperty.arrProps[(int)unitMod].Final());
 				break;
 
             //伤害增益百分比
 			case ObjectMods.OBJECT_MOD_DAMAGEUPPCT:
-				SetValue(ObjectFields.OBJECT_FIELD_DAMAGEUPPCT, (int)m_infoProperty.arrProps[(int)unitMod].Final());
+				SetValue(ObjectFields.OBJECT_FIELD_DAMAGEUPPCT, m_infoProperty.arrProps[(int)unitMod].Final());
 				break;
 
             //伤害增益
 			case ObjectMods.OBJECT_MOD_DAMAGEUP:
-				SetValue(ObjectFields.OBJECT_FIELD_DAMAGEUP, (int)m_infoProperty.arrProps[(int)unitMod].Final());
+				SetValue(ObjectFields.OBJECT_FIELD_DAMAGEUP, m_infoProperty.arrProps[(int)unitMod].Final());
 				break;
 
             //后续伤害增益
 			case ObjectMods.OBJECT_MOD_FOLLOWDAMAGEUPPCT:
-				SetValue(ObjectFields.OBJECT_FIELD_FOLLOWDAMAGEUPPCT, (int)m_infoProperty.arrProps[(int)unitMod].Final());
+				SetValue(ObjectFields.OBJECT_FIELD_FOLLOWDAMAGEUPPCT, m_infoProperty.arrProps[(int)unitMod].Final());
 				break;
 
             //伤害减少比例
 			case ObjectMods.OBJECT_MOD_DAMAGEDOWNPCT:
-				SetValue(ObjectFields.OBJECT_FIELD_DAMAGEDOWNPCT, (int)m_infoProperty.arrProps[(int)unitMod].Final());
+				SetValue(ObjectFields.OBJECT_FIELD_DAMAGEDOWNPCT, m_infoProperty.arrProps[(int)unitMod].Final());
 				break;
 
             //伤害减少
 			case ObjectMods.OBJECT_MOD_DAMAGEDOWN:
-				SetValue(ObjectFields.OBJECT_FIELD_DAMAGEDOWN, (int)m_infoProperty.arrProps[(int)unitMod].Final());
+				SetValue(ObjectFields.OBJECT_FIELD_DAMAGEDOWN, m_infoProperty.arrProps[(int)unitMod].Final());
 				break;
 
             //生命汲取
@@ -393,7 +393,7 @@ public abstract class BattleObject
 
             //潜能比例
 			case ObjectMods.OBJECT_MOD_EXTRASP:
-				SetValue(ObjectFields.OBJECT_FIELD_EXTRASP, (int)m_infoProperty.arrProps[(int)unitMod].Final());
+				SetValue(ObjectFields.OBJECT_FIELD_EXTRASP, m_infoProperty.arrProps[(int)unitMod].Final());
 				break;
 		}
 	}
