@@ -17,7 +17,7 @@ public class BattleHero : BattleObject
     {
 
         HeroID = roleid;
-        Level = (int)member.Level;
+        Level = member.Level;
         m_ProperyValues = new float[30];
         m_ProperyValues[0] = 3;
         InitData(member, pets);
@@ -39,7 +39,7 @@ public class BattleHero : BattleObject
         newmember.Skill6 = hero.SkillLevel[6];
         newmember.Skill7 = hero.SkillLevel[7];
         newmember.RoleID = hero.id;
-        Level = (int)hero.level;
+        Level = hero.level;
         newmember.Level = hero.level;
         newmember.Star = hero.Star;
         newmember.FoodRare = hero.Rare;
@@ -474,8 +474,8 @@ public class BattleHero : BattleObject
                 continue;
             }
             tbl_PetAttr attr = GameData.GetPetAttrInfo(pets[i].id);
-            int lv = (int)pets[i].level;
-            int star = (int)pets[i].Star;
+            int lv = pets[i].level;
+            int star = pets[i].Star;
             if (pets[i].PotentialPool != null)
             {
                 // The potential values line up by index with attr.Property, so PotentialPool[j]
