@@ -214,7 +214,7 @@ public class BattleEffect
     Target.DeltaHP -= BattleEffect.NormalDamage(caster, Target, effect, lv, param);
     // SuperClass sets how many tiers are checked. Reaching tiers 7 and 12 each add one extra buff
     // to the hit.
-    for (int index = 0; index < (int) BattleMain.Members[caster.Index].SuperClass; ++index)
+    for (int index = 0; index < BattleMain.Members[caster.Index].SuperClass; ++index)
     {
       switch (index)
       {
@@ -231,7 +231,7 @@ public class BattleEffect
   public static void EffectChangeModel2(BattleObject caster, BattleTarget Target, tbl_EffectInfo effect, int lv, object param)
   {
     Target.DeltaHP -= BattleEffect.NormalDamage(caster, Target, effect, lv, param);
-    for (int index = 0; index < (int) BattleMain.Members[caster.Index].SuperClass; ++index)
+    for (int index = 0; index < BattleMain.Members[caster.Index].SuperClass; ++index)
     {
       switch (index)
       {
@@ -448,7 +448,7 @@ public class BattleEffect
     {
       // Only the first skill matching EffectParam[0] is considered. An unlearned match (SkillLv 0)
       // ends the search without effect.
-      if ((int) caster.Skills[index].SkillID == effect.EffectParam[0])
+      if (caster.Skills[index].SkillID == effect.EffectParam[0])
       {
         if (caster.Skills[index].SkillLv > 0)
         {
@@ -458,7 +458,7 @@ public class BattleEffect
             // Effect types below 100 run through the effect table with the owned skill's level in
             // place of lv. Types 14 and 15 hold null entries and would throw here, as would any
             // type of 23 up to 99.
-            BattleEffect.effectproc[effectInfo.EffectType](caster, Target, effectInfo, (int) caster.Skills[index].SkillLv, param);
+            BattleEffect.effectproc[effectInfo.EffectType](caster, Target, effectInfo, caster.Skills[index].SkillLv, param);
             break;
           }
           if (effectInfo.EffectType == 101)
@@ -473,12 +473,12 @@ public class BattleEffect
             // Level check applies only across sides (caster.Index / 6 differs from Target.Index /
             // 6) and only when the target's level exceeds the skill level by 2 or more; same-side
             // buffs and close levels always land.
-            if (caster.Index / 6 != Target.Index / 6 && (int) caster.Skills[index].SkillLv + 1 < BattleMain.BattleMembers[Target.Index].GetLevel())
+            if (caster.Index / 6 != Target.Index / 6 && caster.Skills[index].SkillLv + 1 < BattleMain.BattleMembers[Target.Index].GetLevel())
             {
               // The gap is skill level minus target level, so it is -2 or lower here. Gaps of
               // -2..-3 land 80% of the time, -4..-5 70%, -6..-7 60%, -8..-9 55%, and every larger
               // gap falls to the default 50%.
-              switch ((int) caster.Skills[index].SkillLv - BattleMain.BattleMembers[Target.Index].GetLevel())
+              switch (caster.Skills[index].SkillLv - BattleMain.BattleMembers[Target.Index].GetLevel())
               {
                 case -9:
                 case -8:
