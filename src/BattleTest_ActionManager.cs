@@ -974,7 +974,7 @@ public class BattleTest_ActionManager : MonoBehaviour
             if (data.OtherType == 2)
             {
                 float shakeTime = data.SkillPara;
-                float intensity = (float) data.SkillPara2;
+                float intensity = data.SkillPara2;
                 Battle_Manager.CameraMgr.StartShake(shakeTime, intensity);
             }
             else if (data.OtherType == 3)
@@ -1153,7 +1153,7 @@ public class BattleTest_ActionManager : MonoBehaviour
             {
                 break;
             }
-            Vector3 posOffset = new Vector3((float) data.OffsetX, (float) data.OffsetY, (float) data.OffsetZ);
+            Vector3 posOffset = new Vector3(data.OffsetX, data.OffsetY, data.OffsetZ);
             Battle_Manager.CameraMgr.MoveAnim(tf1, tf2, data.ViewMoM, data.ViewTime, posOffset);
             StartRelatedAction(actionData, actionStep, detailData);
             break;
@@ -1202,7 +1202,7 @@ public class BattleTest_ActionManager : MonoBehaviour
             tbl_EffectInfo effectInfo = GameData.FindEffectInfo(detailData.m_SkillInfo.EffectSelf);
             int targetID = effectInfo.EffectParam[0];
 
-            yield return StartCoroutine(m_DispMgr.RecallHero(targetID, heroIndex, (int)data.BornPointIndex));
+            yield return StartCoroutine(m_DispMgr.RecallHero(targetID, heroIndex, data.BornPointIndex));
         }
         StartRelatedAction(actionData, actionStep, detailData, false);
     }
