@@ -1580,7 +1580,7 @@ public class Battle_ActionManager: MonoBehaviour
             {
                 Vector3 pos = Battle_Manager.ObjectManager.GetHeroPoint(targetIndex, data.TargetIndex).position;
                 Battle_Manager.UI_FloatLabelMgr.CreateLabel(targetIndex, pos, targetData.DeltaHP,
-                    (int)targetData.DamageTypeXX, (float)data.FloatTime, targetData.StepIndex, detailData.m_SkillInfo.DamageColor);
+                    targetData.DamageTypeXX, (float)data.FloatTime, targetData.StepIndex, detailData.m_SkillInfo.DamageColor);
 
                 // DamageAll sums damage dealt over the whole node for the combo display.
                 step.DamageAll += -targetData.DeltaHP;
