@@ -968,21 +968,21 @@ public class CampaignMain : MonoBehaviour
         if (m_CampaignType == CampaignType.CAMPAIGN_TYPE_PVE || m_CampaignType == CampaignType.CAMPAIGN_TYPE_TOWER)
         {
             UnityEngine.Debug.Log("m_StageInfo.StageID: ");
-            tbl_WorldLevelRound pNextRound = GameData.FindStageRoundInfo((int)Stageid, CurRound);
+            tbl_WorldLevelRound pNextRound = GameData.FindStageRoundInfo(Stageid, CurRound);
             if (pNextRound == null)
             {
                 return false;
             }
             // m_FirstTime is true only while the stage is not yet cleared. Replays always set it
             // to false.
-            m_FirstTime = StageWrapper.IsStageCleared((int)Stageid) == false;
+            m_FirstTime = StageWrapper.IsStageCleared(Stageid) == false;
             m_CurWorldLevelRound = pNextRound;
 			BattleMain.RefreshStageState(m_CurWorldLevelRound,BattleMain.RefreshStageType.bNormal, 0);
         }
 		else if (m_CampaignType == CampaignType.CAMPAIGN_TYPE_WORLDBOSS)
 		{
 			UnityEngine.Debug.Log("m_StageInfo.StageID: ");
-            tbl_WorldLevelRound pNextRound = GameData.FindStageRoundInfo((int)Stageid, CurRound);
+            tbl_WorldLevelRound pNextRound = GameData.FindStageRoundInfo(Stageid, CurRound);
             if (pNextRound == null)
             {
                 return false;
@@ -993,7 +993,7 @@ public class CampaignMain : MonoBehaviour
 		else if (m_CampaignType == CampaignType.CAMPAIGN_TYPE_GUILD)
 		{
 			UnityEngine.Debug.Log("m_StageInfo.StageID: ");
-            tbl_WorldLevelRound pNextRound = GameData.FindStageRoundInfo((int)Stageid, CurRound);
+            tbl_WorldLevelRound pNextRound = GameData.FindStageRoundInfo(Stageid, CurRound);
             if (pNextRound == null)
             {
                 return false;
@@ -1005,7 +1005,7 @@ public class CampaignMain : MonoBehaviour
         else if (m_CampaignType == CampaignType.CAMPAIGN_TYPE_PVE_REPLAY)
         {
             UnityEngine.Debug.Log("m_StageInfo.StageID: ");
-            tbl_WorldLevelRound pNextRound = GameData.FindStageRoundInfo((int)Stageid, CurRound);
+            tbl_WorldLevelRound pNextRound = GameData.FindStageRoundInfo(Stageid, CurRound);
             if (pNextRound == null)
             {
                 return false;
@@ -1041,7 +1041,7 @@ public class CampaignMain : MonoBehaviour
             int i = 1;
             // This counts consecutive rounds starting from 1. A gap in the round numbering stops
             // the count early.
-            for (; GameData.FindStageRoundInfo((int)Stageid, i) != null; i++) ;
+            for (; GameData.FindStageRoundInfo(Stageid, i) != null; i++) ;
             return i - 1;
         }
         else if (m_CampaignType == CampaignType.CAMPAIGN_TYPE_PVP)
