@@ -377,7 +377,7 @@ public class Hero3DDisplay:MonoBehaviour
     {
         m_HeroName = ResWrapper.GetName(m_3DIdList[m_ChapterIndex][m_CharacterIndex]);
         ShowHeroDis(m_3DIdList[m_ChapterIndex][m_CharacterIndex]);
-        m_CurClass = (int)HeroWrapper.FindHeroInfo(m_3DIdList[m_ChapterIndex][m_CharacterIndex]).Class;
+        m_CurClass = HeroWrapper.FindHeroInfo(m_3DIdList[m_ChapterIndex][m_CharacterIndex]).Class;
         m_WeaponMax = m_EquipWeaponIdList[m_CurClass].Count;
         m_WeaponIndex = 0;
         m_EquipName = "无装备";
