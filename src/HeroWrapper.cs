@@ -307,7 +307,7 @@ public class HeroWrapper
         {
             // Stores power computed with the player's full pet list, tag dictionaries and active
             // star, the same inputs GetAllHeroCombatPower uses.
-            heros[i].FightPower = (int)GetHeroCombatPower(GetHeroLineupInfo(heros[i].id), PlayerData.Pets.ToArray(),
+            heros[i].FightPower = GetHeroCombatPower(GetHeroLineupInfo(heros[i].id), PlayerData.Pets.ToArray(),
                 UI_HeroCollectMain.HeroTagCollectDic, PlayerData.ActiveStar,
                 UI_HeroCollectMain.HeroTagCollectHeroStarsDic);
         }
@@ -318,7 +318,7 @@ public class HeroWrapper
         for (int i = 0; i < Heros.Count; i++)
         {
 
-            Heros[i].FightPower = (int)GetHeroCombatPower(GetHeroLineupInfo(Heros[i].id), PlayerData.Pets.ToArray(),
+            Heros[i].FightPower = GetHeroCombatPower(GetHeroLineupInfo(Heros[i].id), PlayerData.Pets.ToArray(),
                 UI_HeroCollectMain.HeroTagCollectDic, PlayerData.ActiveStar,
                 UI_HeroCollectMain.HeroTagCollectHeroStarsDic);
         }
@@ -334,7 +334,7 @@ public class HeroWrapper
             tbl_HeroInfo info = GameData.FindCharacterInfo(c_info.ID);
             // War machine power comes straight from the table, BasePow + IncPow * level, and not
             // from battle stats. Example: 1000 + 50*10 = 1500.
-            PlayerData.Cannons[i].FightPower = (int)(c_info.BasePow + c_info.IncPow * PlayerData.Cannons[i].level);
+            PlayerData.Cannons[i].FightPower = c_info.BasePow + c_info.IncPow * PlayerData.Cannons[i].level;
         }
         if (callback != null)
             callback();
@@ -488,7 +488,7 @@ public class HeroWrapper
             NTM_Hero hero = GetHeroByID(index);
             if (hero != null)
             {
-                CombatPower += (int)GetHeroCombatPower(GetHeroLineupInfo(hero.id), PlayerData.Pets.ToArray(),
+                CombatPower += GetHeroCombatPower(GetHeroLineupInfo(hero.id), PlayerData.Pets.ToArray(),
                     UI_HeroCollectMain.HeroTagCollectDic, PlayerData.ActiveStar,
                     UI_HeroCollectMain.HeroTagCollectHeroStarsDic);
             }
@@ -705,7 +705,7 @@ public class HeroWrapper
                 CoroutineHost.DataErrForceRelogin();
                 return 0;
             }
-            int power = (int)GetHeroCombatPower(GetHeroLineupInfo(cannon.id));
+            int power = GetHeroCombatPower(GetHeroLineupInfo(cannon.id));
             cannon.FightPower = power;
         }
 
@@ -763,7 +763,7 @@ public class HeroWrapper
             // FightPower is not updated.
             if (hero.limittime == 0)
             {
-                int heroPower = (int)GetHeroCombatPower(GetHeroLineupInfo(PlayerData.Heros[i].id), PlayerData.Pets.ToArray(),
+                int heroPower = GetHeroCombatPower(GetHeroLineupInfo(PlayerData.Heros[i].id), PlayerData.Pets.ToArray(),
                     UI_HeroCollectMain.HeroTagCollectDic, PlayerData.ActiveStar,
                     UI_HeroCollectMain.HeroTagCollectHeroStarsDic);
                 combatpower += heroPower;
@@ -2724,7 +2724,7 @@ public class HeroWrapper
             {
                 heroHireState = 1;
             }
-            heroList.Add(new HeroInfo(FindHeroInfo(heroId), heroHireState, (int)GetHeroCombatPower(GetHeroLineupInfo(heroAll[i].id), PlayerData.Pets.ToArray(),
+            heroList.Add(new HeroInfo(FindHeroInfo(heroId), heroHireState, GetHeroCombatPower(GetHeroLineupInfo(heroAll[i].id), PlayerData.Pets.ToArray(),
                 UI_HeroCollectMain.HeroTagCollectDic, PlayerData.ActiveStar,
                 UI_HeroCollectMain.HeroTagCollectHeroStarsDic), heroAll[i], EquipmentFilterType.NullFilter,0));
         }
