@@ -187,7 +187,7 @@ public class BattleUI_HeroHp : MonoBehaviour {
         m_SprHp.gameObject.SetActive(false);
         m_SprHp2.gameObject.SetActive(false);
         m_SprHp3.gameObject.SetActive(false);
-        m_BarAnim = Instantiate(m_SprHp2.gameObject) as GameObject;
+        m_BarAnim = Instantiate(m_SprHp2.gameObject);
         m_BarAnim.transform.parent = m_SprHp2.transform.parent;
         m_BarAnim.transform.localScale = Vector3.one;
         m_BarAnim.transform.localPosition = Vector3.zero;
