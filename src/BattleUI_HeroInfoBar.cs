@@ -77,7 +77,7 @@ public class BattleUI_HeroInfoBar : MonoBehaviour {
     /// </summary>
     private void ShowState(tbl_HeroStateInfo stateInfo)
     {
-        GameObject obj = Instantiate(m_ObjStateName) as GameObject;
+        GameObject obj = Instantiate(m_ObjStateName);
         obj.transform.parent = m_ObjStateName.transform.parent;
         obj.transform.localPosition = m_ObjStateName.transform.localPosition;
         obj.transform.localScale = m_ObjStateName.transform.localScale;
@@ -152,7 +152,7 @@ public class BattleUI_HeroInfoBar : MonoBehaviour {
                         GameObject obj = null;
                         if (iconCount > m_StateIcons.Count)
                         {
-                            obj = Instantiate(m_StateIconOrigin) as GameObject;
+                            obj = Instantiate(m_StateIconOrigin);
                             obj.transform.parent = m_StateIconOrigin.transform.parent;
                             obj.transform.localRotation = Quaternion.identity;
                             obj.transform.localScale = Vector3.one;
