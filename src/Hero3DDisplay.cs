@@ -578,7 +578,7 @@ public class Hero3DDisplay:MonoBehaviour
         GameObject heroGo = ModelHelper.CreateModel(heroId);
            
         ReSetComponents();
-        m_3DHero = Instantiate(heroGo) as GameObject;
+        m_3DHero = Instantiate(heroGo);
         Destroy(heroGo);
         m_3DHero.transform.parent = m_Spr3DHeroBg.transform;
         m_3DHero.transform.localScale = new Vector3(160, 160, 160);
