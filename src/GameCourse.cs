@@ -727,7 +727,7 @@ public class GameCourse : MonoBehaviour
             parentObj.GetComponent<UIPanel>().depth += 902;
             // A copy of the target, made almost invisible at alpha 0.01, is shown over it. It
             // still receives taps while the real button stays visible.
-            GameObject courseObj = UnityEngine.Object.Instantiate(targetTrans.gameObject) as GameObject;
+            GameObject courseObj = UnityEngine.Object.Instantiate(targetTrans.gameObject);
             if (courseObj.GetComponent<UIWidget>() == null)
             {
                 courseObj.AddComponent<UIWidget>();
@@ -973,7 +973,7 @@ public class GameCourse : MonoBehaviour
             parentObj.transform.localPosition = new Vector3(0, 0, 0);
             UIManager.SetDepth(parentObj);
             parentObj.GetComponent<UIPanel>().depth += 902;
-            GameObject courseObj = UnityEngine.Object.Instantiate(targetTrans.gameObject) as GameObject;
+            GameObject courseObj = UnityEngine.Object.Instantiate(targetTrans.gameObject);
             if (courseObj.GetComponent<UIWidget>() == null)
             {
                 courseObj.AddComponent<UIWidget>();
@@ -1051,7 +1051,7 @@ public class GameCourse : MonoBehaviour
             parentObj.transform.localPosition = new Vector3(0, 0, 0);
             UIManager.SetDepth(parentObj);
             parentObj.GetComponent<UIPanel>().depth += 902;
-            GameObject courseObj = UnityEngine.Object.Instantiate(targetTrans.gameObject) as GameObject;
+            GameObject courseObj = UnityEngine.Object.Instantiate(targetTrans.gameObject);
             if (courseObj.GetComponent<UIWidget>() == null)
             {
                 courseObj.AddComponent<UIWidget>();
@@ -1138,7 +1138,7 @@ public class GameCourse : MonoBehaviour
             parentObj.transform.localPosition = new Vector3(0, 0, 0);
             UIManager.SetDepth(parentObj);
             parentObj.GetComponent<UIPanel>().depth += 902;
-            GameObject courseObj = UnityEngine.Object.Instantiate(targetTrans.gameObject) as GameObject;
+            GameObject courseObj = UnityEngine.Object.Instantiate(targetTrans.gameObject);
             if (courseObj.GetComponent<UIWidget>() == null)
             {
                 courseObj.AddComponent<UIWidget>();
@@ -1255,7 +1255,7 @@ public class GameCourse : MonoBehaviour
             parentObj.transform.localPosition = new Vector3(0, 0, 0);
             UIManager.SetDepth(parentObj);
             parentObj.GetComponent<UIPanel>().depth += 902;
-            GameObject courseObj = UnityEngine.Object.Instantiate(targetTrans.gameObject) as GameObject;
+            GameObject courseObj = UnityEngine.Object.Instantiate(targetTrans.gameObject);
             if (courseObj.GetComponent<UIWidget>() == null)
             {
                 courseObj.AddComponent<UIWidget>();
@@ -1344,7 +1344,7 @@ public class GameCourse : MonoBehaviour
             parentObj.transform.localPosition = new Vector3(0, 0, 0);
             UIManager.SetDepth(parentObj);
             parentObj.GetComponent<UIPanel>().depth += 902;
-            GameObject courseObj = UnityEngine.Object.Instantiate(targetTrans.gameObject) as GameObject;
+            GameObject courseObj = UnityEngine.Object.Instantiate(targetTrans.gameObject);
             if (courseObj.GetComponent<UIWidget>() == null)
             {
                 courseObj.AddComponent<UIWidget>();
@@ -1417,7 +1417,7 @@ public class GameCourse : MonoBehaviour
             parentObj.transform.localPosition = new Vector3(0, 0, 0);
             UIManager.SetDepth(parentObj);
             parentObj.GetComponent<UIPanel>().depth += 902;
-            GameObject courseObj = UnityEngine.Object.Instantiate(targetTrans.gameObject) as GameObject;
+            GameObject courseObj = UnityEngine.Object.Instantiate(targetTrans.gameObject);
             if (courseObj.GetComponent<UIWidget>() == null)
             {
                 courseObj.AddComponent<UIWidget>();
@@ -1511,7 +1511,7 @@ public class GameCourse : MonoBehaviour
         parentObj.transform.localPosition = new Vector3(0, 0, 0);
         UIManager.SetDepth(parentObj);
         parentObj.GetComponent<UIPanel>().depth += 902;
-        GameObject courseObj = UnityEngine.Object.Instantiate(targetTrans.gameObject) as GameObject;
+        GameObject courseObj = UnityEngine.Object.Instantiate(targetTrans.gameObject);
         if (courseObj.GetComponent<UIWidget>() == null)
         {
             courseObj.AddComponent<UIWidget>();
@@ -1600,7 +1600,7 @@ public class GameCourse : MonoBehaviour
             parentObj.transform.localPosition = new Vector3(0, 0, 0);
             UIManager.SetDepth(parentObj);
             parentObj.GetComponent<UIPanel>().depth += 902;
-            GameObject courseObj = UnityEngine.Object.Instantiate(targetTrans.gameObject) as GameObject;
+            GameObject courseObj = UnityEngine.Object.Instantiate(targetTrans.gameObject);
             if (courseObj.GetComponent<UIWidget>() == null)
             {
                 courseObj.AddComponent<UIWidget>();
@@ -1681,7 +1681,7 @@ public class GameCourse : MonoBehaviour
             parentObj.transform.localPosition = new Vector3(0, 0, 0);
             UIManager.SetDepth(parentObj);
             parentObj.GetComponent<UIPanel>().depth += 902;
-            GameObject courseObj = UnityEngine.Object.Instantiate(targetTrans.gameObject) as GameObject;
+            GameObject courseObj = UnityEngine.Object.Instantiate(targetTrans.gameObject);
             if (courseObj.GetComponent<UIWidget>() == null)
             {
                 courseObj.AddComponent<UIWidget>();
