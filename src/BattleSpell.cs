@@ -689,7 +689,7 @@ public class BattleSpell
 				Caster.CurSP += GameConfig.KillSoulValue;
 				SelfTarget.CurSP = Caster.CurSP;
 				
-				if (BattleMain.battleinitInfo.m_BattleType == 0 && target.Index >=6)
+				if (BattleMain.battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_PVE && target.Index >=6)
 					BattleMain.killlist.Add(BattleMain.battleinitInfo.m_Round * 10 + target.Index - 6);
 				
 				BattleMain.BattleMembers[target.Index].RemoveBuffWithInterruptFlag(1, target.RemoveBuffs);
