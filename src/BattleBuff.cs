@@ -503,7 +503,7 @@ public class BattleBuff
                         }
                         m_Owner.RemoveBuffWithInterruptFlag((uint)BuffInterruptType.INTERRUPT_TYPE_DEAD, (List<BattleBuff>)param);
 
-                        if ((int)BattleMain.battleinitInfo.m_BattleType == (int)BattleType.BATTLE_TYPE_PVE && m_Owner.Index >= 6)
+                        if (BattleMain.battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_PVE && m_Owner.Index >= 6)
                         {
                             // Challenge kills are encoded as round * 10 + slot on the enemy side
                             // (0-5). Example: round 3, slot 8 gives 32.
@@ -755,7 +755,7 @@ public class BattleBuff
                             }
                             spell.SpellCaster.RemoveBuffWithInterruptFlag((uint)BuffInterruptType.INTERRUPT_TYPE_DEAD, spell.CasterTarget.RemoveBuffs);
 
-                            if ((int)BattleMain.battleinitInfo.m_BattleType == (int)BattleType.BATTLE_TYPE_PVE
+                            if (BattleMain.battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_PVE
                                 && spell.SpellCaster.Index >= 6)
                             {
                                 BattleMain.killlist.Add(BattleMain.battleinitInfo.m_Round * 10 + spell.SpellCaster.Index - 6);
