@@ -2606,10 +2606,10 @@ public class GameData : GameDataBase {
     public static List<List<int>> GetRobGoldEveryRound(int roundTot, int totGold, int totJade)
     {
         List<List<int>> listRet = new List<List<int>>();
-        List<int> ret1 = new List<int>();
-        List<int> ret2 = new List<int>();
-        listRet.Add(ret1);
-        listRet.Add(ret2);
+        List<int> goldShares = new List<int>();
+        List<int> jadeShares = new List<int>();
+        listRet.Add(goldShares);
+        listRet.Add(jadeShares);
         int def1 = 0;
         int def2 = 0;
         int def3 = 0;
@@ -2630,18 +2630,18 @@ public class GameData : GameDataBase {
         }
         if (def1 > 0)
         {
-            ret1.Add((int)((float)totGold * (float)def1 / 100.0f));
-            ret2.Add((int)((float)totJade * (float)def1 / 100.0f));
+            goldShares.Add((int)((float)totGold * (float)def1 / 100.0f));
+            jadeShares.Add((int)((float)totJade * (float)def1 / 100.0f));
         }
         if (def2 > 0)
         {
-            ret1.Add((int)((float)totGold * (float)def2 / 100.0f));
-            ret2.Add((int)((float)totJade * (float)def2 / 100.0f));
+            goldShares.Add((int)((float)totGold * (float)def2 / 100.0f));
+            jadeShares.Add((int)((float)totJade * (float)def2 / 100.0f));
         }
         if (def3 > 0)
         {
-            ret1.Add((int)((float)totGold * (float)def3 / 100.0f));
-            ret2.Add((int)((float)totJade * (float)def3 / 100.0f));
+            goldShares.Add((int)((float)totGold * (float)def3 / 100.0f));
+            jadeShares.Add((int)((float)totJade * (float)def3 / 100.0f));
         }
         return listRet;
     }
