@@ -201,7 +201,7 @@ public class BattleBuff
     void ApplyModifiersEx(bool bApply)
     {
         // Only the owner's own side is scanned. Slots 6-11 belong to the second side.
-        int start = m_Owner.Index >= 6 ? 6 : 0;
+        int start = m_Owner.Index >= BattleMain.DEFTEAM ? BattleMain.DEFTEAM : 0;
         int extraValue = 0;
         for (int i = start; i < start + 6; i++) {
             // EffectParam[5] and onward are member ids. Each allied member whose id matches adds
@@ -480,7 +480,7 @@ public class BattleBuff
                         if (m_Owner is BattleCreature)
                             BattleMain.CheckStarCondition((int)StarConditionEnum.KILL, 0);
                         BattleMain.BattleMembers[m_CasterIndex].HandleTrigger((uint)EVENT_TYPE.ON_KILL, null);
-                        int start = m_Owner.Index < 6 ? 0 : 6;
+                        int start = m_Owner.Index < BattleMain.DEFTEAM ? 0 : BattleMain.DEFTEAM;
                         int aliveCount = 0;
                         BattleObject last = null;
                         for (int i = start; i < start + 6; i++)
@@ -503,7 +503,7 @@ public class BattleBuff
                         }
                         m_Owner.RemoveBuffWithInterruptFlag((uint)BuffInterruptType.INTERRUPT_TYPE_DEAD, (List<BattleBuff>)param);
 
-                        if (BattleMain.battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_PVE && m_Owner.Index >= 6)
+                        if (BattleMain.battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_PVE && m_Owner.Index >= BattleMain.DEFTEAM)
                         {
                             // Challenge kills are encoded as round * 10 + slot on the enemy side
                             // (0-5). Example: round 3, slot 8 gives 32.
@@ -735,7 +735,7 @@ public class BattleBuff
                             if (spell.SpellCaster is BattleCreature)
                                 BattleMain.CheckStarCondition((int)StarConditionEnum.KILL, 0);
                             m_Owner.HandleTrigger((uint)EVENT_TYPE.ON_KILL, null);
-                            int start = spell.SpellCaster.Index < 6 ? 0 : 6;
+                            int start = spell.SpellCaster.Index < BattleMain.DEFTEAM ? 0 : BattleMain.DEFTEAM;
                             int aliveCount = 0;
                             BattleObject last = null;
                             for (int i = start; i < start + 6; i++)
@@ -756,7 +756,7 @@ public class BattleBuff
                             spell.SpellCaster.RemoveBuffWithInterruptFlag((uint)BuffInterruptType.INTERRUPT_TYPE_DEAD, spell.CasterTarget.RemoveBuffs);
 
                             if (BattleMain.battleinitInfo.m_BattleType == BattleType.BATTLE_TYPE_PVE
-                                && spell.SpellCaster.Index >= 6)
+                                && spell.SpellCaster.Index >= BattleMain.DEFTEAM)
                             {
                                 BattleMain.killlist.Add(BattleMain.battleinitInfo.m_Round * 10 + spell.SpellCaster.Index - 6);
                             }
