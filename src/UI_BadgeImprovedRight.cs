@@ -311,7 +311,7 @@ public class UI_BadgeImprovedRight : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_EquipBadge obj = GameJson.ToObject<PELVATIA_EquipBadge>(strJson);
-                if (obj.rt == 0)
+                if (obj.rt == (int)HttpResult.Success)
                 {
                     PlayerData.UpdateItemChange(obj.ItemChange, strJson);
 

@@ -321,7 +321,7 @@ public class UI_BattleChooseLv3 : MonoBehaviour
                 // The reply is parsed a second time for its body. rt 0 means the server accepted
                 // the sweep.
                 PELVATIA_CommonReward result = GameJson.ToObject<PELVATIA_CommonReward>(strJson);
-                if (result.rt == 0)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     PlayerData.UpdateItemChange(result.ItemChange, strJson);
                     PlayerData.UpdateQuests(result.missions, result.MissionsToAccept);
@@ -987,7 +987,7 @@ public class UI_BattleChooseLv3 : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_EnterFight result = GameJson.ToObject<PELVATIA_EnterFight>(strJson);
-                if (result.rt == 0)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     // The continuous flag is set only after the server accepts the start.
                     s_IsContinuousFight = true;
@@ -1130,7 +1130,7 @@ public class UI_BattleChooseLv3 : MonoBehaviour
                                             if (ret == HttpResult.Success)
                                             {
                                                 PELVATIA_EnterFight result = GameJson.ToObject<PELVATIA_EnterFight>(strJson);
-                                                if (result.rt == 0)
+                                                if (result.rt == (int)HttpResult.Success)
                                                 {
                                                     PlayerData.UpdateItemChange(result.ItemChange, strJson);
                                                     if (result.LootInfo != null)
@@ -1228,7 +1228,7 @@ public class UI_BattleChooseLv3 : MonoBehaviour
                     if (ret == HttpResult.Success)
                     {
                         PELVATIA_EnterFight result = GameJson.ToObject<PELVATIA_EnterFight>(strJson);
-                        if (result.rt == 0)
+                        if (result.rt == (int)HttpResult.Success)
                         {
                             PlayerData.UpdateItemChange(result.ItemChange, strJson);
                             if (result.LootInfo != null)
@@ -1482,7 +1482,7 @@ public class UI_BattleChooseLv3 : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_BuyPveTime result = GameJson.ToObject<PELVATIA_BuyPveTime>(strJson);
-                if (result.rt == 0)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     UI_Tips.MessageHint(UIManager.GetUIRoot(), GameData.GetLocalText("UI_BattleChooseLv3", "BuyAtkTimeSuc"));
                     PlayerData.UpdateItemChange(result.ItemChange, strJson);
@@ -1519,7 +1519,7 @@ public class UI_BattleChooseLv3 : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_BuyPveTime result = GameJson.ToObject<PELVATIA_BuyPveTime>(strJson);
-                if (result.rt == 0)
+                if (result.rt == (int)HttpResult.Success)
                 {
                     UI_Tips.MessageHint(UIManager.GetUIRoot(), GameData.GetLocalText("UI_BattleChooseLv3", "BuyAtkTimeSuc"));
                     PlayerData.UpdateItemChange(result.ItemChange, strJson);
@@ -2099,7 +2099,7 @@ public class UI_BattleChooseLv3 : MonoBehaviour
                 if (ret == HttpResult.Success)
                 {
                     PELVATIA_PvEBattleReplayResult result = GameJson.ToObject<PELVATIA_PvEBattleReplayResult>(strJson);
-                    if (result.rt == 0)
+                    if (result.rt == (int)HttpResult.Success)
                     {
                         this.StartCoroutine(UICommon.LoadUIRes(UI_TopTeam.GetResName(), () =>
                             {

@@ -806,7 +806,7 @@ public class UI_BattleChoose_New : MonoBehaviour
             {
                 PELVATIA_StarBoxReward msgData = GameJson.ToObject<PELVATIA_StarBoxReward>(strJson);
                 // rt 0 is taken as success; anything else is left with no change and no message.
-                if (msgData.rt == 0)
+                if (msgData.rt == (int)HttpResult.Success)
                 {
                     PlayerData.UpdateItemChange(msgData.ItemChange, strJson);
                     PlayerData.SetFlagByKeyAndId(

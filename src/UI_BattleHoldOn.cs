@@ -112,7 +112,7 @@ public class UI_BattleHoldOn : MonoBehaviour
 							{
 								Debug.Log("Giveupplunder: " + strJson);
 								PELVATIA_RobGoldBattleResult robGoldBattleResult = GameJson.ToObject<PELVATIA_RobGoldBattleResult>(strJson);
-								if (robGoldBattleResult.rt == 0)
+								if (robGoldBattleResult.rt == (int)HttpResult.Success)
 								{
 									PlayerData.UpdateItemChange(robGoldBattleResult.ItemChange, strJson);
 									Battle_Manager.OpenHome();

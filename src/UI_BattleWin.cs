@@ -1096,7 +1096,7 @@ public class UI_BattleWin : MonoBehaviour
 			if(ret == HttpResult.Success)
 			{
 				PELVATIA_PvEBattleReplayResult retJson = GameJson.ToObject<PELVATIA_PvEBattleReplayResult>(strJson);	
-				if(retJson.rt == 0)
+				if(retJson.rt == (int)HttpResult.Success)
 				{
 					StageWrapper.StageEnterPvEReplay(retJson);	
 				}
@@ -1121,7 +1121,7 @@ public class UI_BattleWin : MonoBehaviour
 		if(ret == HttpResult.Success)
 		{
 			PELVATIA_PvEBattleReplayResult retJson = GameJson.ToObject<PELVATIA_PvEBattleReplayResult>(strJson);	
-			if(retJson.rt == 0)
+			if(retJson.rt == (int)HttpResult.Success)
 			{
 				StageWrapper.StageEnterPvEReplay(retJson);	
 			}
