@@ -298,7 +298,7 @@ public class UI_BigWheel : MonoBehaviour
 			if (ret == HttpResult.Success)
 			{
 				PELVATIA_BigWheelNotice response = GameJson.ToObject<PELVATIA_BigWheelNotice>(strJson);
-				if (response.rt == 0)
+				if (response.rt == (int)HttpResult.Success)
 				{
 					this.m_HaveBigRewardNum = response.TopPrize;
 					this.RefreshBigRewardHaveNum();
@@ -332,7 +332,7 @@ public class UI_BigWheel : MonoBehaviour
 			if (ret == HttpResult.Success)
 			{
 				PELVATIA_BigWheel response = GameJson.ToObject<PELVATIA_BigWheel>(strJson);
-				if (response.rt == 0)
+				if (response.rt == (int)HttpResult.Success)
 				{
 					this.m_HaveBigRewardNum = response.TopPrize;
 					this.RefreshBigRewardHaveNum();

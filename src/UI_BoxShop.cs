@@ -406,7 +406,7 @@ public class UI_BoxShop : MonoBehaviour
 			if (ret == HttpResult.Success)
 			{
 				PELVATIA_PubsChest pelvaTia_PubsChest = GameJson.ToObject<PELVATIA_PubsChest>(strJson);
-				if (pelvaTia_PubsChest.rt == 0)
+				if (pelvaTia_PubsChest.rt == (int)HttpResult.Success)
 				{
 					// Free-timer state is stored before any UI switch, so IsBoxShopPickFreeChest
 					// reflects this opening.

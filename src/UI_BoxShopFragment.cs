@@ -174,7 +174,7 @@ public class UI_BoxShopFragment : MonoBehaviour
 			if (ret == HttpResult.Success)
 			{
 				PELVATIA_Common pelvaTia_Common = GameJson.ToObject<PELVATIA_Common>(strJson);
-				if (pelvaTia_Common.rt == 0)
+				if (pelvaTia_Common.rt == (int)HttpResult.Success)
 				{
 					// Fragments and items are updated from the server's ItemChange only. Update
 					// then refreshes the counter every frame.

@@ -962,7 +962,7 @@ public class UI_CannonInfo : MonoBehaviour {
 			{
             	PELVATIA_Cannon pelvaTiaInfo = GameJson.ToObject<PELVATIA_Cannon>(strJson);
             	
-           		if(pelvaTiaInfo.rt == 0)
+           		if(pelvaTiaInfo.rt == (int)HttpResult.Success)
             	{
 					PlayerData.UpdateItemChange(pelvaTiaInfo.ItemChange, strJson);
 					
@@ -1195,7 +1195,7 @@ public class UI_CannonInfo : MonoBehaviour {
 			{
             	PELVATIA_Cannon pelvaTiaInfo = GameJson.ToObject<PELVATIA_Cannon>(strJson);
             	
-           		if(pelvaTiaInfo.rt == 0)
+           		if(pelvaTiaInfo.rt == (int)HttpResult.Success)
             	{
 					PlayerData.UpdateItemChange(pelvaTiaInfo.ItemChange, strJson);
 					resetCannonInfo(id);
@@ -1215,7 +1215,7 @@ public class UI_CannonInfo : MonoBehaviour {
 			{
             	PELVATIA_Cannon pelvaTiaInfo = GameJson.ToObject<PELVATIA_Cannon>(strJson);
             	
-           		if(pelvaTiaInfo.rt == 0)
+           		if(pelvaTiaInfo.rt == (int)HttpResult.Success)
             	{
 					PlayerData.UpdateItemChange(pelvaTiaInfo.ItemChange, strJson);
 					resetCannonInfo(id);
@@ -1240,7 +1240,7 @@ public class UI_CannonInfo : MonoBehaviour {
 			{
             	PELVATIA_Cannon pelvaTiaInfo = GameJson.ToObject<PELVATIA_Cannon>(strJson);
             	
-           		if(pelvaTiaInfo.rt == 0)
+           		if(pelvaTiaInfo.rt == (int)HttpResult.Success)
             	{
 					PlayerData.UpdateItemChange(pelvaTiaInfo.ItemChange, strJson);
 					resetCannonInfo(id);

@@ -662,7 +662,7 @@ public class UI_ChangeBadge : MonoBehaviour
 			if (ret == HttpResult.Success)
 			{
 				PELVATIA_EquipBadge response = GameJson.ToObject<PELVATIA_EquipBadge>(strJson);
-				if (response.rt == 0)
+				if (response.rt == (int)HttpResult.Success)
 				{
 					PlayerData.UpdateItemChange(response.ItemChange, strJson);
 					OneKeyUpBack(badges);
@@ -1248,7 +1248,7 @@ public class UI_ChangeBadge : MonoBehaviour
 			if (ret == HttpResult.Success)
 			{
 				PELVATIA_EquipBadge response = GameJson.ToObject<PELVATIA_EquipBadge>(strJson);
-				if (response.rt == 0)
+				if (response.rt == (int)HttpResult.Success)
 				{
 					SkillWrapper.SetHeroBadgesByID(m_curHero.id, m_curIndex + 1, pos, BadgeIndex);
 					m_curHero = HeroWrapper.GetHeroByID(m_curHero.id);
@@ -1290,7 +1290,7 @@ public class UI_ChangeBadge : MonoBehaviour
 			if (ret == HttpResult.Success)
 			{
 				PELVATIA_EquipBadge response = GameJson.ToObject<PELVATIA_EquipBadge>(strJson);
-				if (response.rt == 0)
+				if (response.rt == (int)HttpResult.Success)
 				{
 					PlayerData.UpdateItemChange(response.ItemChange, strJson);
 					for (int i = 0; i < badges.Length; i++)
@@ -1342,7 +1342,7 @@ public class UI_ChangeBadge : MonoBehaviour
 			if (ret == HttpResult.Success)
 			{
 				PELVATIA_EquipBadge response = GameJson.ToObject<PELVATIA_EquipBadge>(strJson);
-				if (response.rt == 0)
+				if (response.rt == (int)HttpResult.Success)
 				{
 					PlayerData.UpdateItemChange(response.ItemChange, strJson);
 					SkillWrapper.SetHeroBadgesByID(m_curHero.id, m_curIndex + 1, pos, 0);

@@ -89,7 +89,7 @@ public class UI_ChangeNameConfirm : MonoBehaviour
                 if (ret == HttpResult.Success)
                 {
                     PELVATIA_Common baseData = GameJson.ToObject<PELVATIA_Common>(strJson);
-                    if (baseData.rt == 0)
+                    if (baseData.rt == (int)HttpResult.Success)
                     {
                         PlayerData.SetFlagValue(29, true);
                     }
@@ -272,7 +272,7 @@ public class UI_ChangeNameConfirm : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_CommonItem baseData = GameJson.ToObject<PELVATIA_CommonItem>(strJson);
-                if (baseData.rt == 0)
+                if (baseData.rt == (int)HttpResult.Success)
                 {
                     PlayerData.UpdateItemChange(baseData.ItemChange, strJson);
                     // Stores the cut and trimmed name that was sent to the server.
