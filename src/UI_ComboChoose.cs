@@ -458,7 +458,7 @@ public class UI_ComboChoose : MonoBehaviour {
             if (ret == HttpResult.Success)
             {
                 PELVATIA_EquipBadge js = GameJson.ToObject<PELVATIA_EquipBadge>(strJson);
-                if (js.rt == 0)
+                if (js.rt == (int)HttpResult.Success)
                 {
                     PlayerData.UpdateItemChange(js.ItemChange, strJson);
                     // The screen is destroyed before the rest of the callback runs; the remaining

@@ -537,7 +537,7 @@ public class UI_ComboSkill : MonoBehaviour
                 PELVATIA_Common getUnlockComboSkillJson = GameJson.ToObject<PELVATIA_Common>(strJson);
                 // The skill is unlocked locally, the unlock popup plays and the item is redrawn
                 // only when the server result code rt is 0.
-                if (getUnlockComboSkillJson.rt == 0)
+                if (getUnlockComboSkillJson.rt == (int)HttpResult.Success)
                 {
 
                     SkillWrapper.UnloclComboSkillByID(id);

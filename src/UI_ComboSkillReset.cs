@@ -294,7 +294,7 @@ public class UI_ComboSkillReset : MonoBehaviour
                         PELVATIA_EquipBadge cRet = GameJson.ToObject<PELVATIA_EquipBadge>(strJson);
                         // A nonzero rt means the server refused: the error is logged and nothing
                         // local changes.
-                        if (cRet.rt != 0)
+                        if (cRet.rt != (int)HttpResult.Success)
                         {
                             Debug.Log(cRet.err);
                             return;

@@ -149,7 +149,7 @@ public class UI_ConfirmDialog
             if (ret == HttpResult.Success)
             {
                 PELVATIA_PowerInfo powerInfo = GameJson.ToObject<PELVATIA_PowerInfo>(strJson);
-                if (powerInfo.rt == 0)
+                if (powerInfo.rt == (int)HttpResult.Success)
                 {
                     // Item changes are applied first, then stamina is set to the server's value
                     // rather than incremented locally. The VIP purchase counter goes up by one, so

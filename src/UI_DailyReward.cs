@@ -899,7 +899,7 @@ public class UI_DailyReward : MonoBehaviour
 			if(ret == HttpResult.Success)
 			{
 				PELVATIA_CommonItem CommonItem = GameJson.ToObject<PELVATIA_CommonItem>(strJson);
-				if(CommonItem.rt == 0)
+				if(CommonItem.rt == (int)HttpResult.Success)
 				{
 					UI_Tips.MessageHint(gameObject,GameData.GetLocalText("UI_DailyReward","SignSuccess"));
 					// The local state is advanced as soon as the server confirms, so SignTimes - 1
@@ -1020,7 +1020,7 @@ public class UI_DailyReward : MonoBehaviour
 			if(ret == HttpResult.Success)
 			{
 				PELVATIA_CommonItem CommonItem = GameJson.ToObject<PELVATIA_CommonItem>(strJson);
-				if(CommonItem.rt == 0)
+				if(CommonItem.rt == (int)HttpResult.Success)
 				{
 					PlayerData.UpdateItemChange(CommonItem.ItemChange,strJson);
 
