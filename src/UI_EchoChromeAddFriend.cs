@@ -156,7 +156,7 @@ public class UI_EchoChromeAddFriend : MonoBehaviour
                 {
 
                     PELVATIA_FriendPlayerInfo playerInfo = GameJson.ToObject<PELVATIA_FriendPlayerInfo>(strJson);
-                    if (playerInfo.rt == 0)
+                    if (playerInfo.rt == (int)HttpResult.Success)
                     {
                         Debug.Log("playerInfo.TeamList.count::::" + playerInfo.TeamList.Count);
                         CreatTeam(playerInfo.TeamList);
@@ -240,7 +240,7 @@ public class UI_EchoChromeAddFriend : MonoBehaviour
                 PELVATIA_Common pelvatia = GameJson.ToObject<PELVATIA_Common>(strJson);
                 // rt 0 is success and closes the panel; 1 to 4 show their tip and keep it open;
                 // others are only logged.
-                if (pelvatia.rt == 0)
+                if (pelvatia.rt == (int)HttpResult.Success)
                 {
                     //申请好友成功
                     UI_Tips.MessageHint(this.gameObject, string.Format(GameData.GetLocalText("UI_AddFriendsDialog", "successApplyForFriend"), m_Name));

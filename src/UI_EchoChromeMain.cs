@@ -349,7 +349,7 @@ public class UI_EchoChromeMain : MonoBehaviour
                 if ( ret == HttpResult.Success )
                 {
                     var result = GameJson.ToObject<PELVATIA_TowerSweepLoot>( strJson );
-                    if ( result.rt == 0 )
+                    if ( result.rt == (int)HttpResult.Success )
                     {
                         StartCoroutine( UICommon.LoadUIRes( UI_AutoSweep.GetResName(), () =>
                         {
@@ -492,7 +492,7 @@ public class UI_EchoChromeMain : MonoBehaviour
                         if ( ret == HttpResult.Success )
                         {
                             var result = GameJson.ToObject<PELVATIA_TowerRecet>( strJson );
-                            if ( result.rt == 0 )
+                            if ( result.rt == (int)HttpResult.Success )
                             {
                                 // The reset counter goes up and the current layer goes back to 0
                                 // before the tower battle scene is reloaded.
@@ -536,7 +536,7 @@ public class UI_EchoChromeMain : MonoBehaviour
                         if (ret == HttpResult.Success)
                         {
                             var result = GameJson.ToObject<PELVATIA_BuyTowerResetTime>(strJson);
-                            if (result.rt == 0)
+                            if (result.rt == (int)HttpResult.Success)
                             {
                                 PlayerData.AddVipCountByKey((int)VipConfigType.BuyTower);
                                 PlayerData.UpdateItemChange(result.ItemChange, strJson);

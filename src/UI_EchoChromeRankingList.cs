@@ -69,7 +69,7 @@ public class UI_EchoChromeRankingList : MonoBehaviour
             if (res == HttpResult.Success)
             {
                 PELVATIA_TowerRank md = GameJson.ToObject<PELVATIA_TowerRank>(strJson);
-                if (md.rt == 0)
+                if (md.rt == (int)HttpResult.Success)
                 {
                     m_Renklist = md.RankList;
                     CreatItem();

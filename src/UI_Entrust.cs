@@ -448,7 +448,7 @@ public class UI_Entrust : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_UnLockEntrust unlock = GameJson.ToObject<PELVATIA_UnLockEntrust>(strJson);
-                if (unlock.rt == 0)
+                if (unlock.rt == (int)HttpResult.Success)
                 {
                     PlayerData.UpdateItemChange(unlock.ItemChange, strJson);
                     // The slot is redrawn from the server reply before the lists are updated.
@@ -938,7 +938,7 @@ public class UI_Entrust : MonoBehaviour
 								if (ret == HttpResult.Success)
 								{
 									PELVATIA_Common skip = GameJson.ToObject<PELVATIA_Common>(strJson);
-									if (skip.rt == 0)
+									if (skip.rt == (int)HttpResult.Success)
 									{
 										List<string> resList = UI_ConsignationInfo.GetResName();
 										resList.AddRange(UI_EntrustHeroList.GetResName());
@@ -980,7 +980,7 @@ public class UI_Entrust : MonoBehaviour
                     if (ret == HttpResult.Success)
                     {
                         PELVATIA_ResfreshEntrust result = GameJson.ToObject<PELVATIA_ResfreshEntrust>(strJson);
-                        if (result.rt == 0)
+                        if (result.rt == (int)HttpResult.Success)
                         {
                             Debug.LogError(result);
                             // rewardIndex counts the extra rewards whose bit is set in the Reward

@@ -931,7 +931,7 @@ public class UI_EntrustHeroList : MonoBehaviour
                              PELVATIA_ResfreshEntrust refresh = GameJson.ToObject<PELVATIA_ResfreshEntrust>(strJson);
                              // rt 0 means success. Any other value only logs the error and leaves
                              // the screen open.
-                             if (refresh.rt == 0)
+                             if (refresh.rt == (int)HttpResult.Success)
                              {
                                  if(!PlayerData.GetFlagValue((int)GameFlags.EntrustCourse))
                                  {
