@@ -31,13 +31,13 @@ public class UI_DailyReward : MonoBehaviour
 		m_Scrollview = transform.Find("meiriqiandao/mail_list/ScrollView").gameObject;
 		m_Scrollview.GetComponent<UIScrollView>().movement = UIScrollView.Movement.Vertical;
 		m_ItemReward = transform.Find("meiriqiandao/mail_list/ScrollView/jiangli_zu").gameObject;
-		UILabel vip = (UILabel)m_ItemReward.transform.Find("biaoqian/VIP_shuzi").GetComponent<UILabel>();
+		UILabel vip = m_ItemReward.transform.Find("biaoqian/VIP_shuzi").GetComponent<UILabel>();
 		vip.overflowMethod = UILabel.Overflow.ResizeFreely;
 		vip.color = Color.white;
 		vip.transform.localRotation = Quaternion.Euler(new Vector3(0,0,-45));
 		m_ItemReward.SetActive(false);
 
-		m_DailiyVipLimi = (UILabel)transform.Find("meiriqiandao/jinribiaoqian/VIP_shuzi1").GetComponent<UILabel>();
+		m_DailiyVipLimi = transform.Find("meiriqiandao/jinribiaoqian/VIP_shuzi1").GetComponent<UILabel>();
 		m_DailiyVipLimi.overflowMethod = UILabel.Overflow.ResizeFreely;
 		m_DailiyVipLimi.color = Color.white;
 		m_DailiyVipLimi.transform.localRotation = Quaternion.Euler(new Vector3(0,0,-45));
@@ -71,18 +71,18 @@ public class UI_DailyReward : MonoBehaviour
 		
 		transform.Find("meiri/friend_press").gameObject.SetActive(false);
 		
-		UILabel signTitle = (UILabel)transform.Find("qiandao_wenz").GetComponent<UILabel>();
+		UILabel signTitle = transform.Find("qiandao_wenz").GetComponent<UILabel>();
 		signTitle.text = GameData.GetLocalText("UI_DailyReward","DailySignIn");
-		UILabel signHero = (UILabel)transform.Find("meiriqiandao/benyuefuliyinxiong_wenzi").GetComponent<UILabel>();
+		UILabel signHero = transform.Find("meiriqiandao/benyuefuliyinxiong_wenzi").GetComponent<UILabel>();
 		signHero.text = GameData.GetLocalText("UI_DailyReward","CurrentHero");
 	}
 
 	//设置当日签到物品
 	private void SetCurDayItem()
 	{
-		UILabel dangrijiangli = (UILabel)transform.Find("meiriqiandao/jinriqiandaojiangli_wenz").GetComponent<UILabel>();
-		UILabel lingwan = (UILabel)transform.Find("meiriqiandao/lingwanjiangli_wenzi").GetComponent<UILabel>();
-		UILabel shourumuling = (UILabel)transform.Find("meiriqiandao/shourunangzhong_wenzi").GetComponent<UILabel>();
+		UILabel dangrijiangli = transform.Find("meiriqiandao/jinriqiandaojiangli_wenz").GetComponent<UILabel>();
+		UILabel lingwan = transform.Find("meiriqiandao/lingwanjiangli_wenzi").GetComponent<UILabel>();
+		UILabel shourumuling = transform.Find("meiriqiandao/shourunangzhong_wenzi").GetComponent<UILabel>();
 		// SignTimes equals the number of days already signed, so it is also the index of the next
 		// day's reward. Once it reaches the list length, every reward has been taken and the "all
 		// claimed" labels replace the current-day panel.
@@ -104,14 +104,14 @@ public class UI_DailyReward : MonoBehaviour
 			shourumuling.gameObject.SetActive(false);
 			// This relies on SignTimes < m_AwardList.Count, which the branch above guarantees.
 			NTM_SigninAward data = m_AwardList[m_SigninAward.SignTimes];
-			UISprite sp = (UISprite)transform.Find("meiriqiandao/dangrijiangli/baoshi_icon").GetComponent<UISprite>();
+			UISprite sp = transform.Find("meiriqiandao/dangrijiangli/baoshi_icon").GetComponent<UISprite>();
 			NGuiHelper.ChangeIconByID(sp, data.RewID[0]);
 
-			UISprite curItemBg = (UISprite)transform.Find("meiriqiandao/dangrijiangli/baoshiikuang").GetComponent<UISprite>();
-			UISprite bgSp = (UISprite)transform.Find("meiriqiandao/dangrijiangli/baoshi_bg").GetComponent<UISprite>();
+			UISprite curItemBg = transform.Find("meiriqiandao/dangrijiangli/baoshiikuang").GetComponent<UISprite>();
+			UISprite bgSp = transform.Find("meiriqiandao/dangrijiangli/baoshi_bg").GetComponent<UISprite>();
 			NGuiHelper.ChangeIconBackground(bgSp, data.RewID[0]);
 			
-			UILabel zongshu = (UILabel)transform.Find("meiriqiandao/dangrijiangli/geshu_shuzi").GetComponent<UILabel>();
+			UILabel zongshu = transform.Find("meiriqiandao/dangrijiangli/geshu_shuzi").GetComponent<UILabel>();
 			zongshu.overflowMethod = UILabel.Overflow.ResizeFreely;
 			zongshu.pivot = UIWidget.Pivot.Right;
 			// Reward IDs strictly between 10000 and 20000 are handled as heroes, the same range
@@ -152,10 +152,10 @@ public class UI_DailyReward : MonoBehaviour
 	void SetCurHeroModle()
 	{
 		tbl_HeroInfo heroInfo = HeroWrapper.FindHeroInfo(m_CurHeroID);
-		UILabel name = (UILabel)transform.Find("meiriqiandao/yingxiongming").GetComponent<UILabel>();
+		UILabel name = transform.Find("meiriqiandao/yingxiongming").GetComponent<UILabel>();
 		name.text = heroInfo.Name;
 
-		UISprite class_icon = (UISprite)transform.Find("meiriqiandao/class_icon").GetComponent<UISprite>();
+		UISprite class_icon = transform.Find("meiriqiandao/class_icon").GetComponent<UISprite>();
 		NGuiHelper.ChangeIconByClass(class_icon, heroInfo.Class);
 
 		GameObject star_g = transform.Find("meiriqiandao/star").gameObject;
@@ -182,7 +182,7 @@ public class UI_DailyReward : MonoBehaviour
 
 		NGuiHelper.SetLabelFont(name, 2, Color.black, "FZHTJW");
 		
-		UISprite icon_quality = (UISprite)transform.Find("meiriqiandao/icon_bg").GetComponent<UISprite>();
+		UISprite icon_quality = transform.Find("meiriqiandao/icon_bg").GetComponent<UISprite>();
 
 		PELVATIA_OtherPlayerHeroInfo heroData = new PELVATIA_OtherPlayerHeroInfo();
 		heroData.id = m_CurHeroID;
@@ -320,7 +320,7 @@ public class UI_DailyReward : MonoBehaviour
 	private void SetItemInfo(GameObject obj, NTM_SigninAward data, int index)
 	{
 		int itemid = data.RewID[0];
-		UILabel vip = (UILabel)obj.transform.Find("biaoqian/VIP_shuzi").GetComponent<UILabel>();
+		UILabel vip = obj.transform.Find("biaoqian/VIP_shuzi").GetComponent<UILabel>();
 
 		if(data.VipLv > 0)
 		{
@@ -331,11 +331,11 @@ public class UI_DailyReward : MonoBehaviour
 			vip.transform.parent.gameObject.SetActive(false);
 		}
 		
-		UISprite icon = (UISprite)obj.transform.Find("jiangli_icon/baoshi_icon").GetComponent<UISprite>();
+		UISprite icon = obj.transform.Find("jiangli_icon/baoshi_icon").GetComponent<UISprite>();
 		NGuiHelper.ChangeIconByID(icon, itemid);
 
-		UISprite itemframe = (UISprite)obj.transform.Find("jiangli_icon/baoshiikuang").GetComponent<UISprite>();
-		UILabel number = (UILabel)obj.transform.Find("jiangli_icon/geshu_shuzi").GetComponent<UILabel>();
+		UISprite itemframe = obj.transform.Find("jiangli_icon/baoshiikuang").GetComponent<UISprite>();
+		UILabel number = obj.transform.Find("jiangli_icon/geshu_shuzi").GetComponent<UILabel>();
 		number.overflowMethod = UILabel.Overflow.ResizeFreely;
 		number.pivot = UIWidget.Pivot.Right;
 		if(itemid > 10000 && itemid < 20000)
@@ -350,7 +350,7 @@ public class UI_DailyReward : MonoBehaviour
 		}
 		NGuiHelper.CreateSignEffect(itemid, itemframe.gameObject);
 		
-		UISprite bgSp= (UISprite)obj.transform.Find("jiangli_icon/baoshi_bg").GetComponent<UISprite>();
+		UISprite bgSp= obj.transform.Find("jiangli_icon/baoshi_bg").GetComponent<UISprite>();
 		NGuiHelper.ChangeIconBackground(bgSp, itemid);
 		
 		GameObject weiqiandao = obj.transform.Find("light").gameObject;
@@ -422,7 +422,7 @@ public class UI_DailyReward : MonoBehaviour
 	//设置已经连续登陆天数
 	private void SetClickedDay(int day)
 	{
-		UILabel label = (UILabel)transform.Find("meiriqiandao/leijidenglutianshu_wenzi").GetComponent<UILabel>();
+		UILabel label = transform.Find("meiriqiandao/leijidenglutianshu_wenzi").GetComponent<UILabel>();
 		label.overflowMethod = UILabel.Overflow.ResizeFreely;
 		label.text = string.Format(GameData.GetLocalText("UI_DailyReward","SignDay"),day);
 	}
@@ -431,7 +431,7 @@ public class UI_DailyReward : MonoBehaviour
 	private void SetAwardBtnState()
 	{
 		UIButton btn = m_BtnAward.GetComponent<UIButton>();
-		UILabel label = (UILabel)transform.Find("meiriqiandao/lingqu_wenzi").GetComponent<UILabel>();
+		UILabel label = transform.Find("meiriqiandao/lingqu_wenzi").GetComponent<UILabel>();
 		label.overflowMethod = UILabel.Overflow.ResizeFreely;
 		if(m_SigninAward.SignFlag > 0)
 		{
@@ -724,7 +724,7 @@ public class UI_DailyReward : MonoBehaviour
 			}
 		}
 
-		UILabel sighNumLabel = (UILabel)transform.Find("libaomokuai/cishu_lbl").GetComponent<UILabel>();
+		UILabel sighNumLabel = transform.Find("libaomokuai/cishu_lbl").GetComponent<UILabel>();
 		sighNumLabel.text = s_TotalSignTimes.ToString()+"/"+m_CurSignAccumulationInfo.Days;
 
 		GameObject findCompPicObj = transform.Find("libaomokuai/btn/huise_but").gameObject;
@@ -789,16 +789,16 @@ public class UI_DailyReward : MonoBehaviour
 	private List<GameObject> m_SignGiftObj=new List<GameObject>();
 	void SetRewardItemObj(GameObject obj,int ID,int num)
 	{
-		UILabel label = (UILabel)obj.transform.Find("lv").GetComponent<UILabel>();
+		UILabel label = obj.transform.Find("lv").GetComponent<UILabel>();
 		label.text ="x"+num;
 		
-		UISprite icon = (UISprite)obj.transform.Find("hero_icon").GetComponent<UISprite>();
+		UISprite icon = obj.transform.Find("hero_icon").GetComponent<UISprite>();
 		NGuiHelper.ChangeIconByID(icon, ID);
 		
-		UISprite sprite =(UISprite)obj.transform.Find("youxiangkuang_icon").GetComponent<UISprite>();
+		UISprite sprite = obj.transform.Find("youxiangkuang_icon").GetComponent<UISprite>();
 		NGuiHelper.ChangeSmallFrameByID(sprite, ID);
 
-		UISprite bgSp = (UISprite)obj.transform.Find("yingxiangtouxiang_di").GetComponent<UISprite>();
+		UISprite bgSp = obj.transform.Find("yingxiangtouxiang_di").GetComponent<UISprite>();
 		NGuiHelper.ChangeIconBackground(bgSp, ID);
 		
 		icon.gameObject.AddComponent<BoxCollider>().size = new Vector3(icon.width,icon.height, 1);
