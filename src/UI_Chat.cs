@@ -334,8 +334,8 @@ public class UI_Chat : MonoBehaviour
 		// The start offset depends on the tab: private (1) starts lower at -125 than world or
 		// guild (-85). The clip offset mirrors it, so the panel's visible area stays fixed.
 		int beginPosY = UI_Chat.m_BeginPosY[this.m_ChatType];
-		this.m_ChatScrollView.transform.localPosition = new Vector3(-296f, (float)beginPosY, 0f);
-		this.m_ChatScrollView.GetComponent<UIPanel>().clipOffset = new Vector2(0f, (float)(-(float)beginPosY - 85));
+		this.m_ChatScrollView.transform.localPosition = new Vector3(-296f, beginPosY, 0f);
+		this.m_ChatScrollView.GetComponent<UIPanel>().clipOffset = new Vector2(0f, -(float)beginPosY - 85);
 	}
 
 	private void AutoCreateChatItem(int index)
@@ -514,7 +514,7 @@ public class UI_Chat : MonoBehaviour
 		levelLabel.overflowMethod = UILabel.Overflow.ResizeFreely;
 		levelLabel.text = "Lv." + chat.Lv.ToString();
 		int bubbleHeight = this.setAutoDialogSize(contentLabel, bubble, chat.Content);
-		contentLabel.transform.localPosition = new Vector3((float)contentOffsetX, -13f, 0f);
+		contentLabel.transform.localPosition = new Vector3(contentOffsetX, -13f, 0f);
 		List<int> dayHourMinSec = GlobalTools.GetDayHourMinSec(chat.Time);
 		string hour = (dayHourMinSec[1] > 9) ? dayHourMinSec[1].ToString() : ("0" + dayHourMinSec[1]);
 		string minute = (dayHourMinSec[2] > 9) ? dayHourMinSec[2].ToString() : ("0" + dayHourMinSec[2]);
@@ -524,7 +524,7 @@ public class UI_Chat : MonoBehaviour
 		float widthGap = 236f - bubble.drawingDimensions.z + bubble.drawingDimensions.x;
 		float timeX = (timeLabel.transform.localPosition.x <= 0f) ? (timeLabel.transform.localPosition.x + widthGap) : (timeLabel.transform.localPosition.x - widthGap);
 		timeLabel.transform.localPosition = new Vector3(timeX, 0f, 0f);
-		obj.transform.Find("fengexian").localPosition = new Vector3(0f, (float)(-(float)bubbleHeight), 0f);
+		obj.transform.Find("fengexian").localPosition = new Vector3(0f, -(float)bubbleHeight, 0f);
 		this.m_ItemsPosY[index] = (float)(40 + bubbleHeight);
 	}
 
@@ -614,7 +614,7 @@ public class UI_Chat : MonoBehaviour
 		levelLabel.overflowMethod = UILabel.Overflow.ResizeFreely;
 		levelLabel.text = "Lv." + chat.Lv.ToString();
 		int bubbleHeight = this.setAutoDialogSize(contentLabel, bubble, chat.Content);
-		contentLabel.transform.localPosition = new Vector3((float)contentOffsetX, -13f, 0f);
+		contentLabel.transform.localPosition = new Vector3(contentOffsetX, -13f, 0f);
 		List<int> dayHourMinSec = GlobalTools.GetDayHourMinSec(chat.Time);
 		string hour = (dayHourMinSec[1] > 9) ? dayHourMinSec[1].ToString() : ("0" + dayHourMinSec[1]);
 		string minute = (dayHourMinSec[2] > 9) ? dayHourMinSec[2].ToString() : ("0" + dayHourMinSec[2]);
@@ -622,7 +622,7 @@ public class UI_Chat : MonoBehaviour
 		float widthGap = 236f - bubble.drawingDimensions.z + bubble.drawingDimensions.x;
 		float timeX = (timeLabel.transform.localPosition.x <= 0f) ? (timeLabel.transform.localPosition.x + widthGap) : (timeLabel.transform.localPosition.x - widthGap);
 		timeLabel.transform.localPosition = new Vector3(timeX, 0f, 0f);
-		obj.transform.Find("fengexian").localPosition = new Vector3(0f, (float)(-(float)bubbleHeight), 0f);
+		obj.transform.Find("fengexian").localPosition = new Vector3(0f, -(float)bubbleHeight, 0f);
 		this.m_ItemsPosY[index] = (float)(40 + bubbleHeight);
 		// The first private row and rows sent by the local player, which show the "send to" line,
 		// get 20 extra spacing.
@@ -737,7 +737,7 @@ public class UI_Chat : MonoBehaviour
 		UILabel label = UnityEngine.Object.Instantiate(templateLabel) as UILabel;
 		label.transform.parent = templateLabel.transform.parent;
 		label.transform.localScale = templateLabel.transform.localScale;
-		label.transform.localPosition = templateLabel.transform.localPosition + new Vector3(10f, (float)(-(float)(50 * index)), 0f);
+		label.transform.localPosition = templateLabel.transform.localPosition + new Vector3(10f, -(float)(50 * index), 0f);
 		label.name = "content" + index;
 		label.pivot = UIWidget.Pivot.Left;
 		label.overflowMethod = UILabel.Overflow.ResizeFreely;
@@ -755,7 +755,7 @@ public class UI_Chat : MonoBehaviour
 		GameObject button = UnityEngine.Object.Instantiate(templateButton) as GameObject;
 		button.transform.parent = templateButton.transform.parent;
 		button.transform.localScale = templateButton.transform.localScale;
-		button.transform.localPosition = templateButton.transform.localPosition + new Vector3(0f, (float)(-(float)(50 * index)), 0f);
+		button.transform.localPosition = templateButton.transform.localPosition + new Vector3(0f, -(float)(50 * index), 0f);
 		button.name = "BtnContent" + index;
 		UIEventListener.Get(button).onClick = new UIEventListener.VoidDelegate(this.BtnClick);
 		this.m_ChatOldContentBtns.Add(button);
@@ -768,7 +768,7 @@ public class UI_Chat : MonoBehaviour
 	{
 		uiInput.characterLimit = charLimit;
 		UILabel label = uiInput.gameObject.transform.Find("Label").GetComponent<UILabel>();
-		label.gameObject.transform.localPosition += new Vector3((float)offSet, 0f, 0f);
+		label.gameObject.transform.localPosition += new Vector3(offSet, 0f, 0f);
 		label.overflowMethod = UILabel.Overflow.ResizeFreely;
 		label.pivot = UIWidget.Pivot.Right;
 		label.alignment = NGUIText.Alignment.Right;
@@ -985,7 +985,7 @@ public class UI_Chat : MonoBehaviour
 			// Scrolling past half of the anchor row's height shifts the window by one row in that
 			// direction. 88 is the fixed offset between the scroll view position and the row
 			// coordinates.
-			float itemY = (float)this.m_ChatItemList[UI_Chat.m_ChatItemIndex].transform.localPosition.y;
+			float itemY = this.m_ChatItemList[UI_Chat.m_ChatItemIndex].transform.localPosition.y;
 			if (-this.m_ChatScrollView.transform.localPosition.y + 88f > itemY + this.m_ItemsPosY[UI_Chat.m_ChatItemIndex] / 2f)
 			{
 				this.AutoCreateChatItem(UI_Chat.m_ChatItemIndex - 1);
@@ -998,11 +998,11 @@ public class UI_Chat : MonoBehaviour
 		// Polls the server every m_FreshTime_Chat ms (60 s) while the panel is open and every
 		// m_FreshTime_Main ms (6 min) while it is closed. GetChat stamps m_LastFreshTime before
 		// the request, so a pending request does not retrigger every frame.
-		if (UI_Chat.m_ChatIsOpened && PlayerData.SystemTime - UI_Chat.m_LastFreshTime > (long)this.m_FreshTime_Chat)
+		if (UI_Chat.m_ChatIsOpened && PlayerData.SystemTime - UI_Chat.m_LastFreshTime > this.m_FreshTime_Chat)
 		{
 			this.GetChat(0, this.m_ChatType);
 		}
-		else if (!UI_Chat.m_ChatIsOpened && PlayerData.SystemTime - UI_Chat.m_LastFreshTime > (long)this.m_FreshTime_Main)
+		else if (!UI_Chat.m_ChatIsOpened && PlayerData.SystemTime - UI_Chat.m_LastFreshTime > this.m_FreshTime_Main)
 		{
 			this.GetChat(0, this.m_ChatType);
 		}
