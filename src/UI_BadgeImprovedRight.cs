@@ -302,7 +302,7 @@ public class UI_BadgeImprovedRight : MonoBehaviour
 		{
             // The request sends each badge's index, not its table id. The target is also
             // identified by its index.
-            sourceBadgeIDs.Add((int)m_CurBadgeList[i].index);
+            sourceBadgeIDs.Add(m_CurBadgeList[i].index);
 		}
         HttpCmd cmd = HttpCmd.CmdUpgradePropertyBadge(m_CurBadgeIndex, sourceBadgeIDs.ToArray());
         StartCoroutine(HttpBase.SendMsg(cmd, (ret, strJson) =>
