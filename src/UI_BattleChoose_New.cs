@@ -409,7 +409,7 @@ public class UI_BattleChoose_New : MonoBehaviour
         if (m_DungeonIDArr[(int)StageWrapper.Difficulty - 1] >= 0)
         {
             StageWrapper.DungeonID = m_DungeonIDArr[(int)StageWrapper.Difficulty - 1];
-            StageWrapper.WorldID = (int)m_DungeonIDArr[(int)StageWrapper.Difficulty - 1] / 100;
+            StageWrapper.WorldID = m_DungeonIDArr[(int)StageWrapper.Difficulty - 1] / 100;
         }
         
         StartCoroutine(m_Lv2Handle.InitMap());
