@@ -446,7 +446,7 @@ public class UI_ConsignationInfo : MonoBehaviour
 									// Builds the threshold shown in the text. It uses the same
 									// formula as case 2 in arouse, so the text matches the check.
 									// For example, 100 + 5 * (12 - 10) = 110.
-									description += condition.ExRewardInfo[2] + condition.ExRewardInfo[3] * (int)(this.m_Consignation.Lv - condition.LimitLv[0]);
+									description += condition.ExRewardInfo[2] + condition.ExRewardInfo[3] * (this.m_Consignation.Lv - condition.LimitLv[0]);
 								}
 							}
 							else
@@ -677,7 +677,7 @@ public class UI_ConsignationInfo : MonoBehaviour
 					// The threshold grows with the commission level above LimitLv[0]. For example,
 					// ExRewardInfo[2] = 100, ExRewardInfo[3] = 5, Lv 12 and LimitLv[0] 10 give
 					// 110.
-					target = condition.ExRewardInfo[2] + ((int)(this.m_Consignation.Lv - condition.LimitLv[0]) * condition.ExRewardInfo[3]);
+					target = condition.ExRewardInfo[2] + ((this.m_Consignation.Lv - condition.LimitLv[0]) * condition.ExRewardInfo[3]);
 					for (int m = 0; m < this.m_Heros.Count; m++)
 					{
 						// Only entries with PlayerId 0 have their battle stats computed and
@@ -707,7 +707,7 @@ public class UI_ConsignationInfo : MonoBehaviour
 					target = PlayerData.GetPlayerLv();
 					for (int p = 0; p < this.m_Heros.Count; p++)
 					{
-						if ((int)this.m_Heros[p].Level >= target)
+						if (this.m_Heros[p].Level >= target)
 						{
 							this.m_Reward |= 1 << (i & 31);
 							break;
@@ -727,7 +727,7 @@ public class UI_ConsignationInfo : MonoBehaviour
 					target = condition.ExRewardInfo[1];
 					for (int r = 0; r < this.m_Heros.Count; r++)
 					{
-						if ((int)this.m_Heros[r].Rare >= target)
+						if (this.m_Heros[r].Rare >= target)
 						{
 							this.m_Reward |= 1 << (i & 31);
 						}
