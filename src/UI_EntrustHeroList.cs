@@ -741,7 +741,7 @@ public class UI_EntrustHeroList : MonoBehaviour
                 case 2://属性值
                     // The attribute threshold grows with the mission level. For example, base 100,
                     // step 5, mission Lv 12 and LimitLv 10 give 100 + (12 - 10) * 5 = 110.
-                    temp = (int)info.ExRewardInfo[2] + (m_Consignation.Lv - info.LimitLv[0]) * (int)info.ExRewardInfo[3];
+                    temp = info.ExRewardInfo[2] + (m_Consignation.Lv - info.LimitLv[0]) * info.ExRewardInfo[3];
 
                     // Only the player's own heroes (playerId 0) are tested against battle stats. A
                     // friend's leader never meets an attribute condition.
