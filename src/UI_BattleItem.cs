@@ -1740,28 +1740,28 @@ public class UI_BattleItem : MonoBehaviour
         tbl_HeroInfo hero = HeroWrapper.FindHeroInfo(UI_WorldBoss.WorldBossInfo.BossInfo.BossID);
         int lv = HeroWrapper.Player.level;
         int RageHP = hero.RageHP + lv * hero.LvIncRageHP;
-        int nom = damage / RageHP % 5;
-        int deltaNom = (damage / RageHP + 1) % 5;
-        UISprite NomUI = m_BossHPs[deltaNom];
-        NGuiHelper.SetSpriteWidth(NomUI, 265f, 30);
+        int frontLayer = damage / RageHP % 5;
+        int backLayer = (damage / RageHP + 1) % 5;
+        UISprite backBar = m_BossHPs[backLayer];
+        NGuiHelper.SetSpriteWidth(backBar, 265f, 30);
         
         float radio = Mathf.Max((RageHP - damage % RageHP) / (float)RageHP, 0);
-        UISprite DeltaUI = m_BossHPs[nom];
-        NGuiHelper.SetSpriteWidth(DeltaUI, radio * 265f, 30);
+        UISprite frontBar = m_BossHPs[frontLayer];
+        NGuiHelper.SetSpriteWidth(frontBar, radio * 265f, 30);
         m_HPTarget = radio * 265f;
         
         // Layer visibility and depth are only reordered when the layer changes. The white bar is
         // refilled to full so it drains again from the top.
-        if (m_HPIndex != nom)
+        if (m_HPIndex != frontLayer)
         {
             WorldBoss_GetBossHPsAndSetEnable(false);
-            m_BossHPs[nom].gameObject.SetActive(true);
-            m_BossHPs[nom].depth = m_BloodBar3.depth + 1;
+            m_BossHPs[frontLayer].gameObject.SetActive(true);
+            m_BossHPs[frontLayer].depth = m_BloodBar3.depth + 1;
             
-            m_BossHPs[deltaNom].gameObject.SetActive(true);
-            m_BossHPs[deltaNom].depth = m_BloodBar3.depth - 1;
+            m_BossHPs[backLayer].gameObject.SetActive(true);
+            m_BossHPs[backLayer].depth = m_BloodBar3.depth - 1;
             
-            m_HPIndex = nom;
+            m_HPIndex = frontLayer;
             NGuiHelper.SetSpriteWidth(m_BloodBar3, 265f, 30);
             
             WorldBoss_SetWorldBossRage(damage / RageHP, -1);
