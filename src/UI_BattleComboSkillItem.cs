@@ -673,7 +673,7 @@ public class UI_BattleComboSkillItem : MonoBehaviour {
 
         if (m_MajorHeroData != null && index == m_MajorHeroData.HeroIndex && m_MajorHeroData.SuperClass > 2)
         {
-            GameObject jj = m_HeroItemList[index].transform.Find("zi2").gameObject;
+            GameObject secondBar = m_HeroItemList[index].transform.Find("zi2").gameObject;
 
             // The second bar of the major hero shows soul beyond one full bar. For example, 150 of
             // a max of 100 gives 1.0 on the first bar and 0.5 on the second.
@@ -681,11 +681,11 @@ public class UI_BattleComboSkillItem : MonoBehaviour {
 
             if (isAnim)
             {
-                iAction.AddAction(jj, new ActionScaleTo(0.3f, new Vector3(scale2, 1f, 1f)));
+                iAction.AddAction(secondBar, new ActionScaleTo(0.3f, new Vector3(scale2, 1f, 1f)));
             }
             else
             {
-                jj.transform.localScale = new Vector3(scale2, 1f, 1f);
+                secondBar.transform.localScale = new Vector3(scale2, 1f, 1f);
             }
         }
 
@@ -1109,14 +1109,14 @@ public class UI_BattleComboSkillItem : MonoBehaviour {
         StartCoroutine(UIManager.GetBattleChase().Play(heroID, stateID));
 
         // 伤害
-        GameObject dl = transform.Find("zhuijiji/damage").gameObject;
+        GameObject damageTemplate = transform.Find("zhuijiji/damage").gameObject;
         if (m_DamageLabel != null)
         {
             Destroy(m_DamageLabel);
         }
-        m_DamageLabel = Instantiate(dl) as GameObject;
-        m_DamageLabel.transform.parent = dl.transform.parent;
-        m_DamageLabel.transform.localPosition = dl.transform.localPosition;
+        m_DamageLabel = Instantiate(damageTemplate) as GameObject;
+        m_DamageLabel.transform.parent = damageTemplate.transform.parent;
+        m_DamageLabel.transform.localPosition = damageTemplate.transform.localPosition;
         m_DamageLabel.transform.localScale = Vector3.one;
         m_DamageLabel.name = "Damage";
 
@@ -1135,29 +1135,29 @@ public class UI_BattleComboSkillItem : MonoBehaviour {
             m_PosXX = -1;
         }
 
-        GameObject m = Instantiate(main) as GameObject;
-        m.transform.parent = main.transform.parent;
+        GameObject banner = Instantiate(main) as GameObject;
+        banner.transform.parent = main.transform.parent;
         // The banner starts 250 units off to its side and slides in by the same amount over 0.25
         // s.
-        m.transform.localPosition = posM + new Vector3(-250 * m_PosXX, COMBO_NUM * (7 - m_ComboNum), 0);
-        m.transform.localScale = new Vector3(m_PosXX, 1, 1);
-        m.name = "Combo_0";
-        m.SetActive(true);
-        m_ComboSkillAnimObjList.Add(m);
+        banner.transform.localPosition = posM + new Vector3(-250 * m_PosXX, COMBO_NUM * (7 - m_ComboNum), 0);
+        banner.transform.localScale = new Vector3(m_PosXX, 1, 1);
+        banner.name = "Combo_0";
+        banner.SetActive(true);
+        m_ComboSkillAnimObjList.Add(banner);
 
-        UILabel comoText0 = m.transform.Find("fadong").GetComponent<UILabel>();
+        UILabel comoText0 = banner.transform.Find("fadong").GetComponent<UILabel>();
         comoText0.transform.localScale = new Vector3(m_PosXX, 1, 1);
         NGuiHelper.SetLabelFont(comoText0, 1, Color.black, "FZHTJW");
 
-        UISprite comoText1 = m.transform.Find("buff").GetComponent<UISprite>();
+        UISprite comoText1 = banner.transform.Find("buff").GetComponent<UISprite>();
         NGuiHelper.ChangeAbnormalStateIconByID(comoText1, stateID);
 
-        UISprite comoText2 = m.transform.Find("touxiang1").GetComponent<UISprite>();
+        UISprite comoText2 = banner.transform.Find("touxiang1").GetComponent<UISprite>();
         NGuiHelper.ChangeIconByID(comoText2, heroID, string.Empty, false, false);
         NGuiHelper.SetSpriteMask2(comoText2, "mask_ComboSkill");
         comoText2.transform.localScale = new Vector3(m_PosXX, 1, 1);
         //move
-        iAction.AddAction(m, new ActionMoveBy(0.25f, new Vector3(250 * m_PosXX, 0, 0)));
+        iAction.AddAction(banner, new ActionMoveBy(0.25f, new Vector3(250 * m_PosXX, 0, 0)));
 
     }
 
