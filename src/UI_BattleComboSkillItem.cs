@@ -1145,17 +1145,17 @@ public class UI_BattleComboSkillItem : MonoBehaviour {
         banner.SetActive(true);
         m_ComboSkillAnimObjList.Add(banner);
 
-        UILabel comoText0 = banner.transform.Find("fadong").GetComponent<UILabel>();
-        comoText0.transform.localScale = new Vector3(m_PosXX, 1, 1);
-        NGuiHelper.SetLabelFont(comoText0, 1, Color.black, "FZHTJW");
+        UILabel activateLabel = banner.transform.Find("fadong").GetComponent<UILabel>();
+        activateLabel.transform.localScale = new Vector3(m_PosXX, 1, 1);
+        NGuiHelper.SetLabelFont(activateLabel, 1, Color.black, "FZHTJW");
 
-        UISprite comoText1 = banner.transform.Find("buff").GetComponent<UISprite>();
-        NGuiHelper.ChangeAbnormalStateIconByID(comoText1, stateID);
+        UISprite stateIcon = banner.transform.Find("buff").GetComponent<UISprite>();
+        NGuiHelper.ChangeAbnormalStateIconByID(stateIcon, stateID);
 
-        UISprite comoText2 = banner.transform.Find("touxiang1").GetComponent<UISprite>();
-        NGuiHelper.ChangeIconByID(comoText2, heroID, string.Empty, false, false);
-        NGuiHelper.SetSpriteMask2(comoText2, "mask_ComboSkill");
-        comoText2.transform.localScale = new Vector3(m_PosXX, 1, 1);
+        UISprite heroIcon = banner.transform.Find("touxiang1").GetComponent<UISprite>();
+        NGuiHelper.ChangeIconByID(heroIcon, heroID, string.Empty, false, false);
+        NGuiHelper.SetSpriteMask2(heroIcon, "mask_ComboSkill");
+        heroIcon.transform.localScale = new Vector3(m_PosXX, 1, 1);
         //move
         iAction.AddAction(banner, new ActionMoveBy(0.25f, new Vector3(250 * m_PosXX, 0, 0)));
 
@@ -1173,23 +1173,23 @@ public class UI_BattleComboSkillItem : MonoBehaviour {
         Vector3 posS = isLeft ? small.transform.localPosition : transform.Find("zhuijiji/xiaozhuiji_you_pos").localPosition;
         float distance = transform.Find("zhuijiji/xiaozhuiji_pos").localPosition.y - small.transform.localPosition.y;
 
-        GameObject s = Instantiate(small) as GameObject;
-        s.transform.parent = small.transform.parent;
-        s.transform.localPosition = posS + new Vector3(-250 * m_PosXX, distance * Index + COMBO_NUM * (7 - m_ComboNum), 0);
-        s.transform.localScale = new Vector3(m_PosXX, 1, 1);
-        s.name = "Combo" + Index;
-        s.SetActive(true);
-        m_ComboSkillAnimObjList.Add(s);
+        GameObject smallBanner = Instantiate(small) as GameObject;
+        smallBanner.transform.parent = small.transform.parent;
+        smallBanner.transform.localPosition = posS + new Vector3(-250 * m_PosXX, distance * Index + COMBO_NUM * (7 - m_ComboNum), 0);
+        smallBanner.transform.localScale = new Vector3(m_PosXX, 1, 1);
+        smallBanner.name = "Combo" + Index;
+        smallBanner.SetActive(true);
+        m_ComboSkillAnimObjList.Add(smallBanner);
 
-        UILabel comoText0 = s.transform.Find("zj").GetComponent<UILabel>();
-        comoText0.transform.localScale = new Vector3(m_PosXX, 1, 1);
+        UILabel chaseLabel = smallBanner.transform.Find("zj").GetComponent<UILabel>();
+        chaseLabel.transform.localScale = new Vector3(m_PosXX, 1, 1);
 
-        UISprite comoText1 = s.transform.Find("touxiang2").GetComponent<UISprite>();
-        NGuiHelper.ChangeIconByID(comoText1, HeroID, string.Empty, false, false);
-        NGuiHelper.SetSpriteMask2(comoText1, "mask_ComboSkill2");
-        comoText1.transform.localScale = new Vector3(m_PosXX, 1, 1);
+        UISprite heroIcon = smallBanner.transform.Find("touxiang2").GetComponent<UISprite>();
+        NGuiHelper.ChangeIconByID(heroIcon, HeroID, string.Empty, false, false);
+        NGuiHelper.SetSpriteMask2(heroIcon, "mask_ComboSkill2");
+        heroIcon.transform.localScale = new Vector3(m_PosXX, 1, 1);
         //move
-        iAction.AddAction(s, new ActionMoveBy(0.25f, new Vector3(250 * m_PosXX, 0, 0)));
+        iAction.AddAction(smallBanner, new ActionMoveBy(0.25f, new Vector3(250 * m_PosXX, 0, 0)));
     }
 
     public void SetComboSkillDamage(int damage)
