@@ -99,34 +99,34 @@ public class UI_BoxShop : MonoBehaviour
 	/// </summary>
 	private void InitData()
 	{
-		UILabel component = base.transform.Find("kaiqiyici_button/back_lbli").GetComponent<UILabel>();
-		UISprite component2 = base.transform.Find("kaiqiyici_button/diamond").GetComponent<UISprite>();
-		UILabel component3 = base.transform.Find("kaiqiyici_button/lbl").GetComponent<UILabel>();
+		UILabel buttonLabel = base.transform.Find("kaiqiyici_button/back_lbli").GetComponent<UILabel>();
+		UISprite costIcon = base.transform.Find("kaiqiyici_button/diamond").GetComponent<UISprite>();
+		UILabel costLabel = base.transform.Find("kaiqiyici_button/lbl").GetComponent<UILabel>();
 		if (UI_BoxShop.IsBoxShopPickFreeChest())
 		{
-			component.text = GameData.GetLocalText("UI_Pubs_New", "CurFree");
+			buttonLabel.text = GameData.GetLocalText("UI_Pubs_New", "CurFree");
 			// With no cost icon or number shown, the label moves to x = 0; the other two branches
 			// move it to x = 24 to leave room for the icon.
-			component.transform.localPosition = new Vector3(0f, component.transform.localPosition.y, 0f);
-			component2.gameObject.SetActive(false);
-			component3.gameObject.SetActive(false);
+			buttonLabel.transform.localPosition = new Vector3(0f, buttonLabel.transform.localPosition.y, 0f);
+			costIcon.gameObject.SetActive(false);
+			costLabel.gameObject.SetActive(false);
 		}
 		else if (ItemWrapper.GetItemCount(55027) > 0)
 		{
-			component.text = GameData.GetLocalText("UI_BoxShop", "OpenOneTime");
-			component.transform.localPosition = new Vector3(24f, component.transform.localPosition.y, 0f);
-			component2.gameObject.SetActive(true);
-			NGuiHelper.ChangeIconByID(component2, 55027, string.Empty, false, false);
-			component3.gameObject.SetActive(true);
-			component3.text = "1";
+			buttonLabel.text = GameData.GetLocalText("UI_BoxShop", "OpenOneTime");
+			buttonLabel.transform.localPosition = new Vector3(24f, buttonLabel.transform.localPosition.y, 0f);
+			costIcon.gameObject.SetActive(true);
+			NGuiHelper.ChangeIconByID(costIcon, 55027, string.Empty, false, false);
+			costLabel.gameObject.SetActive(true);
+			costLabel.text = "1";
 		}
 		else
 		{
-			component.text = GameData.GetLocalText("UI_BoxShop", "OpenOneTime");
-			component.transform.localPosition = new Vector3(24f, component.transform.localPosition.y, 0f);
-			component2.gameObject.SetActive(true);
-			component3.gameObject.SetActive(true);
-			component3.text = UI_BoxShop.s_OneTimesCost.ToString();
+			buttonLabel.text = GameData.GetLocalText("UI_BoxShop", "OpenOneTime");
+			buttonLabel.transform.localPosition = new Vector3(24f, buttonLabel.transform.localPosition.y, 0f);
+			costIcon.gameObject.SetActive(true);
+			costLabel.gameObject.SetActive(true);
+			costLabel.text = UI_BoxShop.s_OneTimesCost.ToString();
 		}
 	}
 
@@ -144,25 +144,25 @@ public class UI_BoxShop : MonoBehaviour
 	/// </summary>
 	private void SetBoxItemDrop(int[] items)
 	{
-		GameObject gameObject = base.transform.Find("item").gameObject;
-		gameObject.SetActive(false);
-		float offsetX = base.transform.Find("item_pos").localPosition.x - gameObject.transform.localPosition.x;
+		GameObject template = base.transform.Find("item").gameObject;
+		template.SetActive(false);
+		float offsetX = base.transform.Find("item_pos").localPosition.x - template.transform.localPosition.x;
 		for (int i = 0; i < items.Length; i++)
 		{
 			// The copy is named after the item id; OnPress reads the id back from that name with
 			// int.Parse, so the name must stay numeric.
-			GameObject gameObject2 = NGuiHelper.CopyObj(gameObject, items[i].ToString());
-			gameObject2.transform.localPosition = gameObject.transform.localPosition + new Vector3((float)i * offsetX, 0f, 0f);
-			gameObject2.SetActive(true);
-			UISprite component = gameObject2.transform.Find("icon").GetComponent<UISprite>();
-			NGuiHelper.ChangeIconByID(component, items[i], string.Empty, false, false);
-			UISprite component2 = gameObject2.transform.Find("frame").GetComponent<UISprite>();
-			NGuiHelper.ChangeSmallFrameByID(component2, items[i], -1);
-			UILabel component3 = gameObject2.transform.Find("num").GetComponent<UILabel>();
-			component3.gameObject.SetActive(false);
+			GameObject itemObj = NGuiHelper.CopyObj(template, items[i].ToString());
+			itemObj.transform.localPosition = template.transform.localPosition + new Vector3((float)i * offsetX, 0f, 0f);
+			itemObj.SetActive(true);
+			UISprite icon = itemObj.transform.Find("icon").GetComponent<UISprite>();
+			NGuiHelper.ChangeIconByID(icon, items[i], string.Empty, false, false);
+			UISprite frame = itemObj.transform.Find("frame").GetComponent<UISprite>();
+			NGuiHelper.ChangeSmallFrameByID(frame, items[i], -1);
+			UILabel numLabel = itemObj.transform.Find("num").GetComponent<UILabel>();
+			numLabel.gameObject.SetActive(false);
 			// The collider matches the icon size so that pressing the icon opens the tooltip.
-			gameObject2.AddComponent<BoxCollider>().size = new Vector3((float)component.width, (float)component.height, 1f);
-			UIEventListener.Get(gameObject2).onPress = new UIEventListener.BoolDelegate(this.OnPress);
+			itemObj.AddComponent<BoxCollider>().size = new Vector3((float)icon.width, (float)icon.height, 1f);
+			UIEventListener.Get(itemObj).onPress = new UIEventListener.BoolDelegate(this.OnPress);
 		}
 	}
 
@@ -185,8 +185,8 @@ public class UI_BoxShop : MonoBehaviour
 	private void SetFragmentCount()
 	{
 		int itemCount = ItemWrapper.GetItemCount(50011);
-		UILabel component = base.transform.Find("suipian/shuzi").GetComponent<UILabel>();
-		component.text = itemCount.ToString();
+		UILabel countLabel = base.transform.Find("suipian/shuzi").GetComponent<UILabel>();
+		countLabel.text = itemCount.ToString();
 	}
 
 	private void CreateNpc()
@@ -249,17 +249,17 @@ public class UI_BoxShop : MonoBehaviour
 		this.m_CurDialogObj.transform.parent = this.m_DialogObj.transform.parent;
 		this.m_CurDialogObj.transform.localScale = new Vector3(1f, 1f, 1f);
 		this.m_CurDialogObj.transform.localPosition = this.m_DialogObj.transform.localPosition;
-		UILabel component = this.m_CurDialogObj.transform.Find("talk_lbl").GetComponent<UILabel>();
-		component.color = Color.white;
-		component.SetDimensions(315, 48);
-		component.overflowMethod = UILabel.Overflow.ResizeHeight;
-		component.alignment = NGUIText.Alignment.Left;
-		component.text = this.getDialogContent();
-		UISprite component2 = this.m_CurDialogObj.transform.Find("talk_bg").GetComponent<UISprite>();
-		component2.SetDimensions(350, 80);
+		UILabel talkLabel = this.m_CurDialogObj.transform.Find("talk_lbl").GetComponent<UILabel>();
+		talkLabel.color = Color.white;
+		talkLabel.SetDimensions(315, 48);
+		talkLabel.overflowMethod = UILabel.Overflow.ResizeHeight;
+		talkLabel.alignment = NGUIText.Alignment.Left;
+		talkLabel.text = this.getDialogContent();
+		UISprite talkBg = this.m_CurDialogObj.transform.Find("talk_bg").GetComponent<UISprite>();
+		talkBg.SetDimensions(350, 80);
 		// Moves the bubble left by its own width: with the 350 width set above, x = -26 - 350 =
 		// -376.
-		this.m_CurDialogObj.transform.localPosition = new Vector3((float)(-26 - component2.width), 150f, 0f);
+		this.m_CurDialogObj.transform.localPosition = new Vector3((float)(-26 - talkBg.width), 150f, 0f);
 		UIManager.SetDepth(this.m_CurDialogObj);
 		this.m_CurDialogObj.SetActive(true);
 		this.SetDialogAutoHide();
@@ -272,20 +272,20 @@ public class UI_BoxShop : MonoBehaviour
 		for (int i = 0; i < this.m_CurDialogObj.transform.childCount; i++)
 		{
 			Transform sTrans = this.m_CurDialogObj.transform.GetChild(i);
-			UIWidget component = sTrans.GetComponent<UIWidget>();
-			if (!(component == null))
+			UIWidget widget = sTrans.GetComponent<UIWidget>();
+			if (!(widget == null))
 			{
-				ActionCallback item = new ActionCallback(delegate
+				ActionCallback destroyBubble = new ActionCallback(delegate
 				{
 					UnityEngine.Object.Destroy(sTrans.transform.parent.gameObject);
 				});
-				ActionInterval item2 = new ActionInterval(3f);
-				ActionFadeOutNGUI item3 = new ActionFadeOutNGUI(0.5f, 1f);
+				ActionInterval wait = new ActionInterval(3f);
+				ActionFadeOutNGUI fadeOut = new ActionFadeOutNGUI(0.5f, 1f);
 				iAction.AddAction(sTrans.gameObject, new ActionSequence(new ActionBase[]
 				{
-					item2,
-					item3,
-					item
+					wait,
+					fadeOut,
+					destroyBubble
 				}));
 			}
 		}
