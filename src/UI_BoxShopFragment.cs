@@ -49,8 +49,8 @@ public class UI_BoxShopFragment : MonoBehaviour
 	private void SetFragmentCount()
 	{
 		int itemCount = ItemWrapper.GetItemCount(50011);
-		UILabel component = base.transform.Find("zongshu").GetComponent<UILabel>();
-		component.text = itemCount.ToString();
+		UILabel countLabel = base.transform.Find("zongshu").GetComponent<UILabel>();
+		countLabel.text = itemCount.ToString();
 	}
 
 	public void InitData()
@@ -79,18 +79,18 @@ public class UI_BoxShopFragment : MonoBehaviour
 
 	private void SetShopItemObj(GameObject obj, tbl_GemFragmentInfo info)
 	{
-		UILabel component = obj.transform.Find("mingzi").GetComponent<UILabel>();
-		component.text = info.ItemName;
-		UILabel component2 = obj.transform.Find("shuzi").GetComponent<UILabel>();
-		component2.text = "x" + info.ItemNum;
-		UILabel component3 = obj.transform.Find("diwen").GetComponent<UILabel>();
-		component3.text = info.Price.ToString();
-		UISprite component4 = obj.transform.Find("zhuangbei_icon").GetComponent<UISprite>();
-		NGuiHelper.ChangeIconByID(component4, info.ItemID, string.Empty, false, false);
-		UISprite component5 = obj.transform.Find("kuang").GetComponent<UISprite>();
-		NGuiHelper.ChangeSmallFrameByID(component5, info.ItemID, -1);
-		UISprite component6 = obj.transform.Find("zhuangbei_wuqi").GetComponent<UISprite>();
-		NGuiHelper.ChangeIconBackground(component6, info.ItemID);
+		UILabel nameLabel = obj.transform.Find("mingzi").GetComponent<UILabel>();
+		nameLabel.text = info.ItemName;
+		UILabel numLabel = obj.transform.Find("shuzi").GetComponent<UILabel>();
+		numLabel.text = "x" + info.ItemNum;
+		UILabel priceLabel = obj.transform.Find("diwen").GetComponent<UILabel>();
+		priceLabel.text = info.Price.ToString();
+		UISprite icon = obj.transform.Find("zhuangbei_icon").GetComponent<UISprite>();
+		NGuiHelper.ChangeIconByID(icon, info.ItemID, string.Empty, false, false);
+		UISprite frame = obj.transform.Find("kuang").GetComponent<UISprite>();
+		NGuiHelper.ChangeSmallFrameByID(frame, info.ItemID, -1);
+		UISprite iconBg = obj.transform.Find("zhuangbei_wuqi").GetComponent<UISprite>();
+		NGuiHelper.ChangeIconBackground(iconBg, info.ItemID);
 		UIEventListener.Get(obj).onClick = new UIEventListener.VoidDelegate(this.BtnClick);
 	}
 
