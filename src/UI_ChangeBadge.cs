@@ -60,8 +60,8 @@ public class UI_ChangeBadge : MonoBehaviour
 		m_BtnSortChoose.Add(thirdItem);
 		for (int i = 0; i < m_BtnSortChoose.Count; i++)
 		{
-			UILabel component = m_BtnSortChoose[i].transform.Find("xunzhong").GetComponent<UILabel>();
-			component.text = ChooseLbl[i];
+			UILabel sortLabel = m_BtnSortChoose[i].transform.Find("xunzhong").GetComponent<UILabel>();
+			sortLabel.text = ChooseLbl[i];
 			UIEventListener.Get(m_BtnSortChoose[i].transform.Find("moren").gameObject).onClick = BtnClick;
 		}
 		SetSortChooseShow(false);
@@ -240,8 +240,8 @@ public class UI_ChangeBadge : MonoBehaviour
 		m_curHero = hero;
 		m_curIndex = index;
 		CreateHeroBadgeObj();
-		UISprite component = transform.Find("dangqianwenzhang/tubiao/hero_icon").GetComponent<UISprite>();
-		NGuiHelper.ChangeIconByID(component, hero.id, string.Empty, false, false);
+		UISprite heroIcon = transform.Find("dangqianwenzhang/tubiao/hero_icon").GetComponent<UISprite>();
+		NGuiHelper.ChangeIconByID(heroIcon, hero.id, string.Empty, false, false);
 		UISprite frame = transform.Find("dangqianwenzhang/tubiao/hero_frame").GetComponent<UISprite>();
 		NGuiHelper.ChangeItemSmallFrameByRare(frame, hero.Rare);
 		tbl_HeroInfo heroInfo = HeroWrapper.FindHeroInfo(m_curHero.id);
@@ -804,19 +804,19 @@ public class UI_ChangeBadge : MonoBehaviour
 		// Reads the hero's stored set data, so SetHeroBadgesByID and the m_curHero refresh must
 		// happen before this call.
 		int heroActiveUnpanishads = SkillWrapper.GetHeroActiveUnpanishads(m_curHero.Badge[m_curIndex + 1], m_HeroUpanishads, ref pActiveUpanishadsInfo);
-		UILabel component = transform.Find("dangqianwenzhang/sxm0").GetComponent<UILabel>();
+		UILabel upanishadsLabel = transform.Find("dangqianwenzhang/sxm0").GetComponent<UILabel>();
 		GameObject gameObject = transform.Find("dangqianwenzhang/wenzhang/xiaotubiao").gameObject;
 		gameObject.SetActive(false);
 		List<int> list = new List<int>();
 		if (pActiveUpanishadsInfo != null)
 		{
-			component.text = NGuiHelper.SetLabelRareColor2(pActiveUpanishadsInfo.UpanishadsName, heroActiveUnpanishads);
+			upanishadsLabel.text = NGuiHelper.SetLabelRareColor2(pActiveUpanishadsInfo.UpanishadsName, heroActiveUnpanishads);
 			list = SkillWrapper.GetUpanishadsBadgeLookIDs(pActiveUpanishadsInfo, true);
 			PlayerData.SetFlagByKeyAndId(123, pActiveUpanishadsInfo.UpanishadsID);
 		}
 		else
 		{
-			component.text = GameData.GetLocalText("UI_HeroBadgeInfo", "NoActiveUpanishads");
+			upanishadsLabel.text = GameData.GetLocalText("UI_HeroBadgeInfo", "NoActiveUpanishads");
 			for (int i = 0; m_curHero.Badge[m_curIndex + 1] != null && i < m_curHero.Badge[m_curIndex + 1].Length; i++)
 			{
 				if (m_curHero.Badge[m_curIndex + 1][i] > 0)
@@ -1155,8 +1155,8 @@ public class UI_ChangeBadge : MonoBehaviour
 				{
 					Debug.Log("m_BtnSortChoose:" + i);
 					m_ShowIndex = i;
-					UILabel component = transform.Find("xialacaidan/xianshi/pinzhi_wenzi").GetComponent<UILabel>();
-					component.text = ChooseLbl[m_ShowIndex];
+					UILabel sortLabel = transform.Find("xialacaidan/xianshi/pinzhi_wenzi").GetComponent<UILabel>();
+					sortLabel.text = ChooseLbl[m_ShowIndex];
 					// The sort mode follows the order of ChooseLbl: rarity, element, effect.
 					m_SortIndex = i;
 					m_BagBadgeList.Sort(SortBadges);
