@@ -160,12 +160,12 @@ public class UI_BattleComboNum : MonoBehaviour
             m_CurObj = obj;
 
             // 复制一个数字，用来传递闪入动画结束后播放数字动画
-            GameObject obj2 = Instantiate(m_ObjNum) as GameObject;
-            obj2.transform.parent = m_ObjNum.transform.parent;
-            obj2.transform.localScale = m_ObjNum.transform.localScale;
-            obj2.transform.localPosition = m_ObjNum.transform.localPosition;
+            GameObject numObj = Instantiate(m_ObjNum) as GameObject;
+            numObj.transform.parent = m_ObjNum.transform.parent;
+            numObj.transform.localScale = m_ObjNum.transform.localScale;
+            numObj.transform.localPosition = m_ObjNum.transform.localPosition;
 
-            m_CurNumObj = obj2;
+            m_CurNumObj = numObj;
 
             StartCoroutine(PlayComboAnim());
             // Reset after the entry starts; the tier check below may at once add one backlight
@@ -291,9 +291,9 @@ public class UI_BattleComboNum : MonoBehaviour
         // "5","7" with the hundreds hidden.
         Num = Num > 999 ? 999 : Num;
 
-        int num1 = Num / 100;
-        int num2 = Num / 10 % 10;
-        int num3 = Num % 10;
+        int hundreds = Num / 100;
+        int tens = Num / 10 % 10;
+        int ones = Num % 10;
 
         UISprite spr1 = obj.transform.Find("01").GetComponent<UISprite>();
         UISprite spr2 = obj.transform.Find("02").GetComponent<UISprite>();
@@ -306,9 +306,9 @@ public class UI_BattleComboNum : MonoBehaviour
             spr2.gameObject.SetActive(true);
             spr3.gameObject.SetActive(true);
 
-            spr1.spriteName = "3_" + num1 + "@sprite";
-            spr2.spriteName = "3_" + num2 + "@sprite";
-            spr3.spriteName = "3_" + num3 + "@sprite";
+            spr1.spriteName = "3_" + hundreds + "@sprite";
+            spr2.spriteName = "3_" + tens + "@sprite";
+            spr3.spriteName = "3_" + ones + "@sprite";
         }
         else if (Num > 9)
         {
@@ -316,8 +316,8 @@ public class UI_BattleComboNum : MonoBehaviour
             spr2.gameObject.SetActive(true);
             spr3.gameObject.SetActive(true);
 
-            spr2.spriteName = "3_" + num2 + "@sprite";
-            spr3.spriteName = "3_" + num3 + "@sprite";
+            spr2.spriteName = "3_" + tens + "@sprite";
+            spr3.spriteName = "3_" + ones + "@sprite";
         }
         else
         {
@@ -325,7 +325,7 @@ public class UI_BattleComboNum : MonoBehaviour
             spr2.gameObject.SetActive(false);
             spr3.gameObject.SetActive(true);
 
-            spr3.spriteName = "3_" + num3 + "@sprite";
+            spr3.spriteName = "3_" + ones + "@sprite";
         }
 
         // 当前一个组合技动画正在播放，下一个组合技连击还在进行时，仅切换数字精灵的图片，
