@@ -356,7 +356,7 @@ public class UI_BattleChooseLv3 : MonoBehaviour
                         return;
                     this.StartCoroutine(UICommon.LoadUIRes(UI_MopUpResult.GetResName(), () =>
                     {
-                        var ump = UIManager.GetMopUpResult();
+                        var mopUpResult = UIManager.GetMopUpResult();
                         // GoblinShopFirst is true only when the shop time in the reply differs
                         // from the stored one. The stored time is then replaced.
                         if (PlayerData.GoblinShopTime == result.GoblinShopTime)
@@ -366,10 +366,10 @@ public class UI_BattleChooseLv3 : MonoBehaviour
 
                         PlayerData.GoblinShopTime = result.GoblinShopTime;
 
-                        ump.init(result.Loots, result.GoblinShopTime, m_FromID);
+                        mopUpResult.init(result.Loots, result.GoblinShopTime, m_FromID);
                         NGuiHelper.NGuiPopup(UIManager.GetMopUpResult().gameObject, new ActionCallback(() =>
                         {
-                            ump.StartCoroutine(ump.PlayAnim(() =>
+                            mopUpResult.StartCoroutine(mopUpResult.PlayAnim(() =>
                             {
                             }
                             ));
@@ -494,8 +494,8 @@ public class UI_BattleChooseLv3 : MonoBehaviour
                         {
                             // Holding either of these items opens the add-stamina panel instead of
                             // the buy dialog.
-                            int[] array = new int[] { 57001, 57002 }; //missing strength, normal and hard
-                            if (ItemWrapper.GetItemCount(array[0]) > 0 || ItemWrapper.GetItemCount(array[1]) > 0)
+                            int[] strengthItemIds = new int[] { 57001, 57002 }; //missing strength, normal and hard
+                            if (ItemWrapper.GetItemCount(strengthItemIds[0]) > 0 || ItemWrapper.GetItemCount(strengthItemIds[1]) > 0)
                             {
                                 AddMabual(true);
                                 lockBtn(false);
@@ -585,8 +585,8 @@ public class UI_BattleChooseLv3 : MonoBehaviour
 
                         if (PlayerData.PvEPower < StageWrapper.FindStage(StageWrapper.StageID).CostPower * times)
                         {
-                            int[] array = new int[] { 57001, 57002 }; //missing strength, normal and hard
-                            if (ItemWrapper.GetItemCount(array[0]) > 0 || ItemWrapper.GetItemCount(array[1]) > 0)
+                            int[] strengthItemIds = new int[] { 57001, 57002 }; //missing strength, normal and hard
+                            if (ItemWrapper.GetItemCount(strengthItemIds[0]) > 0 || ItemWrapper.GetItemCount(strengthItemIds[1]) > 0)
                             {
                                 AddMabual(true);
                                 lockBtn(false);
@@ -666,8 +666,8 @@ public class UI_BattleChooseLv3 : MonoBehaviour
                     // A single sweep needs power for one run only.
                     if (PlayerData.PvEPower < StageWrapper.FindStage(StageWrapper.StageID).CostPower)
                     {
-                        int[] array = new int[] { 57001, 57002 }; //missing strength, normal and hard
-                        if (ItemWrapper.GetItemCount(array[0]) > 0 || ItemWrapper.GetItemCount(array[1]) > 0)
+                        int[] strengthItemIds = new int[] { 57001, 57002 }; //missing strength, normal and hard
+                        if (ItemWrapper.GetItemCount(strengthItemIds[0]) > 0 || ItemWrapper.GetItemCount(strengthItemIds[1]) > 0)
                         {
                             AddMabual(true);
                             lockBtn(false);
@@ -731,8 +731,8 @@ public class UI_BattleChooseLv3 : MonoBehaviour
                 {
                     if (PlayerData.PvEPower < StageWrapper.FindStage(StageWrapper.StageID).CostPower)
                     {
-                        int[] array = new int[] { 57001, 57002 }; //missing strength, normal and hard
-                        if (ItemWrapper.GetItemCount(array[0]) > 0 || ItemWrapper.GetItemCount(array[1]) > 0)
+                        int[] strengthItemIds = new int[] { 57001, 57002 }; //missing strength, normal and hard
+                        if (ItemWrapper.GetItemCount(strengthItemIds[0]) > 0 || ItemWrapper.GetItemCount(strengthItemIds[1]) > 0)
                         {
                             AddMabual(true);
                             lockBtn(false);
@@ -1050,8 +1050,8 @@ public class UI_BattleChooseLv3 : MonoBehaviour
     {
         if (PlayerData.PvEPower < StageWrapper.FindStage(StageWrapper.StageID).CostPower)
         {
-            int[] array = new int[] { 57001, 57002 }; //missing strength, normal and hard
-            if (ItemWrapper.GetItemCount(array[0]) > 0 || ItemWrapper.GetItemCount(array[1]) > 0)
+            int[] strengthItemIds = new int[] { 57001, 57002 }; //missing strength, normal and hard
+            if (ItemWrapper.GetItemCount(strengthItemIds[0]) > 0 || ItemWrapper.GetItemCount(strengthItemIds[1]) > 0)
             {
                 AddMabual(true);
                 lockBtn(false);
@@ -1907,12 +1907,12 @@ public class UI_BattleChooseLv3 : MonoBehaviour
                 if (tag != null)
                 {
                     j += 1;
-                    GameObject tup = NGuiHelper.CopyObj(zfs_icon, "" + tag.TagID);
-                    tup.gameObject.SetActive(true);
+                    GameObject tagIcon = NGuiHelper.CopyObj(zfs_icon, "" + tag.TagID);
+                    tagIcon.gameObject.SetActive(true);
                     // Icons are placed by BUFF index, so a skipped null tag leaves a gap.
-                    tup.transform.localPosition = zfs_icon.transform.localPosition + new Vector3(width * (i - 2), 0, 0);
-                    NGuiHelper.ChangeButtonSpriteByLookID(tup, tag.LookID);
-                    UIEventListener.Get(tup).onPress = TagPress;
+                    tagIcon.transform.localPosition = zfs_icon.transform.localPosition + new Vector3(width * (i - 2), 0, 0);
+                    NGuiHelper.ChangeButtonSpriteByLookID(tagIcon, tag.LookID);
+                    UIEventListener.Get(tagIcon).onPress = TagPress;
                 }
             }
             sxxg.gameObject.SetActive(true);
@@ -2034,29 +2034,29 @@ public class UI_BattleChooseLv3 : MonoBehaviour
             }
         }
 
-        UnityEngine.GameObject cab1 = transform.Find("renwuneirong/renwuhuode/zhuangbei_icon/zhuangbei1").gameObject;
-        UnityEngine.GameObject cab2 = transform.Find("renwuneirong/renwuhuode/zhuangbei_icon/zhuangbei2").gameObject;
+        UnityEngine.GameObject firstSlot = transform.Find("renwuneirong/renwuhuode/zhuangbei_icon/zhuangbei1").gameObject;
+        UnityEngine.GameObject secondSlot = transform.Find("renwuneirong/renwuhuode/zhuangbei_icon/zhuangbei2").gameObject;
         if(state == HardLevel.Guild)
         {
-            cab1 = transform.Find("gonghui/renwuneirong/renwuhuode/zhuangbei_icon/zhuangbei1").gameObject;
-            cab2 = transform.Find("gonghui/renwuneirong/renwuhuode/zhuangbei_icon/zhuangbei_first").gameObject;
+            firstSlot = transform.Find("gonghui/renwuneirong/renwuhuode/zhuangbei_icon/zhuangbei1").gameObject;
+            secondSlot = transform.Find("gonghui/renwuneirong/renwuhuode/zhuangbei_icon/zhuangbei_first").gameObject;
         }
 
-        cab1.SetActive(false);
-        cab2.SetActive(false);
+        firstSlot.SetActive(false);
+        secondSlot.SetActive(false);
         // At most four loot slots, each offset by the gap between the two template slots.
         for (int i = 0; i < 4 && i < m_GameLvInfo.staticInfo.itemArr.Length; i++)
         {
-            UnityEngine.GameObject equip = GameObject.Instantiate(cab1);
+            UnityEngine.GameObject equip = GameObject.Instantiate(firstSlot);
             // The clone is named itemId * 100 + 1, for example 3005 becomes 300501, while the
             // button inside is named by the plain item ID.
             equip.name = (m_GameLvInfo.staticInfo.itemArr[i] * 100 + 1).ToString();
 
             equip.transform.Find("meiguankabiaoti").gameObject.SetActive(false);
             UISprite equpImg = equip.transform.Find("zhuangbei").GetComponent<UISprite>();
-            equip.transform.parent = cab1.transform.parent;
+            equip.transform.parent = firstSlot.transform.parent;
             equip.transform.localScale = new Vector3(1, 1, 1);
-            equip.transform.localPosition = cab1.transform.localPosition + (i * (cab2.transform.localPosition - cab1.transform.localPosition));
+            equip.transform.localPosition = firstSlot.transform.localPosition + (i * (secondSlot.transform.localPosition - firstSlot.transform.localPosition));
 
             //load ui picure
             if (m_GameLvInfo.staticInfo.itemArr[i] > 0)
