@@ -150,17 +150,17 @@ public class UI_BattleDialog : MonoBehaviour
 
         //修复战斗域名对话不是屏幕正中
         int diaX = 210 * (1 - dialog.Direction * 2);
-        int dia = 20;
+        int diaY = 20;
         if (dialog.ID == 60007)
         {
             if (dialog.TalkerID == 10 || isBoss)
             {
                 diaX -= 35;
-                dia = -35;
+                diaY = -35;
             }
         }
         pos.z = 0;
-        pos.y += dia;
+        pos.y += diaY;
         pos.x += diaX;
         // pos arrives in screen pixels. The offsets above are added in pixels before the point is
         // converted to world space.
