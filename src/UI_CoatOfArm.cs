@@ -329,10 +329,10 @@ public class UI_CoatOfArm : MonoBehaviour
 					}
 
 					// Stones 0 and 1 show the tooltip to their right, others to their left.
-					Boolean ld = (i < 2) ? true : false;
-					m_BadgeDesItem.transform.Find("lb1").gameObject.SetActive(ld);
-					m_BadgeDesItem.transform.Find("rb1").gameObject.SetActive(!ld);
-					if(ld)
+					Boolean tipOnRight = (i < 2) ? true : false;
+					m_BadgeDesItem.transform.Find("lb1").gameObject.SetActive(tipOnRight);
+					m_BadgeDesItem.transform.Find("rb1").gameObject.SetActive(!tipOnRight);
+					if(tipOnRight)
 					{
 						m_BadgeDesItem.transform.localPosition = new Vector3(m_uiBadgeList[i].transform.localPosition.x + 100, 110 ,0);
 					}
