@@ -555,15 +555,15 @@ public class UI_EchoChromePass : MonoBehaviour
 		}
 		
 		//"x3"
-		UILabel dls = go.transform.FindChild("num").GetComponent<UILabel>();
+		UILabel numLabel = go.transform.FindChild("num").GetComponent<UILabel>();
 		// The count label is shown only for quantities above one, for example "×3".
 		if(Num > 1)
 		{
-			dls.text = "×" + Num.ToString();
+			numLabel.text = "×" + Num.ToString();
 		}
 		else
 		{
-			dls.gameObject.SetActive(false);
+			numLabel.gameObject.SetActive(false);
 		}		
 		
 		NGuiHelper.ChangeSmallFrameByID(go.transform.FindChild("kuang").GetComponent<UISprite>(),ID);
