@@ -119,23 +119,23 @@ public class UI_ComboSkillUpConfirm : MonoBehaviour
 			transform.Find("shuxing/suxing3/shuxing1").GetComponent<UILabel>().text = GameData.GetLocalText("UI_ComboSkillInfo", "hitUp");
 			transform.Find("shuxing/suxing4/shuxing1").GetComponent<UILabel>().text = GameData.GetLocalText("UI_ComboSkillInfo", "exHit");
 			// Type 1 reads param[0], [1], [3] and [4], so the array needs at least five entries.
-			float pec = (float)(param[0]+param[1]*(ncsInfo.Rare-1))/100.0f;
-			transform.Find("shuxing/suxing3/shuxing2").GetComponent<UILabel>().text = String.Format("{0:F}",pec) + "%";
+			float percent = (float)(param[0]+param[1]*(ncsInfo.Rare-1))/100.0f;
+			transform.Find("shuxing/suxing3/shuxing2").GetComponent<UILabel>().text = String.Format("{0:F}",percent) + "%";
 			transform.Find("shuxing/suxing4/shuxing2").GetComponent<UILabel>().text = (param[3]+param[4]*(ncsInfo.Rare-1)).ToString();
-			pec = (float)(param[0]+param[1]*ncsInfo.Rare)/100.0f;
-			transform.Find("shuxing/suxing3/shuxingshengjihou").GetComponent<UILabel>().text = String.Format("{0:F}",pec) + "%";
+			percent = (float)(param[0]+param[1]*ncsInfo.Rare)/100.0f;
+			transform.Find("shuxing/suxing3/shuxingshengjihou").GetComponent<UILabel>().text = String.Format("{0:F}",percent) + "%";
 			transform.Find("shuxing/suxing4/shuxingshengjihou").GetComponent<UILabel>().text = (param[3]+param[4]*ncsInfo.Rare).ToString();
 		}
 		else if(effect.EffectType == 3)
 		{
 			transform.Find("shuxing/suxing3/shuxing1").GetComponent<UILabel>().text = GameData.GetLocalText("UI_ComboSkillInfo", "recoverUp");
-			float pec = (float)(param[0]+param[1]*(ncsInfo.Rare-1))/100.0f;
-			transform.Find("shuxing/suxing3/shuxing2").GetComponent<UILabel>().text = String.Format("{0:F}",pec) + "%";
+			float percent = (float)(param[0]+param[1]*(ncsInfo.Rare-1))/100.0f;
+			transform.Find("shuxing/suxing3/shuxing2").GetComponent<UILabel>().text = String.Format("{0:F}",percent) + "%";
 			// Type 3 reads param[0] to param[3].
 			transform.Find("shuxing/suxing4/shuxing2").GetComponent<UILabel>().text = (param[2]+param[3]*(ncsInfo.Rare-1)).ToString();
 			transform.Find("shuxing/suxing4/shuxing1").GetComponent<UILabel>().text = GameData.GetLocalText("UI_ComboSkillInfo", "recoverExtra");
-			pec = (float)(param[0]+param[1]*ncsInfo.Rare)/100.0f;
-			transform.Find("shuxing/suxing3/shuxingshengjihou").GetComponent<UILabel>().text = String.Format("{0:F}",pec) + "%";
+			percent = (float)(param[0]+param[1]*ncsInfo.Rare)/100.0f;
+			transform.Find("shuxing/suxing3/shuxingshengjihou").GetComponent<UILabel>().text = String.Format("{0:F}",percent) + "%";
 			transform.Find("shuxing/suxing4/shuxingshengjihou").GetComponent<UILabel>().text = (param[2]+param[3]*ncsInfo.Rare).ToString();
 		}
 		else if(effect.EffectType == 100)
@@ -144,10 +144,10 @@ public class UI_ComboSkillUpConfirm : MonoBehaviour
 			// its place.
 			transform.Find("shuxing/suxing4").gameObject.SetActive(false);
 			transform.Find("shuxing/suxing3/shuxing1").GetComponent<UILabel>().text = GameData.GetLocalText("UI_ComboSkillInfo", "atkUp");
-			float pec = (float)(param[2]+param[3]*(ncsInfo.Rare-1))/100.0f;
-			transform.Find("shuxing/suxing3/shuxing2").GetComponent<UILabel>().text = String.Format("{0:F}",pec) + "%";
-			pec = (float)(param[2]+param[3]*ncsInfo.Rare)/100.0f;
-			transform.Find("shuxing/suxing3/shuxingshengjihou").GetComponent<UILabel>().text = String.Format("{0:F}",pec) + "%";
+			float percent = (float)(param[2]+param[3]*(ncsInfo.Rare-1))/100.0f;
+			transform.Find("shuxing/suxing3/shuxing2").GetComponent<UILabel>().text = String.Format("{0:F}",percent) + "%";
+			percent = (float)(param[2]+param[3]*ncsInfo.Rare)/100.0f;
+			transform.Find("shuxing/suxing3/shuxingshengjihou").GetComponent<UILabel>().text = String.Format("{0:F}",percent) + "%";
 			transform.Find("shuxing/suxing5").localPosition = new Vector3(transform.Find("shuxing/suxing5").localPosition.x, transform.Find("shuxing/suxing4").localPosition.y, transform.Find("shuxing/suxing5").localPosition.z);
 		}
 		transform.Find("shuxing/suxing5/shuxing2").GetComponent<UILabel>().text = HeroWrapper.GetComboWeight(ncsInfo.id, ncsInfo.Rare-1, ncsInfo.Star).ToString();
