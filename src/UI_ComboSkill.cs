@@ -391,12 +391,12 @@ public class UI_ComboSkill : MonoBehaviour
 
             // The tooltip text uses the taginfo captured when the handler was assigned, not the
             // one looked up from the object's name.
-            UIEventListener.Get(icon).onPress = (__obj, state) =>
+            UIEventListener.Get(icon).onPress = (pressedIcon, state) =>
             {
                 if (state)
                 {
-                    tbl_HeroTagInfo __taginfo = GameData.GetHeroTagByID(int.Parse(__obj.name));
-                    UI_PicTips.HeroTagTips(__obj.transform.Find("Background").gameObject,
+                    tbl_HeroTagInfo namedTagInfo = GameData.GetHeroTagByID(int.Parse(pressedIcon.name));
+                    UI_PicTips.HeroTagTips(pressedIcon.transform.Find("Background").gameObject,
                                            taginfo.LookID, taginfo.TagName, taginfo.TagTips,
                                            PicTipsBgType.HorizontalBottomLeft, new Vector3(-25, 0, 0), new Vector3(135, 55, 0)
                                           );
