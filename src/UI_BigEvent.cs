@@ -222,8 +222,7 @@ public class UI_BigEvent : MonoBehaviour {
 		NTM_EventA nta = GetBigEvent();
 		if(nta != null)
 		{
-			bool temp = PlayerData.GetFlagByKeyAndId(nta.EventIndex, nta.Param[0].Param);
-			if(!temp && s_CurReChargeNum >= nta.Param[0].Param)
+			if(!PlayerData.GetFlagByKeyAndId(nta.EventIndex, nta.Param[0].Param) && s_CurReChargeNum >= nta.Param[0].Param)
 			{
 				s_CurReChargeNum = 0;
 				PlayerData.SetFlagByKeyAndId(nta.EventIndex, nta.Param[0].Param);
@@ -254,8 +253,7 @@ public class UI_BigEvent : MonoBehaviour {
 				&& PlayerData.EventsA[i].StartTime < PlayerData.SystemTime
 				&& PlayerData.EventsA[i].EndTime > PlayerData.SystemTime)
 			{
-				bool temp = PlayerData.GetFlagByKeyAndId(PlayerData.EventsA[i].EventIndex, PlayerData.EventsA[i].Param[0].Param);
-				if(!temp)
+				if(!PlayerData.GetFlagByKeyAndId(PlayerData.EventsA[i].EventIndex, PlayerData.EventsA[i].Param[0].Param))
 					return true;
 			}
 		}
