@@ -118,8 +118,7 @@ public class UI_BadgeImprovedRight : MonoBehaviour
         m_uiAutoChoose.SetActive(true);
         UILabel tmpLabel = m_uiAutoChoose.transform.Find("yijianxuanze/yijianxuanze_wenzi").GetComponent<UILabel>();
         NGuiHelper.SetLabelStyle(tmpLabel, 2, Color.black, Color.white, Color.white, "FZHTJW");
-        UISprite tmpSp = m_uiAutoChoose.transform.Find("zhuangbeikuang").GetComponent<UISprite>();
-        NGuiHelper.ChangeFoodOrEquipSmallFrameByRare(tmpSp, 0);
+        NGuiHelper.ChangeFoodOrEquipSmallFrameByRare(m_uiAutoChoose.transform.Find("zhuangbeikuang").GetComponent<UISprite>(), 0);
         UIEventListener.Get(m_uiAutoChoose).onClick = BtnClick;
 
 
@@ -168,8 +167,7 @@ public class UI_BadgeImprovedRight : MonoBehaviour
         tmpLabel = tmpObj.transform.Find("wenzhangneirong/Lv").GetComponent<UILabel>();
         tmpLabel.text = "Lv." + tmpBadge.level;
         UISprite tmpIcon = tmpObj.transform.Find("wenzhangneirong/wenzhang_icon").GetComponent<UISprite>();
-        UISprite tmpRare = tmpObj.transform.Find("zhuangbeikuang").GetComponent<UISprite>();
-        NGuiHelper.ChangeFoodOrEquipSmallFrameByRare(tmpRare,tmpInfo.Rare);
+        NGuiHelper.ChangeFoodOrEquipSmallFrameByRare(tmpObj.transform.Find("zhuangbeikuang").GetComponent<UISprite>(),tmpInfo.Rare);
 
         UIEventListener.Get(tmpObj).onClick = BtnClick;
 
