@@ -935,8 +935,7 @@ public class UI_DailyReward : MonoBehaviour
 					}
 					else
 					{
-						List<string> tmpList = UI_DailyAwardGet.GetResName();
-						StartCoroutine(UICommon.LoadUIRes(tmpList,()=>{
+						StartCoroutine(UICommon.LoadUIRes(UI_DailyAwardGet.GetResName(),()=>{
 							UI_DailyAwardGet dilydagGet = UIManager.GetDailyAwardGet();
 
 							int Vip = m_AwardList[m_SigninAward.SignTimes - 1].VipLv;
