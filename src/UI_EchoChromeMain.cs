@@ -573,8 +573,7 @@ public class UI_EchoChromeMain : MonoBehaviour
     /// </summary>
     public void SetTeam( GameObject go )
     {
-        List<string> str = UI_Formation_HeroList.GetResName();
-        StartCoroutine( UICommon.LoadUIRes( str, () =>
+        StartCoroutine( UICommon.LoadUIRes( UI_Formation_HeroList.GetResName(), () =>
         {
             // This screen is recorded as the previous UI before it is destroyed, so formation
             // setup can return to it.
