@@ -346,8 +346,8 @@ public class UI_BattleChoose_New : MonoBehaviour
             worldItem.transform.FindChild("btn_worldname/Background").GetComponent<UIWidget>().color = new Color(0.3f, 0.3f, 0.3f);
             worldItem.transform.FindChild("text_worldranger").GetComponent<UILabel>().text = "(? - ?)";
         }
-        UIAtlas temp = UICommon.GetAssetFromDict("Icons/" + info.Icon[0]).GetComponent<UIAtlas>();
-        worldItem.transform.FindChild("world_pic").GetComponent<UISprite>().atlas = temp;
+        UIAtlas atlas = UICommon.GetAssetFromDict("Icons/" + info.Icon[0]).GetComponent<UIAtlas>();
+        worldItem.transform.FindChild("world_pic").GetComponent<UISprite>().atlas = atlas;
         worldItem.transform.FindChild("world_pic").GetComponent<UISprite>().spriteName = info.Icon[1];
     }
     bool checkDungeonIsOpen(int dungeonID, bool isShowTips = false)
@@ -490,8 +490,8 @@ public class UI_BattleChoose_New : MonoBehaviour
         tbl_TownInfo townInfo = StageWrapper.FindTownInfo(StageWrapper.WorldID);
         
         transform.FindChild("biaoti/text_biaot").GetComponent<UILabel>().text = townInfo.Name;
-        UIAtlas temp = UICommon.GetAssetFromDict("Icons/" + townInfo.Icon[0]).GetComponent<UIAtlas>();
-        transform.FindChild("biaoti/biaoti_pic").GetComponent<UISprite>().atlas = temp;
+        UIAtlas atlas = UICommon.GetAssetFromDict("Icons/" + townInfo.Icon[0]).GetComponent<UIAtlas>();
+        transform.FindChild("biaoti/biaoti_pic").GetComponent<UISprite>().atlas = atlas;
         transform.FindChild("biaoti/biaoti_pic").GetComponent<UISprite>().spriteName = townInfo.Icon[1];
         SetActiveTip();
     }
