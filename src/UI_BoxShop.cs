@@ -152,7 +152,7 @@ public class UI_BoxShop : MonoBehaviour
 			// The copy is named after the item id; OnPress reads the id back from that name with
 			// int.Parse, so the name must stay numeric.
 			GameObject itemObj = NGuiHelper.CopyObj(template, items[i].ToString());
-			itemObj.transform.localPosition = template.transform.localPosition + new Vector3((float)i * offsetX, 0f, 0f);
+			itemObj.transform.localPosition = template.transform.localPosition + new Vector3(i * offsetX, 0f, 0f);
 			itemObj.SetActive(true);
 			UISprite icon = itemObj.transform.Find("icon").GetComponent<UISprite>();
 			NGuiHelper.ChangeIconByID(icon, items[i], string.Empty, false, false);
@@ -161,7 +161,7 @@ public class UI_BoxShop : MonoBehaviour
 			UILabel numLabel = itemObj.transform.Find("num").GetComponent<UILabel>();
 			numLabel.gameObject.SetActive(false);
 			// The collider matches the icon size so that pressing the icon opens the tooltip.
-			itemObj.AddComponent<BoxCollider>().size = new Vector3((float)icon.width, (float)icon.height, 1f);
+			itemObj.AddComponent<BoxCollider>().size = new Vector3(icon.width, icon.height, 1f);
 			UIEventListener.Get(itemObj).onPress = new UIEventListener.BoolDelegate(this.OnPress);
 		}
 	}
@@ -259,7 +259,7 @@ public class UI_BoxShop : MonoBehaviour
 		talkBg.SetDimensions(350, 80);
 		// Moves the bubble left by its own width: with the 350 width set above, x = -26 - 350 =
 		// -376.
-		this.m_CurDialogObj.transform.localPosition = new Vector3((float)(-26 - talkBg.width), 150f, 0f);
+		this.m_CurDialogObj.transform.localPosition = new Vector3(-26 - talkBg.width, 150f, 0f);
 		UIManager.SetDepth(this.m_CurDialogObj);
 		this.m_CurDialogObj.SetActive(true);
 		this.SetDialogAutoHide();
