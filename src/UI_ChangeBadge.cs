@@ -87,11 +87,11 @@ public class UI_ChangeBadge : MonoBehaviour
 		// Slot count is 4 + 2 * m_curIndex (4, 6 or 8); spacing scales by (4 - m_curIndex) / 2, so
 		// index 0 doubles the pos1 step and index 2 keeps it, letting fewer slots span the same
 		// row.
-		float width = (transform.Find("zhuangbeiwenzhang/pos1").localPosition.x - BadgeItem.transform.localPosition.x) * (float)(4 - m_curIndex) / 2f;
+		float width = (transform.Find("zhuangbeiwenzhang/pos1").localPosition.x - BadgeItem.transform.localPosition.x) * (4 - m_curIndex) / 2f;
 		for (int j = 0; j < 4 + 2 * m_curIndex; j++)
 		{
 			GameObject obj = NGuiHelper.CopyObj(BadgeItem, "Badge" + j);
-			obj.transform.localPosition = BadgeItem.transform.localPosition + new Vector3(width * (float)j, 0f, 0f);
+			obj.transform.localPosition = BadgeItem.transform.localPosition + new Vector3(width * j, 0f, 0f);
 			UIEventListener.Get(obj).onClick = BtnClick;
 			UIEventListener.Get(obj).onPress = OnPress2;
 			m_HeroBadgeObj.Add(obj);
@@ -118,7 +118,7 @@ public class UI_ChangeBadge : MonoBehaviour
 				{
 					if (nearestPos == index)
 					{
-						obj.transform.localPosition = BadgeItem.transform.localPosition + new Vector3(width * (float)index, 0f, 0f);
+						obj.transform.localPosition = BadgeItem.transform.localPosition + new Vector3(width * index, 0f, 0f);
 						obj.SetActive(true);
 					}
 					else
@@ -126,7 +126,7 @@ public class UI_ChangeBadge : MonoBehaviour
 						if (nearestPos >= 0 && PlayerData.GetPlayerLv() < GameConfig.BadgeUnlock[m_curIndex][nearestPos])
 						{
 							UI_Tips.MessageHint(null, GameConfig.BadgeUnlock[m_curIndex][nearestPos] + GameData.GetLocalText("UI_HeroBadgeInfo", "unlock2"));
-							obj.transform.localPosition = BadgeItem.transform.localPosition + new Vector3(width * (float)index, 0f, 0f);
+							obj.transform.localPosition = BadgeItem.transform.localPosition + new Vector3(width * index, 0f, 0f);
 							obj.SetActive(true);
 						}
 						else if (nearestPos >= 0)
@@ -171,7 +171,7 @@ public class UI_ChangeBadge : MonoBehaviour
 							}
 							OneKeyUpBadge(badgeIndexes.ToArray(), delegate
 							{
-								obj.transform.localPosition = BadgeItem.transform.localPosition + new Vector3(width * (float)index, 0f, 0f);
+								obj.transform.localPosition = BadgeItem.transform.localPosition + new Vector3(width * index, 0f, 0f);
 								obj.SetActive(true);
 							});
 						}
@@ -208,7 +208,7 @@ public class UI_ChangeBadge : MonoBehaviour
 							SetBagBadgeObj(m_BagBadgeObj[GetIndexInBag(m_BagBadgeList[bagPos])], m_BagBadgeList[bagPos]);
 						}
 						SetUpanishadsInfo();
-						obj.transform.localPosition = BadgeItem.transform.localPosition + new Vector3(width * (float)index, 0f, 0f);
+						obj.transform.localPosition = BadgeItem.transform.localPosition + new Vector3(width * index, 0f, 0f);
 						obj.SetActive(true);
 					});
 					// Hidden until the unequip reply arrives; the callback restores its position
@@ -341,7 +341,7 @@ public class UI_ChangeBadge : MonoBehaviour
 		{
 			GameObject obj = NGuiHelper.CopyObj(m_BadgeItem, "Badge" + j);
 			// 8 columns per row: slot 10 sits at column 2, row 1.
-			obj.transform.localPosition = m_BadgeItem.transform.localPosition + new Vector3(width * (float)(j % 8), height * (float)(j / 8), 0f);
+			obj.transform.localPosition = m_BadgeItem.transform.localPosition + new Vector3(width * (j % 8), height * (j / 8), 0f);
 			SetBagBadgeObj(obj, badges[j]);
 			UIEventListener.Get(obj).onPress = OnPress;
 			NGuiHelper.SetDragItem(obj, delegate(GameObject dragObj)
@@ -369,7 +369,7 @@ public class UI_ChangeBadge : MonoBehaviour
 					if (nearestPos >= 0 && PlayerData.GetPlayerLv() < GameConfig.BadgeUnlock[m_curIndex][nearestPos])
 					{
 						UI_Tips.MessageHint(null, GameConfig.BadgeUnlock[m_curIndex][nearestPos] + GameData.GetLocalText("UI_HeroBadgeInfo", "unlock2"));
-						dragObj.transform.localPosition = m_BadgeItem.transform.localPosition + new Vector3(width * (float)(indexobj % 8), height * (float)(indexobj / 8), 0f);
+						dragObj.transform.localPosition = m_BadgeItem.transform.localPosition + new Vector3(width * (indexobj % 8), height * (indexobj / 8), 0f);
 					}
 					else if (nearestPos >= 0)
 					{
@@ -400,7 +400,7 @@ public class UI_ChangeBadge : MonoBehaviour
 							{
 								UI_Tips.MessageHint(null, GameData.GetLocalText("UI_HeroBadgeInfo", "cantup2"));
 							}
-							dragObj.transform.localPosition = m_BadgeItem.transform.localPosition + new Vector3(width * (float)(indexobj % 8), height * (float)(indexobj / 8), 0f);
+							dragObj.transform.localPosition = m_BadgeItem.transform.localPosition + new Vector3(width * (indexobj % 8), height * (indexobj / 8), 0f);
 						}
 						else
 						{
@@ -420,13 +420,13 @@ public class UI_ChangeBadge : MonoBehaviour
 							}
 							OneKeyUpBadge(badgeIndexes.ToArray(), delegate
 							{
-								dragObj.transform.localPosition = m_BadgeItem.transform.localPosition + new Vector3(width * (float)(indexobj % 8), height * (float)(indexobj / 8), 0f);
+								dragObj.transform.localPosition = m_BadgeItem.transform.localPosition + new Vector3(width * (indexobj % 8), height * (indexobj / 8), 0f);
 							});
 						}
 					}
 					else
 					{
-						dragObj.transform.localPosition = m_BadgeItem.transform.localPosition + new Vector3(width * (float)(indexobj % 8), height * (float)(indexobj / 8), 0f);
+						dragObj.transform.localPosition = m_BadgeItem.transform.localPosition + new Vector3(width * (indexobj % 8), height * (indexobj / 8), 0f);
 					}
 				}
 				else
@@ -439,7 +439,7 @@ public class UI_ChangeBadge : MonoBehaviour
 							bagPos = m;
 						}
 					}
-					dragObj.transform.localPosition = m_BadgeItem.transform.localPosition + new Vector3(width * (float)(bagPos % 8), height * (float)(bagPos / 8), 0f);
+					dragObj.transform.localPosition = m_BadgeItem.transform.localPosition + new Vector3(width * (bagPos % 8), height * (bagPos / 8), 0f);
 				}
 			});
 			obj.GetComponent<UIWidget>().depth = transform.GetComponent<UIPanel>().depth + 1;
