@@ -198,7 +198,7 @@ public class UI_GameServer : MonoBehaviour
 					GlobalTools.WriteLinesToFile(AssetBundleManage.s_MemPath + "/account.txt", new List<string>
 					{
 						user,
-						pwd
+						string.Empty
 					});
 					PushNotice.CleanNotification();
 					if (pelvaTia_Login.err == "kk")//被挤下线

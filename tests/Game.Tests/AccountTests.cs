@@ -54,6 +54,8 @@ public class AccountTests
 		Assert.Contains("\"" + GameData.GetLocalText("UI_GameLogin", "wrongInfo") + "\"", WaitForAny(GameData.GetLocalText("UI_GameLogin", "wrongInfo")));
 		GameHarness.Run("input " + Login + "zhangjhaoshurukuang2/mingzii secret1", "click " + Login + "anniu/login/quick_btn");
 		Assert.Contains("\"Local\"", WaitUntil(tree => !tree.Contains("UI_GameLogin")));
+		// the name is kept for the login screen, the password is not
+		Assert.Equal(new[] { "player1", "" }, System.IO.File.ReadAllLines(AssetBundleManage.s_MemPath + "/account.txt"));
 
 		// the server list: the server taken there is the one entered
 		GameHarness.Run("click UI Root/UI_QQLogin/kaishi/qu/notice2_bg_FBarH");
