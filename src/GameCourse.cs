@@ -901,11 +901,16 @@ public class GameCourse : MonoBehaviour
             if (ret == HttpResult.Success)
             {
                 PELVATIA_EnterFight info = GameJson.ToObject<PELVATIA_EnterFight>(strJson);
-                // Only a zero rt enters the battle and clears the running flag. This step never
-                // advances the step index.
+                // Only a zero rt enters the battle; either way the running flag is cleared, and a
+                // refused start takes the blocker away. This step never advances the step index.
                 if (info.rt == 0)
                 {
                     StageWrapper.StageEnterPvE();
+                    m_IsDoCourse = false;
+                }
+                else
+                {
+                    GameObject.Destroy(m_CurCorDict[courseId].blockPanel);
                     m_IsDoCourse = false;
                 }
             }
