@@ -985,9 +985,9 @@ public class UI_DailyReward : MonoBehaviour
 		HttpCmd cmd = HttpCmd.CmdResignin(date);
 		StartCoroutine(HttpBase.SendMsg(cmd, (HttpResult ret, string strJson) =>{
 			Debug.Log("Resignin: " + strJson);
-			// The response is parsed before checking ret, and on success rt is not checked.
+			// The response is parsed before checking ret.
 			PELVATIA_CommonItem CommonItem = GameJson.ToObject<PELVATIA_CommonItem>(strJson);
-			if(ret == HttpResult.Success)
+			if(ret == HttpResult.Success && CommonItem.rt == (int)HttpResult.Success)
 			{
 				StartCoroutine(UICommon.LoadUIRes(UI_DailyAwardGet.GetResName(),()=>{
 					UI_DailyAwardGet dilydagGet = UIManager.GetDailyAwardGet();
@@ -1007,6 +1007,7 @@ public class UI_DailyReward : MonoBehaviour
 			else
 			{
 				Debug.Log(CommonItem.err);
+				m_ClickFlag = true;
 			}
 		},0,6,true));
 	}

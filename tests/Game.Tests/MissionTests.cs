@@ -208,6 +208,19 @@ public class MissionJobTests
 		tree = Run("click UI Root/UI_DailyAwardGet/ok_btn", "click UI Root/UI_DailyReward/libaomokuai/btn/cz_but");
 		Assert.Contains("\"/game/reward/totalsignaward: 1\"", tree);
 		Assert.Contains("UI_MainUI", Run("click UI Root/UI_DailyReward/back"));
+		// a make-up of a VIP day, as five days' sign-ins at the VIP level shown offer it, that the server refuses shows no reward
+		PELVATIA_SigninAward sign = null;
+		UIManager.GetCoroutineHost().StartCoroutine(HttpBase.SendMsg(HttpCmd.CmdSigninAward(), (r, j) => sign = GameJson.ToObject<PELVATIA_SigninAward>(j)));
+		for (int i = 0; i < 50 && sign == null; i++) FrameLoop.Run(0.1f);
+		sign.SignTimes = 5;
+		UI_DailyReward.SetSigninAwardData(sign);
+		PlayerData.VipLevel = 1;
+		tree = Run("click " + Top + "1802/obj_btn", "wait 1", "click UI Root/UI_DailyReward/meiriqiandao/mail_list/ScrollView/4");
+		PlayerData.VipLevel = 0;
+		sign.SignTimes = 1;
+		Assert.Contains("\"/game/reward/resignin: 1\"", tree);
+		Assert.DoesNotContain("UI_DailyAwardGet", tree);
+		Assert.Contains("UI_MainUI", Run("click UI Root/UI_DailyReward/back"));
 	}
 
 	// the seven days: the first day's gift taken; a later day is not open yet (the client's message)
