@@ -134,8 +134,8 @@ public class UI_RankList : MonoBehaviour
 			}
 			m_RankInfoBtnList.Add(new RankInfo(i));
 		}
-		// sortedFunc returns -1 for any null, so its ordering is not consistent when nulls are
-		// present. The index-equals-BigID rule above depends on the sort leaving element positions
+		// sortedFunc puts nulls last, so hidden categories after the open ones keep their places.
+		// The index-equals-BigID rule above depends on the sort leaving element positions
 		// unchanged.
 		m_RankInfoBtnList.Sort(sortedFunc);
 		for (int i = 0; i < m_RankInfoBtnList.Count; i++) {
@@ -1579,12 +1579,12 @@ public class UI_RankList : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Higher Priority sorts first. Null entries always compare as -1.
+	/// Higher Priority sorts first. Null entries sort after all others.
 	/// </summary>
 	static int sortedFunc (RankInfo item1, RankInfo item2)
 	{
 		if (item1 == null || item2 == null) {
-			return -1;
+			return (item1 == null ? 1 : 0) - (item2 == null ? 1 : 0);
 		}
 		if (item1.m_RankInfo.Priority > item2.m_RankInfo.Priority) {
 			return -1;

@@ -262,6 +262,25 @@ public class SocialTests
 		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
 	}
 
+	// rank lists: with the guilds' category hidden (no function named), the others are listed and the team power list shows
+	[Fact]
+	public void RankListWithAHiddenCategoryOpens()
+	{
+		MainScreen();
+		tbl_RankInfo guilds = GameData.GetRankInfoByBigID(5)[0];
+		string name = guilds.FuncName;
+		guilds.FuncName = null;
+		try
+		{
+			string ranks = GameHarness.Run("click " + Main + "top/1703/obj_btn", "wait 3", "tree");
+			Assert.Contains("gonghuiming1  \"" + PlayerData.NickName + "\"", ranks);
+			Assert.DoesNotContain("\"Guilds\"", ranks);
+			GameHarness.Run("click UI Root/UI_RankList/guanbi", "wait 1");
+		}
+		finally { guilds.FuncName = name; }
+		Assert.Contains("UI_MainUI", GameHarness.Run("tree"));
+	}
+
 	// the stage's best team (from the stage's page on the world map): another player's win there shows their team
 	[Fact]
 	public void TopTeamOfAStageShown()
