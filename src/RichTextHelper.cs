@@ -99,8 +99,8 @@ public class RichTextHelper
 			}
 		}
 
-		// The given label is reused as the object for the first node, so it is moved under the new
-		// root.
+		// The given label is reused as the object for the first text node, so it is moved under the
+		// new root.
 		return CreateRichText(parent, data, new List<UILabel>() { uiLabel });
 	}
 
@@ -163,7 +163,7 @@ public class RichTextHelper
 					break;
 				}
 	
-				if (uiLabels != null && uiLabels.Count > 0)
+				if (uiLabels != null && uiLabels.Count > 0 && node.type != "sprite")
 				{
 					sItemObj = uiLabels[0].gameObject;
 					uiLabels.RemoveAt(0);

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// EquipWrapper's rules from table rows and the player's equipment; rich text through RTData.
+// EquipWrapper's rules from table rows and the player's equipment; rich text through RTData and from a label.
 public class DataClassTests
 {
 	[Fact]
@@ -44,5 +44,16 @@ public class DataClassTests
 		Transform spr = root.transform.Find("spr_0_1");
 		Assert.Equal("coin", spr.GetComponent<UISprite>().spriteName);
 		Assert.Equal(Vector3.one * 2, spr.localScale);
+	}
+
+	[Fact]
+	public void RichTextOfALabelStartingWithAnIconKeepsTheLabelForItsText()
+	{
+		GameTestEnv.Start();
+		UILabel label = new GameObject("lab").AddComponent<UILabel>();
+		GameObject root = RichTextHelper.CreateRichText(new GameObject("panel").transform, "$$[[Prefabs/UI/Icons/Common/Common_Atlas$coin]]$$ 100", label);
+		Assert.Null(root.transform.Find("spr_0_0").GetComponent<UILabel>());
+		Assert.Same(label, root.transform.Find("lab_0_1").GetComponent<UILabel>());
+		Assert.Equal(" 100", label.text);
 	}
 }
