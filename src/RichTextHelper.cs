@@ -464,31 +464,31 @@ class RichTextUtil
 		}
 		else if (pivot == UIWidget.Pivot.Top)
 		{
-			cy = y;
+			cy = y - h;
 		}
 		else if (pivot == UIWidget.Pivot.Bottom)
 		{
-			cy = y - h;
+			cy = y;
 		}
 		else if (pivot == UIWidget.Pivot.TopLeft)
 		{
 			cx = x;
-			cy = y;
+			cy = y - h;
 		}
 		else if (pivot == UIWidget.Pivot.TopRight)
 		{
 			cx = x - w;
-			cy = y;
+			cy = y - h;
 		}
 		else if (pivot == UIWidget.Pivot.BottomLeft)
 		{
 			cx = x;
-			cy = y - h;
+			cy = y;
 		}
 		else if (pivot == UIWidget.Pivot.BottomRight)
 		{
 			cx = x - w;
-			cy = y - h;
+			cy = y;
 		}
 		
 		return new Vector3(cx, cy, 0);

@@ -56,4 +56,17 @@ public class DataClassTests
 		Assert.Same(label, root.transform.Find("lab_0_1").GetComponent<UILabel>());
 		Assert.Equal(" 100", label.text);
 	}
+
+	[Fact]
+	public void RichTextPivotedAtTheTopHangsBelowItsAnchorAndAtTheBottomStandsOnIt()
+	{
+		GameTestEnv.Start();
+		RTData data = new RTData();
+		data.info.y = 20;
+		data.info.pivot = UIWidget.Pivot.Top;
+		data.nodes.Add(new RTNode { type = "text", text = "Gold", fontSize = 22 });
+		Assert.Equal(20f - 22f, RichTextHelper.CreateRichText(new GameObject("panel").transform, data).transform.localPosition.y);
+		data.info.pivot = UIWidget.Pivot.Bottom;
+		Assert.Equal(20f, RichTextHelper.CreateRichText(new GameObject("panel").transform, data).transform.localPosition.y);
+	}
 }
