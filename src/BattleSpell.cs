@@ -362,37 +362,37 @@ public class BattleSpell
 		{
 			BattleMain.DebugLog("EffectSelf");
 			if (SpellInterface.RandPercent(100) >= SkillData.EffectSelfCondtionParam1 + Skilllv * SkillData.EffectSelfCondtionParam2)
-				return;
+				{ SettleSelf(); return; }
 		}
 		else if (SkillData.EffectSelfCondtion == (int)EffectConditionEnum.TARGET_STATE)
 		{
 			if (!Caster.HasState((uint)1 << SkillData.EffectSelfCondtionParam1))
-				return;
+				{ SettleSelf(); return; }
 		}
 		else if (SkillData.EffectSelfCondtion == (int)EffectConditionEnum.TARGET_HPRANTO)
 		{
 			int hpPercent = Caster.CurHP * 100 / Caster.MaxHP;
 			if (hpPercent > SkillData.EffectSelfCondtionParam2)
-				return;
+				{ SettleSelf(); return; }
 		}
 		else if (SkillData.EffectSelfCondtion == (int)EffectConditionEnum.CASTER_LEADER)
 		{
 			if (BattleMain.Members[Caster.Index].Leader != 1)
-				return;
+				{ SettleSelf(); return; }
 		}
 		else if (SkillData.EffectSelfCondtion == (int)EffectConditionEnum.LAST_ACTION_KILL)
 		{
 			if (!bkill)
-				return;
+				{ SettleSelf(); return; }
 		}
 		else if (SkillData.EffectSelfCondtion == (int)EffectConditionEnum.TARGET_TAG)
 		{
 			if (!Caster.IsTag(SkillData.EffectSelfCondtionParam1))
-				return;
+				{ SettleSelf(); return; }
 			
 			BattleMain.DebugLog("EffectTarget Tag Self");
 			if (SpellInterface.RandPercent(100) >= SkillData.EffectSelfCondtionParam2)
-				return;
+				{ SettleSelf(); return; }
 			
 			SelfTarget.HitState |= 0x40000 ;
 		}
@@ -405,7 +405,7 @@ public class BattleSpell
 		else
 		{
 			if (EffectSelfData.EffectType == (int)EffectTypeEnum.IMMUNE && Caster.IsImmune(EffectSelfData.EffectParam[0]))
-				return;
+				{ SettleSelf(); return; }
 			
 			SelfTarget.Buffs.Add(new BattleBuff(Caster.Index, SkillData.ID, Caster, EffectSelfData, Skilllv));
 		}

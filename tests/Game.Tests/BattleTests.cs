@@ -59,6 +59,19 @@ public class BattleRuleTests
 		Assert.Equal(120 - 20, before - BattleMain.BattleMembers[6].CurHP);
 	}
 
+	// a war cry whose roll fails (a chance of 0) still settles the strike's lifesteal (half of the 80 dealt) on its caster
+	[Fact]
+	public void AFailedSelfEffectStillSettlesTheLifesteal()
+	{
+		Tables(Skills.Replace("\"EffectSelf\": 1902,", "\"EffectSelf\": 1902, \"EffectSelfCondtion\": 1,"));
+		Sides(20901, 20902);
+		BattleMain.BattleMembers[0].HandleStatsModifer(ObjectMods.OBJECT_MOD_GETBLOOD, ModifierType.BASE_VALUE, 5000, true, true);
+		BattleMain.BattleMembers[0].CurHP = 300;
+		new BattleSpell(BattleMain.BattleMembers[0], 29002, 1).Cast();
+		Assert.Empty(BattleMain.BattleMembers[0].CurBuffs);
+		Assert.Equal(300 + 80 / 2, BattleMain.BattleMembers[0].CurHP);
+	}
+
 	// the shipped skills and effects, with the fighters' own
 	static string Shipped(string name, string own) => System.IO.File.ReadAllText(System.IO.Path.Combine(GameHarness.Root, "Resources", "Json", "GameData", name + ".json")).TrimEnd().TrimEnd(']') + "," + own.Substring(1);
 	static void ShippedSkills() => Tables(Shipped("skill_info", Skills), Shipped("effect_info", Effects));
