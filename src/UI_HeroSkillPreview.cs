@@ -23,8 +23,7 @@ public class UI_HeroSkillPreview : MonoBehaviour
 	/// </summary>
 	private static float m_ShadowDistance;
 	/// <summary>
-	/// Becomes true only after the bottom panel has finished its 0.3s slide out. It gates skill
-	/// clicks and FadeIn.
+	/// Becomes true as the panels start their 0.3s slide out. It gates skill clicks and FadeIn.
 	/// </summary>
 	private bool mIsMove = false;
 
@@ -240,17 +239,15 @@ public class UI_HeroSkillPreview : MonoBehaviour
 	#region 显隐状态处理
 
 	/// <summary>
-	/// Slides the panels 300 units off screen over 0.3s. mIsMove is set only when the dialog slide
-	/// ends, so a click during the slide still passes the check.
+	/// Slides the panels 300 units off screen over 0.3s. mIsMove is set as the slide starts, so a
+	/// click during the slide is ignored.
 	/// </summary>
 	public void FadeOut(bool isTop = true)
 	{
 		if (!mIsMove)
 		{
-			iAction.AddAction(this.transform.Find("duihua").gameObject, new ActionSequence(new ActionMoveBy(0.3f, new Vector3(0, -300, 0)), new ActionCallback(() =>
-			{
-				mIsMove = true;
-			})));
+			mIsMove = true;
+			iAction.AddAction(this.transform.Find("duihua").gameObject, new ActionMoveBy(0.3f, new Vector3(0, -300, 0)));
 			iAction.AddAction(this.transform.Find("jinengtubiao").gameObject, new ActionMoveBy(0.3f, new Vector3(0, -300, 0)));
 			if (isTop)
 			{

@@ -355,6 +355,11 @@ public class HeroJobTests
 		Assert.Contains("jinengtubiao  <" + GameData.FindResInfo(SkillWrapper.FindSkillInfo(HeroWrapper.FindHeroInfo(10004).Skill1[0]).LookID).Icon_2D[1] + ">", preview);
 		Assert.Contains("jinengtubiao  <" + GameData.FindResInfo(SkillWrapper.FindSkillInfo(HeroWrapper.FindHeroInfo(10004).NAtk0).LookID).Icon_2D[1] + ">", preview);
 		Assert.DoesNotContain("goblin_icon", preview);
+		// a skill touched twice while the panels slide away plays once, and its panels come back
+		Transform bar = GameObject.Find("UI Root/UI_HeroSkillPreview/jinengtubiao").transform;
+		Vector3 place = bar.localPosition;
+		GameHarness.Run("click UI Root/UI_HeroSkillPreview/jinengtubiao/jineng1/jinengbg", "click UI Root/UI_HeroSkillPreview/jinengtubiao/jineng1/jinengbg", "wait 10");
+		Assert.Equal(place, bar.localPosition);
 		Assert.Contains("Label1  \"-100\"", GameHarness.Run("click UI Root/UI_HeroSkillPreview/jinengtubiao/jineng2/jinengbg", "wait 0.6", "tree", "wait 1"));
 		Run("click UI Root/UI_HeroSkillPreview/fanhui/liaolifanhui", "wait 1", "click UI Root/UI_HeroPreview/anniu/fanhui/liaolifanhui", "wait 1");
 		AtHome(List + "back/back_btn");
