@@ -116,6 +116,15 @@ public class UI_PetSkillChange : MonoBehaviour
         NTM_Pet pet = HeroWrapper.GetPetByID(m_PetId);
         m_uiLabelCurDes.text = SkillWrapper.GetPetSkillDes(m_PetId);
         int[] petId2 = HeroWrapper.GetPetNewSkillId(pet.index);
+        tbl_PetSkill curSkill = GameData.GetPetSkillInfo(GameData.GetPetAttrInfo(m_PetId).BirthSkill[pet.Star - 1]);
+        tbl_PetSkill toSkill = GameData.GetPetSkillInfo(petId2[0]);
+        m_uiLabelCurName.text = curSkill.Name;
+        m_uiLabelToName.text = toSkill.Name;
+        m_uiLabelToDes.text = SkillWrapper.GetPetSkillDes(m_PetId, petId2[0]);
+        NGuiHelper.ChangeIconByLookID(m_uiSprCurIcon, curSkill.LookID);
+        NGuiHelper.ChangeIconByLookID(m_uiSprToIcon, toSkill.LookID);
+        NGuiHelper.ChangeFoodOrEquipSmallFrameByRare(m_uiSprCurFrame, curSkill.Rare[0]);
+        NGuiHelper.ChangeFoodOrEquipSmallFrameByRare(m_uiSprToFrame, toSkill.Rare[0]);
     }
 
     /// <summary>
