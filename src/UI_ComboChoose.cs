@@ -152,6 +152,8 @@ public class UI_ComboChoose : MonoBehaviour {
         // fraction.
         if (eInfo.EffectType == 1)
         {
+            transform.Find("foodLv3/lvv").GetComponent<UILabel>().text = GameData.GetLocalText("UI_ComboSkillInfo", "hitUp");
+            transform.Find("foodLv3/lv").GetComponent<UILabel>().text = GameData.GetLocalText("UI_ComboSkillInfo", "exHit");
             transform.Find("foodLv3/shuzi").GetComponent<UILabel>().text = ((param[0] + param[1] * ncsInfo.Rare) / 100).ToString() + "%";
             transform.Find("foodLv3/shu").GetComponent<UILabel>().text = (param[3] + param[4] * ncsInfo.Rare).ToString();
         }
