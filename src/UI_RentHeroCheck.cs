@@ -531,9 +531,9 @@ public class UI_RentHeroCheck : MonoBehaviour
 
     /// <summary>
     /// Before hiring, the slots in s_ChangeBtnIndexDic are checked. If one with a type other than
-    /// -1 holds a hero the player already owns, a confirm dialog is shown. Confirming drops that
-    /// hero from the roster and the team, then sends the hire. Only the first matching slot is
-    /// handled, because the loop returns there.
+    /// -1 holds a hero the player already owns, a confirm dialog is shown. Confirming sends the
+    /// hire, and a successful one drops that hero from the roster and the team. Only the first
+    /// matching slot is handled, because the loop returns there.
     /// </summary>
     private void Rent(GameObject go)
     {
@@ -553,9 +553,7 @@ public class UI_RentHeroCheck : MonoBehaviour
                               UIManager.GetConfirmDialogModel1().InitUI(GameData.GetLocalText("UI_RentHeroCheck", "ConfirmChange"), GameData.GetLocalText("UI_RentHeroCheck", "ConfirmChangeContent"), GameData.GetLocalText("UI_PvPDailyReward", "Confirm"),
                                                        delegate() //确认
                                                        {
-                                                           PlayerData.Heros.Remove(HeroWrapper.GetHeroByID(UI_RentHeroMain.s_ChangeBtnIndexDic[index].id));
-                                                           HeroWrapper.HeroTeamOff(UI_RentHeroMain.s_ChangeBtnIndexDic[index].id);
-                                                           RentSendMsg();
+                                                           RentSendMsg(UI_RentHeroMain.s_ChangeBtnIndexDic[index].id);
                                                        }
                                                        , null);
                           }));
@@ -583,9 +581,7 @@ public class UI_RentHeroCheck : MonoBehaviour
                               UIManager.GetConfirmDialogModel1().InitUI(GameData.GetLocalText("UI_RentHeroCheck", "ConfirmChange"), GameData.GetLocalText("UI_RentHeroCheck", "ConfirmChangeContent"), GameData.GetLocalText("UI_PvPDailyReward", "Confirm"),
                                                        delegate() //确认
                                                        {
-                                                           PlayerData.Heros.Remove(HeroWrapper.GetHeroByID(UI_RentHeroMain.s_ChangeBtnIndexDic[index].id));
-                                                           HeroWrapper.HeroTeamOff(UI_RentHeroMain.s_ChangeBtnIndexDic[index].id);
-                                                           RentSendMsg();
+                                                           RentSendMsg(UI_RentHeroMain.s_ChangeBtnIndexDic[index].id);
                                                        }
                                                        , null);
                           }));
@@ -610,9 +606,7 @@ public class UI_RentHeroCheck : MonoBehaviour
                                   UIManager.GetConfirmDialogModel1().InitUI(GameData.GetLocalText("UI_RentHeroCheck", "ConfirmChange"), GameData.GetLocalText("UI_RentHeroCheck", "ConfirmChangeContent"), GameData.GetLocalText("UI_PvPDailyReward", "Confirm"),
                                                            delegate() //确认
                                                            {
-                                                               PlayerData.Heros.Remove(HeroWrapper.GetHeroByID(UI_RentHeroMain.s_ChangeBtnIndexDic[index].id));
-                                                               HeroWrapper.HeroTeamOff(UI_RentHeroMain.s_ChangeBtnIndexDic[index].id);
-                                                               RentSendMsg();
+                                                               RentSendMsg(UI_RentHeroMain.s_ChangeBtnIndexDic[index].id);
                                                            }
                                                            , null);
                               }));
@@ -633,7 +627,7 @@ public class UI_RentHeroCheck : MonoBehaviour
     /// Type 0 is the normal rate and type 1, in RichRentSendMsg, is the premium rate. Both send the
     /// current s_RentheroIndex.
     /// </summary>
-    void RentSendMsg() {
+    void RentSendMsg(int changeHeroId = 0) {
         HttpCmd cmd = HttpCmd.CmdHire(0, s_RentheroIndex);
         StartCoroutine(HttpBase.SendMsg(
          cmd,
@@ -651,6 +645,12 @@ public class UI_RentHeroCheck : MonoBehaviour
                  {
                      UI_Tips.MessageHint(gameObject, GameData.GetLocalText("UI_RentHeroCheck", "HireSuccess"));
                      PlayerData.UpdateItemChange(res.ItemChange, strJson);
+                     // The hired hero that this one replaces leaves the roster and the team only now.
+                     if (changeHeroId != 0)
+                     {
+                         PlayerData.Heros.Remove(HeroWrapper.GetHeroByID(changeHeroId));
+                         HeroWrapper.HeroTeamOff(changeHeroId);
+                     }
 
                      // On success the item changes are applied before the screen closes.
                      Close(null);
@@ -716,7 +716,7 @@ public class UI_RentHeroCheck : MonoBehaviour
         }
     }
 
-    void RichRentSendMsg() {
+    void RichRentSendMsg(int changeHeroId = 0) {
         HttpCmd cmd = HttpCmd.CmdHire(1, s_RentheroIndex);
         StartCoroutine(HttpBase.SendMsg(
          cmd,
@@ -731,6 +731,12 @@ public class UI_RentHeroCheck : MonoBehaviour
                  {
                      UI_Tips.MessageHint(gameObject, GameData.GetLocalText("UI_RentHeroCheck", "HireSuccess"));
                      PlayerData.UpdateItemChange(res.ItemChange, strJson);
+                     // The hired hero that this one replaces leaves the roster and the team only now.
+                     if (changeHeroId != 0)
+                     {
+                         PlayerData.Heros.Remove(HeroWrapper.GetHeroByID(changeHeroId));
+                         HeroWrapper.HeroTeamOff(changeHeroId);
+                     }
 
                      Close(null);
                  }
@@ -768,9 +774,7 @@ public class UI_RentHeroCheck : MonoBehaviour
                               UIManager.GetConfirmDialogModel1().InitUI(GameData.GetLocalText("UI_RentHeroCheck", "ConfirmChange"), GameData.GetLocalText("UI_RentHeroCheck", "ConfirmChangeContent"), GameData.GetLocalText("UI_PvPDailyReward", "Confirm"),
                                                        delegate() //确认
                                                        {
-                                                           PlayerData.Heros.Remove(HeroWrapper.GetHeroByID(UI_RentHeroMain.s_ChangeBtnIndexDic[index].id));
-                                                           HeroWrapper.HeroTeamOff(UI_RentHeroMain.s_ChangeBtnIndexDic[index].id);
-                                                           RichRentSendMsg();
+                                                           RichRentSendMsg(UI_RentHeroMain.s_ChangeBtnIndexDic[index].id);
                                                        }
                                                        , null);
                           }));
@@ -795,9 +799,7 @@ public class UI_RentHeroCheck : MonoBehaviour
                               UIManager.GetConfirmDialogModel1().InitUI(GameData.GetLocalText("UI_RentHeroCheck", "ConfirmChange"), GameData.GetLocalText("UI_RentHeroCheck", "ConfirmChangeContent"), GameData.GetLocalText("UI_PvPDailyReward", "Confirm"),
                                                        delegate() //确认
                                                        {
-                                                           PlayerData.Heros.Remove(HeroWrapper.GetHeroByID(UI_RentHeroMain.s_ChangeBtnIndexDic[index].id));
-                                                           HeroWrapper.HeroTeamOff(UI_RentHeroMain.s_ChangeBtnIndexDic[index].id);
-                                                           RichRentSendMsg();
+                                                           RichRentSendMsg(UI_RentHeroMain.s_ChangeBtnIndexDic[index].id);
                                                        }
                                                        , null);
                           }));
@@ -822,9 +824,7 @@ public class UI_RentHeroCheck : MonoBehaviour
                                   UIManager.GetConfirmDialogModel1().InitUI(GameData.GetLocalText("UI_RentHeroCheck", "ConfirmChange"), GameData.GetLocalText("UI_RentHeroCheck", "ConfirmChangeContent"), GameData.GetLocalText("UI_PvPDailyReward", "Confirm"),
                                                            delegate() //确认
                                                            {
-                                                               PlayerData.Heros.Remove(HeroWrapper.GetHeroByID(UI_RentHeroMain.s_ChangeBtnIndexDic[index].id));
-                                                               HeroWrapper.HeroTeamOff(UI_RentHeroMain.s_ChangeBtnIndexDic[index].id);
-                                                               RichRentSendMsg();
+                                                               RichRentSendMsg(UI_RentHeroMain.s_ChangeBtnIndexDic[index].id);
                                                            }
                                                            , null);
                               }));

@@ -218,6 +218,15 @@ public class PvpTests
 		Assert.Equal(gold - int.Parse(price), PlayerData.Coin);
 		int hiredAt = PlayerData.GetPlayerLv();
 		Assert.Equal(hiredAt, HeroWrapper.GetHeroByID(19003).level);
+		// the paladin hired in his place (from VIP 6, as the client allows it) and refused by the server: the sellsword stays
+		PlayerData.VipLevel = 6;
+		GameHarness.Run("click UI Root/UI_RentHeroMain/1/get/chakanzhengrong");
+		GameHarness.WaitFor("guyong_wenzi");
+		GameHarness.Run("click UI Root/UI_RentHeroCheck/zhiyeshuoming/guyong_zu/chakanzhengrong", "wait 1", "click UI Curtain/UI_ConfirmDialogModel1/ok_btn/ok", "wait 2");
+		PlayerData.VipLevel = 0;
+		Assert.Contains(PlayerData.Heros, h => h.id == 19003);
+		GameHarness.Run("click UI Root/UI_RentHeroCheck/anniu/fanhui/liaolifanhui");
+		GameHarness.WaitFor("guyongzhong_lbl");
 		GameHarness.Run("click UI Root/UI_RentHeroMain/fanhui/liaolifanhui", "wait 2", "click UI Root/UI_MainUI/bottom/flex/flex_btn");
 		GameHarness.WaitFor("map_01");
 		GameHarness.Run("click worldmap/map_01/Forest");
