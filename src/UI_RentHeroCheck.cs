@@ -708,8 +708,13 @@ public class UI_RentHeroCheck : MonoBehaviour
                     {
                     }, delegate()//updateModle
                     {
-                        UILabel label = transform.Find("foodLv3/data/num").GetComponent<UILabel>();
-                        label.text = ItemWrapper.GetItemCount(info.cost[0]).ToString();
+                        // The count label is the food popup's, which this screen does not hold for an item that is no food.
+                        Transform num = transform.Find("foodLv3/data/num");
+                        if (num != null)
+                        {
+                            UILabel label = num.GetComponent<UILabel>();
+                            label.text = ItemWrapper.GetItemCount(info.cost[0]).ToString();
+                        }
                     });
                 }));
             
