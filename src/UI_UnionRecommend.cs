@@ -221,8 +221,8 @@ public class UI_UnionRecommend : MonoBehaviour
         // The member cap of 25 is fixed in the text and does not come from the server.
         level.text = "（"+guild.MemberNum+"/25）";
         UILabel tag = obj.transform.Find("power_tag_lbl").GetComponent<UILabel>();
-        // Both branches test JoinType == 1, so the second one never runs and any other value shows
-        // as free to join.
+        // JoinType 1 needs a player level, 2 forbids joining and any other value shows as free to
+        // join.
         if (guild.JoinType == 1)
         {
             tag.text = string.Format(GameData.GetLocalText("UI_GuildHeroTip", "NeedPlayerLevel"), guild.MinLev);
@@ -233,7 +233,7 @@ public class UI_UnionRecommend : MonoBehaviour
                 btn.SetActive(false);
             }
         }
-        else if(guild.JoinType == 1)
+        else if(guild.JoinType == 2)
         {
             tag.text = GameData.GetLocalText("UI_CreateUnion", "Forbidden");
             GameObject btn = obj.transform.Find("zhangbeoianniu").gameObject;

@@ -60,14 +60,20 @@ public class GuildTests
 	static string OpenGuild() => Run("click UI Root/UI_MainUI/bottom/bottom1/2001/obj_btn", "wait 1");
 	static void Back() => Assert.Contains("UI_MainUI", Run("click " + Union + "fanhui/btn_fanhui", "wait 2"));
 
-	// join: another player's guild, free to join, is in the list; joining it shows its guild screen with its chairman
+	// join: another player's guild, free to join, is in the list (a closed one shows closed); joining it shows its guild screen
+	// with its chairman
 	[Fact]
 	public void AGuildIsJoinedFromTheList()
 	{
 		ToMainScreen();
 		Other bear = new Other("Bear");
 		bear.Post("/game/guild/createguild", "guild_name=Bears&guild_icon=&join_type=0&min_lev=1");
-		string row = Regex.Match(OpenGuild(), "(Guild\\d+)\n *name_lbl  \"Bears\"").Groups[1].Value;
+		new Other("Owl").Post("/game/guild/createguild", "guild_name=Owls&guild_icon=&join_type=2&min_lev=1");
+		string list = OpenGuild();
+		string owls = Regex.Match(list, "name_lbl  \"Owls\"(\n {10}.*)*").Value;
+		Assert.Contains("power_tag_lbl  " + Text("UI_CreateUnion", "Forbidden"), owls);
+		Assert.DoesNotContain("quqianghua", owls);
+		string row = Regex.Match(list, "(Guild\\d+)\n *name_lbl  \"Bears\"").Groups[1].Value;
 		string joined = Run("click UI Root/UI_UnionRecommend/items/ScrollView/" + row + "/zhangbeoianniu/quqianghua", "wait 2");
 		Assert.Contains("gonghuiming_lbl  \"Bears\"", joined);
 		Assert.Contains("name_lbl  \"Bear\"", joined);
