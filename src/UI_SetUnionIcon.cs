@@ -78,13 +78,10 @@ public class UI_SetUnionIcon : MonoBehaviour
         float dtaY = transform.Find("pos2").localPosition.y - m_ObjIcons.transform.localPosition.y;
         m_ObjIcons2 = NGuiHelper.CopyObj(m_ObjIcons, "myfriend2");
         m_ObjIcons2.transform.localPosition = m_ObjIcons.transform.localPosition + new Vector3(0, dtaY);
-        // Only the frame row's template is enlarged. The emblem row is copied from the unscaled
-        // first row, so it keeps the original size.
-        m_ObjIcons2.transform.Find("items/ScrollView/qianj").localScale = new Vector3(1.8f, 1.8f, 1.8f);
-        // The emblem row is copied from m_ObjIcons, not from m_ObjIcons2, so it does not inherit
-        // the 1.8 scale.
         m_ObjIcons3 = NGuiHelper.CopyObj(m_ObjIcons, "myfriend3");
         m_ObjIcons3.transform.localPosition = m_ObjIcons.transform.localPosition + new Vector3(0, 2 * dtaY);
+        // Only the emblem row's template is enlarged, which its larger highlight offset follows.
+        m_ObjIcons3.transform.Find("items/ScrollView/qianj").localScale = new Vector3(1.8f, 1.8f, 1.8f);
         
         m_Light1 = m_ObjIcons.transform.Find("items/ScrollView/choiceone_pic").gameObject;
         m_Light2 = m_ObjIcons2.transform.Find("items/ScrollView/choiceone_pic").gameObject;

@@ -171,6 +171,9 @@ public class GuildTests
 		Assert.Contains("UI_UnionRecommend", Run("click " + Union + "gonghui_but/cancel_btn", "wait 1", "click " + Dialog, "wait 2"));
 		Assert.True(PlayerData.Diamond >= UI_CreateUnion.CreateUnionCost);
 		Run("click UI Root/UI_UnionRecommend/tag/Tag1/anniu", "wait 1", "click " + Create + "content/ok_btn", "wait 1");
+		// the emblems' row drawn larger, the frames' as the backgrounds'
+		Assert.Equal(Vector3.one * 1.8f, GameObject.Find(Icon + "myfriend3/items/ScrollView/22").transform.localScale);
+		Assert.Equal(Vector3.one, GameObject.Find(Icon + "myfriend2/items/ScrollView/11").transform.localScale);
 		Run("click " + Icon + "myfriend/items/ScrollView/2", "click " + Icon + "myfriend2/items/ScrollView/11", "click " + Icon + "myfriend3/items/ScrollView/22",
 			"click " + Icon + "chuangjian_icon/search_btn");
 		Run("click " + Create + "content/disframe1", "input " + Create + "content/disframe1 Bears", "click " + Create + "chuangjian_icon/search_btn");
