@@ -214,13 +214,16 @@ public class UI_Alert : MonoBehaviour
 
             NGuiHelper.SetItemRareWithOutline(_label_pro, ResWrapper.GetRare(_param.Itemid), true);
             break;
-            // The recharge and agree/reject types only relabel the buttons and wire no clicks, so
-            // only the back button closes them.
+            // The recharge and agree/reject types relabel the buttons.
             case AlertType.PAY_CANCEL:
+            UIEventListener.Get(_btn_OK.gameObject).onClick = OnClick;
+            UIEventListener.Get(_btn_Cancel.gameObject).onClick = OnClick;
             _label_OK.text = "充值";
             _label_Cancel.text = "取消";
             break;
             case AlertType.AGREE_REJECT:
+            UIEventListener.Get(_btn_OK.gameObject).onClick = OnClick;
+            UIEventListener.Get(_btn_Cancel.gameObject).onClick = OnClick;
             _label_OK.text = "同意";
             _label_Cancel.text = "拒绝";
             break;
