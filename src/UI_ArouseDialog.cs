@@ -213,7 +213,7 @@ public class UI_ArouseDialog : MonoBehaviour
 		NTM_Equipment equip = EquipWrapper.GetPlayerEquipByIndex (m_EquipIndex);
 		int equipid = equip.id;
 		tbl_EquipInfo info = EquipWrapper.FindEquipInfo (equipid);
-		m_Ratios = new float[4];
+		m_Ratios = new float[] { info.PotentialRatio1, info.PotentialRatio2, info.PotentialRatio3, info.PotentialRatio4 };
 
 		m_uiLabelName.text = ResWrapper.GetName (equipid, false);
 		NGuiHelper.SetItemRareWithOutline(m_uiLabelName, info.Rare, true);
@@ -319,8 +319,6 @@ public class UI_ArouseDialog : MonoBehaviour
 			PotentialPool = new int[4];
 		}
 		for(int i = 0; i < m_uiLabelValues.Count; i++){
-			// m_Ratios is created as zeros in initData and never filled in this class, so every
-			// product here is 0.
 			m_uiLabelValues[i].text = "+" + ((int)(PotentialPool[i] * m_Ratios[i])).ToString();
 		}
 

@@ -406,6 +406,12 @@ public class HeroJobTests
 		Run("click " + Dialog + "arouseten/arouseten_btn");
 		Until(() => PlayerData.ActiveInfo == null);
 		Assert.Equal(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(pool, (v, i) => v + drawn[i])), Sword.PotentialPool);
+		// the dialog shows the kept potentials times the weapon's ratios
+		tbl_EquipInfo info = EquipWrapper.FindEquipInfo(Sword.id);
+		float[] ratios = { info.PotentialRatio1, info.PotentialRatio2, info.PotentialRatio3, info.PotentialRatio4 };
+		string shown = Run();
+		for (int i = 0; i < 4; i++)
+			Assert.Contains("value  \"+" + (int)(Sword.PotentialPool[i] * ratios[i]) + "\"", shown);
 		Run("click " + Dialog + "close", "click " + Power + "info/guanbi", "wait 1");
 		Back();
 	}
