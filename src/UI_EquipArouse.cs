@@ -91,8 +91,7 @@ public class UI_EquipArouse : MonoBehaviour
         }
 
         tbl_EquipInfo equipInfo = EquipWrapper.FindEquipInfo(playerEquip.id);
-        // All ratios stay 0 here, so every value label shows 0 whatever the pool holds.
-        float[] ratios = new float[4];
+        float[] ratios = new float[4] { equipInfo.PotentialRatio1, equipInfo.PotentialRatio2, equipInfo.PotentialRatio3, equipInfo.PotentialRatio4 };
 
         for(int i = 0; i < m_uiLabelValues.Count; ++i)
         {

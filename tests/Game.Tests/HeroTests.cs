@@ -412,6 +412,11 @@ public class HeroJobTests
 		string shown = Run();
 		for (int i = 0; i < 4; i++)
 			Assert.Contains("value  \"+" + (int)(Sword.PotentialPool[i] * ratios[i]) + "\"", shown);
+		// and so does the arousal page, filled anew
+		UIManager.GetEquipArouse().initData(UI_EquipPowerUp.m_EquipIndex);
+		shown = Run();
+		for (int i = 0; i < 4; i++)
+			Assert.Contains("value" + i + "  \"" + (int)(Sword.PotentialPool[i] * ratios[i]) + "\"", shown);
 		Run("click " + Dialog + "close", "click " + Power + "info/guanbi", "wait 1");
 		Back();
 	}
