@@ -457,11 +457,11 @@ public class UI_EquipLevelUp : MonoBehaviour {
             {
                 break;
             }
-            curUpCost = EquipWrapper.GetEquipLvUpCost(curLv, equipInfo);
            
             ++upLvCount;
             ++curLv;
             restXp -= curUpCost;
+            curUpCost = EquipWrapper.GetEquipLvUpCost(curLv, equipInfo);
         }
 
         refreshAddExpLvUpInfo(upLvCount);

@@ -437,6 +437,23 @@ public class HeroJobTests
 			Back();
 	}
 
+	// the ring fed two polishes (20 exp each), as the chooser hands them: its first level takes 20, the second's 40 is
+	// not reached, so the preview shows one level
+	[Fact]
+	public void N_RingPreviewShowsTheLevelsItsExpReaches()
+	{
+		ToPage("item2");
+		Run("click " + Page + "UI_HeroEquip/yingxiongzhuangbei/zhuangbei/2/zhuangbei_wuqi");
+		Run("click UI Root/UI_EquipDetail/zhuangbeixiangxi/zhangbeoianniu/quqianghua", "wait 2");
+		NTM_Equipment ring = EquipWrapper.GetHeroEquipByType(Hero.id, 2);
+		UI_EquipLevelUp up = UIManager.GetEquipLevelUP();
+		up.m_ExpItems = new List<int> { 56201, 56201 };
+		up.RefreshEddExp();
+		Assert.Contains("qianghauhou  \"" + (ring.level + 1) + "/" + EquipWrapper.FindEquipInfo(ring.id).LvLimit + "\"", Run());
+		Run("click " + Power + "info/guanbi", "wait 1");
+		Back();
+	}
+
 	// upanishads: a hero's badge books, from its badges (the items' screens); its set worn, a book's reward is taken
 	[Fact]
 	public void M_UpanishadsRewardOnceItsBadgesAreWorn()
