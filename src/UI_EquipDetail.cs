@@ -237,6 +237,18 @@ public class UI_EquipDetail : MonoBehaviour
 		m_uiLabelEquipPropertyDes[2].gameObject.SetActive(true);
         m_uiLabelEquipPropertyDes[2].SetDimensions(230, 40);
         m_uiLabelEquipPropertyDes[2].overflowMethod = UILabel.Overflow.ResizeHeight;
+        m_uiLabelEquipPropertyDes[2].text = v_badgeInfo.Display[0];
+        // Slot 0 lists the badge's attributes at its level and break, as the badge bag shows them:
+        // these ids are stored in hundredths and shown as a percentage, the rest as whole numbers.
+        // A negative Property2 means the badge has a single attribute.
+        float[] v_attrs = SkillWrapper.GetBadgeAttrByIDLvBreak(v_badge.id, v_badge.level, v_badge.Break);
+        int[] v_props = { v_badgeInfo.Property1, v_badgeInfo.Property2 };
+        m_uiLabelEquipPropertyDes[0].text = string.Empty;
+        for (int i = 0; i < v_props.Length && v_props[i] >= 0; ++i)
+        {
+            bool v_percent = v_props[i] == 5 || v_props[i] == 6 || v_props[i] == 3 || v_props[i] == 8 || v_props[i] == 13 || v_props[i] == 16 || v_props[i] == 9 || v_props[i] == 11 || v_props[i] == 12;
+            m_uiLabelEquipPropertyDes[0].text += (i > 0 ? "\n" : string.Empty) + GameData.GetAttrIndexInfoByID(v_props[i]).Name + (v_percent ? v_attrs[i] / 100f + "%" : ((int)v_attrs[i]).ToString());
+        }
         NGuiHelper.ChangeIconByID(m_SprEquipIcon, v_badge.id);
         // The badge icon is shrunk and centred on the frame, because badge art is placed
         // differently from equipment art.

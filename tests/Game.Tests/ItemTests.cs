@@ -297,6 +297,14 @@ public class ItemTests
 			Until(() => Count(55028) < before || refused.Contains(Text("UI_HeroBadgeInfo", "itemnotenought")));
 		}
 		Assert.Contains(Text("UI_HeroBadgeInfo", "itemnotenought"), refused);
+		// its detail, as the badge slots' screens open it: its attributes at its level, its description
+		badge = SkillWrapper.GetBadgeByIndex(badge.index);
+		float[] attrs = SkillWrapper.GetBadgeAttrByIDLvBreak(badge.id, badge.level, badge.Break);
+		UIManager.GetCoroutineHost().StartCoroutine(UICommon.LoadUIRes(UI_EquipDetail.GetResName(), () => UIManager.CreateUIEquipDetailUI().BadgeInitData(badge.index)));
+		string detail = Run("wait 1");
+		Assert.Contains("jichushuxing  \"Attack and health\"", detail);
+		Assert.Contains("fumoshuxingming  \"ATK" + (int)attrs[0] + "\\nHP" + (int)attrs[1] + "\"", detail);
+		Run("click UI Root/UI_EquipDetail/zhuangbeixiangxi/guanbi");
 
 		// a badge of the bag melted (a new one gives nothing back)
 		int badges = PlayerData.Badges.Count;
