@@ -167,6 +167,7 @@ public class UI_BadgeImprovedRight : MonoBehaviour
         tmpLabel = tmpObj.transform.Find("wenzhangneirong/Lv").GetComponent<UILabel>();
         tmpLabel.text = "Lv." + tmpBadge.level;
         UISprite tmpIcon = tmpObj.transform.Find("wenzhangneirong/wenzhang_icon").GetComponent<UISprite>();
+        NGuiHelper.ChangeIconByID(tmpIcon, tmpBadge.id);
         NGuiHelper.ChangeFoodOrEquipSmallFrameByRare(tmpObj.transform.Find("zhuangbeikuang").GetComponent<UISprite>(),tmpInfo.Rare);
 
         UIEventListener.Get(tmpObj).onClick = BtnClick;
