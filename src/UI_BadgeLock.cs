@@ -139,6 +139,7 @@ public class UI_BadgeLock : MonoBehaviour {
                 icon_name.text = tblBadgeInfo.Name;
                 icon_lv.text = "LV." + badge.level;
                 icon_shuxing2.text = " + " + SkillWrapper.GetBadgeCombat(tblBadgeInfo, badge.level);
+                NGuiHelper.ChangeIconByID(icon_Sprite, badge.id);
                 NGuiHelper.ChangeFoodOrEquipSmallFrameByRare(icon_Same, tblBadgeInfo.Rare);
 
                 icon_AddSign.SetActive(false);
