@@ -129,9 +129,9 @@ public class UI_BadgeLock : MonoBehaviour {
             GameObject icon_AddSign = itemObj.transform.Find("zhuangbeitubiao1/jiahao").gameObject;
             // Clears any earlier pulse on the plus sign before deciding whether the slot is empty.
             iAction.ClearAction(icon_AddSign, false);
-            // An index above zero marks a filled slot. Zero or below means empty, and the detail
-            // view opens only for a positive index.
-            if (m_Badges[index].index > 0)
+            // An index above zero marks a filled slot. An empty slot has no badge (null), and the
+            // detail view opens only for a positive index.
+            if (m_Badges[index] != null && m_Badges[index].index > 0)
             {
                 NTM_Badge badge = m_Badges[index];
                 tbl_BadgeInfo tblBadgeInfo = GameData.GetBadgeInfoByID(badge.id);
@@ -211,7 +211,7 @@ public class UI_BadgeLock : MonoBehaviour {
                 {
                     m_BadgePosIndex = i;
 
-                    if (m_Badges[i].index > 0)
+                    if (m_Badges[i] != null && m_Badges[i].index > 0)
                     {
                         StartCoroutine(UICommon.LoadUIRes(UI_EquipDetail.GetResName(), () =>
                         {
