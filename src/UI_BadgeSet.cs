@@ -300,8 +300,8 @@ public class UI_BadgeSet : MonoBehaviour
             GameObject icon_AddSign = obj.transform.Find("zhuangbeitubiao1/jiahao").gameObject;
             iAction.ClearAction(icon_AddSign, false);
             // Filled slots switch all info widgets back on, because these slot objects are reused
-            // across characters. Empty slots switch them off.
-            if (m_Badges[index].index > 0)
+            // across characters. Empty slots (no badge) switch them off.
+            if (m_Badges[index] != null && m_Badges[index].index > 0)
             {
                 NTM_Badge badge = m_Badges[index];
                 tbl_BadgeInfo tblBadgeInfo = GameData.GetBadgeInfoByID(badge.id);
@@ -309,6 +309,7 @@ public class UI_BadgeSet : MonoBehaviour
                 icon_name.text = tblBadgeInfo.Name;
                 icon_lv.text = "LV." + badge.level;
                 icon_shuxing2.text = " + " + SkillWrapper.GetBadgeCombat(tblBadgeInfo, badge.level);
+                NGuiHelper.ChangeIconByID(icon_Sprite, badge.id);
                 NGuiHelper.ChangeFoodOrEquipSmallFrameByRare(icon_Same, tblBadgeInfo.Rare);
 
                 icon_Sprite.gameObject.SetActive(true);
@@ -376,7 +377,7 @@ public class UI_BadgeSet : MonoBehaviour
                     if (UnlockLv[i] <= m_Hero.level)
                     {
                         m_BadgePosIndex = i;
-                        if (m_Badges[i].index > 0)
+                        if (m_Badges[i] != null && m_Badges[i].index > 0)
                         {
                             StartCoroutine(UICommon.LoadUIRes(UI_EquipDetail.GetResName(), () =>
                             {
