@@ -101,6 +101,7 @@ public class UI_BadgeImprovedLeft : MonoBehaviour
 		//====================左侧详情=========================
 		//设置边框
         UISprite icon = transform.Find("wengzhangtubiao/wenzhang_icon").GetComponent<UISprite>();
+        NGuiHelper.ChangeIconByID(icon, m_CurBadge.id);
 		UILabel name = transform.Find("zhuangbeiming").GetComponent<UILabel>();
 		setLabelInfo(m_CurBadgeInfo.Rare,name);
 		name.overflowMethod = UILabel.Overflow.ResizeFreely;
