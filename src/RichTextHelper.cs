@@ -71,9 +71,9 @@ public class RichTextHelper
 					
 					if (tmpArr.Length >= 3)
 					{
-						// float.Parse throws on a malformed scale and uses the current culture's
-						// decimal separator.
-						rNode.scale = float.Parse(tmpArr[2]);
+						// float.Parse throws on a malformed scale. The scale is read with the invariant
+						// culture's decimal point, so "0.4" is 0.4 whatever the system's culture.
+						rNode.scale = float.Parse(tmpArr[2], System.Globalization.CultureInfo.InvariantCulture);
 					}
 					
 					data.nodes.Add(rNode);

@@ -58,6 +58,24 @@ public class DataClassTests
 	}
 
 	[Fact]
+	public void RichTextOfALabelReadsAnIconsDecimalScaleOnACommaDecimalSystem()
+	{
+		GameTestEnv.Start();
+		UILabel label = new GameObject("lab").AddComponent<UILabel>();
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try
+		{
+			GameObject root = RichTextHelper.CreateRichText(new GameObject("panel").transform, "$$[[Prefabs/UI/Icons/Common/Common_Atlas$coin$0.4]]$$ 100", label);
+			Assert.Equal(Vector3.one * 0.4f, root.transform.Find("spr_0_0").localScale);
+		}
+		finally
+		{
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+		}
+	}
+
+	[Fact]
 	public void RichTextPivotedAtTheTopHangsBelowItsAnchorAndAtTheBottomStandsOnIt()
 	{
 		GameTestEnv.Start();
