@@ -844,7 +844,7 @@ public class HeroWrapper
                 return playerInfo[i - 1];
             }
         }
-        return null;
+        return playerInfo[playerInfo.Count - 1];
     }
 
     /// <summary>
@@ -856,13 +856,13 @@ public class HeroWrapper
         List<tbl_PlayerInfo> playerInfo = GameDataBase.GetData<tbl_PlayerInfo>();
         for (int i = 0; i < playerInfo.Count; i++)
         {
-            // Same lookup rule as GetPlayerInfoByLevel. Returns 0 when lv is at or beyond the last
-            // row.
+            // Same lookup rule as GetPlayerInfoByLevel: the last row whose Lv is not above lv, so
+            // the last row when lv is at or beyond it.
             if (playerInfo[i].Lv > lv)
             {
-                formaNum = playerInfo[i - 1].FormationNum;
                 break;
             }
+            formaNum = playerInfo[i].FormationNum;
         }
         return formaNum;
     }
@@ -881,9 +881,9 @@ public class HeroWrapper
         {
             if (playerInfo[i].Lv > leader.level)
             {
-                formaNum = playerInfo[i - 1].FormationNum;
                 break;
             }
+            formaNum = playerInfo[i].FormationNum;
         }
         int templeaderHasNum = 0;
         List<int> ids = GetHeroTeam();

@@ -104,6 +104,19 @@ public class HeroRuleTests
 		Assert.Equal((int)(40 + 3 * 4 * (1.5f + 1)), new BattleHero(0, 10001, member, null).GetValue(ObjectFields.OBJECT_FIELD_ATK));
 	}
 
+	// at the top level of the shipped player_info the player's row is its last: its info and its lineup limit
+	[Fact]
+	public void TheTopLevelReadsTheLastPlayerInfoRow()
+	{
+		Start(("hero_info", "[" + Hero + "]"), ("player_info", System.IO.File.ReadAllText(System.IO.Path.Combine(GameHarness.Root, "Resources", "Json", "GameData", "player_info.json"))));
+		List<tbl_PlayerInfo> rows = GameData.GetData<tbl_PlayerInfo>();
+		PlayerData.Heros[0].level = rows[rows.Count - 1].Lv;
+		PlayerData.Team.Add(1);
+		Assert.Same(rows[rows.Count - 1], HeroWrapper.GetPlayerInfoByLevel(PlayerData.Heros[0].level));
+		Assert.Equal(rows[rows.Count - 1].FormationNum, HeroWrapper.GetFormationInfo(out int onBattle));
+		Assert.Equal(1, onBattle);
+	}
+
 	// a tag's medals as the server packs them: six bits a medal, four for the tiers bought, two for the tier worn
 	[Fact]
 	public void MedalsUnpackAsTheServerPacksThem()
