@@ -273,7 +273,12 @@ public class UI_DailyReward : MonoBehaviour
 	public void InitDate(PELVATIA_SigninAward Data)
 	{
 		GetFlags(Data.DoubleFlag);
+		for(int i=0,count = m_ItemList.Count;i < count;i++)
+		{
+			Destroy(m_ItemList[i]);
+		}
 		m_ItemList.Clear();
+		m_AwardList.Clear();
 		m_SigninAward = Data;
 		// Award[0] is not a daily reward: its first reward ID is this month's featured hero, and
 		// the day list starts at Award[1].

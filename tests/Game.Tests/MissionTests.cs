@@ -207,6 +207,10 @@ public class MissionJobTests
 		Assert.Contains("\"X1000\"", tree);
 		tree = Run("click UI Root/UI_DailyAwardGet/ok_btn", "click UI Root/UI_DailyReward/libaomokuai/btn/cz_but");
 		Assert.Contains("\"/game/reward/totalsignaward: 1\"", tree);
+		// the open screen filled again, as its callers fill it: still one item a day
+		int days = System.Text.RegularExpressions.Regex.Matches(tree, "\n          \\d+  \\[button\\]").Count;
+		UIManager.GetDailyReward().ReSetData();
+		Assert.Equal(days, System.Text.RegularExpressions.Regex.Matches(Run(), "\n          \\d+  \\[button\\]").Count);
 		Assert.Contains("UI_MainUI", Run("click UI Root/UI_DailyReward/back"));
 		// a make-up of a VIP day, as five days' sign-ins at the VIP level shown offer it, that the server refuses shows no reward
 		PELVATIA_SigninAward sign = null;
