@@ -85,6 +85,9 @@ public class SpellInterface
             case TargetType.SelfMaxHP:
                 return GetSelfMaxHP(actionIndex);
             case TargetType.SelfCellRandom:
+                // The enemy cell rule run as from a slot of the other side picks a random column of
+                // the actor's own side.
+                return GetFrontalCellRandom(actionIndex >= 6 ? 0 : 6);
             case TargetType.SelfMinHP:
             case TargetType.SelfMinPCTHP:
                 return GetSelfMinPCTHP(actionIndex);
@@ -99,15 +102,23 @@ public class SpellInterface
             case TargetType.RandomFrontal:
                 return GetRandomFrontal(actionIndex);
             case TargetType.RandomBack:
+                return GetRandomIn(GetBackRow(actionIndex));
             case TargetType.SelfRandomFrontal:
+                return GetRandomIn(GetSelfFrontalRow(actionIndex));
             case TargetType.SelfRandomBack:
+                return GetRandomIn(GetSelfBackRow(actionIndex));
+            // GetClass numbers the fighter, cleric, archer and mage 0 to 3, the order of these rules.
+            case TargetType.OwnFighters:
+                return GetSelfJobs(actionIndex, 1 << 0);
+            case TargetType.OwnClerics:
+                return GetSelfJobs(actionIndex, 1 << 1);
+            case TargetType.OwnArchers:
+                return GetSelfJobs(actionIndex, 1 << 2);
+            case TargetType.OwnMages:
+                return GetSelfJobs(actionIndex, 1 << 3);
             case TargetType.FrontalCall:
             case TargetType.BackCall:
             case TargetType.Attack:
-            case TargetType.OwnFighters:
-            case TargetType.OwnClerics:
-            case TargetType.OwnArchers:
-            case TargetType.OwnMages:
             case TargetType.OwnMales:
                 return GetOwnMales(actionIndex);
             case TargetType.OwnFemales:
@@ -780,6 +791,19 @@ public class SpellInterface
             }
         }
         return targets;
+    }
+
+    private static System.Collections.Generic.List<int> GetRandomIn(System.Collections.Generic.List<int> list)
+    {
+        // One living fighter of the given row, at random; an empty row takes no roll.
+        if (list.Count > 0)
+        {
+            UnityEngine.Debug.Log("FindRandomIn");
+            int value = list[RandPercent(list.Count)];
+            list.Clear();
+            list.Add(value);
+        }
+        return list;
     }
 
     private static System.Collections.Generic.List<int> GetOwnMales(int actionIndex)

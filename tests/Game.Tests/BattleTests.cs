@@ -106,6 +106,31 @@ public class BattleRuleTests
 		Assert.Equal(30f, BattleMain.BattleMembers[6].GetValue(ObjectFields.OBJECT_FIELD_ATK));
 	}
 
+	// a Wolf's Fury aimed at the own fighters (the rule for class 0), cast by the Swordsman (a fighter, female) beside the
+	// Hunter (class 2, male): the Swordsman's attack is raised and the Hunter's not (the game's own tables)
+	[Fact]
+	public void AClassRuleAimsAtTheOwnFightersOfThatClass()
+	{
+		FrameLoop.Reset();
+		FrameLoop.ResourcesPath = System.IO.Path.Combine(GameHarness.Root, "Resources");
+		ResourceMgr.ReleaseAllRes();
+		StaticData.InitData();
+		GameData.Init();
+		GameData.HeroListToDict();
+		GameData.SkillListToDict();
+		GameData.EffectListToDict();
+		GameData.FindSkillInfo(1505).TargetType = (int)TargetType.OwnFighters;
+		BattleMember[] members = new BattleMember[12];
+		members[0] = new BattleMember { RoleID = 10201, Level = 1, Star = 1, Skill0 = 1, Skill1 = 1 };
+		members[1] = new BattleMember { RoleID = 10202, Level = 1, Star = 1, Skill0 = 1, Skill1 = 1 };
+		members[6] = new BattleMember { RoleID = 10201, Level = 1, Star = 1, Skill0 = 1, Skill1 = 1 };
+		BattleMain.CreatePlayerMember(members, null, CampaignType.CAMPAIGN_TYPE_PVP);
+		float swordsman = BattleMain.BattleMembers[0].GetValue(ObjectFields.OBJECT_FIELD_ATK), hunter = BattleMain.BattleMembers[1].GetValue(ObjectFields.OBJECT_FIELD_ATK);
+		new BattleSpell(BattleMain.BattleMembers[0], 1505, 1).Cast();
+		Assert.True(BattleMain.BattleMembers[0].GetValue(ObjectFields.OBJECT_FIELD_ATK) > swordsman);
+		Assert.Equal(hunter, BattleMain.BattleMembers[1].GetValue(ObjectFields.OBJECT_FIELD_ATK));
+	}
+
 	// a creature's great skill (SkillType 2) with a cooldown after use, chosen again while that cooldown runs
 	[Fact]
 	public void ACreaturesGreatSkillIsChosenAgainOnItsCooldown()
