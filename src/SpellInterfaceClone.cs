@@ -47,7 +47,7 @@ public class SpellInterfaceClone
             return SpellInterface.GetChaos(actionIndex);
         }
         // Several enum values share a case and fall into the same picker, e.g. MaxHP and MinHP
-        // both pick the lowest HP fraction, and the RandomBack through OwnMages group all select
+        // both pick the lowest HP fraction, and the SelfRandomFrontal through OwnMages group all select
         // living males on the actor's side.
         switch ((TargetType)skill.TargetType)
         {
@@ -103,6 +103,7 @@ public class SpellInterfaceClone
             case TargetType.RandomFrontal:
                 return GetRandomFrontal(actionIndex);
             case TargetType.RandomBack:
+                return GetRandomIn(GetBackRow(actionIndex));
             case TargetType.SelfRandomFrontal:
             case TargetType.SelfRandomBack:
             case TargetType.FrontalCall:
@@ -666,6 +667,18 @@ public class SpellInterfaceClone
             }
         }
         return targetIds2;
+    }
+    static List<int> GetRandomIn(List<int> targetIds)
+    {
+        // One of the given row, at random, as SpellInterface picks it; an empty row takes no roll.
+        if (targetIds.Count > 0)
+        {
+            Debug.Log ("FindRandomIn");
+            int id = targetIds[RandPercent(targetIds.Count)];
+            targetIds.Clear();
+            targetIds.Add(id);
+        }
+        return targetIds;
     }
     static List<int> GetOwnMales(int actionIndex)
     {
