@@ -397,11 +397,16 @@ public class UI_RentHeroCheck : MonoBehaviour
         }
 
         // The bundle load runs on the UIManager coroutine host, so StopAllCoroutines on this
-        // screen does not cancel it. Its callback therefore destroys any model already present
-        // before creating the new one.
+        // screen does not cancel it, nor does closing the screen. Its callback therefore does
+        // nothing once this screen is destroyed, and destroys any model already present before
+        // creating the new one.
         UIManager.GetCoroutineHost().StartCoroutine(ResourceMgr.LoadResBundle(
             resNameList, delegate()
             {
+                if (this == null)
+                {
+                    return;
+                }
                 if (m_NpcObj != null)
                 {
                     Destroy(m_NpcObj);
@@ -1039,6 +1044,10 @@ public class UI_RentHeroCheck : MonoBehaviour
             resNameList, 
             delegate()
             {
+                if (this == null)
+                {
+                    return;
+                }
                 if (m_3DCamera != null)
                 {
                     Destroy(m_3DCamera);

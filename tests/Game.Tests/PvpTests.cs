@@ -289,6 +289,29 @@ public class PvpTests
 		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
 	}
 
+	// the hire page closed as soon as it shows, before its hero's model and camera have come (their bundles not kept yet, as
+	// after a scene switch; a device's load takes longer than the stand-in's frame): back on the hire list, no camera of the
+	// page is left behind
+	[Fact]
+	public void HirePageClosedWhileItsModelLoadsLeavesNoCamera()
+	{
+		CampaignTests.ToMainScreen();
+		GameHarness.Run("click " + Main + "1904/obj_btn");
+		GameHarness.WaitFor("chakanzhengrong");
+		int cameras = UnityEngine.FrameLoop.AllRoots.Count(go => go.name == "ComboSkillCamera");
+		foreach (NTM_RentHeroInfo hero in UI_RentHeroMain.s_ChangeBtnIndexDic.Values)
+			ResourceMgr.ReleaseRes(HeroWrapper.FindHero3DPath(hero.id));
+		ResourceMgr.ReleaseRes("Prefabs/Cutscenes/ComboSkill/ComboSkillCamera");
+		Program.Command("click UI Root/UI_RentHeroMain/item/get/chakanzhengrong");
+		for (int i = 0; i < 30 && UnityEngine.GameObject.Find("UI Root/UI_RentHeroCheck") == null; i++)
+			UnityEngine.FrameLoop.RunFrame(1f / 30f);
+		Program.Command("click UI Root/UI_RentHeroCheck/anniu/fanhui/liaolifanhui");
+		GameHarness.WaitFor("UI_RentHeroMain");
+		Assert.Equal(cameras, UnityEngine.FrameLoop.AllRoots.Count(go => go.name == "ComboSkillCamera"));
+		GameHarness.Run("click UI Root/UI_RentHeroMain/fanhui/liaolifanhui");
+		Assert.Contains("UI_MainUI", GameHarness.WaitFor("UI_MainUI"));
+	}
+
 	// the expedition from the world map: fifteen stops of robots at the player's level; the first spied on, attacked with
 	// no hero (the client's message), then with the main hero; the win's honor on the end screen and the expedition's
 	// own screen one stop further; back through the world map to the main screen
