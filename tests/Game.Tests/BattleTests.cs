@@ -27,6 +27,19 @@ public class BattleRuleTests
 	}
 
 	// fighter a in the first place of one side, b in the first place of the other
+	// the game's own tables, as the game loads them
+	static void ShippedTables()
+	{
+		FrameLoop.Reset();
+		FrameLoop.ResourcesPath = System.IO.Path.Combine(GameHarness.Root, "Resources");
+		ResourceMgr.ReleaseAllRes();
+		StaticData.InitData();
+		GameData.Init();
+		GameData.HeroListToDict();
+		GameData.SkillListToDict();
+		GameData.EffectListToDict();
+	}
+
 	static void Sides(int a, int b)
 	{
 		BattleMember[] members = new BattleMember[12];
@@ -111,14 +124,7 @@ public class BattleRuleTests
 	[Fact]
 	public void AClassRuleAimsAtTheOwnFightersOfThatClass()
 	{
-		FrameLoop.Reset();
-		FrameLoop.ResourcesPath = System.IO.Path.Combine(GameHarness.Root, "Resources");
-		ResourceMgr.ReleaseAllRes();
-		StaticData.InitData();
-		GameData.Init();
-		GameData.HeroListToDict();
-		GameData.SkillListToDict();
-		GameData.EffectListToDict();
+		ShippedTables();
 		GameData.FindSkillInfo(1505).TargetType = (int)TargetType.OwnFighters;
 		BattleMember[] members = new BattleMember[12];
 		members[0] = new BattleMember { RoleID = 10201, Level = 1, Star = 1, Skill0 = 1, Skill1 = 1 };
@@ -167,14 +173,7 @@ public class BattleRuleTests
 	[Fact]
 	public void TheSideAnArenaResultNamesWinsTheShownFight()
 	{
-		FrameLoop.Reset();
-		FrameLoop.ResourcesPath = System.IO.Path.Combine(GameHarness.Root, "Resources");
-		ResourceMgr.ReleaseAllRes();
-		StaticData.InitData();
-		GameData.Init();
-		GameData.HeroListToDict();
-		GameData.SkillListToDict();
-		GameData.EffectListToDict();
+		ShippedTables();
 		BattleMember[] members = new BattleMember[12];
 		members[0] = new BattleMember { RoleID = 10201, Level = 10, Star = 1, Skill0 = 1, Skill1 = 1 };
 		members[6] = new BattleMember { RoleID = 10201, Level = 1, Star = 1, Skill0 = 1, Skill1 = 1, bCheat = true };
